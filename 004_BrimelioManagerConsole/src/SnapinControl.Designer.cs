@@ -1,0 +1,500 @@
+using System.Linq;
+using Brimelio.Manager.Toolkit;
+
+namespace Brimelio.Manager.Console
+{
+	public partial class SnapinControl : global::System.Windows.Forms.UserControl, global::Microsoft.ManagementConsole.IFormViewControl
+	{
+
+		private void PopulateTcListView(bool bClear)
+		{
+			if (this.tcObjectListView.InvokeRequired)
+			{
+				base.BeginInvoke(new global::System.Windows.Forms.MethodInvoker(delegate()
+				{
+					this.PopulateTcListView(bClear);
+				}));
+				return;
+			}
+			global::System.Windows.Forms.TreeNode treeNode = null;
+			global::Brimelio.Manager.Common.ThinClientGroup thinClientGroup = null;
+			try
+			{
+				if (this.currentGroupId == -1)
+				{
+					if (!this.tcObjectListView.AllColumns.Contains(this.tcGroupOlvColumn))
+					{
+						this.tcObjectListView.AllColumns.Insert(2, this.tcGroupOlvColumn);
+					}
+					if (!this.tcGroupOlvColumn.IsVisible)
+					{
+						this.tcGroupOlvColumn.IsVisible = true;
+						this.tcObjectListView.RebuildColumns();
+					}
+				}
+				else if (this.currentGroupId >= 0)
+				{
+					if (this.tcGroupOlvColumn.IsVisible)
+					{
+						this.tcGroupOlvColumn.IsVisible = false;
+						this.tcObjectListView.RebuildColumns();
+					}
+					if (this.tcObjectListView.AllColumns.Contains(this.tcGroupOlvColumn))
+					{
+						this.tcObjectListView.AllColumns.Remove(this.tcGroupOlvColumn);
+					}
+				}
+				treeNode = this.UpdateTcGroupNode(this.currentGroupId);
+				thinClientGroup = ((treeNode != null) ? (treeNode.Tag as global::Brimelio.Manager.Common.ThinClientGroup) : null);
+				if (null != thinClientGroup)
+				{
+					this.tcObjectListView.BeginUpdate();
+					this.tcObjectListView.SetObjects(thinClientGroup.ThinClientList, !bClear);
+					if (null != this.tcResortColumn)
+					{
+						this.tcObjectListView.Sort(this.tcResortColumn, this.tcResortOrder);
+						this.tcResortColumn = null;
+						this.tcResortOrder = global::System.Windows.Forms.SortOrder.None;
+					}
+					this.tcObjectListView.EndUpdate();
+				}
+				else
+				{
+					this.SelectTcGroup(0);
+				}
+			}
+			catch (global::System.ObjectDisposedException)
+			{
+			}
+			catch (global::System.IndexOutOfRangeException)
+			{
+			}
+			catch (global::System.Threading.ThreadAbortException)
+			{
+			}
+			catch (global::System.Exception ex)
+			{
+				global::Brimelio.Controls.MmcMessageBox.Show(string.Format("Error updating thin client list. ({0})", ex), "Thin Client List Error", global::System.Windows.Forms.MessageBoxButtons.OK, global::System.Windows.Forms.MessageBoxIcon.Hand, global::System.Windows.Forms.MessageBoxDefaultButton.Button1);
+			}
+		}
+
+		private void RequestTcPopulate(bool clear)
+		{
+			if (global::System.Threading.Interlocked.Exchange(ref this._tcPopulateInFlight, 1) == 1) return;
+			if (this.IsDisposed) return;
+
+			// Always marshal to the control's thread.
+			this.BeginInvoke(new global::System.Windows.Forms.MethodInvoker(() =>
+			{
+				try { this.PopulateTcListView(clear); }
+				catch { }
+				finally { global::System.Threading.Volatile.Write(ref this._tcPopulateInFlight, 0); }
+			}));
+		}
+
+		private void DeleteThinClients(global::System.Collections.Generic.IEnumerable<global::Brimelio.Manager.Common.ThinClient> clients)
+		{
+			int num = clients.Count<global::Brimelio.Manager.Common.ThinClient>();
+			if (num == 1)
+			{
+				global::Brimelio.Manager.Common.ThinClient tc = clients.First<global::Brimelio.Manager.Common.ThinClient>();
+				global::Brimelio.Manager.Console.ConfirmDeleteDlg confirmDeleteDlg = new global::Brimelio.Manager.Console.ConfirmDeleteDlg(tc.Name);
+				if (this.ShowDialog(confirmDeleteDlg) == global::System.Windows.Forms.DialogResult.OK)
+				{
+					global::Brimelio.Controls.ProgressDialogBox progDialog = new global::Brimelio.Controls.ProgressDialogBox(null, "Deleting thin client entry '{0}'...", new object[] { tc.Name });
+					progDialog.DoWork += delegate(object workSender, global::System.ComponentModel.DoWorkEventArgs workArgs)
+					{
+						this.rem.ThinClient_Delete(tc.Id);
+						this.tcObjectListView.RemoveObject(tc);
+						if (confirmDeleteDlg.DeleteConfig)
+						{
+							int num2 = this.rem.ConfigGroup_FindThinClientGroupId(tc.Id);
+							int num3 = this.rem.XMLConfig_GetConfigObjectId(tc.Id);
+							if (num2 > 0 || num3 > 0)
+							{
+								if (this.IsRefreshTaskActive())
+								{
+									this.CancelRefreshTask();
+								}
+								if (this.IsManuallyRefreshing())
+								{
+									this.CancelManualRefresh();
+								}
+								progDialog.UpdateMessage("Deleting client configuration for '" + ((!tc.Name.IsEmpty()) ? tc.Name : tc.MAC) + "'...", new object[0]);
+								if (num2 > 0)
+								{
+									this.rem.ConfigGroup_DeleteGroup(num2);
+									this.UpdateCfgView();
+								}
+								if (num3 > 0)
+								{
+									this.rem.XMLConfig_DeleteConfig(tc.Id);
+								}
+							}
+						}
+						this.RequestRefresh();
+					};
+					progDialog.ShowDialog(null, null);
+					return;
+				}
+			}
+			else if (num > 1)
+			{
+				global::Brimelio.Manager.Console.ConfirmDeleteDlg confirmDeleteDlg = new global::Brimelio.Manager.Console.ConfirmDeleteDlg(num);
+				if (this.ShowDialog(confirmDeleteDlg) == global::System.Windows.Forms.DialogResult.OK)
+				{
+					if (this.IsRefreshTaskActive())
+					{
+						this.CancelRefreshTask();
+					}
+					if (this.IsManuallyRefreshing())
+					{
+						this.CancelManualRefresh();
+					}
+					global::Brimelio.Controls.ProgressDialogBox progDialog = new global::Brimelio.Controls.ProgressDialogBox("Deleting thin client entries...", new object[0])
+					{
+						Value = 0,
+						Maximum = num * (confirmDeleteDlg.DeleteConfig ? 2 : 1),
+						Step = 1,
+						AllowCancel = true
+					};
+					progDialog.DoWork += delegate(object o, global::System.ComponentModel.DoWorkEventArgs a)
+					{
+						global::System.ComponentModel.BackgroundWorker backgroundWorker = o as global::System.ComponentModel.BackgroundWorker;
+						progDialog.UpdateMessage("Waiting for background processes to complete...", new object[0]);
+						this.DisableAutoRefreshTask();
+						foreach (global::Brimelio.Manager.Common.ThinClient thinClient in clients)
+						{
+							if (backgroundWorker.CancellationPending)
+							{
+								a.Cancel = true;
+								break;
+							}
+							progDialog.PerformStep("Deleting thin client entry '" + thinClient.Name + "'...", new object[0]);
+							this.rem.ThinClient_Delete(thinClient.Id);
+							if (backgroundWorker.CancellationPending)
+							{
+								a.Cancel = true;
+								break;
+							}
+							if (confirmDeleteDlg.DeleteConfig)
+							{
+								int num4 = this.rem.ConfigGroup_FindThinClientGroupId(thinClient.Id);
+								int num5 = this.rem.XMLConfig_GetConfigObjectId(thinClient.Id);
+								if (num4 > 0 || num5 > 0)
+								{
+									progDialog.PerformStep("Deleting client configuration for '" + thinClient.Name + "'...", new object[0]);
+									if (num4 > 0)
+									{
+										this.rem.ConfigGroup_DeleteGroup(num4);
+									}
+									if (num5 > 0)
+									{
+										this.rem.XMLConfig_DeleteConfig(thinClient.Id);
+									}
+								}
+								else
+								{
+									progDialog.PerformStep();
+								}
+							}
+						}
+					};
+					progDialog.RunWorkerCompleted += delegate(object o, global::System.ComponentModel.RunWorkerCompletedEventArgs a)
+					{
+						progDialog.UpdateProgress(-1, "Updating thin client listview...", new object[0]);
+						this.tcObjectListView.RemoveObjects(clients.ToList<global::Brimelio.Manager.Common.ThinClient>());
+						this.EnableAutoRefreshTask();
+						if (confirmDeleteDlg.DeleteConfig)
+						{
+							this.UpdateCfgView();
+						}
+						this.RequestRefresh();
+						if (a.Cancelled)
+						{
+							progDialog.UpdatePercentage(100, "Cancelled deleting client entries", new object[0]);
+							return;
+						}
+						if (a.Error != null)
+						{
+							progDialog.UpdatePercentage(100, "Error occurred while deleting client entries", new object[0]);
+							return;
+						}
+						progDialog.UpdatePercentage(100, "Successfully deleted client entries", new object[0]);
+					};
+					progDialog.ShowDialog(null, null);
+				}
+			}
+		}
+
+		private void RemoveTcFromGroup(global::System.Collections.Generic.IEnumerable<global::Brimelio.Manager.Common.ThinClient> clients)
+		{
+			int num = clients.Count<global::Brimelio.Manager.Common.ThinClient>();
+			if (num == 1)
+			{
+				global::Brimelio.Manager.Common.ThinClient thinClient = clients.First<global::Brimelio.Manager.Common.ThinClient>();
+				if (global::System.Windows.Forms.DialogResult.OK == global::Brimelio.Controls.MessageDialog.ShowRemoveItemFromGroup(thinClient.Name, thinClient.GroupName))
+				{
+					this.rem.ThinClient_DeleteFromGroup(thinClient.Id, thinClient.GroupId);
+					this.tcObjectListView.RemoveObject(thinClient);
+					this.RequestRefresh();
+					return;
+				}
+			}
+			else if (num > 1)
+			{
+				global::System.Windows.Forms.DialogResult dialogResult = global::System.Windows.Forms.DialogResult.None;
+				if (this.currentGroupId == -1)
+				{
+					dialogResult = global::Brimelio.Controls.MmcMessageBox.Show(string.Format("Are you sure you want to remove these {0} items from there respective groups?", num), "Confirm Remove", global::System.Windows.Forms.MessageBoxButtons.OKCancel);
+				}
+				else if (this.currentGroupId != 0)
+				{
+					dialogResult = global::Brimelio.Controls.MessageDialog.ShowRemoveItemsFromGroup(num, this.rem.ThinClientGroup_Get(this.currentGroupId).Name);
+				}
+				if (global::System.Windows.Forms.DialogResult.OK == dialogResult)
+				{
+					foreach (global::Brimelio.Manager.Common.ThinClient thinClient in clients)
+					{
+						this.rem.ThinClient_DeleteFromGroup(thinClient.Id, thinClient.GroupId);
+					}
+					this.tcObjectListView.RemoveObjects(clients.ToList<global::Brimelio.Manager.Common.ThinClient>());
+					this.RequestRefresh();
+				}
+			}
+		}
+
+
+		private void SelectiveRefresh(object param)
+		{
+			if (this.Disposing || this.IsDisposed)
+			{
+				return;
+			}
+			bool flag = true;
+			try
+			{
+				this.SetManualRefreshIconVisible(true);
+				if (param != null)
+				{
+					flag = (bool)param;
+				}
+				global::System.Collections.Generic.List<string> list = (from tc in this.tcObjectListView.SelectedObjects.Cast<global::Brimelio.Manager.Common.ThinClient>()
+				select tc.Id).Distinct<string>().ToList<string>();
+				if (flag)
+				{
+					this.rem.ThinClient_RefreshClients(list);
+				}
+				else
+				{
+					this.rem.ThinClient_ReregisterClients(list);
+				}
+				this.RequestTcPopulate(false);
+			}
+			catch
+			{
+			}
+			finally
+			{
+				if (!this.tcObjectListView.Disposing && !this.tcObjectListView.IsDisposed)
+				{
+					this.tcObjectListView.EndUpdate();
+				}
+				this.SetManualRefreshIconVisible(false);
+			}
+		}
+
+		private bool IsSelectiveRefreshing()
+		{
+			return null != global::Brimelio.Manager.Console.SnapinControl.SelectedRefreshThread && global::Brimelio.Manager.Console.SnapinControl.SelectedRefreshThread.IsAlive;
+		}
+
+		private void DoSelectiveRefresh(bool onlyRefresh = true)
+		{
+			if (!onlyRefresh)
+			{
+				this.ManualRefresh(true);
+				return;
+			}
+			if ((null == global::Brimelio.Manager.Console.SnapinControl.SelectedRefreshThread || !global::Brimelio.Manager.Console.SnapinControl.SelectedRefreshThread.IsAlive) && null != (global::Brimelio.Manager.Console.SnapinControl.SelectedRefreshThread = new global::System.Threading.Thread(new global::System.Threading.ParameterizedThreadStart(this.SelectiveRefresh))))
+			{
+				global::Brimelio.Manager.Console.SnapinControl.SelectedRefreshThread.IsBackground = true;
+				global::Brimelio.Manager.Console.SnapinControl.SelectedRefreshThread.Start(onlyRefresh);
+			}
+		}
+
+		private void CancelSelectiveRefresh()
+		{
+			if (null != global::Brimelio.Manager.Console.SnapinControl.SelectedRefreshThread && global::Brimelio.Manager.Console.SnapinControl.SelectedRefreshThread.IsAlive)
+			{
+				global::Brimelio.Manager.Console.SnapinControl.SelectedRefreshThread.Abort();
+			}
+		}
+
+		private void UpdateTcToolStrip()
+		{
+			global::System.Collections.Generic.IEnumerable<global::Brimelio.Manager.Common.ThinClient> enumerable = null;
+			this.reregisterToolStripButton.Enabled = base.IsAuthorizedControl(this.reregisterToolStripButton.Name);
+			this.tcDeleteToolStripButton.Enabled = false;
+			this.tcRemoveToolStripButton.Enabled = false;
+			this.tcEwfEnableToolStripButton.Enabled = false;
+			this.tcEwfDisableToolStripButton.Enabled = false;
+			this.tcEwfCommitToolStripButton.Enabled = false;
+			this.tcXtaPackagesToolStripButton.Enabled = base.IsAuthorizedControl(this.tcXtaPackagesToolStripButton.Name);
+			this.tcXtaInstallLatestToolStripButton.Enabled = false;
+			this.tcWinUpdateManageToolStripButton.Enabled = base.IsAuthorizedControl(this.tcWinUpdateManageToolStripButton.Name);
+			this.tcWinUpdateExecuteToolStripButton.Enabled = false;
+			this.tcFirmwareUpdateToolStripButton.Enabled = false;
+			this.tcRetrieveCfgToolStripButton.Enabled = false;
+			this.tcSendCfgToolStripButton.Enabled = false;
+			this.tcManageCfgTemplatesToolStripButton.Enabled = base.IsAuthorizedControl(this.tcManageCfgTemplatesToolStripButton.Name);
+			this.tcManageAutoNamingToolStripButton.Enabled = base.IsAuthorizedControl(this.tcManageAutoNamingToolStripButton.Name);
+			this.tcPowerOnToolStripButton.Enabled = false;
+			this.tcLogOffToolStripButton.Enabled = false;
+			this.tcRebootToolStripButton.Enabled = false;
+			this.tcShutdownToolStripButton.Enabled = false;
+			this.tcAddTaskToolStripButton.Enabled = false;
+			this.tcEditTasksToolStripButton.Enabled = base.IsAuthorizedControl(this.tcEditTasksToolStripButton.Name);
+			this.tcReportingToolStripButton.Enabled = base.IsAuthorizedControl(this.tcReportingToolStripButton.Name);
+			this.tcRecoveryToolStripButton.Enabled = false;
+			this.tcDeployImageToolStripButton.Enabled = false;
+			this.tcSelectAllToolStripButton.Enabled = this.tcObjectListView.Focused;
+			this.tcInvertSelectionToolStripButton.Enabled = this.tcObjectListView.Focused;
+			if (this.tcTreeView.Focused)
+			{
+				if (this.tcTreeView.SelectedNodeId != 0)
+				{
+					global::System.Windows.Forms.TreeNode selectedNode = this.tcTreeView.SelectedNode;
+					if (((selectedNode != null) ? (selectedNode.Tag as global::Brimelio.Manager.Common.ThinClientGroup) : null) != null)
+					{
+						enumerable = this.tcObjectListView.Objects.Cast<global::Brimelio.Manager.Common.ThinClient>();
+						this.tcDeleteToolStripButton.Enabled = base.IsAuthorizedControl(this.tcDeleteToolStripButton.Name);
+						this.tcRemoveToolStripButton.Enabled = (base.IsAuthorizedControl(this.tcRemoveToolStripButton.Name) && enumerable.Any<global::Brimelio.Manager.Common.ThinClient>());
+					}
+				}
+				this.tcAddTaskToolStripButton.Enabled = (base.IsAuthorizedControl(this.tcAddTaskToolStripButton.Name) && null != this.tcTreeView.SelectedNode);
+			}
+			else if (this.tcObjectListView.SelectedObjects.Count > 0)
+			{
+				enumerable = this.tcObjectListView.SelectedObjects.Cast<global::Brimelio.Manager.Common.ThinClient>();
+				this.tcDeleteToolStripButton.Enabled = base.IsAuthorizedControl(this.tcDeleteToolStripButton.Name);
+				this.tcRemoveToolStripButton.Enabled = (base.IsAuthorizedControl(this.tcRemoveToolStripButton.Name) && this.currentGroupId != 0);
+			}
+			if (enumerable != null && enumerable.Any<global::Brimelio.Manager.Common.ThinClient>())
+			{
+				this.tcEwfEnableToolStripButton.Enabled = (base.IsAuthorizedControl(this.tcEwfEnableToolStripButton.Name) && enumerable.Any((global::Brimelio.Manager.Common.ThinClient tc) => tc.Platform == global::Brimelio.Manager.Common.ClientPlatform.Windows && tc.Authorized && tc.Alive && tc.EWFState == global::Brimelio.Manager.Common.EWFState.Disabled));
+				this.tcEwfDisableToolStripButton.Enabled = (base.IsAuthorizedControl(this.tcEwfDisableToolStripButton.Name) && enumerable.Any((global::Brimelio.Manager.Common.ThinClient tc) => tc.Platform == global::Brimelio.Manager.Common.ClientPlatform.Windows && tc.Authorized && tc.Alive && tc.EWFState == global::Brimelio.Manager.Common.EWFState.Enabled));
+				this.tcEwfCommitToolStripButton.Enabled = (base.IsAuthorizedControl(this.tcEwfCommitToolStripButton.Name) && enumerable.Any((global::Brimelio.Manager.Common.ThinClient tc) => tc.Platform == global::Brimelio.Manager.Common.ClientPlatform.Windows && tc.Authorized && tc.Alive && tc.EWFState == global::Brimelio.Manager.Common.EWFState.Enabled && !tc.WindowsVersion.IsWin10OrLater));
+				this.tcXtaInstallLatestToolStripButton.Enabled = (base.IsAuthorizedControl(this.tcXtaInstallLatestToolStripButton.Name) && enumerable.Any((global::Brimelio.Manager.Common.ThinClient tc) => tc.Platform == global::Brimelio.Manager.Common.ClientPlatform.Windows && tc.Authorized && tc.Alive));
+				this.tcWinUpdateExecuteToolStripButton.Enabled = (base.IsAuthorizedControl(this.tcWinUpdateExecuteToolStripButton.Name) && enumerable.Any((global::Brimelio.Manager.Common.ThinClient tc) => tc.Platform == global::Brimelio.Manager.Common.ClientPlatform.Windows && tc.Authorized && tc.Alive));
+				this.tcFirmwareUpdateToolStripButton.Enabled = (base.IsAuthorizedControl(this.tcFirmwareUpdateToolStripButton.Name) && enumerable.Any((global::Brimelio.Manager.Common.ThinClient tc) => (tc.Platform == global::Brimelio.Manager.Common.ClientPlatform.ThinOS || tc.Platform == global::Brimelio.Manager.Common.ClientPlatform.WE) && tc.Authorized && tc.Alive));
+				global::System.Windows.Forms.ToolStripButton toolStripButton = this.tcRetrieveCfgToolStripButton;
+				bool enabled;
+				if (base.IsAuthorizedControl(this.tcRetrieveCfgToolStripButton.Name) && enumerable.All((global::Brimelio.Manager.Common.ThinClient tc) => tc.Platform != global::Brimelio.Manager.Common.ClientPlatform.Windows))
+				{
+					enabled = enumerable.Any((global::Brimelio.Manager.Common.ThinClient tc) => tc.Authorized && tc.Alive);
+				}
+				else
+				{
+					enabled = false;
+				}
+				toolStripButton.Enabled = enabled;
+				global::System.Windows.Forms.ToolStripButton toolStripButton2 = this.tcSendCfgToolStripButton;
+				bool enabled2;
+				if (base.IsAuthorizedControl(this.tcSendCfgToolStripButton.Name) && enumerable.All((global::Brimelio.Manager.Common.ThinClient tc) => tc.Platform != global::Brimelio.Manager.Common.ClientPlatform.Windows))
+				{
+					enabled2 = enumerable.Any((global::Brimelio.Manager.Common.ThinClient tc) => tc.Authorized && tc.Alive);
+				}
+				else
+				{
+					enabled2 = false;
+				}
+				toolStripButton2.Enabled = enabled2;
+				this.tcPowerOnToolStripButton.Enabled = (base.IsAuthorizedControl(this.tcPowerOnToolStripButton.Name) && enumerable.Any((global::Brimelio.Manager.Common.ThinClient tc) => !tc.Alive));
+				this.tcLogOffToolStripButton.Enabled = (base.IsAuthorizedControl(this.tcLogOffToolStripButton.Name) && enumerable.Any((global::Brimelio.Manager.Common.ThinClient tc) => tc.Platform == global::Brimelio.Manager.Common.ClientPlatform.Windows && tc.Authorized && tc.Alive));
+				this.tcRebootToolStripButton.Enabled = (base.IsAuthorizedControl(this.tcRebootToolStripButton.Name) && enumerable.Any((global::Brimelio.Manager.Common.ThinClient tc) => tc.Authorized && tc.Alive));
+				this.tcShutdownToolStripButton.Enabled = (base.IsAuthorizedControl(this.tcShutdownToolStripButton.Name) && enumerable.Any((global::Brimelio.Manager.Common.ThinClient tc) => tc.Authorized && tc.Alive));
+				this.tcAddTaskToolStripButton.Enabled = base.IsAuthorizedControl(this.tcAddTaskToolStripButton.Name);
+				this.tcRecoveryToolStripButton.Enabled = (base.IsAuthorizedControl(this.tcRecoveryToolStripButton.Name) && enumerable.Any((global::Brimelio.Manager.Common.ThinClient tc) => tc.Authorized));
+				this.tcDeployImageToolStripButton.Enabled = (base.IsAuthorizedControl(this.tcDeployImageToolStripButton.Name) && enumerable.Any((global::Brimelio.Manager.Common.ThinClient tc) => tc.Platform == global::Brimelio.Manager.Common.ClientPlatform.Windows && tc.Authorized && tc.Alive));
+			}
+		}
+
+		private void tcDeleteToolStripButton_Click(object sender, global::System.EventArgs e)
+		{
+			if (!base.IsAuthorizedControl(this.tcGroupDeleteToolStripMenuItem.Name))
+			{
+				return;
+			}
+			if (this.tcTreeView.Focused)
+			{
+				if (base.IsAuthorizedControl(this.tcGroupDeleteToolStripMenuItem.Name))
+				{
+					this.DeleteTcGroup(this.tcTreeView.SelectedNode);
+					return;
+				}
+			}
+			else if (this.tcObjectListView.SelectedObjects.Count > 0 && base.IsAuthorizedControl(this.tcDeleteToolStripMenuItem.Name))
+			{
+				this.DeleteThinClients(this.tcObjectListView.SelectedObjects.Cast<global::Brimelio.Manager.Common.ThinClient>());
+			}
+		}
+
+		private void tcRemoveToolStripButton_Click(object sender, global::System.EventArgs e)
+		{
+			if (this.tcTreeView.Focused && this.tcObjectListView.SelectedObjects.Count == 0)
+			{
+				this.RemoveTcFromGroup(this.tcObjectListView.Objects.Cast<global::Brimelio.Manager.Common.ThinClient>());
+				return;
+			}
+			if (this.tcObjectListView.SelectedObjects.Count > 0)
+			{
+				this.RemoveTcFromGroup(this.tcObjectListView.SelectedObjects.Cast<global::Brimelio.Manager.Common.ThinClient>());
+			}
+		}
+
+		private void tcEwfEnableToolStripButton_Click(object sender, global::System.EventArgs e)
+		{
+			if (this.tcTreeView.Focused)
+			{
+				this.SetEWFState(this.tcObjectListView.Objects.Cast<global::Brimelio.Manager.Common.ThinClient>(), true);
+				return;
+			}
+			if (this.tcObjectListView.SelectedObjects.Count > 0)
+			{
+				this.SetEWFState(this.tcObjectListView.SelectedObjects.Cast<global::Brimelio.Manager.Common.ThinClient>(), true);
+			}
+		}
+
+		private void tcEwfDisableToolStripButton_Click(object sender, global::System.EventArgs e)
+		{
+			if (this.tcTreeView.Focused)
+			{
+				this.SetEWFState(this.tcObjectListView.Objects.Cast<global::Brimelio.Manager.Common.ThinClient>(), false);
+				return;
+			}
+			if (this.tcObjectListView.SelectedObjects.Count > 0)
+			{
+				this.SetEWFState(this.tcObjectListView.SelectedObjects.Cast<global::Brimelio.Manager.Common.ThinClient>(), false);
+			}
+		}
+
+		private void tcEwfCommitToolStripButton_Click(object sender, global::System.EventArgs e)
+		{
+			if (this.tcTreeView.Focused)
+			{
+				this.CommitEWF(this.tcObjectListView.Objects.Cast<global::Brimelio.Manager.Common.ThinClient>());
+				return;
+			}
+			if (this.tcObjectListView.SelectedObjects.Count > 0)
+			{
+				this.CommitEWF(this.tcObjectListView.SelectedObjects.Cast<global::Brimelio.Manager.Common.ThinClient>());
+			}
+		}
+
+		private void tcXtaPackagesToolStripButton_Click(object sender, global::System.EventArgs e)
+		{
+			this.ShowDialog(new global::Brimelio.Manager.Console.XtaUpdate.XtaPackagesForm());
+		}
+	}
+}

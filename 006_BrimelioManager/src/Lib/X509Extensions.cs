@@ -1,0 +1,133 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Security.Cryptography;
+using System.Security.Cryptography.X509Certificates;
+using System.Text.RegularExpressions;
+
+namespace Brimelio.Manager.Lib
+{
+    public static class CertExtensions
+    {
+        public static string GetSubjectFriendlyOrCommonName(this X509Certificate2 cert)
+        {
+            if (cert == null)
+                return "";
+
+            // A whitespace-only friendly name falls back to the common name.
+            if (!string.IsNullOrWhiteSpace(cert.FriendlyName))
+                return cert.FriendlyName;
+
+            return cert.GetCommonName();
+        }
+
+        public static string GetCommonName(this X509Certificate2 cert)
+        {
+            if (cert == null)
+                return "";
+
+            // Takes the first CN= part of the Subject, e.g. "CN=host.example.com, O=Org" gives
+            // "host.example.com"; empty when there is none.
+            var commonNameVal = cert.Subject.Split(',').Select(s => s.Trim()).FirstOrDefault(s => s.StartsWith("CN=", StringComparison.OrdinalIgnoreCase));
+            if (!string.IsNullOrWhiteSpace(commonNameVal))
+                return commonNameVal.Replace("CN=", "");
+
+            return "";
+        }
+
+        public static string GetIssuerCommonName(this X509Certificate2 cert)
+        {
+            if (cert == null || string.IsNullOrWhiteSpace(cert.Issuer))
+                return "";
+
+            var commonNameVal = cert.Issuer.Split(',').Select(s => s.Trim()).FirstOrDefault(s => s.StartsWith("CN=", StringComparison.OrdinalIgnoreCase));
+            if (!string.IsNullOrWhiteSpace(commonNameVal))
+                return commonNameVal.Replace("CN=", "");
+
+            // Unlike GetCommonName, an issuer without a CN returns the whole Issuer string.
+            return cert.Issuer;
+        }
+
+        public static List<string> GetSubjectAlternativeNames(this X509Certificate2 cert)
+        {
+            var result = new List<string>();
+            // Only the first Subject Alternative Name extension is read; its multi-line format
+            // puts one name per line.
+            var value = cert.Extensions
+                .Cast<X509Extension>()
+                .Where(n => String.Equals(n.Oid.FriendlyName, "Subject Alternative Name", StringComparison.Ordinal))
+                .Select(n => new AsnEncodedData(n.Oid, n.RawData))
+                .Select(n => n.Format(true))
+                .FirstOrDefault();
+
+            if (value != null)
+            {
+                // There is a subject alternative name. Break up the
+                // source value by line.
+                var parts = value.Split(new[] { "\r\n", "\r", "\n" }, StringSplitOptions.None);
+
+                // Process each name.
+                foreach (var currentNamePart in parts)
+                {
+                    // Only DNS names are collected
+                    var groups = Regex.Match(currentNamePart, "^DNS Name=(.*)").Groups;
+
+                    // Lines that are not DNS names, such as IP addresses, fail the match and leave
+                    // group 1 empty.
+                    if (groups.Count > 0 && !string.IsNullOrEmpty(groups[1].Value))
+                    {
+                        result.Add(groups[1].Value);
+                    }
+                }
+            }
+            return result;
+        }
+    }
+
+    public class X509Cert2ChainComparer : IComparer<X509Certificate2>
+    {
+        public int Compare(X509Certificate2 x, X509Certificate2 y)
+        {
+            if (ReferenceEquals(x, y))
+                return 0;
+            if (x == null)
+                return -1;
+            if (y == null)
+                return 1;
+
+            // A certificate sorts before the one that issued it, giving leaf-to-root order;
+            // unrelated certificates fall back to Subject order.
+            if (x.Issuer.Equals(y.Subject))
+                return -1;
+
+            if (y.Issuer.Equals(x.Subject))
+                return 1;
+
+            return x.Subject.CompareTo(y.Subject);
+        }
+    }
+
+    public class X509Cert2TreeSorter : IComparer<X509Certificate2>
+    {
+        public int Compare(X509Certificate2 x, X509Certificate2 y)
+        {
+            if (ReferenceEquals(x, y))
+                return 0;
+            if (x == null)
+                return -1;
+            if (y == null)
+                return 1;
+
+            // Reverse of X509Cert2ChainComparer: an issuer sorts before the certificates it
+            // signed, giving root-first order.
+            if (x.Issuer.Equals(y.Subject))
+                return 1;
+            
+            if(y.Issuer.Equals(x.Subject))
+                return -1;
+
+            return x.Subject.CompareTo(y.Subject);
+        }
+    }
+}

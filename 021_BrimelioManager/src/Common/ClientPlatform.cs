@@ -1,0 +1,23 @@
+using System;
+using Brimelio.Manager.Toolkit;
+
+namespace Brimelio.Manager.Common
+{
+    /// <summary>
+    /// Zero is the enum default, so an unset platform reads as Unknown.
+    /// </summary>
+    [Serializable]
+    public enum ClientPlatform
+    {
+        [EnumDisplay("<Unknown>")]
+        Unknown = 0,
+        Windows = 1,
+        Linux = 2,
+        [EnumDisplay("Windows CE")]
+        WinCE = 3,
+        [EnumDisplay("Trusted Zero Client")]
+        PHAROS = 4,
+        Linux_163 = 5,
+        Linux_164 = 6
+    }
+}

@@ -1,0 +1,20 @@
+using System;
+
+namespace Brimelio.Manager.Common
+{
+	/// <summary>
+	/// Thin client platform.
+	/// </summary>
+	[Serializable]
+
+	public enum ThinClientPlatform
+	{
+		/// <summary>
+		/// Zero is UNKNOWN, so a platform that was never set is not taken for a real one.
+		/// </summary>
+		UNKNOWN					= 0,
+		WINNT					= 1,
+		LINUX					= 2,
+		WINCE					= 3,
+	}
+}

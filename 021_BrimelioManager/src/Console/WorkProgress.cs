@@ -1,0 +1,9 @@
+using System;
+
+namespace Brimelio.Manager.Console
+{
+	/// <summary>
+	/// The work done delegate.
+	/// </summary>
+	public delegate void WorkDoneDelegate();
+}

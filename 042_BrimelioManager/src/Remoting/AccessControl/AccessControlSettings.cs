@@ -1,0 +1,74 @@
+using System;
+using Brimelio.Manager.Logging;
+using Brimelio.Manager.Toolkit;
+
+namespace Brimelio.Manager.Remoting.AccessControl
+{
+    /// <summary>
+    /// Remote access-control settings with a single flag.
+    /// </summary>
+    [Serializable]
+    public class AccessControlSettings : IEquatable<AccessControlSettings>, ICloneable
+    {
+		public const string ExplicitAccessOnly_ValueName = "ExplicitAccessOnly";
+		public bool ExplicitAccessOnly { get; set; }
+
+
+		public object Clone()
+		{
+			// A shallow copy is enough because the only state is a bool.
+			return MemberwiseClone();
+		}
+
+		public bool MemberwiseEquals(AccessControlSettings other)
+		{
+			if (other == null)
+				return false;
+			return ExplicitAccessOnly.Equals(other.ExplicitAccessOnly);
+		}
+
+		public override bool Equals(object obj)
+		{
+			if (ReferenceEquals(this, obj))
+				return true;
+
+			return obj is AccessControlSettings && Equals((AccessControlSettings)obj);
+		}
+
+		public bool Equals(AccessControlSettings other)
+		{
+			if (ReferenceEquals(this, other))
+				return true;
+			if (other == null)
+				return false;
+			return MemberwiseEquals(other);
+		}
+
+		public static bool operator ==(AccessControlSettings a, AccessControlSettings b)
+		{
+			if (ReferenceEquals(a, b))
+				return true;
+			if (((object)a == null) || ((object)b == null))
+				return false;
+			return a.Equals(b);
+		}
+
+		public static bool operator !=(AccessControlSettings a, AccessControlSettings b)
+		{
+			return (!(a == b));
+		}
+
+		/// <summary>
+		/// Consistent with Equals, since both use only ExplicitAccessOnly.
+		/// </summary>
+		public override int GetHashCode()
+		{
+			return ExplicitAccessOnly.GetHashCode();
+		}
+
+		public override string ToString()
+		{
+			return string.Format("{{\"ExplicitAccessOnly\": {0}}}", ExplicitAccessOnly);
+		}
+	}
+}

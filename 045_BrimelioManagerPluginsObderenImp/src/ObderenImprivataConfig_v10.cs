@@ -1,0 +1,30 @@
+using System.Windows.Forms;
+using Brimelio.Manager.Client;
+using Brimelio.Manager.Console;
+using Brimelio.Manager.Plugins.ObderenImprivataPlugin.Properties;
+using Brimelio.Manager.Toolkit;
+
+namespace Brimelio.Manager.Plugins.ObderenImprivataPlugin
+{
+	/// <summary>
+	/// HasClient and the name methods are hidden with new, not overridden, so a caller holding this
+	/// as ObderenImprivataConfig_v9 or through the interface mapped to v9 gets the v9 versions.
+	/// </summary>
+	public class ObderenImprivataConfig_v10 : ObderenImprivataConfig_v9
+	{
+		private readonly RemotingClient remoting = RemotingClient.Instance;
+
+		// properties
+
+		new public string GetPluginName() => Resources.V10_Name;
+		new public string GetPlatformName() => Resources.V10_Platform;
+
+		new public bool HasClient(int uid)
+		{
+			// Only supported by v10
+			bool has_XDG = DBRegHelper.OpenRegKey(uid, Resources.SystemRegKey, createIfNotExists: false) > 0;
+			bool has_LSB = DBRegHelper.OpenRegKey(uid, ImprivataSettings.SYSTEM_REGKEY, createIfNotExists: false) > 0;
+			return has_LSB && has_XDG;
+		}
+	}
+}
