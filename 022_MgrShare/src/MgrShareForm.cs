@@ -10,6 +10,7 @@ using System.Windows.Forms;
 
 using Brimelio.Manager.Settings;
 using Brimelio.Manager.Toolkit;
+using MgrRoleAdminTool;
 
 namespace MgrShare
 {

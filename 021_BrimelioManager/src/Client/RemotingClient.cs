@@ -21,6 +21,7 @@ using Microsoft.Win32;
 using Brimelio.Manager.Common;
 using Brimelio.Manager.Console;
 using Brimelio.Manager.Console.Remoting;
+using WinClientUpdate = Brimelio.Manager.Common.WinClientUpdate;
 using Brimelio.Manager.Logging;
 using Brimelio.Manager.Remoting;
 using Brimelio.Manager.Remoting.AccessControl;
@@ -2033,7 +2034,7 @@ namespace Brimelio.Manager.Client
             return new List<ThinClient>();
         }
 
-        public (List<ThinClient> clients, int totalCount, int totalPages, bool hasMore) ThinClient_GetGroupClientListPaginated(int grpid, int page, int pageSize, 
+        public (List<ThinClient> items, int totalCount, int filteredCount, bool hasMore) ThinClient_GetGroupClientListPaginated(int grpid, int page, int pageSize, 
             int? platformFilter = null, int? agentFilter = null, string sortBy = null, string sortDirection = null, string searchString = null)
         {
             if (Running)
@@ -2047,7 +2048,7 @@ namespace Brimelio.Manager.Client
             return (new List<ThinClient>(), 0, 0, false);
         }
 
-        public (List<ThinClient> clients, int totalCount, int totalPages, bool hasMore) ThinClient_GetGroupClientListPaginatedWithSearch(int grpid, string searchString, int page, int pageSize,
+        public (List<ThinClient> items, int totalCount, int filteredCount, bool hasMore) ThinClient_GetGroupClientListPaginatedWithSearch(int grpid, string searchString, int page, int pageSize,
             int? platformFilter = null, int? agentFilter = null, string sortBy = null, string sortDirection = null)
         {
             if (Running)
@@ -2666,6 +2667,19 @@ namespace Brimelio.Manager.Client
                     return Channel.ThinClientGroup_Get(grpid);
                 }
                 catch (Exception ex) { HandleException("ThinClientGroup_Get", ex); }
+            }
+            return null;
+        }
+
+        public UserGroup UserGroup_Get(int grpid)
+        {
+            if (Running)
+            {
+                try
+                {
+                    return Channel.UserGroup_Get(grpid);
+                }
+                catch (Exception ex) { HandleException("UserGroup_Get", ex); }
             }
             return null;
         }

@@ -20,6 +20,7 @@ using System.Security.Cryptography;
 using Brimelio.Manager.Remoting;
 using Brimelio.Manager.Remoting.AccessControl;
 using Brimelio.Manager.Common;
+using WinClientUpdate = Brimelio.Manager.Common.WinClientUpdate;
 using Brimelio.Manager.Logging;
 using Brimelio.Manager.Toolkit;
 using Brimelio.Manager.Console;
@@ -608,7 +609,7 @@ namespace Brimelio.Manager.Client
             return new List<string>();
         }
 
-        public (List<ThinClient> clients, int totalCount, int totalPages, bool hasNextPage) ThinClient_GetGroupClientListPaginated(int grpid, int page, int pageSize, int? platformFilter = null, int? agentFilter = null, string sortBy = null, string sortDirection = null, string searchString = null)
+        public (List<ThinClient> items, int totalCount, int filteredCount, bool hasMore) ThinClient_GetGroupClientListPaginated(int grpid, int page, int pageSize, int? platformFilter = null, int? agentFilter = null, string sortBy = null, string sortDirection = null, string searchString = null)
         {
             if (Running)
                 try { return Channel.ThinClient_GetGroupClientListPaginated(grpid, page, pageSize, platformFilter, agentFilter, sortBy, sortDirection, searchString); }
@@ -616,7 +617,7 @@ namespace Brimelio.Manager.Client
             return (new List<ThinClient>(), 0, 0, false);
         }
 
-        public (List<ThinClient> clients, int totalCount, int totalPages, bool hasNextPage) ThinClient_GetGroupClientListPaginatedWithSearch(int grpid, string searchString, int page, int pageSize, int? platformFilter = null, int? agentFilter = null, string sortBy = null, string sortDirection = null)
+        public (List<ThinClient> items, int totalCount, int filteredCount, bool hasMore) ThinClient_GetGroupClientListPaginatedWithSearch(int grpid, string searchString, int page, int pageSize, int? platformFilter = null, int? agentFilter = null, string sortBy = null, string sortDirection = null)
         {
             if (Running)
                 try { return Channel.ThinClient_GetGroupClientListPaginatedWithSearch(grpid, searchString, page, pageSize, platformFilter, agentFilter, sortBy, sortDirection); }

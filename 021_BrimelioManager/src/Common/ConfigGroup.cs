@@ -156,7 +156,7 @@ namespace Brimelio.Manager.Common
                 // inserting enum members changes which branch a type takes.
                 if (Type == ConfigGroupType.DomainUser)
                     return $"{domain}\\{name}";
-                else if (Type >= ConfigGroupType.DomainRoot && Type <= ConfigGroupType.TempDomainUserGroup)
+                else if (Type >= ConfigGroupType.DomainRoot && Type <= ConfigGroupType.DomainGroup)
                     return label;
                 else if (Type >= ConfigGroupType.ThinClient)
                     return name;

@@ -109,7 +109,7 @@ namespace Brimelio.Manager.Common
 		public object Clone() {
 			// This is a deep copy through serialization, so every criteria type in the list must
 			// be serializable.
-			return this.SerializedClone();
+			return this.DeepCopy<CriteriaCollection>();
 		}
 
 		#region IEquatable

@@ -193,6 +193,21 @@ namespace Brimelio.Manager.Common
             }
         }
 
+        /// <summary>
+        /// The name that older callers read and write the string value under.
+        /// </summary>
+        public string Sz
+        {
+            get { return String; }
+            set { String = value; }
+        }
+
+        public const RegistryValueKind REG_SZ = RegistryValueKind.String;
+        public const RegistryValueKind REG_EXPAND_SZ = RegistryValueKind.ExpandString;
+        public const RegistryValueKind REG_BINARY = RegistryValueKind.Binary;
+        public const RegistryValueKind REG_DWORD = RegistryValueKind.DWord;
+        public const RegistryValueKind REG_MULTI_SZ = RegistryValueKind.MultiString;
+
         public bool Equals(RegistryValue other)
         {
             if (ReferenceEquals(this, other))

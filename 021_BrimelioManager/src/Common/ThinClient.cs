@@ -1299,8 +1299,8 @@ namespace Brimelio.Manager.Common
                     // becomes NoLicense.
                     if (!string.IsNullOrEmpty(t))
                     {
-                        var lt = RposLicenseType.NoLicense;
-                        LicenseType = EnumHelper.TryParse(t, out lt) ? lt : RposLicenseType.NoLicense;
+                        var lt = RposLicenseType.NONE;
+                        LicenseType = EnumHelper.TryParse(t, out lt) ? lt : RposLicenseType.NONE;
                     }
                 }
                 catch

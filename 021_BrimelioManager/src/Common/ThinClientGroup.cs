@@ -79,10 +79,10 @@ namespace Brimelio.Manager.Common
 		public bool UsePlatformFilter { get; set; } = false;
 		
 		[DbFieldName( "platform" )]
-		public ClientPlatform Platform { get; set; } = ClientPlatform.Undefined;		// Windows, Linux, etc.
+		public ClientPlatform Platform { get; set; } = ClientPlatform.Unknown;		// Windows, Linux, etc.
 
 		[DbFieldName( "agentType" )]
-		public AgentType AgentType { get; set; } = AgentType.Undefined;
+		public AgentType AgentType { get; set; } = AgentType.Unknown;
 
 		[DbFieldName( "useIpFilter" )]
 		public bool UseIpFilter { get; set; } = false;
@@ -537,12 +537,12 @@ namespace Brimelio.Manager.Common
 						return false;
 					}
 				}
-				else if( Platform > ClientPlatform.Undefined && Platform != tc.Platform )
+				else if( Platform > ClientPlatform.Unknown && Platform != tc.Platform )
 				{
 					return false;
 				}
 			
-				if( AgentType > AgentType.Undefined )
+				if( AgentType > AgentType.Unknown )
 				{
 					// An XTC group also admits TZSA agents. Any other defined agent type must
 					// match exactly.

@@ -353,7 +353,7 @@ namespace Brimelio.Manager.Common
                 case 10:
                     if (this.Minor == 0)
                     {
-                        if (this.Type == ProductType.NT_Workstation || this.Type == ProductType.VER_WORKSTATION)
+                        if (this.Type == ProductType.NT_Workstation || this.Type == ProductType.NT_Workstation)
                         {
                             // The embedded flag or the stored product name gives WE10. Reading
                             // ProductName here builds the full name first if it is still empty.
@@ -374,7 +374,7 @@ namespace Brimelio.Manager.Common
                                 }
                             }
                         }
-                        else if (this.Type == ProductType.NT_Server || this.Type == ProductType.VER_SERVER)
+                        else if (this.Type == ProductType.NT_Server || this.Type == ProductType.NT_Server)
                         {
                             // Server labels are keyed to exact build numbers, and only these three
                             // are mapped.
@@ -557,7 +557,7 @@ namespace Brimelio.Manager.Common
                     {
                         if (this.Minor == 0)
                         {
-                            if (this.Type == ProductType.NT_Workstation || this.Type == ProductType.VER_WORKSTATION)
+                            if (this.Type == ProductType.NT_Workstation || this.Type == ProductType.NT_Workstation)
                             {
                                 if (this.SuiteMask.HasFlag(ProductSuite.EmbeddedNT))
                                 {
@@ -570,7 +570,7 @@ namespace Brimelio.Manager.Common
                                     this.productName = (this.Build < WIN11_MIN_BUILD ? "Windows 10 " : "Windows 11 ") + WindowsEdition.EditionName(this.EditionID);
                                 }
                             }
-                            else if (this.Type == ProductType.NT_Server || this.Type == ProductType.VER_SERVER)
+                            else if (this.Type == ProductType.NT_Server || this.Type == ProductType.NT_Server)
                             {
                                 if (this.Build == 14393)
                                 {

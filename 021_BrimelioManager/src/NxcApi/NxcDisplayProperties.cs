@@ -61,7 +61,7 @@ namespace Brimelio.Manager.NxcApi
 		/// Theme stays null until Load or LoadFromSessions sets it.
 		/// </summary>
 		public NxcDisplayProperties() {
-			_rem = RemotingClient.GetInstance();
+			_rem = RemotingClient.Instance;
 			_wallpaper = WP_DEFAULT;
 			_wpPosition = WP_CENTER;
 			_bgcolor = BGCOLOR_DEFAULT;
@@ -341,7 +341,7 @@ namespace Brimelio.Manager.NxcApi
 			Match match;
 			String wpFilename = "";
 
-			RemotingClient rs = RemotingClient.GetInstance();
+			RemotingClient rs = RemotingClient.Instance;
 			rootID = rs.Reg_OpenRoot(uid);
 			if (rootID > 0) {
 				keyID = rs.Reg_OpenKey(rootID, REG_KEY_WM, false);
@@ -371,7 +371,7 @@ namespace Brimelio.Manager.NxcApi
 			Match match;
 			String wpFilename = "";
 
-			RemotingClient rs = RemotingClient.GetInstance();
+			RemotingClient rs = RemotingClient.Instance;
 			if (rid > 0) {
 				keyID = rs.Reg_OpenKey(rid, REG_KEY_WM, false);
 

@@ -7,6 +7,7 @@ using System.ServiceModel;
 using System.Security.Cryptography;
 using Microsoft.Win32;
 using Brimelio.Manager.Common;
+using WinClientUpdate = Brimelio.Manager.Common.WinClientUpdate;
 using Brimelio.Manager.Console;
 using Brimelio.Manager.Remoting.AccessControl;
 
@@ -344,7 +345,7 @@ namespace Brimelio.Manager.Remoting {
 		/// this interface. Proxies generated from metadata must pass every argument.
 		/// </summary>
 		[OperationContract(IsOneWay = false)]
-		(List<ThinClient>, int, int, bool) ThinClient_GetGroupClientListPaginated(int grpid, int page, int pageSize, 
+		(List<ThinClient> items, int totalCount, int filteredCount, bool hasMore) ThinClient_GetGroupClientListPaginated(int grpid, int page, int pageSize, 
 			int? platformFilter = null, int? agentFilter = null, 
 			string sortBy = null, string sortDirection = null, string searchString = null);
 
@@ -354,7 +355,7 @@ namespace Brimelio.Manager.Remoting {
 		/// same positional-only rule as the non-search variant.
 		/// </summary>
 		[OperationContract(IsOneWay = false)]
-		(List<ThinClient>, int, int, bool) ThinClient_GetGroupClientListPaginatedWithSearch(int grpid, string searchString, int page, int pageSize, 
+		(List<ThinClient> items, int totalCount, int filteredCount, bool hasMore) ThinClient_GetGroupClientListPaginatedWithSearch(int grpid, string searchString, int page, int pageSize, 
 			int? platformFilter = null, int? agentFilter = null, string sortBy = null, string sortDirection = null);
 
 		[OperationContract(IsOneWay = false)]

@@ -10,7 +10,6 @@ using System.ServiceModel.Channels;
 using Brimelio.Manager.Common;
 using Brimelio.Manager.Common.WinClientUpdate;
 using Brimelio.Manager.Console;
-using Brimelio.Manager.Interactive;
 using Brimelio.Manager.Remoting.AccessControl;
 
 namespace Brimelio.Manager.Remoting
@@ -472,6 +471,9 @@ namespace Brimelio.Manager.Remoting
 
 			[OperationContract]
 			ThinClientGroup ThinClientGroup_Get(int grpid);
+
+			[OperationContract]
+			UserGroup UserGroup_Get(int grpid);
 
 			/// <summary>
 			/// The default pid of -1 is compile-time only. Clients generated from metadata must

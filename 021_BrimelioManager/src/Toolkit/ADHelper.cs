@@ -10,7 +10,6 @@ using System.DirectoryServices.AccountManagement;
 using System.Security.Principal;
 #endif /// UAC_MANIFEST
 using Brimelio.Manager.Logging;
-using ExtensionMethods;
 
 namespace Brimelio.Manager.Toolkit {
   /// <summary>

@@ -286,6 +286,11 @@ namespace Brimelio.Manager.Toolkit
 			return collection == null || !collection.Any();
 		}
 
+		public static bool IsNotNullOrEmpty<T>(this IEnumerable<T> collection)
+		{
+			return !collection.IsNullOrEmpty();
+		}
+
 		/// <summary>
 		/// Converts an IEnumerable of strings to a delimited(char type) string.
 		/// </summary>

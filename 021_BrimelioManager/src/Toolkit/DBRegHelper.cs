@@ -104,7 +104,7 @@ namespace Brimelio.Manager.Toolkit
             {
                 if ( 0 < ( access = rc.Reg_OpenKey( root, path, false ) ) )
                 {
-                    List<RegistryValue> params_ = rc.Reg_EnumerateValues( access );
+                    List<string> params_ = rc.Reg_EnumerateValues( access );
 
                     return params_.Count > 0;
                 }

@@ -19,6 +19,11 @@ namespace Brimelio.Manager.Toolkit
 			return string.IsNullOrWhiteSpace(instance);
 		}
 
+		public static bool IsNotEmpty(this string instance)
+		{
+			return !instance.IsEmpty();
+		}
+
 		/// <summary>
 		/// Determines whether this instance and a specified <see cref="System.String"/> object have the same value -- ignoring case.
 		/// </summary>

@@ -292,6 +292,11 @@ namespace Brimelio.Manager.Settings
         [DefaultValue(false)]
         public bool EnableDfv { get; set; } = false;
 
+        /// <summary>Whether the console's WCF client writes trace logs.</summary>
+        [JsonProperty("EnableWcfTraceLogging", DefaultValueHandling = DefaultValueHandling.IgnoreAndPopulate)]
+        [DefaultValue(false)]
+        public bool EnableWcfTraceLogging { get; set; } = false;
+
         /// <summary>Backing field for the always prompt for manager credentials setting.</summary>
         protected bool? alwaysPromptForCreds = null;
 

@@ -1,7 +1,6 @@
 using System.Security;
 using System.Security.Principal;
 using Brimelio.Manager.Toolkit;
-using Brimelio.Win32.Native;
 
 namespace Brimelio.Manager.Common.Security
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 
-using Brimelio.Manager.Common.XmlDataContract;
 using Brimelio.Manager.Toolkit;
 
 namespace Brimelio.Manager.Common.WinClientUpdate

@@ -8,7 +8,6 @@ using System.Windows.Forms;
 
 using Brimelio.Manager.Client;
 using Brimelio.Manager.Common;
-using Brimelio.Manager.Console.Properties;
 
 
 namespace Brimelio.Manager.Console.Debug
@@ -390,7 +389,7 @@ namespace Brimelio.Manager.Console.Debug
             int i, kid;
             string key;
             TreeNode tn;
-            ArrayList list = _rem.Reg_EnumerateSubKeys(pid);
+            ArrayList list = new ArrayList(_rem.Reg_EnumerateSubKeys(pid));
 
             tv.BeginUpdate();
             // Clearing always empties the top-level tree even when nodes is a child collection, so
@@ -438,7 +437,7 @@ namespace Brimelio.Manager.Console.Debug
 
             lv.Items.Clear();
 
-            list = _rem.Reg_EnumerateValues(keyid);
+            list = new ArrayList(_rem.Reg_EnumerateValues(keyid));
 
             for (i = 0; i < list.Count; i++)
             {

@@ -195,6 +195,11 @@ namespace Brimelio.Manager.Toolkit.CustomAttributes
         {
             return Value.CompareTo(other.Value);
         }
+
+        int IComparable.CompareTo(object obj)
+        {
+            return Value.CompareTo(((TDerived)obj).Value);
+        }
         #endregion
 
         #region IComparer<TDerived>
