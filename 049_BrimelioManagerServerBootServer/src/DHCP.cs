@@ -50,6 +50,11 @@ namespace Brimelio.Manager.Server.BootServer
             return IPAddress.Parse(addr);
         }
 
+        public static IPAddress BytesToIPAddress(byte[] data)
+        {
+            return BytesToIPAddress(data, 0);
+        }
+
         public static IPAddress GetBroadcastAddress(IPAddress address)
         {
             byte[] bytes = address.GetAddressBytes();

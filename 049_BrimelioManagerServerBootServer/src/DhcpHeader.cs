@@ -254,10 +254,10 @@ namespace Brimelio.Manager.Server.BootServer
         public byte[] GetBytes()
         {
             ByteBuffer bb = new ByteBuffer();
-            bb.AddBytes(
+            bb.AddBytes(new object[] {
                 _op, htype, hlen, hops, xid, secs, flags,
                 ciaddr.GetAddressBytes(), yiaddr.GetAddressBytes(), siaddr.GetAddressBytes(), giaddr.GetAddressBytes(),
-                _chaddr, _sname, _bootfile, magic);
+                _chaddr, _sname, _bootfile, magic });
 
             return bb.ToArray(false);
         }

@@ -215,16 +215,16 @@ namespace Brimelio.Manager.Server.BootServer
 			offer.SetHeader(DHCP.OpType.BOOTREPLY, IPAddress.Any, discover.Header.ciaddr, _hostIpAddress, magic);
 
 			// setup options
-			offer.Options.AddOption(DhcpOptions.Type.DHCP_MESSAGE, (byte)DHCP.MessageType.DHCPOFFER);
-			offer.Options.AddOption(DhcpOptions.Type.SERVER_IPADDRESS, _hostIpAddress.GetAddressBytes());
-			offer.Options.AddOption(DhcpOptions.Type.CLIENT_IDENTIFIER, discover.Options.client_uuid);
-			offer.Options.AddOption(DhcpOptions.Type.VENDOR_CLASSID, Encoding.ASCII.GetBytes(PxeServer.PXE_CLASS));
+			offer.Options.AddOption(DhcpOptions.Type.MESSAGE_TYPE, (byte)DHCP.MessageType.DHCPOFFER);
+			offer.Options.AddOption(DhcpOptions.Type.SERVER_ID, _hostIpAddress.GetAddressBytes());
+			offer.Options.AddOption(DhcpOptions.Type.CLIENT_UUID, discover.Options.client_uuid);
+			offer.Options.AddOption(DhcpOptions.Type.CLASS_IDENTIFIER, Encoding.ASCII.GetBytes(PxeServer.PXE_CLASS));
 			// Each offer carries the cached boot-server, menu and prompt buffers. Init must run
 			// first, or these go out empty or stale.
-			offer.Options.AddVendorOption(DhcpOptions.Type.PXE_DISCOVER, (byte)6);
-			offer.Options.AddVendorOption(DhcpOptions.Type.PXE_SERVERS, _bootServers.ToArray(false));
-			offer.Options.AddVendorOption(DhcpOptions.Type.PXE_SERVER_MENU, _bootMenu.ToArray(false));
-			offer.Options.AddVendorOption(DhcpOptions.Type.PXE_SERVER_PROMPT, _menuPrompt.ToArray(false));
+			offer.Options.AddVendorOption(DhcpOptions.Type.PXE_DISCOVERY_CONTROL, (byte)6);
+			offer.Options.AddVendorOption(DhcpOptions.Type.PXE_BOOT_SERVERS, _bootServers.ToArray(false));
+			offer.Options.AddVendorOption(DhcpOptions.Type.PXE_BOOT_MENU, _bootMenu.ToArray(false));
+			offer.Options.AddVendorOption(DhcpOptions.Type.PXE_MENU_PROMPT, _menuPrompt.ToArray(false));
 
 			return offer;
 		}
@@ -315,13 +315,13 @@ namespace Brimelio.Manager.Server.BootServer
 			}
 
 			// setup options
-			ack.Options.AddOption(DhcpOptions.Type.DHCP_MESSAGE, (byte)DHCP.MessageType.DHCPACK);
-			ack.Options.AddOption(DhcpOptions.Type.SERVER_IPADDRESS, _hostIpAddress.GetAddressBytes());
-			ack.Options.AddOption(DhcpOptions.Type.CLIENT_IDENTIFIER, request.Options.client_uuid);
-			ack.Options.AddOption(DhcpOptions.Type.VENDOR_CLASSID, Encoding.ASCII.GetBytes(PxeServer.PXE_CLASS));
+			ack.Options.AddOption(DhcpOptions.Type.MESSAGE_TYPE, (byte)DHCP.MessageType.DHCPACK);
+			ack.Options.AddOption(DhcpOptions.Type.SERVER_ID, _hostIpAddress.GetAddressBytes());
+			ack.Options.AddOption(DhcpOptions.Type.CLIENT_UUID, request.Options.client_uuid);
+			ack.Options.AddOption(DhcpOptions.Type.CLASS_IDENTIFIER, Encoding.ASCII.GetBytes(PxeServer.PXE_CLASS));
 			// The client's requested server type is echoed back as the bytes BitConverter
 			// produces, which follow host byte order.
-			ack.Options.AddVendorOption(DhcpOptions.Type.PXE_UNDEF_8, BitConverter.GetBytes(request.Options.server_type));
+			ack.Options.AddVendorOption(DhcpOptions.Type.PXE_BOOT_ITEM, BitConverter.GetBytes(request.Options.server_type));
 
 			return ack;
 		}

@@ -59,7 +59,7 @@ namespace Brimelio.Manager.Server.BootServer
                     buffer.RemoveRange(0, 2);
                     pos = buffer.IndexOf(0);
                     // Leading slashes and backslashes are trimmed so the name resolves relative to
-                    // the current directory, not the drive root.
+                    // the TFTP root, not the drive root.
                     file = Encoding.ASCII.GetString(buffer.ToArray(0, pos, false)).TrimStart(new char[] { '/', '\\' });
                     if (file.IsEmpty())
                     {
@@ -67,9 +67,9 @@ namespace Brimelio.Manager.Server.BootServer
                     }
                     else
                     {
-                        // FileInfo resolves the name against the current directory, so the root
-                        // check compares full paths after "..", not the raw text.
-                        request1.LocalFileInfo = new FileInfo(file);
+                        // The name is resolved under the TFTP root, so the root check compares
+                        // full paths after "..", not the raw text.
+                        request1.LocalFileInfo = new FileInfo(Path.Combine(TftpServer.Instance.RootPath, file));
                         if (!IsWithinRoot(request1.LocalFileInfo.DirectoryName, TftpServer.Instance.RootPath))
                         {
                             throw new UnauthorizedAccessException("TFTP Server Traversal not permitted. (" + file + ")");

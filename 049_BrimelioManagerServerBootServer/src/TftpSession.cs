@@ -556,7 +556,7 @@ namespace Brimelio.Manager.Server.BootServer
                 {
                     request.CloseFile();
                     BootServerLog.LogException(ex, false);
-                    SendPacket(TFTP.BuildErrorPacket(TFTP.ErrorCode.NotDefined, ex.Message), socket, request.RemoteEndPoint);
+                    SendPacket(TFTP.BuildErrorPacket(TFTP.ErrorCode.Undefined, ex.Message), socket, request.RemoteEndPoint);
                     return;
                 }
 
@@ -839,7 +839,7 @@ namespace Brimelio.Manager.Server.BootServer
                 {
                     request.CloseFile();
                     BootServerLog.LogException(ex, false);
-                    SendPacket(TFTP.BuildErrorPacket(TFTP.ErrorCode.NotDefined, ex.Message), socket, request.RemoteEndPoint);
+                    SendPacket(TFTP.BuildErrorPacket(TFTP.ErrorCode.Undefined, ex.Message), socket, request.RemoteEndPoint);
                     return;
                 }
 

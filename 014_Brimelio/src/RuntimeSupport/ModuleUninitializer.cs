@@ -5,7 +5,6 @@ using System.Runtime.ConstrainedExecution;
 using System.Security;
 using System.Threading;
 using System.Collections.Generic;
-using Brimelio.Manager.XtcCommon;
 
 namespace RuntimeSupport
     {

@@ -5,13 +5,8 @@ using Microsoft.Win32;
 using System.Reflection;
 using System.Runtime.InteropServices;
 using Brimelio.Manager.Client;
-using Brimelio.Manager.Client.WebServiceClient;
-using Brimelio.Manager.Client.Security;
-using Brimelio.Manager.DataAccess.DataModel;
-using Brimelio.Manager.DataAccess.Interop;
 using Brimelio.Manager.Logging;
 using Brimelio.Manager.Settings;
-using Brimelio.Manager.XtcCommon;
 
 using System.Threading;
 using System.Net.NetworkInformation;
@@ -59,14 +54,11 @@ namespace Brimelio.Manager.XtcServer
         /// <summary>
         /// A zero binding handle makes the RPC management calls act on this process's own server.
         /// </summary>
-        [DllImport("rpcrt4.dll")]
-        static extern int RpcMgmtIsServerListening(IntPtr Binding);
+        static int RpcMgmtIsServerListening(IntPtr Binding) => Rpcrt4.RpcMgmtIsServerListening(Binding);
 
-        [DllImport("rpcrt4.dll")]
-        static extern int RpcMgmtStopServerListening(IntPtr Binding);
+        static int RpcMgmtStopServerListening(IntPtr Binding) => Rpcrt4.RpcMgmtStopServerListening(Binding);
 
-        [DllImport("rpcrt4.dll")]
-        static extern int RpcServerUnregisterIf(IntPtr IfSpec, IntPtr MgrTypeUuid, uint WaitForCallsToComplete);
+        static int RpcServerUnregisterIf(IntPtr IfSpec, IntPtr MgrTypeUuid, uint WaitForCallsToComplete) => Rpcrt4.RpcServerUnregisterIf(IfSpec, MgrTypeUuid, WaitForCallsToComplete);
 
 
         public MgrRpcServer()
@@ -74,7 +66,7 @@ namespace Brimelio.Manager.XtcServer
             // Must run before the loader is built and before Start, because Start reads
             // g_iRpcServerPort.
             GetMgrRegSettings();
-            string path = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + @"\plugins";
+            string path = Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), "plugins");
             _pluginsPath = path;
             // Only files matching *_plg.dll in the plugins folder beside this assembly are loaded.
             _loader = new XtcPluginLoader(path, "*_plg.dll");
