@@ -4,12 +4,12 @@ using System.Text;
 using System.Windows.Forms;
 using System.ComponentModel;
 
-namespace Brimelio.Manager.Controller
+namespace Brimelio.Controls
 {
     /// <summary>
     /// Extends the TextBox control to provide numeric or filename character input filtering.
     /// </summary>
-    public class FilteredTextBox : TextBox
+    public partial class FilteredTextBox : TextBox
     {
         #region Constructors
 
@@ -58,7 +58,9 @@ namespace Brimelio.Manager.Controller
             /// Limits the keystrokes to all valid Windows file naming characters with the exception of '\'. Note that the '\' character may be used in the full path of a Windows filename, however it cannot be used for just the name of the file.
             /// </summary>
             FileName,
-            Custom
+            Custom,
+            Alphanumeric,
+            FileSystemPath
         }
 
         #endregion // Public Enums
@@ -369,4 +371,4 @@ namespace Brimelio.Manager.Controller
             ClipboardText = clipboardText;
         }
     }
-} //namespace Brimelio.Manager.Controller
+} //namespace Brimelio.Controls

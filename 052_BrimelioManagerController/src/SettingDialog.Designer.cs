@@ -1,3 +1,4 @@
+using Brimelio.Controls;
 namespace Brimelio.Manager.Controller
 {
     partial class SettingDialog
