@@ -18,6 +18,26 @@ namespace Brimelio.Manager.Common
         [EnumDisplay("Trusted Zero Client")]
         PHAROS = 4,
         Linux_163 = 5,
-        Linux_164 = 6
+        Linux_164 = 6,
+        Any,
+        Brimelio,
+        Cpm21,
+        LTrax,
+        LinuxTC,
+        Linux_ARM,
+        Linux_X86,
+        Linux_x86_64,
+        MgrThinClient,
+        NOS,
+        OBDEREN,
+        Unlisted,
+        Web,
+        Win64,
+        WinXP,
+        WindowsEmbedded,
+        Wyse,
+        XLC,
+        XTC,
+        XpeArm
     }
 }

@@ -46,6 +46,29 @@ namespace Brimelio.Manager.Common
         [EnumDisplay("XmlConfig Template")]
         XmlConfigTemplate = 14,
         [EnumDisplay("XmlConfig Template Defaults")]
-        XmlConfig_Default_Template = 15
+        XmlConfig_Default_Template = 15,
+        AD,
+        ActiveDirectoryBased,
+        ConfigManager,
+        ConfigTemplate,
+        ConfigurationSet,
+        Domain,
+        ExportGroup,
+        Group,
+        Location,
+        ManagerRoot,
+        Organisation,
+        Organization,
+        Roaming,
+        SA,
+        TC,
+        TCRoot,
+        TempCloneConfig,
+        Templates,
+        ThinClientRoot,
+        User,
+        WinCETemplate,
+        Xf4GlobalGroup,
+        XmlGroup
     }
 }

@@ -16,5 +16,9 @@ namespace Brimelio.Manager.Common
 		Enabled = 0,
 		[Toolkit.EnumDisplay("Disabled")]
 		Disabled,
+		NOT_INSTALLED = NotAvailable,
+		NotApplicable = NotAvailable,
+		Off = Disabled,
+		On = Enabled
 	}
 }

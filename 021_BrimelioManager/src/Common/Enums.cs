@@ -20,6 +20,11 @@ namespace Brimelio.Manager.Common
         NOS_64,
         [EnumDisplay("PKOS-64")]
         PKOS_64,
+        BalenaOS,
+        EmbeddedTC,
+        Linux,
+        Obderen,
+        TcPlus
     }
 
     /// <summary>
@@ -39,7 +44,10 @@ namespace Brimelio.Manager.Common
         [EnumDisplay("PKOS")]
         PKOS,
         [EnumDisplay("RPOS")]
-        RPOS
+        RPOS,
+        E10_K5,
+        ThinClient,
+        NXC5000
     }
 
     [Serializable()]
@@ -54,7 +62,8 @@ namespace Brimelio.Manager.Common
         [EnumDisplay("XmlConfig Template")]
         Template,
         [EnumDisplay("XmlConfig Template Defaults")]
-        Default_Template
+        Default_Template,
+        RESERVED_TEMPLATE
     }
 
     /// <summary>
@@ -67,6 +76,7 @@ namespace Brimelio.Manager.Common
         Root = 0,
         Logical = 1,
         AutoConfig = 2,
+        AutoConfiguration
     }
 
     [Serializable()]
@@ -75,7 +85,9 @@ namespace Brimelio.Manager.Common
         Unknown = 0,
         Unjoined,
         Workgroup,
-        Domain
+        Domain,
+        Joined = Domain,
+        NotJoined = Unjoined
     }
 
     [Serializable()]
@@ -86,7 +98,8 @@ namespace Brimelio.Manager.Common
         [EnumDisplay("Free")]
         FREE,
         [EnumDisplay("Paid")]
-        PAID
+        PAID,
+        Rpl
     }
 
     /// <summary>
@@ -133,7 +146,40 @@ namespace Brimelio.Manager.Common
         [EnumDisplay("Pending reboot")]
         PENDING_REBOOT,
         [EnumDisplay("Cancelled")]
-        CANCELLED
+        CANCELLED,
+        Complete = SUCCEEDED,
+        Completed = SUCCEEDED,
+        CompletedOffline = SUCCEEDED,
+        CompletedOnline = SUCCEEDED,
+        ERROR = FAILED,
+        EXEC = IN_PROGRESS,
+        Error = FAILED,
+        FAIL = FAILED,
+        Failure = FAILED,
+        Fatal = FAILED,
+        FinishedError = FAILED,
+        InProcess = IN_PROGRESS,
+        InQueue = QUEUED,
+        NONE = ANY,
+        NotStarted = QUEUED,
+        PROCESSING = IN_PROGRESS,
+        PendingRebootTimedOut = FAILED,
+        PendingRestart = PENDING_REBOOT,
+        Processing = IN_PROGRESS,
+        Progress = IN_PROGRESS,
+        RebootPending = PENDING_REBOOT,
+        Rejected = FAILED,
+        Running = IN_PROGRESS,
+        SUCCESS = SUCCEEDED,
+        Scheduled = QUEUED,
+        Skipped = CANCELLED,
+        Started = IN_PROGRESS,
+        Success = SUCCEEDED,
+        Successful = SUCCEEDED,
+        TimedOut,
+        Uploading,
+        Warned,
+        Warning
     }
 
     /// <summary>
@@ -234,6 +280,93 @@ namespace Brimelio.Manager.Common
         REMOVE_CLIENT_CFG_OVERRIDES,
         [EnumDisplay("Set BIOS password")]
         SET_BIOS_PASSWORD,
+        Any,
+        ApplyCfgTemplateBulk,
+        ApplyConfiguration,
+        ApplyMasterConfiguration,
+        ApplyTemplate,
+        ApplyTemplates,
+        BIOSPasswordUpdate,
+        BiosUpdate,
+        CancelShadow,
+        ChangeComputerName,
+        ClearClientCfgOverrides,
+        ClientFirmwareUpgrade,
+        ClientProvisioning,
+        CommitOverlay,
+        DeferrableFirmwareUpdate,
+        DisplayMessage,
+        DoFactory,
+        DownFirmware2Host,
+        EnableVncViewPrompt,
+        EnableWriteFilter,
+        ExecuteUpdatePackage,
+        FIRMWARE_ROLLBACK,
+        FIRMWARE_UPDATE,
+        FLASH_BIOS,
+        FactoryReset,
+        FactorySet,
+        FirmwareInstall,
+        FirmwareUpdate,
+        FirmwareUpdate_Deferred,
+        FirmwareUpgrade,
+        FirmwareUpgradeAuto,
+        FirmwareUpgradeBios,
+        FirmwareUpgradeMsOsImage,
+        FirmwareUpgradeSpecific,
+        FlashBios,
+        FwImageClassicType,
+        FwImageCraneEVFc,
+        FwImageCraneEVMixed,
+        Generic,
+        GetUIData,
+        LogOffUser,
+        LogoffUser,
+        PeerFirmwareUpdate,
+        PullConfig,
+        PushConfig,
+        PxeRelayEnable,
+        RPC_ApplyCfgTemplateWake,
+        RPC_ApplyCfgTemplateWakeUsingMACs,
+        RPC_BeginCfgMode,
+        RPC_CancelShutdown,
+        RPC_CfgPull,
+        RPC_CfgPush,
+        RPC_CfgTemplateApply,
+        RPC_CfgTemplateGenerate,
+        RPC_EnableMaintenance,
+        RPC_EwfCommit,
+        RPC_EwfStateConfigure,
+        RPC_PowerOn,
+        RPC_RemoteControl_StartShadow,
+        RPC_RemoteControl_StopShadow,
+        RPC_RemoteControl_TakeOwnership,
+        RPC_SetForRecovery,
+        RPC_Shutdown,
+        RPC_UserLogoff,
+        RebootOrShutdown,
+        RebootToPXE,
+        Refresh,
+        RenameDevice,
+        RestartAgent,
+        RestoreFactory,
+        Shadow,
+        Shutdown,
+        SysprepJoin,
+        TcInstall,
+        ThinOSFwUpdate,
+        ThinOSOsUpdate,
+        Unjoin,
+        UnjoinDomain,
+        UpdateFirmware,
+        UpdateFirmwareDefer,
+        UpdateFirmwareWithPeer,
+        UpdateXtcAgent,
+        UpgradeFirmware,
+        ValidateMgrPackageFile,
+        WindowsFirmwareActivate,
+        XmlConfig,
+        XpInstall
     }
 
 	/// <summary>
@@ -257,7 +390,10 @@ namespace Brimelio.Manager.Common
 		[EnumDisplay("In progress")]
 		InProgress,
 		Succeeded,
-		Failed
+		Failed,
+		Failure = Failed,
+		Inactive,
+		Success = Succeeded
 	}
 
 	/// <summary>
@@ -315,7 +451,17 @@ namespace Brimelio.Manager.Common
         OBDEREN10    = 10,
         OBDEREN11    = 11,
         OBDEREN12   = 12,
-        OBDEREN16    = 16
+        OBDEREN16    = 16,
+        CE5,
+        Gen2,
+        Gen3,
+        Gen3Dual,
+        Gen5,
+        Gen5A,
+        Gen5C,
+        Gen5D,
+        Gen5E,
+        Nxg
     }
 
     /// <summary>
@@ -408,6 +554,12 @@ namespace Brimelio.Manager.Common
         [EnumTag("Linux")]
         [EnumDisplay("Flash client BIOS", Description = "Excecute BIOS flash on remote Linux client(s).")]
         [Privilege(Privilege.FlashClientBios)]
-        FlashClientBios = 12
+        FlashClientBios = 12,
+        Apply_Template = ApplyTemplateConfig,
+        Display_Message = DisplayRemoteMessage,
+        Execute_Update_Package = ExecuteUpdate,
+        Factory_Reset = FactoryDefault,
+        Log_Off_User = Logoff,
+        Wake_On_LAN = Wake
 	}
 }

@@ -28,5 +28,14 @@ namespace Brimelio.Manager.Common
 		DomainUser = 8,
 		RoamingUser = 9,
 		Template = 10,
+		GT_MACHINE,
+		GT_SUBNET,
+		GT_THINCLIENT = ThinClient,
+		GT_USER,
+		TmpRoot,
+		UG_DOMAIN_USER = DomainUser,
+		UG_LOCAL_USER = LocalUser,
+		UG_ROAMING_USER = RoamingUser,
+		UG_USER_GROUP
 	}
 }

@@ -16,5 +16,8 @@ namespace Brimelio.Manager.Common
 		WINNT					= 1,
 		LINUX					= 2,
 		WINCE					= 3,
+		NxHC,
+		NxdRnd,
+		WindowsMobile
 	}
 }

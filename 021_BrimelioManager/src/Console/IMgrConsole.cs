@@ -22,7 +22,8 @@ namespace Brimelio.Manager.Console
 	{
 		ADD = 0,
 		COPY,
-		DELETE
+		DELETE,
+		EDIT
 	}
 
 	/// <summary>

@@ -16,7 +16,32 @@ namespace Brimelio.Manager.Logging
 		Warning,
 		Notice,
 		Info,
-		Debug
+		Debug,
+		All,
+		Custom,
+		DYNAMIC,
+		Debug3,
+		Detail,
+		ECHO,
+		Emphasis,
+		Event,
+		HIGHEST,
+		High,
+		HighChatter,
+		Higher,
+		II,
+		L4,
+		L5_Info,
+		L6,
+		Noise,
+		Normal,
+		Trace,
+		Trivial,
+		VERBOSE,
+		Verbose,
+		Warn = Warning,
+		high,
+		verbose
 	}
 
 	/// <summary>

@@ -7,7 +7,6 @@ using System.Reflection;
 using System.Text;
 using System.ServiceProcess;
 using Newtonsoft.Json.Linq;
-using MySql.Data.MySqlClient;
 
 using Brimelio.Manager.Logging;
 using Brimelio.Manager.Settings;
@@ -269,7 +268,7 @@ namespace Brimelio.Manager.Server.Data
             try
             {
                 if (mySqlMonitor == null)
-                    mySqlMonitor = new ServiceStatusMonitor(SVC_NAME, mySqlMonitor_ServiceStatusChanged, serviceNotifyMask: SERVICE_NOTIFY_MASK.ALL);
+                    mySqlMonitor = new ServiceStatusMonitor(SVC_NAME, mySqlMonitor_ServiceStatusChanged, serviceNotifyMask: SERVICE_NOTIFY_MASK.SERVICE_NOTIFY_ANY_STATUS);
 
                 if (!mySqlMonitor.ServiceExists)
                     if (InstallService()) mySqlMonitor.Refresh(true);

@@ -7,9 +7,7 @@ using Brimelio.Manager;
 using Brimelio.Manager.CfgCloning;
 using Brimelio.Manager.Common;
 using Brimelio.Manager.Logging;
-using Brimelio.Manager.Security;
 using Brimelio.Manager.Settings;
-using Brimelio.Manager.Serialization;
 using Brimelio.Manager.Toolkit;
 
 using Brimelio.Manager.Server.TC;

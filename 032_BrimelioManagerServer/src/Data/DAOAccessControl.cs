@@ -114,7 +114,7 @@ namespace Brimelio.Manager.Server.Data
             {
                 if (!DBConnection.Instance.TableExists(SETTINGS_TABLE_NAME))
                 {
-                    ServerLog.LogDebug(Level.INFO, "Creating `access_settings` table...");
+                    ServerLog.LogDebug(Level.Info, "Creating `access_settings` table...");
                     DBConnection.Instance.ExecSQL(@"
 CREATE TABLE IF NOT EXISTS `access_settings` (
     `name` VARCHAR(260) NOT NULL PRIMARY KEY,
@@ -140,7 +140,7 @@ CREATE TABLE IF NOT EXISTS `access_settings` (
             {
                 if (!DBConnection.Instance.TableExists(ROLES_TABLE_NAME))
                 {
-                    ServerLog.LogDebug(Level.INFO, "Creating `access_roles` table...");
+                    ServerLog.LogDebug(Level.Info, "Creating `access_roles` table...");
                     DBConnection.Instance.ExecSQL(@"
 CREATE TABLE IF NOT EXISTS `access_roles` (
     `sid` VARCHAR(184) NOT NULL PRIMARY KEY,
@@ -354,7 +354,7 @@ END");
 
                                             if (sidRaw is not null && sidRaw.Length > 0)
                                             {
-                                                sidHexList.Add(new TzSecurityId(sidRaw));
+                                                sidHexList.Add(new TzSecurityId(sidRaw, 0));
                                             }
                                         }
                                     }
@@ -409,7 +409,7 @@ END");
             {
                 if (!DBConnection.Instance.TableExists(PRIVILEGES_TABLE_NAME))
                 {
-                    ServerLog.LogDebug(Level.INFO, "Creating `access_privileges` table...");
+                    ServerLog.LogDebug(Level.Info, "Creating `access_privileges` table...");
                     DBConnection.Instance.ExecSQL(@"
 CREATE TABLE IF NOT EXISTS `access_privileges` (
     `sid` VARCHAR(184) NOT NULL,
@@ -513,7 +513,7 @@ DROP TEMPORARY TABLE IF EXISTS tmp;
 
                     if (columnsToDelete.Length > 0 || columnsToAdd.Count > 0)
                     {
-                        ServerLog.LogDebug(Level.INFO, "Updating `access_privileges` table...");
+                        ServerLog.LogDebug(Level.Info, "Updating `access_privileges` table...");
 
                         if (columnsToDelete.Length > 0)
                         {
@@ -550,7 +550,7 @@ DROP TEMPORARY TABLE IF EXISTS tmp;
                     // Dropped by name, whatever its column type.
                     if (DBConnection.Instance.ColumnExists(PRIVILEGES_TABLE_NAME, obsoleteColumn))
                     {
-                        ServerLog.LogDebug(Level.INFO, $"Dropping obsolete column, \"{obsoleteColumn}\"...");
+                        ServerLog.LogDebug(Level.Info, $"Dropping obsolete column, \"{obsoleteColumn}\"...");
                         DBConnection.Instance.DropColumn(PRIVILEGES_TABLE_NAME, obsoleteColumn);
                     }
 
@@ -585,7 +585,7 @@ DROP TEMPORARY TABLE IF EXISTS tmp;
             {
                 if (!DBConnection.Instance.TableExists(AUDIT_LOG_TABLE_NAME))
                 {
-                    ServerLog.LogDebug(Level.INFO, "Creating `access_control_audit_log` table...");
+                    ServerLog.LogDebug(Level.Info, "Creating `access_control_audit_log` table...");
                     // dml_created_by defaults to 'system'. The triggers also fall back to 'system'
                     // when @logged_user is NULL.
                     DBConnection.Instance.ExecSQL(@"
@@ -637,7 +637,7 @@ CREATE TABLE IF NOT EXISTS `access_control_audit_log` (
 
                 if (!DBConnection.Instance.TriggerExists(ROLES_INSERT_TRIGGER_NAME) || recreateTriggers)
                 {
-                    ServerLog.LogDebug(Level.INFO, $"Creating `{ROLES_INSERT_TRIGGER_NAME}` trigger...");
+                    ServerLog.LogDebug(Level.Info, $"Creating `{ROLES_INSERT_TRIGGER_NAME}` trigger...");
                     // An insert records the full new row as JSON.
                     DBConnection.Instance.ExecuteCommand_ST(@$"
 DROP TRIGGER IF EXISTS {ROLES_INSERT_TRIGGER_NAME};
@@ -669,7 +669,7 @@ END");
 
                 if (!DBConnection.Instance.TriggerExists(ROLES_UPDATE_TRIGGER_NAME) || recreateTriggers)
                 {
-                    ServerLog.LogDebug(Level.INFO, $"Creating `{ROLES_UPDATE_TRIGGER_NAME}` trigger...");
+                    ServerLog.LogDebug(Level.Info, $"Creating `{ROLES_UPDATE_TRIGGER_NAME}` trigger...");
                     // Only columns that actually changed go into the diff. coalesce makes NULL
                     // compare equal to an empty string, so a change between NULL and '' is not
                     // recorded.
@@ -722,7 +722,7 @@ END");
 
                 if (!DBConnection.Instance.TriggerExists(ROLES_DELETE_TRIGGER_NAME) || recreateTriggers)
                 {
-                    ServerLog.LogDebug(Level.INFO, $"Creating `{ROLES_DELETE_TRIGGER_NAME}` trigger...");
+                    ServerLog.LogDebug(Level.Info, $"Creating `{ROLES_DELETE_TRIGGER_NAME}` trigger...");
                     // A delete records the full old row, so the removed values can still be read
                     // from the log.
                     DBConnection.Instance.ExecuteCommand_ST(@$"
@@ -755,7 +755,7 @@ END");
 
                 if (!DBConnection.Instance.TriggerExists(PRIVILEGES_INSERT_TRIGGER_NAME) || recreateTriggers)
                 {
-                    ServerLog.LogDebug(Level.INFO, $"Creating `{PRIVILEGES_INSERT_TRIGGER_NAME}` trigger...");
+                    ServerLog.LogDebug(Level.Info, $"Creating `{PRIVILEGES_INSERT_TRIGGER_NAME}` trigger...");
                     // The role name is looked up from access_roles at insert time. When no role
                     // row matches, _domain and _name stay NULL, the comparison is NULL, the ELSE
                     // branch runs and role_name is stored as NULL. An empty domain gives just the
@@ -804,7 +804,7 @@ END");
 
                 if (!DBConnection.Instance.TriggerExists(PRIVILEGES_UPDATE_TRIGGER_NAME) || recreateTriggers)
                 {
-                    ServerLog.LogDebug(Level.INFO, $"Creating `{PRIVILEGES_UPDATE_TRIGGER_NAME}` trigger...");
+                    ServerLog.LogDebug(Level.Info, $"Creating `{PRIVILEGES_UPDATE_TRIGGER_NAME}` trigger...");
                     var sql = new StringBuilder(@$"
 DROP TRIGGER IF EXISTS {PRIVILEGES_UPDATE_TRIGGER_NAME};
 
@@ -873,7 +873,7 @@ END");
 
                 if (!DBConnection.Instance.TriggerExists(PRIVILEGES_DELETE_TRIGGER_NAME) || recreateTriggers)
                 {
-                    ServerLog.LogDebug(Level.INFO, $"Creating `{PRIVILEGES_DELETE_TRIGGER_NAME}` trigger...");
+                    ServerLog.LogDebug(Level.Info, $"Creating `{PRIVILEGES_DELETE_TRIGGER_NAME}` trigger...");
                     // Same as the insert trigger, but it reads OLD values, because the row no
                     // longer exists after the delete.
                     DBConnection.Instance.ExecuteCommand_ST(@$"
@@ -1779,13 +1779,13 @@ AND pr.`" + Privilege.GeneralAuthorization.ToString() + @"` = 1"))
 
                     if (roleName.IsEmpty())
                     {
-                        Log.LogDebug(Level.INFO, $"Invalid role name read from database.");
+                        Log.LogDebug(Level.Info, $"Invalid role name read from database.");
                         return null;
                     }
 
                     if (!TzSecurityId.TryParse(reader.GetStringOrDefault("sid", ""), out var roSid))
                     {
-                        Log.LogDebug(Level.INFO, $"Unable to parse SID from database for \"{roleName}\".");
+                        Log.LogDebug(Level.Info, $"Unable to parse SID from database for \"{roleName}\".");
                         return null;
                     }
 
@@ -1797,7 +1797,7 @@ AND pr.`" + Privilege.GeneralAuthorization.ToString() + @"` = 1"))
 
                         if (prv == Privilege.GeneralAuthorization && !hasPrv)
                         {
-                            Log.LogDebug(Level.INFO, $"{roleName} {{{privMask.SidString}}} access denied for group {privMask.GroupId}");
+                            Log.LogDebug(Level.Info, $"{roleName} {{{privMask.SidString}}} access denied for group {privMask.GroupId}");
                             return null;
                         }
 
@@ -1835,13 +1835,13 @@ AND pr.`" + Privilege.GeneralAuthorization.ToString() + @"` = 1"))
 
                     if (roleName.IsEmpty())
                     {
-                        Log.LogDebug(Level.INFO, $"Invalid role name read from database.");
+                        Log.LogDebug(Level.Info, $"Invalid role name read from database.");
                         return false;
                     }
 
                     if (!TzSecurityId.TryParse(reader.GetStringOrDefault("sid", ""), out var roSid))
                     {
-                        Log.LogDebug(Level.INFO, $"Unable to parse SID from database for \"{roleName}\".");
+                        Log.LogDebug(Level.Info, $"Unable to parse SID from database for \"{roleName}\".");
                         return false;
                     }
 
@@ -1861,7 +1861,7 @@ AND pr.`" + Privilege.GeneralAuthorization.ToString() + @"` = 1"))
 
                         if (prv == Privilege.GeneralAuthorization && !hasPrv)
                         {
-                            Log.LogDebug(Level.INFO, $"{roleName} {{{privMask.SidString}}} access denied for group {privMask.GroupId}");
+                            Log.LogDebug(Level.Info, $"{roleName} {{{privMask.SidString}}} access denied for group {privMask.GroupId}");
                             return false;
                         }
                     }
@@ -2128,13 +2128,13 @@ JOIN access_roles AS ro ON pr.`sid` = ro.`sid`"))
 
                     if (roleName.IsEmpty())
                     {
-                        Log.LogDebug(Level.INFO, $"Invalid role name read from database.");
+                        Log.LogDebug(Level.Info, $"Invalid role name read from database.");
                         return null;
                     }
 
                     if (!TzSecurityId.TryParse(reader.GetStringOrDefault("sid", ""), out var roSid))
                     {
-                        Log.LogDebug(Level.INFO, $"Unable to parse SID from database for \"{roleName}\".");
+                        Log.LogDebug(Level.Info, $"Unable to parse SID from database for \"{roleName}\".");
                         return null;
                     }
 
@@ -2184,13 +2184,13 @@ JOIN access_roles AS ro ON pr.`sid` = ro.`sid`"))
 
                     if (roleName.IsEmpty())
                     {
-                        Log.LogDebug(Level.INFO, $"Invalid role name read from database.");
+                        Log.LogDebug(Level.Info, $"Invalid role name read from database.");
                         return false;
                     }
 
                     if (!TzSecurityId.TryParse(reader.GetStringOrDefault("sid", ""), out var roSid))
                     {
-                        Log.LogDebug(Level.INFO, $"Unable to parse SID from database for \"{roleName}\".");
+                        Log.LogDebug(Level.Info, $"Unable to parse SID from database for \"{roleName}\".");
                         return false;
                     }
 
@@ -2661,14 +2661,14 @@ ORDER BY _lvl {(settings.ExplicitAccessOnly ? "DESC" : "ASC")}"))
                                 // `sid`, so it ends the loop with no access.
                                 if (!TzSecurityId.TryParse(reader.GetStringOrDefault("sid", ""), out var outSid))
                                 {
-                                    Log.LogDebug(Level.INFO, $"Unable to parse SID from database.");
+                                    Log.LogDebug(Level.Info, $"Unable to parse SID from database.");
                                     hasAccess = false;
                                     break;
                                 }
 
                                 if (reader.GetStringOrDefault("name", "").IsEmpty())
                                 {
-                                    Log.LogDebug(Level.INFO, $"Invalid role name read from database.");
+                                    Log.LogDebug(Level.Info, $"Invalid role name read from database.");
                                     hasAccess = false;
                                     break;
                                 }

@@ -1,7 +1,5 @@
 using System;
 using Brimelio.Manager.Common;
-using Brimelio.Manager.Common.Android;
-using Brimelio.Manager.Infrastructure.Rpc;
 using Brimelio.Manager.Logging;
 
 namespace Brimelio.Manager.Server.Data

@@ -48,17 +48,17 @@ namespace Brimelio.Manager.Server.Data
 				// marks a top-level row.
 				if ( GetRootId( ConfigGroupType.ThinClientRoot ) == -1 )
 				{
-					Insert( 0, ConfigGroupType.ThinClientRoot, "ThinClients", "Default", string.Empty, string.Empty, ClientPlatform.Invalid );
+					Insert( 0, ConfigGroupType.ThinClientRoot, "ThinClients", "Default", string.Empty, string.Empty, ClientPlatform.Unknown );
 				}
 
 				if ( GetRootId( ConfigGroupType.DomainRoot ) == -1 )
 				{
-					Insert( 0, ConfigGroupType.DomainRoot, "Users", "Domain/Roaming", string.Empty, string.Empty, ClientPlatform.Invalid );
+					Insert( 0, ConfigGroupType.DomainRoot, "Users", "Domain/Roaming", string.Empty, string.Empty, ClientPlatform.Unknown );
 				}
 
 				if ( GetRootId( ConfigGroupType.TemplateRoot ) == -1 )
 				{
-					Insert( 0, ConfigGroupType.TemplateRoot, "Templates", "Templates", string.Empty, string.Empty, ClientPlatform.Invalid );
+					Insert( 0, ConfigGroupType.TemplateRoot, "Templates", "Templates", string.Empty, string.Empty, ClientPlatform.Unknown );
 				}
 
 				// Must follow the root inserts: the migration parents each template under
@@ -237,7 +237,7 @@ CREATE TABLE IF NOT EXISTS `config_group` (
 			}
 		}
 
-		public static int Insert( int pid, ConfigGroupType type, string label,  string name, string domain, string desc = "", ClientPlatform platform = ClientPlatform.Invalid )
+		public static int Insert( int pid, ConfigGroupType type, string label,  string name, string domain, string desc = "", ClientPlatform platform = ClientPlatform.Unknown )
 		{
 			if ( DBConnection.Instance.Connected )
 			{
@@ -254,13 +254,13 @@ VALUES (@pid, @platform, @type, @label, @name, @domain, @desc)";
 			return -1;
 		}
 
-		public static void UpdateInfo( int id, ConfigGroupType type, string label, string name, string domain, string desc = "", ClientPlatform platform = ClientPlatform.Invalid )
+		public static void UpdateInfo( int id, ConfigGroupType type, string label, string name, string domain, string desc = "", ClientPlatform platform = ClientPlatform.Unknown )
 		{
 			if ( DBConnection.Instance.Connected )
 			{
 				string cmd = $@"
 UPDATE config_group SET `type` = @type, `label` = @label, `name` = @name, `domain` = @domain, `desc` = @desc
-    {( platform != ClientPlatform.Invalid ? ", `platform` = @platform" : "" )}
+    {( platform != ClientPlatform.Unknown ? ", `platform` = @platform" : "" )}
 WHERE `id` = @id";
 
 				DBConnection.Instance.ExecuteCommand( cmd, new MySqlParameter( "@id", id ), new MySqlParameter( "@type", (int)type ), new MySqlParameter( "@label", label ), new MySqlParameter( "@name", name ), new MySqlParameter( "@domain", domain ), new MySqlParameter( "@desc", desc ), new MySqlParameter( "@platform", (int)platform ) );

@@ -1,4 +1,3 @@
-using Brimelio.Manager.Server.Security;
 using System.Collections.Generic;
 using System.Data;
 

@@ -272,7 +272,7 @@ SELECT cl.*, ws.`wsrelay_ip`, ws.`wsrelay_port`, ws.`public_ip`, ws.`private_ip`
     lck.`name` AS `lockId`, grp.`id` AS `grpId`, grp.`name` AS `grpName`
 FROM {DAOThinClient.TABLE_NAME} AS cl
 LEFT JOIN {DAOWsClient.TABLE_NAME} AS ws ON cl.`id` = ws.`id`
-LEFT JOIN {DAOLock.TABLE_NAME} AS lck ON cl.`id` = lck.`name`
+LEFT JOIN {DAOLocks.TABLE_NAME} AS lck ON cl.`id` = lck.`name`
 LEFT JOIN {TABLE_NAME} AS lc ON cl.`id` = lc.`id`
 LEFT JOIN {DAOThinClientGroup.TABLE_NAME} AS grp ON lc.`grpid` = grp.`id`
 WHERE cl.`id` = @id AND lc.`grpid` = @grpid";
@@ -1084,7 +1084,7 @@ SELECT grp.*, an.*");
                     sql.Append($@"
 FROM {TABLE_NAME} AS lc
 LEFT JOIN {DAOThinClientGroup.TABLE_NAME} AS grp ON lc.`grpid` = grp.`id`
-LEFT JOIN {DAOGroupAutonaming.TABLE_NAME} AS an ON lc.`grpid` = an.`group_id`");
+LEFT JOIN {DAOGroupAutoNaming.TABLE_NAME} AS an ON lc.`grpid` = an.`group_id`");
 
                     if (DAODeferralOptions.TableExists)
                     {
@@ -1104,7 +1104,7 @@ ORDER BY grp.`name`");
                             // has no group row, and the group from DAOThinClientGroup.Get() with
                             // no arguments is added instead.
                             if (rdr.IsDBNull(0))
-                                grpList.Add(DAOThinClientGroup.Get());
+                                grpList.Add(DAOThinClientGroup.Get(0));
                             else
                                 grpList.Add(DAOThinClientGroup.ReadGroupData(rdr));
                         }
@@ -1141,7 +1141,7 @@ ORDER BY grp.`name`");
 SELECT grp.*, gn.*
 FROM {TABLE_NAME} AS lc
 LEFT JOIN {DAOThinClientGroup.TABLE_NAME} AS grp ON lc.`grpid` = grp.`id`
-LEFT JOIN {DAOGroupAutonaming.TABLE_NAME} AS gn ON lc.`grpid` = gn.`group_id`
+LEFT JOIN {DAOGroupAutoNaming.TABLE_NAME} AS gn ON lc.`grpid` = gn.`group_id`
 WHERE lc.`id` = @tcid{(dynamicOnly ? " AND lc.`dynamic` = 1" : "")}
 ORDER BY COALESCE(grp.`pid`, grp.`id`), grp.`pid` IS NOT NULL, grp.`id`";
 
@@ -1151,7 +1151,7 @@ ORDER BY COALESCE(grp.`pid`, grp.`id`), grp.`pid` IS NOT NULL, grp.`id`";
                     while (rdr != null && rdr.HasRows && rdr.Read())
                     {
                         if (rdr.IsDBNull(0))
-                            grpList.Add(DAOThinClientGroup.Get());
+                            grpList.Add(DAOThinClientGroup.Get(0));
                         else
                             grpList.Add(DAOThinClientGroup.ReadGroupData(rdr));
                     }
@@ -1224,7 +1224,7 @@ WHERE lc.id = @tcid
             {
                 // Each id is loaded again with includeAutoConfig set. An empty set gives an empty
                 // list.
-                return grpIds.Select(grpid => DAOThinClientGroup.Get(grpid, includeAutoConfig: true)).ToList();
+                return grpIds.Select(grpid => DAOThinClientGroup.Get(grpid)).ToList();
             }
 
             return new();
@@ -1240,7 +1240,7 @@ WHERE lc.id = @tcid
 SELECT grp.*, gn.*
 FROM {TABLE_NAME} AS lc
 LEFT JOIN {DAOThinClientGroup.TABLE_NAME} AS grp ON lc.`grpid` = grp.`id`
-LEFT JOIN {DAOGroupAutonaming.TABLE_NAME} AS gn ON lc.`grpid` = gn.`group_id`
+LEFT JOIN {DAOGroupAutoNaming.TABLE_NAME} AS gn ON lc.`grpid` = gn.`group_id`
 WHERE lc.`id` = @tcid
 AND grp.`type` = @type
 AND grp.`xmlConfigObjectIds` IS NOT NULL AND grp.`xmlConfigObjectIds` != ''
@@ -1256,7 +1256,7 @@ ORDER BY COALESCE(grp.`pid`, grp.`id`), grp.`pid` IS NOT NULL, grp.`id`";
                         while (rdr.Read())
                         {
                             if (rdr.IsDBNull(0))
-                                grpList.Add(DAOThinClientGroup.Get());
+                                grpList.Add(DAOThinClientGroup.Get(0));
                             else
                                 grpList.Add(DAOThinClientGroup.ReadGroupData(rdr));
                         }
@@ -1312,7 +1312,7 @@ ORDER BY lc.`grpid` DESC";
             // Each id list becomes a group list in the same order.
             foreach (var grpIdList in hierarchyGrpIdList)
             {
-                hierarchyGrpList.Add(grpIdList.Select(grpid => DAOThinClientGroup.Get(grpid, includeAutoConfig: true)).ToList());
+                hierarchyGrpList.Add(grpIdList.Select(grpid => DAOThinClientGroup.Get(grpid)).ToList());
             }
 
             return hierarchyGrpList;
@@ -1336,7 +1336,7 @@ SELECT grp.*, an.*");
                 sql.Append($@"
 FROM {TABLE_NAME} AS lc
 LEFT JOIN {DAOThinClientGroup.TABLE_NAME} AS grp ON lc.`grpid` = grp.`id`
-LEFT JOIN {DAOGroupAutonaming.TABLE_NAME} AS an ON lc.`grpid` = an.`group_id`");
+LEFT JOIN {DAOGroupAutoNaming.TABLE_NAME} AS an ON lc.`grpid` = an.`group_id`");
 
                 if (DAODeferralOptions.TableExists)
                 {
@@ -1435,7 +1435,7 @@ SELECT tc.*, ws.`wsrelay_ip`, ws.`wsrelay_port`, ws.`public_ip`, ws.`private_ip`
 FROM {TABLE_NAME} AS lc
 LEFT JOIN {DAOThinClient.TABLE_NAME} AS tc ON lc.`id` = tc.`id`
 LEFT JOIN {DAOWsClient.TABLE_NAME} AS ws ON lc.`id` = ws.`id`
-LEFT JOIN {DAOLock.TABLE_NAME} AS lck ON lc.`id` = lck.`name`
+LEFT JOIN {DAOLocks.TABLE_NAME} AS lck ON lc.`id` = lck.`name`
 LEFT JOIN {DAOThinClientGroup.TABLE_NAME} AS grp ON lc.`grpid` = grp.`id`
 WHERE 1 = 1");
 
@@ -1452,13 +1452,13 @@ OR (lc.`id` IN (SELECT `id` FROM {TABLE_NAME} GROUP BY `id` HAVING COUNT(`id`) >
 
                 // Platform and agent filters compare client columns, so they also drop memberships
                 // without a client row.
-                if (platformToFilter.HasValue && platformToFilter != ClientPlatform.Undefined)
+                if (platformToFilter.HasValue && platformToFilter != ClientPlatform.Unknown)
                 {
                     sqlFormatString.Append($@"
 AND tc.`platform` = {(int)platformToFilter}");
                 }
 
-                if (agentType.HasValue && agentType != AgentType.Undefined)
+                if (agentType.HasValue && agentType != AgentType.Unknown)
                 {
                     sqlFormatString.Append($@"
 AND tc.`agent` = {(int)agentType}");
@@ -1522,17 +1522,17 @@ FROM {TABLE_NAME} AS lc");
                 sqlFormatString.Append($@"
 LEFT JOIN {DAOThinClient.TABLE_NAME} AS tc ON lc.`id` = tc.`id`
 LEFT JOIN {DAOWsClient.TABLE_NAME} AS ws ON lc.`id` = ws.`id`
-LEFT JOIN {DAOLock.TABLE_NAME} AS lck ON lc.`id` = lck.`name`
+LEFT JOIN {DAOLocks.TABLE_NAME} AS lck ON lc.`id` = lck.`name`
 LEFT JOIN {DAOThinClientGroup.TABLE_NAME} AS grp ON lc.`grpid` = grp.`id`
 WHERE lc.`grpid` = {grpid}");
 
-                if (platformToFilter.HasValue && platformToFilter != ClientPlatform.Undefined)
+                if (platformToFilter.HasValue && platformToFilter != ClientPlatform.Unknown)
                 {
                     sqlFormatString.Append($@"
 AND tc.`platform` = {(int)platformToFilter}");
                 }
 
-                if (agentType.HasValue && agentType != AgentType.Undefined)
+                if (agentType.HasValue && agentType != AgentType.Unknown)
                 {
                     sqlFormatString.Append($@"
 AND tc.`agent` = {(int)agentType}");
@@ -2088,7 +2088,7 @@ SELECT COUNT(DISTINCT lc.`id`) AS total
 FROM {TABLE_NAME} AS lc
 INNER JOIN {DAOThinClient.TABLE_NAME} AS tc ON lc.`id` = tc.`id`
 LEFT JOIN {DAOWsClient.TABLE_NAME} AS ws ON lc.`id` = ws.`id`
-LEFT JOIN {DAOLock.TABLE_NAME} AS lk ON lc.`id` = lk.`name`
+LEFT JOIN {DAOLocks.TABLE_NAME} AS lk ON lc.`id` = lk.`name`
 LEFT JOIN {DAOThinClientGroup.TABLE_NAME} AS grp ON lc.`grpid` = grp.`id`
 WHERE lc.`grpid` = {rootGroupId}");
 
@@ -2105,13 +2105,13 @@ AND lc.`id` IN (
 )");
                 }
 
-                if (platformToFilter.HasValue && platformToFilter != ClientPlatform.Undefined)
+                if (platformToFilter.HasValue && platformToFilter != ClientPlatform.Unknown)
                 {
                     countSql.Append($@"
 AND tc.`platform` = {(int)platformToFilter}");
                 }
 
-                if (agentType.HasValue && agentType != AgentType.Undefined)
+                if (agentType.HasValue && agentType != AgentType.Unknown)
                 {
                     countSql.Append($@"
 AND tc.`agent` = {(int)agentType}");
@@ -2136,7 +2136,7 @@ SELECT tc.*, ws.`wsrelay_ip`, ws.`wsrelay_port`, ws.`public_ip`, ws.`private_ip`
 FROM {TABLE_NAME} AS lc
 INNER JOIN {DAOThinClient.TABLE_NAME} AS tc ON lc.`id` = tc.`id`
 LEFT JOIN {DAOWsClient.TABLE_NAME} AS ws ON lc.`id` = ws.`id`
-LEFT JOIN {DAOLock.TABLE_NAME} AS lk ON lc.`id` = lk.`name`
+LEFT JOIN {DAOLocks.TABLE_NAME} AS lk ON lc.`id` = lk.`name`
 LEFT JOIN {DAOThinClientGroup.TABLE_NAME} AS grp ON lc.`grpid` = grp.`id`
 WHERE lc.`grpid` = {rootGroupId}");
 
@@ -2151,13 +2151,13 @@ AND lc.`id` IN (
 )");
                 }
 
-                if (platformToFilter.HasValue && platformToFilter != ClientPlatform.Undefined)
+                if (platformToFilter.HasValue && platformToFilter != ClientPlatform.Unknown)
                 {
                     rowSql.Append($@"
 AND tc.`platform` = {(int)platformToFilter}");
                 }
 
-                if (agentType.HasValue && agentType != AgentType.Undefined)
+                if (agentType.HasValue && agentType != AgentType.Unknown)
                 {
                     rowSql.Append($@"
 AND tc.`agent` = {(int)agentType}");
@@ -2252,7 +2252,7 @@ SELECT COUNT(DISTINCT lc.`id`) AS total
 FROM {TABLE_NAME} AS lc
 INNER JOIN {DAOThinClient.TABLE_NAME} AS tc ON lc.`id` = tc.`id`
 LEFT JOIN {DAOWsClient.TABLE_NAME} AS ws ON lc.`id` = ws.`id`
-LEFT JOIN {DAOLock.TABLE_NAME} AS lk ON lc.`id` = lk.`name`
+LEFT JOIN {DAOLocks.TABLE_NAME} AS lk ON lc.`id` = lk.`name`
 LEFT JOIN {DAOThinClientGroup.TABLE_NAME} AS grp ON lc.`grpid` = grp.`id`");
 
                 countSql.Append($@"
@@ -2269,13 +2269,13 @@ AND lc.`id` IN (
 )");
                 }
 
-                if (platformToFilter.HasValue && platformToFilter != ClientPlatform.Undefined)
+                if (platformToFilter.HasValue && platformToFilter != ClientPlatform.Unknown)
                 {
                     countSql.Append($@"
 AND tc.`platform` = {(int)platformToFilter}");
                 }
 
-                if (agentType.HasValue && agentType != AgentType.Undefined)
+                if (agentType.HasValue && agentType != AgentType.Unknown)
                 {
                     countSql.Append($@"
 AND tc.`agent` = {(int)agentType}");
@@ -2298,7 +2298,7 @@ FROM "+ TABLE_NAME + " AS lc\r\n" +
 "INNER JOIN "+ DAOThinClient.TABLE_NAME + " AS tc "+
 "ON lc.`id` = tc.`id`\r\n" +
 "LEFT JOIN " + DAOWsClient.TABLE_NAME + " AS ws ON lc.`id` = ws.`id`\r\n" +
-"LEFT JOIN " + DAOLock.TABLE_NAME + " AS lk ON lc.`id` = lk.`name`\r\n" +
+"LEFT JOIN " + DAOLocks.TABLE_NAME + " AS lk ON lc.`id` = lk.`name`\r\n" +
 "LEFT JOIN " + DAOThinClientGroup.TABLE_NAME + " AS grp ON lc.`grpid` = grp.`id`"
                 + $@"
 WHERE lc.`grpid` = {rootGroupId}");
@@ -2326,7 +2326,7 @@ WHERE lc.`id` IN (
                     hasWhere = true;
                 }
 
-                if (platformToFilter.HasValue && platformToFilter != ClientPlatform.Undefined)
+                if (platformToFilter.HasValue && platformToFilter != ClientPlatform.Unknown)
                 {
                     rowSql.Append(hasWhere
                         ? $@"
@@ -2336,7 +2336,7 @@ WHERE tc.`platform` = {(int)platformToFilter}");
                     hasWhere = true;
                 }
 
-                if (agentType.HasValue && agentType != AgentType.Undefined)
+                if (agentType.HasValue && agentType != AgentType.Unknown)
                 {
                     rowSql.Append(hasWhere
                         ? $@"
@@ -2475,13 +2475,13 @@ AND lc.`id` IN (
     HAVING COUNT(*) = 1 AND MIN(`grpid`) = {rootGroupId}
 )");
 
-                    if (platformToFilter.HasValue && platformToFilter != ClientPlatform.Undefined)
+                    if (platformToFilter.HasValue && platformToFilter != ClientPlatform.Unknown)
                     {
                         hiddenCountSql.Append($@"
 AND tc.`platform` = {(int)platformToFilter}");
                     }
 
-                    if (agentType.HasValue && agentType != AgentType.Undefined)
+                    if (agentType.HasValue && agentType != AgentType.Unknown)
                     {
                         hiddenCountSql.Append($@"
 AND tc.`agent` = {(int)agentType}");
@@ -2501,7 +2501,7 @@ SELECT DISTINCT tc.*, ws.`wsrelay_ip`, ws.`wsrelay_port`, ws.`public_ip`, ws.`pr
 FROM {TABLE_NAME} AS lc
 INNER JOIN {DAOThinClient.TABLE_NAME} AS tc ON lc.`id` = tc.`id`
 LEFT JOIN {DAOWsClient.TABLE_NAME} AS ws ON lc.`id` = ws.`id`
-LEFT JOIN {DAOLock.TABLE_NAME} AS lk ON lc.`id` = lk.`name`
+LEFT JOIN {DAOLocks.TABLE_NAME} AS lk ON lc.`id` = lk.`name`
 LEFT JOIN {DAOThinClientGroup.TABLE_NAME} AS grp ON lc.`grpid` = grp.`id`
 WHERE lc.`grpid` = {rootGroupId}
 AND lc.`id` IN (
@@ -2511,13 +2511,13 @@ AND lc.`id` IN (
     HAVING COUNT(*) = 1 AND MIN(`grpid`) = {rootGroupId}
 )");
 
-                    if (platformToFilter.HasValue && platformToFilter != ClientPlatform.Undefined)
+                    if (platformToFilter.HasValue && platformToFilter != ClientPlatform.Unknown)
                     {
                         hiddenPageSql.Append($@"
 AND tc.`platform` = {(int)platformToFilter}");
                     }
 
-                    if (agentType.HasValue && agentType != AgentType.Undefined)
+                    if (agentType.HasValue && agentType != AgentType.Unknown)
                     {
                         hiddenPageSql.Append($@"
 AND tc.`agent` = {(int)agentType}");
@@ -2566,7 +2566,7 @@ WHERE lc.`grpid` = {groupId}");
                     hasWhereClause = true;
                 }
                 
-                if (platformToFilter.HasValue && platformToFilter != ClientPlatform.Undefined)
+                if (platformToFilter.HasValue && platformToFilter != ClientPlatform.Unknown)
                 {
                     countSql.Append(hasWhereClause ? $@"
 AND tc.`platform` = {(int)platformToFilter}" : $@"
@@ -2574,7 +2574,7 @@ WHERE tc.`platform` = {(int)platformToFilter}");
                     hasWhereClause = true;
                 }
 
-                if (agentType.HasValue && agentType != AgentType.Undefined)
+                if (agentType.HasValue && agentType != AgentType.Unknown)
                 {
                     countSql.Append(hasWhereClause ? $@"
 AND tc.`agent` = {(int)agentType}" : $@"
@@ -2620,7 +2620,7 @@ SELECT DISTINCT tc.*, ws.`wsrelay_ip`, ws.`wsrelay_port`, ws.`public_ip`, ws.`pr
 FROM {TABLE_NAME} AS lc
 INNER JOIN {DAOThinClient.TABLE_NAME} AS tc ON lc.`id` = tc.`id`
 LEFT JOIN {DAOWsClient.TABLE_NAME} AS ws ON lc.`id` = ws.`id`
-LEFT JOIN {DAOLock.TABLE_NAME} AS lk ON lc.`id` = lk.`name`
+LEFT JOIN {DAOLocks.TABLE_NAME} AS lk ON lc.`id` = lk.`name`
 LEFT JOIN {DAOThinClientGroup.TABLE_NAME} AS grp ON lc.`grpid` = grp.`id`
 WHERE lc.`grpid` = {groupId}");
                     hasWhereClause = true;
@@ -2630,7 +2630,7 @@ WHERE lc.`grpid` = {groupId}");
                 if (groupId == 0)
                 {
                     // When fetching from master group, add WHERE clauses directly
-                    if (platformToFilter.HasValue && platformToFilter != ClientPlatform.Undefined)
+                    if (platformToFilter.HasValue && platformToFilter != ClientPlatform.Unknown)
                 {
                         // Nothing comes before this filter in the group 0 query, so it opens the
                         // WHERE clause.
@@ -2638,7 +2638,7 @@ WHERE lc.`grpid` = {groupId}");
 WHERE tc.`platform` = {(int)platformToFilter}");
                         hasWhereClause = true;
                     }
-                    if (agentType.HasValue && agentType != AgentType.Undefined)
+                    if (agentType.HasValue && agentType != AgentType.Unknown)
                     {
                         rowSql.Append(hasWhereClause ? $@"
 AND tc.`agent` = {(int)agentType}" : $@"
@@ -2654,12 +2654,12 @@ WHERE tc.`agent` = {(int)agentType}");
                         rowSql.Append($@"
 AND lc.`grpid` != 0");
                     }
-                    if (platformToFilter.HasValue && platformToFilter != ClientPlatform.Undefined)
+                    if (platformToFilter.HasValue && platformToFilter != ClientPlatform.Unknown)
                     {
                         rowSql.Append($@"
 AND tc.`platform` = {(int)platformToFilter}");
                     }
-                    if (agentType.HasValue && agentType != AgentType.Undefined)
+                    if (agentType.HasValue && agentType != AgentType.Unknown)
                     {
                         rowSql.Append($@"
 AND tc.`agent` = {(int)agentType}");
@@ -2708,13 +2708,13 @@ AND lc.`grpid` != 0");
                         }
                     }
                     
-                    if (platformToFilter.HasValue && platformToFilter != ClientPlatform.Undefined)
+                    if (platformToFilter.HasValue && platformToFilter != ClientPlatform.Unknown)
                     {
                         totalCountSql.Append($@"
 AND tc.`platform` = {(int)platformToFilter}");
                     }
 
-                    if (agentType.HasValue && agentType != AgentType.Undefined)
+                    if (agentType.HasValue && agentType != AgentType.Unknown)
                     {
                         totalCountSql.Append($@"
 AND tc.`agent` = {(int)agentType}");
@@ -2860,13 +2860,13 @@ WHERE (lc.`id` IN (SELECT `id` FROM {TABLE_NAME} GROUP BY `id` HAVING COUNT(`id`
                     countSql.Append($" AND {whereClause}");
                 }
 
-                if (platformToFilter.HasValue && platformToFilter != ClientPlatform.Undefined)
+                if (platformToFilter.HasValue && platformToFilter != ClientPlatform.Unknown)
                 {
                     countSql.Append($@"
 AND tc.`platform` = {(int)platformToFilter}");
                 }
 
-                if (agentType.HasValue && agentType != AgentType.Undefined)
+                if (agentType.HasValue && agentType != AgentType.Unknown)
                 {
                     countSql.Append($@"
 AND tc.`agent` = {(int)agentType}");
@@ -2899,13 +2899,13 @@ WHERE (lc.`id` IN (SELECT `id` FROM {TABLE_NAME} GROUP BY `id` HAVING COUNT(`id`
                         rowSql.Append($" AND {whereClause}");
                     }
 
-                    if (platformToFilter.HasValue && platformToFilter != ClientPlatform.Undefined)
+                    if (platformToFilter.HasValue && platformToFilter != ClientPlatform.Unknown)
                     {
                         rowSql.Append($@"
 AND tc.`platform` = {(int)platformToFilter}");
                     }
 
-                    if (agentType.HasValue && agentType != AgentType.Undefined)
+                    if (agentType.HasValue && agentType != AgentType.Unknown)
                     {
                         rowSql.Append($@"
 AND tc.`agent` = {(int)agentType}");
@@ -2986,7 +2986,7 @@ WHERE {whereClause}");
                     hasWhereClause = true;
                 }
 
-                if (platformToFilter.HasValue && platformToFilter != ClientPlatform.Undefined)
+                if (platformToFilter.HasValue && platformToFilter != ClientPlatform.Unknown)
                 {
                     countSql.Append(hasWhereClause ? $@"
 AND tc.`platform` = {(int)platformToFilter}" : $@"
@@ -2994,7 +2994,7 @@ WHERE tc.`platform` = {(int)platformToFilter}");
                     hasWhereClause = true;
                 }
 
-                if (agentType.HasValue && agentType != AgentType.Undefined)
+                if (agentType.HasValue && agentType != AgentType.Unknown)
                 {
                     countSql.Append(hasWhereClause ? $@"
 AND tc.`agent` = {(int)agentType}" : $@"
@@ -3034,7 +3034,7 @@ WHERE {whereClause}");
                         hasWhereClause = true;
                     }
 
-                    if (platformToFilter.HasValue && platformToFilter != ClientPlatform.Undefined)
+                    if (platformToFilter.HasValue && platformToFilter != ClientPlatform.Unknown)
                     {
                         rowSql.Append(hasWhereClause ? $@"
 AND tc.`platform` = {(int)platformToFilter}" : $@"
@@ -3042,7 +3042,7 @@ WHERE tc.`platform` = {(int)platformToFilter}");
                         hasWhereClause = true;
                     }
 
-                    if (agentType.HasValue && agentType != AgentType.Undefined)
+                    if (agentType.HasValue && agentType != AgentType.Unknown)
                     {
                         rowSql.Append(hasWhereClause ? $@"
 AND tc.`agent` = {(int)agentType}" : $@"
@@ -3177,13 +3177,13 @@ FROM {TABLE_NAME} AS t1");
 LEFT JOIN {DAOThinClient.TABLE_NAME} AS t2 ON t1.`id` = t2.`id`
 WHERE t1.`grpid` = {grpid} AND t2.`id` != 'unknown'");
 
-                if (platformToFilter.HasValue && platformToFilter != ClientPlatform.Undefined)
+                if (platformToFilter.HasValue && platformToFilter != ClientPlatform.Unknown)
                 {
                     sqlFormatString.Append($@"
 AND t2.`platform` = {(int)platformToFilter}");
                 }
 
-                if (agentType.HasValue && agentType != AgentType.Undefined)
+                if (agentType.HasValue && agentType != AgentType.Unknown)
                 {
                     sqlFormatString.Append($@"
 AND t2.`agent` = {(int)agentType}");
@@ -3245,13 +3245,13 @@ FROM {TABLE_NAME} AS t1");
 LEFT JOIN {DAOThinClient.TABLE_NAME} AS t2 ON t1.`id` = t2.`id`
 WHERE t1.`grpid` = {grpid} AND t2.`id` != 'unknown'");
 
-                if (platformToFilter.HasValue && platformToFilter != ClientPlatform.Undefined)
+                if (platformToFilter.HasValue && platformToFilter != ClientPlatform.Unknown)
                 {
                     sqlFormatString.Append($@"
 AND t2.`platform` = {(int)platformToFilter}");
                 }
 
-                if (agentType.HasValue && agentType != AgentType.Undefined)
+                if (agentType.HasValue && agentType != AgentType.Unknown)
                 {
                     sqlFormatString.Append($@"
 AND t2.`agent` = {(int)agentType}");

@@ -5,7 +5,6 @@ using System.Data;
 using System.Linq;
 using System.Text;
 
-using Brimelio.Manager.Server.Struct;
 
 namespace Brimelio.Manager.Server.Data
 {

@@ -9,7 +9,6 @@ using System.Text;
 using Brimelio.Manager.Common;
 using Brimelio.Manager.Logging;
 using Brimelio.Manager.Server.DBRegistry;
-using Brimelio.Manager.Server.Struct;
 using Brimelio.Manager.Toolkit;
 
 namespace Brimelio.Manager.Server.Data

@@ -8,7 +8,6 @@ using Microsoft.Win32;
 using Brimelio.Manager.Common;
 using Brimelio.Manager.Logging;
 using Brimelio.Manager.Server.DBRegistry;
-using Brimelio.Manager.Server.Struct;
 using Brimelio.Manager.Toolkit;
 
 namespace Brimelio.Manager.Server.Data

@@ -5,7 +5,6 @@ using System.Linq;
 using System.Text;
 using Brimelio.Manager.Common;
 using Brimelio.Manager.Common.Models;
-using Brimelio.Manager.Data;
 using Brimelio.Manager.Logging;
 using Brimelio.Manager.Server.Data;
 using Brimelio.Manager.Server.TC;
@@ -14,7 +13,6 @@ using Brimelio.Manager.Toolkit.CustomAttributes;
 using static Brimelio.Manager.Toolkit.StringExtensions;
 using DbFieldNameAttr = Brimelio.Manager.Toolkit.CustomAttributes.DbFieldNameAttribute;
 using CC = Brimelio.Manager.Settings.MgrSettings;
-using SC = Brimelio.Manager.Settings.SecuritySettings;
 using static Brimelio.Manager.Logging.ServerLog;
 
 namespace Brimelio.Manager.Server.Data
@@ -783,11 +781,11 @@ LEFT JOIN ws_client AS ws ON lc.`id` = ws.`id`
 LEFT JOIN locks AS lk ON lc.`id` = lk.`name`
 LEFT JOIN thinclient_group AS grp ON lc.`grpid` = grp.`id`
 WHERE 1 = 1");
-                if (platformToFilter != null && platformToFilter != ClientPlatform.UNKNOWN)
+                if (platformToFilter != null && platformToFilter != ClientPlatform.Unknown)
                 {
                     sb.Append($"\nAND tc.`platform` = {(int)platformToFilter}");
                 }
-                if (agentType != null && agentType != AgentType.UNKNOWN)
+                if (agentType != null && agentType != AgentType.Unknown)
                 {
                     sb.Append($"\nAND tc.`agent` = {(int)agentType}");
                 }
@@ -935,7 +933,7 @@ WHERE {criteria}"))
                     }
                 }
             }
-            return ClientPlatform.UNKNOWN;
+            return ClientPlatform.Unknown;
         }
 
         /// <summary>
@@ -955,7 +953,7 @@ WHERE {criteria}"))
                     }
                 }
             }
-            return AgentType.UNKNOWN;
+            return AgentType.Unknown;
         }
 
         /// <summary>
@@ -1026,11 +1024,11 @@ WHERE {criteria}"))
 SELECT DISTINCT `id`
 FROM client
 WHERE 1 = 1");
-                if (platformToFilter != null && platformToFilter != ClientPlatform.UNKNOWN)
+                if (platformToFilter != null && platformToFilter != ClientPlatform.Unknown)
                 {
                     sb.Append($"\nAND `platform` = {(int)platformToFilter}");
                 }
-                if (agentType != null && agentType != AgentType.UNKNOWN)
+                if (agentType != null && agentType != AgentType.Unknown)
                 {
                     sb.Append($"\nAND `agent` = {(int)agentType}");
                 }
@@ -1987,14 +1985,14 @@ WHERE lc.`grpid` = @groupId");
                 }
 
                 // Add platform filter
-                if (platformFilter != null && platformFilter != ClientPlatform.UNKNOWN)
+                if (platformFilter != null && platformFilter != ClientPlatform.Unknown)
                 {
                     sqlBuilder.Append($" AND tc.`platform` = @platform");
                     filters.Add(new MySqlParameter("@platform", (int)platformFilter.Value));
                 }
 
                 // Add agent filter
-                if (agentFilter != null && agentFilter != AgentType.UNKNOWN)
+                if (agentFilter != null && agentFilter != AgentType.Unknown)
                 {
                     sqlBuilder.Append($" AND tc.`agent` = @agent");
                     filters.Add(new MySqlParameter("@agent", (int)agentFilter.Value));
@@ -2123,14 +2121,14 @@ WHERE lc.`grpid` = @groupId");
                 }
 
                 // Add platform filter
-                if (platformFilter != null && platformFilter != ClientPlatform.UNKNOWN)
+                if (platformFilter != null && platformFilter != ClientPlatform.Unknown)
                 {
                     sqlBuilder.Append($" AND tc.`platform` = @platform");
                     filters.Add(new MySqlParameter("@platform", (int)platformFilter.Value));
                 }
 
                 // Add agent filter
-                if (agentFilter != null && agentFilter != AgentType.UNKNOWN)
+                if (agentFilter != null && agentFilter != AgentType.Unknown)
                 {
                     sqlBuilder.Append($" AND tc.`agent` = @agent");
                     filters.Add(new MySqlParameter("@agent", (int)agentFilter.Value));

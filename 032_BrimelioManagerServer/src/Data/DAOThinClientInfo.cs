@@ -1,5 +1,4 @@
 using MySqlConnector;
-using Brimelio.Manager.Server.Statics;
 
 namespace Brimelio.Manager.Server.Data
 {

@@ -144,7 +144,7 @@ VALUES(@tcid, @tcname, @optype, @opstatus, @user_sid, @username, @params)",
                     new MySqlParameter("@tcid", tcid),
                     new MySqlParameter("@tcname", tcname),
                     new MySqlParameter("@optype", (int)type),
-                    new MySqlParameter("@opstatus", (int)Common.ThinClientOperationStatus.Pending),
+                    new MySqlParameter("@opstatus", (int)Common.ThinClientOperationStatus.PENDING),
                     new MySqlParameter("@user_sid", principal?.WindowsIdentity?.User?.Value),
                     new MySqlParameter("@username", principal?.WindowsIdentity?.Name),
                     new MySqlParameter("@params", parameters.ToDelimitedString(";"))
@@ -172,7 +172,7 @@ VALUES(@tcid, @tcname, @optype, @opstatus, @user_sid, @username, @params)",
                     new MySqlParameter("@tcid", tcid),
                     new MySqlParameter("@tcname", tcname),
                     new MySqlParameter("@optype", (int)type),
-                    new MySqlParameter("@opstatus", (int)Common.ThinClientOperationStatus.Pending),
+                    new MySqlParameter("@opstatus", (int)Common.ThinClientOperationStatus.PENDING),
                     new MySqlParameter("@user_sid", principal?.WindowsIdentity?.User?.Value),
                     new MySqlParameter("@username", principal?.WindowsIdentity?.Name),
                     new MySqlParameter("@params", parameters.ToDelimitedString(";"))
@@ -197,7 +197,7 @@ VALUES(@tcid, @tcname, @optype, @opstatus, @user_sid, @username, @params)",
                     new MySqlParameter("@tcid", tcid),
                     new MySqlParameter("@tcname", tcname),
                     new MySqlParameter("@optype", (int)type),
-                    new MySqlParameter("@opstatus", (int)Common.ThinClientOperationStatus.Pending),
+                    new MySqlParameter("@opstatus", (int)Common.ThinClientOperationStatus.PENDING),
                     new MySqlParameter("@user_sid", principal?.WindowsIdentity?.User?.Value),
                     new MySqlParameter("@username", principal?.WindowsIdentity?.Name),
                     new MySqlParameter("@params", parameters.ToDelimitedString(";"))
@@ -564,9 +564,9 @@ ORDER BY `optime` DESC LIMIT 1",
                     var job = Get(id);
                     if (job != null)
                     {
-                        if (job.Status == Common.ThinClientOperationStatus.Pending || job.Status == Common.ThinClientOperationStatus.Processing)
+                        if (job.Status == Common.ThinClientOperationStatus.PENDING || job.Status == Common.ThinClientOperationStatus.Processing)
                         {
-                            UpdateStatus(id, ThinClientOperationStatus.Cancelled);
+                            UpdateStatus(id, ThinClientOperationStatus.CANCELLED);
                             UpdateMessage(id, "Operation cancelled.");
                         }
                     }
@@ -574,10 +574,10 @@ ORDER BY `optime` DESC LIMIT 1",
             }
             else
             {
-                var jobIds = GetIdList(Common.ThinClientOperationType.Any, Common.ThinClientOperationStatus.Processing, Common.ThinClientOperationStatus.Pending);
+                var jobIds = GetIdList(Common.ThinClientOperationType.Any, Common.ThinClientOperationStatus.Processing, Common.ThinClientOperationStatus.PENDING);
                 foreach (int id in jobIds)
                 {
-                    UpdateStatus(id, ThinClientOperationStatus.Cancelled);
+                    UpdateStatus(id, ThinClientOperationStatus.CANCELLED);
                     UpdateMessage(id, "Operation aborted.");
                 }
             }

@@ -6,7 +6,6 @@ using System.Text;
 using MySqlConnector;
 using Brimelio.Manager.Toolkit;
 using Brimelio.Manager.Common;
-using Brimelio.Manager.Server.Toolkit;
 
 namespace Brimelio.Manager.Server.Data
 {
@@ -204,7 +203,7 @@ LIMIT {0}", count));
         /// Gets a list of operations, with the option of filtering for a certain operation type and status.
         /// </summary>
         /// <returns>A list of type <see cref="ThinClientOperation"/> containing client operations.</returns>
-        public static List<ThinClientOperation> GetOpList(ThinClientOperationType type = ThinClientOperationType.None, ThinClientOperationStatus status = ThinClientOperationStatus.None)
+        public static List<ThinClientOperation> GetOpList(ThinClientOperationType type = ThinClientOperationType.NONE, ThinClientOperationStatus status = ThinClientOperationStatus.ANY)
         {
             var ls = new List<ThinClientOperation>();
 
@@ -217,13 +216,13 @@ WHERE 1 = 1");
 
                 // Only types ordered above None add a filter, so the default None returns every
                 // type.
-                if (type > ThinClientOperationType.None)
+                if (type > ThinClientOperationType.NONE)
                 {
                     sql.Append(string.Format(@"
 AND `optype` = {0}", (int)type));
                 }
 
-                if (status > ThinClientOperationStatus.None)
+                if (status > ThinClientOperationStatus.ANY)
                 {
                     // One status value is matched against both columns. For example, status 5
                     // selects a row with opstatus 2 and err 5, as well as a row with opstatus 5.
@@ -272,7 +271,7 @@ ORDER BY `optime` DESC");
         /// Gets a list of operations.
         /// </summary>
         /// <returns>A list of type <see cref="ThinClientOperation"/> containing client operations.</returns>
-        public static List<ThinClientOperation> GetOpList(string tcid, ThinClientOperationStatus status = ThinClientOperationStatus.None, params ThinClientOperationType[] types)
+        public static List<ThinClientOperation> GetOpList(string tcid, ThinClientOperationStatus status = ThinClientOperationStatus.ANY, params ThinClientOperationType[] types)
         {
             var ls = new List<ThinClientOperation>();
 
@@ -285,7 +284,7 @@ SELECT op.*, tc.lastip FROM client_op as op
 LEFT JOIN client as tc ON op.`tcid` = tc.`id`
 WHERE `tcid` = @tcid");
 
-                if (status > ThinClientOperationStatus.None)
+                if (status > ThinClientOperationStatus.ANY)
                 {
                     sql.Append(string.Format(@"
 AND (`opstatus` = {0} OR `err` = {1})", (int)status, (int)status));
@@ -295,7 +294,7 @@ AND (`opstatus` = {0} OR `err` = {1})", (int)status, (int)status));
                 // become AND `optype` IN (3,7).
                 if (types != null && types.Length > 0)
                 {
-                    var ls2 = types.Where(t => t > ThinClientOperationType.None)
+                    var ls2 = types.Where(t => t > ThinClientOperationType.NONE)
                         .Select(t => ((int)t))
                         .StringJoin(",");
                     sql.Append(@"
@@ -375,7 +374,7 @@ LIMIT {0}", count));
         /// Gets a list of operation IDs.
         /// </summary>
         /// <returns>A list containing the IDs of client operations.</returns>
-        public static List<int> GetIdList(ThinClientOperationType type = ThinClientOperationType.None, params ThinClientOperationStatus[] statusArgs)
+        public static List<int> GetIdList(ThinClientOperationType type = ThinClientOperationType.NONE, params ThinClientOperationStatus[] statusArgs)
         {
             var ls = new List<int>();
 
@@ -385,7 +384,7 @@ LIMIT {0}", count));
 SELECT `id` FROM client_op
 WHERE 1 = 1");
 
-                if (type > ThinClientOperationType.None)
+                if (type > ThinClientOperationType.NONE)
                 {
                     sql.Append(string.Format(@"
 AND `optype` = {0}", (int)type));
@@ -442,7 +441,7 @@ SELECT EXISTS (
                 {
                     new MySqlParameter("@tcid", tcid),
                     new MySqlParameter("@optype", (int)type),
-                    new MySqlParameter("@opstatus", (int)ThinClientOperationStatus.InProgress),
+                    new MySqlParameter("@opstatus", (int)ThinClientOperationStatus.IN_PROGRESS),
                 };
 
                 var result = DBConnection.Instance.ExecuteScalar(sql, parameters);
@@ -455,7 +454,7 @@ SELECT EXISTS (
         /// <summary>
         /// Find specific operations by their status, if provided, and their type, if provided.
         /// </summary>
-        public static IEnumerable<int> Find(string tcid, ThinClientOperationStatus status = ThinClientOperationStatus.None, params ThinClientOperationType[] types)
+        public static IEnumerable<int> Find(string tcid, ThinClientOperationStatus status = ThinClientOperationStatus.ANY, params ThinClientOperationType[] types)
         {
             var ls = new List<int>();
 
@@ -466,7 +465,7 @@ SELECT `id`
 FROM client_op
 WHERE `tcid` = @tcid");
 
-                if (status > ThinClientOperationStatus.None)
+                if (status > ThinClientOperationStatus.ANY)
                 {
                     sql.Append(string.Format(@"
 AND (`opstatus` = {0} OR `err` = {1})", (int)status, (int)status));
@@ -476,7 +475,7 @@ AND (`opstatus` = {0} OR `err` = {1})", (int)status, (int)status));
                 // the IN clause is built.
                 if (types != null && types.Length > 0)
                 {
-                    var opTypes = types.Where(t => t > ThinClientOperationType.None)
+                    var opTypes = types.Where(t => t > ThinClientOperationType.NONE)
                         .Select(t => ((int)t))
                         .StringJoin(",");
                     sql.Append(@"
@@ -504,7 +503,7 @@ ORDER BY `optime` DESC");
         /// <summary>
         /// Find specific operations by their status, if provided, and their type, if provided.
         /// </summary>
-        public static IEnumerable<int> Find(string tcid, ThinClientOperationType type = ThinClientOperationType.None, params ThinClientOperationStatus[] status)
+        public static IEnumerable<int> Find(string tcid, ThinClientOperationType type = ThinClientOperationType.NONE, params ThinClientOperationStatus[] status)
         {
             var ls = new List<int>();
 
@@ -516,7 +515,7 @@ FROM client_op
 WHERE `tcid` = @tcid");
 
                 // This overload tests type != None, whereas the other overloads test > None.
-                if (type != ThinClientOperationType.None)
+                if (type != ThinClientOperationType.NONE)
                 {
                     sql.Append(string.Format(@"
 AND `optype` = {0}", (int)type));
@@ -526,7 +525,7 @@ AND `optype` = {0}", (int)type));
                 {
                     // If any requested status is None, the status filter is skipped entirely and
                     // all statuses match. For example, {2, None} behaves like passing no statuses.
-                    if (!status.Any(s => s == ThinClientOperationStatus.None))
+                    if (!status.Any(s => s == ThinClientOperationStatus.ANY))
                     {
                         // The same IN list is applied to both columns. For example, {2, 5} gives
                         // AND (`opstatus` IN (2,5) OR `err` IN (2,5)).
@@ -568,7 +567,7 @@ ORDER BY `optime` DESC");
 SELECT EXISTS (
     SELECT 1 FROM {TABLE_NAME}
     WHERE optype IN ({(int)ThinClientOperationType.FwImageClassicType}, {(int)ThinClientOperationType.FwImageCraneEVFc}, {(int)ThinClientOperationType.FwImageCraneEVMixed})
-    AND opstatus IN ({((int)ThinClientOperationStatus.NotStarted)}, {((int)ThinClientOperationStatus.InProgress)})");
+    AND opstatus IN ({((int)ThinClientOperationStatus.NotStarted)}, {((int)ThinClientOperationStatus.IN_PROGRESS)})");
 
                 // With the default empty tcid, every thin client is checked. Otherwise only the
                 // given client is checked.
@@ -627,7 +626,7 @@ SELECT EXISTS (
             }
 
             // This is returned both for a missing id and when there is no connection.
-            return ThinClientOperationStatus.None;
+            return ThinClientOperationStatus.ANY;
         }
 
         /// <summary>

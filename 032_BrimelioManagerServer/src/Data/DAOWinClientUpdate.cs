@@ -39,23 +39,23 @@ namespace Brimelio.Manager.Server.Data
 				DBConnection.Instance.VerifyTableEngine("win_client_update", "InnoDB", "BrimelioMgr");
 				// Each check names the column it must follow, so the chain copyToTemp,
 				// waitForExit, rebootAfter and onward keeps the order used in CREATE TABLE above.
-				DBConnection.Instance.VerifyColumnAndDefaultValue("win_client_update", "copyToTemp", "TINYINT(1)", isNotNull: true, "0", "id");
+				DBConnection.Instance.VerifyColumnAndDefaultValue("win_client_update", "copyToTemp", "TINYINT(1)", notNull: true, "0", "id");
 				// Older tables may lack waitForExit. Inserting it with default 1 gives every
 				// existing row 1, while the other columns are only checked against their defaults.
 				if (!DBConnection.Instance.ColumnExists("win_client_update", "waitForExit", "BrimelioMgr"))
 				{
-					DBConnection.Instance.InsertColumn("win_client_update", "waitForExit", "TINYINT(1)", isNotNull: true, "1", "copyToTemp");
+					DBConnection.Instance.InsertColumn("win_client_update", "waitForExit", "TINYINT(1)", notNull: true, "1", "copyToTemp");
 				}
 				else
 				{
-					DBConnection.Instance.VerifyColumnAndDefaultValue("win_client_update", "waitForExit", "TINYINT(1)", isNotNull: true, "1", "copyToTemp");
+					DBConnection.Instance.VerifyColumnAndDefaultValue("win_client_update", "waitForExit", "TINYINT(1)", notNull: true, "1", "copyToTemp");
 				}
-				DBConnection.Instance.VerifyColumnAndDefaultValue("win_client_update", "rebootAfter", "TINYINT(1)", isNotNull: true, "0", "waitForExit");
-				DBConnection.Instance.VerifyColumnAndDefaultValue("win_client_update", "execLevel", "TINYINT", isNotNull: true, "0", "rebootAfter");
-				DBConnection.Instance.VerifyColumnAndDefaultValue("win_client_update", "flushReboot", "TINYINT(1)", isNotNull: true, "0", "execLevel");
-				DBConnection.Instance.VerifyColumnAndDefaultValue("win_client_update", "disableEWF", "TINYINT(1)", isNotNull: true, "0", "flushReboot");
-				DBConnection.Instance.VerifyColumnAndDefaultValue("win_client_update", "commitEWF", "TINYINT(1)", isNotNull: true, "0", "disableEWF");
-				DBConnection.Instance.VerifyColumnAndDefaultValue("win_client_update", "enableEWFAfter", "TINYINT(1)", isNotNull: true, "0", "commitEWF");
+				DBConnection.Instance.VerifyColumnAndDefaultValue("win_client_update", "rebootAfter", "TINYINT(1)", notNull: true, "0", "waitForExit");
+				DBConnection.Instance.VerifyColumnAndDefaultValue("win_client_update", "execLevel", "TINYINT", notNull: true, "0", "rebootAfter");
+				DBConnection.Instance.VerifyColumnAndDefaultValue("win_client_update", "flushReboot", "TINYINT(1)", notNull: true, "0", "execLevel");
+				DBConnection.Instance.VerifyColumnAndDefaultValue("win_client_update", "disableEWF", "TINYINT(1)", notNull: true, "0", "flushReboot");
+				DBConnection.Instance.VerifyColumnAndDefaultValue("win_client_update", "commitEWF", "TINYINT(1)", notNull: true, "0", "disableEWF");
+				DBConnection.Instance.VerifyColumnAndDefaultValue("win_client_update", "enableEWFAfter", "TINYINT(1)", notNull: true, "0", "commitEWF");
 				DBConnection.Instance.ResetAutoIncrement("win_client_update", "BrimelioMgr");
 				return true;
 			}

@@ -422,7 +422,7 @@ WHERE t1.`uid` = @uid OR t1.`name` = @uid",
         {
             if (obj == null)
                 throw new ArgumentNullException(nameof(obj));
-            else if (obj.Type == XmlConfigObjectType.CLIENT && string.IsNullOrWhiteSpace(obj.UID))
+            else if (obj.Type == XmlConfigObjectType.Client && string.IsNullOrWhiteSpace(obj.UID))
                 throw new ArgumentException("Client ID cannot be empty when inserting client configuration object.", "XmlConfigObject.UID");
 
             if (Initialized && DBConnection.Instance.Connected)
@@ -441,7 +441,7 @@ INSERT IGNORE INTO xmlconfigobject (
     `user_created_sid`, `user_created`, `date_created`,
     `user_modified_sid`, `user_modified`, `date_modified`)
 VALUES(
-    " + (obj.Type == XmlConfigObjectType.CLIENT ? "@uid" : "UUID()") + @", @pid, @platform, @type, @name, @desc,
+    " + (obj.Type == XmlConfigObjectType.Client ? "@uid" : "UUID()") + @", @pid, @platform, @type, @name, @desc,
     @from_scratch, @model, @fw_version, @xmlconfig_version, @htmlgui_version,
     @user_created_sid, @user_created, @date_created,
     @user_created_sid, @user_created, @date_created)",
@@ -478,7 +478,7 @@ VALUES(
             string desc = null, bool fromScratch = false, string model = null, string fwVersion = null, string xmlConfigVersion = null, string htmlGuiVersion = null,
             string userCreatedSid = null, string userCreated = null)
         {
-            if (type == XmlConfigObjectType.CLIENT && string.IsNullOrWhiteSpace(clientId))
+            if (type == XmlConfigObjectType.Client && string.IsNullOrWhiteSpace(clientId))
                 throw new ArgumentException("Client ID cannot be empty when inserting client configuration object.", nameof(clientId));
 
             if (Initialized && DBConnection.Instance.Connected)
@@ -495,7 +495,7 @@ INSERT IGNORE INTO xmlconfigobject (
     `user_created_sid`, `user_created`, `date_created`,
     `user_modified_sid`, `user_modified`, `date_modified`)
 VALUES(
-    " + (type == XmlConfigObjectType.CLIENT ? "@uid" : "UUID()") + @", @pid, @platform, @type, @name, @desc,
+    " + (type == XmlConfigObjectType.Client ? "@uid" : "UUID()") + @", @pid, @platform, @type, @name, @desc,
     @from_scratch, @model, @fw_version, @xmlconfig_version, @htmlgui_version,
     @user_created_sid, @user_created, @date_created,
     @user_created_sid, @user_created, @date_created)",
@@ -563,7 +563,7 @@ UPDATE xmlconfigobject SET `pid` = @pid, `platform` = @platform");
                 // With a null type the lifted comparison is false, so from_scratch and the
                 // modifying user are written only when a type above CLIENT is passed. Client rows
                 // never get these columns from here.
-                if (type > XmlConfigObjectType.CLIENT)
+                if (type > XmlConfigObjectType.Client)
                 {
                     sb.Append(",\r\n    `from_scratch` = @from_scratch");
                     if (userModifiedSidTz != null)
@@ -578,7 +578,7 @@ UPDATE xmlconfigobject SET `pid` = @pid, `platform` = @platform");
                     new MySqlParameter("@id", objId),
                     pid >= 0 ? new MySqlParameter("@pid", pid) : new MySqlParameter("@pid", null),
                     new MySqlParameter("@platform", (int)platform),
-                    new MySqlParameter("@type", type.HasValue ? (int)type.Value : (int)XmlConfigObjectType.NONE),
+                    new MySqlParameter("@type", type.HasValue ? (int)type.Value : (int)XmlConfigObjectType.None),
                     new MySqlParameter("@name", name),
                     new MySqlParameter("@desc", (!desc.IsEmpty() ? desc : null)),
                     new MySqlParameter("@from_scratch", fromScratch),
@@ -632,7 +632,7 @@ UPDATE xmlconfigobject SET `pid` = @pid, `platform` = @platform, `type` = @type"
                 if (obj.HtmlGuiVersion != null)
                     sb.Append(",\r\n    `htmlgui_version` = @htmlgui_version");
                 // from_scratch and user_modified are written only for types above CLIENT.
-                if (obj.Type > XmlConfigObjectType.CLIENT)
+                if (obj.Type > XmlConfigObjectType.Client)
                 {
                     sb.Append(",\r\n    `from_scratch` = @from_scratch");
                     if (userModifiedSidTz != null)
@@ -1060,7 +1060,7 @@ UPDATE xmlconfigobject SET `date_modified` = @date_modified");
                     }
                 }
             }
-            return XmlConfigObjectType.NONE;
+            return XmlConfigObjectType.None;
         }
 
         /// <summary>
@@ -1244,7 +1244,7 @@ FROM xmlconfigobject
             if (Initialized && DBConnection.Instance.Connected)
             {
                 using (var reader = DBConnection.Instance.ExecuteReader(
-                    $"SELECT `uid`, `name` FROM {TABLE_NAME} WHERE `type` = {(int)XmlConfigObjectType.TEMPLATE}"))
+                    $"SELECT `uid`, `name` FROM {TABLE_NAME} WHERE `type` = {(int)XmlConfigObjectType.Template}"))
                 {
                     while (reader != null && reader.HasRows && reader.Read())
                     {
@@ -1271,7 +1271,7 @@ FROM xmlconfigobject
             {
                 var sb = new StringBuilder($@"
 SELECT * FROM {TABLE_NAME}
-WHERE `type` = {(int)XmlConfigObjectType.TEMPLATE}");
+WHERE `type` = {(int)XmlConfigObjectType.Template}");
                 var uidParams = new MySqlParameter[0];
                 if (uids != null && uids.Length > 0)
                 {

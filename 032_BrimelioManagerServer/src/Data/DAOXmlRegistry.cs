@@ -88,11 +88,11 @@ CREATE TABLE IF NOT EXISTS `xmlregdata` (
                 else
                 {
                     DBConnection.Instance.VerifyTableEngine(REG_VALUE_TABLE_NAME, "InnoDB");
-                    DBConnection.Instance.VerifyColumn(REG_VALUE_TABLE_NAME, "keyid", "INT", nonEmpty: true);
-                    DBConnection.Instance.VerifyColumnAndDefaultValue(REG_VALUE_TABLE_NAME, "name", "VARCHAR(260)", nonEmpty: true, defValue: "''", afterField: "keyid");
-                    DBConnection.Instance.VerifyColumnAndDefaultValue(REG_VALUE_TABLE_NAME, "path", "VARCHAR(512)", nonEmpty: true, defValue: "''", afterField: "name");
-                    DBConnection.Instance.VerifyColumnAndDefaultValue(REG_VALUE_TABLE_NAME, "md5", "VARCHAR(50)", defValue: "NULL", afterField: "path");
-                    DBConnection.Instance.VerifyColumn(REG_VALUE_TABLE_NAME, "value", "MEDIUMTEXT", nonEmpty: true, afterField: "md5");
+                    DBConnection.Instance.VerifyColumn(REG_VALUE_TABLE_NAME, "keyid", "INT", notNull: true);
+                    DBConnection.Instance.VerifyColumnAndDefaultValue(REG_VALUE_TABLE_NAME, "name", "VARCHAR(260)", notNull: true, defaultValue: "''", precedingColumn: "keyid");
+                    DBConnection.Instance.VerifyColumnAndDefaultValue(REG_VALUE_TABLE_NAME, "path", "VARCHAR(512)", notNull: true, defaultValue: "''", precedingColumn: "name");
+                    DBConnection.Instance.VerifyColumnAndDefaultValue(REG_VALUE_TABLE_NAME, "md5", "VARCHAR(50)", notNull: false, defaultValue: "NULL", precedingColumn: "path");
+                    DBConnection.Instance.VerifyColumn(REG_VALUE_TABLE_NAME, "value", "MEDIUMTEXT", notNull: true, precedingColumn: "md5");
 
                     // With both secondary indexes dropped, the primary key on (keyid, path) is the
                     // only uniqueness rule, which the REPLACE in SetValue relies on.

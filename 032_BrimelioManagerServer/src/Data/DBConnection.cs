@@ -29,6 +29,16 @@ namespace Brimelio.Manager.Server.Data
         private const int MAX_CONNECT_ATTEMPTS = 3;
         public const string DEFAULT_TABLE_SCHEMA = "BrimelioMgr";
 
+        /// <summary>
+        /// Table engines, named as MySQL names them.
+        /// </summary>
+        public enum DBEngine { InnoDB, MyISAM, MEMORY }
+
+        /// <summary>
+        /// Column types, named as MySQL names them.
+        /// </summary>
+        public enum SQLDataType { TINYINT, SMALLINT, INT, BIGINT, VARCHAR, CHAR, TEXT, MEDIUMTEXT, DATETIME, TIMESTAMP, JSON }
+
         private MySqlConnectionStringBuilder csBuilder;
         private MySqlConnectionStringBuilder csScalarBuilder;
         private MySqlConnection connection;
@@ -1426,7 +1436,7 @@ namespace Brimelio.Manager.Server.Data
         /// TABLE, which rebuilds the table. A missing table skips the comparison; the ALTER then
         /// fails and false is returned.
         /// </summary>
-        public bool VerifyTableEngine(string tableName, string engine, string databaseName = DEFAULT_TABLE_SCHEMA)
+        public bool VerifyTableEngine(string tableName, string engine = "InnoDB", string databaseName = DEFAULT_TABLE_SCHEMA)
         {
             try
             {
@@ -3053,7 +3063,7 @@ CREATE FUNCTION `" + databaseName + "`.`" + funcName + "`(" + (parameters != nul
                                         }
                                         catch (Exception ex)
                                         {
-                                            ServerLog.LogException(ex, message: "SQL table creation script execution failed.");
+                                            ServerLog.LogException(ex, messageOrFormat: "SQL table creation script execution failed.");
                                             ServerLog.LogDebug(Level.Emphasis, string.Format("Faulting SQL: \"{0}\"", sb.ToString()));
                                         }
                                         finally
@@ -3074,7 +3084,7 @@ CREATE FUNCTION `" + databaseName + "`.`" + funcName + "`(" + (parameters != nul
             }
             catch (Exception ex)
             {
-                ServerLog.LogException(ex, message: "SQL table creation script execution failed.");
+                ServerLog.LogException(ex, messageOrFormat: "SQL table creation script execution failed.");
             }
             return false;
         }

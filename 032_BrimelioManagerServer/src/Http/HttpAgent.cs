@@ -746,10 +746,10 @@ namespace Brimelio.Manager.Server.Http
 
               // pull filename out of content disposition header
               String filename = "";
-              if (!String.IsNullOrEmpty(webClient.ResponseHeaders[HttpResponseHeader.ContentDisposition]))
+              if (!String.IsNullOrEmpty(webClient.ResponseHeaders["Content-Disposition"]))
               {
-                filename = webClient.ResponseHeaders[HttpResponseHeader.ContentDisposition]
-                  .Substring(webClient.ResponseHeaders[HttpResponseHeader.ContentDisposition].IndexOf("filename=") + 9)
+                filename = webClient.ResponseHeaders["Content-Disposition"]
+                  .Substring(webClient.ResponseHeaders["Content-Disposition"].IndexOf("filename=") + 9)
                   .Replace("\"", "");
 
                 var localFile = new FileInfo(Path.Combine(destPath, filename));

@@ -16,7 +16,6 @@ using WebSocketSharp.Net;
 using WebSocketSharp.Net.WebSockets;
 using Newtonsoft.Json;
 
-using Brimelio.Manager.Security;
 using Brimelio.Manager.Toolkit;
 using Brimelio.Manager.Toolkit.Service;
 using Brimelio.Manager.Settings;

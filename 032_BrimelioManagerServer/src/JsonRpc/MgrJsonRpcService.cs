@@ -9,19 +9,15 @@ using Newtonsoft.Json.Converters;
 using Newtonsoft.Json.Linq;
 
 using Brimelio.Manager.Toolkit;
-using Brimelio.Manager.Events;
 using Brimelio.Manager.Client;
 using Brimelio.Manager.Common;
 using Brimelio.Manager.Server.Data;
-using Brimelio.Manager.Server.Messaging;
 using Brimelio.Manager.Settings;
 using Brimelio.Manager.Logging;
-using Brimelio.Manager.MsRpc;
 using Brimelio.Manager.Server.JsonRpc.Lib;
 using Brimelio.Manager.Server.JsonRpc.Objects;
 using Brimelio.Manager.Server.TC;
 using WebSocketSharp.Net.WebSockets;
-using TzSaLib.TzAccessToken;
 
 namespace Brimelio.Manager.Server.JsonRpc
 {

@@ -10,7 +10,6 @@ using Brimelio.Manager.Remoting;
 using Brimelio.Manager.Logging;
 using Brimelio.Manager.Toolkit;
 using Brimelio.Manager.Common;
-using Brimelio.Manager.SystemService;
 
 namespace Brimelio.Manager.Server.Remoting {
     [ServiceBehavior(InstanceContextMode = InstanceContextMode.PerCall, ConcurrencyMode = ConcurrencyMode.Multiple,
@@ -30,7 +29,7 @@ namespace Brimelio.Manager.Server.Remoting {
         }
 
         // v2 — paginated
-        public new (List<ThinClient> Items, int TotalCount, int TotalPages, bool Success)
+        public new (List<ThinClient> items, int totalCount, int filteredCount, bool hasMore)
             ThinClient_GetGroupClientListPaginated(
                 int grpid, int page, int pageSize,
                 int? platformFilter = null, int? agentFilter = null, string sortBy = null,

@@ -605,7 +605,7 @@ namespace Brimelio.Manager.Server.Remoting
             return list;
         }
 
-        public (List<ThinClient> clients, int totalCount, int totalPages, bool hasMore) ThinClient_GetGroupClientListPaginated(int grpid, int page, int pageSize, int? platformFilter = null, int? agentFilter = null, string sortBy = null, string sortDirection = null, string searchString = null)
+        public (List<ThinClient> items, int totalCount, int filteredCount, bool hasMore) ThinClient_GetGroupClientListPaginated(int grpid, int page, int pageSize, int? platformFilter = null, int? agentFilter = null, string sortBy = null, string sortDirection = null, string searchString = null)
         {
             try
             {
@@ -639,7 +639,7 @@ namespace Brimelio.Manager.Server.Remoting
         /// Gets paginated client list with search functionality.
         /// Searches TC_ID, TC_HOSTNAME, TC_MAC, TC_LAST_IP, and TC_LAST_ACTIVE_USER.
         /// </summary>
-        public (List<ThinClient> clients, int totalCount, int totalPages, bool hasMore) ThinClient_GetGroupClientListPaginatedWithSearch(
+        public (List<ThinClient> items, int totalCount, int filteredCount, bool hasMore) ThinClient_GetGroupClientListPaginatedWithSearch(
             int grpid, 
             string searchString,
             int page, 
@@ -1329,6 +1329,16 @@ namespace Brimelio.Manager.Server.Remoting
 
         #endregion
         #region Client Configuration API
+
+        public UserGroup UserGroup_Get(int grpid)
+        {
+            // The user groups now live in config_group; the group is given in the older shape.
+            var grp = MgrGroupConfig.GetGroup(grpid);
+            if (grp == null)
+                return new UserGroup();
+            Enum.TryParse(grp.Type.ToString(), out GroupType type);
+            return new UserGroup { Id = grp.Id, ParentId = grp.ParentId, Type = type, Label = grp.Label, Name = grp.Name, Domain = grp.Domain, Description = grp.Description };
+        }
 
         public ConfigGroup ConfigGroup_Get(int grpid)
         {
@@ -2201,7 +2211,7 @@ namespace Brimelio.Manager.Server.Remoting
         /// <returns>Base64 encoded string of icon image</returns>
         public string ConsolePlugin_GetIconBase64(string pluginName, MgrConsolePluginIconType type)
         {
-            return WebConsolePluginLoader.Instance.Plugin(pluginName).GetIcon(type).ToBase64(System.Drawing.Imaging.ImageFormat.Png);
+            return WebConsolePluginLoader.Instance[pluginName].GetIcon(type).ToBase64(System.Drawing.Imaging.ImageFormat.Png);
         }
 
         /// <summary>
@@ -2212,7 +2222,7 @@ namespace Brimelio.Manager.Server.Remoting
         /// <returns>Connection list.</returns>
         public List<ClientConnection> ConsolePlugin_EnumerateConnections(string pluginName, int uid)
         {
-            return WebConsolePluginLoader.Instance.Plugin(pluginName).EnumerateConnections(uid);
+            return WebConsolePluginLoader.Instance[pluginName].EnumerateConnections(uid);
         }
         
         /// <summary>
@@ -2251,7 +2261,7 @@ namespace Brimelio.Manager.Server.Remoting
                             }
                         }
                     }
-                    allClientConnections.AddRange(loader.Plugin(plugin.Name).EnumerateConnections(uid));
+                    allClientConnections.AddRange(loader[plugin.Name].EnumerateConnections(uid));
                 }
             }
             return allClientConnections;
@@ -2265,7 +2275,7 @@ namespace Brimelio.Manager.Server.Remoting
         /// <returns></returns>
         public string ConsolePlugin_GetXmlDefinition(string pluginName)
         {
-            return WebConsolePluginLoader.Instance.Plugin(pluginName).GetXmlDefinition();
+            return WebConsolePluginLoader.Instance[pluginName].GetXmlDefinition();
         }
 
         /// <summary>
@@ -2276,7 +2286,7 @@ namespace Brimelio.Manager.Server.Remoting
         /// <returns>true if plugin supports the connection ie can perform operations</returns>
         public bool ConsolePlugin_HasClient(string pluginName, int uid)
         {
-            return WebConsolePluginLoader.Instance.Plugin(pluginName).HasClient(uid);
+            return WebConsolePluginLoader.Instance[pluginName].HasClient(uid);
         }
 
         /// <summary>
@@ -2288,7 +2298,7 @@ namespace Brimelio.Manager.Server.Remoting
         /// <returns>true if plugin supports the connection ie can do the operation type</returns>
         public bool ConsolePlugin_CanDo(string pluginName, int uid, MgrConsolePluginOperation op)
         {
-            return WebConsolePluginLoader.Instance.Plugin(pluginName).CanDo(uid, op);
+            return WebConsolePluginLoader.Instance[pluginName].CanDo(uid, op);
         }
 
         /// <summary>
@@ -2299,7 +2309,7 @@ namespace Brimelio.Manager.Server.Remoting
         /// <returns>A new settings instance, null if n/a</returns>
         public object ConsolePlugin_GetNewSettings(string pluginName, int uid)
         {
-            return WebConsolePluginLoader.Instance.Plugin(pluginName).GetNewSettings(uid);
+            return WebConsolePluginLoader.Instance[pluginName].GetNewSettings(uid);
         }
 
         /// <summary>
@@ -2311,7 +2321,7 @@ namespace Brimelio.Manager.Server.Remoting
         /// <returns>Saved settings instance, null if n/a</returns>
         public object ConsolePlugin_GetSettings(string pluginName, int uid, string name)
         {
-            return WebConsolePluginLoader.Instance.Plugin(pluginName).GetSettings(uid, name);
+            return WebConsolePluginLoader.Instance[pluginName].GetSettings(uid, name);
         }
 
         /// <summary>
@@ -2323,7 +2333,7 @@ namespace Brimelio.Manager.Server.Remoting
         /// <param name="settings">Settings instance for connection</param>
         public void ConsolePlugin_SaveSettings(string pluginName, int uid, object settings)
         {
-            WebConsolePluginLoader.Instance.Plugin(pluginName).SaveSettings(uid, settings);
+            WebConsolePluginLoader.Instance[pluginName].SaveSettings(uid, settings);
         }
 
 
@@ -2334,7 +2344,7 @@ namespace Brimelio.Manager.Server.Remoting
         /// <param name="name">Connection ID (could be ClientID or other convention, part of connection tupel)</param>
         public void ConsolePlugin_DeleteSettings(string pluginName, int uid, string name)
         {
-            WebConsolePluginLoader.Instance.Plugin(pluginName).Delete(uid, name);
+            WebConsolePluginLoader.Instance[pluginName].Delete(uid, name);
         }
 
         /// <summary>
@@ -2346,7 +2356,7 @@ namespace Brimelio.Manager.Server.Remoting
         /// <param name="dstid">Destination connection ID, part of connection tupel</param>
         public void ConsolePlugin_CopySettings(string pluginName, int srcid, string name, int dstid)
         {
-            WebConsolePluginLoader.Instance.Plugin(pluginName).Copy(srcid, name, dstid);
+            WebConsolePluginLoader.Instance[pluginName].Copy(srcid, name, dstid);
         }
 
         /// <summary>
@@ -2356,7 +2366,7 @@ namespace Brimelio.Manager.Server.Remoting
         /// <param name="name">Connection ID (could be ClientID or other convention, part of connection tupel)</param>
         public bool ConsolePlugin_ExistsSettings(string pluginName, int uid, string name)
         {
-            return WebConsolePluginLoader.Instance.Plugin(pluginName).Exists(uid, name);
+            return WebConsolePluginLoader.Instance[pluginName].Exists(uid, name);
         }
 
         #endregion
@@ -2535,12 +2545,12 @@ namespace Brimelio.Manager.Server.Remoting
 
         public bool Bios_Install(string biosPackageName)
         {
-            return BiosManager.InstallBios(biosPackageName, overwrite: true);
+            return BiosManager.InstallBios(biosPackageName, overwriteExisting: true);
         }
 
         public bool Bios_InstallFromUnc(string biosUncPath, string fullUsername, string password)
         {
-            return BiosManager.InstallBiosFromUnc(biosUncPath, fullUsername, password, overwrite: true);
+            return BiosManager.InstallBiosFromUnc(biosUncPath, fullUsername, password, overwriteExisting: true);
         }
 
         public bool Bios_Remove(string biosName)

@@ -8,7 +8,6 @@ using System.Collections.Specialized;
 
 using Brimelio.Manager.Toolkit;
 using Brimelio.Manager.Common;
-using Brimelio.Manager.Services;
 using Brimelio.Manager.Logging;
 using Brimelio.Manager.Server;
 using Brimelio.Manager.Server.Data;
@@ -616,7 +615,7 @@ namespace Brimelio.Manager.Server.TC
             ConnectionInfo cInfo = GetInfo(id);
             IPAddress remoteAddr = cc != null ? cc.Address : cInfo.Host.Address;
 
-            ServerLog.LogDebug(Level.DEBUG, "{0} EKT ip: {1}, id: {2}, ...", "GetOnDemandPort", remoteAddr.ToString(), id);
+            ServerLog.LogDebug(Level.Debug, "{0} EKT ip: {1}, id: {2}, ...", "GetOnDemandPort", remoteAddr.ToString(), id);
 
             // Makes up to 10 attempts. Each waits up to 120 s for the reply and then sleeps 5 s
             // before retrying, so the worst case is about 10 × 125 s, roughly 21 minutes of
@@ -678,12 +677,12 @@ namespace Brimelio.Manager.Server.TC
                 // instead.
                 if(isRpcTimeout)
                 {
-                    ServerLog.LogDebug(Level.ERROR, "{0} EKT No more on damand ports available ...", "GetOnDemandPort");
+                    ServerLog.LogDebug(Level.Error, "{0} EKT No more on damand ports available ...", "GetOnDemandPort");
                     throw new Exception(String.Format("GetOnDemandPortNoPort - No available CC ports"));
                 }
                 else
                 {
-                    ServerLog.LogDebug(Level.ERROR, "{0} EKT Json Rpc error ...", "GetOnDemandPort");
+                    ServerLog.LogDebug(Level.Error, "{0} EKT Json Rpc error ...", "GetOnDemandPort");
                     throw new Exception(String.Format("GetOnDemandPortJson - Json Rcp error"));
                 }
             }

@@ -1,6 +1,5 @@
 using System.Net;
 using Brimelio.Manager.Common;
-using Brimelio.Manager.Server.Config;
 using Brimelio.Manager.Server.Data;
 using Brimelio.Manager.Logger;
 

@@ -11,10 +11,8 @@ using System.Text;
 using Brimelio.Manager.Server.Data;
 using Brimelio.Manager.Server.DBRegistry;
 using Brimelio.Manager.Toolkit.FTP;
-using Brimelio.Manager.Http;
 using Brimelio.Manager.Toolkit;
 using Brimelio.Manager.Settings;
-using NxcDBLib;
 
 namespace Brimelio.Manager.Server.TC
 {
@@ -630,7 +628,7 @@ namespace Brimelio.Manager.Server.TC
 									// A RetrieveFile section sends its parameter as a SITE command
 									// and needs reply code 226 to continue. Any other reply, or
 									// none, aborts the whole upgrade.
-									if((response = client.SendCommand(FtpCommand.Site, sec.Param.Value)) != null &&
+									if((response = client.SendCommand(FtpCommand.SITE, sec.Param.Value)) != null &&
 									(int)response.Code == 226)
 									{
 										continue;
@@ -660,7 +658,7 @@ namespace Brimelio.Manager.Server.TC
 									// 2048 bytes gives "fw.bin(2048)".
 									readableFileSize = string.Format("{0}({1})", sec.Param.Value, file.Length);
 
-									client.SendFile(file.FullName, readableFileSize, Brimelio.Manager.Toolkit.FTP.TransferType.Image);
+									client.SendFile(file.FullName, readableFileSize, Brimelio.Manager.Toolkit.FTP.TransferType.Binary);
 								} // sec.Command.CommandType == UpdateIniValue.IniCommandType.SendFirmware
 								else if(sec.Command.CommandType == UpdateIniValue.IniCommandType.SendFile)
 								{
@@ -691,15 +689,15 @@ namespace Brimelio.Manager.Server.TC
 
 									ServerLog.LogMessage("({0}, {1}, {2}) Sending file '{3}'...", tc.Name, tc.LastIP, tc.Id, file.FullName);
 
-									client.SendFile(file.FullName, sec.Param.Value, Brimelio.Manager.Toolkit.FTP.TransferType.Image);
+									client.SendFile(file.FullName, sec.Param.Value, Brimelio.Manager.Toolkit.FTP.TransferType.Binary);
 								} // sec.Command.CommandType == UpdateIniValue.IniCommandType.SendFile
 								else if(sec.Command.CommandType == UpdateIniValue.IniCommandType.Reboot)
 								{
 									ServerLog.LogMessage("({0}, {1}, {2}) Rebooting...", tc.Name, tc.Id, tc.LastIP);
 
 									// The reply to closeall is not checked before reboot is sent.
-									client.SendCommand(FtpCommand.Site, "closeall");
-									client.SendCommand(FtpCommand.Site, "reboot");
+									client.SendCommand(FtpCommand.SITE, "closeall");
+									client.SendCommand(FtpCommand.SITE, "reboot");
 								}
 							} // sec.Command != null
 						} // looping sections

@@ -157,7 +157,7 @@ namespace Brimelio.Manager.Server.TC {
       StringBuilder buffer = new StringBuilder();
 
       Dictionary<string, string> map = new Dictionary<string, string>();
-      ArrayList vlist = DAORegValues.EnumerateValues(keyid);
+      List<string> vlist = DAORegValues.EnumerateValues(keyid);
       
       for (i = 0; i < vlist.Count; i++) {
         vname = (string)vlist[i];

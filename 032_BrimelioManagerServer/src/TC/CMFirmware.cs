@@ -7,8 +7,6 @@ using Brimelio.Manager.Logger;
 using Brimelio.Manager.Settings;
 using Brimelio.Manager.Server;
 using Brimelio.Manager.Server.Data;
-using Brimelio.Manager.Server.Service;
-using Brimelio.Manager.Server.ClientService;
 using Brimelio.Manager.Toolkit;
 
 namespace Brimelio.Manager.Server.TC {

@@ -289,7 +289,7 @@ namespace Brimelio.Manager.Server.TC
 					ServerLog.LogMessage("Retrieving configuration for '" + client.Name + "'(" + client.Id + ")");
 
 					//LINUX
-					if (client.Platform == ThinClientPlatform.Linux)
+					if (client.Platform == ThinClientPlatform.LINUX)
 					{
 						if (client.Agent == AgentType.SSHObderen)
 						{

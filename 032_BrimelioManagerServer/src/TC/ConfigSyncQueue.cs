@@ -1,4 +1,3 @@
-using MgrLib;
 using Newtonsoft.Json.Linq;
 using System;
 using System.Collections.Concurrent;
@@ -403,7 +402,7 @@ namespace Brimelio.Manager.Server.TC
                         {
                             MgrThinClient.Instance.AddConfiguredClient(source3, tc);
                             Brimelio.Manager.Logging.ServerLog.LogMessage("({0}, {1}, {2}) Successfully auto-configured Windows client.", tc.Name, tc.LastIP, tc.Id);
-                            Brimelio.Manager.Server.Data.DAOThinClientOperation.UpdateStatus(operationId, ThinClientOperationStatus.Succeeded);
+                            Brimelio.Manager.Server.Data.DAOThinClientOperation.UpdateStatus(operationId, ThinClientOperationStatus.SUCCEEDED);
                             if (shouldAutoRename)
                                 return XtcAgentManager.ProcessAutoNaming(tc.Id);
                             return true;
@@ -411,7 +410,7 @@ namespace Brimelio.Manager.Server.TC
                         else
                         {
                             Brimelio.Manager.Logging.ServerLog.LogWarning("({0}, {1}, {2}) Failed to auto-configure Windows client.", tc.Name, tc.LastIP, tc.Id);
-                            Brimelio.Manager.Server.Data.DAOThinClientOperation.UpdateStatus(operationId, ThinClientOperationStatus.Failed);
+                            Brimelio.Manager.Server.Data.DAOThinClientOperation.UpdateStatus(operationId, ThinClientOperationStatus.FAILED);
                         }
                     }
                     else if (source3.Platform == ClientPlatform.Linux || source3.Platform == ClientPlatform.Wyse || (source3.Platform == ClientPlatform.Unlisted || source3.Platform == ClientPlatform.WinCE))
@@ -693,7 +692,7 @@ namespace Brimelio.Manager.Server.TC
             {
                 // Only the oldest pending-reboot operation is resumed per pass. The rest wait for
                 // later passes.
-                ThinClientOperation top = DAOThinClientOperationBase.GetOpList(tc.Id, ThinClientOperationStatus.PendingReboot)?.OrderBy(op => op.DateTime)?.FirstOrDefault();
+                ThinClientOperation top = DAOThinClientOperationBase.GetOpList(tc.Id, ThinClientOperationStatus.PENDING_REBOOT)?.OrderBy(op => op.DateTime)?.FirstOrDefault();
 
                 if (top != null)
                     return RemoteCalls.ResumeProcedureCall(top);

@@ -6,7 +6,6 @@ using System.Linq;
 using System.Text;
 using Brimelio.Manager.Common;
 using Brimelio.Manager.Logging;
-using Brimelio.Manager.Resources;
 using Brimelio.Manager.Server.Data;
 using Brimelio.Manager.Settings;
 using Brimelio.Manager.Toolkit;

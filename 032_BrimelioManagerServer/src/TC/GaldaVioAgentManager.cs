@@ -21,7 +21,8 @@ using Brimelio.Manager.Sysprep;
 using Brimelio.Manager.Toolkit;
 using Brimelio.SecureAgent;
 using Brimelio.SecureAgent.Entities;
-using static Brimelio.Manager.Common.WinClientUpdate;
+using Brimelio.Manager.Common.WinClientUpdate;
+using TzSaInfo = Brimelio.Manager.Server.TC.MelmeRenInfo;
 
 namespace Brimelio.Manager.Server.TC
 {
@@ -317,7 +318,7 @@ namespace Brimelio.Manager.Server.TC
                             }
                             catch (Exception exptn)
                             {
-                                ServerLog.LogException(exptn, log: true, $"{TzSaInfo.BaseInfo(tc)} Failed to reboot system.");
+                                ServerLog.LogException(exptn, showCallStack: true, $"{TzSaInfo.BaseInfo(tc)} Failed to reboot system.");
                             }
                         }
                         else
@@ -329,7 +330,7 @@ namespace Brimelio.Manager.Server.TC
                     }
                     catch (Exception exptn)
                     {
-                        ServerLog.LogException(exptn, log: true, $"{TzSaInfo.BaseInfo(tc)} Failed to take ownership.");
+                        ServerLog.LogException(exptn, showCallStack: true, $"{TzSaInfo.BaseInfo(tc)} Failed to take ownership.");
                         return false;
                     }
                     finally
@@ -386,7 +387,7 @@ namespace Brimelio.Manager.Server.TC
                     }
                     catch (Exception exptn)
                     {
-                        ServerLog.LogException(exptn, log: true, tzclient.BaseInfo ?? "");
+                        ServerLog.LogException(exptn, showCallStack: true, tzclient.BaseInfo ?? "");
                     }
                 }
             }
@@ -458,7 +459,7 @@ namespace Brimelio.Manager.Server.TC
                     }
                     catch (Exception exptn)
                     {
-                        ServerLog.LogException(exptn, log: true, tzclient.BaseInfo ?? "");
+                        ServerLog.LogException(exptn, showCallStack: true, tzclient.BaseInfo ?? "");
                     }
                 }
             }
@@ -528,7 +529,7 @@ namespace Brimelio.Manager.Server.TC
                     }
                     catch (Exception exptn)
                     {
-                        ServerLog.LogException(exptn, log: true, tzclient.BaseInfo ?? "");
+                        ServerLog.LogException(exptn, showCallStack: true, tzclient.BaseInfo ?? "");
                     }
                     finally
                     {
@@ -616,7 +617,7 @@ namespace Brimelio.Manager.Server.TC
                 }
                 catch (Exception exptn)
                 {
-                    ServerLog.LogException(exptn, log: true, agent.BaseInfo ?? "");
+                    ServerLog.LogException(exptn, showCallStack: true, agent.BaseInfo ?? "");
                 }
             }
             return false;
@@ -913,7 +914,7 @@ namespace Brimelio.Manager.Server.TC
             }
             catch (Exception exptn)
 			{
-				ServerLog.LogException(exptn, log: true, TzSaInfo.BaseInfo(id) ?? "");
+				ServerLog.LogException(exptn, showCallStack: true, TzSaInfo.BaseInfo(id) ?? "");
 				// When the exception text contains this marker, the endpoint recorded for this ID
 				// is disconnected before returning empty.
 				if (exptn.Message.IndexOf("GetOnDemandPortNoPort") != -1)
@@ -940,7 +941,7 @@ namespace Brimelio.Manager.Server.TC
                 {
                     try
                     {
-                        var procs = tzclient.GetProcessesAsync(ProcessSortOrder.ByProcessId).ConfigureAwait(false).GetAwaiter().GetResult();
+                        var procs = tzclient.GetProcessesAsync(ProcessSortOrder.IdAscending).ConfigureAwait(false).GetAwaiter().GetResult();
                         if (procs != null && procs.Count > 0)
                         {
                             return procs.Select(p => new WtsProcessInfo
@@ -953,7 +954,7 @@ namespace Brimelio.Manager.Server.TC
                     }
                     catch (Exception exptn)
                     {
-                        ServerLog.LogException(exptn, log: true, tzclient.BaseInfo ?? "");
+                        ServerLog.LogException(exptn, showCallStack: true, tzclient.BaseInfo ?? "");
                     }
                 }
             }
@@ -974,7 +975,7 @@ namespace Brimelio.Manager.Server.TC
                     }
                     catch (Exception exptn)
                     {
-                        ServerLog.LogException(exptn, log: true, tzclient.BaseInfo ?? "");
+                        ServerLog.LogException(exptn, showCallStack: true, tzclient.BaseInfo ?? "");
                     }
                 }
             }
@@ -1186,7 +1187,7 @@ namespace Brimelio.Manager.Server.TC
                     }
                     catch (Exception exptn)
                     {
-                        ServerLog.LogException(exptn, log: true, TzSaInfo.BaseInfo(tc) ?? "");
+                        ServerLog.LogException(exptn, showCallStack: true, TzSaInfo.BaseInfo(tc) ?? "");
                     }
                     finally
                     {
@@ -1217,7 +1218,7 @@ namespace Brimelio.Manager.Server.TC
                     }
                     catch (Exception exptn)
                     {
-                        ServerLog.LogException(exptn, log: true, tzclient.BaseInfo ?? "");
+                        ServerLog.LogException(exptn, showCallStack: true, tzclient.BaseInfo ?? "");
                     }
                 }
             }
@@ -1238,14 +1239,14 @@ namespace Brimelio.Manager.Server.TC
                             KeyPath = keyPath,
                             Name = valueName,
                             Value = value,
-                            Kind = valueKind
+                            Kind = (RegValueKind)valueKind
                         };
                         // Any non-null reply from the agent counts as success.
                         return tzclient.SetRegValueAsync(regVal).ConfigureAwait(false).GetAwaiter().GetResult() != null;
                     }
                     catch (Exception exptn)
                     {
-                        ServerLog.LogException(exptn, log: true, tzclient.BaseInfo ?? "");
+                        ServerLog.LogException(exptn, showCallStack: true, tzclient.BaseInfo ?? "");
                     }
                 }
             }
@@ -1273,7 +1274,7 @@ namespace Brimelio.Manager.Server.TC
                     }
                     catch (Exception exptn)
                     {
-                        ServerLog.LogException(exptn, log: true, tzclient.BaseInfo ?? "");
+                        ServerLog.LogException(exptn, showCallStack: true, tzclient.BaseInfo ?? "");
                     }
                 }
             }
@@ -1292,7 +1293,7 @@ namespace Brimelio.Manager.Server.TC
                     }
                     catch (Exception exptn)
                     {
-                        ServerLog.LogException(exptn, log: true, tzclient.BaseInfo ?? "");
+                        ServerLog.LogException(exptn, showCallStack: true, tzclient.BaseInfo ?? "");
                     }
                 }
             }
@@ -1311,7 +1312,7 @@ namespace Brimelio.Manager.Server.TC
                     }
                     catch (Exception exptn)
                     {
-                        ServerLog.LogException(exptn, log: true, tzclient.BaseInfo ?? "");
+                        ServerLog.LogException(exptn, showCallStack: true, tzclient.BaseInfo ?? "");
                     }
                 }
             }
@@ -1330,7 +1331,7 @@ namespace Brimelio.Manager.Server.TC
                     }
                     catch (Exception exptn)
                     {
-                        ServerLog.LogException(exptn, log: true, tzclient.BaseInfo ?? "");
+                        ServerLog.LogException(exptn, showCallStack: true, tzclient.BaseInfo ?? "");
                     }
                 }
             }
@@ -1349,7 +1350,7 @@ namespace Brimelio.Manager.Server.TC
                     }
                     catch (Exception exptn)
                     {
-                        ServerLog.LogException(exptn, log: true, tzclient.BaseInfo ?? "");
+                        ServerLog.LogException(exptn, showCallStack: true, tzclient.BaseInfo ?? "");
                     }
                 }
             }
@@ -1390,7 +1391,7 @@ namespace Brimelio.Manager.Server.TC
                     }
                     catch (Exception exptn)
                     {
-                        ServerLog.LogException(exptn, log: true, tzclient.BaseInfo ?? "");
+                        ServerLog.LogException(exptn, showCallStack: true, tzclient.BaseInfo ?? "");
                     }
                 }
             }
@@ -1416,7 +1417,7 @@ namespace Brimelio.Manager.Server.TC
                     }
                     catch (Exception exptn)
                     {
-                        ServerLog.LogException(exptn, log: true, tzclient.BaseInfo ?? "");
+                        ServerLog.LogException(exptn, showCallStack: true, tzclient.BaseInfo ?? "");
                     }
                 }
             }
@@ -1435,7 +1436,7 @@ namespace Brimelio.Manager.Server.TC
                     }
                     catch (Exception exptn)
                     {
-                        ServerLog.LogException(exptn, log: true, tzclient.BaseInfo ?? "");
+                        ServerLog.LogException(exptn, showCallStack: true, tzclient.BaseInfo ?? "");
                     }
                 }
             }
@@ -1466,7 +1467,7 @@ namespace Brimelio.Manager.Server.TC
                     }
                     catch (Exception exptn)
                     {
-                        ServerLog.LogException(exptn, log: true, tzclient.BaseInfo ?? "");
+                        ServerLog.LogException(exptn, showCallStack: true, tzclient.BaseInfo ?? "");
                     }
                 }
             }
@@ -1488,7 +1489,7 @@ namespace Brimelio.Manager.Server.TC
                     }
                     catch (Exception exptn)
                     {
-                        ServerLog.LogException(exptn, log: true, tzclient.BaseInfo ?? "");
+                        ServerLog.LogException(exptn, showCallStack: true, tzclient.BaseInfo ?? "");
                     }
                 }
             }
@@ -1507,7 +1508,7 @@ namespace Brimelio.Manager.Server.TC
                     }
                     catch (Exception exptn)
                     {
-                        ServerLog.LogException(exptn, log: true, tzclient.BaseInfo ?? "");
+                        ServerLog.LogException(exptn, showCallStack: true, tzclient.BaseInfo ?? "");
                     }
                 }
             }
@@ -1526,7 +1527,7 @@ namespace Brimelio.Manager.Server.TC
                     }
                     catch (Exception exptn)
                     {
-                        ServerLog.LogException(exptn, log: true, tzclient.BaseInfo ?? "");
+                        ServerLog.LogException(exptn, showCallStack: true, tzclient.BaseInfo ?? "");
                     }
                 }
             }
@@ -1545,7 +1546,7 @@ namespace Brimelio.Manager.Server.TC
                     }
                     catch (Exception exptn)
                     {
-                        ServerLog.LogException(exptn, log: true, tzclient.BaseInfo ?? "");
+                        ServerLog.LogException(exptn, showCallStack: true, tzclient.BaseInfo ?? "");
                     }
                 }
             }
@@ -1565,7 +1566,7 @@ namespace Brimelio.Manager.Server.TC
                     }
                     catch (Exception exptn)
                     {
-                        ServerLog.LogException(exptn, log: true, tzclient.BaseInfo ?? "");
+                        ServerLog.LogException(exptn, showCallStack: true, tzclient.BaseInfo ?? "");
                     }
                 }
             }
@@ -1584,7 +1585,7 @@ namespace Brimelio.Manager.Server.TC
                     }
                     catch (Exception exptn)
                     {
-                        ServerLog.LogException(exptn, log: true, tzclient.BaseInfo ?? "");
+                        ServerLog.LogException(exptn, showCallStack: true, tzclient.BaseInfo ?? "");
                     }
                 }
             }
@@ -1645,7 +1646,7 @@ namespace Brimelio.Manager.Server.TC
                 }
                 catch (Exception exptn)
                 {
-                    ServerLog.LogException(exptn, log: true, agent.BaseInfo ?? "");
+                    ServerLog.LogException(exptn, showCallStack: true, agent.BaseInfo ?? "");
                 }
             }
             return false;
@@ -1680,7 +1681,7 @@ namespace Brimelio.Manager.Server.TC
                     }
                     catch (Exception exptn)
                     {
-                        ServerLog.LogException(exptn, log: true, tzclient.BaseInfo ?? "");
+                        ServerLog.LogException(exptn, showCallStack: true, tzclient.BaseInfo ?? "");
                     }
                 }
             }
@@ -1708,7 +1709,7 @@ namespace Brimelio.Manager.Server.TC
                 }
                 catch (Exception exptn)
                 {
-                    ServerLog.LogException(exptn, log: true, agent.BaseInfo ?? "");
+                    ServerLog.LogException(exptn, showCallStack: true, agent.BaseInfo ?? "");
                 }
             }
             return false;
@@ -1755,7 +1756,7 @@ namespace Brimelio.Manager.Server.TC
                     }
                     catch (Exception exptn)
                     {
-                        ServerLog.LogException(exptn, log: true, $"({tzclient.BaseInfo})");
+                        ServerLog.LogException(exptn, showCallStack: true, $"({tzclient.BaseInfo})");
                     }
                 }
             }
@@ -1782,7 +1783,7 @@ namespace Brimelio.Manager.Server.TC
                     }
                     catch (Exception exptn)
                     {
-                        ServerLog.LogException(exptn, log: true, tzclient.BaseInfo ?? "");
+                        ServerLog.LogException(exptn, showCallStack: true, tzclient.BaseInfo ?? "");
                     }
                 }
             }
@@ -1801,7 +1802,7 @@ namespace Brimelio.Manager.Server.TC
                     }
                     catch (Exception exptn)
                     {
-                        ServerLog.LogException(exptn, log: true, tzclient.BaseInfo ?? "");
+                        ServerLog.LogException(exptn, showCallStack: true, tzclient.BaseInfo ?? "");
                     }
                 }
             }
@@ -1820,7 +1821,7 @@ namespace Brimelio.Manager.Server.TC
                     }
                     catch (Exception exptn)
                     {
-                        ServerLog.LogException(exptn, log: true, tzclient.BaseInfo ?? "");
+                        ServerLog.LogException(exptn, showCallStack: true, tzclient.BaseInfo ?? "");
                     }
                 }
             }
@@ -1845,7 +1846,7 @@ namespace Brimelio.Manager.Server.TC
                     }
                     catch (Exception exptn)
                     {
-                        ServerLog.LogException(exptn, log: true, tzclient.BaseInfo ?? "");
+                        ServerLog.LogException(exptn, showCallStack: true, tzclient.BaseInfo ?? "");
                     }
                 }
             }
@@ -1870,7 +1871,7 @@ namespace Brimelio.Manager.Server.TC
                     }
                     catch (Exception exptn)
                     {
-                        ServerLog.LogException(exptn, log: true, tzclient.BaseInfo ?? "");
+                        ServerLog.LogException(exptn, showCallStack: true, tzclient.BaseInfo ?? "");
                     }
                 }
             }
@@ -1917,7 +1918,7 @@ namespace Brimelio.Manager.Server.TC
                     }
                     catch (Exception exptn)
                     {
-                        ServerLog.LogException(exptn, log: true, tzclient.BaseInfo ?? "");
+                        ServerLog.LogException(exptn, showCallStack: true, tzclient.BaseInfo ?? "");
                     }
                 }
             }
@@ -2022,7 +2023,7 @@ namespace Brimelio.Manager.Server.TC
                         }
                         catch (Exception exptn)
                         {
-                            ServerLog.LogException(exptn, log: true, "({0}, {1}) '{2}' Failed to upload update payload.", tc.Name, tc.LastIP, update.Name);
+                            ServerLog.LogException(exptn, showCallStack: true, "({0}, {1}) '{2}' Failed to upload update payload.", tc.Name, tc.LastIP, update.Name);
                             return false;
                         }
 
@@ -2141,7 +2142,7 @@ namespace Brimelio.Manager.Server.TC
                         }
                         catch (Exception exptn)
                         {
-                            ServerLog.LogException(exptn, log: true, "({0}, {1}) '{2}' Failed to start update process.", tc.Name, tc.LastIP, update.Name);
+                            ServerLog.LogException(exptn, showCallStack: true, "({0}, {1}) '{2}' Failed to start update process.", tc.Name, tc.LastIP, update.Name);
                             return false;
                         }
 
@@ -2187,7 +2188,7 @@ namespace Brimelio.Manager.Server.TC
                             }
                             catch (Exception exptn)
                             {
-                                ServerLog.LogException(exptn, log: true, "({0}, {1}) '{2}' Failed to reboot client.", tc.Name, tc.LastIP, update.Name);
+                                ServerLog.LogException(exptn, showCallStack: true, "({0}, {1}) '{2}' Failed to reboot client.", tc.Name, tc.LastIP, update.Name);
                                 return false;
                             }
 
@@ -2214,7 +2215,7 @@ namespace Brimelio.Manager.Server.TC
             }
             catch(Exception exptn)
             {
-                ServerLog.LogException(exptn, log: true, $"{TzSaInfo.BaseInfo(tc)} '{update.Name}' Failed.", tc?.Name, tc?.LastIP, update?.Name);
+                ServerLog.LogException(exptn, showCallStack: true, $"{TzSaInfo.BaseInfo(tc)} '{update.Name}' Failed.", tc?.Name, tc?.LastIP, update?.Name);
                 return false;
             }
             finally
@@ -2317,7 +2318,7 @@ namespace Brimelio.Manager.Server.TC
             }
             catch (Exception exptn)
             {
-                ServerLog.LogException(exptn, log: true, "(" + agent.BaseAddress + ", " + cmdLine + ")");
+                ServerLog.LogException(exptn, showCallStack: true, "(" + agent.BaseAddress + ", " + cmdLine + ")");
                 // This method logs and rethrows, while the other operations in this class swallow
                 // exceptions. Callers must handle the exception.
                 throw;
@@ -2362,7 +2363,7 @@ namespace Brimelio.Manager.Server.TC
                         else
                         {
                             ServerLog.LogWarning($"{agent.BaseInfo} Failed to upload agent package '{packageFilename}'.");
-                            DAOThinClientOperation.UpdateStatus(opId, ThinClientOperationStatus.Failed, "Failed to upload agent package.");
+                            DAOThinClientOperation.UpdateStatus(opId, ThinClientOperationStatus.FAILED, "Failed to upload agent package.");
                             return false;
                         }
 
@@ -2390,14 +2391,14 @@ namespace Brimelio.Manager.Server.TC
                         else
                         {
                             ServerLog.LogWarning($"{agent.BaseInfo} Failed to start agent package installation.");
-                            DAOThinClientOperation.UpdateStatus(opId, ThinClientOperationStatus.Failed, "Failed to start agent package installation.");
+                            DAOThinClientOperation.UpdateStatus(opId, ThinClientOperationStatus.FAILED, "Failed to start agent package installation.");
                             return false;
                         }
                     }
                     catch(Exception exptn)
                     {
-                        ServerLog.LogException(exptn, log: true, agent.BaseInfo ?? "");
-                        DAOThinClientOperation.UpdateStatus(opId, ThinClientOperationStatus.Failed, "Exception occurred during agent package installation. (" + exptn.Message + ")");
+                        ServerLog.LogException(exptn, showCallStack: true, agent.BaseInfo ?? "");
+                        DAOThinClientOperation.UpdateStatus(opId, ThinClientOperationStatus.FAILED, "Exception occurred during agent package installation. (" + exptn.Message + ")");
                     }
                 }
             }
@@ -2477,7 +2478,7 @@ namespace Brimelio.Manager.Server.TC
                     }
                     catch (Exception exptn)
                     {
-                        ServerLog.LogException(exptn, log: true, tzclient.BaseInfo ?? "");
+                        ServerLog.LogException(exptn, showCallStack: true, tzclient.BaseInfo ?? "");
                     }
                 }
             }
@@ -2530,7 +2531,7 @@ namespace Brimelio.Manager.Server.TC
             }
             catch (Exception exptn)
             {
-                ServerLog.LogException(exptn, log: true, TzSaInfo.BaseInfo(tc) ?? "");
+                ServerLog.LogException(exptn, showCallStack: true, TzSaInfo.BaseInfo(tc) ?? "");
             }
             return false;
         }
@@ -2640,7 +2641,7 @@ namespace Brimelio.Manager.Server.TC
         {
             try
             {
-                var procs = agent.GetProcessesAsync(ProcessSortOrder.ByProcessId).ConfigureAwait(false).GetAwaiter().GetResult();
+                var procs = agent.GetProcessesAsync(ProcessSortOrder.IdAscending).ConfigureAwait(false).GetAwaiter().GetResult();
                 if (procs == null || procs.Count == 0)
                 {
                     return false;
@@ -2655,7 +2656,7 @@ namespace Brimelio.Manager.Server.TC
             }
             catch (Exception exptn)
             {
-                ServerLog.LogException(exptn, log: true, agent.BaseInfo ?? "");
+                ServerLog.LogException(exptn, showCallStack: true, agent.BaseInfo ?? "");
                 // A failed query reports the process as running, so callers such as the rename
                 // check stop rather than proceed.
                 return true;
@@ -2691,7 +2692,7 @@ namespace Brimelio.Manager.Server.TC
             }
             catch (Exception exptn)
             {
-                ServerLog.LogException(exptn, log: true, agent.BaseInfo ?? "");
+                ServerLog.LogException(exptn, showCallStack: true, agent.BaseInfo ?? "");
                 domainName = "";
             }
 
@@ -2892,7 +2893,7 @@ namespace Brimelio.Manager.Server.TC
                         ServerLog.LogException(exptn, true, "({0}, {1}, {2})", tc.Name, tc.Id, tc.LastIP);
                     }
 
-                    success = Server.TC.RemoteCalls.DoProcedureCall(null, tc.Id, ThinClientOperationType.RenameInDomain, new string[] { settings.NewName, username, settings.Password, bool.TrueString }).Success;
+                    success = Server.TC.RemoteCalls.DoProcedureCall(null, tc.Id, ThinClientOperationType.RENAME_IN_DOMAIN, new string[] { settings.NewName, username, settings.Password, bool.TrueString }).Success;
                     if (success && !settings.DomainOu.IsEmpty())
                     {
                         // The OU move uses the raw Username from settings, while the remote calls
@@ -2904,7 +2905,7 @@ namespace Brimelio.Manager.Server.TC
                 {
                     if (domainStatus != DomainMembership.Joined || !AreSameDomain(settings.DomainName, currentDomain))
                     {
-                        success = Server.TC.RemoteCalls.DoProcedureCall(null, tc.Id, ThinClientOperationType.RenameAndJoinDomain, new string[] { settings.NewName, settings.DomainName, username, settings.Password, bool.TrueString }).Success;
+                        success = Server.TC.RemoteCalls.DoProcedureCall(null, tc.Id, ThinClientOperationType.RENAME_AND_JOIN_DOMAIN, new string[] { settings.NewName, settings.DomainName, username, settings.Password, bool.TrueString }).Success;
                         if (success && !settings.DomainOu.IsEmpty())
                         {
                             ADHelper.MoveComputerToOU(settings.NewName, settings.DomainName, settings.DomainOu, settings.Username, settings.Password);
@@ -2920,7 +2921,7 @@ namespace Brimelio.Manager.Server.TC
             }
             else if (NeedsDomainJoin(settings, domainStatus, currentDomain))
             {
-                success = Server.TC.RemoteCalls.DoProcedureCall(null, tc.Id, ThinClientOperationType.JoinDomain, new string[] { settings.DomainName, username, settings.Password, bool.TrueString, bool.TrueString, bool.TrueString }).Success;
+                success = Server.TC.RemoteCalls.DoProcedureCall(null, tc.Id, ThinClientOperationType.JOIN_DOMAIN, new string[] { settings.DomainName, username, settings.Password, bool.TrueString, bool.TrueString, bool.TrueString }).Success;
                 if (success && !settings.DomainOu.IsEmpty())
                 {
                     // After a join without a rename, the OU move targets the live name, or the
@@ -2978,7 +2979,7 @@ namespace Brimelio.Manager.Server.TC
             }
             catch (Exception exptn)
             {
-                ServerLog.LogException(exptn, log: true, "({0}, {1}, {2})", tc.Name, tc.Id, tc.LastIP);
+                ServerLog.LogException(exptn, showCallStack: true, "({0}, {1}, {2})", tc.Name, tc.Id, tc.LastIP);
             }
 
             return success;
@@ -3137,7 +3138,7 @@ namespace Brimelio.Manager.Server.TC
             }
             catch (Exception exptn)
             {
-                ServerLog.LogException(exptn, log: true, "({0}, {1}, {2})", tc.Name, tc.Id, tc.LastIP);
+                ServerLog.LogException(exptn, showCallStack: true, "({0}, {1}, {2})", tc.Name, tc.Id, tc.LastIP);
             }
             finally
             {
@@ -3200,7 +3201,7 @@ namespace Brimelio.Manager.Server.TC
             }
             catch (Exception exptn)
             {
-                ServerLog.LogException(exptn, log: true, TzSaInfo.BaseInfo(tc) ?? "");
+                ServerLog.LogException(exptn, showCallStack: true, TzSaInfo.BaseInfo(tc) ?? "");
             }
 
             return false;

@@ -15,18 +15,13 @@ using System.Windows.Forms;
 using Brimelio.Manager.Common;
 using Brimelio.Manager.Logging;
 using Brimelio.Manager.Server.Data;
-using Brimelio.Manager.Server.Job;
 using Brimelio.Manager.Server.JsonRpc;
-using Brimelio.Manager.Server.Localization;
 using Brimelio.Manager.Server.TaskScheduling;
 using Brimelio.Manager.Toolkit;
 using Brimelio.Manager.Settings;
-using Brimelio.Manager.TzRegistration;
 using Brimelio.Manager.PelteVel;
 using SD = Brimelio.Manager.Server.TC.MgrDiscovery;
-using IPAddressExt = Brimelio.Manager.Toolkit.IPAddressExtensions;
 using StringExt = Brimelio.Manager.Toolkit.StringExtensions;
-using TzSaDbml;
 
 namespace Brimelio.Manager.Server.TC
 {
@@ -294,7 +289,7 @@ namespace Brimelio.Manager.Server.TC
         /// </summary>
         private void _autoDiscoveryTimer_Elapsed(object sender, ElapsedEventArgs e)
         {
-            ServerLog.LogDebug(Level.DEBUG, "Entered");
+            ServerLog.LogDebug(Level.Debug, "Entered");
             if (!_bAutoDiscovery || !_bRun)
                 return;
 
@@ -313,7 +308,7 @@ namespace Brimelio.Manager.Server.TC
             _autoDiscoveryTask.Wait();
             _autoDiscoveryTask.Dispose();
             _autoDiscoveryTask = null;
-            ServerLog.LogDebug(Level.DEBUG, "Exited");
+            ServerLog.LogDebug(Level.Debug, "Exited");
         }
 
         #endregion
@@ -761,7 +756,7 @@ namespace Brimelio.Manager.Server.TC
                     }
                     else
                     {
-                        ServerLog.LogDebug(Level.DEBUG, "No response from '{0}'.", ipString);
+                        ServerLog.LogDebug(Level.Debug, "No response from '{0}'.", ipString);
                         AgentConnections.Remove(ipString);
                     }
                 }
@@ -1306,7 +1301,7 @@ namespace Brimelio.Manager.Server.TC
                 // A sweep cancelled before this task ran sends nothing for this address.
                 if (cancelToken.IsCancellationRequested)
                 {
-                    ServerLog.LogDebug(Level.DEBUG, "{0} The operation was canceled before starting.", ipString);
+                    ServerLog.LogDebug(Level.Debug, "{0} The operation was canceled before starting.", ipString);
                     cancelToken.ThrowIfCancellationRequested();
                 }
 
@@ -1319,7 +1314,7 @@ namespace Brimelio.Manager.Server.TC
                         if (cancelToken.IsCancellationRequested)
                         {
                             if (ServerLog.DebugLogging)
-                                ServerLog.LogDebug(Level.DEBUG, "({0}) The operation was canceled.", ipString);
+                                ServerLog.LogDebug(Level.Debug, "({0}) The operation was canceled.", ipString);
                             cancelToken.ThrowIfCancellationRequested();
                         }
 
@@ -1377,7 +1372,7 @@ namespace Brimelio.Manager.Server.TC
 
                 if (cancelToken.IsCancellationRequested)
                 {
-                    ServerLog.LogDebug(Level.DEBUG, "{0} The operation was canceled before starting.", ipString);
+                    ServerLog.LogDebug(Level.Debug, "{0} The operation was canceled before starting.", ipString);
                     cancelToken.ThrowIfCancellationRequested();
                 }
 
@@ -1390,7 +1385,7 @@ namespace Brimelio.Manager.Server.TC
                         if (cancelToken.IsCancellationRequested)
                         {
                             if (ServerLog.DebugLogging)
-                                ServerLog.LogDebug(Level.DEBUG, "({0}) The operation was canceled.", ipString);
+                                ServerLog.LogDebug(Level.Debug, "({0}) The operation was canceled.", ipString);
                             cancelToken.ThrowIfCancellationRequested();
                         }
 
@@ -1402,7 +1397,7 @@ namespace Brimelio.Manager.Server.TC
                     }
                     else
                     {
-                        ServerLog.LogDebug(Level.DEBUG, "No response from '{0}'.", ipString);
+                        ServerLog.LogDebug(Level.Debug, "No response from '{0}'.", ipString);
                         AgentConnections.Remove(ipString);
                     }
                 }
@@ -1455,7 +1450,7 @@ namespace Brimelio.Manager.Server.TC
 
                 if (cancelToken.IsCancellationRequested)
                 {
-                    ServerLog.LogDebug(Level.DEBUG, "{0} The operation was canceled before starting.", ipString);
+                    ServerLog.LogDebug(Level.Debug, "{0} The operation was canceled before starting.", ipString);
                     cancelToken.ThrowIfCancellationRequested();
                 }
 
@@ -1468,7 +1463,7 @@ namespace Brimelio.Manager.Server.TC
                         if (cancelToken.IsCancellationRequested)
                         {
                             if (ServerLog.DebugLogging)
-                                ServerLog.LogDebug(Level.DEBUG, "({0}) The operation was canceled.", ipString);
+                                ServerLog.LogDebug(Level.Debug, "({0}) The operation was canceled.", ipString);
                             cancelToken.ThrowIfCancellationRequested();
                         }
 
@@ -1717,7 +1712,7 @@ namespace Brimelio.Manager.Server.TC
 
                 if (cancelToken.IsCancellationRequested)
                 {
-                    ServerLog.LogDebug(Level.DEBUG, "({0}) The operation was canceled before starting.", clientId);
+                    ServerLog.LogDebug(Level.Debug, "({0}) The operation was canceled before starting.", clientId);
                     cancelToken.ThrowIfCancellationRequested();
                 }
 
@@ -1774,7 +1769,7 @@ namespace Brimelio.Manager.Server.TC
                             if (cancelToken.IsCancellationRequested)
                             {
                                 if (ServerLog.DebugLogging)
-                                    ServerLog.LogDebug(Level.DEBUG, "({0}) The operation was canceled.", tc.Id);
+                                    ServerLog.LogDebug(Level.Debug, "({0}) The operation was canceled.", tc.Id);
                                 cancelToken.ThrowIfCancellationRequested();
                             }
 
@@ -1803,7 +1798,7 @@ namespace Brimelio.Manager.Server.TC
                             if (cancelToken.IsCancellationRequested)
                             {
                                 if (ServerLog.DebugLogging)
-                                    ServerLog.LogDebug(Level.DEBUG, "({0}) The operation was canceled.", tc.Id);
+                                    ServerLog.LogDebug(Level.Debug, "({0}) The operation was canceled.", tc.Id);
                                 cancelToken.ThrowIfCancellationRequested();
                             }
 
@@ -1856,7 +1851,7 @@ namespace Brimelio.Manager.Server.TC
                         if (cancelToken.IsCancellationRequested)
                         {
                             if (ServerLog.DebugLogging)
-                                ServerLog.LogDebug(Level.DEBUG, "({0}) The operation was canceled.", tc.Id);
+                                ServerLog.LogDebug(Level.Debug, "({0}) The operation was canceled.", tc.Id);
                             cancelToken.ThrowIfCancellationRequested();
                         }
 
@@ -1943,7 +1938,7 @@ namespace Brimelio.Manager.Server.TC
 
                 if (cancelToken.IsCancellationRequested)
                 {
-                    ServerLog.LogDebug(Level.DEBUG, "The operation was canceled before starting.");
+                    ServerLog.LogDebug(Level.Debug, "The operation was canceled before starting.");
                     cancelToken.ThrowIfCancellationRequested();
                 }
 
@@ -1969,7 +1964,7 @@ namespace Brimelio.Manager.Server.TC
                     // does not queue any tasks.
                     if (cancelToken.IsCancellationRequested)
                     {
-                        ServerLog.LogDebug(Level.DEBUG, "The operation was canceled.");
+                        ServerLog.LogDebug(Level.Debug, "The operation was canceled.");
                         cancelToken.ThrowIfCancellationRequested();
                     }
 
@@ -2010,7 +2005,7 @@ namespace Brimelio.Manager.Server.TC
 
                     if (cancelToken.IsCancellationRequested)
                     {
-                        ServerLog.LogDebug(Level.DEBUG, "The operation was canceled.");
+                        ServerLog.LogDebug(Level.Debug, "The operation was canceled.");
                         cancelToken.ThrowIfCancellationRequested();
                     }
                     ServerLog.LogMessage("Done");
@@ -2046,7 +2041,7 @@ namespace Brimelio.Manager.Server.TC
             {
                 if (cancelToken.IsCancellationRequested)
                 {
-                    ServerLog.LogDebug(Level.DEBUG, "The operation was canceled before starting.");
+                    ServerLog.LogDebug(Level.Debug, "The operation was canceled before starting.");
                     cancelToken.ThrowIfCancellationRequested();
                 }
 
@@ -2069,7 +2064,7 @@ namespace Brimelio.Manager.Server.TC
 
                     if (cancelToken.IsCancellationRequested)
                     {
-                        ServerLog.LogDebug(Level.DEBUG, "The operation was canceled.");
+                        ServerLog.LogDebug(Level.Debug, "The operation was canceled.");
                         cancelToken.ThrowIfCancellationRequested();
                     }
 
@@ -2098,7 +2093,7 @@ namespace Brimelio.Manager.Server.TC
 
                     if (cancelToken.IsCancellationRequested)
                     {
-                        ServerLog.LogDebug(Level.DEBUG, "The operation was canceled.");
+                        ServerLog.LogDebug(Level.Debug, "The operation was canceled.");
                         cancelToken.ThrowIfCancellationRequested();
                     }
                     ServerLog.LogMessage("Done");
@@ -2124,7 +2119,7 @@ namespace Brimelio.Manager.Server.TC
             {
                 if (cancelToken.IsCancellationRequested)
                 {
-                    ServerLog.LogDebug(Level.DEBUG, "The operation was canceled before starting.");
+                    ServerLog.LogDebug(Level.Debug, "The operation was canceled before starting.");
                     cancelToken.ThrowIfCancellationRequested();
                 }
 
@@ -2148,7 +2143,7 @@ namespace Brimelio.Manager.Server.TC
 
                 if (cancelToken.IsCancellationRequested)
                 {
-                    ServerLog.LogDebug(Level.DEBUG, "The operation was canceled.");
+                    ServerLog.LogDebug(Level.Debug, "The operation was canceled.");
                     cancelToken.ThrowIfCancellationRequested();
                 }
                 ServerLog.LogMessage("Done");
@@ -2169,7 +2164,7 @@ namespace Brimelio.Manager.Server.TC
             {
                 if (cancelToken.IsCancellationRequested)
                 {
-                    ServerLog.LogDebug(Level.DEBUG, "The operation was canceled before starting.");
+                    ServerLog.LogDebug(Level.Debug, "The operation was canceled before starting.");
                     cancelToken.ThrowIfCancellationRequested();
                 }
 
@@ -2198,7 +2193,7 @@ namespace Brimelio.Manager.Server.TC
 
                 if (cancelToken.IsCancellationRequested)
                 {
-                    ServerLog.LogDebug(Level.DEBUG, "The operation was canceled.");
+                    ServerLog.LogDebug(Level.Debug, "The operation was canceled.");
                     cancelToken.ThrowIfCancellationRequested();
                 }
                 ServerLog.LogMessage("Done");

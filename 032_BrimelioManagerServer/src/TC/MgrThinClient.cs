@@ -954,7 +954,7 @@ namespace Brimelio.Manager.Server.TC
             // Loads every logical entry and filters in memory, so cost grows with the whole client
             // count and not with the match count.
             return DAO.DAOLogicalThinClient.GetThinClientList(
-                    hideRootGroupedEntries: MgrSettings.Instance.HideGroupedRootClientEntries
+                    hideGroupedRootEntries: MgrSettings.Instance.HideGroupedRootClientEntries
                 )
                 .FindAll(tc => tc.Match(criteria));
         }
@@ -980,7 +980,7 @@ namespace Brimelio.Manager.Server.TC
                 sortDirection
             );
 
-            return (result.Clients, result.TotalCount);
+            return (result.clients, result.total);
         }
 
         public (List<Common.ThinClient> Clients, int TotalCount) GetClientListPaginatedWithSearch(
@@ -1004,7 +1004,7 @@ namespace Brimelio.Manager.Server.TC
                 sortDirection
             );
 
-            return (result.Clients, result.TotalCount);
+            return (result.clients, result.total);
         }
 
         public List<string> GetAllClientIpList()
@@ -1502,7 +1502,7 @@ namespace Brimelio.Manager.Server.TC
 
                     if (group.ParentId == 0)
                     {
-                        if (group.UsePlatformFilter && group.Platform != Common.ClientPlatform.None)
+                        if (group.UsePlatformFilter && group.Platform != Common.ClientPlatform.Unknown)
                         {
                             if (group.AgentType == Common.AgentType.XtcLegacy)
                             {
@@ -1536,7 +1536,7 @@ namespace Brimelio.Manager.Server.TC
                         ??
                         Common.ThinClientGroup.GetRoot();
 
-                        if (group.UsePlatformFilter && group.Platform != Common.ClientPlatform.None)
+                        if (group.UsePlatformFilter && group.Platform != Common.ClientPlatform.Unknown)
                         {
                             if (group.AgentType == Common.AgentType.XtcLegacy)
                             {

@@ -10,12 +10,10 @@ using System.Text.RegularExpressions;
 using System.Threading;
 
 using Brimelio.Manager.Common;
-using Brimelio.Manager.Common.DataObjects;
 using Brimelio.Manager.Logging;
 using Brimelio.Manager.Server.Data;
 using Brimelio.Manager.Server.ClientConfig;
 using Brimelio.Manager.Server.DBRegistry;
-using Brimelio.Manager.Server.Response;
 using Brimelio.Manager.Settings;
 using Brimelio.Manager.Toolkit;
 
@@ -63,13 +61,13 @@ namespace Brimelio.Manager.Server.TC
                     if (tc.Version.Major == 12 || tc.Version.Major == 14)
                     {
                         ServerLog.LogError("({0}, {1}, {2}) The existing firmware does not support deferrable shutdown functionality.", tc.Name, tc.Id, ipString);
-                        DAOThinClientOperation.UpdateStatus(opId, ThinClientOperationStatus.Failed, "The existing firmware does not support deferrable shutdown functionality.");
+                        DAOThinClientOperation.UpdateStatus(opId, ThinClientOperationStatus.FAILED, "The existing firmware does not support deferrable shutdown functionality.");
                         return false;
                     }
                     if (!SupportsMethod(ipString, MethodName.dfr_shutdown))
                         if (!_SetupTempDfw(ipString, opId))
                         {
-                            DAOThinClientOperation.UpdateStatus(opId, ThinClientOperationStatus.Failed, "Failed to set up deferrability support.");
+                            DAOThinClientOperation.UpdateStatus(opId, ThinClientOperationStatus.FAILED, "Failed to set up deferrability support.");
                             return false;
                         }
                 }
@@ -133,13 +131,13 @@ namespace Brimelio.Manager.Server.TC
                                                 status.Contains("Proceeding with", StringComparison.OrdinalIgnoreCase))
                                             {
                                                 ServerLog.LogMessage("({0}) {1}", ipString, status);
-                                                DAOThinClientOperation.UpdateStatus(opId, ThinClientOperationStatus.Cancelled, status.Replace("INFO: ", String.Empty));
+                                                DAOThinClientOperation.UpdateStatus(opId, ThinClientOperationStatus.CANCELLED, status.Replace("INFO: ", String.Empty));
                                                 return true;
                                             }
                                             if (status.Contains("User has cancelled", StringComparison.OrdinalIgnoreCase))
                                             {
                                                 ServerLog.LogMessage("({0}) {1}", ipString, status);
-                                                DAOThinClientOperation.UpdateStatus(opId, ThinClientOperationStatus.Failed, status.Replace("INFO: ", String.Empty));
+                                                DAOThinClientOperation.UpdateStatus(opId, ThinClientOperationStatus.FAILED, status.Replace("INFO: ", String.Empty));
                                                 return false;
                                             }
                                             // Progress lines are skipped without touching the
@@ -159,7 +157,7 @@ namespace Brimelio.Manager.Server.TC
                                             continue;
                                         case 1: // ERROR
                                             ServerLog.LogError("({0}) {1}", ipString, status);
-                                            DAOThinClientOperation.UpdateStatus(opId, ThinClientOperationStatus.Failed, status);
+                                            DAOThinClientOperation.UpdateStatus(opId, ThinClientOperationStatus.FAILED, status);
                                             return false;
                                         case 0: // SUCCESS
                                             result = true;
@@ -202,7 +200,7 @@ namespace Brimelio.Manager.Server.TC
                     else
                     {
                         ServerLog.LogError("({0}) No response received from client.", ipString);
-                        DAOThinClientOperation.UpdateStatus(opId, ThinClientOperationStatus.Failed, "No response from client.");
+                        DAOThinClientOperation.UpdateStatus(opId, ThinClientOperationStatus.FAILED, "No response from client.");
                         return false;
                     }
                 }   // HttpWebRequest
@@ -543,7 +541,7 @@ namespace Brimelio.Manager.Server.TC
 
                 // Uses the first in-progress provisioning or firmware-upgrade operation for this
                 // client, or null if none exists.
-                if ((result = _Upgrade(DAOThinClientOperationBase.Find(tc.Id, ThinClientOperationStatus.InProgress,
+                if ((result = _Upgrade(DAOThinClientOperationBase.Find(tc.Id, ThinClientOperationStatus.IN_PROGRESS,
                     ThinClientOperationType.ClientProvisioning, ThinClientOperationType.ClientFirmwareUpgrade).FirstOrDefault(),
                     ipString, serverAddress, serverPort, firmware.Name, mgrSettings.FwUpdateTimeout, doFactory)))
                 {
@@ -618,7 +616,7 @@ namespace Brimelio.Manager.Server.TC
                 // The peer's address, port and hosting path take the place of the server address,
                 // port and firmware name. Only firmware-upgrade operations are looked up here, not
                 // provisioning.
-                result = _Upgrade(DAOThinClientOperationBase.Find(tc.Id, ThinClientOperationStatus.InProgress,
+                result = _Upgrade(DAOThinClientOperationBase.Find(tc.Id, ThinClientOperationStatus.IN_PROGRESS,
                         ThinClientOperationType.ClientFirmwareUpgrade).FirstOrDefault(),
                     ipString, fwHost, fwPort, fwHostPath, mgrSettings.FwUpdateTimeout, doFactory, true);
                 if (result)
@@ -671,7 +669,7 @@ namespace Brimelio.Manager.Server.TC
                 ServerLog.LogWarning("({0}, {1}, {2}) Could not find client configuration.", tc.Name, tc.Id, tc.LastIP);
                 return String.Empty;
             }
-            var rootId = MgrRegistry.OpenOrCreateRoot(parentId, commit: false);
+            var rootId = MgrRegistry.OpenOrCreateRoot(parentId, create: false);
             if (rootId <= 0)
             {
                 ServerLog.LogWarning("({0}, {1}, {2}) Could not find client configuration.", tc.Name, tc.Id, tc.LastIP);
@@ -681,12 +679,12 @@ namespace Brimelio.Manager.Server.TC
             // uses the V9 hostname key.
             if (tc.Version.IsMajor(10, 11, 16))
             {
-                if ((keyId = MgrRegistry.OpenOrCreateKey(rootId, V10_COMPNAME_KEY, commit: false)) > 0)
+                if ((keyId = MgrRegistry.OpenOrCreateKey(rootId, V10_COMPNAME_KEY, create: false)) > 0)
                     return MgrRegistry.GetValue(keyId, V10_COMPNAME_VALUE).String;
             }
             else
             {
-                if ((keyId = MgrRegistry.OpenOrCreateKey(rootId, V9_HOSTNAME_KEY, commit: false)) > 0)
+                if ((keyId = MgrRegistry.OpenOrCreateKey(rootId, V9_HOSTNAME_KEY, create: false)) > 0)
                     return MgrRegistry.GetValue(keyId, V9_HOSTNAME_VALUE).String;
             }
             return String.Empty;

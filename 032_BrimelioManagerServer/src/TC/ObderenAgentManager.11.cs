@@ -7,16 +7,12 @@ using System.Threading;
 using Microsoft.Win32;
 
 using Brimelio.Manager.Common;
-using Brimelio.Manager.Common.Extensions;
-using Brimelio.Manager.Custom;
 using Brimelio.Manager.Logging;
 using Brimelio.Manager.Server.Http;
-using Brimelio.Manager.Server.Util;
 using Brimelio.Manager.Settings;
 using Brimelio.Manager.Server.DBRegistry;
 using Brimelio.Manager.Server.Data;
 using Brimelio.Manager.Toolkit;
-using Brimelio.Manager.Common.Constants;
 using System.Collections.Concurrent;
 
 namespace Brimelio.Manager.Server.TC

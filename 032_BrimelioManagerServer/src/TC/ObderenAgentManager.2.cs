@@ -5,15 +5,12 @@ using System.Net;
 using System.Text;
 using System.Xml.Linq;
 using Brimelio.Manager.Common;
-using Brimelio.Manager.Common.Helpers;
-using Brimelio.Manager.Data;
 using Brimelio.Manager.Logging;
 using Brimelio.Manager.Server.Data;
 using Brimelio.Manager.Server.Http;
 using Brimelio.Manager.Settings;
 using Brimelio.Manager.Toolkit;
 using Newtonsoft.Json.Linq;
-using Brimelio.Manager.Internal;
 using System.IO;
 
 namespace Brimelio.Manager.Server.TC
@@ -83,7 +80,7 @@ namespace Brimelio.Manager.Server.TC
                     // becomes None.
                     tc.LicenseType = EnumHelper.TryParse<RposLicenseType>(license, out RposLicenseType value, false)
                         ? value
-                        : RposLicenseType.None;
+                        : RposLicenseType.NONE;
                 }
             }
             catch (Exception ex)

@@ -10,19 +10,14 @@ using System.IO;
 using System.Threading;
 using System.Drawing.Imaging;
 
-using Brimelio.Manager.Scripting.Hub;
 using Brimelio.Manager.Server.Http;
 using Brimelio.Manager.Common;
-using Brimelio.Manager.Event.Date;
-using Brimelio.Manager.Event.Ondemand;
 using Brimelio.Manager.Logging;
 using Brimelio.Manager.Toolkit;
 using Brimelio.Manager.Settings;
 
-using Brimelio.Manager.TbModel;
 using Brimelio.Manager.Server.Data;
 using Brimelio.Manager.Server.DBRegistry;
-using Brimelio.Manager.Server.Scripting;
 using Brimelio.Manager.NxcApi;
 
 

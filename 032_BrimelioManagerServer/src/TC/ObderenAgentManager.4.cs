@@ -344,7 +344,7 @@ namespace Brimelio.Manager.Server.TC
                 // FileInfo caches Exists, so the Refresh above is needed to see a tar created by
                 // Extract or AddOrUpdate. Even without a tmp folder, an existing tar is
                 // recompressed. The result is true only when the gzip step succeeds.
-                if (PackedTar7z.File.Exists && PackedTarGz.AddOrUpdate(SevenZip.ArchiveType.GZip, PackedTar7z.File.Name))
+                if (PackedTar7z.File.Exists && PackedTarGz.AddOrUpdate(SevenZip.ArchiveType.GZIP, PackedTar7z.File.Name))
                 {
                     if (deleteSourceFiles)
                     {
@@ -401,7 +401,7 @@ namespace Brimelio.Manager.Server.TC
                     if (PackedTarGz.File.Exists)
                     {
                         // Replace gzip
-                        PackedTarGz.AddOrUpdate(SevenZip.ArchiveType.GZip, PackedTar7z.File.Name);
+                        PackedTarGz.AddOrUpdate(SevenZip.ArchiveType.GZIP, PackedTar7z.File.Name);
                         PackedTarGz.Delete(filesToRemove);
                     }
                 }

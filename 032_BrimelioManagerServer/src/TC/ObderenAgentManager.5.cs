@@ -135,7 +135,7 @@ namespace Brimelio.Manager.Server.TC
             catch (FirmwareUpdateException fwEx)
             {
                 ServerLog.LogException(fwEx, true, "({0})", host);
-                AgentConnections.Remove(host, ignoreRx: true);
+                AgentConnections.Remove(host, refreshConsole: false);
                 throw fwEx;
             }
             catch (WebException wEx)
@@ -151,14 +151,14 @@ namespace Brimelio.Manager.Server.TC
                 }
                 else
                 {
-                    AgentConnections.Remove(host, ignoreRx: true);
+                    AgentConnections.Remove(host, refreshConsole: false);
                     throw wEx;
                 }
             }
             catch (Exception ex)
             {
                 ServerLog.LogException(ex, true, "({0})", host);
-                AgentConnections.Remove(host, ignoreRx: true);
+                AgentConnections.Remove(host, refreshConsole: false);
                 throw ex;
             }
 
@@ -174,7 +174,7 @@ namespace Brimelio.Manager.Server.TC
             }
 
             // On a normal end of stream the connection is dropped whether or not status 0 arrived.
-            AgentConnections.Remove(host, ignoreRx: true);
+            AgentConnections.Remove(host, refreshConsole: false);
 
             return result;
         }
@@ -276,7 +276,7 @@ namespace Brimelio.Manager.Server.TC
             catch (FirmwareUpdateException fwEx)
             {
                 ServerLog.LogException(fwEx, true, "({0})", host);
-                AgentConnections.Remove(host, ignoreRx: true);
+                AgentConnections.Remove(host, refreshConsole: false);
                 throw fwEx;
             }
             catch (WebException wEx)
@@ -290,14 +290,14 @@ namespace Brimelio.Manager.Server.TC
                 }
                 else
                 {
-                    AgentConnections.Remove(host, ignoreRx: true);
+                    AgentConnections.Remove(host, refreshConsole: false);
                     throw wEx;
                 }
             }
             catch (Exception ex)
             {
                 ServerLog.LogException(ex, true, "({0})", host);
-                AgentConnections.Remove(host, ignoreRx: true);
+                AgentConnections.Remove(host, refreshConsole: false);
                 throw ex;
             }
 
@@ -411,7 +411,7 @@ namespace Brimelio.Manager.Server.TC
             catch (FirmwareUpdateException fwEx)
             {
                 ServerLog.LogException(fwEx, true, "({0})", host);
-                AgentConnections.Remove(host, ignoreRx: true);
+                AgentConnections.Remove(host, refreshConsole: false);
                 throw fwEx;
             }
             catch (WebException wEx)
@@ -423,14 +423,14 @@ namespace Brimelio.Manager.Server.TC
                 }
                 else
                 {
-                    AgentConnections.Remove(host, ignoreRx: true);
+                    AgentConnections.Remove(host, refreshConsole: false);
                     throw wEx;
                 }
             }
             catch (Exception ex)
             {
                 ServerLog.LogException(ex, true, "({0})", host);
-                AgentConnections.Remove(host, ignoreRx: true);
+                AgentConnections.Remove(host, refreshConsole: false);
                 throw ex;
             }
 
@@ -616,7 +616,7 @@ namespace Brimelio.Manager.Server.TC
             catch (FirmwareUpdateException fwEx)
             {
                 ServerLog.LogException(fwEx, true, "({0})", host);
-                AgentConnections.Remove(host, ignoreRx: true);
+                AgentConnections.Remove(host, refreshConsole: false);
                 throw fwEx;
             }
             catch (WebException wEx)
@@ -648,7 +648,7 @@ namespace Brimelio.Manager.Server.TC
             catch (Exception ex)
             {
                 ServerLog.LogException(ex, true, "({0})", host);
-                AgentConnections.Remove(host, ignoreRx: true);
+                AgentConnections.Remove(host, refreshConsole: false);
                 throw ex;
             }
 
@@ -663,7 +663,7 @@ namespace Brimelio.Manager.Server.TC
 
             // A normal end of stream removes the connection. The deferral and cancel returns above
             // skip this step.
-            AgentConnections.Remove(host, ignoreRx: true);
+            AgentConnections.Remove(host, refreshConsole: false);
 
             return result;
         }

@@ -7,9 +7,7 @@ using System.Net;
 using System.Net.Sockets;
 using System.ServiceModel;
 using System.Threading;
-using TzProtocol;
 using Brimelio.Manager.Common;
-using Brimelio.Manager.Common.Crypto;
 using Brimelio.Manager.Logging;
 using Brimelio.Manager.NxcApi;
 using Brimelio.Manager.Plugins;
@@ -18,17 +16,10 @@ using Brimelio.Manager.Server.Data;
 using Brimelio.Manager.Server.DBRegistry;
 using Brimelio.Manager.Settings;
 using Brimelio.Manager.Toolkit;
-using Brimelio.Manager.Toolkit.Download;
 using m = Brimelio.Manager;
 using tc = Brimelio.Manager.Common;
-using dc = Brimelio.Manager.Common.DataContracts;
-using Brimelio.Toolkit.Common.Threading;
 using Newtonsoft.Json;
-using Brimelio.Toolkit.Common.Crypto;
-using Brimelio.Manager.BootServer;
 using System.IO.Compression;
-using Brimelio.Manager.Server.Toolkit;
-using Brimelio.Manager.Server.WebServices;
 
 namespace Brimelio.Manager.Server.TC
 {

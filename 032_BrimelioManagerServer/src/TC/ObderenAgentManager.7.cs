@@ -17,11 +17,9 @@ using Brimelio.Manager.Common;
 using Brimelio.Manager.Logging;
 using Brimelio.Manager.Server.Data;
 using Brimelio.Manager.Server.DBRegistry;
-using Brimelio.Manager.Server.Boot;
 using Brimelio.Manager.Toolkit;
 using Brimelio.Manager.NxcApi;
 
-using TzSaEntities;
 
 namespace Brimelio.Manager.Server.TC {
     partial class ObderenAgentManager {
@@ -152,7 +150,7 @@ namespace Brimelio.Manager.Server.TC {
                 // An empty configured name means the current client name is kept. The rename runs
                 // before this method takes the lock.
                 if (!cfgName.IsEmpty() && !cfgName.EqualsIgnoreCase(tc.Name)) {
-                    SetComputerName(tc, cfgName, forceChange:(false));
+                    SetComputerName(tc, cfgName, reboot:(false));
                 }
 
                 // The lock is taken inside the try, so the finally releases it on every path,
@@ -232,7 +230,7 @@ namespace Brimelio.Manager.Server.TC {
                     // Freeze config
                     _Freeze(hostname);
                     // Warm Boot
-                    if (reboot) SystemShutdown(tc.Id, wakeUp:true);
+                    if (reboot) SystemShutdown(tc.Id, reboot:true);
 
                     // Remove packed archive
                     var packedFile = path.AppendPath("files.tar.gz");

@@ -10,19 +10,10 @@ using Microsoft.Win32;
 using Brimelio.Manager.Toolkit;
 using Brimelio.Manager.Common;
 using Brimelio.Manager.Server.ClientConfig;
-using Brimelio.Manager.Server.Common;
 using Brimelio.Manager.Server.DBRegistry;
-using Brimelio.Manager.Server.Diagnostics;
-using Brimelio.Manager.Server.Discovery;
-using Brimelio.Manager.Server.Logging;
-using Brimelio.Manager.Server.Comm.Services;
 using Brimelio.Manager.Server.Data;
 using Brimelio.Manager.Logging;
-using Brimelio.Server.Entity;
-using Brimelio.Manager.Nx;
 using Brimelio.Manager.NxcApi;
-using Brimelio.Manager.Server.MgrWin32;
-using Brimelio.Manager.Server.Common.Settings;
 
 namespace Brimelio.Manager.Server.TC
 {

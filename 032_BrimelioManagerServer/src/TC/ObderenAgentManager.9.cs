@@ -4,24 +4,12 @@ using System.IO;
 using System.IO.Compression;
 using System.Linq;
 using System.Runtime.Serialization.Json;
-using IbLib;
 using Brimelio.Manager.Common;
-using Brimelio.Manager.DLL;
-using Brimelio.Manager.DLL.Common;
-using Brimelio.Manager.DLL.Common.ClientManagement;
-using Brimelio.Manager.DLL.Common.Custom;
-using Brimelio.Manager.DLL.Common.OBDEREN40;
-using Brimelio.Manager.DLL.Common.SystemSettings;
-using Brimelio.Manager.DLL.Common.Templates;
-using Brimelio.Manager.DLL.Corp.Server;
-using Brimelio.Manager.DLL.Mgr.Server.DBRegistry;
 using Brimelio.Manager.Logging;
-using Brimelio.Manager.Manager.AgentCommunication.MgrRemoting;
 using Brimelio.Manager.NxcApi;
 using Brimelio.Manager.Server;
 using Brimelio.Manager.Server.Data;
 using Brimelio.Manager.Server.DBRegistry;
-using Brimelio.Manager.Server.TC.Remoting;
 using Brimelio.Manager.Toolkit;
 namespace Brimelio.Manager.Server.TC
 {

@@ -63,7 +63,7 @@ namespace Brimelio.Manager.Server.TC
 				// Only 10.12 clients get lighttpd updated first. A failure marks the operation
 				// Failed before any upgrade request is sent.
 				if (thinClient.Version.IsMajor(10) && thinClient.Version.IsMinor(12) && !_UpdateLighttpd(host, opId)) {
-					DAOThinClientOperation.UpdateStatus(opId, ThinClientOperationStatus.Failed, "Failed to update lighttpd.");
+					DAOThinClientOperation.UpdateStatus(opId, ThinClientOperationStatus.FAILED, "Failed to update lighttpd.");
 					return false;
 				}
 
@@ -193,7 +193,7 @@ namespace Brimelio.Manager.Server.TC
 													lastLog.Contains("in background", StringComparison.OrdinalIgnoreCase)
 													) {
 													ServerLog.LogMessage($"({client}) {lastLog}");
-													DAOThinClientOperation.UpdateStatus(opId, ThinClientOperationStatus.Pending, lastLog.Replace("INFO: ", string.Empty));
+													DAOThinClientOperation.UpdateStatus(opId, ThinClientOperationStatus.PENDING, lastLog.Replace("INFO: ", string.Empty));
 													return true; // indicates schedule
 												} else if (lastLog.Contains("pending:", StringComparison.OrdinalIgnoreCase)) {
 													ServerLog.LogMessage($"({client}) {lastLog}");
@@ -207,12 +207,12 @@ namespace Brimelio.Manager.Server.TC
 														break;
 													} else {
 														ServerLog.LogError($"({client}) Waiting for client reboot timed out.");
-														DAOThinClientOperation.UpdateStatus(opId, ThinClientOperationStatus.Failed, $"Stage 1 completed, but operation timed out waiting for client reboot.");
+														DAOThinClientOperation.UpdateStatus(opId, ThinClientOperationStatus.FAILED, $"Stage 1 completed, but operation timed out waiting for client reboot.");
 														return false;
 													}
 												} else if (lastLog.Contains("User has cancelled", StringComparison.OrdinalIgnoreCase)) {
 													ServerLog.LogError($"({client}) {lastLog}");
-													DAOThinClientOperation.UpdateStatus(opId, ThinClientOperationStatus.Failed, lastLog.Replace("INFO: ", string.Empty));
+													DAOThinClientOperation.UpdateStatus(opId, ThinClientOperationStatus.FAILED, lastLog.Replace("INFO: ", string.Empty));
 													return false;
 												} else if (lastLog.Contains("Checking for download") || lastLog.Contains("downloading") || lastLog.Contains("md5 check")) {
 													continue;
@@ -248,7 +248,7 @@ namespace Brimelio.Manager.Server.TC
 														break;
 													} else {
 														ServerLog.LogError($"({client}) Waiting for client reboot timed out.");
-														DAOThinClientOperation.UpdateStatus(opId, ThinClientOperationStatus.Failed, $"Stage 1 completed, but operation timed out waiting for client reboot.");
+														DAOThinClientOperation.UpdateStatus(opId, ThinClientOperationStatus.FAILED, $"Stage 1 completed, but operation timed out waiting for client reboot.");
 														return false;
 													}
 												} else {

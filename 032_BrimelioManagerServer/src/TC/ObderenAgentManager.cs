@@ -216,7 +216,7 @@ namespace Brimelio.Manager.Server.TC
 			}
 			catch (WebException e)
 			{
-				ServerLog.LogException(Level.ERROR, e, false, "({0})", host);
+				ServerLog.LogException(Level.Error, e, false, "({0})", host);
 				return null;
 			}
 			catch (Exception e)

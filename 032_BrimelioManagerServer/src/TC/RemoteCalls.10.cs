@@ -9,41 +9,10 @@ using System.ServiceProcess;
 using System.Xml.XPath;
 using Brimelio.Manager.Client;
 using Brimelio.Manager.Common;
-using Brimelio.Manager.Common.ApiMessages;
-using Brimelio.Manager.Common.Constants;
-using Brimelio.Manager.Common.Interfaces;
-using Brimelio.Manager.Common.MgrLibMessages.Factory;
 using Brimelio.Manager.Common.Models;
-using Brimelio.Manager.Compression;
-using Brimelio.Manager.Encoding;
-using Brimelio.Manager.Encryption;
-using Brimelio.Manager.Firmware;
 using Brimelio.Manager.Logging;
-using Brimelio.Manager.Network;
-using Brimelio.Manager.PathManager;
-using Brimelio.Manager.Server.Configuration;
-using Brimelio.Manager.Server.Configuration.Messages;
-using Brimelio.Manager.Server.Config;
-using Brimelio.Manager.Server.Constants;
 using Brimelio.Manager.Server.Data;
-using Brimelio.Manager.Server.Models;
-using Brimelio.Manager.Server.MgrSys;
-using Brimelio.Manager.Server.MultithreadOperations;
-using Brimelio.Manager.Server.Network;
-using Brimelio.Manager.Server.Options;
-using Brimelio.Manager.Server.TC.DSMDrivers;
-using Brimelio.Manager.Server.TC.MessageStatus;
-using Brimelio.Manager.Server.Messaging;
-using Brimelio.Manager.Server.Models.TC;
-using Brimelio.Manager.Server.Models.Xml;
-using Brimelio.Manager.Server.Services;
-using Brimelio.Manager.Server.Services.Image;
-using Brimelio.Manager.Server.TemplateManager;
-using Brimelio.Manager.Server.Utils;
-using Brimelio.Manager.Server.WebDeployment;
 using Brimelio.Manager.Toolkit;
-using Brimelio.Manager.Toolkit.Helpers;
-using Brimelio.Manager.Xml;
 
 namespace Brimelio.Manager.Server.TC
 {
@@ -89,7 +58,7 @@ namespace Brimelio.Manager.Server.TC
 
                     #endregion
 
-                    case ThinClientOperationType.DownloadLogs:
+                    case ThinClientOperationType.DOWNLOAD_LOGS:
 
                         #region DownloadLogs
                         if (_Args != null && _Args.Length > 0)
@@ -456,7 +425,7 @@ namespace Brimelio.Manager.Server.TC
 
                                     #endregion
 
-                                    case ThinClientOperationType.InstallXta: // 17
+                                    case ThinClientOperationType.INSTALL_XTA: // 17
 
                                         #region InstallXta
                                         if (_Args != null && _Args.Length > 0)
@@ -471,7 +440,7 @@ namespace Brimelio.Manager.Server.TC
 
                                     #endregion
 
-                                    case ThinClientOperationType.InstallLatestXta: // 18
+                                    case ThinClientOperationType.INSTALL_LATEST_XTA: // 18
 
                                         #region InstallLatestXta
                                         op.Success = InstallLatestXta(op, _TC);
@@ -479,7 +448,7 @@ namespace Brimelio.Manager.Server.TC
 
                                     #endregion
 
-                                    case ThinClientOperationType.SetAdminPassword: // 19
+                                    case ThinClientOperationType.SET_ADMIN_PASSWORD: // 19
 
                                         #region SetAdminPassword
                                         if (_Args != null && _Args.Length > 0)
@@ -493,7 +462,7 @@ namespace Brimelio.Manager.Server.TC
                                         break;
                                     #endregion
 
-                                    case ThinClientOperationType.SetBiosPassword: // 44
+                                    case ThinClientOperationType.SET_BIOS_PASSWORD: // 44
 
                                         #region SetBiosPassword
                                         // Both password arguments are required.
@@ -508,7 +477,7 @@ namespace Brimelio.Manager.Server.TC
                                         break;
                                     #endregion
 
-                                    case ThinClientOperationType.SetComputerName: // 20
+                                    case ThinClientOperationType.SET_COMPUTER_NAME: // 20
 
                                         #region SetComputerName
                                         // The name and the flag are both required.
@@ -523,7 +492,7 @@ namespace Brimelio.Manager.Server.TC
                                         break;
                                     #endregion
 
-                                    case ThinClientOperationType.SetAutoLogonInfo: // 21
+                                    case ThinClientOperationType.SET_AUTO_LOGON_INFO: // 21
 
                                         #region SetAutoLogonInfo
                                         // Two flags followed by three strings are required, so at
@@ -591,7 +560,7 @@ namespace Brimelio.Manager.Server.TC
 
                                     #endregion
 
-                                    case ThinClientOperationType.JoinDomain: // 27
+                                    case ThinClientOperationType.JOIN_DOMAIN: // 27
 
                                         #region JoinDomain
                                         // Three strings followed by three flags are required, so
@@ -615,7 +584,7 @@ namespace Brimelio.Manager.Server.TC
 
                                     #endregion
 
-                                    case ThinClientOperationType.RenameAndJoinDomain: // 28
+                                    case ThinClientOperationType.RENAME_AND_JOIN_DOMAIN: // 28
 
                                         #region RenameAndJoinDomain
                                         // Four strings and a trailing flag are required.
@@ -637,7 +606,7 @@ namespace Brimelio.Manager.Server.TC
 
                                     #endregion
 
-                                    case ThinClientOperationType.JoinWorkgroup: // 29
+                                    case ThinClientOperationType.JOIN_WORKGROUP: // 29
 
                                         #region JoinWorkgroup
                                         // Three strings and a trailing flag are required.
@@ -658,7 +627,7 @@ namespace Brimelio.Manager.Server.TC
 
                                     #endregion
 
-                                    case ThinClientOperationType.RenameInDomain: // 30
+                                    case ThinClientOperationType.RENAME_IN_DOMAIN: // 30
 
                                         #region RenameInDomain
                                         // Three strings and a trailing flag are required.
@@ -700,7 +669,7 @@ namespace Brimelio.Manager.Server.TC
 
                                     #endregion
 
-                                    case ThinClientOperationType.ExecuteWinUpdate: // 32
+                                    case ThinClientOperationType.EXECUTE_WIN_UPDATE: // 32
 
                                         #region ExecuteWinUpdate
                                         if (_Args != null && _Args.Length > 0)

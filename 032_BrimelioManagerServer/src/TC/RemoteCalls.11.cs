@@ -9,16 +9,9 @@ namespace Brimelio.Manager.Server.TC
     using System.Runtime.CompilerServices;
     using System.ServiceModel;
     using Brimelio.Manager.Common;
-    using Brimelio.Manager.Common.DataContracts;
-    using Brimelio.Manager.Common.FaultContracts;
     using Brimelio.Manager.Logging;
-    using Brimelio.Manager.Rpc;
     using Brimelio.Manager.Server.AccessControl;
-    using Brimelio.Manager.Server.ConfigurationManagement;
     using Brimelio.Manager.Server.Data;
-    using Brimelio.Manager.Server.DataCollection;
-    using Brimelio.Manager.Server.MessageProtectors;
-    using Brimelio.Manager.Server.Principal;
     using Brimelio.Manager.Server.TaskScheduling;
     using Brimelio.Manager.Toolkit;
 
@@ -77,7 +70,7 @@ namespace Brimelio.Manager.Server.TC
                         }
                         break;
 
-                    case ThinClientOperationType.WakeOnLAN:
+                    case ThinClientOperationType.WAKE_ON_LAN:
                         op.Success = Wake(op, tcObj);
                         break;
 
@@ -104,7 +97,7 @@ namespace Brimelio.Manager.Server.TC
                         }
                         break;
 
-                    case ThinClientOperationType.QueuedApplyCfgTemplate:
+                    case ThinClientOperationType.QUEUED_APPLY_CFG_TEMPLATE:
                         if (srvParams != null && srvParams.Length > 2)
                         {
                             // Here the targets arrive as one comma-separated string at index 2,
@@ -124,7 +117,7 @@ namespace Brimelio.Manager.Server.TC
                         }
                         break;
 
-                    case ThinClientOperationType.DownloadLogs:
+                    case ThinClientOperationType.DOWNLOAD_LOGS:
                         if (srvParams != null && srvParams.Length > 0)
                         {
                             op.Success = DownloadLogs(op, tcObj, srvParams[0]);
@@ -142,14 +135,14 @@ namespace Brimelio.Manager.Server.TC
                         {
                             // Failed is written before throwing. For an existing record the catch
                             // block only updates the message and does not set the status.
-                            DAOThinClientOperation.UpdateStatus(op.OperationId, ThinClientOperationStatus.Failed);
+                            DAOThinClientOperation.UpdateStatus(op.OperationId, ThinClientOperationStatus.FAILED);
                             throw new InvalidOperationException($"'{tcObj.Name}' is locked by another process." + (!reason.IsEmpty() ? $" (Reason: {reason})" : string.Empty));
                         }
 
                         // These types pass the lock check but do not need the device to be online.
                         switch (op.Type)
                         {
-                            case ThinClientOperationType.SetForRecovery:
+                            case ThinClientOperationType.SET_FOR_RECOVERY:
                                 // Without parameters the recovery flag defaults to true, unlike
                                 // the other optional flags here, which default to false.
                                 op.Success = SetForRecovery(op,
@@ -157,7 +150,7 @@ namespace Brimelio.Manager.Server.TC
                                                             srvParams != null && srvParams.Length > 0 ? bool.Parse(srvParams[0]) : true);
                                 break;
 
-                            case ThinClientOperationType.GenerateCfgTemplate:
+                            case ThinClientOperationType.GENERATE_CFG_TEMPLATE:
                                 if (srvParams != null && srvParams.Length > 2)
                                 {
                                     op.Success = GenerateCfgTemplate(op,
@@ -173,7 +166,7 @@ namespace Brimelio.Manager.Server.TC
                                 }
                                 break;
 
-                            case ThinClientOperationType.ApplyCfgTemplate:
+                            case ThinClientOperationType.APPLY_CFG_TEMPLATE:
                                 if (srvParams != null && srvParams.Length > 0)
                                 {
                                     // Only the IDs are passed, not op or tcObj. Indexes 1 to 7 are
@@ -216,7 +209,7 @@ namespace Brimelio.Manager.Server.TC
                                         op.Success = StopShadowing(op, tcObj);
                                         break;
 
-                                    case ThinClientOperationType.Reseal:
+                                    case ThinClientOperationType.RESEAL:
                                         if (srvParams != null && srvParams.Length > 0)
                                         {
                                             op.Success = Reseal(op,
@@ -267,7 +260,7 @@ namespace Brimelio.Manager.Server.TC
                                         }
                                         break;
 
-                                    case ThinClientOperationType.CancelShutdown:
+                                    case ThinClientOperationType.CANCEL_SHUTDOWN:
                                         op.Success = CancelShutdown(op, tcObj);
                                         break;
 
@@ -335,7 +328,7 @@ namespace Brimelio.Manager.Server.TC
                                         }
                                         break;
 
-                                    case ThinClientOperationType.InstallXta:
+                                    case ThinClientOperationType.INSTALL_XTA:
                                         if (srvParams != null && srvParams.Length > 0)
                                         {
                                             op.Success = InstallXta(op, tcObj, srvParams[0]);
@@ -346,11 +339,11 @@ namespace Brimelio.Manager.Server.TC
                                         }
                                         break;
 
-                                    case ThinClientOperationType.InstallLatestXta:
+                                    case ThinClientOperationType.INSTALL_LATEST_XTA:
                                         op.Success = InstallLatestXta(op, tcObj);
                                         break;
 
-                                    case ThinClientOperationType.SetAdminPassword:
+                                    case ThinClientOperationType.SET_ADMIN_PASSWORD:
                                         if (srvParams != null && srvParams.Length > 0)
                                         {
                                             op.Success = SetAdminPassword(op,
@@ -363,7 +356,7 @@ namespace Brimelio.Manager.Server.TC
                                         }
                                         break;
 
-                                    case ThinClientOperationType.SetBiosPassword:
+                                    case ThinClientOperationType.SET_BIOS_PASSWORD:
                                         if (srvParams != null && srvParams.Length > 1)
                                         {
                                             op.Success = SetBiosPassword(op,
@@ -377,7 +370,7 @@ namespace Brimelio.Manager.Server.TC
                                         }
                                         break;
 
-                                    case ThinClientOperationType.SetComputerName:
+                                    case ThinClientOperationType.SET_COMPUTER_NAME:
                                         if (srvParams != null && srvParams.Length > 1)
                                         {
                                             op.Success = SetComputerName(op,
@@ -391,7 +384,7 @@ namespace Brimelio.Manager.Server.TC
                                         }
                                         break;
 
-                                    case ThinClientOperationType.SetAutoLogonInfo:
+                                    case ThinClientOperationType.SET_AUTO_LOGON_INFO:
                                         if (srvParams != null && srvParams.Length > 4)
                                         {
                                             op.Success = SetAutoLogonInfo(op,
@@ -408,7 +401,7 @@ namespace Brimelio.Manager.Server.TC
                                         }
                                         break;
 
-                                    case ThinClientOperationType.EnablePXERelay:
+                                    case ThinClientOperationType.ENABLE_PXE_RELAY:
                                         if (srvParams != null && srvParams.Length > 0)
                                         {
                                             op.Success = EnablePxeRelay(op,
@@ -421,7 +414,7 @@ namespace Brimelio.Manager.Server.TC
                                         }
                                         break;
 
-                                    case ThinClientOperationType.EnableVNCPrompt:
+                                    case ThinClientOperationType.ENABLE_VNC_PROMPT:
                                         if (srvParams != null && srvParams.Length > 0)
                                         {
                                             op.Success = EnableVncPrompt(op,
@@ -434,7 +427,7 @@ namespace Brimelio.Manager.Server.TC
                                         }
                                         break;
 
-                                    case ThinClientOperationType.Sysprep:
+                                    case ThinClientOperationType.SYSPREP:
                                         if (srvParams != null && srvParams.Length > 3)
                                         {
                                             op.Success = Sysprep(op,
@@ -450,7 +443,7 @@ namespace Brimelio.Manager.Server.TC
                                         }
                                         break;
 
-                                    case ThinClientOperationType.JoinDomain:
+                                    case ThinClientOperationType.JOIN_DOMAIN:
                                         if (srvParams != null && srvParams.Length > 5)
                                         {
                                             op.Success = JoinDomain(op,
@@ -468,7 +461,7 @@ namespace Brimelio.Manager.Server.TC
                                         }
                                         break;
 
-                                    case ThinClientOperationType.RenameAndJoinDomain:
+                                    case ThinClientOperationType.RENAME_AND_JOIN_DOMAIN:
                                         if (srvParams != null && srvParams.Length > 4)
                                         {
                                             op.Success = RenameAndJoinDomain(op,
@@ -485,7 +478,7 @@ namespace Brimelio.Manager.Server.TC
                                         }
                                         break;
 
-                                    case ThinClientOperationType.JoinWorkgroup:
+                                    case ThinClientOperationType.JOIN_WORKGROUP:
                                         if (srvParams != null && srvParams.Length > 3)
                                         {
                                             op.Success = JoinWorkgroup(op,
@@ -501,7 +494,7 @@ namespace Brimelio.Manager.Server.TC
                                         }
                                         break;
 
-                                    case ThinClientOperationType.RenameInDomain:
+                                    case ThinClientOperationType.RENAME_IN_DOMAIN:
                                         if (srvParams != null && srvParams.Length > 3)
                                         {
                                             op.Success = RenameInDomain(op,
@@ -533,7 +526,7 @@ namespace Brimelio.Manager.Server.TC
                                         }
                                         break;
 
-                                    case ThinClientOperationType.ExecuteWinUpdate:
+                                    case ThinClientOperationType.EXECUTE_WIN_UPDATE:
                                         if (srvParams != null && srvParams.Length > 0)
                                         {
                                             op.Success = ExecuteWinUpdate(op, tcObj, srvParams[0]);
@@ -582,7 +575,7 @@ namespace Brimelio.Manager.Server.TC
                         // block only handles persisted IDs.
                         var opId = DAOThinClientOperation.Insert(tcObj.Id, tcObj.Name, op.Type, op.Parameters);
                         DAOThinClientOperation.AppendMessage(opId, "{0}(ERROR: {1} - {2})", !op.MessageInfo.IsEmpty() ? $"({op.MessageInfo}) " : string.Empty, ex.GetType().Name, ex.Message);
-                        DAOThinClientOperation.UpdateStatus(opId, ThinClientOperationStatus.Failed);
+                        DAOThinClientOperation.UpdateStatus(opId, ThinClientOperationStatus.FAILED);
                     }
                 }
                 else
@@ -599,7 +592,7 @@ namespace Brimelio.Manager.Server.TC
                     {
                         var opId = DAOThinClientOperation.Insert(tcObj.Id, tcObj.Name, op.Type, op.Parameters);
                         DAOThinClientOperation.UpdateMessage(opId, "Remote operation failed. {0}(ERROR: {1} - {2})", !op.MessageInfo.IsEmpty() ? $"({op.MessageInfo}) " : string.Empty, ex.GetType().Name, ex.Message);
-                        DAOThinClientOperation.UpdateStatus(opId, ThinClientOperationStatus.Failed);
+                        DAOThinClientOperation.UpdateStatus(opId, ThinClientOperationStatus.FAILED);
                     }
                 }
 
@@ -628,14 +621,14 @@ namespace Brimelio.Manager.Server.TC
                                 // op.Success.
                                 if (status < ThinClientOperationStatus.Completed)
                                 {
-                                    DAOThinClientOperation.UpdateStatus(op.OperationId, op.Success ? ThinClientOperationStatus.Completed : ThinClientOperationStatus.Failed);
+                                    DAOThinClientOperation.UpdateStatus(op.OperationId, op.Success ? ThinClientOperationStatus.Completed : ThinClientOperationStatus.FAILED);
                                 }
                                 break;
 
                             default:
                                 // For other types, a stored Completed is overwritten with the
                                 // op.Success result as well.
-                                DAOThinClientOperation.UpdateStatus(op.OperationId, op.Success ? ThinClientOperationStatus.Completed : ThinClientOperationStatus.Failed);
+                                DAOThinClientOperation.UpdateStatus(op.OperationId, op.Success ? ThinClientOperationStatus.Completed : ThinClientOperationStatus.FAILED);
                                 break;
                         }
                     }
@@ -666,14 +659,14 @@ namespace Brimelio.Manager.Server.TC
                 return true;
             }
 
-            DAOThinClientOperation.UpdateStatus(validationOpId, ThinClientOperationStatus.InProgress, MsgValidatingSignedFirmware, fwName);
+            DAOThinClientOperation.UpdateStatus(validationOpId, ThinClientOperationStatus.IN_PROGRESS, MsgValidatingSignedFirmware, fwName);
 
             // On failure, the validation record keeps the validator's error text and is marked
             // Failed. The caller must not start the upgrade.
             if (!FirmwareSignatureValidator.ValidateBeforeDeploy(fwName, out var validationError))
             {
                 DAOThinClientOperation.UpdateMessage(validationOpId, MsgFirmwareValidationFailed, validationError);
-                DAOThinClientOperation.UpdateStatus(validationOpId, ThinClientOperationStatus.Failed);
+                DAOThinClientOperation.UpdateStatus(validationOpId, ThinClientOperationStatus.FAILED);
                 return false;
             }
 
@@ -841,7 +834,7 @@ namespace Brimelio.Manager.Server.TC
             // Operations are split across three schedulers, each with its own pending-task map
             // keyed by devOpId: configuration work, long-running cancellable work, and everything
             // else.
-            if (type == ThinClientOperationType.ApplyCfgTemplate ||
+            if (type == ThinClientOperationType.APPLY_CFG_TEMPLATE ||
                 type == ThinClientOperationType.PullConfig ||
                 type == ThinClientOperationType.PushConfig)
             {
@@ -864,7 +857,7 @@ namespace Brimelio.Manager.Server.TC
             else if (type == ThinClientOperationType.FirmwareUpgrade ||
                      type == ThinClientOperationType.FirmwareUpgradeBios ||
                      type == ThinClientOperationType.FirmwareUpgradeMsOsImage ||
-                     type == ThinClientOperationType.ExecuteWinUpdate)
+                     type == ThinClientOperationType.EXECUTE_WIN_UPDATE)
             {
                 // Each long-running operation gets its own CancellationTokenSource. Its token is
                 // passed both to StartNew, which skips the body if cancelled before start, and to

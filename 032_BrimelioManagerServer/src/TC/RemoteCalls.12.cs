@@ -7,13 +7,10 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Brimelio.Manager.Common;
 using Brimelio.Manager.Logging;
-using Brimelio.Manager.RpcClient;
 using Brimelio.Manager.Toolkit;
 using Brimelio.Manager.Server.Data;
-using Brimelio.Manager.Server.Scheduling;
 using Brimelio.Manager.Server.TaskScheduling;
 using Brimelio.Manager.Settings;
-using Brimelio.Manager.Server.RAG;
 using System.ServiceModel;
 using System.Linq;
 

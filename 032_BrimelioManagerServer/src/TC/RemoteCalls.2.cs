@@ -11,7 +11,6 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
 using Brimelio.Manager.Common;
-using Brimelio.Manager.Remote;
 using Brimelio.Manager.Server.Data;
 using Brimelio.Manager.Server;
 using Brimelio.Manager.Logging;
@@ -37,7 +36,7 @@ namespace Brimelio.Manager.Server.TC
             bool success = true;
 
             DAOThinClientOperation.UpdateStatus(op.OperationId,
-                                                ThinClientOperationStatus.InProgress,
+                                                ThinClientOperationStatus.IN_PROGRESS,
                                                 "Sending configuration to '{0}'...",
                                                 tc.Name);
                                                 
@@ -140,7 +139,7 @@ namespace Brimelio.Manager.Server.TC
                 tc.EWFState == EWFState.Enabled) 
             {
                 DAOThinClientOperation.UpdateStatus(op.OperationId,
-                                                    ThinClientOperationStatus.InProgress,
+                                                    ThinClientOperationStatus.IN_PROGRESS,
                                                     "Disabling write protection on '{0}' and rebooting...",
                                                     tc.Name);
                                                     
@@ -229,7 +228,7 @@ namespace Brimelio.Manager.Server.TC
                 // Placeholders are {0} verb, {1} name, {2} reboot suffix and {3} label. Example:
                 // "Disabling UWF write protection on 'A' and rebooting...".
                 DAOThinClientOperation.UpdateStatus(op.OperationId, 
-                                                    ThinClientOperationStatus.InProgress,
+                                                    ThinClientOperationStatus.IN_PROGRESS,
                                                     "{0} {3} write protection on '{1}'{2}...",
                                                     enable ? "Enabling" : "Disabling",
                                                     tc.Name,
@@ -293,7 +292,7 @@ namespace Brimelio.Manager.Server.TC
             if (tc.Platform == ClientPlatform.Windows && !tc.WindowsVersion.IsWin10OrLater)
             {
                 DAOThinClientOperation.UpdateStatus(op.OperationId, 
-                                                    ThinClientOperationStatus.InProgress,
+                                                    ThinClientOperationStatus.IN_PROGRESS,
                                                     "Committing changes to the system drive {0} '{1}'...",
                                                     reboot ? "and rebooting" : "on",
                                                     tc.Name);
@@ -354,13 +353,13 @@ namespace Brimelio.Manager.Server.TC
                 
                 if (doFactory) {
                     DAOThinClientOperation.UpdateStatus(op.OperationId,
-                        ThinClientOperationStatus.InProgress,
+                        ThinClientOperationStatus.IN_PROGRESS,
                         "Resetting factory default and upgrading firmware on '{0}' to '{1}'...", 
                         tc.Name, fwName);
                 }
                 else {
                     DAOThinClientOperation.UpdateStatus(op.OperationId,
-                        ThinClientOperationStatus.InProgress,
+                        ThinClientOperationStatus.IN_PROGRESS,
                         "Upgrading firmware on '{0}' to '{1}'...", 
                         tc.Name, fwName);
                 }
@@ -430,7 +429,7 @@ namespace Brimelio.Manager.Server.TC
                 if (tc.Platform == ClientPlatform.Linux || tc.Platform == ClientPlatform.WinCE) 
                 {
                     DAOThinClientOperation.UpdateStatus(op.OperationId,
-                                    ThinClientOperationStatus.InProgress);
+                                    ThinClientOperationStatus.IN_PROGRESS);
 
                     fwInfo = Firmware.Find(fwName);
                     
@@ -477,7 +476,7 @@ namespace Brimelio.Manager.Server.TC
                             fwMutex != null) 
                         {
                             DAOThinClientOperation.UpdateStatus(op.OperationId,
-                                ThinClientOperationStatus.InProgress,
+                                ThinClientOperationStatus.IN_PROGRESS,
                                 "Waiting for another firmware upgrade to complete...");
                             
                             // The mutex is taken and released straight away. It serves only as a
@@ -519,14 +518,14 @@ namespace Brimelio.Manager.Server.TC
                             if (fwHostTc == null) 
                             {
                                 DAOThinClientOperation.UpdateStatus(op.OperationId,
-                                                ThinClientOperationStatus.InProgress, 
+                                                ThinClientOperationStatus.IN_PROGRESS, 
                                                 "Locating peer hosting the firmware files...");
                                 fwHostTc = ObderenAgentManager.FindFirmwareHost(tc, fwInfo.Name);
                             }
                             
                             if (doFactory) {
                                 DAOThinClientOperation.UpdateStatus(op.OperationId,
-                                    ThinClientOperationStatus.InProgress,
+                                    ThinClientOperationStatus.IN_PROGRESS,
                                     "Resetting factory default and upgrading firmware on '{0}' to '{1}'...", 
                                     tc.Name, fwInfo.Name);
                             }
@@ -545,7 +544,7 @@ namespace Brimelio.Manager.Server.TC
                                 }
                                 
                                 DAOThinClientOperation.UpdateStatus(op.OperationId,
-                                                                    ThinClientOperationStatus.InProgress,
+                                                                    ThinClientOperationStatus.IN_PROGRESS,
                                                                     "Upgrading from peer ({0})...",
                                                                     fwHostTc.LastIP);
                                 
@@ -603,7 +602,7 @@ namespace Brimelio.Manager.Server.TC
                                 // message.
                                 DAOThinClientOperation.Update(op.OperationId,
                                     ThinClientOperationType.UpgradeFirmware, 
-                                    ThinClientOperationStatus.InProgress, 
+                                    ThinClientOperationStatus.IN_PROGRESS, 
                                     "Upgrading from Manager repository...");
 
                                 success = Firmware.UpgradeFirmware(op.TcId, fwInfo.Name, doFactory, false);
@@ -637,7 +636,7 @@ namespace Brimelio.Manager.Server.TC
                         
                         DAOThinClientOperation.Update(op.OperationId,
                             ThinClientOperationType.UpgradeFirmware, 
-                            ThinClientOperationStatus.InProgress, 
+                            ThinClientOperationStatus.IN_PROGRESS, 
                             "Unable to determine client IP address range. Upgrading from Manager repository...");
                         
                         success = Firmware.UpgradeFirmware(op.TcId, fwName, doFactory, false);

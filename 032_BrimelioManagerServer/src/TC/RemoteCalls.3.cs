@@ -48,24 +48,24 @@ namespace Brimelio.Manager.Server.TC
                     // SemaphoreSlim.Release throws SemaphoreFullException when the count is
                     // already at its maximum, so every release in this method swallows errors.
                     try { _fwUpdateSemaphore.Release(); } catch { }
-                    DAOThinClientOperation.UpdateStatus(op.OperationId, ThinClientOperationStatus.Cancelled, "Cancelled");
+                    DAOThinClientOperation.UpdateStatus(op.OperationId, ThinClientOperationStatus.CANCELLED, "Cancelled");
                     ct.ThrowIfCancellationRequested();
                 }
             }
             else if (canDefer || idlePeriod > 0 || onReboot)
             {
-                DAOThinClientOperation.Update(op.OperationId, ThinClientOperationType.FirmwareUpdate_Deferred, ThinClientOperationStatus.Pending);
+                DAOThinClientOperation.Update(op.OperationId, ThinClientOperationType.FirmwareUpdate_Deferred, ThinClientOperationStatus.PENDING);
             }
             else
             {
-                DAOThinClientOperation.Update(op.OperationId, ThinClientOperationType.FirmwareUpgrade, ThinClientOperationStatus.Pending);
+                DAOThinClientOperation.Update(op.OperationId, ThinClientOperationType.FirmwareUpgrade, ThinClientOperationStatus.PENDING);
             }
             // Cancellation checkpoint, repeated between stages. The status is written as Cancelled
             // before throwing so the record reflects the outcome.
             if (ct.IsCancellationRequested)
             {
                 try { _fwUpdateSemaphore.Release(); } catch { }
-                DAOThinClientOperation.UpdateStatus(op.OperationId, ThinClientOperationStatus.Cancelled, "Cancelled");
+                DAOThinClientOperation.UpdateStatus(op.OperationId, ThinClientOperationStatus.CANCELLED, "Cancelled");
                 ct.ThrowIfCancellationRequested();
             }
 
@@ -119,7 +119,7 @@ namespace Brimelio.Manager.Server.TC
             if (ct.IsCancellationRequested)
             {
                 try { _fwUpdateSemaphore.Release(); } catch { }
-                DAOThinClientOperation.UpdateStatus(op.OperationId, ThinClientOperationStatus.Cancelled, "Cancelled");
+                DAOThinClientOperation.UpdateStatus(op.OperationId, ThinClientOperationStatus.CANCELLED, "Cancelled");
                 ct.ThrowIfCancellationRequested();
             }
 
@@ -155,7 +155,7 @@ namespace Brimelio.Manager.Server.TC
             if (ct.IsCancellationRequested)
             {
                 try { _fwUpdateSemaphore.Release(); } catch { }
-                DAOThinClientOperation.UpdateStatus(op.OperationId, ThinClientOperationStatus.Cancelled, "Cancelled");
+                DAOThinClientOperation.UpdateStatus(op.OperationId, ThinClientOperationStatus.CANCELLED, "Cancelled");
                 ct.ThrowIfCancellationRequested();
             }
             // The XLC upgrade goes through Firmware.UpgradeFirmware. On failure only the firmware
@@ -164,11 +164,11 @@ namespace Brimelio.Manager.Server.TC
             {
                 if (doFactory)
                 {
-                    DAOThinClientOperation.UpdateStatus(op.OperationId, ThinClientOperationStatus.Pending, "Resetting factory default and upgrading firmware on '{0}' to '{1}'...", tc.Name, fwName);
+                    DAOThinClientOperation.UpdateStatus(op.OperationId, ThinClientOperationStatus.PENDING, "Resetting factory default and upgrading firmware on '{0}' to '{1}'...", tc.Name, fwName);
                 }
                 else
                 {
-                    DAOThinClientOperation.UpdateStatus(op.OperationId, ThinClientOperationStatus.Pending, "Upgrading firmware on '{0}' to '{1}'...", tc.Name, fwName);
+                    DAOThinClientOperation.UpdateStatus(op.OperationId, ThinClientOperationStatus.PENDING, "Upgrading firmware on '{0}' to '{1}'...", tc.Name, fwName);
                 }
                 result = Firmware.UpgradeFirmware(op.TcId, fwName, doFactory);
                 if (result)
@@ -232,10 +232,10 @@ namespace Brimelio.Manager.Server.TC
                         ServerLog.LogDebug(Logging.Level.Event, "({0}, {1}) Private IP: {2}, Private IP Range: {3}", tc.Name, tc.Id, privateIP, privateIpRange);
                         // The fallback is a single-address range, so the lock name and client
                         // reference cover this client alone.
-                        fwHostIpRange = privateIpRange ?? new IpRange(tc.LastIP, tc.LastIP);
+                        fwHostIpRange = privateIpRange ?? new IpRange(tc.LastIP, tc.LastIP, "255.255.255.255");
                         if (ct.IsCancellationRequested)
                         {
-                            DAOThinClientOperation.UpdateStatus(op.OperationId, ThinClientOperationStatus.Cancelled, "Cancelled");
+                            DAOThinClientOperation.UpdateStatus(op.OperationId, ThinClientOperationStatus.CANCELLED, "Cancelled");
                             ct.ThrowIfCancellationRequested();
                         }
                         // Registers this client against the firmware and range; the finally block
@@ -309,7 +309,7 @@ namespace Brimelio.Manager.Server.TC
                                 // The private IP is preferred because a relayed peer's LastIP may
                                 // not be reachable from inside the range.
                                 hostIp = !StringExtensions.IsEmpty(fwHostTc.PrivateIP) ? fwHostTc.PrivateIP : fwHostTc.LastIP;
-                                DAOThinClientOperation.UpdateStatus(op.OperationId, ThinClientOperationStatus.Pending, "Upgrading from peer ({0} - {1})...", fwHostTc.Name, hostIp);
+                                DAOThinClientOperation.UpdateStatus(op.OperationId, ThinClientOperationStatus.PENDING, "Upgrading from peer ({0} - {1})...", fwHostTc.Name, hostIp);
                                 Firmware.AddFwHostId(fwName, fwHostIpRange.RangeString, fwHostTc.Id);
                                 // Every exit from an attempt unlocks the host id, and the finally
                                 // block unlocks again if fwHostTc is still set.
@@ -346,7 +346,7 @@ namespace Brimelio.Manager.Server.TC
                                     fwMutex = new Mutex(true, fw.Name + "_" + fwHostIpRange.RangeString);
                                     Firmware.AddFwHostId(fwName, fwHostIpRange.RangeString, op.TcId);
                                 }
-                                DAOThinClientOperation.UpdateStatus(op.OperationId, ThinClientOperationStatus.Pending, "Upgrading from Manager repository...");
+                                DAOThinClientOperation.UpdateStatus(op.OperationId, ThinClientOperationStatus.PENDING, "Upgrading from Manager repository...");
                                 result = ObderenAgentManager.DeferrableFirmwareUpgrade(op.TcId, op.OperationId, fw, doFactory, canDefer, acceptTimeout, idlePeriod, onReboot, maxDeferralTime);
                                 if (!canDefer && idlePeriod <= 0 && !onReboot)
                                 {
@@ -375,7 +375,7 @@ namespace Brimelio.Manager.Server.TC
                             Firmware.AddFwClientReference(fw.Name, fwHostIpRange.RangeString, op.TcId);
                             if (Mutex.TryOpenExisting(fw.Name + "_" + fwHostIpRange.RangeString, out fwMutex))
                             {
-                                DAOThinClientOperation.UpdateStatus(op.OperationId, ThinClientOperationStatus.Pending, "Waiting for another firmware upgrade to complete...");
+                                DAOThinClientOperation.UpdateStatus(op.OperationId, ThinClientOperationStatus.PENDING, "Waiting for another firmware upgrade to complete...");
                                 // This wait takes no cancellation token and blocks until the other
                                 // holder releases.
                                 if (fwMutex.WaitOne())
@@ -407,19 +407,19 @@ namespace Brimelio.Manager.Server.TC
                                 }
                                 if (fwHostTc == null)
                                 {
-                                    DAOThinClientOperation.UpdateStatus(op.OperationId, ThinClientOperationStatus.Pending, "Locating peer hosting the firmware files...");
+                                    DAOThinClientOperation.UpdateStatus(op.OperationId, ThinClientOperationStatus.PENDING, "Locating peer hosting the firmware files...");
                                     fwHostTc = ObderenAgentManager.FindFirmwareHost(tc, fw.Name);
                                 }
                                 if (doFactory)
                                 {
-                                    DAOThinClientOperation.UpdateStatus(op.OperationId, ThinClientOperationStatus.Pending, "Resetting factory default and upgrading firmware on '{0}' to '{1}'...", tc.Name, fw.Name);
+                                    DAOThinClientOperation.UpdateStatus(op.OperationId, ThinClientOperationStatus.PENDING, "Resetting factory default and upgrading firmware on '{0}' to '{1}'...", tc.Name, fw.Name);
                                 }
                                 if (fwHostTc != null)
                                 {
                                     // Only LastIP is used for the peer here, unlike the relayed
                                     // branch.
                                     hostIp = fwHostTc.LastIP;
-                                    DAOThinClientOperation.UpdateStatus(op.OperationId, ThinClientOperationStatus.Pending, "Upgrading from peer ({0} - {1})...", fwHostTc.Name, hostIp);
+                                    DAOThinClientOperation.UpdateStatus(op.OperationId, ThinClientOperationStatus.PENDING, "Upgrading from peer ({0} - {1})...", fwHostTc.Name, hostIp);
                                     Firmware.AddFwHostId(fwName, fwHostIpRange.RangeString, fwHostTc.Id);
                                     MgrThinClient.Instance.LockFwHostId(fwHostTc.Id);
                                     try
@@ -447,7 +447,7 @@ namespace Brimelio.Manager.Server.TC
                                         fwMutex = new Mutex(true, fw.Name + "_" + fwHostIpRange.RangeString);
                                         Firmware.AddFwHostId(fwName, fwHostIpRange.RangeString, op.TcId);
                                     }
-                                    DAOThinClientOperation.UpdateStatus(op.OperationId, ThinClientOperationStatus.Pending, "Upgrading from Manager repository...");
+                                    DAOThinClientOperation.UpdateStatus(op.OperationId, ThinClientOperationStatus.PENDING, "Upgrading from Manager repository...");
                                     result = ObderenAgentManager.DeferrableFirmwareUpgrade(op.TcId, op.OperationId, fw, doFactory, canDefer, acceptTimeout, idlePeriod, onReboot, maxDeferralTime);
                                     if (!canDefer && idlePeriod <= 0 && !onReboot)
                                     {
@@ -465,7 +465,7 @@ namespace Brimelio.Manager.Server.TC
                         {
                             try { _fwUpdateSemaphore.Release(); } catch { }
                             ServerLog.LogWarning("Unable to determine client IP address range. Will now upgrade from Manager repository.");
-                            DAOThinClientOperation.UpdateStatus(op.OperationId, ThinClientOperationStatus.Pending, "Unable to determine client IP address range. Upgrading from Manager repository...");
+                            DAOThinClientOperation.UpdateStatus(op.OperationId, ThinClientOperationStatus.PENDING, "Unable to determine client IP address range. Upgrading from Manager repository...");
                             result = ObderenAgentManager.DeferrableFirmwareUpgrade(op.TcId, op.OperationId, fw, doFactory, canDefer, acceptTimeout, idlePeriod, onReboot, maxDeferralTime);
                         }
                     }
@@ -527,11 +527,11 @@ namespace Brimelio.Manager.Server.TC
                 // Direct repository upgrade, including all deferred modes without a peer.
                 if (doFactory)
                 {
-                    DAOThinClientOperation.UpdateStatus(op.OperationId, ThinClientOperationStatus.Pending, "Resetting factory default and upgrading firmware on '{0}' to '{1}'...", tc.Name, fwName);
+                    DAOThinClientOperation.UpdateStatus(op.OperationId, ThinClientOperationStatus.PENDING, "Resetting factory default and upgrading firmware on '{0}' to '{1}'...", tc.Name, fwName);
                 }
                 else
                 {
-                    DAOThinClientOperation.UpdateStatus(op.OperationId, ThinClientOperationStatus.Pending, "Upgrading firmware on '{0}' to '{1}'...", tc.Name, fwName);
+                    DAOThinClientOperation.UpdateStatus(op.OperationId, ThinClientOperationStatus.PENDING, "Upgrading firmware on '{0}' to '{1}'...", tc.Name, fwName);
                 }
                 result = ObderenAgentManager.DeferrableFirmwareUpgrade(op.TcId, op.OperationId, fw, doFactory, canDefer, acceptTimeout, idlePeriod, onReboot, maxDeferralTime);
                 // For deferred modes no final message or factory-reset cleanup is done here.
@@ -563,7 +563,7 @@ namespace Brimelio.Manager.Server.TC
             op.MessageInfo = "BIOS: " + biosName;
             if (tc.Platform == ClientPlatform.OBDEREN)
             {
-                DAOThinClientOperation.UpdateStatus(op.OperationId, ThinClientOperationStatus.Pending);
+                DAOThinClientOperation.UpdateStatus(op.OperationId, ThinClientOperationStatus.PENDING);
                 return ObderenAgentManager.FlashBios(op.OperationId, tc, biosName);
             }
             else
@@ -620,7 +620,7 @@ namespace Brimelio.Manager.Server.TC
                             // instead of installing.
                             if (DateTime.Now - pendingOp.DateTime >= TimeSpan.FromDays(1))
                             {
-                                DAOThinClientOperation.UpdateStatus(op.OperationId, ThinClientOperationStatus.Cancelled, "Timed-out pending Windows Agent {0} installation on '{1}'.", version, tc.Name);
+                                DAOThinClientOperation.UpdateStatus(op.OperationId, ThinClientOperationStatus.CANCELLED, "Timed-out pending Windows Agent {0} installation on '{1}'.", version, tc.Name);
                                 return false;
                             }
                             else
@@ -630,7 +630,7 @@ namespace Brimelio.Manager.Server.TC
                                 ReenableWriteFilter(op, tc);
                             }
                         }
-                        DAOThinClientOperation.UpdateStatus(op.OperationId, ThinClientOperationStatus.Pending, "Installing Windows Agent package '{0}' on '{1}'...", version, tc.Name);
+                        DAOThinClientOperation.UpdateStatus(op.OperationId, ThinClientOperationStatus.PENDING, "Installing Windows Agent package '{0}' on '{1}'...", version, tc.Name);
                         // GaldaVio agents use their own installer; all others use XtcAgentUpdate.
                         if (tc.AgentType == AgentType.GaldaVio)
                         {

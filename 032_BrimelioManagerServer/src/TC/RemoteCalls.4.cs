@@ -1,4 +1,3 @@
-using MgrRpcServer;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;
@@ -11,35 +10,17 @@ using System.Net;
 using System.Net.Http;
 using System.ServiceProcess;
 using System.Threading;
-using Brimelio.Manager.ActiveDir;
-using Brimelio.Manager.AgentOS;
 using Brimelio.Manager.Common;
 using Brimelio.Manager.Logging;
-using Brimelio.Manager.License;
-using Brimelio.Manager.NtpdManagerAPI;
-using Brimelio.Manager.Server.Admin;
-using Brimelio.Manager.Common.Idde;
-using Brimelio.Manager.Server.Bcw;
-using Brimelio.Manager.Server.CA;
-using Brimelio.Manager.Server.Compliance;
 using Brimelio.Manager.Server.Data;
-using Brimelio.Manager.Server.Events;
-using Brimelio.Manager.Common.RemoteControl;
-using Brimelio.Manager.Server.UpdatePackage;
 using Brimelio.Manager.Server.JsonRpc;
 using Toolkit = Brimelio.Manager.Toolkit;
 using Brimelio.Manager.Toolkit;
-using Brimelio.Manager.UpdatePackagerApi;
-using Brimelio.Manager.VersionInfo;
-using Brimelio.Manager.XtcPackagerApi;
 using Brimelio.Manager.PelteVel;
-using X509 = Brimelio.Manager.Common.X509;
 using File = System.IO.File;
 using System.Security;
 using SecurityProtocolType = System.Net.SecurityProtocolType;
 using HttpStatusCode = System.Net.HttpStatusCode;
-using Brimelio.Manager.Common.LogMessages;
-using Brimelio.Manager.TTV1.Common;
 
 namespace Brimelio.Manager.Server.TC
 {
@@ -87,7 +68,7 @@ namespace Brimelio.Manager.Server.TC
                 }
                 //The following validation handles timeout when thin client is power off or deleted (no longer checked into MC)
                 //Timeout is 24 hours
-                else if (DAOThinClientOperation.GetStatus(op.OperationId) == ThinClientOperationStatus.Pending)
+                else if (DAOThinClientOperation.GetStatus(op.OperationId) == ThinClientOperationStatus.PENDING)
                 {
                     // Only reached while the operation is still Pending. One that is 24 hours old
                     // or more, measured in local time, is cancelled; otherwise ReenableWriteFilter
@@ -98,7 +79,7 @@ namespace Brimelio.Manager.Server.TC
                     {
                         DAOThinClientOperation.UpdateStatus(
                             op.OperationId,
-                            ThinClientOperationStatus.Cancelled,
+                            ThinClientOperationStatus.CANCELLED,
                             "Timed-out pending Windows Agent {0} installation on '{1}'.",
                             latestVersion,
                             tc.Name);
@@ -182,7 +163,7 @@ namespace Brimelio.Manager.Server.TC
                 }
                 //The following validation handles timeout when thin client is power off or deleted (no longer checked into MC)
                 //Timeout is 24 hours
-                else if (DAOThinClientOperation.GetStatus(op.OperationId) == ThinClientOperationStatus.Pending)
+                else if (DAOThinClientOperation.GetStatus(op.OperationId) == ThinClientOperationStatus.PENDING)
                 {
                     ThinClientOperation operation = DAOThinClientOperation.Get(op.OperationId);
                     
@@ -190,7 +171,7 @@ namespace Brimelio.Manager.Server.TC
                     {
                         DAOThinClientOperation.UpdateStatus(
                             op.OperationId,
-                            ThinClientOperationStatus.Cancelled,
+                            ThinClientOperationStatus.CANCELLED,
                             "Timed-out pending setting administrator password on '{0}'.",
                             tc.Name);
 
@@ -660,7 +641,7 @@ namespace Brimelio.Manager.Server.TC
         /// </summary>
         private static string[] GetPersistableOperationArgs(ThinClientOperationType type, string[] args)
         {
-            if (type == ThinClientOperationType.SetBiosPassword && args != null && args.Length > 0)
+            if (type == ThinClientOperationType.SET_BIOS_PASSWORD && args != null && args.Length > 0)
             {
                 var masked = new string[args.Length];
                 for (var i = 0; i < args.Length; i++)
@@ -760,7 +741,7 @@ namespace Brimelio.Manager.Server.TC
                 }
                 //The following validation handles timeout when thin client is power off or deleted (no longer checked into MC)
                 //Timeout is 24 hours
-                else if (DAOThinClientOperation.GetStatus(op.OperationId) == ThinClientOperationStatus.Pending)
+                else if (DAOThinClientOperation.GetStatus(op.OperationId) == ThinClientOperationStatus.PENDING)
                 {
                     ThinClientOperation operation = DAOThinClientOperation.Get(op.OperationId);
                     
@@ -768,7 +749,7 @@ namespace Brimelio.Manager.Server.TC
                     {
                         DAOThinClientOperation.UpdateStatus(
                             op.OperationId,
-                            ThinClientOperationStatus.Cancelled,
+                            ThinClientOperationStatus.CANCELLED,
                             "Timed-out pending setting new computer name on '{0}'.",
                             tc.Name);
 
@@ -860,9 +841,9 @@ namespace Brimelio.Manager.Server.TC
                     tc.Name,
                     computerName);
 
-                if (tc.AgentType == AgentType.Obderen)
+                if (tc.AgentType == AgentType.OBDEREN)
                 {
-                    success = ObderenAgentManager.SetComputerName(op.TcId, computerName, !tc.SupportsXmlConfig, timeout:0);
+                    success = ObderenAgentManager.SetComputerName(op.TcId, computerName, !tc.SupportsXmlConfig, acceptTimeout:0);
                 }
                 else // CMA
                 {

@@ -19,7 +19,7 @@ namespace Brimelio.Manager.Server.TC
 
             if (tc.Platform == ClientPlatform.Windows)
             {
-                if (tc.UsingWsRelay && tc.AgentType == AgentType.Xtc)
+                if (tc.UsingWsRelay && tc.AgentType == AgentType.XTC)
                 {
                     // "Wake up" the WS relay by sending a refresh request.
                     Brimelio.Manager.PelteVel.XtcRemoting r = null;
@@ -59,7 +59,7 @@ namespace Brimelio.Manager.Server.TC
                 }
 
                 Data.DAOThinClientOperation.UpdateStatus(op.OperationId,
-                                          ThinClientOperationStatus.InProgress,
+                                          ThinClientOperationStatus.IN_PROGRESS,
                                           "{0} AutoLogon on '{1}'...", enable ? "Enabling" : "Disabling", tc.Name);
 
                 // Every agent type other than SecureAgent, not only Xtc, goes through
@@ -132,7 +132,7 @@ namespace Brimelio.Manager.Server.TC
                 }
 
                 Data.DAOThinClientOperation.UpdateStatus(op.OperationId,
-                                          ThinClientOperationStatus.InProgress,
+                                          ThinClientOperationStatus.IN_PROGRESS,
                                           "{0} Recovery PXE Relay on '{1}'...", enable ? "Enabling" : "Disabling", tc.Name);
 
                 // The relay setting is always sent through XtcAgentManager, whatever the agent
@@ -141,7 +141,7 @@ namespace Brimelio.Manager.Server.TC
                 if (result)
                 {
                     Data.DAOThinClientOperation.UpdateStatus(op.OperationId,
-                                                               ThinClientOperationStatus.InProgress,
+                                                               ThinClientOperationStatus.IN_PROGRESS,
                                                                "Rebooting '{0}'...", tc.Name);
 
                     // A successful change is followed by a reboot, and the result becomes the
@@ -183,7 +183,7 @@ namespace Brimelio.Manager.Server.TC
 
             if (tc.Platform == ClientPlatform.Windows)
             {
-                if (tc.UsingWsRelay && tc.AgentType == AgentType.Xtc)
+                if (tc.UsingWsRelay && tc.AgentType == AgentType.XTC)
                 {
                     // "Wake up" the WS relay by sending a refresh request.
                     Brimelio.Manager.PelteVel.XtcRemoting r = null;
@@ -211,7 +211,7 @@ namespace Brimelio.Manager.Server.TC
                 }
 
                 Data.DAOThinClientOperation.UpdateStatus(op.OperationId,
-                                          ThinClientOperationStatus.InProgress,
+                                          ThinClientOperationStatus.IN_PROGRESS,
                                           "{0} VNC prompting of local user on '{1}'...", enable ? "Enabling" : "Disabling", tc.Name);
 
                 if (tc.AgentType == AgentType.SecureAgent)
@@ -270,12 +270,12 @@ namespace Brimelio.Manager.Server.TC
             if (retrieveCfg)
             {
                 Data.DAOThinClientOperation.UpdateStatus(op.OperationId,
-                                                          ThinClientOperationStatus.InProgress,
+                                                          ThinClientOperationStatus.IN_PROGRESS,
                                                           "Retrieving configuration from '{0}'...", tc.Name);
 
                 if (tc.Platform == ClientPlatform.Linux)
                 {
-                    if (tc.AgentType == AgentType.Obderen)
+                    if (tc.AgentType == AgentType.OBDEREN)
                     {
                         result = ObderenAgentManager.GetConfig(op.TcId);// Retrieve all configuration
                     }
@@ -307,7 +307,7 @@ namespace Brimelio.Manager.Server.TC
             if (result)
             {
                 Data.DAOThinClientOperation.UpdateStatus(op.OperationId,
-                                                          ThinClientOperationStatus.InProgress,
+                                                          ThinClientOperationStatus.IN_PROGRESS,
                                                           "Generating configuration template '{0}' from '{1}'...", templateName, tc.Name);
 
                 // Clients supporting XML configuration take this branch on either platform.

@@ -18,7 +18,7 @@ namespace Brimelio.Manager.Server.TC
     /// <summary>
     /// Server-side entry points for operations run against managed thin clients.
     /// </summary>
-    public class RemoteCalls
+    public partial class RemoteCalls
     {
         /// <summary>
         /// Applies a stored configuration template to one client and records progress and final
@@ -84,7 +84,7 @@ namespace Brimelio.Manager.Server.TC
                     }
 
                     // Load the template we want to apply
-                    IConfigObject configTemplate = DAOXmlConfigObject.Get(templateName) ??
+                    IConfigObject configTemplate = (IConfigObject)DAOXmlConfigObject.Get(templateName) ??
                                                    MgrGroupConfig.FindTemplate(templateName);
 
                     if (configTemplate == null)
@@ -109,7 +109,7 @@ namespace Brimelio.Manager.Server.TC
                             {
                                 // This status message is followed by a second Failed status write
                                 // from the finally block.
-                                DAOThinClientOperation.UpdateStatus(opId, ThinClientOperationStatus.Failed,
+                                DAOThinClientOperation.UpdateStatus(opId, ThinClientOperationStatus.FAILED,
                                     "The '{0}' ({1}) XML config template is not compatible with the client '{2}'.",
                                     xmlConfig.Name, xmlConfig.PlatformString, client.Name);
                                 return false;
@@ -123,7 +123,7 @@ namespace Brimelio.Manager.Server.TC
                             // fits a client of exactly its platform.
                             if (xmlConfig.Platform != clientPlatform && (xmlConfig.Platform < XmlConfigPlatform.ThinClient || clientPlatform < XmlConfigPlatform.ThinClient))
                             {
-                                DAOThinClientOperation.UpdateStatus(opId, ThinClientOperationStatus.Failed,
+                                DAOThinClientOperation.UpdateStatus(opId, ThinClientOperationStatus.FAILED,
                                     "The '{0}' ({1}) template is not compatible with the client '{2}' ({3}).",
                                     xmlConfig.Name, xmlConfig.PlatformString, client.Name, clientPlatform);
                                 return false;
@@ -205,14 +205,14 @@ namespace Brimelio.Manager.Server.TC
                                             if (newHostname.IsEmpty())
                                             {
                                                 ServerLog.LogError("New computer name is empty.");
-                                                DAOThinClientOperation.UpdateStatus(opId, ThinClientOperationStatus.Failed, "New computer name is empty.");
+                                                DAOThinClientOperation.UpdateStatus(opId, ThinClientOperationStatus.FAILED, "New computer name is empty.");
                                                 return false;
                                             }
 
                                             if (!AutoNamingSettings.ValidComputerNameRegex.IsMatch(newHostname))
                                             {
                                                 ServerLog.LogError("New computer name (\"" + newHostname + "\") has invalid format.");
-                                                DAOThinClientOperation.UpdateStatus(opId, ThinClientOperationStatus.Failed, "New computer name (\"" + newHostname + "\") has invalid format.");
+                                                DAOThinClientOperation.UpdateStatus(opId, ThinClientOperationStatus.FAILED, "New computer name (\"" + newHostname + "\") has invalid format.");
                                                 return false;
                                             }
 
@@ -227,7 +227,7 @@ namespace Brimelio.Manager.Server.TC
                                             else if (newHostname.Length > 64)
                                             {
                                                 ServerLog.LogError(string.Format("New computer name (\"{0}\") is longer than {1} characters.", newHostname, 64));
-                                                DAOThinClientOperation.UpdateStatus(opId, ThinClientOperationStatus.Failed, string.Format("New computer name (\"{0}\") is longer than {1} characters.", newHostname, 64));
+                                                DAOThinClientOperation.UpdateStatus(opId, ThinClientOperationStatus.FAILED, string.Format("New computer name (\"{0}\") is longer than {1} characters.", newHostname, 64));
                                                 return false;
                                             }
 
@@ -389,13 +389,13 @@ namespace Brimelio.Manager.Server.TC
                                                     if (newHostname.IsEmpty())
                                                     {
                                                         ServerLog.LogError("New computer name is empty.");
-                                                        DAOThinClientOperation.UpdateStatus(opId, ThinClientOperationStatus.Failed, "New computer name is empty.");
+                                                        DAOThinClientOperation.UpdateStatus(opId, ThinClientOperationStatus.FAILED, "New computer name is empty.");
                                                         return false;
                                                     }
                                                     if (!AutoNamingSettings.ValidComputerNameRegex.IsMatch(newHostname))
                                                     {
                                                         ServerLog.LogError("New computer name (\"" + newHostname + "\") has invalid format.");
-                                                        DAOThinClientOperation.UpdateStatus(opId, ThinClientOperationStatus.Failed, "New computer name (\"" + newHostname + "\") has invalid format.");
+                                                        DAOThinClientOperation.UpdateStatus(opId, ThinClientOperationStatus.FAILED, "New computer name (\"" + newHostname + "\") has invalid format.");
                                                         return false;
                                                     }
 
@@ -407,7 +407,7 @@ namespace Brimelio.Manager.Server.TC
                                                     else if (newHostname.Length > 64)
                                                     {
                                                         ServerLog.LogError(string.Format("New computer name (\"{0}\") is longer than {1} characters.", newHostname, 64));
-                                                        DAOThinClientOperation.UpdateStatus(opId, ThinClientOperationStatus.Failed, string.Format("New computer name (\"{0}\") is longer than {1} characters.", newHostname, 64));
+                                                        DAOThinClientOperation.UpdateStatus(opId, ThinClientOperationStatus.FAILED, string.Format("New computer name (\"{0}\") is longer than {1} characters.", newHostname, 64));
                                                         return false;
                                                     }
 
@@ -423,14 +423,14 @@ namespace Brimelio.Manager.Server.TC
                                                 if (newHostname.IsEmpty())
                                                 {
                                                     ServerLog.LogError("New computer name is empty.");
-                                                    DAOThinClientOperation.UpdateStatus(opId, ThinClientOperationStatus.Failed, "New computer name is empty.");
+                                                    DAOThinClientOperation.UpdateStatus(opId, ThinClientOperationStatus.FAILED, "New computer name is empty.");
                                                     return false;
                                                 }
 
                                                 if (!AutoNamingSettings.ValidComputerNameRegex.IsMatch(newHostname))
                                                 {
                                                     ServerLog.LogError("New computer name (\"" + newHostname + "\") has invalid format.");
-                                                    DAOThinClientOperation.UpdateStatus(opId, ThinClientOperationStatus.Failed, "New computer name (\"" + newHostname + "\") has invalid format.");
+                                                    DAOThinClientOperation.UpdateStatus(opId, ThinClientOperationStatus.FAILED, "New computer name (\"" + newHostname + "\") has invalid format.");
                                                     return false;
                                                 }
 
@@ -442,7 +442,7 @@ namespace Brimelio.Manager.Server.TC
                                                 else if (newHostname.Length > 64)
                                                 {
                                                     ServerLog.LogError(string.Format("New computer name (\"{0}\") is longer than {1} characters.", newHostname, 64));
-                                                    DAOThinClientOperation.UpdateStatus(opId, ThinClientOperationStatus.Failed, string.Format("New computer name (\"{0}\") is longer than {1} characters.", newHostname, 64));
+                                                    DAOThinClientOperation.UpdateStatus(opId, ThinClientOperationStatus.FAILED, string.Format("New computer name (\"{0}\") is longer than {1} characters.", newHostname, 64));
                                                     return false;
                                                 }
 
@@ -637,7 +637,7 @@ namespace Brimelio.Manager.Server.TC
                     // status set earlier.
                     DAOThinClientOperation.UpdateStatus(opId, result
                             ? ThinClientOperationStatus.Completed
-                            : ThinClientOperationStatus.Failed);
+                            : ThinClientOperationStatus.FAILED);
                 }
             }
 

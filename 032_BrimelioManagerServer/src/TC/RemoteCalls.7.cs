@@ -2,11 +2,9 @@ using System;
 using System.DirectoryServices.AccountManagement;
 using Newtonsoft.Json;
 using Brimelio.Manager.Common;
-using Brimelio.Manager.Data;
 using Brimelio.Manager.Server.Data;
 using Brimelio.Manager.Server.ClientConfig;
 using Brimelio.Manager.Logging;
-using Brimelio.Manager.Attributes;
 using Brimelio.Manager.Toolkit;
 using Brimelio.Manager.Settings;
 using Brimelio.Manager.Server;
@@ -18,7 +16,7 @@ namespace Brimelio.Manager.Server.TC
     /// Server-side entry points for template operations on a single client. Each one records its
     /// progress and outcome against the operation ID it is given.
     /// </summary>
-    public class RemoteCalls
+    public partial class RemoteCalls
     {
         /// <summary>
         /// Applies a stored template to a Linux or Cpm21 client. It fetches the client's
@@ -79,7 +77,7 @@ namespace Brimelio.Manager.Server.TC
                     int cfgTcId = MgrGroupConfig.FindTcConfigId(tcId);
                     ServerLog.LogMessage("({0}, {1}, {2}) Applying configuration template '{3}' to client...",
                                          thinClient.Name, thinClient.LastIP, thinClient.Id, templateName);
-                    DAOThinClientOperation.UpdateStatus(opId, ThinClientOperationStatus.InProgress,
+                    DAOThinClientOperation.UpdateStatus(opId, ThinClientOperationStatus.IN_PROGRESS,
                         "Applying configuration template '{0}' to '{1}'...", templateName, thinClient.Name);
 
                     if (ClientPlatform.Linux == thinClient.Platform)
@@ -91,7 +89,7 @@ namespace Brimelio.Manager.Server.TC
                         {
                             ServerLog.LogMessage("({0}, {1}, {2}) Retrieving initial configuration from client...",
                                                  thinClient.Name, thinClient.LastIP, thinClient.Id);
-                            DAOThinClientOperation.UpdateStatus(opId, ThinClientOperationStatus.InProgress,
+                            DAOThinClientOperation.UpdateStatus(opId, ThinClientOperationStatus.IN_PROGRESS,
                                 "Retrieving initial configuration from '{0}'...", thinClient.Name);
                             if (AgentType.LinuxThinClient == thinClient.AgentType)
                             {
@@ -190,7 +188,7 @@ namespace Brimelio.Manager.Server.TC
                                 // completes on the stored result alone.
                                 if (sendNow && thinClient.Alive)
                                 {
-                                    DAOThinClientOperation.UpdateStatus(opId, ThinClientOperationStatus.InProgress,
+                                    DAOThinClientOperation.UpdateStatus(opId, ThinClientOperationStatus.IN_PROGRESS,
                                         "Sending configuration to '{0}'...", thinClient.Name);
                                     // Only the LinuxThinClient agent path can rename and receives
                                     // groupId and opId. The other agent gets the configuration
@@ -214,7 +212,7 @@ namespace Brimelio.Manager.Server.TC
                                     if (rc)
                                     {
                                         // Check if the operation status is Cancelled.
-                                        if (DAOThinClientOperationBase.GetStatus(opId) == ThinClientOperationStatus.Cancelled)
+                                        if (DAOThinClientOperationBase.GetStatus(opId) == ThinClientOperationStatus.CANCELLED)
                                         {
                                             // Returning here skips the success messages, and the
                                             // finally block leaves the Cancelled status in place.
@@ -265,7 +263,7 @@ namespace Brimelio.Manager.Server.TC
                         {
                             ServerLog.LogMessage("({0}, {1}, {2}) Retrieving initial configuration from client...",
                                                  thinClient.Name, thinClient.LastIP, thinClient.Id);
-                            DAOThinClientOperation.UpdateStatus(opId, ThinClientOperationStatus.InProgress,
+                            DAOThinClientOperation.UpdateStatus(opId, ThinClientOperationStatus.IN_PROGRESS,
                                 "Retrieving initial configuration from client \'{0}\'...", thinClient.Name);
                             if (AgentType.WinCeThinClient == thinClient.AgentType)
                             {
@@ -305,7 +303,7 @@ namespace Brimelio.Manager.Server.TC
                                     "Successfully applied configuration template '{0}' to '{1}'.", templateName, thinClient.Name);
                                 if (sendNow && thinClient.Alive)
                                 {
-                                    DAOThinClientOperation.UpdateStatus(opId, ThinClientOperationStatus.InProgress,
+                                    DAOThinClientOperation.UpdateStatus(opId, ThinClientOperationStatus.IN_PROGRESS,
                                         "Sending configuration to '{0}'...", thinClient.Name);
                                     if (AgentType.WinCeThinClient == thinClient.AgentType)
                                     {
@@ -378,7 +376,7 @@ namespace Brimelio.Manager.Server.TC
                     // and the retry after a lock, so the stored status always follows rc. It is
                     // skipped when the operation is Cancelled, so a cancellation recorded
                     // elsewhere is not overwritten.
-                    if (!(DAOThinClientOperationBase.GetStatus(opId) == ThinClientOperationStatus.Cancelled))
+                    if (!(DAOThinClientOperationBase.GetStatus(opId) == ThinClientOperationStatus.CANCELLED))
                     {
                         DAOThinClientOperation.UpdateStatus(opId, rc ? ThinClientOperationStatus.Complete : ThinClientOperationStatus.Error);
                     }
@@ -440,7 +438,7 @@ namespace Brimelio.Manager.Server.TC
                     int cfgTcId = MgrGroupConfig.FindTcConfigId(tcId);
                     ServerLog.LogMessage("({0}, {1}, {2}) Applying configuration template '{3}' to client...",
                                          thinClient.Name, thinClient.LastIP, thinClient.Id, templateName);
-                    DAOThinClientOperation.UpdateStatus(opId, ThinClientOperationStatus.InProgress,
+                    DAOThinClientOperation.UpdateStatus(opId, ThinClientOperationStatus.IN_PROGRESS,
                         "Applying configuration template '{0}' to '{1}'...", templateName, thinClient.Name);
 
                     // Unlike GroupApplyCfgTemplate, retrieval here depends only on whether a
@@ -449,7 +447,7 @@ namespace Brimelio.Manager.Server.TC
                     {
                         ServerLog.LogMessage("({0}, {1}, {2}) Retrieving initial configuration from client...",
                                                 thinClient.Name, thinClient.LastIP, thinClient.Id);
-                        DAOThinClientOperation.UpdateStatus(opId, ThinClientOperationStatus.InProgress,
+                        DAOThinClientOperation.UpdateStatus(opId, ThinClientOperationStatus.IN_PROGRESS,
                             "Retrieving initial configuration from '{0}'...", thinClient.Name);
                         if (AgentType.LinuxThinClient == thinClient.AgentType)
                         {
@@ -500,7 +498,7 @@ namespace Brimelio.Manager.Server.TC
                         // configuration changes, and rc from ApplyTo decides the outcome.
                         if (sendNow && thinClient.Alive)
                         {
-                            DAOThinClientOperation.UpdateStatus(opId, ThinClientOperationStatus.InProgress,
+                            DAOThinClientOperation.UpdateStatus(opId, ThinClientOperationStatus.IN_PROGRESS,
                                 "Sending configuration to '{0}'...", thinClient.Name);
                             if (AgentType.LinuxThinClient == thinClient.AgentType)
                             {
@@ -641,7 +639,7 @@ namespace Brimelio.Manager.Server.TC
                     // waiting. Apart from this, lock handling matches GroupApplyCfgTemplate.
                     string reason;
                     DAOLocks.TryGetTag(thinClient.Id, out reason);
-                    ServerLog.LogException(Level.INFO, idle, true, "({0}, {1}, {2}){3}", thinClient.Name, thinClient.LastIP, thinClient.Id,
+                    ServerLog.LogException(Level.Info, idle, true, "({0}, {1}, {2}){3}", thinClient.Name, thinClient.LastIP, thinClient.Id,
                                            !reason.IsEmpty() ? "Reason: " + reason : string.Empty);
                     // After the wait, the whole operation restarts from the first check with a
                     // freshly fetched client record.

@@ -6,13 +6,8 @@ using System.Threading;
 using System.Threading.Tasks;
 using Brimelio.Manager.Common;
 using Brimelio.Manager.Logging;
-using Brimelio.Manager.Packages;
-using Brimelio.Manager.Packages.Toolkit;
-using Brimelio.Manager.RpcServer;
 using Brimelio.Manager.Server.ClientConfig;
-using Brimelio.Manager.Server.Config;
 using Brimelio.Manager.Server.Data;
-using Brimelio.Manager.Server.Discovery;
 using Brimelio.Manager.Server.JsonRpc;
 using Brimelio.Manager.Server.TaskScheduling;
 using Brimelio.Manager.Settings;
@@ -70,13 +65,13 @@ namespace Brimelio.Manager.Server.TC
                     int tcConfigId = MgrGroupConfig.FindTcConfigId(tcId);
 
                     ServerLog.LogMessage("({0}, {1}, {2}) Applying configuration template '{3}' to client...", tc.Name, tc.LastIP, tc.Id, templateName);
-                    DAOThinClientOperation.UpdateStatus(opId, ThinClientOperationStatus.InProgress, "Applying configuration template '{0}' to '{1}'...", templateName, tc.Name);
+                    DAOThinClientOperation.UpdateStatus(opId, ThinClientOperationStatus.IN_PROGRESS, "Applying configuration template '{0}' to '{1}'...", templateName, tc.Name);
 
                     // Get client current config
                     if (tcConfigId <= 0)
                     {
                         ServerLog.LogMessage("({0}, {1}, {2}) Retrieving initial configuration from client...", tc.Name, tc.LastIP, tc.Id);
-                        DAOThinClientOperation.UpdateStatus(opId, ThinClientOperationStatus.InProgress, "Retrieving initial configuration from '{0}'...", tc.Name);
+                        DAOThinClientOperation.UpdateStatus(opId, ThinClientOperationStatus.IN_PROGRESS, "Retrieving initial configuration from '{0}'...", tc.Name);
 
                         if (tc.AgentType == AgentType.LTClient)
                             success = ObderenAgentManager.GetConfig(tcId);
@@ -112,13 +107,13 @@ namespace Brimelio.Manager.Server.TC
                         if (newHostname.IsEmpty())
                         {
                             ServerLog.LogError("New computer name is empty.");
-                            DAOThinClientOperation.UpdateStatus(opId, ThinClientOperationStatus.Failed, "New computer name is empty.");
+                            DAOThinClientOperation.UpdateStatus(opId, ThinClientOperationStatus.FAILED, "New computer name is empty.");
                             return false;
                         }
                         else if (!AutoNamingSettings.ValidComputerNameRegex.IsMatch(newHostname))
                         {
                             ServerLog.LogError("New computer name (\"" + newHostname + "\") has invalid format.");
-                            DAOThinClientOperation.UpdateStatus(opId, ThinClientOperationStatus.Failed, "New computer name (\"" + newHostname + "\") has invalid format.");
+                            DAOThinClientOperation.UpdateStatus(opId, ThinClientOperationStatus.FAILED, "New computer name (\"" + newHostname + "\") has invalid format.");
                             return false;
                         }
                         else if (newHostname.Contains("."))
@@ -129,7 +124,7 @@ namespace Brimelio.Manager.Server.TC
                         else if (newHostname.Length > 64)
                         {
                             ServerLog.LogError(String.Format("New computer name (\"{0}\") is longer than {1} characters.", newHostname, 64));
-                            DAOThinClientOperation.UpdateStatus(opId, ThinClientOperationStatus.Failed, String.Format("New computer name (\"{0}\") is longer than {1} characters.", newHostname, 64));
+                            DAOThinClientOperation.UpdateStatus(opId, ThinClientOperationStatus.FAILED, String.Format("New computer name (\"{0}\") is longer than {1} characters.", newHostname, 64));
                             return false;
                         }
                     }
@@ -147,7 +142,7 @@ namespace Brimelio.Manager.Server.TC
                             // When sendNow is false or the client is offline, the template stays
                             // in the stored configuration only, and the operation is still
                             // reported as successful below.
-                            DAOThinClientOperation.UpdateStatus(opId, ThinClientOperationStatus.InProgress, "Sending configuration to '{0}'...", tc.Name);
+                            DAOThinClientOperation.UpdateStatus(opId, ThinClientOperationStatus.IN_PROGRESS, "Sending configuration to '{0}'...", tc.Name);
 
                             // Only the LTClient path receives the new hostname, groupId and opId.
                             // The other agent path gets only the client ID and sends whatever is
@@ -226,7 +221,7 @@ namespace Brimelio.Manager.Server.TC
                     // Each retry therefore rewrites the final status, except when the operation
                     // has already been marked Rejected.
                     if (DAOThinClientOperation.GetStatus(opId) != ThinClientOperationStatus.Rejected)
-                        DAOThinClientOperation.UpdateStatus(opId, success ? ThinClientOperationStatus.Successful : ThinClientOperationStatus.Failed);
+                        DAOThinClientOperation.UpdateStatus(opId, success ? ThinClientOperationStatus.Successful : ThinClientOperationStatus.FAILED);
                 }
             }
             return success;
@@ -278,7 +273,7 @@ namespace Brimelio.Manager.Server.TC
                     {
                         ServerLog.LogDebug(Level.Error, "({0}, {1}, {2}) ID has been locked by another task.{3}", name, tcId, DAOThinClient.GetLastIP(tcId), !lockTag.IsEmpty() ? " (Reason: " + lockTag + ")" : String.Empty);
                         DAOThinClientOperation.AppendMessage(opId, "(ERROR: {0} - '{1}' is locked by another process.{3}) (Template: {2})", typeof(IdLockedException).Name, name, templateName, !lockTag.IsEmpty() ? " [Reason: " + lockTag + "]" : String.Empty);
-                        DAOThinClientOperation.UpdateStatus(opId, ThinClientOperationStatus.Failed);
+                        DAOThinClientOperation.UpdateStatus(opId, ThinClientOperationStatus.FAILED);
                         continue;
                     }
                     // The queued call never renames the client (false, null). The deferral
@@ -292,7 +287,7 @@ namespace Brimelio.Manager.Server.TC
                         // A Rejected status set during the call is kept. Any other outcome is
                         // overwritten with Successful or Failed.
                         if (DAOThinClientOperation.GetStatus(opId) != ThinClientOperationStatus.Rejected)
-                            DAOThinClientOperation.UpdateStatus(opId, success ? ThinClientOperationStatus.Successful : ThinClientOperationStatus.Failed);
+                            DAOThinClientOperation.UpdateStatus(opId, success ? ThinClientOperationStatus.Successful : ThinClientOperationStatus.FAILED);
 
                         Task removedTask;
 
@@ -406,7 +401,7 @@ namespace Brimelio.Manager.Server.TC
                 {
                     // There is no Rejected guard here, so the status is always set to Successful
                     // or Failed, on retries as well.
-                    DAOThinClientOperation.UpdateStatus(opId, success ? ThinClientOperationStatus.Successful : ThinClientOperationStatus.Failed);
+                    DAOThinClientOperation.UpdateStatus(opId, success ? ThinClientOperationStatus.Successful : ThinClientOperationStatus.FAILED);
                 }
             }
 
@@ -458,7 +453,7 @@ namespace Brimelio.Manager.Server.TC
                 }
                 else
                 {
-                    if (DAOThinClientOperation.GetStatus(op.OperationId) == ThinClientOperationStatus.PendingReboot)
+                    if (DAOThinClientOperation.GetStatus(op.OperationId) == ThinClientOperationStatus.PENDING_REBOOT)
                     {
                         // Check if pending operation timed out (more than 24 hours)
                         ThinClientOperation opInfo = DAOThinClientOperation.Get(op.OperationId);
@@ -472,12 +467,12 @@ namespace Brimelio.Manager.Server.TC
                         }
                     }
 
-                    DAOThinClientOperation.UpdateStatus(op.OperationId, ThinClientOperationStatus.InProgress, "Performing Windows Sysprep on '{0}' for cloning...", tc.Name);
+                    DAOThinClientOperation.UpdateStatus(op.OperationId, ThinClientOperationStatus.IN_PROGRESS, "Performing Windows Sysprep on '{0}' for cloning...", tc.Name);
 
                     // GaldaVio agents use their own manager. Every other agent type goes through
                     // XtcAgentManager.
                     if (tc.AgentType == AgentType.GaldaVio)
-                        success = GaldaVioAgentManager.Sysprep(op.TcId, xmlSettings, username, password);
+                        success = GaldaVioAgentManager.Sysprep(op.TcId, xmlSettings, username, password, false);
                     else
                         success = XtcAgentManager.Sysprep(op.TcId, xmlSettings, username, password);
 
@@ -489,7 +484,7 @@ namespace Brimelio.Manager.Server.TC
 
                     if (reboot)
                     {
-                        DAOThinClientOperation.UpdateStatus(op.OperationId, ThinClientOperationStatus.InProgress, "Rebooting '{0}'...", tc.Name);
+                        DAOThinClientOperation.UpdateStatus(op.OperationId, ThinClientOperationStatus.IN_PROGRESS, "Rebooting '{0}'...", tc.Name);
 
                         if (tc.AgentType == AgentType.GaldaVio)
                             success = GaldaVioAgentManager.SystemShutdownAndWait(op.TcId, true, 0, true);
@@ -560,7 +555,7 @@ namespace Brimelio.Manager.Server.TC
                     // returns. The join is not attempted in this call.
                     return DisableWriteFilterAndReboot(op, tc, false);
                 }
-                else if (DAOThinClientOperation.GetStatus(op.OperationId) == ThinClientOperationStatus.PendingReboot)
+                else if (DAOThinClientOperation.GetStatus(op.OperationId) == ThinClientOperationStatus.PENDING_REBOOT)
                 {
                     // Check if pending operation timed out (more than 24 hours)
                     ThinClientOperation opInfo = DAOThinClientOperation.Get(op.OperationId);
@@ -582,7 +577,7 @@ namespace Brimelio.Manager.Server.TC
                 if (tc.DomainMembership == DomainMembership.Domain)
                 {
                     // if currently joined to a domain, unjoin first
-                    DAOThinClientOperation.UpdateStatus(op.OperationId, ThinClientOperationStatus.InProgress, "Unjoining '{0}' from domain '{1}'...", tc.Name, tc.DomainName);
+                    DAOThinClientOperation.UpdateStatus(op.OperationId, ThinClientOperationStatus.IN_PROGRESS, "Unjoining '{0}' from domain '{1}'...", tc.Name, tc.DomainName);
                     if (tc.AgentType == AgentType.GaldaVio)
                         success = GaldaVioAgentManager.UnjoinDomain(op.TcId, username, password);
                     else
@@ -592,7 +587,7 @@ namespace Brimelio.Manager.Server.TC
                         DAOThinClientOperation.UpdateMessage(op.OperationId, "Failed to unjoin '{0}' from domain '{1}'.", tc.Name, tc.DomainName);
                 }
 
-                DAOThinClientOperation.UpdateStatus(op.OperationId, ThinClientOperationStatus.InProgress, "Joining '{0}' to workgroup '{1}'...", tc.Name, workgroup);
+                DAOThinClientOperation.UpdateStatus(op.OperationId, ThinClientOperationStatus.IN_PROGRESS, "Joining '{0}' to workgroup '{1}'...", tc.Name, workgroup);
 
                 // The credentials are used only for the domain unjoin. The workgroup join is
                 // always sent with empty username and password.
@@ -619,7 +614,7 @@ namespace Brimelio.Manager.Server.TC
 
                 if (reboot)
                 {
-                    DAOThinClientOperation.UpdateStatus(op.OperationId, ThinClientOperationStatus.InProgress, "Rebooting '{0}'...", tc.Name);
+                    DAOThinClientOperation.UpdateStatus(op.OperationId, ThinClientOperationStatus.IN_PROGRESS, "Rebooting '{0}'...", tc.Name);
 
                     if (!(success = XtcAgentManager.SystemShutdownAndWait(op.TcId, true, 0, true)))
                     {

@@ -92,7 +92,7 @@ namespace Brimelio.Manager.Server.TC
                     ReenableWriteFilter(op, tc);
                 }
 
-                DAOThinClientOperation.UpdateStatus(op.OperationId, ThinClientOperationStatus.InProgress,
+                DAOThinClientOperation.UpdateStatus(op.OperationId, ThinClientOperationStatus.IN_PROGRESS,
                     "Joining '{0}' to domain '{1}'...", tc.Name, domain);
                 // TZSA agents are not passed joiningDomain or replaceExisting, so those flags only
                 // affect XTC agents.
@@ -114,7 +114,7 @@ namespace Brimelio.Manager.Server.TC
                 if (tc.AgentType == AgentType.XTC && tc.EWFState == EWFState.Enabled
                     && !tc.WindowsVersion.IsWin10OrLater)
                 {
-                    DAOThinClientOperation.UpdateStatus(op.OperationId, ThinClientOperationStatus.InProgress,
+                    DAOThinClientOperation.UpdateStatus(op.OperationId, ThinClientOperationStatus.IN_PROGRESS,
                         "Committing EWF changes...");
                     if (!(success = XtcAgentManager.CommitEWF(op.TcId, false)))
                     {
@@ -128,7 +128,7 @@ namespace Brimelio.Manager.Server.TC
                 // completed, without a restart.
                 if (reboot)
                 {
-                    DAOThinClientOperation.UpdateStatus(op.OperationId, ThinClientOperationStatus.InProgress,
+                    DAOThinClientOperation.UpdateStatus(op.OperationId, ThinClientOperationStatus.IN_PROGRESS,
                         "Rebooting '{0}'...", tc.Name);
                     if (tc.AgentType == AgentType.TZSA)
                         success = GaldaVioAgentManager.SystemShutdownAndWait(op.TcId, true, 0, true);
@@ -272,7 +272,7 @@ namespace Brimelio.Manager.Server.TC
 
                 // Progress and result messages use newName rather than tc.Name, because the client
                 // is being renamed as part of the join.
-                DAOThinClientOperation.UpdateStatus(op.OperationId, ThinClientOperationStatus.InProgress,
+                DAOThinClientOperation.UpdateStatus(op.OperationId, ThinClientOperationStatus.IN_PROGRESS,
                     "Joining '{0}' to domain '{1}'...", newName, domain);
                 
                 if (tc.AgentType == AgentType.TZSA)
@@ -292,7 +292,7 @@ namespace Brimelio.Manager.Server.TC
                 if (tc.AgentType == AgentType.XTC && tc.EWFState == EWFState.Enabled
                     && !tc.WindowsVersion.IsWin10OrLater)
                 {
-                    DAOThinClientOperation.UpdateStatus(op.OperationId, ThinClientOperationStatus.InProgress,
+                    DAOThinClientOperation.UpdateStatus(op.OperationId, ThinClientOperationStatus.IN_PROGRESS,
                         "Committing EWF changes...");
                     if (!(success = XtcAgentManager.CommitEWF(op.TcId, false)))
                     {
@@ -304,7 +304,7 @@ namespace Brimelio.Manager.Server.TC
 
                 if (reboot)
                 {
-                    DAOThinClientOperation.UpdateStatus(op.OperationId, ThinClientOperationStatus.InProgress,
+                    DAOThinClientOperation.UpdateStatus(op.OperationId, ThinClientOperationStatus.IN_PROGRESS,
                         "Rebooting '{0}'...", tc.Name);
                     if (tc.AgentType == AgentType.TZSA)
                         success = GaldaVioAgentManager.SystemShutdownAndWait(op.TcId, true, 0, true);
@@ -443,7 +443,7 @@ namespace Brimelio.Manager.Server.TC
                     ReenableWriteFilter(op, tc);
                 }
 
-                DAOThinClientOperation.UpdateStatus(op.OperationId, ThinClientOperationStatus.InProgress,
+                DAOThinClientOperation.UpdateStatus(op.OperationId, ThinClientOperationStatus.IN_PROGRESS,
                     "Renaming '{0}' to '{1}' in domain '{2}'...", tc.Name, newName, tc.DomainName);
                 // TZSA and XTC agents take the same arguments for this call.
                 if (tc.AgentType == AgentType.TZSA)
@@ -463,7 +463,7 @@ namespace Brimelio.Manager.Server.TC
                 if (tc.AgentType == AgentType.XTC && tc.EWFState == EWFState.Enabled
                     && !tc.WindowsVersion.IsWin10OrLater)
                 {
-                    DAOThinClientOperation.UpdateStatus(op.OperationId, ThinClientOperationStatus.InProgress,
+                    DAOThinClientOperation.UpdateStatus(op.OperationId, ThinClientOperationStatus.IN_PROGRESS,
                         "Committing EWF changes...");
                     if (!(success = XtcAgentManager.CommitEWF(op.TcId, false)))
                     {
@@ -475,7 +475,7 @@ namespace Brimelio.Manager.Server.TC
 
                 if (reboot)
                 {
-                    DAOThinClientOperation.UpdateStatus(op.OperationId, ThinClientOperationStatus.InProgress,
+                    DAOThinClientOperation.UpdateStatus(op.OperationId, ThinClientOperationStatus.IN_PROGRESS,
                         "Rebooting '{0}'...", tc.Name);
                     if (tc.AgentType == AgentType.TZSA)
                         success = GaldaVioAgentManager.SystemShutdownAndWait(op.TcId, true, 0, true);
@@ -577,7 +577,7 @@ namespace Brimelio.Manager.Server.TC
                     ReenableWriteFilter(op, tc);
                 }
 
-                DAOThinClientOperation.UpdateStatus(op.OperationId, ThinClientOperationStatus.InProgress,
+                DAOThinClientOperation.UpdateStatus(op.OperationId, ThinClientOperationStatus.IN_PROGRESS,
                     "Unjoining '{0}' from domain '{1}'...", tc.Name, tc.DomainName);
 
                 if (tc.AgentType == AgentType.TZSA)
@@ -597,7 +597,7 @@ namespace Brimelio.Manager.Server.TC
                 if (tc.AgentType == AgentType.XTC && tc.EWFState == EWFState.Enabled
                     && !tc.WindowsVersion.IsWin10OrLater)
                 {
-                    DAOThinClientOperation.UpdateStatus(op.OperationId, ThinClientOperationStatus.InProgress,
+                    DAOThinClientOperation.UpdateStatus(op.OperationId, ThinClientOperationStatus.IN_PROGRESS,
                         "Committing EWF changes...");
                     if (!(success = XtcAgentManager.CommitEWF(op.TcId, false)))
                     {
@@ -609,7 +609,7 @@ namespace Brimelio.Manager.Server.TC
 
                 if (reboot)
                 {
-                    DAOThinClientOperation.UpdateStatus(op.OperationId, ThinClientOperationStatus.InProgress,
+                    DAOThinClientOperation.UpdateStatus(op.OperationId, ThinClientOperationStatus.IN_PROGRESS,
                         "Rebooting '{0}'...", tc.Name);
                     if (tc.AgentType == AgentType.TZSA)
                         success = GaldaVioAgentManager.SystemShutdownAndWait(op.TcId, true, 0, true);
@@ -706,7 +706,7 @@ namespace Brimelio.Manager.Server.TC
                     // FlushReboot has no effect at this point.
                     if (update.FlushReboot && !tc.WindowsVersion.IsWE8OrLater)
                     {
-                        DAOThinClientOperation.UpdateStatus(op.OperationId, ThinClientOperationStatus.InProgress,
+                        DAOThinClientOperation.UpdateStatus(op.OperationId, ThinClientOperationStatus.IN_PROGRESS,
                             "Rebooting '{0}' to flush EWF...", tc.Name);
                         // A successful flush reboot continues into the pending-restart check and
                         // then runs the update in the same call.
@@ -738,7 +738,7 @@ namespace Brimelio.Manager.Server.TC
                     // Do nothing, we can't turn off the EWF at this point...
                 }
 
-                DAOThinClientOperation.UpdateStatus(op.OperationId, ThinClientOperationStatus.InProgress,
+                DAOThinClientOperation.UpdateStatus(op.OperationId, ThinClientOperationStatus.IN_PROGRESS,
                     "Running update '{0}' on '{1}'...", updateName, tc.Name);
                 // TZSA agents use a separate execution path, but both paths receive the same
                 // loaded configuration.
@@ -783,7 +783,7 @@ namespace Brimelio.Manager.Server.TC
                 if (success && update.WaitForExit && update.EnableEWFAfter &&
                     XtcAgentManager.GetEWFState(op.TcId) == EWFState.Disabled)
                 {
-                    DAOThinClientOperation.UpdateStatus(op.OperationId, ThinClientOperationStatus.InProgress,
+                    DAOThinClientOperation.UpdateStatus(op.OperationId, ThinClientOperationStatus.IN_PROGRESS,
                         "Enabling write protection on '{0}' and rebooting...", tc.Name);
                     // WE8 or later uses the UWF call, and older clients use the EWF call. Both are
                     // expected to reboot the client, as the status message says.

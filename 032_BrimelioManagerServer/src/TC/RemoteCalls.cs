@@ -2,9 +2,7 @@ using System;
 using Brimelio.Manager.Common;
 using Brimelio.Manager.Server.ClientConfig;
 using Brimelio.Manager.Logging;
-using Brimelio.Manager.Server.Cloning;
 using Brimelio.Manager.Server.Data;
-using Brimelio.Manager.Server.Rpc;
 using Brimelio.Manager.Toolkit;
 using System.ServiceModel;
 
@@ -34,7 +32,7 @@ namespace Brimelio.Manager.Server.TC
             if (tc.Platform == ClientPlatform.WinXP)
             {
                 // Update status
-                DAOThinClientOperation.UpdateStatus(op.OperationId, ThinClientOperationStatus.InProgress, "Taking ownership of '{0}'...", tc.Name);
+                DAOThinClientOperation.UpdateStatus(op.OperationId, ThinClientOperationStatus.IN_PROGRESS, "Taking ownership of '{0}'...", tc.Name);
 
                 // After this call the client is re-registered by its IP whether ownership
                 // succeeded or not. The registration result never changes bRes.
@@ -76,7 +74,7 @@ namespace Brimelio.Manager.Server.TC
             op.MessageInfo = "Firmware: " + fwFileName;
 
             // Update status
-            DAOThinClientOperation.UpdateStatus(op.OperationId, ThinClientOperationStatus.InProgress,
+            DAOThinClientOperation.UpdateStatus(op.OperationId, ThinClientOperationStatus.IN_PROGRESS,
                 "Installing firmware '{0}'...", fwFileName);
 
             bRes = Firmware.InstallFirmware(fwFileName, overwriteExisting);
@@ -104,7 +102,7 @@ namespace Brimelio.Manager.Server.TC
         public static bool Wake(MgrRPCOperation op, ThinClient tc)
         {
             // Update status
-            DAOThinClientOperation.UpdateStatus(op.OperationId, ThinClientOperationStatus.InProgress,
+            DAOThinClientOperation.UpdateStatus(op.OperationId, ThinClientOperationStatus.IN_PROGRESS,
                 "Sending WOL packet to '{0}'...", tc.Name);
 
             // There is no tc.Alive or platform check. The packet goes to the MAC and last known IP
@@ -138,7 +136,7 @@ namespace Brimelio.Manager.Server.TC
             if (tc.Alive)
             {
                 // Update status
-                DAOThinClientOperation.UpdateStatus(op.OperationId, ThinClientOperationStatus.InProgress,
+                DAOThinClientOperation.UpdateStatus(op.OperationId, ThinClientOperationStatus.IN_PROGRESS,
                 "Downloading logs from {0} ...", tc.Name);
 
                 // Only OBDEREN agents can download logs. Any other agent throws after the InProgress
@@ -214,7 +212,7 @@ namespace Brimelio.Manager.Server.TC
             if (tc.Alive)
             {
                 // Update status
-                DAOThinClientOperation.UpdateStatus(op.OperationId, ThinClientOperationStatus.InProgress,
+                DAOThinClientOperation.UpdateStatus(op.OperationId, ThinClientOperationStatus.IN_PROGRESS,
                     "Setting '{0}' for PXE recovery boot...", tc.Name);
 
                 if (tc.AgentType == AgentType.XTC)
@@ -275,7 +273,7 @@ namespace Brimelio.Manager.Server.TC
             string strUsername = ServiceSecurityContext.Current.WindowsIdentity.Name;
 
             // Update status
-            DAOThinClientOperation.UpdateStatus(op.OperationId, ThinClientOperationStatus.InProgress,
+            DAOThinClientOperation.UpdateStatus(op.OperationId, ThinClientOperationStatus.IN_PROGRESS,
                 "Starting shadowing services on '{0}'...", tc.Name);
 
             // Dispatch is by platform first. On LinuxTC every non-OBDEREN agent goes to CMAgentManager
@@ -339,7 +337,7 @@ namespace Brimelio.Manager.Server.TC
             bool bRes = true;
 
             // Update status
-            DAOThinClientOperation.UpdateStatus(op.OperationId, ThinClientOperationStatus.InProgress,
+            DAOThinClientOperation.UpdateStatus(op.OperationId, ThinClientOperationStatus.IN_PROGRESS,
                 "Stopping shadowing services on '{0}'...", tc.Name);
 
             // Same dispatch as StartShadowing. No caller identity is read here.
@@ -394,7 +392,7 @@ namespace Brimelio.Manager.Server.TC
             if (tc.Platform == ClientPlatform.WinXP)
             {
                 // Update status
-                DAOThinClientOperation.UpdateStatus(op.OperationId, ThinClientOperationStatus.InProgress,
+                DAOThinClientOperation.UpdateStatus(op.OperationId, ThinClientOperationStatus.IN_PROGRESS,
                     "Resealing Windows system on '{0}' for cloning...", tc.Name);
 
                 bRes = XtcAgentManager.Reseal(op.TcId, reboot, timeout);
@@ -434,7 +432,7 @@ namespace Brimelio.Manager.Server.TC
             if (tc.Platform == ClientPlatform.LinuxTC || tc.Platform == ClientPlatform.WinCE)
             {
                 // Update status
-                DAOThinClientOperation.UpdateStatus(op.OperationId, ThinClientOperationStatus.InProgress,
+                DAOThinClientOperation.UpdateStatus(op.OperationId, ThinClientOperationStatus.IN_PROGRESS,
                     "Resetting configuration on '{0}' to factory defaults...", tc.Name);
 
                 // Determine the agent and issue the factory command
@@ -518,7 +516,7 @@ namespace Brimelio.Manager.Server.TC
             if (tc.Platform == ClientPlatform.WinXP)
             {
                 // Update status
-                DAOThinClientOperation.UpdateStatus(op.OperationId, ThinClientOperationStatus.InProgress,
+                DAOThinClientOperation.UpdateStatus(op.OperationId, ThinClientOperationStatus.IN_PROGRESS,
                     "Logging off active user on '{0}'...", tc.Name);
 
                 // On WinXP a GaldaVio agent takes precedence. bWait reaches only the XTC agent.
@@ -565,7 +563,7 @@ namespace Brimelio.Manager.Server.TC
             bool bRes = true;
 
             // Update status
-            DAOThinClientOperation.UpdateStatus(op.OperationId, ThinClientOperationStatus.InProgress,
+            DAOThinClientOperation.UpdateStatus(op.OperationId, ThinClientOperationStatus.IN_PROGRESS,
                 "{0} '{1}'...", reboot ? "Rebooting" : "Shutting down", tc.Name);
 
             if (tc.AgentType == AgentType.XTC)
@@ -602,7 +600,7 @@ namespace Brimelio.Manager.Server.TC
                 // If this is a ws relay client then use online/offline status else use ip
                 if (tc.UsingWsRelay)
                 {
-                    DAOThinClientOperation.UpdateStatus(op.OperationId, ThinClientOperationStatus.InProgress, "Waiting for '{0}' to go offline...", tc.Name);
+                    DAOThinClientOperation.UpdateStatus(op.OperationId, ThinClientOperationStatus.IN_PROGRESS, "Waiting for '{0}' to go offline...", tc.Name);
 
                     // Relay clients are tracked by client id with 120 passed as the limit. IP
                     // clients are tracked by tc.LastIP with 0 passed.
@@ -618,7 +616,7 @@ namespace Brimelio.Manager.Server.TC
 
                 else
                 {
-                    DAOThinClientOperation.UpdateStatus(op.OperationId, ThinClientOperationStatus.InProgress, "Waiting for '{0}' to go offline...", tc.Name);
+                    DAOThinClientOperation.UpdateStatus(op.OperationId, ThinClientOperationStatus.IN_PROGRESS, "Waiting for '{0}' to go offline...", tc.Name);
 
                     if ((bRes = MgrDiscovery.WaitForOffline(tc.LastIP, 0)) == false)
                     {
@@ -648,7 +646,7 @@ namespace Brimelio.Manager.Server.TC
             bool bRes = true;
 
             // Update status
-            DAOThinClientOperation.UpdateStatus(op.OperationId, ThinClientOperationStatus.InProgress,
+            DAOThinClientOperation.UpdateStatus(op.OperationId, ThinClientOperationStatus.IN_PROGRESS,
                 "{0} '{1}'...", reboot ? "Rebooting" : "Shutting down", tc.Name);
 
             if (canDefer || idlePeriod > 0)
@@ -733,7 +731,7 @@ namespace Brimelio.Manager.Server.TC
             // If this is a ws relay client then use online/offline status else use ip
             if (tc.UsingWsRelay)
             {
-                DAOThinClientOperation.UpdateStatus(op.OperationId, ThinClientOperationStatus.InProgress, "Waiting for '{0}' to go offline...", tc.Name);
+                DAOThinClientOperation.UpdateStatus(op.OperationId, ThinClientOperationStatus.IN_PROGRESS, "Waiting for '{0}' to go offline...", tc.Name);
 
                 // As in the four-argument overload, a timed-out wait turns a sent command into a
                 // false result.
@@ -749,7 +747,7 @@ namespace Brimelio.Manager.Server.TC
 
             else
             {
-                DAOThinClientOperation.UpdateStatus(op.OperationId, ThinClientOperationStatus.InProgress, "Waiting for '{0}' to go offline...", tc.Name);
+                DAOThinClientOperation.UpdateStatus(op.OperationId, ThinClientOperationStatus.IN_PROGRESS, "Waiting for '{0}' to go offline...", tc.Name);
 
                 if ((bRes = MgrDiscovery.WaitForOffline(tc.LastIP, 0)) == false)
                 {
@@ -778,7 +776,7 @@ namespace Brimelio.Manager.Server.TC
             if (tc.Platform == ClientPlatform.WinXP)
             {
                 // Update status
-                DAOThinClientOperation.UpdateStatus(op.OperationId, ThinClientOperationStatus.InProgress,
+                DAOThinClientOperation.UpdateStatus(op.OperationId, ThinClientOperationStatus.IN_PROGRESS,
                     "Cancelling shutdown on '{0}'...", tc.Name);
 
                 bRes = XtcAgentManager.CancelShutdown(op.TcId);
@@ -812,7 +810,7 @@ namespace Brimelio.Manager.Server.TC
             bool bRes = true;
 
             // Update status
-            DAOThinClientOperation.UpdateStatus(op.OperationId, ThinClientOperationStatus.InProgress,
+            DAOThinClientOperation.UpdateStatus(op.OperationId, ThinClientOperationStatus.IN_PROGRESS,
                 "Retrieving configuration from '{0}'...", tc.Name);
 
             // Attempt to get the local configuration cfg file

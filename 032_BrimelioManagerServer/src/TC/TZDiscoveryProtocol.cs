@@ -42,7 +42,9 @@ namespace Brimelio.Manager.Server.TC
 			Unknown = 0,
 			DC,   // Client Request for MGR Discovery
 			WS,
-			OF
+			OF,
+			RR,   // Register request
+			WU    // Wake-up request
 		};
 
 		// Header size.
@@ -228,7 +230,7 @@ namespace Brimelio.Manager.Server.TC
 	{
 		public TzDiscoveryClient() { }
 
-		public static void SendDiscovery(string address, bool broadcast)
+		public static void SendDiscovery(string address, bool broadcast = false)
 		{
 			try
 			{

@@ -2,10 +2,8 @@ using System;
 using System.Security.Authentication;
 using System.ServiceProcess;
 using System.Threading.Tasks;
-using Brimelio.Manager.JsonRpc.Client;
 using Brimelio.Manager.Logging;
 using Brimelio.Manager.Server.JsonRpc.Lib;
-using Brimelio.Manager.Serialization;
 
 namespace Brimelio.Manager.Server.TC
 {

@@ -683,7 +683,7 @@ namespace Brimelio.Manager.Server.TC
             // Anything other than four bytes, and unparseable text, gives 0.
             byte[] bytes = address.GetAddressBytes();
             if (bytes.Length == 4)
-                return BitConverter.ToUInt32(bytes.Reverse().ToArray(), 0);
+                return BitConverter.ToUInt32(Enumerable.Reverse(bytes).ToArray(), 0);
 
             return 0;
         }

@@ -283,7 +283,7 @@ namespace Brimelio.Manager.Server.TC
             }
             catch (WebException wex)
             {
-                ServerLog.LogException(Level.DEBUG, wex, false, "({0})", connInfo.Id);
+                ServerLog.LogException(Level.Debug, wex, false, "({0})", connInfo.Id);
                 return null;
             }
             catch (Exception ex)
@@ -1036,9 +1036,9 @@ namespace Brimelio.Manager.Server.TC
                         return "";
                     }
 
-                    ServerLog.LogDebug(Level.INFO, "Refreshing Pharos device {0}, {1}, {2} ...", info.Name, info.Id, ipEP);
+                    ServerLog.LogDebug(Level.Info, "Refreshing Pharos device {0}, {1}, {2} ...", info.Name, info.Id, ipEP);
 
-                    wstc.Platform = ClientPlatform.Pharos;
+                    wstc.Platform = ClientPlatform.PHAROS;
                     wstc.AgentType = AgentType.Linux;
                     wstc.MAC = info.MAC.ToUpper();
                     wstc.Name = info.Name;
@@ -2045,7 +2045,7 @@ namespace Brimelio.Manager.Server.TC
                 //Don't remove the connection if the error is a timeout because the op may still be running but slow
                 if (wex.Message.Contains("The operation has timed out", StringComparison.OrdinalIgnoreCase))
                 {
-                    ServerLog.LogException(Level.DEBUG, wex, false, "({0})", ipString);
+                    ServerLog.LogException(Level.Debug, wex, false, "({0})", ipString);
                     if (AgentConnections.IsAlive(ipString))
                         MgrDiscovery.WaitForOffline(ipString, MgrSettings.Instance.DiscoveryTimeout / 1000);
 

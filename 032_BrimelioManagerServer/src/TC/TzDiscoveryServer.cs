@@ -6,7 +6,6 @@ using System.Net.Sockets;
 using System.Threading;
 using System.Threading.Tasks;
 
-using Brimelio.Manager.Data;
 using Brimelio.Manager.Logging;
 using Brimelio.Manager.Server.Data;
 using Brimelio.Manager.Server.Recovery;

@@ -6,7 +6,6 @@ using System.Net.Sockets;
 using Brimelio.Manager.Common;
 using Brimelio.Manager.Logging;
 using Brimelio.Manager.Server.Data;
-using Brimelio.Manager.Server.Scheduling;
 using Brimelio.Manager.Settings;
 using Brimelio.Manager.Toolkit;
 

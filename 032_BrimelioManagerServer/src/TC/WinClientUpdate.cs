@@ -558,7 +558,7 @@ namespace Brimelio.Manager.Server.TC
                         }
                         catch (Exception x)
                         {
-                            ServerLog.LogException(Level.INFO, x);
+                            ServerLog.LogException(Level.Info, x);
                         }
                     }
 
@@ -667,7 +667,7 @@ namespace Brimelio.Manager.Server.TC
                         }
                         catch (Exception x)
                         {
-                                ServerLog.LogException(Level.INFO, x);
+                                ServerLog.LogException(Level.Info, x);
                         }
                     }
                     }
@@ -1263,7 +1263,7 @@ namespace Brimelio.Manager.Server.TC
                             }
                                     else if (item.PropertyType.BaseType == typeof(Enum))
                                     {
-                                        if (EnumHelper.TryParse(item.PropertyType, itemValue, ref parseResult))
+                                        if (EnumHelper.TryParse(item.PropertyType, itemValue, out parseResult))
                                         {
                                             value = parseResult;
                                         }

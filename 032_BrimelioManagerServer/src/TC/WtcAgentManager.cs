@@ -373,7 +373,7 @@ namespace Brimelio.Manager.Server.TC
 				  DAOThinClient.UpdateLastIP(clientInfo.ID, host.ToString());
 				  // The MAC is upper-cased so the preferred NIC is always stored in one letter
 				  // case.
-				  DAOThinClient.UpdatePreferredNIC(clientInfo.ID, clientInfo.MAC.ToUpper());
+				  DAOThinClient.UpdatePreferredNIC(clientInfo.ID, clientInfo.MAC.ToUpper(), false);
 				  DAOThinClient.UpdateGeneralInfo(clientInfo.ID, clientInfo.Name, clientInfo.Model, clientInfo.FirmwareVersion);
 				  DAOThinClient.UpdateAuthorized(clientInfo.ID, true);
 				  DAOThinClient.UpdateEWFState(clientInfo.ID, -1);

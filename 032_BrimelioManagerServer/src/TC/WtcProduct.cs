@@ -1,6 +1,5 @@
 using System;
 using System.Text.RegularExpressions;
-using Brimelio.Manager.Server.RAG;
 using Brimelio.Manager.Settings;
 using Brimelio.Manager.Toolkit;
 

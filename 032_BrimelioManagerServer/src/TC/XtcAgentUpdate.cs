@@ -7,7 +7,6 @@ using System.Security.Authentication;
 using System.Text.RegularExpressions;
 using System.Threading;
 
-using TzSaEntities;
 
 using Brimelio.Manager.Common;
 using Brimelio.Manager.Settings;

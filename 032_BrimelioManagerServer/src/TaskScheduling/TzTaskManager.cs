@@ -296,7 +296,7 @@ namespace Brimelio.Manager.Server.TaskScheduling
                         DAOTask.UpdateMessage(task.Id, "Sending WOL broadcast for '{0}'...", client.Name);
                     }
 
-                    op = RemoteCalls.DoProcedureCall(client.Id, ThinClientOperationType.WakeOnLAN);
+                    op = RemoteCalls.DoProcedureCall(client.Id, ThinClientOperationType.WAKE_ON_LAN);
                     success = op.Success;
                     if (success)
                     {
@@ -475,7 +475,7 @@ namespace Brimelio.Manager.Server.TaskScheduling
                         success = false;
                     }
                 }
-                else if (task.Action == TaskAction.Update_XTC_Agent)
+                else if (task.Action == TaskAction.UpdateXtcAgent)
                 {
                     if (client.Platform == ClientPlatform.Windows)
                     {
@@ -522,7 +522,7 @@ namespace Brimelio.Manager.Server.TaskScheduling
                         success = false;
                     }
                 }
-                else if (task.Action == TaskAction.Update_Firmware)
+                else if (task.Action == TaskAction.UpdateFirmware)
                 {
                     if (client.Platform == ClientPlatform.Linux_X86 || client.Platform == ClientPlatform.Linux_ARM)
                     {
@@ -639,7 +639,7 @@ namespace Brimelio.Manager.Server.TaskScheduling
                         success = false;
                     }
                 }
-                else if (task.Action == TaskAction.Deploy_Image)
+                else if (task.Action == TaskAction.DeployImage)
                 {
                     if (client.Platform == ClientPlatform.Windows)
                     {
@@ -915,7 +915,7 @@ namespace Brimelio.Manager.Server.TaskScheduling
                         success = false;
                     }
                 }
-                else if (task.Action == TaskAction.Flash_Client_BIOS)
+                else if (task.Action == TaskAction.FlashClientBios)
                 {
                     if (client.AgentType == AgentType.Console)
                     {
@@ -956,7 +956,7 @@ namespace Brimelio.Manager.Server.TaskScheduling
                                 DAOTask.UpdateMessage(task.Id, "Flashing BIOS on '" + client.Name + "' with '" + info.Name + "' (" + info.ModelString + " " + info.VersionString + ")...");
                             }
 
-                            op = RemoteCalls.DoProcedureCall(client.Id, ThinClientOperationType.FlashClientBIOS, new string[] { task.UpdateName });
+                            op = RemoteCalls.DoProcedureCall(client.Id, ThinClientOperationType.FLASH_CLIENT_BIOS, new string[] { task.UpdateName });
                             success = op.Success;
                             if (success)
                             {
@@ -1110,9 +1110,9 @@ namespace Brimelio.Manager.Server.TaskScheduling
                                 foreach (string tcId in tcIdSet)
                                 {
                                     // use different thread scheduled only for these 3 tasks since they tend to take longer time and so will possibly exhaust the thread pool regardless of being a group or individual task
-                                    if (task.Action == TaskAction.Deploy_Image
+                                    if (task.Action == TaskAction.DeployImage
                                         || task.Action == TaskAction.Execute_Update_Package
-                                        || task.Action == TaskAction.Update_Firmware)
+                                        || task.Action == TaskAction.UpdateFirmware)
                                     {
                                         // Since C# 5, foreach variables (task, tcId) are fresh in
                                         // each iteration, so each lambda captures its own client
@@ -1124,7 +1124,7 @@ namespace Brimelio.Manager.Server.TaskScheduling
                                         _pendingTasks.TryAdd(_task.Id, _task);
 
                                         // workaround: sleeping for a while before starting another file transfer to prevent failed file transfers on some console
-                                        if (task.Action == TaskAction.Update_Firmware)
+                                        if (task.Action == TaskAction.UpdateFirmware)
                                         {
                                             // Blocks the dispatch loop itself. With 40 clients in
                                             // a firmware group, dispatch of the rest of this tick
@@ -1148,9 +1148,9 @@ namespace Brimelio.Manager.Server.TaskScheduling
                             else
                             {
                                 // use different thread scheduled only for these 3 tasks since they tend to take longer time and so will possibly exhaust the thread pool regardless of being a group or individual task
-                                if (task.Action == TaskAction.Deploy_Image
+                                if (task.Action == TaskAction.DeployImage
                                     || task.Action == TaskAction.Execute_Update_Package
-                                    || task.Action == TaskAction.Update_Firmware)
+                                    || task.Action == TaskAction.UpdateFirmware)
                                 {
                                     Task _task = Task.Factory.StartNew(() => { DoClientTask(task, _cancelSource.Token); }
                                         , _cancelSource.Token
@@ -1159,7 +1159,7 @@ namespace Brimelio.Manager.Server.TaskScheduling
                                     _pendingTasks.TryAdd(_task.Id, _task);
 
                                     // workaround: sleeping for a while before starting another file transfer to prevent failed file transfers on some console
-                                    if (task.Action == TaskAction.Update_Firmware)
+                                    if (task.Action == TaskAction.UpdateFirmware)
                                     {
                                         System.Threading.Thread.Sleep(250);
                                     }

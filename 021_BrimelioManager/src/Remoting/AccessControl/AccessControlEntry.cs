@@ -11,6 +11,8 @@ namespace Brimelio.Manager.Remoting.AccessControl
         Role = 1,
         [EnumTag("access_privileges")]
         Privileges = 2,
+        Privilege,
+        Unknown
     }
     public enum AclAuditAction
     {

@@ -35,6 +35,7 @@ namespace Brimelio.Manager.Toolkit.CustomAttributes
         {
             ValueName = valueName;
         }
+        public RegistryValueInfoAttribute(string valueName, RegistryValueKind valueKind) : this(valueName) { this.valueKind = valueKind; }
 
         /// <summary>
         /// KeyPath and SubkeyPath are written only when not empty. The other fields are always

@@ -55,6 +55,7 @@ namespace Brimelio.Manager.Toolkit.FTP
 		[EnumTag("A")]
 		ASCII,
 		[EnumTag("I")]
-		Binary
+		Binary,
+		Image
 	}
 }

@@ -111,6 +111,28 @@ namespace Brimelio.Manager.Toolkit.FTP
 			return text;
 		}
 
+		/// <summary>
+		/// The server's working directory (PWD): the quoted path of the 257 reply.
+		/// </summary>
+		public string GetCurrentDirectory()
+		{
+			FtpResponse response = SendCommand(FtpCommand.PWD);
+			if (response.Code != StatusCode.PathnameCreated)
+				throw new IOException("FTP PWD failed: " + response.Message);
+			Match match = Regex.Match(response.Message, "\"((?:[^\"]|\"\")*)\"");
+			return match.Success ? match.Groups[1].Value.Replace("\"\"", "\"") : response.Message;
+		}
+
+		/// <summary>
+		/// Changes the server's working directory (CWD).
+		/// </summary>
+		public void SetCurrentDirectory(string directory)
+		{
+			FtpResponse response = SendCommand(FtpCommand.CWD, directory);
+			if (response.Code != StatusCode.FileActionOK)
+				throw new IOException(string.Format("FTP CWD '{0}' failed: {1}", directory, response.Message));
+		}
+
 		public void Close()
 		{
 			if (Connected)

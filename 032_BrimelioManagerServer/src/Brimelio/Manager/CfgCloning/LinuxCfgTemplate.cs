@@ -17,7 +17,6 @@ using Brimelio.Manager.Server.DBRegistry;
 using Brimelio.Manager.Server.TC;
 using Brimelio.Manager.Settings;
 using Brimelio.Manager.Toolkit;
-using DictionaryExtensions = Brimelio.Manager.Toolkit.DictionaryExtensions;
 using IOExtensions = Brimelio.Manager.Toolkit.IOExtensions;
 using SevenZip = Brimelio.Manager.Toolkit.SevenZip;
 using StringExtensions = Brimelio.Manager.Toolkit.StringExtensions;
@@ -743,9 +742,9 @@ namespace Brimelio.Manager.CfgCloning
 				// For example, "T.tar.gz" becomes "T.tar", "T" becomes "T.tar" and "T.tar" stays
 				// "T.tar". The gzip step then adds ".gz".
 				var tarball = new SevenZip(Path.Combine(NxcCfgTemplate.TEMPLATE_REPOSITORY_ROOT, exportNameNoTar) + (exportNameNoTar.EndsWith(".tar", StringComparison.OrdinalIgnoreCase) ? "" : ".tar"));
-				tarball.AddOrUpdate(SevenZip.ArchiveType.Tar, cfgPath);
+				tarball.AddOrUpdate(SevenZip.ArchiveType.TAR, cfgPath);
 				var tarballGz = new SevenZip(tarball.File.FullName + ".gz");
-				tarballGz.AddOrUpdate(SevenZip.ArchiveType.Gzip, tarball.File.Name);
+				tarballGz.AddOrUpdate(SevenZip.ArchiveType.GZIP, tarball.File.Name);
 
 				if (!ShareSettings.Instance.ShareAccessible)
 				{

@@ -8,7 +8,6 @@ using System.Linq;
 using System.Threading;
 using Brimelio.Manager.Common;
 using Brimelio.Manager.Logging;
-using Brimelio.Manager.ManagerShared;
 using Brimelio.Manager.Server.ClientConfig;
 using Brimelio.Manager.Server.Data;
 using Brimelio.Manager.Server.TC;
@@ -166,7 +165,7 @@ namespace Brimelio.Manager.CfgCloning
 						tmplName,
 						string.Empty,
 						description,
-						ClientPlatform.Pharos) < 0)
+						ClientPlatform.PHAROS) < 0)
 				{
 					ServerLog.LogError("Failed to create group entry for '{0}'.", tmplName);
 					return false;
@@ -652,7 +651,7 @@ namespace Brimelio.Manager.CfgCloning
 					destName,
 					"",
 					"",
-					ClientPlatform.Pharos))
+					ClientPlatform.PHAROS))
 				{
 					/* Copy to new folder */
 					sourcePath = Path.Combine(NxcCfgTemplate.TEMPLATE_REPOSITORY_ROOT, sourceName);
@@ -842,7 +841,7 @@ namespace Brimelio.Manager.CfgCloning
 							tmplName,
 							"",
 							"",
-							ClientPlatform.Pharos)))
+							ClientPlatform.PHAROS)))
 					{
 						ServerLog.LogError("Failed to create group entry for '{0}'.", tmplName);
 						return false;

@@ -284,7 +284,7 @@ namespace Brimelio.Manager.CfgCloning
                             if (dstTmpl != null && dstTmpl.Id > 0)
                             {
                                 // Test templat compatibility
-                                if (srcTmpl.Platform == dstTmpl.Platform || (srcTmpl.Platform >= DevicePlatform.NXC5000 && dstTmpl.Platform >= DevicePlatform.NXC5000))
+                                if (srcTmpl.Platform == dstTmpl.Platform || (srcTmpl.Platform >= XmlConfigPlatform.NXC5000 && dstTmpl.Platform >= XmlConfigPlatform.NXC5000))
                                 {
                                     // Exclude network config data if static IP is set in source...
                                     var netXml = DAOXmlRegistry.GetXmlRegValueString(srcTmpl.Id, "user/hardware/networkconfig/config.xml");
@@ -695,7 +695,7 @@ namespace Brimelio.Manager.CfgCloning
                     archive.File.Delete();
                 }
 
-                archive.AddOrUpdate(SevenZip.ArchiveType.Tar, entriesToAdd);
+                archive.AddOrUpdate(SevenZip.ArchiveType.TAR, entriesToAdd);
 
                 var zip = new SevenZip(archive.File.FullName + ".gz");
 
@@ -705,7 +705,7 @@ namespace Brimelio.Manager.CfgCloning
                 }
 
                 // gzip the tar
-                zip.AddOrUpdate(SevenZip.ArchiveType.GZip, new string[] { archive.File.Name });
+                zip.AddOrUpdate(SevenZip.ArchiveType.GZIP, new string[] { archive.File.Name });
 
                 // Only the .tar.gz is kept; the plain tar and the working folder are removed
                 // before the upload.
