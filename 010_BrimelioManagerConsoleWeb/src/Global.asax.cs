@@ -10,14 +10,8 @@ using System.Web.Security;
 
 using Microsoft.AspNet.SignalR.Hubs;
 
-using Brimelio.Client.Common.Wifi;
 using Brimelio.Manager.Console.Web.Controllers;
-using Brimelio.Manager.Data;
-using Brimelio.Manager.Device.Settings;
-using Brimelio.Manager.Exceptions;
 using Brimelio.Manager.Logging;
-using Brimelio.Manager.Management;
-using Brimelio.Manager.Server.Dispatcher;
 using Brimelio.Manager.Settings;
 
 namespace Brimelio.Manager.Console.Web

@@ -4,7 +4,6 @@ using System.Web;
 using System.Web.Mvc;
 using Brimelio.Manager.Client;
 using Brimelio.Manager.Common;
-using Brimelio.Manager.Console.Web.Lib;
 using Brimelio.Manager.Logging;
 
 namespace Brimelio.Manager.Console.Web.Controllers
@@ -140,7 +139,7 @@ namespace Brimelio.Manager.Console.Web.Controllers
             {
                 using (RemotingPcClient rmt = GetRemotingClient(Session))
                 {
-                    RemoteOperation(rmt, tcId, ThinClientOperationType.SoftwareDeployCfg, args);
+                    RemoteOperation(rmt, tcId, ThinClientOperationType.APPLY_CFG_TEMPLATE, args);
                 }
                 return Json(new { result = "OK", JsonRequestBehavior.AllowGet });
             }
@@ -159,7 +158,7 @@ namespace Brimelio.Manager.Console.Web.Controllers
                 {
                     foreach (string s in tcIdList)
                     {
-                        RemoteOperation(rmt, s, ThinClientOperationType.EWF_Commit, args);
+                        RemoteOperation(rmt, s, ThinClientOperationType.COMMIT_EWF, args);
                     }
                 }
                 return Json(new { result = "OK", JsonRequestBehavior.AllowGet });
@@ -179,7 +178,7 @@ namespace Brimelio.Manager.Console.Web.Controllers
                 {
                     foreach (string s in tcIdList)
                     {
-                        RemoteOperation(rmt, s, ThinClientOperationType.PXE_Enable, args);
+                        RemoteOperation(rmt, s, ThinClientOperationType.ENABLE_PXE_RELAY, args);
                     }
                 }
                 return Json(new { result = "OK", JsonRequestBehavior.AllowGet });
@@ -199,7 +198,7 @@ namespace Brimelio.Manager.Console.Web.Controllers
                 {
                     foreach (string s in tcIdList)
                     {
-                        RemoteOperation(rmt, s, ThinClientOperationType.EnableVNC, args);
+                        RemoteOperation(rmt, s, ThinClientOperationType.ENABLE_VNC_PROMPT, args);
                     }
                 }
                 return Json(new { result = "OK", JsonRequestBehavior.AllowGet });
@@ -219,7 +218,7 @@ namespace Brimelio.Manager.Console.Web.Controllers
                 {
                     foreach (string s in tcIdList)
                     {
-                        RemoteOperation(rmt, s, ThinClientOperationType.FactoryReset, args);
+                        RemoteOperation(rmt, s, ThinClientOperationType.FACTORY, args);
                     }
                 }
                 return Json(new { result = "OK", JsonRequestBehavior.AllowGet });
@@ -237,7 +236,7 @@ namespace Brimelio.Manager.Console.Web.Controllers
             {
                 using (RemotingPcClient rmt = GetRemotingClient(Session))
                 {
-                    RemoteOperation(rmt, tcId, ThinClientOperationType.SoftwareGenerateCfg, args);
+                    RemoteOperation(rmt, tcId, ThinClientOperationType.GENERATE_CFG_TEMPLATE, args);
                 }
                 return Json(new { result = "OK", JsonRequestBehavior.AllowGet });
             }
@@ -254,7 +253,7 @@ namespace Brimelio.Manager.Console.Web.Controllers
             {
                 using (RemotingPcClient rmt = GetRemotingClient(Session))
                 {
-                    RemoteOperation(rmt, tcId, ThinClientOperationType.XTA_InstallLatest, args);
+                    RemoteOperation(rmt, tcId, ThinClientOperationType.INSTALL_LATEST_XTA, args);
                 }
                 return Json(new { result = "OK", JsonRequestBehavior.AllowGet });
             }
@@ -280,7 +279,7 @@ namespace Brimelio.Manager.Console.Web.Controllers
                         throw new ArgumentException("Invalid package name.");
                     }
 
-                    RemoteOperation(rmt, tcId, ThinClientOperationType.XTA_Install, xtaPath);
+                    RemoteOperation(rmt, tcId, ThinClientOperationType.INSTALL_XTA, xtaPath);
                 }
                 return Json(new { result = "OK", JsonRequestBehavior.AllowGet });
             }
@@ -297,7 +296,7 @@ namespace Brimelio.Manager.Console.Web.Controllers
             {
                 using (RemotingPcClient rmt = GetRemotingClient(Session))
                 {
-                    RemoteOperation(rmt, "", ThinClientOperationType.SoftwareDeployCfgQueued, args);
+                    RemoteOperation(rmt, "", ThinClientOperationType.QUEUED_APPLY_CFG_TEMPLATE, args);
                 }
                 return Json(new { result = "OK", JsonRequestBehavior.AllowGet });
             }
@@ -316,7 +315,7 @@ namespace Brimelio.Manager.Console.Web.Controllers
                 {
                     foreach (string s in tcIdList)
                     {
-                        RemoteOperation(rmt, s, ThinClientOperationType.LogoffUser, args);
+                        RemoteOperation(rmt, s, ThinClientOperationType.LOGOFF_ACTIVE_USER, args);
                     }
                 }
                 return Json(new { result = "OK", JsonRequestBehavior.AllowGet });
@@ -334,7 +333,7 @@ namespace Brimelio.Manager.Console.Web.Controllers
             {
                 using (RemotingPcClient rmt = GetRemotingClient(Session))
                 {
-                    RemoteOperation(rmt, tcId, ThinClientOperationType.OnDemandLogDownload, args);
+                    RemoteOperation(rmt, tcId, ThinClientOperationType.DOWNLOAD_LOGS, args);
                 }
                 return Json(new { result = "OK", JsonRequestBehavior.AllowGet });
             }
@@ -353,7 +352,7 @@ namespace Brimelio.Manager.Console.Web.Controllers
                 {
                     foreach (string s in tcIdList)
                     {
-                        RemoteOperation(rmt, s, ThinClientOperationType.ConfigurationPull);
+                        RemoteOperation(rmt, s, ThinClientOperationType.PULL_CFG);
                     }
                 }
                 return Json(new { result = "OK", JsonRequestBehavior.AllowGet });
@@ -373,7 +372,7 @@ namespace Brimelio.Manager.Console.Web.Controllers
                 {
                     foreach (string s in tcIdList)
                     {
-                        RemoteOperation(rmt, s, ThinClientOperationType.ConfigurationPush);
+                        RemoteOperation(rmt, s, ThinClientOperationType.PUSH_CFG);
                     }
                 }
                 return Json(new { result = "OK", JsonRequestBehavior.AllowGet });
@@ -393,7 +392,7 @@ namespace Brimelio.Manager.Console.Web.Controllers
                 {
                     foreach (string s in tcIdList)
                     {
-                        RemoteOperation(rmt, s, ThinClientOperationType.ConfigurationRemoveClientCfgFileOverrides);
+                        RemoteOperation(rmt, s, ThinClientOperationType.REMOVE_CLIENT_CFG_OVERRIDES);
                     }
                 }
                 return Json(new { result = "OK", JsonRequestBehavior.AllowGet });
@@ -413,7 +412,7 @@ namespace Brimelio.Manager.Console.Web.Controllers
                 {
                     foreach (string s in tcIdList)
                     {
-                        RemoteOperation(rmt, s, ThinClientOperationType.Power_RebootShutdown, bool.TrueString, args);
+                        RemoteOperation(rmt, s, ThinClientOperationType.SYSTEM_SHUTDOWN, bool.TrueString, args);
                     }
                 }
                 return Json(new { result = "OK", JsonRequestBehavior.AllowGet });
@@ -433,7 +432,7 @@ namespace Brimelio.Manager.Console.Web.Controllers
                 {
                     foreach (string id in tcIdList)
                     {
-                        RemoteOperation(rmt, id, ThinClientOperationType.Power_RebootShutdown, reboot.ToString(), acceptTimout, canDefer, idleTime);
+                        RemoteOperation(rmt, id, ThinClientOperationType.SYSTEM_SHUTDOWN, reboot.ToString(), acceptTimout, canDefer, idleTime);
                     }
                 }
                 return Json(new { result = "OK", JsonRequestBehavior.AllowGet });
@@ -453,7 +452,7 @@ namespace Brimelio.Manager.Console.Web.Controllers
                 {
                     foreach (string s in tcIdList)
                     {
-                        RemoteOperation(rmt, s, ThinClientOperationType.EWF_Enable, args);
+                        RemoteOperation(rmt, s, ThinClientOperationType.SET_EWF_STATE, args);
                     }
                 }
                 return Json(new { result = "OK", JsonRequestBehavior.AllowGet });
@@ -473,7 +472,7 @@ namespace Brimelio.Manager.Console.Web.Controllers
                 {
                     foreach (string s in tcIdList)
                     {
-                        RemoteOperation(rmt, s, ThinClientOperationType.SetComputerName, args);
+                        RemoteOperation(rmt, s, ThinClientOperationType.SET_COMPUTER_NAME, args);
                     }
                 }
                 return Json(new { result = "OK", JsonRequestBehavior.AllowGet });
@@ -497,22 +496,22 @@ namespace Brimelio.Manager.Console.Web.Controllers
                         {
                             if (!domainHasChanged && !workgroupHasChanged)
                             {
-                                RemoteOperation(rmt, s, ThinClientOperationType.SetXTCName, args);
+                                RemoteOperation(rmt, s, ThinClientOperationType.SET_COMPUTER_NAME, args);
                             }
                             else if (domainHasChanged && !workgroupHasChanged)
                             {
-                                RemoteOperation(rmt, s, ThinClientOperationType.SetDomainNameXTC, args);
+                                RemoteOperation(rmt, s, ThinClientOperationType.RENAME_AND_JOIN_DOMAIN, args);
                             }
                         }
                         else
                         {
                             if (domainHasChanged && !workgroupHasChanged)
                             {
-                                RemoteOperation(rmt, s, ThinClientOperationType.UnjoinDomainXTC, args);
+                                RemoteOperation(rmt, s, ThinClientOperationType.UNJOIN_DOMAIN_OR_WORKGROUP, args);
                             }
                             else if (workgroupHasChanged && !domainHasChanged)
                             {
-                                RemoteOperation(rmt, s, ThinClientOperationType.SetWorkgroupXTC, args);
+                                RemoteOperation(rmt, s, ThinClientOperationType.JOIN_WORKGROUP, args);
                             }
                         }
                     }
@@ -541,7 +540,7 @@ namespace Brimelio.Manager.Console.Web.Controllers
                         RecoveryClient rc = rmt.Recovery_Get(tc.MAC);
                         if (rc != null)
                         {
-                            RemoteOperation(rmt, s, ThinClientOperationType.Recovery_SetEx, args);
+                            RemoteOperation(rmt, s, ThinClientOperationType.SET_FOR_RECOVERY, args);
                         }
                     }
                 }
@@ -562,7 +561,7 @@ namespace Brimelio.Manager.Console.Web.Controllers
                 {
                     foreach (string etcid in tcIdList)
                     {
-                        RemoteOperation(rmt, etcid, ThinClientOperationType.Power_RebootShutdown, bool.FalseString, args);
+                        RemoteOperation(rmt, etcid, ThinClientOperationType.SYSTEM_SHUTDOWN, bool.FalseString, args);
                     }
                 }
                 return Json(new { result = "OK", JsonRequestBehavior.AllowGet });
@@ -580,7 +579,7 @@ namespace Brimelio.Manager.Console.Web.Controllers
             {
                 using (RemotingPcClient rmt = GetRemotingClient(Session))
                 {
-                    RemoteOperation(rmt, tcId, ThinClientOperationType.ShadowStart, args);
+                    RemoteOperation(rmt, tcId, ThinClientOperationType.START_SHADOWING, args);
                 }
                 return Json(new { result = "OK", JsonRequestBehavior.AllowGet });
             }
@@ -597,7 +596,7 @@ namespace Brimelio.Manager.Console.Web.Controllers
             {
                 using (RemotingPcClient rmt = GetRemotingClient(Session))
                 {
-                    RemoteOperation(rmt, tcId, ThinClientOperationType.ShadowStop, args);
+                    RemoteOperation(rmt, tcId, ThinClientOperationType.STOP_SHADOWING, args);
                 }
                 return Json(new { result = "OK", JsonRequestBehavior.AllowGet });
             }
@@ -616,7 +615,7 @@ namespace Brimelio.Manager.Console.Web.Controllers
                 {
                     foreach (string s in tcIdList)
                     {
-                        RemoteOperation(rmt, s, ThinClientOperationType.OwnershipTake);
+                        RemoteOperation(rmt, s, ThinClientOperationType.TAKE_OWNERSHIP);
                     }
                 }
                 return Json(new { result = "OK", JsonRequestBehavior.AllowGet });
@@ -637,7 +636,7 @@ namespace Brimelio.Manager.Console.Web.Controllers
                     // apply firmware to specific thinclient(s)
                     foreach (string s in tcIdList)
                     {
-                        RemoteOperation(rmt, s, ThinClientOperationType.FirmwareUpdate, fwName, factoryDefault.ToString());
+                        RemoteOperation(rmt, s, ThinClientOperationType.FW_UPGRADE, fwName, factoryDefault.ToString());
                     }
                 }
                 return Json(new { result = "OK", JsonRequestBehavior.AllowGet });
@@ -656,7 +655,7 @@ namespace Brimelio.Manager.Console.Web.Controllers
                 Log.LogDebug("Initiating peer firmware upgrade for " + tcIdList.Count + " units...");
                 using (RemotingPcClient rmt = GetRemotingClient(Session))
                 {
-                    RemoteOperation(rmt, tcIdList, ThinClientOperationType.FirmwareUpdatePeer, new string[] { fwName, factoryDefault.ToString(), bool.TrueString, tcHostId });
+                    RemoteOperation(rmt, tcIdList, ThinClientOperationType.FW_UPGRADE_USE_PEER, new string[] { fwName, factoryDefault.ToString(), bool.TrueString, tcHostId });
                 }
                 return Json(new { result = "OK", JsonRequestBehavior.AllowGet });
             }
@@ -674,7 +673,7 @@ namespace Brimelio.Manager.Console.Web.Controllers
                 Log.LogDebug("Initiating peer firmware upgrade for " + tcIdList.Count + " units...");
                 using (RemotingPcClient rmt = GetRemotingClient(Session))
                 {
-                    RemoteOperation(rmt, tcIdList, ThinClientOperationType.FirmwareUpdatePeerDeferable, new string[] { fwName, factoryDefault.ToString(), usePeer.ToString(), tcHostId, canDefer.ToString(), acceptTimeout.ToString(), idlePeriod.ToString(), onReboot.ToString() });
+                    RemoteOperation(rmt, tcIdList, ThinClientOperationType.FW_UPGRADE_DEFERRABLE, new string[] { fwName, factoryDefault.ToString(), usePeer.ToString(), tcHostId, canDefer.ToString(), acceptTimeout.ToString(), idlePeriod.ToString(), onReboot.ToString() });
                 }
                 return Json(new { result = "OK", JsonRequestBehavior.AllowGet });
             }
@@ -693,7 +692,7 @@ namespace Brimelio.Manager.Console.Web.Controllers
                 {
                     foreach (string s in tcIdList)
                     {
-                        RemoteOperation(rmt, s, ThinClientOperationType.Power_Wake);
+                        RemoteOperation(rmt, s, ThinClientOperationType.WAKE_ON_LAN);
                     }
                 }
                 return Json(new { result = "OK", JsonRequestBehavior.AllowGet });
@@ -711,7 +710,7 @@ namespace Brimelio.Manager.Console.Web.Controllers
             {
                 using (RemotingPcClient rmt = GetRemotingClient(Session))
                 {
-                    RemoteOperation(rmt, tcId, ThinClientOperationType.WindowsSetAutoLogin, args);
+                    RemoteOperation(rmt, tcId, ThinClientOperationType.SET_AUTO_LOGON_INFO, args);
                 }
                 return Json(new { result = "OK", JsonRequestBehavior.AllowGet });
             }
@@ -728,7 +727,7 @@ namespace Brimelio.Manager.Console.Web.Controllers
             {
                 using (RemotingPcClient rmt = GetRemotingClient(Session))
                 {
-                    RemoteOperation(rmt, tcId, ThinClientOperationType.WindowsAdminChangePW, args);
+                    RemoteOperation(rmt, tcId, ThinClientOperationType.SET_ADMIN_PASSWORD, args);
                 }
                 return Json(new { result = "OK", JsonRequestBehavior.AllowGet });
             }

@@ -55,13 +55,13 @@ namespace Brimelio.Manager.Console.Web.Controllers
                     // whose result is not checked here.
                     if (tcIdList.Count == 1)
                     {
-                        var opId = rpcc.RPC_BeginCall(tcIdList[0], ThinClientOperationType.SetBiosPassword, args);
+                        var opId = rpcc.RPC_BeginCall(tcIdList[0], ThinClientOperationType.SET_BIOS_PASSWORD, args);
                         if (opId < 0)
                             return Json(new { AlertMessage = "ERROR", AlertMessageText = "Failed to start Set BIOS password operation." });
                     }
                     else
                     {
-                        rpcc.RPC_BeginMultiple(tcIdList, ThinClientOperationType.SetBiosPassword, args);
+                        rpcc.RPC_BeginMultiple(tcIdList, ThinClientOperationType.SET_BIOS_PASSWORD, args);
                     }
                 }
 
@@ -87,7 +87,7 @@ namespace Brimelio.Manager.Console.Web.Controllers
             {
                 using (var rpcc = GetRemotingClient(Session))
                 {
-                    RemoteOperation(rpcc, tcId, ThinClientOperationType.WindowsAgentFileExecution, new string[] { args });
+                    RemoteOperation(rpcc, tcId, ThinClientOperationType.EXECUTE_WIN_UPDATE, new string[] { args });
                 }
 
                 return Json(new { AlertMessage = "OK", JsonRequestBehavior.AllowGet });
@@ -178,12 +178,12 @@ namespace Brimelio.Manager.Console.Web.Controllers
                                 // DirectoryPass.
                                 rpcc.Recovery_BackupWithCreds(
                                     tc.MAC,
-                                    cloning: true,
-                                    restore: false,
-                                    compressed: true,
-                                    imageFilePath: imageStorePath,
-                                    directoryUsername: Session["DirectoryUser"] as string,
-                                    directoryPassword: Session["DirectoryPass"] as string
+                                    bCloning: true,
+                                    bRestore: false,
+                                    bCompressed: true,
+                                    path: imageStorePath,
+                                    username: Session["DirectoryUser"] as string,
+                                    password: Session["DirectoryPass"] as string
                                 );
                             }
                             else
@@ -198,15 +198,15 @@ namespace Brimelio.Manager.Console.Web.Controllers
                                 filepath = filepath.Replace(Path.GetPathRoot(filepath), "");
                                 rpcc.Recovery_Backup(
                                     tc.MAC, 
-                                    cloning: true, 
-                                    restore: false, 
-                                    compressed: true, 
-                                    imageFilePath: filepath
+                                    bCloning: true, 
+                                    bRestore: false, 
+                                    bCompressed: true, 
+                                    path: filepath
                                 );
                             }
 
                             // sysprep
-                            RemoteOperation(rpcc, tcId, ThinClientOperationType.SysprepOperation, new string[] { 
+                            RemoteOperation(rpcc, tcId, ThinClientOperationType.SYSPREP, new string[] { 
                                 sysprep.ToString(), 
                                 winSysprepAdminName, 
                                 winSysprepAdminPass, 
@@ -423,8 +423,8 @@ namespace Brimelio.Manager.Console.Web.Controllers
                                 restore,
                                 compressed,
                                 imageFilePath,
-                                directoryUsername: Session["DirectoryUser"] as string,
-                                directoryPassword: Session["DirectoryPass"] as string
+                                username: Session["DirectoryUser"] as string,
+                                password: Session["DirectoryPass"] as string
                             );
                         }
                         else
@@ -459,9 +459,7 @@ namespace Brimelio.Manager.Console.Web.Controllers
                 {
                     if (!string.IsNullOrEmpty(mac) && !string.IsNullOrEmpty(fwName))
                     {
-                        // The cancel flag lets a job already running on the client be cancelled,
-                        // so the firmware deployment can start.
-                        if (rpcc.Recovery_DeployFirmwarePackage(mac, fwName, cancel: true)) // allow deployment to cancel the job first if in progress
+                        if (rpcc.Recovery_DeployFirmwarePackage(mac, fwName))
                             return Json(new { AlertMessage = "OK" });
                         else
                             return Json(new { AlertMessage = "ERROR", AlertMessageText = "Failed to deploy firmware to recovery client." });

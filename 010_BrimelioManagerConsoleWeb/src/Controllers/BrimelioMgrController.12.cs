@@ -7,9 +7,7 @@ using System.Web.Mvc;
 using System.Diagnostics;
 using System.Text.RegularExpressions;
 using Microsoft.AspNet.SignalR;
-using MgrLib;
 using Newtonsoft.Json.Linq;
-using MgrLib.directory;
 using Newtonsoft.Json;
 using Brimelio.Manager.Client;
 using Brimelio.Manager.Common;
@@ -352,12 +350,12 @@ namespace Brimelio.Manager.Console.Web.Controllers
                     // Try to perform file copy using windows IIS account.
                     try
                     {
-                        if (File.Exists(destinationPath))
+                        if (System.IO.File.Exists(destinationPath))
                         {
-                            File.Delete(destinationPath);
+                            System.IO.File.Delete(destinationPath);
                         }
 
-                        File.Copy(filePath, destinationPath);
+                        System.IO.File.Copy(filePath, destinationPath);
                         result = "Transferred file successfully";
                     }
                     catch (Exception)
@@ -388,7 +386,7 @@ namespace Brimelio.Manager.Console.Web.Controllers
                                     {
                                         rmt.Share_DeletePath(destinationPath);
                                     }
-                                    File.Copy(filePath, destinationPath);
+                                    System.IO.File.Copy(filePath, destinationPath);
                                     result = "Transferred file successfully";
                                 }
                                 else

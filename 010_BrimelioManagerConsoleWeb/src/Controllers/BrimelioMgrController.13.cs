@@ -276,7 +276,7 @@ namespace Brimelio.Manager.Console.Web.Controllers
             Int32 cfgGrp = 0;
             Boolean onBoot = false;
 
-            if (tc.Platform == ClientPlatform.Generic)
+            if (tc.Platform == ClientPlatform.Unknown)
             {
                 return true;
             }
@@ -287,7 +287,7 @@ namespace Brimelio.Manager.Console.Web.Controllers
 
                 switch (tc.AgentType)
                 {
-                    case AgentType.ThinClientCE:
+                    case AgentType.CMCE:
 
                         keyVar =
                             rmt.Reg_OpenKey(
@@ -300,8 +300,8 @@ namespace Brimelio.Manager.Console.Web.Controllers
 
                         break;
 
-                    case AgentType.Enhanced:
-                    case AgentType.Legacy:
+                    case AgentType.XTC:
+                    case AgentType.CMLX:
 
                         // Major versions below 10 or from 12 upward read VNCEnable from
                         // sessions.conf. Versions 10 and 11 read on_boot from vnc.cfg instead.
@@ -360,12 +360,12 @@ namespace Brimelio.Manager.Console.Web.Controllers
                         {
                             if (start)
                             {
-                                rmt.RPC_CallAndWait(tc.Id, ThinClientOperationType.StartShadow);
+                                rmt.RPC_CallAndWait(tc.Id, ThinClientOperationType.START_SHADOWING);
                                 Log.LogDebug("Started VNC Shadowing for: Client Name: {0}, User: {1} / IP: {2} / Session ID: {3}.", tc.Name, Session["Username"], Session["IPAddress"], Session["SessionId"]);
                             }
                             else
                             {
-                                rmt.RPC_CallAndWait(tc.Id, ThinClientOperationType.StopShadow);
+                                rmt.RPC_CallAndWait(tc.Id, ThinClientOperationType.STOP_SHADOWING);
                                 Log.LogDebug("Stopped VNC Shadowing for: Client Name: {0}, User: {1} / IP: {2} / Session ID: {3}.", tc.Name, Session["Username"], Session["IPAddress"], Session["SessionId"]);
                             }
                         }

@@ -15,20 +15,16 @@ using System.IO;
 using System.Text;
 using Brimelio.Manager.Client;
 using Brimelio.Manager.Console.Web.Toolkit;
-using Brimelio.Manager.Console.Web.Models;
 using Brimelio.Manager.Common;
 using Brimelio.Manager.Remoting;
 using Brimelio.Manager.Remoting.AccessControl;
-using Brimelio.Manager.Remoting.HeartbeatRemoting;
 using Brimelio.Manager.Settings;
 using Brimelio.Manager.Logging;
 using System.Security;
 using System.Security.Principal;
 using System.Security.Permissions;
-using MgrServer.ManagerRemotingSecurity;
 using System.Net.Sockets;
 using NetTcpBinding = System.ServiceModel.NetTcpBinding;
-using NetTcpSecurityMode = System.ServiceModel.NetTcpSecurityMode;
 
 namespace Brimelio.Manager.Console.Web.Controllers
 {
@@ -268,7 +264,7 @@ namespace Brimelio.Manager.Console.Web.Controllers
 
                     // Write the authentication cookie and extend it.
                     string username = (string)Session["Username"];
-                    FormsIdentity identity = HttpContext.Current.User.Identity as FormsIdentity;
+                    FormsIdentity identity = System.Web.HttpContext.Current.User.Identity as FormsIdentity;
                     if (identity != null)
                     {
                         FormsAuthenticationTicket ticket = FormsAuthentication.RenewTicketIfOld(identity.Ticket);
@@ -279,7 +275,7 @@ namespace Brimelio.Manager.Console.Web.Controllers
                             HttpOnly = true,
                             Expires = ticket.Expiration
                         };
-                        HttpContext.Current.Response.Cookies.Add(faCookie);
+                        System.Web.HttpContext.Current.Response.Cookies.Add(faCookie);
                     }
 
                     Brimelio.Manager.Logging.Log.LogDebug("Extending the login session for, User: {0} / IP: {1} / Session ID: {2} / Duration: {3} minute(s).", Session["Username"], Session["IPAddress"], Session["SessionId"], timeout);
@@ -903,7 +899,7 @@ namespace Brimelio.Manager.Console.Web.Controllers
                         an = new AutoNamingSettings(
                             tc.MAC,
                             tc.Name,
-                            tc.DomainMembership == DomainMembership.JoinedDomain && !string.IsNullOrEmpty(tc.DomainName)
+                            tc.DomainMembership == DomainMembership.Domain && !string.IsNullOrEmpty(tc.DomainName), tc.DomainName, null, null
                             );
 
                         return Json(new { OK = an }, JsonRequestBehavior.AllowGet);

@@ -14,7 +14,6 @@ using Brimelio.Manager.Toolkit;
 using System.Security.Cryptography;
 using System.Data.SqlClient;
 using System.Data;
-using MgrWebConsoleLib;
 
 namespace Brimelio.Manager.Console.Web.Controllers
 {
@@ -59,21 +58,21 @@ namespace Brimelio.Manager.Console.Web.Controllers
 
                             xprt = new
                             {
-                                Count = thinClientList.Where(s => s.Platform == ClientPlatform.eXPTe).GroupBy(n => n.Timestamp.RoundTime(30).ToString("MM-dd-yyyy hh:mm")).Select(tc => new { label = tc.Key, count = tc.Where(n => n.Timestamp.RoundTime(30).ToString("MM-dd-yyyy hh:mm") == tc.Key).Count() }),
-                                Model = thinClientList.Where(s => s.Platform == ClientPlatform.eXPTe).GroupBy(n => n.Model).Select(tc => new { label = tc.Key, count = tc.Where(n => n.Model == tc.Key).Count() }),
-                                Status = thinClientList.Where(s => s.Platform == ClientPlatform.eXPTe).GroupBy(n => n.Status).Select(tc => new { label = tc.Key.GetDisplayName(), count = tc.Where(n => n.Status == tc.Key).Count() }),
-                                TotalCount = thinClientList.Where(s => s.Platform == ClientPlatform.eXPTe).Count(),
-                                Version = thinClientList.Where(s => s.Platform == ClientPlatform.eXPTe).GroupBy(n => n.VersionString).Select(tc => new { label = tc.Key, count = tc.Where(n => n.VersionString == tc.Key).Count() })
+                                Count = thinClientList.Where(s => s.Platform == ClientPlatform.Windows).GroupBy(n => n.Timestamp.RoundTime(30).ToString("MM-dd-yyyy hh:mm")).Select(tc => new { label = tc.Key, count = tc.Where(n => n.Timestamp.RoundTime(30).ToString("MM-dd-yyyy hh:mm") == tc.Key).Count() }),
+                                Model = thinClientList.Where(s => s.Platform == ClientPlatform.Windows).GroupBy(n => n.Model).Select(tc => new { label = tc.Key, count = tc.Where(n => n.Model == tc.Key).Count() }),
+                                Status = thinClientList.Where(s => s.Platform == ClientPlatform.Windows).GroupBy(n => n.Status).Select(tc => new { label = tc.Key.GetDisplayName(), count = tc.Where(n => n.Status == tc.Key).Count() }),
+                                TotalCount = thinClientList.Where(s => s.Platform == ClientPlatform.Windows).Count(),
+                                Version = thinClientList.Where(s => s.Platform == ClientPlatform.Windows).GroupBy(n => n.VersionString).Select(tc => new { label = tc.Key, count = tc.Where(n => n.VersionString == tc.Key).Count() })
                             },
 
 
                             mxState = new
                             {
-                                Count = thinClientList.Where(s => s.Platform == ClientPlatform.MiND_True || s.Platform == ClientPlatform.MiND_Cell).GroupBy(n => n.Timestamp.RoundTime(30).ToString("MM-dd-yyyy hh:mm")).Select(tc => new { label = tc.Key, count = tc.Where(n => n.Timestamp.RoundTime(30).ToString("MM-dd-yyyy hh:mm") == tc.Key).Count() }),
-                                Model = thinClientList.Where(s => s.Platform == ClientPlatform.MiND_True || s.Platform == ClientPlatform.MiND_Cell).GroupBy(n => n.Model).Select(tc => new { label = tc.Key, count = tc.Where(n => n.Model == tc.Key).Count() }),
-                                Status = thinClientList.Where(s => s.Platform == ClientPlatform.MiND_True || s.Platform == ClientPlatform.MiND_Cell).GroupBy(n => n.Status).Select(tc => new { label = tc.Key.GetDisplayName(), count = tc.Where(n => n.Status == tc.Key).Count() }),
-                                TotalCount = thinClientList.Where(s => s.Platform == ClientPlatform.MiND_True || s.Platform == ClientPlatform.MiND_Cell).Count(),
-                                Version = thinClientList.Where(s => s.Platform == ClientPlatform.MiND_True || s.Platform == ClientPlatform.MiND_Cell).GroupBy(n => n.VersionString).Select(tc => new { label = tc.Key, count = tc.Where(n => n.VersionString == tc.Key).Count() })
+                                Count = thinClientList.Where(s => s.Platform == ClientPlatform.Linux_163 || s.Platform == ClientPlatform.Linux_164).GroupBy(n => n.Timestamp.RoundTime(30).ToString("MM-dd-yyyy hh:mm")).Select(tc => new { label = tc.Key, count = tc.Where(n => n.Timestamp.RoundTime(30).ToString("MM-dd-yyyy hh:mm") == tc.Key).Count() }),
+                                Model = thinClientList.Where(s => s.Platform == ClientPlatform.Linux_163 || s.Platform == ClientPlatform.Linux_164).GroupBy(n => n.Model).Select(tc => new { label = tc.Key, count = tc.Where(n => n.Model == tc.Key).Count() }),
+                                Status = thinClientList.Where(s => s.Platform == ClientPlatform.Linux_163 || s.Platform == ClientPlatform.Linux_164).GroupBy(n => n.Status).Select(tc => new { label = tc.Key.GetDisplayName(), count = tc.Where(n => n.Status == tc.Key).Count() }),
+                                TotalCount = thinClientList.Where(s => s.Platform == ClientPlatform.Linux_163 || s.Platform == ClientPlatform.Linux_164).Count(),
+                                Version = thinClientList.Where(s => s.Platform == ClientPlatform.Linux_163 || s.Platform == ClientPlatform.Linux_164).GroupBy(n => n.VersionString).Select(tc => new { label = tc.Key, count = tc.Where(n => n.VersionString == tc.Key).Count() })
                             }
                         },
                         JsonRequestBehavior.AllowGet
@@ -102,7 +101,7 @@ namespace Brimelio.Manager.Console.Web.Controllers
                 // An empty or whitespace platform falls back to MiND. Otherwise Enum.Parse needs
                 // an exact, case-sensitive member name or a numeric value. An unknown name throws
                 // ArgumentException, and the catch returns it as an ERROR result.
-                var plat =  ClientPlatform.MiND;
+                var plat =  ClientPlatform.Linux;
                 if (!String.IsNullOrWhiteSpace(platform))
                     plat = (ClientPlatform)Enum.Parse(typeof(ClientPlatform), platform);
 

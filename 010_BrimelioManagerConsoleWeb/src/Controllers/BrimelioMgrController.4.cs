@@ -1,23 +1,15 @@
 using System;
 using System.Collections.Generic;
 using System.Web.Mvc;
-using Brimelio.Console.Management.Lib;
 using Brimelio.Manager.Client;
 using Brimelio.Manager.Logging;
-using Brimelio.Manager.InstallationPkg;
 using System.Security.Cryptography;
 using System.Web.UI;
-using Brimelio.Console.Management.Lib.TendollarMethods;
 using System.Web.UI.WebControls;
 using Brimelio.Manager.Common;
-using Brimelio.Manager.Console.Web.Helpers;
-using Brimelio.Manager.WindowsMethods;
-using Brimelio.Manager.NPileMethods;
 using System.Reflection;
-using Brimelio.Manager.ImageInfo;
 using Brimelio.Manager.Sysprep;
 using Newtonsoft.Json;
-using Kms = Brimelio.Console.Management.Lib.TendollarMethods.Kms;
 
 namespace Brimelio.Manager.Console.Web.Controllers
 {

@@ -12,7 +12,6 @@ namespace Brimelio.Manager.Console.Web.Controllers
     using Brimelio.Manager.Common;
     using Brimelio.Manager.Logging;
     using Brimelio.Manager.Sysprep;
-    using Brimelio.Manager.Utility;
 
     // The Manager Console controller class.
     public partial class BrimelioMgrController : Controller

@@ -1,4 +1,3 @@
-using MgrWebConsoleLib;
 using System;
 using System.Web.Mvc;
 using Brimelio.Manager.Common;
@@ -12,7 +11,6 @@ using ICSharpCode.SharpZipLib.GZip;
 using System.Xml;
 using Newtonsoft.Json.Linq;
 using Brimelio.Manager.Client;
-using Brimelio.Manager.Client.ConfigFile;
 using Microsoft.AspNet.SignalR;
 
 namespace Brimelio.Manager.Console.Web.Controllers

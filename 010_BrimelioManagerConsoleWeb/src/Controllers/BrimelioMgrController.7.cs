@@ -10,7 +10,6 @@ using Brimelio.Manager.Logging;
 using System.Linq;
 using Brimelio.Manager.Client;
 using Microsoft.AspNet.SignalR.Hubs;
-using Brimelio.Manager.Console.Web.ViewModels;
 
 namespace Brimelio.Manager.Console.Web.Controllers {
     public partial class BrimelioMgrController : Controller {
@@ -274,8 +273,8 @@ namespace Brimelio.Manager.Console.Web.Controllers {
                     group.Name = newGroupObj.Name;
                     group.Description = newGroupObj.Description;
                     group.GroupType = newGroupObj.AutoConfig.Enabled
-                                          ? ThinClientGroupType.PolledClientGroup
-                                          : ThinClientGroupType.LogicalClientGroup;
+                                          ? ThinClientGroupType.AutoConfig
+                                          : ThinClientGroupType.Logical;
 
                     // Build a list of applicable configGroups
                     if (newGroupObj.AutoConfig.Enabled) {

@@ -63,7 +63,7 @@ namespace Brimelio.Manager.Console.Web.Controllers {
 
                if (tcXmlConfigObject != null) {
                   Session["TcConfigSelectedVersion"] = tcXmlConfigObject.XmlConfigVersion;
-                  Session["TCConfigIsPkos"] = tcXmlConfigObject.Platform == XmlConfigPlatform.PKOS_x86 || tcXmlConfigObject.Platform == XmlConfigPlatform.PKOS_ARM;
+                  Session["TCConfigIsPkos"] = tcXmlConfigObject.Platform == XmlConfigPlatform.PKOS || tcXmlConfigObject.Platform == XmlConfigPlatform.PKOS;
                   Session["TCConfigIsNos"] = tcXmlConfigObject.PlatformString.Contains("NOS", StringComparison.OrdinalIgnoreCase);
                   Session["TCConfigIsTemplate"] = tcXmlConfigObject.Type == XmlConfigObjectType.Template;
                } else {
@@ -259,7 +259,7 @@ namespace Brimelio.Manager.Console.Web.Controllers {
 
                if (tcXmlConfigObject != null) {
                   Session["TcConfigSelectedVersion"] = tcXmlConfigObject.XmlConfigVersion;
-                  Session["TCConfigIsPkos"] = tcXmlConfigObject.Platform == XmlConfigPlatform.PKOS_x86 || tcXmlConfigObject.Platform == XmlConfigPlatform.PKOS_ARM;
+                  Session["TCConfigIsPkos"] = tcXmlConfigObject.Platform == XmlConfigPlatform.PKOS || tcXmlConfigObject.Platform == XmlConfigPlatform.PKOS;
                   Session["TCConfigIsNos"] = tcXmlConfigObject.PlatformString.Contains("NOS", StringComparison.OrdinalIgnoreCase);
                   Session["TCConfigIsTemplate"] = tcXmlConfigObject.Type == XmlConfigObjectType.Template;
                } else {
@@ -294,7 +294,7 @@ namespace Brimelio.Manager.Console.Web.Controllers {
             using (RemotingPcClient wc = GetRemotingClient(Session)) {
 
                if (pullConfig)
-                  wc.RPC_CallAndWait(tcId, ThinClientOperationType.OperationXMLPullConfig);
+                  wc.RPC_CallAndWait(tcId, ThinClientOperationType.PULL_CFG);
 
                ThinClient tc = wc.ThinClient_Get(tcId);
                XmlConfigObject xConfigObject = new XmlConfigObject();
@@ -370,7 +370,7 @@ namespace Brimelio.Manager.Console.Web.Controllers {
             using (RemotingPcClient wc = GetRemotingClient(Session)) {
 
                if (pullConfig)
-                  wc.RPC_CallAndWait(tcIdOrUid, ThinClientOperationType.OperationXMLPullConfig);
+                  wc.RPC_CallAndWait(tcIdOrUid, ThinClientOperationType.PULL_CFG);
 
                // once pull command is complete, TC stops applets windows session, gui/config.xml and conf could sync
                Thread.Sleep(250);

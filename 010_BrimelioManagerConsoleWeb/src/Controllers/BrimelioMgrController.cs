@@ -2,16 +2,12 @@ using Newtonsoft.Json;
 using System;
 using System.Net;
 using Brimelio.Manager.Client;
-using Brimelio.Manager.Client.Agent;
 using Brimelio.Manager.Console.Web.Hubs;
 using Brimelio.Manager.Console.Web.Toolkit;
 using Brimelio.Manager.Logging;
-using Brimelio.Manager.Network;
 using Brimelio.Manager.Settings;
-using Brimelio.Manager.TypedExecute;
 using System.Web;
 using System.Web.Mvc;
-using Brimelio.Manager.TypedExecute.Agent.WinSocket;
 using System.Xml;
 
 namespace Brimelio.Manager.Console.Web.Controllers

@@ -1,22 +1,12 @@
 using Brimelio.Manager.Settings;
-using Brimelio.Manager.Console.UI;
-using Brimelio.Manager.Console.Resources;
-using Brimelio.Client.Common.Wifi.Commands.System;
-using Brimelio.Manager.Exceptions;
 using Brimelio.Manager.Logging;
-using Brimelio.Manager.Object;
-using Brimelio.Manager.Object.Utilities;
-using Brimelio.Manager.Server.Dispatcher;
 using Microsoft.AspNet.SignalR;
 using Microsoft.AspNet.SignalR.Hubs;
-using Brimelio.Client.Common.Wifi.Commands.License;
 using System;
 using System.Diagnostics.CodeAnalysis;
 using System.Web.Configuration;
 using System.Web.Mvc;
 using Brimelio.Manager.Console.Web.Controllers;
-using Brimelio.Manager.Data;
-using Brimelio.Manager.Cryptography;
 using System.Web;
 using Newtonsoft.Json;
 

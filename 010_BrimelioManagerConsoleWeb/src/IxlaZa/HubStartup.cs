@@ -29,7 +29,7 @@ namespace IxlaZa
             };
 
             // This maps SignalR to /signalr
-            app.MapSignalR("/signalr", hubConfiguration);
+            SignalRAppBuilderExtensions.MapSignalR(app, "/signalr", hubConfiguration);
             Log.LogDebug("Successfully loaded the Web Console Hub congfiguration...");
         }
     }

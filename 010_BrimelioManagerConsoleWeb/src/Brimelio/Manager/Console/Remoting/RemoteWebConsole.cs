@@ -62,7 +62,7 @@ namespace Brimelio.Manager.Console.Remoting
             // exception thrown by the handler stays inside the task.
             System.Threading.Tasks.Task.Run(() =>
             {
-               ConsoleLog.LogDebug(Level.DEBUG, "(" + this.Uuid + ") Server callback RefreshClientsView...");
+               ConsoleLog.LogDebug(Level.Debug, "(" + this.Uuid + ") Server callback RefreshClientsView...");
                refreshClientsView(SignalRId);
             });
          }
@@ -77,7 +77,7 @@ namespace Brimelio.Manager.Console.Remoting
             // not guaranteed.
             Task.Run(() =>
                {
-                  ConsoleLog.LogDebug(Level.DEBUG, "(" + this.Uuid + ") Server callback RefreshJobs...");
+                  ConsoleLog.LogDebug(Level.Debug, "(" + this.Uuid + ") Server callback RefreshJobs...");
                   refreshJobs(SignalRId);
                });
          }
@@ -90,7 +90,7 @@ namespace Brimelio.Manager.Console.Remoting
          {
             Task.Run(() =>
                {
-                  ConsoleLog.LogDebug(Level.DEBUG, "(" + this.Uuid + ") Server callback UpdateJobs...");
+                  ConsoleLog.LogDebug(Level.Debug, "(" + this.Uuid + ") Server callback UpdateJobs...");
                   // The SignalRId and opList values are captured when the task runs, not when the
                   // callback arrived.
                   updateJobs(SignalRId, opList);

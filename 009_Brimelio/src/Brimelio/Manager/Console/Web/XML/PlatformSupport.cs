@@ -40,23 +40,23 @@ namespace Brimelio.Manager.Console.Web.XML
                     }
                     else if (t == "nos_v")
                     {
-                        targets.Add(XmlConfigPlatform.Nos_Vmware);
+                        targets.Add(XmlConfigPlatform.NOS_V);
                     }
                     else if (t == "nos_c")
                     {
-                        targets.Add(XmlConfigPlatform.Nos_Citrix);
+                        targets.Add(XmlConfigPlatform.NOS_C);
                     }
                     else if (t == "nos_m")
                     {
-                        targets.Add(XmlConfigPlatform.Nos_MsRdp);
+                        targets.Add(XmlConfigPlatform.NOS_M);
                     }
                     else if (t == "rpos")
                     {
-                        targets.Add(XmlConfigPlatform.Rpos_UxStuff);
+                        targets.Add(XmlConfigPlatform.RPOS);
                     }
                     else if (t == "pkos")
                     {
-                        targets.Add(XmlConfigPlatform.Pkos_Debian);
+                        targets.Add(XmlConfigPlatform.PKOS);
                     }
                 }//for each
             }//if targets.length

@@ -1,0 +1,1 @@
+<%@ Application Codebehind="Global.asax.cs" Inherits="Brimelio.Manager.Console.Web.IxlaZa" Language="C#" %>
