@@ -2,6 +2,7 @@ namespace Brimelio.Manager.Console.Plugins.NxcTerminalProperties
 {
     using System;
     using System.Collections;
+    using System.Collections.Generic;
     using System.Drawing;
     using System.Threading;
     using Brimelio.Manager.Common;
@@ -18,7 +19,7 @@ namespace Brimelio.Manager.Console.Plugins.NxcTerminalProperties
         #region Members of IMgrConsolePlugin
         public NxcTermProp()
         {
-            _rem = RemotingClient.GetInstance();
+            _rem = RemotingClient.Instance;
         }
 
         public string GetPluginName()
@@ -53,12 +54,12 @@ namespace Brimelio.Manager.Console.Plugins.NxcTerminalProperties
             StartFLTKTerm(console, uid);
         }
 
-        public ArrayList EnumerateConnections(int uid)
+        public List<ClientConnection> EnumerateConnections(int uid)
         {
-            ArrayList l = new ArrayList();
+            List<ClientConnection> l = new List<ClientConnection>();
             // The name argument is ignored by Exist, so an empty string is passed; the list holds
             // at most one entry.
-            if (Exist(uid, ""))
+            if (Exists(uid, ""))
             {
                 l.Add(new ClientConnection(PLUGIN_NAME, TERM_PROP, uid));
             }
@@ -73,7 +74,7 @@ namespace Brimelio.Manager.Console.Plugins.NxcTerminalProperties
         {
         }
 
-        public bool Exist(int uid, string name)
+        public bool Exists(int uid, string name)
         {
             // A positive handle counts as present; both the failed-root path and a failed key open
             // give a non-positive value, so this yields false.
@@ -85,14 +86,14 @@ namespace Brimelio.Manager.Console.Plugins.NxcTerminalProperties
             return "Linux";
         }
 
-        public bool CanDo(MgrConsolePluginOperation ope)
+        public bool CanDo(int uid, MgrConsolePluginOperation ope)
         {
             return false;
         }
 
         public bool HasClient(int uid)
         {
-            return Exist(uid, "");
+            return Exists(uid, "");
         }
         #endregion
 

@@ -6,8 +6,6 @@ using System.Xml.Serialization;
 using DynamicAccess.ComponentModel;
 using Brimelio.Manager.Toolkit;
 using Brimelio.Manager.Toolkit.CustomAttributes;
-using Brimelio.Manager.Toolkit.Design;
-using Brimelio.Manager.Toolkit.Drawing;
 using Size = System.Drawing.Size;
 
 namespace Brimelio.Manager.Plugins.HorizonViewPlugin

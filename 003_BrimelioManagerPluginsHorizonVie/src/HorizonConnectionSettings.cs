@@ -14,8 +14,6 @@ using System.Linq.Expressions;
 using System.ComponentModel.Design;
 using Brimelio.Manager;
 using Brimelio.Manager.Logging;
-using Brimelio.Manager.EventHandling;
-using Brimelio.Manager.Exceptions;
 using Brimelio.Manager.Toolkit;
 using Brimelio.Manager.Client;
 using Brimelio.Manager.Toolkit.CustomAttributes;

@@ -9,7 +9,6 @@ using System.Windows.Forms.Design;
 using System.Xml.Serialization;
 using Brimelio.Manager.Toolkit;
 using Brimelio.Manager.Toolkit.CustomAttributes;
-using Brimelio.Manager.Toolkit.Drawing;
 #endregion
 
 namespace Brimelio.Manager.Plugins.HorizonViewPlugin

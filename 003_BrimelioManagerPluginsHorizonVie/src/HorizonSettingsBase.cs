@@ -11,7 +11,6 @@ using Brimelio.Manager.Toolkit.CustomAttributes;
 using Brimelio.Manager.Common;
 using Brimelio.Manager.Plugins;
 using Brimelio.Manager.Client;
-using Brimelio.Manager.Server;
 
 namespace Brimelio.Manager.Plugins.HorizonViewPlugin
 {
@@ -855,9 +854,9 @@ namespace Brimelio.Manager.Plugins.HorizonViewPlugin
         /// <returns>A deepcopy of the present object.</returns>
         public virtual object Clone()
         {
-            // Clone hands the copy to the Copy extension, so its depth depends on that helper
+            // Clone hands the copy to the DeepCopy extension, so its depth depends on that helper
             // rather than on this class.
-            return this.Copy();
+            return this.DeepCopy<object>();
         }
 
         /// <summary>

@@ -63,13 +63,13 @@ namespace Brimelio.Manager.Plugins.HorizonViewPlugin
 		{
 			switch (type)
 			{
-			case MgrConsolePluginIconType.Large_32:
+			case MgrConsolePluginIconType.LARGE:
 				return global::Brimelio.Manager.Plugins.HorizonViewPlugin.Properties.Resources.horizon32;
 
-			case MgrConsolePluginIconType.Small_32:
+			case MgrConsolePluginIconType.ALT_LARGE:
 				return global::Brimelio.Manager.Plugins.HorizonViewPlugin.Properties.Resources.horizon32_alt;
 
-			case MgrConsolePluginIconType.Small_16:
+			case MgrConsolePluginIconType.SMALL:
 				return global::Brimelio.Manager.Plugins.HorizonViewPlugin.Properties.Resources.horizon16;
 			}
 

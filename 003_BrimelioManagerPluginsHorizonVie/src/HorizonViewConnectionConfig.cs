@@ -62,13 +62,13 @@ namespace Brimelio.Manager.Plugins.HorizonViewPlugin
 	    {
 		    switch (type)
 		    {
-			    case MgrConsolePluginIconType.Large_32:
+			    case MgrConsolePluginIconType.LARGE:
 				    return Brimelio.Manager.Plugins.HorizonViewPlugin.Properties.Resources.horizon32;
 
-			    case MgrConsolePluginIconType.Small_32:
+			    case MgrConsolePluginIconType.ALT_LARGE:
 				    return Brimelio.Manager.Plugins.HorizonViewPlugin.Properties.Resources.horizon32_alt;
 
-			    case MgrConsolePluginIconType.Small_16:
+			    case MgrConsolePluginIconType.SMALL:
 				    return Brimelio.Manager.Plugins.HorizonViewPlugin.Properties.Resources.horizon16;
 		    }
 

@@ -53,9 +53,9 @@ namespace Brimelio.Manager.Plugins.NxcVMwarePlugin
         /// </summary>
         public Image GetIcon(MgrConsolePluginIconType type)
         {
-            if (type == MgrConsolePluginIconType.Thin)
+            if (type == MgrConsolePluginIconType.SMALL)
                 return Resources.vm16;
-            else if (type == MgrConsolePluginIconType.Thick)
+            else if (type == MgrConsolePluginIconType.ALT_LARGE)
                 return Resources.vm32_alt;
             else
                 return Resources.vm32;

@@ -46,8 +46,8 @@ namespace Brimelio.Manager.Plugins.NxcDesktopPlugin
         public Image GetIcon(MgrConsolePluginIconType type)
         {
             Image img = null;
-            // Only Medium32 gets the alt icon; every other size falls back to desk32.
-            if( type == MgrConsolePluginIconType.Medium32 )
+            // Only ALT_LARGE gets the alt icon; every other size falls back to desk32.
+            if( type == MgrConsolePluginIconType.ALT_LARGE )
                 img = Properties.Resources.desk32_alt.ToBitmap();
             else
                 img = Properties.Resources.desk32.ToBitmap();
@@ -158,14 +158,14 @@ namespace Brimelio.Manager.Plugins.NxcDesktopPlugin
         }
 
         /// <summary>
-        /// True only for a PPC group whose remote registry has the sessions.conf machine key; any
+        /// True only for a Windows CE (PPC) group whose remote registry has the sessions.conf machine key; any
         /// failed lookup or non-positive handle gives false.
         /// </summary>
         public bool HasClient(int uid)
         {
             ConfigGroup group = null;
             int hklm = -1;
-            if (null != (group = _rem.ConfigGroup_Get(uid)) && group.Platform == ClientPlatform.PPC)
+            if (null != (group = _rem.ConfigGroup_Get(uid)) && group.Platform == ClientPlatform.WinCE)
             {
                 // Reg_OpenRoot and Reg_OpenKey are read as failed when they return zero or less.
                 if (0 < (hklm = _rem.Reg_OpenRoot(uid, false)))

@@ -13,6 +13,14 @@ using System.Windows.Forms;
 
 namespace Brimelio.Controls
 {
+    /// <summary>Orders list items (OLVListItem) by their model objects, as ModelObjectComparer does.</summary>
+    public class ColumnComparer : System.Collections.IComparer
+    {
+        private readonly ModelObjectComparer comparer;
+        public ColumnComparer(OLVColumn column, SortOrder order, OLVColumn column2, SortOrder order2) { comparer = new ModelObjectComparer(column, order, column2, order2); }
+        public int Compare(object x, object y) { return comparer.Compare((x as OLVListItem)?.RowObject, (y as OLVListItem)?.RowObject); }
+    }
+
     /// <summary>Orders model objects by a column's values, then by a second column.</summary>
     public class ModelObjectComparer : IComparer<object>
     {
@@ -57,8 +65,11 @@ namespace Brimelio.Controls
         }
     }
 
-    public class ObjectListView : ListView
+    public class ObjectListView : ListView, ISupportInitialize
     {
+        void ISupportInitialize.BeginInit() { BeginUpdate(); }
+        void ISupportInitialize.EndInit() { EndUpdate(); }
+
         /// <summary>Editors registered for value types, used before the built-in ones.</summary>
         public static EditorRegistry EditorRegistry { get; } = new EditorRegistry();
 

@@ -34,8 +34,8 @@ namespace Brimelio.Manager.Plugins.HorizonViewPlugin.Console
                 originalSettings = value;
                 // The form edits a copy and keeps the caller's instance as originalSettings, so
                 // Cancel leaves the caller's object untouched and Changed can compare the two. A
-                // null value throws here on Copy().
-                settings = value.Copy();
+                // null value throws here on DeepCopy().
+                settings = value.DeepCopy<HorizonConnectionSettings>();
             }
         }
 

@@ -57,10 +57,10 @@ namespace Brimelio.Manager.Plugins.Linux_v10_Plugin.CertificateConfig
         }
         public Image GetIcon(MgrConsolePluginIconType type)
         {
-            if (MgrConsolePluginIconType.MGR_CON_PLG_ICON_16_16 == type)
+            if (MgrConsolePluginIconType.SMALL == type)
                 return Resources.cert16;
 
-            if (MgrConsolePluginIconType.MGR_CON_PLG_ICON_32_32_ALT == type)
+            if (MgrConsolePluginIconType.ALT_LARGE == type)
                 return Resources.cert32_alt;
 
             return Resources.cert32;
@@ -115,7 +115,7 @@ namespace Brimelio.Manager.Plugins.Linux_v10_Plugin.CertificateConfig
         {
             // Only modification is offered; the console should not ask this plugin to create,
             // delete or copy entries.
-            return op == MgrConsolePluginOperation.MGR_CON_PLG_OP_MOD;
+            return op == MgrConsolePluginOperation.EDIT;
         }
         public string Name
         {

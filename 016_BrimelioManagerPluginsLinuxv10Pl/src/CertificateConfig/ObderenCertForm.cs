@@ -118,7 +118,7 @@ namespace Brimelio.Manager.Plugins.Linux_v10_Plugin.CertificateConfig
                         // Client configurations and templates live in different folders under
                         // ConfigImport. Templates go under _templates, matching the name prefix
                         // passed to the server.
-                        if (grp.Type == ConfigGroupType.Client)
+                        if (grp.Type == ConfigGroupType.XmlConfigClient)
                         {
                             uncRepPath = Path.Combine(uncPath, @"ConfigImport", grp.Name);
                         }

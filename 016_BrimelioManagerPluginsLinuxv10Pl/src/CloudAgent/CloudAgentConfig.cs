@@ -43,9 +43,9 @@ namespace Brimelio.Manager.Plugins.Linux_v10_Plugin.CloudAgent
 
         public Image GetIcon(MgrConsolePluginIconType type)
         {
-            if (type == MgrConsolePluginIconType.SmallOmo)
+            if (type == MgrConsolePluginIconType.SMALL)
                 return Linux_v10_Plugin.Properties.Resources.cloud16;
-            if (type == MgrConsolePluginIconType.LogoAlt)
+            if (type == MgrConsolePluginIconType.ALT_LARGE)
                 return Linux_v10_Plugin.Properties.Resources.cloud32_alt;
 
             return Linux_v10_Plugin.Properties.Resources.cloud32;

@@ -39,12 +39,12 @@ namespace Brimelio.Manager.Plugins.Linux_v10_Plugin.DisplayConfig
 
         public Image GetIcon( MgrConsolePluginIconType type )
         {
-            if( type == MgrConsolePluginIconType.Tiny )
+            if( type == MgrConsolePluginIconType.SMALL )
             {
                 return( Resources.display16 );
             }
 
-            if( type == MgrConsolePluginIconType.Large )
+            if( type == MgrConsolePluginIconType.ALT_LARGE )
             {
                 return( Resources.display32_alt );
             }
@@ -90,18 +90,18 @@ namespace Brimelio.Manager.Plugins.Linux_v10_Plugin.DisplayConfig
 
         public bool CanDo( int uid, MgrConsolePluginOperation op )
         {
-            if( op == MgrConsolePluginOperation.Save )
+            if( op == MgrConsolePluginOperation.ADD )
             {
                 ConfigGroup group = RemotingClient.Instance.ConfigGroup_Get( uid );
 
-                // Saving is refused for Linux config groups. Every other operation except Edit is
+                // Saving is refused for client config groups. Every other operation except Edit is
                 // always allowed.
-                if( null != group && group.Type == ConfigGroupType.Linux )
+                if( null != group && group.Type == ConfigGroupType.XmlConfigClient )
                 {
                     return( false );
                 }
             }
-            else if( op == MgrConsolePluginOperation.Edit )
+            else if( op == MgrConsolePluginOperation.EDIT )
             {
                 return( DisplayStatus.Exists( uid ) );
             }
@@ -122,7 +122,7 @@ namespace Brimelio.Manager.Plugins.Linux_v10_Plugin.DisplayConfig
         {
             ConfigGroup group = RemotingClient.Instance.ConfigGroup_Get( uid );
 
-            if( group != null && group.Type == ConfigGroupType.Linux )
+            if( group != null && group.Type == ConfigGroupType.XmlConfigClient )
             {
                 return( DisplayStatus.Exists( uid ) );
             }

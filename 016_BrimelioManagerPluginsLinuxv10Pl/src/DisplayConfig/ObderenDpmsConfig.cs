@@ -33,9 +33,9 @@ namespace Brimelio.Manager.Plugins.Linux_v10_Plugin.DisplayConfig
 
 		public Image GetIcon(MgrConsolePluginIconType type)
 		{
-			if (type == MgrConsolePluginIconType.Small)
+			if (type == MgrConsolePluginIconType.SMALL)
 				return Resources.dpms16;
-			if (type == MgrConsolePluginIconType.Medium)
+			if (type == MgrConsolePluginIconType.ALT_LARGE)
 				return Resources.dpms32_alt;
 			return Resources.dpms32;
 		}
@@ -85,15 +85,15 @@ namespace Brimelio.Manager.Plugins.Linux_v10_Plugin.DisplayConfig
 		{
 			// the configuration in the default profile cannot be a copy target, so for ``copy'' we return false if
 			// this is the default group.
-			if (op == MgrConsolePluginOperation.Copy)
+			if (op == MgrConsolePluginOperation.COPY)
 			{
 				var group = RemotingClient.Instance.ConfigGroup_Get(uid);
-				if (null != group && group.Type == ConfigGroupType.DefaultProfile)
+				if (null != group && group.Type == ConfigGroupType.XmlConfig_Default_Template)
 					return false;
 			}
 
 			// every operation but Add is only available if the status record is present.
-			if (op != MgrConsolePluginOperation.Add)
+			if (op != MgrConsolePluginOperation.ADD)
 				return DisplayStatus.Exists(uid, 0);
 
 			return true;

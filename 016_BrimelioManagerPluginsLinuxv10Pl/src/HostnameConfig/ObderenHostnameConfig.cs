@@ -29,9 +29,9 @@ public class ObderenHostnameConfig:
 	public Image GetIcon (MgrConsolePluginIconType type) {
 		Image ret = null;
 
-		if (type == MgrConsolePluginIconType.SmallIcon) {
+		if (type == MgrConsolePluginIconType.SMALL) {
 			ret = Resources.name16;
-		} else if (type == MgrConsolePluginIconType.AlternateLargeIcon) {
+		} else if (type == MgrConsolePluginIconType.ALT_LARGE) {
 			ret = Resources.name32_alt;
 		} else {
 			ret = Resources.name32;

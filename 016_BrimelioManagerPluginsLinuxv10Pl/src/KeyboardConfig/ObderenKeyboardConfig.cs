@@ -27,11 +27,11 @@ namespace Brimelio.Manager.Plugins.Linux_v10_Plugin.KeyboardConfig
 
         public Image GetIcon(MgrConsolePluginIconType type)
         {
-            if (type == MgrConsolePluginIconType.ListView)
+            if (type == MgrConsolePluginIconType.SMALL)
             {
                 return Properties.Resources.keyboard16;
             }
-            else if (type == MgrConsolePluginIconType.Alternative)
+            else if (type == MgrConsolePluginIconType.ALT_LARGE)
             {
                 return Properties.Resources.keyboard32_alt;
             }
@@ -91,11 +91,11 @@ namespace Brimelio.Manager.Plugins.Linux_v10_Plugin.KeyboardConfig
         /// </summary>
         public bool CanDo(int uid, MgrConsolePluginOperation op)
         {
-            if (op == MgrConsolePluginOperation.Rename)
+            if (op == MgrConsolePluginOperation.EDIT)
             {
                 ConfigGroup grp = RemotingClient.Instance.ConfigGroup_Get(uid);
                 if (grp != null 
-                        && grp.Type == ConfigGroupType.SpecialAll)
+                        && grp.Type == ConfigGroupType.ThinClientsRoot)
                 {
                     return false;
                 }

@@ -118,7 +118,7 @@ namespace Brimelio.Manager.Plugins.Linux_v10_Plugin.ResourceInstaller
                     MessageBox.Show(this, "Failed retrieve configuration group.", "Invalid Config ID", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                     return false;
                 }
-                if( ConfigGroupType.Client == grp.Type )
+                if( ConfigGroupType.XmlConfigClient == grp.Type )
                 {
                     // Share layout: clients use ConfigImport\<name> and templates use
                     // ConfigImport\_templates\<name>. This mirrors the archive name passed to the

@@ -37,11 +37,11 @@ namespace Brimelio.Manager.Plugins.Linux_v10_Plugin.SecurityConfig
 
         public Image GetIcon(MgrConsolePluginIconType type)
         {
-            if (type == MgrConsolePluginIconType.con_config_ctrl_tree_node_img)
+            if (type == MgrConsolePluginIconType.SMALL)
             {
                 return Resources.security16;
             }
-            else if(type == MgrConsolePluginIconType.con_client_home_tab_button_img)
+            else if(type == MgrConsolePluginIconType.ALT_LARGE)
             {
                 return Resources.security32_alt;
             }

@@ -32,9 +32,9 @@ namespace Brimelio.Manager.Plugins.Linux_v10_Plugin.TimeConfig {
 
  public Image GetIcon(MgrConsolePluginIconType type) {
    switch (type) {
-     case MgrConsolePluginIconType.SmallIcon:
+     case MgrConsolePluginIconType.SMALL:
        return Resources.time16;
-     case MgrConsolePluginIconType.BigIconAlt:
+     case MgrConsolePluginIconType.ALT_LARGE:
        return Resources.time32_alt;
      default:
        return Resources.time32;

@@ -26,11 +26,11 @@ namespace Brimelio.Manager.Plugins.Linux_v10_Plugin.VncShadowingConfig
     }
 
     public System.Drawing.Image GetIcon(MgrConsolePluginIconType type) {
-      if (type == MgrConsolePluginIconType.TreeList) {
+      if (type == MgrConsolePluginIconType.SMALL) {
         return Properties.Resources.vnc_16;
       }
 
-      if (type == MgrConsolePluginIconType.List) {
+      if (type == MgrConsolePluginIconType.ALT_LARGE) {
         return Properties.Resources.vnc_32_alt;
       }
 

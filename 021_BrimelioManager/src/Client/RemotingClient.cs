@@ -100,6 +100,10 @@ namespace Brimelio.Manager.Client
                 // We trust our server certificate.
                 ChannelFactory.Credentials.ServiceCertificate.Authentication.CertificateValidationMode = 
                     X509CertificateValidationMode.None;
+
+                // Without WCF security the server reads the credentials from a message header.
+                if (binding is NetTcpBinding tcp && tcp.Security.Mode == SecurityMode.None && !username.IsEmpty())
+                    Endpoint.Behaviors.Add(new WcfCallerCredentials(username, password));
             }
 
             public void RegisterChannelEvents(EventHandler openedHandler = null, EventHandler closedHandler = null, EventHandler faultedHandler = null)
@@ -312,7 +316,7 @@ namespace Brimelio.Manager.Client
                 if (host.IsEmpty()) host = ConsoleSettings.Instance.Host;
                 if (port <= 0) port = ConsoleSettings.Instance.Port;
 
-                NetTcpBinding tcpBinding = new(SecurityMode.TransportWithMessageCredential,
+                NetTcpBinding tcpBinding = new(ConsoleSettings.Instance.WcfSecurityMode,
                     reliableSessionEnabled: true)
                 {
                     Name = "netTcpBinding",
@@ -387,7 +391,7 @@ namespace Brimelio.Manager.Client
                 if (host.IsEmpty()) host = ConsoleSettings.Instance.Host;
                 if (port <= 0) port = ConsoleSettings.Instance.Port;
 
-                var tcpBinding = new NetTcpBinding(SecurityMode.TransportWithMessageCredential,
+                var tcpBinding = new NetTcpBinding(ConsoleSettings.Instance.WcfSecurityMode,
                     reliableSessionEnabled: true)
                 {
                     Name = "netTcpBinding",
@@ -502,7 +506,7 @@ namespace Brimelio.Manager.Client
 
                 if (TestConnection(host, port, null, null, out identity))
                 {
-                    var tcpBinding = new NetTcpBinding(SecurityMode.TransportWithMessageCredential,
+                    var tcpBinding = new NetTcpBinding(ConsoleSettings.Instance.WcfSecurityMode,
                         reliableSessionEnabled: true)
                     {
                         Name = "netTcpBinding",
@@ -577,7 +581,7 @@ namespace Brimelio.Manager.Client
 
                 if (TestConnection(host, port, username, password, out serverIdentity))
                 {
-                    var tcpBinding = new NetTcpBinding(SecurityMode.TransportWithMessageCredential,
+                    var tcpBinding = new NetTcpBinding(ConsoleSettings.Instance.WcfSecurityMode,
                         reliableSessionEnabled: true)
                     {
                         Name = "netTcpBinding",

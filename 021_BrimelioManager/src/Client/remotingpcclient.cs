@@ -59,7 +59,7 @@ namespace Brimelio.Manager.Client
 
         public RemotingPcClient(string host = "localhost", int port = SERVER_PORT, string hostname = SERVICE_NAME)
         {
-            NetTcpBinding binding = new NetTcpBinding(SecurityMode.Transport)
+            NetTcpBinding binding = new NetTcpBinding(ConsoleSettings.Instance.WcfSecurityMode == SecurityMode.None ? SecurityMode.None : SecurityMode.Transport)
             {
                 Name = "perCallNetTcpBinding",
                 MaxReceivedMessageSize = 134217728,

@@ -386,6 +386,15 @@ namespace Brimelio.Manager.Settings
         public bool EnableWcfTraceLogging { get; set; } = false;
 
         /// <summary>
+        /// Security of the WCF endpoints. TransportWithMessageCredential (default) is the product's
+        /// mode. None is for hosts whose WCF lacks it (Mono): plain net.tcp on loopback, the caller's
+        /// user name and password travel in a message header and WcfCallerCheck decides.
+        /// </summary>
+        [JsonProperty("WcfSecurityMode", DefaultValueHandling = DefaultValueHandling.IgnoreAndPopulate)]
+        [DefaultValue(System.ServiceModel.SecurityMode.TransportWithMessageCredential)]
+        public System.ServiceModel.SecurityMode WcfSecurityMode { get; set; } = System.ServiceModel.SecurityMode.TransportWithMessageCredential;
+
+        /// <summary>
         /// Without DefaultValueHandling this member is always written; [DefaultValue] only
         /// documents the default.
         /// </summary>

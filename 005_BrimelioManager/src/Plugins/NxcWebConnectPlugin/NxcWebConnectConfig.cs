@@ -55,12 +55,12 @@ namespace Brimelio.Manager.Plugins.NxcWebConnectPlugin
         }
 
         /// <summary>
-        /// Light gets the alternate icon; every other icon type falls back to the default one.
+        /// ALT_LARGE gets the alternate icon; every other icon type falls back to the default one.
         /// </summary>
         public Image GetIcon(MgrConsolePluginIconType type)
         {
             Image icon = null;
-            if (type == MgrConsolePluginIconType.Light)
+            if (type == MgrConsolePluginIconType.ALT_LARGE)
             {
                 icon = Brimelio.Manager.Plugins.NxcWebConnectPlugin.Properties.Resources.ericom32_alt;
             }

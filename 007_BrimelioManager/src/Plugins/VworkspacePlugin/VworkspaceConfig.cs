@@ -6,7 +6,6 @@ using System.Windows.Forms;
 using Brimelio.Manager.Client;
 using Brimelio.Manager.Common;
 using Brimelio.Manager.Console;
-using Brimelio.Manager.Console.Extensibility;
 using Brimelio.Manager.Toolkit;
 using Brimelio.Manager.Plugins.VworkspacePlugin.Console;
 
@@ -37,7 +36,7 @@ namespace Brimelio.Manager.Plugins.VworkspacePlugin
         {
             switch ( type )
             {
-                case MgrConsolePluginIconType.Large:
+                case MgrConsolePluginIconType.ALT_LARGE:
                     return Properties.Resources.quest32_alt;
                 default:
                     return Properties.Resources.quest32;

@@ -2,13 +2,9 @@ using System;
 using System.Windows.Forms;
 using System.Drawing;
 
-using Brimelio.Collections;
 using Brimelio.Controls;
 using Brimelio.Manager.Console;
 using Brimelio.Manager.Plugins.BlueZonePlugin.Console;
-using Brimelio.Manager.Services;
-using Brimelio.Manager.Session;
-using Brimelio.NetworkHelpers;
 
 namespace Brimelio.Manager.Plugins.BlueZonePlugin
 {
@@ -65,11 +61,11 @@ namespace Brimelio.Manager.Plugins.BlueZonePlugin
                     {
                         switch (type)
                         {
-                            case MgrConsolePluginIconType.Large:
+                            case MgrConsolePluginIconType.LARGE:
                                 return Brimelio.Manager.Plugins.BlueZonePlugin.Properties.Resources.bzad32.ToBitmap();
-                            case MgrConsolePluginIconType.Alt:
+                            case MgrConsolePluginIconType.ALT_LARGE:
                                 return Brimelio.Manager.Plugins.BlueZonePlugin.Properties.Resources.bzad32_alt.ToBitmap();
-                            case MgrConsolePluginIconType.Small:
+                            case MgrConsolePluginIconType.SMALL:
                                 return Brimelio.Manager.Plugins.BlueZonePlugin.Properties.Resources.bzad16.ToBitmap();
                             default:
                                 return null;

@@ -5,7 +5,6 @@ using System.Reflection;
 using Brimelio.Manager.Plugins.BlueZonePlugin.Properties;
 using Brimelio.Manager.Client;
 using Brimelio.Manager.Common;
-using Brimelio.Manager.Helpers;
 using Brimelio.Manager.Logging;
 
 namespace Brimelio.Manager.Plugins.BlueZonePlugin
@@ -304,34 +303,34 @@ namespace Brimelio.Manager.Plugins.BlueZonePlugin
                     // BitConverter.GetBytes(bool) yields a single byte (1 or 0), which ToBoolean
                     // reads back on load.
                     rem.Reg_SetValue(sessionId, RegistryValueKind.Binary,
-                        Resources.AutoConnectValue, BitConverter.GetBytes(bAutoConnect).ToCsvString<byte>());
+                        Resources.AutoConnectValue, BitConverter.GetBytes(bAutoConnect).ToCsvString());
                     rem.Reg_SetValue(sessionId, RegistryValueKind.Binary,
-                        Resources.AutoReconnectValue, BitConverter.GetBytes(bAutoReconnect).ToCsvString<byte>());
+                        Resources.AutoReconnectValue, BitConverter.GetBytes(bAutoReconnect).ToCsvString());
                     rem.Reg_SetValue(sessionId, RegistryValueKind.Binary,
-                        Resources.ConnectRetryValue, BitConverter.GetBytes(bConnectRetry).ToCsvString<byte>());
+                        Resources.ConnectRetryValue, BitConverter.GetBytes(bConnectRetry).ToCsvString());
                     // Int16 gives two bytes; on little-endian Windows, 3 becomes 03,00.
                     rem.Reg_SetValue(sessionId, RegistryValueKind.Binary,
-                        Resources.MaxRetriesValue, BitConverter.GetBytes(iMaxRetries).ToCsvString<byte>());
+                        Resources.MaxRetriesValue, BitConverter.GetBytes(iMaxRetries).ToCsvString());
                     rem.Reg_SetValue(sessionId, RegistryValueKind.Binary,
-                        Resources.RetryIntervalValue, BitConverter.GetBytes(iRetryInterval).ToCsvString<byte>());
+                        Resources.RetryIntervalValue, BitConverter.GetBytes(iRetryInterval).ToCsvString());
                     // A one-element array is written so that the reader's Binary[0] gets this
                     // byte.
                     rem.Reg_SetValue(sessionId, RegistryValueKind.Binary,
-                        Resources.DefaultModelTypeValue, (new byte[] { defaultModelType }).ToCsvString<byte>());
+                        Resources.DefaultModelTypeValue, (new byte[] { defaultModelType }).ToCsvString());
                     rem.Reg_SetValue(sessionId, RegistryValueKind.Binary,
-                        Resources.CustomTerminalValue, BitConverter.GetBytes(bCustomTerminal).ToCsvString<byte>());
+                        Resources.CustomTerminalValue, BitConverter.GetBytes(bCustomTerminal).ToCsvString());
                     rem.Reg_SetValue(sessionId, RegistryValueKind.String,
                         Resources.TerminalTypeValue, sTerminalType);
                     rem.Reg_SetValue(sessionId, RegistryValueKind.String,
                         Resources.TerminalModelValue, sTerminalModel);
                     rem.Reg_SetValue(sessionId, RegistryValueKind.Binary,
-                        Resources.HostCodePageValue, BitConverter.GetBytes(bHostCodePage).ToCsvString<byte>());
+                        Resources.HostCodePageValue, BitConverter.GetBytes(bHostCodePage).ToCsvString());
                     rem.Reg_SetValue(sessionId, RegistryValueKind.Binary,
-                        Resources.UnbindEojValue, BitConverter.GetBytes(bUnbindEoj).ToCsvString<byte>());
+                        Resources.UnbindEojValue, BitConverter.GetBytes(bUnbindEoj).ToCsvString());
                     rem.Reg_SetValue(sessionId, RegistryValueKind.Binary,
-                        Resources.IgnoreTransparentDataValue, BitConverter.GetBytes(bIgnoreTransparentData).ToCsvString<byte>());
+                        Resources.IgnoreTransparentDataValue, BitConverter.GetBytes(bIgnoreTransparentData).ToCsvString());
                     rem.Reg_SetValue(sessionId, RegistryValueKind.Binary,
-                        Resources.ProcessHorizontalTabsValue, BitConverter.GetBytes(bProcessHorizontalTabs).ToCsvString<byte>());
+                        Resources.ProcessHorizontalTabsValue, BitConverter.GetBytes(bProcessHorizontalTabs).ToCsvString());
                     return true;
                 }
             }
@@ -415,19 +414,19 @@ namespace Brimelio.Manager.Plugins.BlueZonePlugin
                     rem.Reg_SetValue(connectionId, RegistryValueKind.String,
                         Resources.LuNameValue, sLuName);
                     rem.Reg_SetValue(connectionId, RegistryValueKind.Binary,
-                        Resources.TcpPortValue, BitConverter.GetBytes(tcpPort).ToCsvString<byte>());
+                        Resources.TcpPortValue, BitConverter.GetBytes(tcpPort).ToCsvString());
                     rem.Reg_SetValue(connectionId, RegistryValueKind.String,
                         Resources.BackupConnectionNameValue, sBackupConnName);
                     rem.Reg_SetValue(connectionId, RegistryValueKind.Binary,
-                        Resources.EnableTN5250EValue, BitConverter.GetBytes(bEnableTN5250E).ToCsvString<byte>());
+                        Resources.EnableTN5250EValue, BitConverter.GetBytes(bEnableTN5250E).ToCsvString());
                     rem.Reg_SetValue(connectionId, RegistryValueKind.Binary,
-                        Resources.ConnectionTimerValue, BitConverter.GetBytes(connectionTimer).ToCsvString<byte>());
+                        Resources.ConnectionTimerValue, BitConverter.GetBytes(connectionTimer).ToCsvString());
                     rem.Reg_SetValue(connectionId, RegistryValueKind.Binary,
-                        Resources.BypassFirewallValue, BitConverter.GetBytes(bBypassFirewall).ToCsvString<byte>());
+                        Resources.BypassFirewallValue, BitConverter.GetBytes(bBypassFirewall).ToCsvString());
                     rem.Reg_SetValue(connectionId, RegistryValueKind.Binary,
-                        Resources.AssociatePrinterValue, BitConverter.GetBytes(bAssociatePrinter).ToCsvString<byte>());
+                        Resources.AssociatePrinterValue, BitConverter.GetBytes(bAssociatePrinter).ToCsvString());
                     rem.Reg_SetValue(connectionId, RegistryValueKind.Binary,
-                        Resources.AssociateSessionValue, BitConverter.GetBytes(associateSessionIndex).ToCsvString<byte>());
+                        Resources.AssociateSessionValue, BitConverter.GetBytes(associateSessionIndex).ToCsvString());
                     return true;
                 }
             }
@@ -473,7 +472,7 @@ namespace Brimelio.Manager.Plugins.BlueZonePlugin
                 if (pid > 0)
                 {
                     rem.Reg_SetValue(pid, RegistryValueKind.Binary, Resources.CreateDesktopShortcutValue,
-                        BitConverter.GetBytes(bCreateDesktopShortcut).ToCsvString<byte>());
+                        BitConverter.GetBytes(bCreateDesktopShortcut).ToCsvString());
 
                     return true;
                 }

@@ -6,7 +6,6 @@ using Brimelio.Manager.Common;
 using Brimelio.Manager.Console;
 using Brimelio.Manager.Plugins.BlueZonePlugin.Properties;
 using Brimelio.Manager.Client;
-using Brimelio.Manager.Helpers;
 
 namespace Brimelio.Manager.Plugins.BlueZonePlugin
 {

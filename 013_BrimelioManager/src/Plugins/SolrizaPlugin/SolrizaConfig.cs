@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 
-using Brimelio.Common;
 using Brimelio.Controls;
 using Brimelio.Manager.Client;
 using Brimelio.Manager.Common;
@@ -193,15 +192,15 @@ namespace Brimelio.Manager.Plugins.SolrizaPlugin
             System.Drawing.Image i;
             switch (type)
             {
-                case MgrConsolePluginIconType.ActiveTree:
+                case MgrConsolePluginIconType.LARGE:
                     i = Resources.bosemul32.ToBitmap();
                     break;
 
-                case MgrConsolePluginIconType.DisabledTree:
+                case MgrConsolePluginIconType.ALT_LARGE:
                     i = Resources.bosemul32_alt.ToBitmap();
                     break;
 
-                case MgrConsolePluginIconType.List:
+                case MgrConsolePluginIconType.SMALL:
                     i = Resources.bosemul16.ToBitmap();
                     break;
 

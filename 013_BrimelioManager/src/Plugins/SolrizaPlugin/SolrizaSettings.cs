@@ -1008,7 +1008,7 @@ namespace Brimelio.Manager.Plugins.SolrizaPlugin
 				if (0 < (tmpKid = rem.Reg_CreateKey(cfgKid, s)))
 				{
 					string tmpName = string.Empty;
-					if (SessionNameFactory == SessionNaming.FollowSessionName)
+					if (SessionNameFactory == SessionNaming.Fixed)
 					{
 						Common.RegistryValue pName = rem.Reg_GetValue(tmpKid, Resources.PermanentSessionName);
 						if (pName != null)

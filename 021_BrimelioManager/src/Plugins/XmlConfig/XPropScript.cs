@@ -674,7 +674,7 @@ namespace Brimelio.Manager.Plugins.XmlConfig
         /// Only checks that the key opens. A plain configuration ignores name; a connection looks
         /// for name under RootKey, or under Key when RootKey is empty.
         /// </summary>
-        public bool Exists(int uid, string registryRoot, string name)
+        public bool Exists(int uid, string registryRoot, string name = "")
         {
             int rootkeyId = -1;
             int cfgKeyId = -1;
@@ -713,7 +713,7 @@ namespace Brimelio.Manager.Plugins.XmlConfig
         /// open, the clone is still returned with its parsed values. Returns null only when Key is
         /// empty, the user root does not open, or an error is logged.
         /// </summary>
-        public XPropConfiguration Load(int uid, string registryRoot, string name)
+        public XPropConfiguration Load(int uid, string registryRoot, string name = "")
         {
             int rootkeyId = -1;
             int cfgKeyId = -1;

@@ -13,7 +13,8 @@ namespace Brimelio.Manager.Toolkit.Service
     /// IsInstalled first and read a nullable Status. On Windows it wraps ServiceController. Where no
     /// Windows service manager exists (Mono on Unix), the services the manager depends on are
     /// looked up in <see cref="HostedServices"/>: a service there is installed, runs while its
-    /// endpoint accepts connections, and is started and stopped by the host, not by this process.
+    /// endpoint accepts connections, and is started and stopped by the host, not by this process;
+    /// a service in WindowsService's local table is started and stopped here through mono-service.
     /// </summary>
     public class ServiceControllerEx : IDisposable
     {
@@ -45,7 +46,7 @@ namespace Brimelio.Manager.Toolkit.Service
             get
             {
                 if (_controller == null)
-                    return HostedServices.ContainsKey(ServiceName);
+                    return HostedServices.ContainsKey(ServiceName) || WindowsService.LocalTableEntry(ServiceName) != null;
                 try
                 {
                     var name = _controller.ServiceName;
@@ -68,7 +69,7 @@ namespace Brimelio.Manager.Toolkit.Service
                 if (_controller == null)
                 {
                     if (!HostedServices.TryGetValue(ServiceName, out var probe))
-                        return null;
+                        return WindowsService.LocalStatus(ServiceName);
                     return IsListening(probe()) ? ServiceControllerStatus.Running : ServiceControllerStatus.Stopped;
                 }
                 try
@@ -92,7 +93,7 @@ namespace Brimelio.Manager.Toolkit.Service
             }
         }
 
-        public bool CanStop => _controller != null ? _controller.CanStop : false;
+        public bool CanStop => _controller != null ? _controller.CanStop : WindowsService.LocalStatus(ServiceName) == ServiceControllerStatus.Running;
 
         public void Refresh()
         {
@@ -101,6 +102,7 @@ namespace Brimelio.Manager.Toolkit.Service
 
         public void Start()
         {
+            if (_controller == null && WindowsService.LocalTableEntry(ServiceName) != null) { WindowsService.LocalStart(ServiceName); return; }
             if (_controller == null)
                 throw new InvalidOperationException($"Service '{ServiceName}' is run by this machine's host and can't be started from here.");
             _controller.Start();
@@ -108,6 +110,7 @@ namespace Brimelio.Manager.Toolkit.Service
 
         public void Stop()
         {
+            if (_controller == null && WindowsService.LocalTableEntry(ServiceName) != null) { WindowsService.LocalStop(ServiceName); return; }
             if (_controller == null)
                 throw new InvalidOperationException($"Service '{ServiceName}' is run by this machine's host and can't be stopped from here.");
             _controller.Stop();

@@ -6,7 +6,7 @@ namespace Brimelio.Manager.Toolkit.Service
     /// <summary>
     /// Service configuration through the Windows service control tool (sc.exe).
     /// </summary>
-    public static class WindowsService
+    public static partial class WindowsService
     {
         /// <summary>
         /// Changes the given settings of an installed service; a null string or SERVICE_NO_CHANGE

@@ -6,9 +6,10 @@ using System.Windows.Forms;
 
 using Microsoft.Win32;
 
-using Brimelio.Manager.Console.Plugins.BlueZonePlugin.Properties;
+using Brimelio.Manager.Plugins.BlueZonePlugin.Console;
+using Brimelio.Manager.Plugins.BlueZonePlugin.Properties;
 
-namespace Brimelio.Manager.Console.Plugins.BlueZonePlugin
+namespace Brimelio.Manager.Plugins.BlueZonePlugin
 {
 	/// <summary>
 	/// Modal editor for one BzIDisplaySettings object. Load copies the settings into the controls;
@@ -128,10 +129,10 @@ namespace Brimelio.Manager.Console.Plugins.BlueZonePlugin
     private System.Windows.Forms.Label label2;
     private System.Windows.Forms.Label deviceNameLabel;
     private System.Windows.Forms.TextBox luNameTextBox;
-    private Brimelio.Manager.Console.Controls.NumericTextBox tcpPortTextBox;
+    private Brimelio.Controls.NumericTextBox tcpPortTextBox;
     private System.Windows.Forms.Label label4;
     private System.Windows.Forms.CheckBox enableTN5250ECheckBox;
-    private Brimelio.Manager.Console.Controls.NumericTextBox connTimerTextBox;
+    private Brimelio.Controls.NumericTextBox connTimerTextBox;
     private System.Windows.Forms.Label label5;
     private System.Windows.Forms.CheckBox bypassFirewallCheckBox;
     private System.Windows.Forms.ComboBox backupHostComboBox;
@@ -592,8 +593,8 @@ namespace Brimelio.Manager.Console.Plugins.BlueZonePlugin
       this.bypassFirewallCheckBox = new System.Windows.Forms.CheckBox();
       this.deviceNameLabel = new System.Windows.Forms.Label();
       this.label5 = new System.Windows.Forms.Label();
-      this.tcpPortTextBox = new Brimelio.Manager.Console.Controls.NumericTextBox();
-      this.connTimerTextBox = new Brimelio.Manager.Console.Controls.NumericTextBox();
+      this.tcpPortTextBox = new Brimelio.Controls.NumericTextBox();
+      this.connTimerTextBox = new Brimelio.Controls.NumericTextBox();
       this.label4 = new System.Windows.Forms.Label();
       this.tabControl = new System.Windows.Forms.TabControl();
       this.emulationTabPage = new System.Windows.Forms.TabPage();

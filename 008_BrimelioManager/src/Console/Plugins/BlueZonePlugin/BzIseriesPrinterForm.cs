@@ -4,11 +4,11 @@ using System.Drawing;
 using System.ComponentModel;
 using System.Windows.Forms;
 using Microsoft.Win32;
-using Brimelio.Manager.Console.Controls;
-using Brimelio.Manager.Console.Plugins.BlueZonePlugin.Properties;
+using Brimelio.Manager.Plugins.BlueZonePlugin.Console;
+using Brimelio.Manager.Plugins.BlueZonePlugin.Properties;
 
 
-namespace Brimelio.Manager.Console.Plugins.BlueZonePlugin
+namespace Brimelio.Manager.Plugins.BlueZonePlugin
 {
     /// <summary>
     /// Modal editor for a BzIPrinterSettings instance. The caller's object is changed in place only
@@ -447,8 +447,8 @@ namespace Brimelio.Manager.Console.Plugins.BlueZonePlugin
             this.bypassFirewallCheckBox = new System.Windows.Forms.CheckBox();
             this.deviceNameLabel = new System.Windows.Forms.Label();
             this.label5 = new System.Windows.Forms.Label();
-            this.tcpPortTextBox = new Brimelio.Manager.Console.Controls.NumericTextBox();
-            this.connTimerTextBox = new Brimelio.Manager.Console.Controls.NumericTextBox();
+            this.tcpPortTextBox = new Brimelio.Controls.NumericTextBox();
+            this.connTimerTextBox = new Brimelio.Controls.NumericTextBox();
             this.label4 = new System.Windows.Forms.Label();
             this.emulationTabPage = new System.Windows.Forms.TabPage();
             this.groupBox5 = new System.Windows.Forms.GroupBox();
@@ -1229,8 +1229,8 @@ namespace Brimelio.Manager.Console.Plugins.BlueZonePlugin
         private System.Windows.Forms.CheckBox bypassFirewallCheckBox;
         private System.Windows.Forms.Label deviceNameLabel;
         private System.Windows.Forms.Label label5;
-        private Brimelio.Manager.Console.Controls.NumericTextBox tcpPortTextBox;
-        private Brimelio.Manager.Console.Controls.NumericTextBox connTimerTextBox;
+        private Brimelio.Controls.NumericTextBox tcpPortTextBox;
+        private Brimelio.Controls.NumericTextBox connTimerTextBox;
         private System.Windows.Forms.Label label4;
         private System.Windows.Forms.TabPage emulationTabPage;
         private System.Windows.Forms.ComboBox associateSessionComboBox;

@@ -11,7 +11,6 @@ using System.Linq;
 using System.Threading;
 using Brimelio.Manager.Logging;
 using Brimelio.Manager.Plugins.BlueZonePlugin.Properties;
-using Brimelio.Manager.Utilities;
 
 namespace Brimelio.Manager.Plugins.BlueZonePlugin.Server
 {
@@ -140,7 +139,7 @@ namespace Brimelio.Manager.Plugins.BlueZonePlugin.Server
                 {
                     ServerLog.LogException(Level.Warn, Ex, true, logTitle);
                 }
-                ServerLog.LogDebug(Level.Vector, "{0} Failed to update BlueZone Profile Mode registry value.", logTitle);
+                ServerLog.LogDebug(Level.Debug, "{0} Failed to update BlueZone Profile Mode registry value.", logTitle);
             }
             return false;
         }
@@ -173,7 +172,7 @@ namespace Brimelio.Manager.Plugins.BlueZonePlugin.Server
                 {
                     ServerLog.LogException(Level.Warn, Ex, true, logTitle);
                 }
-                ServerLog.LogDebug(Level.Vector, "{0} Failed to enumerate BlueZone sessions.", logTitle);
+                ServerLog.LogDebug(Level.Debug, "{0} Failed to enumerate BlueZone sessions.", logTitle);
             }
             return new List<string>();
         }
@@ -442,7 +441,7 @@ namespace Brimelio.Manager.Plugins.BlueZonePlugin.Server
                     // found.
                     if((gid = Remoting.ConfigGroup_FindThinClientGroupId(agent.ID)) <= 0 || (rootId = Remoting.Reg_OpenRoot(gid, true)) <= 0 )
                     {
-                        ServerLog.LogDebug(Level.Vector, "{0} Failed to find client ID.", logTitle);
+                        ServerLog.LogDebug(Level.Debug, "{0} Failed to find client ID.", logTitle);
                         return;
                     }
 

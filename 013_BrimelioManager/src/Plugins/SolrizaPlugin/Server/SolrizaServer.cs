@@ -1,6 +1,5 @@
 using System;
 
-using Brimelio.Common;
 using Brimelio.Manager.Client;
 using Brimelio.Manager.Logging;
 using Brimelio.Manager.Plugins.SolrizaPlugin.Properties;

@@ -3,9 +3,9 @@ namespace Brimelio.Manager.Console.Plugins.NxcPn
 	using System;
 	using System.Drawing;
 	using System.Collections;
+	using System.Collections.Generic;
 	using System.Resources;
 	using Brimelio.Manager.Common;
-	using Brimelio.Manager.CM;
 	using Brimelio.Manager.NxcApi;
 	using CManager;
 
@@ -44,8 +44,8 @@ namespace Brimelio.Manager.Console.Plugins.NxcPn
 		public Image GetIcon(MgrConsolePluginIconType type)
 		{
 			Image f = null;
-			// Every icon type other than Alternative gets the standard icon.
-			if (type == MgrConsolePluginIconType.Alternative) 
+			// Every icon type other than ALT_LARGE gets the standard icon.
+			if (type == MgrConsolePluginIconType.ALT_LARGE) 
 			{
 				f = FenteVia.Properties.Resources.pn32_alt;
 			}
@@ -93,7 +93,7 @@ namespace Brimelio.Manager.Console.Plugins.NxcPn
 			UserGroup  ug = Remoting.UserGroup_Get(uid);
 			if (ug != null) 
 			{
-				if (ug.Type == GroupType.GROUPMEMBER)
+				if (ug.Type == GroupType.ThinClient)
 				{
 					tc = Remoting.ThinClient_Get(ug.QName);
 					if (tc != null) 
@@ -309,7 +309,7 @@ namespace Brimelio.Manager.Console.Plugins.NxcPn
 			return GetPlatformName();
 		}
 
-		ArrayList IMgrConsolePlugin.EnumerateConnections(int a)
+		List<ClientConnection> IMgrConsolePlugin.EnumerateConnections(int a)
 		{
 			return EnumerateConnections(a);
 		}
@@ -324,9 +324,9 @@ namespace Brimelio.Manager.Console.Plugins.NxcPn
 			Copy(a, b, c);
 		}
 		
-		bool IMgrConsolePlugin.Exist(int a, string b)
+		bool IMgrConsolePlugin.Exists(int a, string b)
 		{
-			return Exist(a, b);
+			return Exists(a, b);
 		}
 
 		bool IMgrConsolePlugin.HasClient(int a)
@@ -334,9 +334,9 @@ namespace Brimelio.Manager.Console.Plugins.NxcPn
 			return HasClient(a);
 		}
 
-		bool IMgrConsolePlugin.CanDo(MgrConsolePluginOperation a)
+		bool IMgrConsolePlugin.CanDo(int uid, MgrConsolePluginOperation a)
 		{
-			return CanDo(a);
+			return CanDo(uid, a);
 		}
 
 		#endregion

@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.Drawing;
 using Brimelio.Manager.Common;
 using Brimelio.Manager.Client;
@@ -25,7 +26,7 @@ namespace Brimelio.Manager.Console.Plugins.NxcTimePlugin
 
         public NxcTimeConfig()
         {
-            m_rem = RemotingClient.GetInstance();
+            m_rem = RemotingClient.Instance;
             m_time = new NxcTimeProperties();
         }
 
@@ -34,7 +35,7 @@ namespace Brimelio.Manager.Console.Plugins.NxcTimePlugin
         public System.Drawing.Image GetIcon(MgrConsolePluginIconType type)
         {
             System.Drawing.Image icon = null;
-            if (type == MgrConsolePluginIconType.IconAlt)
+            if (type == MgrConsolePluginIconType.ALT_LARGE)
             {
                 icon = global::NxcTimePlugin.Properties.Resources.tm_32_alt;
             }
@@ -96,7 +97,7 @@ namespace Brimelio.Manager.Console.Plugins.NxcTimePlugin
         /// <summary>
         /// Every operation is reported as supported.
         /// </summary>
-        public bool CanDo(MgrConsolePluginOperation ope)
+        public bool CanDo(int uid, MgrConsolePluginOperation ope)
         { return true; }
 
         public bool HasClient(int uid)
@@ -105,14 +106,14 @@ namespace Brimelio.Manager.Console.Plugins.NxcTimePlugin
             // An unknown group (null) counts as having no client.
             if (g != null)
             {
-                if (g.Platform == ThinClientPlatform.Linux)
+                if (g.Platform == ThinClientPlatform.LINUX)
                     return true;
             }
 
             return false;
         }
 
-        public bool Exist(int uid, string name)
+        public bool Exists(int uid, string name)
         {            
             // A positive result from OpenNetworkRegKey means the group is configured.
             return (m_time.OpenNetworkRegKey(uid, false) > 0);
@@ -121,11 +122,11 @@ namespace Brimelio.Manager.Console.Plugins.NxcTimePlugin
         public string GetPlatformName()
         { return "Linux"; }
 
-        public ArrayList EnumerateConnections(int uid)
+        public List<ClientConnection> EnumerateConnections(int uid)
         {
             // Holds at most one entry, and is empty when the group is not configured.
-            ArrayList cons = new ArrayList();
-            if (Exist(uid, ""))
+            List<ClientConnection> cons = new List<ClientConnection>();
+            if (Exists(uid, ""))
             { cons.Add(new ClientConnection(PLUGIN_NAME, DISPLAY_PROPERTIES, uid)); }
             return cons;
         }
