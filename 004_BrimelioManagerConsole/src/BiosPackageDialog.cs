@@ -252,7 +252,7 @@ namespace Brimelio.Manager.Console
                 // call.
                 return Path.Combine(repSubfolder, source.Name);
             } catch (Exception ex) {
-                ConsoleLog.LogException(ex, true, logMessage: "Failed to copy file to server repository.");
+                ConsoleLog.LogException(ex, true, messageOrFormat: "Failed to copy file to server repository.");
                 throw ex;
             }
         }
@@ -301,7 +301,7 @@ namespace Brimelio.Manager.Console
 
                 return favorites.ToArray();
             } catch (Exception ex) {
-                ConsoleLog.LogException(ex, true, logMessage: "Failed to copy file to server repository.");
+                ConsoleLog.LogException(ex, true, messageOrFormat: "Failed to copy file to server repository.");
                 throw ex;
             }
         }
@@ -313,7 +313,7 @@ namespace Brimelio.Manager.Console
         {
             // The privilege is queried once at load; the install and remove buttons are enabled
             // from it, and the Delete key path does not check it again.
-            this.hasManageBiosPackagesPrivilege = this.rem.HasPrivilege(Brimelio.Manager.Remoting.AccessControl.Privilege.ModuleManagement, 0);
+            this.hasManageBiosPackagesPrivilege = this.rem.HasPrivilege(Brimelio.Manager.Remoting.AccessControl.Privilege.ManageBiosPackages, 0);
             this.installBiosPackageButton.Enabled = this.HasManageBiosPackagesPrivilege;
             this.removeBiosPackageButton.Enabled = this.HasManageBiosPackagesPrivilege;
 

@@ -231,7 +231,7 @@ namespace Brimelio.Manager.Console
 			ThinClientOperation op = rem.RPC_GetOp((int)e.Argument);
 
 			// Wait until the operation has completed
-			while (op.Status == ThinClientOperationStatus.InProgress)
+			while (op.Status == ThinClientOperationStatus.IN_PROGRESS)
 			{
 				if (worker.CancellationPending)
 				{
@@ -247,7 +247,7 @@ namespace Brimelio.Manager.Console
 			}
 
 			// Check result
-			if (op.Status == ThinClientOperationStatus.Failed)
+			if (op.Status == ThinClientOperationStatus.FAILED)
 			{
 				e.Result = false;
 				return;
@@ -307,7 +307,7 @@ namespace Brimelio.Manager.Console
 					{
 						opId = rem.RPC_BeginCall(
 							tc.Id,
-							ThinClientOperationType.Setup_EWFConfigure,
+							ThinClientOperationType.SET_EWF_STATE,
 							new string[] { bool.FalseString, bool.FalseString, bool.FalseString, uwfForm.Reboot.ToString() });
 					}
 				}
@@ -319,7 +319,7 @@ namespace Brimelio.Manager.Console
 					{
 						opId = rem.RPC_BeginCall(
 							tc.Id,
-							ThinClientOperationType.Setup_EWFConfigure,
+							ThinClientOperationType.SET_EWF_STATE,
 							new string[] { bool.FalseString, (ewfForm.FlushReboot && !tc.WindowsVersion.IsWin10OrLater).ToString(), bool.TrueString, ewfForm.Reboot.ToString() });
 					}
 				}
@@ -339,7 +339,7 @@ namespace Brimelio.Manager.Console
 						{
 							opId = rem.RPC_BeginCall(
 								client.Id,
-								ThinClientOperationType.Setup_EWFConfigure,
+								ThinClientOperationType.SET_EWF_STATE,
 								new string[] { bool.FalseString, bool.FalseString, bool.FalseString, uwfForm.Reboot.ToString() });
 						}
 					}
@@ -355,7 +355,7 @@ namespace Brimelio.Manager.Console
 						{
 							opId = rem.RPC_BeginCall(
 								client.Id,
-								ThinClientOperationType.Setup_EWFConfigure,
+								ThinClientOperationType.SET_EWF_STATE,
 								new string[] { bool.FalseString, (ewfForm.FlushReboot && !client.WindowsVersion.IsWin10OrLater).ToString(), bool.TrueString, ewfForm.Reboot.ToString() });
 						}
 					}

@@ -13,8 +13,6 @@ using Brimelio.Controls;
 
 using Brimelio.Manager.Client;
 using Brimelio.Manager.Common;
-using Brimelio.Manager.Common.Util;
-using Brimelio.Manager.Console.Firmware;
 using Brimelio.Manager.Logging;
 using Brimelio.Manager.Settings;
 using Brimelio.Manager.Remoting.AccessControl;
@@ -440,7 +438,7 @@ namespace Brimelio.Manager.Console
             }
             catch (Exception ex)
             {
-                ConsoleLog.LogException(ex, logStackTrace: true, $"Failed to copy file to server repository.");
+                ConsoleLog.LogException(ex, showCallStack: true, $"Failed to copy file to server repository.");
                 throw ex;
             }
         }
@@ -506,7 +504,7 @@ namespace Brimelio.Manager.Console
             }
             catch (Exception ex)
             {
-                ConsoleLog.LogException(ex, logStackTrace: true, $"Failed to copy file to server repository.");
+                ConsoleLog.LogException(ex, showCallStack: true, $"Failed to copy file to server repository.");
                 throw ex;
             }
         }
@@ -515,7 +513,7 @@ namespace Brimelio.Manager.Console
         {
             // Privilege is read from the server on every load, and the install and remove buttons
             // follow it. The Delete key path in KeyDown does not check it.
-            hasManageFirmwarePrivilege = rem.HasPrivilege(Privilege.ManageUpdates);
+            hasManageFirmwarePrivilege = rem.HasPrivilege(Privilege.ManageFirmwarePackages);
 
             installFirmwareButton.Enabled = HasManageFirmwarePrivilege;
             removeFirmwareButton.Enabled = HasManageFirmwarePrivilege;

@@ -358,7 +358,7 @@ namespace Brimelio.Manager.Console
                     rem = RemotingClient.Instance;
 
                     // Insert the page only if connected to server.
-                    if (rem != null && rem.Running && rem.HasPrivilege(Privilege.ManageDiscovery))
+                    if (rem != null && rem.Running && rem.HasPrivilege(Privilege.ManageDiscoverySettings))
                     {
                         if (!settingsTabControl.TabPages.Contains(discoveryTabPage))
                         {

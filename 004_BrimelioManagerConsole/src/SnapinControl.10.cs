@@ -296,7 +296,7 @@ namespace Brimelio.Manager.Console
 							};
 							item.SubItems.AddRange(new string[] { op.Time, op.ThinClientName, op.ThinClientIp, op.Description, op.StatusText, op.Message });
 							this.jobsListView.Items.Insert(0, item);
-							if (op.Status == ThinClientOperationStatus.InProgress)
+							if (op.Status == ThinClientOperationStatus.IN_PROGRESS)
 							{
 								// Jobs that are in progress are recorded in ActiveJobs, with no
 								// duplicates, and their status cell shows a marquee bar instead of
@@ -330,7 +330,7 @@ namespace Brimelio.Manager.Console
 					{
 						// The toolbar progress bar stays visible only while some configuration
 						// retrieve job is still in progress on the server.
-						List<int> l = rem.RPC_GetIdListWhere(ThinClientOperationType.ClientConfigurationRetrieve, ThinClientOperationStatus.InProgress);
+						List<int> l = rem.RPC_GetIdListWhere(ThinClientOperationType.ClientConfigurationRetrieve, ThinClientOperationStatus.IN_PROGRESS);
 						jobsToolStripProgressBar.Visible = l.Count > 0;
 					}
 					catch (System.Exception) { }
@@ -372,7 +372,7 @@ namespace Brimelio.Manager.Console
 							if ((item.Tag as ThinClientOperation).MemberwiseEquals(op))
 								continue;
 
-							if (op.Status == ThinClientOperationStatus.InProgress)
+							if (op.Status == ThinClientOperationStatus.IN_PROGRESS)
 							{
 								if (!System.Collections.ArrayList.Synchronized(ActiveJobs).Contains(op.Id))
 									System.Collections.ArrayList.Synchronized(ActiveJobs).Add(op.Id);
@@ -410,7 +410,7 @@ namespace Brimelio.Manager.Console
 										tc != null ? tc.LastIP : string.Empty,
 										op.Description, op.StatusText, op.Message });
 
-							if (op.Status == ThinClientOperationStatus.InProgress)
+							if (op.Status == ThinClientOperationStatus.IN_PROGRESS)
 							{
 								item.SubItems[4].Control = new ProgressBar() { Style = ProgressBarStyle.Marquee };
 								item.SubItems[4].ForceText = false;
@@ -444,7 +444,7 @@ namespace Brimelio.Manager.Console
 				{
 					try
 					{
-						List<int> l = rem.RPC_GetIdListWhere(ThinClientOperationType.ClientConfigurationRetrieve, ThinClientOperationStatus.InProgress);
+						List<int> l = rem.RPC_GetIdListWhere(ThinClientOperationType.ClientConfigurationRetrieve, ThinClientOperationStatus.IN_PROGRESS);
 						jobsToolStripProgressBar.Visible = l.Count > 0;
 					}
 					catch (System.Exception) { }
@@ -489,7 +489,7 @@ namespace Brimelio.Manager.Console
 							if ((item.Tag as ThinClientOperation).MemberwiseEquals(op))
 								continue;
 
-							if (op.Status == ThinClientOperationStatus.InProgress)
+							if (op.Status == ThinClientOperationStatus.IN_PROGRESS)
 							{
 								if (!System.Collections.ArrayList.Synchronized(ActiveJobs).Contains(op.Id))
 									System.Collections.ArrayList.Synchronized(ActiveJobs).Add(op.Id);
@@ -525,7 +525,7 @@ namespace Brimelio.Manager.Console
 										tc != null ? tc.LastIP : string.Empty,
 										op.Description, op.StatusText, op.Message });
 
-							if (op.Status == ThinClientOperationStatus.InProgress)
+							if (op.Status == ThinClientOperationStatus.IN_PROGRESS)
 							{
 								item.SubItems[4].Control = new ProgressBar() { Style = ProgressBarStyle.Marquee };
 								item.SubItems[4].ForceText = false;
@@ -557,7 +557,7 @@ namespace Brimelio.Manager.Console
 				{
 					try
 					{
-						List<int> l = rem.RPC_GetIdListWhere(ThinClientOperationType.ClientConfigurationRetrieve, ThinClientOperationStatus.InProgress);
+						List<int> l = rem.RPC_GetIdListWhere(ThinClientOperationType.ClientConfigurationRetrieve, ThinClientOperationStatus.IN_PROGRESS);
 						jobsToolStripProgressBar.Visible = l.Count > 0;
 					}
 					catch (System.Exception) { }

@@ -4,7 +4,6 @@ using System.Data;
 using System.Drawing;
 using System.IO;
 using System.Windows.Forms;
-using ExceptionUtilities;
 using Microsoft.ManagementConsole;
 using System.ComponentModel;
 using Brimelio.Manager.Toolkit;
@@ -15,7 +14,6 @@ using System.DirectoryServices;
 using Brimelio.Manager.Client;
 using System.ServiceModel;
 using Brimelio.Manager.Logging;
-using Brimelio.Manager.AppLib;
 
 namespace Brimelio.Manager.Console
 {

@@ -13,10 +13,7 @@ using Brimelio.Controls;
 using Brimelio.Manager.Client;
 using Brimelio.Manager.Common;
 using Brimelio.Manager.Console.ClientConfiguration;
-using Brimelio.Manager.ConsoleUtil;
-using Brimelio.Manager.Identity;
 using Brimelio.Manager.Logging;
-using Brimelio.Manager.Monitoring;
 using Brimelio.Manager.Remoting;
 using Brimelio.Manager.Toolkit;
 

@@ -1,6 +1,5 @@
 using COMM = Brimelio.Manager.Common;
 using CONT = Brimelio.Controls;
-using DBCTL = Brimelio.Controls.DatabaseControls;
 using MGRCM = Brimelio.Manager.Client;
 using MGRCON = Brimelio.Manager.Console;
 using MGRCONFG = Brimelio.Manager.Console.ClientConfiguration;
@@ -26,62 +25,6 @@ namespace Brimelio.Manager.Console
     /// </summary>
     public partial class SnapinControl : UserControl, Microsoft.ManagementConsole.IFormViewControl
     {
-
-        #region ===================================== Local Variables/Constants ==========================================================
-
-        #region Local Constants
-        private const string VNCVIEWER_SUBPATH = @"vnc\vncviewer.exe";
-
-
-
-        #endregion
-
-
-        #region Instance Variables
-        MGRCM.RemotingClient rem;
-        private COMM.ThinClient olvTcClicked;
-
-
-        #endregion
-
-
-        #region Windows Generated
-
-        private ToolStripMenuItem tcGroupDeleteToolStripMenuItem;
-        private ToolStripSeparator tcGroupToolStripSeparator1;
-        private CONT.FastObjectListView tcObjectListView;
-        private CONT.TzTreeView tcTreeView;
-        private System.Windows.Forms.ToolStripSeparator tcGroupToolStripSeparator2;
-        private ToolStripMenuItem tcGroupCutToolStripMenuItem;
-        private ToolStripMenuItem tcGroupCopyToolStripMenuItem;
-        private ToolStripSeparator tcGroupToolStripSeparator3;
-        private System.Windows.Forms.ToolStripMenuItem tcGroupRenameToolStripMenuItem;
-        private System.Windows.Forms.ToolStripSeparator tcGroupToolStripSeparator5;
-        private ToolStripMenuItem tcGroupNewSubMenuToolStripMenuItem;
-        private System.Windows.Forms.ToolStripMenuItem tcGroupPropertiesToolStripMenuItem;
-        private System.Windows.Forms.ToolStripMenuItem tcGroupNewGroupToolStripMenuItem;
-        private System.Windows.Forms.ToolStripMenuItem tcGroupNewTaskToolStripMenuItem;
-        private System.Windows.Forms.ToolStripMenuItem tcGroupReportingToolStripMenuItem;
-        private ToolStripMenuItem tcGroupEditConfigToolStripMenuItem;
-        private System.Windows.Forms.ToolStripMenuItem tcGroupPasteToolStripMenuItem;
-        private System.Windows.Forms.ToolStripSeparator tcGroupToolStripSeparator4;
-        private System.Windows.Forms.ToolStripMenuItem tcGroupRefreshToolStripMenuItem;
-        private ToolStripMenuItem tcGroupRepopulateToolStripMenuItem;
-        private ToolStripMenuItem tcGroupForceAutoConfigToolStripMenuItem;
-        private System.Windows.Forms.ToolStripMenuItem tcGroupReregisterToolStripMenuItem;
-        #endregion
-
-        #endregion
-
-
-        #region ======================================== Smt Methods =======================================================================
-
-        /// <summary>
-        /// Gets or sets the console used to create scope and results pane views.
-        /// </summary>
-        public smt.Console Console { get; set; }
-
-        #endregion
 
 
         #region ==================================== Local Event Handlers: Thin Clients =======================================
@@ -637,16 +580,16 @@ namespace Brimelio.Manager.Console
                     // are enabled only when the group has at least one configuration group or XML
                     // configuration object.
                     tcGroupEditConfigToolStripMenuItem.Visible
-                        = tcg.GroupType == COMM.ThinClientGroupType.AutoPopulating;
+                        = tcg.GroupType == COMM.ThinClientGroupType.AutoConfig;
                     tcGroupEditConfigToolStripMenuItem.Enabled
                         = IsAuthorizedControl(tcGroupEditConfigToolStripMenuItem.Name)
                             && (tcg.ConfigGroupIds.Count > 0 || tcg.XmlConfigObjectIds.Count > 0);
 
                     tcGroupForceAutoConfigToolStripMenuItem.Visible
-                        = tcg.GroupType == COMM.ThinClientGroupType.AutoPopulating;
+                        = tcg.GroupType == COMM.ThinClientGroupType.AutoConfig;
                     tcGroupForceAutoConfigToolStripMenuItem.Enabled
                         = IsAuthorizedControl(tcGroupForceAutoConfigToolStripMenuItem.Name)
-                            && tcg.GroupType == COMM.ThinClientGroupType.AutoPopulating
+                            && tcg.GroupType == COMM.ThinClientGroupType.AutoConfig
                             && (tcg.ConfigGroupIds.Count > 0 || tcg.XmlConfigObjectIds.Count > 0);
                     
                     tcGroupReportingToolStripMenuItem.Visible = true;
@@ -717,7 +660,7 @@ namespace Brimelio.Manager.Console
             var tcg = tcTreeView.GetRightClickedObject<COMM.ThinClientGroup>();
 
             // If the group was found and the group is a physical one (not a logical one)
-            if (tcg != null && tcg.GroupType == COMM.ThinClientGroupType.AutoPopulating)
+            if (tcg != null && tcg.GroupType == COMM.ThinClientGroupType.AutoConfig)
             {
                 // If a physical configuration exists
                 if (tcg.ConfigGroupIds.Count > 0 || tcg.XmlConfigObjectIds.Count > 0)
@@ -772,7 +715,7 @@ namespace Brimelio.Manager.Console
             var group = tcTreeView.GetRightClickedObject<COMM.ThinClientGroup>();
 
             // If the group was found and the group is a physical one (not a logical one)
-            if (group != null && group.GroupType == COMM.ThinClientGroupType.AutoPopulating)
+            if (group != null && group.GroupType == COMM.ThinClientGroupType.AutoConfig)
             {
                 // Verify user understands consequence of this operation
                 if ((group = rem.ThinClientGroup_Get(group.Id)) != null)

@@ -334,28 +334,28 @@ namespace Brimelio.Manager.Console
 		private void UpdateTcToolStrip()
 		{
 			global::System.Collections.Generic.IEnumerable<global::Brimelio.Manager.Common.ThinClient> enumerable = null;
-			this.reregisterToolStripButton.Enabled = base.IsAuthorizedControl(this.reregisterToolStripButton.Name);
+			this.reregisterToolStripButton.Enabled = this.IsAuthorizedControl(this.reregisterToolStripButton.Name);
 			this.tcDeleteToolStripButton.Enabled = false;
 			this.tcRemoveToolStripButton.Enabled = false;
 			this.tcEwfEnableToolStripButton.Enabled = false;
 			this.tcEwfDisableToolStripButton.Enabled = false;
 			this.tcEwfCommitToolStripButton.Enabled = false;
-			this.tcXtaPackagesToolStripButton.Enabled = base.IsAuthorizedControl(this.tcXtaPackagesToolStripButton.Name);
+			this.tcXtaPackagesToolStripButton.Enabled = this.IsAuthorizedControl(this.tcXtaPackagesToolStripButton.Name);
 			this.tcXtaInstallLatestToolStripButton.Enabled = false;
-			this.tcWinUpdateManageToolStripButton.Enabled = base.IsAuthorizedControl(this.tcWinUpdateManageToolStripButton.Name);
+			this.tcWinUpdateManageToolStripButton.Enabled = this.IsAuthorizedControl(this.tcWinUpdateManageToolStripButton.Name);
 			this.tcWinUpdateExecuteToolStripButton.Enabled = false;
 			this.tcFirmwareUpdateToolStripButton.Enabled = false;
 			this.tcRetrieveCfgToolStripButton.Enabled = false;
 			this.tcSendCfgToolStripButton.Enabled = false;
-			this.tcManageCfgTemplatesToolStripButton.Enabled = base.IsAuthorizedControl(this.tcManageCfgTemplatesToolStripButton.Name);
-			this.tcManageAutoNamingToolStripButton.Enabled = base.IsAuthorizedControl(this.tcManageAutoNamingToolStripButton.Name);
+			this.tcManageCfgTemplatesToolStripButton.Enabled = this.IsAuthorizedControl(this.tcManageCfgTemplatesToolStripButton.Name);
+			this.tcManageAutoNamingToolStripButton.Enabled = this.IsAuthorizedControl(this.tcManageAutoNamingToolStripButton.Name);
 			this.tcPowerOnToolStripButton.Enabled = false;
 			this.tcLogOffToolStripButton.Enabled = false;
 			this.tcRebootToolStripButton.Enabled = false;
 			this.tcShutdownToolStripButton.Enabled = false;
 			this.tcAddTaskToolStripButton.Enabled = false;
-			this.tcEditTasksToolStripButton.Enabled = base.IsAuthorizedControl(this.tcEditTasksToolStripButton.Name);
-			this.tcReportingToolStripButton.Enabled = base.IsAuthorizedControl(this.tcReportingToolStripButton.Name);
+			this.tcEditTasksToolStripButton.Enabled = this.IsAuthorizedControl(this.tcEditTasksToolStripButton.Name);
+			this.tcReportingToolStripButton.Enabled = this.IsAuthorizedControl(this.tcReportingToolStripButton.Name);
 			this.tcRecoveryToolStripButton.Enabled = false;
 			this.tcDeployImageToolStripButton.Enabled = false;
 			this.tcSelectAllToolStripButton.Enabled = this.tcObjectListView.Focused;
@@ -368,29 +368,29 @@ namespace Brimelio.Manager.Console
 					if (((selectedNode != null) ? (selectedNode.Tag as global::Brimelio.Manager.Common.ThinClientGroup) : null) != null)
 					{
 						enumerable = this.tcObjectListView.Objects.Cast<global::Brimelio.Manager.Common.ThinClient>();
-						this.tcDeleteToolStripButton.Enabled = base.IsAuthorizedControl(this.tcDeleteToolStripButton.Name);
-						this.tcRemoveToolStripButton.Enabled = (base.IsAuthorizedControl(this.tcRemoveToolStripButton.Name) && enumerable.Any<global::Brimelio.Manager.Common.ThinClient>());
+						this.tcDeleteToolStripButton.Enabled = this.IsAuthorizedControl(this.tcDeleteToolStripButton.Name);
+						this.tcRemoveToolStripButton.Enabled = (this.IsAuthorizedControl(this.tcRemoveToolStripButton.Name) && enumerable.Any<global::Brimelio.Manager.Common.ThinClient>());
 					}
 				}
-				this.tcAddTaskToolStripButton.Enabled = (base.IsAuthorizedControl(this.tcAddTaskToolStripButton.Name) && null != this.tcTreeView.SelectedNode);
+				this.tcAddTaskToolStripButton.Enabled = (this.IsAuthorizedControl(this.tcAddTaskToolStripButton.Name) && null != this.tcTreeView.SelectedNode);
 			}
 			else if (this.tcObjectListView.SelectedObjects.Count > 0)
 			{
 				enumerable = this.tcObjectListView.SelectedObjects.Cast<global::Brimelio.Manager.Common.ThinClient>();
-				this.tcDeleteToolStripButton.Enabled = base.IsAuthorizedControl(this.tcDeleteToolStripButton.Name);
-				this.tcRemoveToolStripButton.Enabled = (base.IsAuthorizedControl(this.tcRemoveToolStripButton.Name) && this.currentGroupId != 0);
+				this.tcDeleteToolStripButton.Enabled = this.IsAuthorizedControl(this.tcDeleteToolStripButton.Name);
+				this.tcRemoveToolStripButton.Enabled = (this.IsAuthorizedControl(this.tcRemoveToolStripButton.Name) && this.currentGroupId != 0);
 			}
 			if (enumerable != null && enumerable.Any<global::Brimelio.Manager.Common.ThinClient>())
 			{
-				this.tcEwfEnableToolStripButton.Enabled = (base.IsAuthorizedControl(this.tcEwfEnableToolStripButton.Name) && enumerable.Any((global::Brimelio.Manager.Common.ThinClient tc) => tc.Platform == global::Brimelio.Manager.Common.ClientPlatform.Windows && tc.Authorized && tc.Alive && tc.EWFState == global::Brimelio.Manager.Common.EWFState.Disabled));
-				this.tcEwfDisableToolStripButton.Enabled = (base.IsAuthorizedControl(this.tcEwfDisableToolStripButton.Name) && enumerable.Any((global::Brimelio.Manager.Common.ThinClient tc) => tc.Platform == global::Brimelio.Manager.Common.ClientPlatform.Windows && tc.Authorized && tc.Alive && tc.EWFState == global::Brimelio.Manager.Common.EWFState.Enabled));
-				this.tcEwfCommitToolStripButton.Enabled = (base.IsAuthorizedControl(this.tcEwfCommitToolStripButton.Name) && enumerable.Any((global::Brimelio.Manager.Common.ThinClient tc) => tc.Platform == global::Brimelio.Manager.Common.ClientPlatform.Windows && tc.Authorized && tc.Alive && tc.EWFState == global::Brimelio.Manager.Common.EWFState.Enabled && !tc.WindowsVersion.IsWin10OrLater));
-				this.tcXtaInstallLatestToolStripButton.Enabled = (base.IsAuthorizedControl(this.tcXtaInstallLatestToolStripButton.Name) && enumerable.Any((global::Brimelio.Manager.Common.ThinClient tc) => tc.Platform == global::Brimelio.Manager.Common.ClientPlatform.Windows && tc.Authorized && tc.Alive));
-				this.tcWinUpdateExecuteToolStripButton.Enabled = (base.IsAuthorizedControl(this.tcWinUpdateExecuteToolStripButton.Name) && enumerable.Any((global::Brimelio.Manager.Common.ThinClient tc) => tc.Platform == global::Brimelio.Manager.Common.ClientPlatform.Windows && tc.Authorized && tc.Alive));
-				this.tcFirmwareUpdateToolStripButton.Enabled = (base.IsAuthorizedControl(this.tcFirmwareUpdateToolStripButton.Name) && enumerable.Any((global::Brimelio.Manager.Common.ThinClient tc) => (tc.Platform == global::Brimelio.Manager.Common.ClientPlatform.ThinOS || tc.Platform == global::Brimelio.Manager.Common.ClientPlatform.WE) && tc.Authorized && tc.Alive));
+				this.tcEwfEnableToolStripButton.Enabled = (this.IsAuthorizedControl(this.tcEwfEnableToolStripButton.Name) && enumerable.Any((global::Brimelio.Manager.Common.ThinClient tc) => tc.Platform == global::Brimelio.Manager.Common.ClientPlatform.Windows && tc.Authorized && tc.Alive && tc.EWFState == global::Brimelio.Manager.Common.EWFState.Disabled));
+				this.tcEwfDisableToolStripButton.Enabled = (this.IsAuthorizedControl(this.tcEwfDisableToolStripButton.Name) && enumerable.Any((global::Brimelio.Manager.Common.ThinClient tc) => tc.Platform == global::Brimelio.Manager.Common.ClientPlatform.Windows && tc.Authorized && tc.Alive && tc.EWFState == global::Brimelio.Manager.Common.EWFState.Enabled));
+				this.tcEwfCommitToolStripButton.Enabled = (this.IsAuthorizedControl(this.tcEwfCommitToolStripButton.Name) && enumerable.Any((global::Brimelio.Manager.Common.ThinClient tc) => tc.Platform == global::Brimelio.Manager.Common.ClientPlatform.Windows && tc.Authorized && tc.Alive && tc.EWFState == global::Brimelio.Manager.Common.EWFState.Enabled && !tc.WindowsVersion.IsWin10OrLater));
+				this.tcXtaInstallLatestToolStripButton.Enabled = (this.IsAuthorizedControl(this.tcXtaInstallLatestToolStripButton.Name) && enumerable.Any((global::Brimelio.Manager.Common.ThinClient tc) => tc.Platform == global::Brimelio.Manager.Common.ClientPlatform.Windows && tc.Authorized && tc.Alive));
+				this.tcWinUpdateExecuteToolStripButton.Enabled = (this.IsAuthorizedControl(this.tcWinUpdateExecuteToolStripButton.Name) && enumerable.Any((global::Brimelio.Manager.Common.ThinClient tc) => tc.Platform == global::Brimelio.Manager.Common.ClientPlatform.Windows && tc.Authorized && tc.Alive));
+				this.tcFirmwareUpdateToolStripButton.Enabled = (this.IsAuthorizedControl(this.tcFirmwareUpdateToolStripButton.Name) && enumerable.Any((global::Brimelio.Manager.Common.ThinClient tc) => (tc.Platform == global::Brimelio.Manager.Common.ClientPlatform.ThinOS || tc.Platform == global::Brimelio.Manager.Common.ClientPlatform.WE) && tc.Authorized && tc.Alive));
 				global::System.Windows.Forms.ToolStripButton toolStripButton = this.tcRetrieveCfgToolStripButton;
 				bool enabled;
-				if (base.IsAuthorizedControl(this.tcRetrieveCfgToolStripButton.Name) && enumerable.All((global::Brimelio.Manager.Common.ThinClient tc) => tc.Platform != global::Brimelio.Manager.Common.ClientPlatform.Windows))
+				if (this.IsAuthorizedControl(this.tcRetrieveCfgToolStripButton.Name) && enumerable.All((global::Brimelio.Manager.Common.ThinClient tc) => tc.Platform != global::Brimelio.Manager.Common.ClientPlatform.Windows))
 				{
 					enabled = enumerable.Any((global::Brimelio.Manager.Common.ThinClient tc) => tc.Authorized && tc.Alive);
 				}
@@ -401,7 +401,7 @@ namespace Brimelio.Manager.Console
 				toolStripButton.Enabled = enabled;
 				global::System.Windows.Forms.ToolStripButton toolStripButton2 = this.tcSendCfgToolStripButton;
 				bool enabled2;
-				if (base.IsAuthorizedControl(this.tcSendCfgToolStripButton.Name) && enumerable.All((global::Brimelio.Manager.Common.ThinClient tc) => tc.Platform != global::Brimelio.Manager.Common.ClientPlatform.Windows))
+				if (this.IsAuthorizedControl(this.tcSendCfgToolStripButton.Name) && enumerable.All((global::Brimelio.Manager.Common.ThinClient tc) => tc.Platform != global::Brimelio.Manager.Common.ClientPlatform.Windows))
 				{
 					enabled2 = enumerable.Any((global::Brimelio.Manager.Common.ThinClient tc) => tc.Authorized && tc.Alive);
 				}
@@ -410,31 +410,31 @@ namespace Brimelio.Manager.Console
 					enabled2 = false;
 				}
 				toolStripButton2.Enabled = enabled2;
-				this.tcPowerOnToolStripButton.Enabled = (base.IsAuthorizedControl(this.tcPowerOnToolStripButton.Name) && enumerable.Any((global::Brimelio.Manager.Common.ThinClient tc) => !tc.Alive));
-				this.tcLogOffToolStripButton.Enabled = (base.IsAuthorizedControl(this.tcLogOffToolStripButton.Name) && enumerable.Any((global::Brimelio.Manager.Common.ThinClient tc) => tc.Platform == global::Brimelio.Manager.Common.ClientPlatform.Windows && tc.Authorized && tc.Alive));
-				this.tcRebootToolStripButton.Enabled = (base.IsAuthorizedControl(this.tcRebootToolStripButton.Name) && enumerable.Any((global::Brimelio.Manager.Common.ThinClient tc) => tc.Authorized && tc.Alive));
-				this.tcShutdownToolStripButton.Enabled = (base.IsAuthorizedControl(this.tcShutdownToolStripButton.Name) && enumerable.Any((global::Brimelio.Manager.Common.ThinClient tc) => tc.Authorized && tc.Alive));
-				this.tcAddTaskToolStripButton.Enabled = base.IsAuthorizedControl(this.tcAddTaskToolStripButton.Name);
-				this.tcRecoveryToolStripButton.Enabled = (base.IsAuthorizedControl(this.tcRecoveryToolStripButton.Name) && enumerable.Any((global::Brimelio.Manager.Common.ThinClient tc) => tc.Authorized));
-				this.tcDeployImageToolStripButton.Enabled = (base.IsAuthorizedControl(this.tcDeployImageToolStripButton.Name) && enumerable.Any((global::Brimelio.Manager.Common.ThinClient tc) => tc.Platform == global::Brimelio.Manager.Common.ClientPlatform.Windows && tc.Authorized && tc.Alive));
+				this.tcPowerOnToolStripButton.Enabled = (this.IsAuthorizedControl(this.tcPowerOnToolStripButton.Name) && enumerable.Any((global::Brimelio.Manager.Common.ThinClient tc) => !tc.Alive));
+				this.tcLogOffToolStripButton.Enabled = (this.IsAuthorizedControl(this.tcLogOffToolStripButton.Name) && enumerable.Any((global::Brimelio.Manager.Common.ThinClient tc) => tc.Platform == global::Brimelio.Manager.Common.ClientPlatform.Windows && tc.Authorized && tc.Alive));
+				this.tcRebootToolStripButton.Enabled = (this.IsAuthorizedControl(this.tcRebootToolStripButton.Name) && enumerable.Any((global::Brimelio.Manager.Common.ThinClient tc) => tc.Authorized && tc.Alive));
+				this.tcShutdownToolStripButton.Enabled = (this.IsAuthorizedControl(this.tcShutdownToolStripButton.Name) && enumerable.Any((global::Brimelio.Manager.Common.ThinClient tc) => tc.Authorized && tc.Alive));
+				this.tcAddTaskToolStripButton.Enabled = this.IsAuthorizedControl(this.tcAddTaskToolStripButton.Name);
+				this.tcRecoveryToolStripButton.Enabled = (this.IsAuthorizedControl(this.tcRecoveryToolStripButton.Name) && enumerable.Any((global::Brimelio.Manager.Common.ThinClient tc) => tc.Authorized));
+				this.tcDeployImageToolStripButton.Enabled = (this.IsAuthorizedControl(this.tcDeployImageToolStripButton.Name) && enumerable.Any((global::Brimelio.Manager.Common.ThinClient tc) => tc.Platform == global::Brimelio.Manager.Common.ClientPlatform.Windows && tc.Authorized && tc.Alive));
 			}
 		}
 
 		private void tcDeleteToolStripButton_Click(object sender, global::System.EventArgs e)
 		{
-			if (!base.IsAuthorizedControl(this.tcGroupDeleteToolStripMenuItem.Name))
+			if (!this.IsAuthorizedControl(this.tcGroupDeleteToolStripMenuItem.Name))
 			{
 				return;
 			}
 			if (this.tcTreeView.Focused)
 			{
-				if (base.IsAuthorizedControl(this.tcGroupDeleteToolStripMenuItem.Name))
+				if (this.IsAuthorizedControl(this.tcGroupDeleteToolStripMenuItem.Name))
 				{
 					this.DeleteTcGroup(this.tcTreeView.SelectedNode);
 					return;
 				}
 			}
-			else if (this.tcObjectListView.SelectedObjects.Count > 0 && base.IsAuthorizedControl(this.tcDeleteToolStripMenuItem.Name))
+			else if (this.tcObjectListView.SelectedObjects.Count > 0 && this.IsAuthorizedControl(this.tcDeleteToolStripMenuItem.Name))
 			{
 				this.DeleteThinClients(this.tcObjectListView.SelectedObjects.Cast<global::Brimelio.Manager.Common.ThinClient>());
 			}

@@ -599,7 +599,7 @@ namespace Brimelio.Manager.Console
                     }
                     else
                     {
-                        int nImgIdx = group.GroupType == ThinClientGroupType.Unassigned ? 2 : (group.IsAutoPopulated == true ? 1 : 0);
+                        int nImgIdx = group.GroupType == ThinClientGroupType.AutoConfig ? 2 : (group.IsAutoPopulated == true ? 1 : 0);
                         thisNode = tcTreeView.AddOrUpdateNode(group.ParentId, grpid, grpname, nImgIdx, group, group.Description);
                         thisNode.SelectedImageIndex = nImgIdx;
                     }
@@ -716,7 +716,7 @@ namespace Brimelio.Manager.Console
                 }
                 else
                 {
-                    int nImgIdx = group.GroupType == ThinClientGroupType.Unassigned ? 2 : (group.IsAutoPopulated == true ? 1 : 0);
+                    int nImgIdx = group.GroupType == ThinClientGroupType.AutoConfig ? 2 : (group.IsAutoPopulated == true ? 1 : 0);
                     thisNode = tcTreeView.AddOrUpdateNode(group.ParentId, grpid, grpname, nImgIdx, group, group.Description);
                     thisNode.SelectedImageIndex = nImgIdx;
                 }

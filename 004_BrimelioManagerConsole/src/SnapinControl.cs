@@ -17,20 +17,13 @@ using Brimelio.Manager.Client;
 using Brimelio.Manager.Common;
 using Brimelio.Manager.Toolkit;
 
-using Brimelio.Manager.Console.Resources;
-using Brimelio.Manager.Console.Preference;
-using Brimelio.Manager.Console.Configuration;
 using Brimelio.Manager.Console.Remoting;
 using Brimelio.Manager.Console.Recovery;
-using Brimelio.Manager.Console.Console;
-using Brimelio.Manager.Console.ImageStore;
 using Newtonsoft.Json.Linq;
 using Environment = System.Environment;
-using Brimelio.Manager.Common.ConfigRaw;
 using Microsoft.Win32;
 using Image = System.Drawing.Image;
 using Timer = System.Windows.Forms.Timer;
-using Brimelio.Manager.Console.BiosUpdater;
 
 namespace Brimelio.Manager.Console
 {
@@ -75,6 +68,7 @@ namespace Brimelio.Manager.Console
 
         private Task DiscoveryTask;
         private Task ManualRefreshTask;
+        private static Thread SelectedRefreshThread;
 
         private SnapinFormView formView;
 

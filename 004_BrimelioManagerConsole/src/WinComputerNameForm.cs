@@ -256,7 +256,7 @@ namespace Brimelio.Manager.Console
                 // Membership editing requires a Windows or Virtual agent at SupportedXtcVersion or
                 // later. This flag gates every membership path in the form and in DoRename.
                 memberOfGroupBox.Enabled = supported =
-                    (tc.AgentType == AgentType.Windows || tc.AgentType == AgentType.Virtual) &&
+                    (tc.AgentType == AgentType.XTC || tc.AgentType == AgentType.WS_XTC) &&
                     tc.Version >= SupportedXtcVersion;
                 if (tc.DomainMembership == DomainMembership.Domain)
                 {
@@ -369,7 +369,7 @@ namespace Brimelio.Manager.Console
                 {
                     if (!tc.Name.EqualsIgnoreCase(NewName))
                     {
-                        rem.RPC_BeginCall(tc.Id, ThinClientOperationType.CredRenameClient,
+                        rem.RPC_BeginCall(tc.Id, ThinClientOperationType.SET_COMPUTER_NAME,
                             new string[] { NewName, Reboot.ToString() });
                     }
                     return true;
@@ -392,7 +392,7 @@ namespace Brimelio.Manager.Console
                     // the computer account can be renamed in place.
                     if (IsDomainOp && tc.DomainMembership == DomainMembership.Domain && tc.DomainName.EqualsIgnoreCase(DomainName))
                     {
-                        rem.RPC_BeginCall(tc.Id, ThinClientOperationType.CredRenameDomainClient,
+                        rem.RPC_BeginCall(tc.Id, ThinClientOperationType.RENAME_IN_DOMAIN,
                             new string[] { NewName, Username, Password, Reboot.ToString() });
                         return true;
                     }
@@ -404,12 +404,12 @@ namespace Brimelio.Manager.Console
                         if (IsDomainOp && (tc.DomainMembership != DomainMembership.Domain || !tc.DomainName.EqualsIgnoreCase(DomainName)))
                         {
                             // move and rename
-                            rem.RPC_BeginCall(tc.Id, ThinClientOperationType.CredRenameJoinDomainClient,
+                            rem.RPC_BeginCall(tc.Id, ThinClientOperationType.RENAME_AND_JOIN_DOMAIN,
                                 new string[] { NewName, DomainName, Username, Password, Reboot.ToString() });
                             return true;
                         }
                     }
-                    opId = rem.RPC_BeginCall(tc.Id, ThinClientOperationType.CredRenameClient,
+                    opId = rem.RPC_BeginCall(tc.Id, ThinClientOperationType.SET_COMPUTER_NAME,
                         new string[] { NewName, bool.FalseString });
                     // The rename is started without a reboot and polled once a second until it
                     // completes, because the join or workgroup call that follows must run after
@@ -423,24 +423,24 @@ namespace Brimelio.Manager.Console
                         {
                             return false;
                         }
-                        if (op.Status == ThinClientOperationStatus.Completed)
+                        if (op.Status == ThinClientOperationStatus.SUCCEEDED)
                         {
                             // continue to domain move
                             break;
                         }
-                        if (op.Status == ThinClientOperationStatus.Failed)
+                        if (op.Status == ThinClientOperationStatus.FAILED)
                         {
                             return false;
                         }
                         // wait some more
                         Thread.Sleep(1000);
-                    } while (null != op && op.Status != ThinClientOperationStatus.Completed);
+                    } while (null != op && op.Status != ThinClientOperationStatus.SUCCEEDED);
                 }
                 // This runs both after a polled rename and when only the membership changed.
                 if (IsDomainOp)
                 {
                     // join (move) domain
-                    rem.RPC_BeginCall(tc.Id, ThinClientOperationType.AutoNaming_JoinDAClient,
+                    rem.RPC_BeginCall(tc.Id, ThinClientOperationType.JOIN_DOMAIN,
                         new string[] {
                             DomainName,
                             Username,
@@ -453,7 +453,7 @@ namespace Brimelio.Manager.Console
                 else
                 {
                     // set workgroup
-                    rem.RPC_BeginCall(tc.Id, ThinClientOperationType.AutoNaming_SetWorkgroupClient,
+                    rem.RPC_BeginCall(tc.Id, ThinClientOperationType.JOIN_WORKGROUP,
                         new string[] {
                             WorkgroupName,
                             Username,

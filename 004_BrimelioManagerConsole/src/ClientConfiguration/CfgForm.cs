@@ -1015,16 +1015,16 @@ namespace Brimelio.Manager.Console.ClientConfiguration
             {
                 op = rem.RPC_GetOp( opId );
                 // A null operation keeps the timer running and it polls again on the next tick.
-                if ( op != null && op.Status != ThinClientOperationStatus.InProgress )
+                if ( op != null && op.Status != ThinClientOperationStatus.IN_PROGRESS )
                 {
                     timer.Enabled = false;
                     toolStripProgressBar.Visible = false;
                     Cursor.Current = Cursors.Default;
-                    if ( op.Status == ThinClientOperationStatus.Completed )
+                    if ( op.Status == ThinClientOperationStatus.SUCCEEDED )
                     {
                         statusToolStripStatusLabel.Text = opText + " succeeded.";
                     }
-                    else if ( op.Status == ThinClientOperationStatus.Failed )
+                    else if ( op.Status == ThinClientOperationStatus.FAILED )
                     {
                         statusToolStripStatusLabel.Text = opText + " failed.";
                     }

@@ -14,8 +14,6 @@ using Brimelio.Manager.Client;
 using Brimelio.Manager.Common;
 using Brimelio.Manager.Logging;
 using Brimelio.Manager.Toolkit;
-using Brimelio.Manager.Toolkit.DirectoryServicesExtensions;
-using Brimelio.Manager.Toolkit.DirectoryServicesExtensions.Active_Directory.Extensions;
 using Brimelio.Manager.Toolkit.WindowsControlsExtensions;
 
 namespace Brimelio.Manager.Console.GroupImportExport
@@ -138,7 +136,7 @@ namespace Brimelio.Manager.Console.GroupImportExport
                     {
                         // Image index 2 marks an AD reference group, 1 an auto-populated group and
                         // 0 a plain group. These match the key order set on tcGroupImageList.
-                        int imgIndex = table.GroupType == ThinClientGroupType.ADReference ? 2 : table.IsAutoPopulated == true ? 1 : 0;
+                        int imgIndex = table.GroupType == ThinClientGroupType.AutoConfig ? 2 : table.IsAutoPopulated == true ? 1 : 0;
                         node = groupTreeView.AddOrUpdateNode(table.ParentId, grpid, name, imgIndex, table, table.Description);
                         node.SelectedImageIndex = imgIndex;
                     }
@@ -186,14 +184,14 @@ namespace Brimelio.Manager.Console.GroupImportExport
         {
             if (rem != null && rem.Running)
             {
-                ConsoleLog.LogDebug(Logging.Level.DEBUG, "Beginning tree view population...");
+                ConsoleLog.LogDebug(Logging.Level.Debug, "Beginning tree view population...");
                 // The tree is cleared and rebuilt from the root group, whose id is 0.
                 groupTreeView.Nodes.Clear();
                 PopulateGroupNode(0);
                 // The root cannot be exported, so its check box is hidden.
                 groupTreeView.HideNodeCheckBox(0);
                 this.groupTreeView.Nodes["0"].Expand();
-                ConsoleLog.LogDebug(Logging.Level.DEBUG, "Tree view population complete.");
+                ConsoleLog.LogDebug(Logging.Level.Debug, "Tree view population complete.");
             }
         }
 
@@ -526,7 +524,7 @@ namespace Brimelio.Manager.Console.GroupImportExport
                             {
                                 // The id the server returns replaces the imported id on the
                                 // in-memory object.
-                                grp.Id = rem.ThinClientGroup_InsertGroupObject(grp);
+                                grp.Id = rem.ThinClientGroup_InsertGroupObject((ThinClientGroup)grp);
                             }
                         }
 
@@ -557,7 +555,7 @@ namespace Brimelio.Manager.Console.GroupImportExport
                             }
                             else
                             {
-                                grp.Id = rem.ThinClientGroup_InsertGroupObject(grp);
+                                grp.Id = rem.ThinClientGroup_InsertGroupObject((ThinClientGroup)grp);
                             }
                         }
 

@@ -4,7 +4,6 @@ using System.Windows.Forms;
 using Microsoft.ManagementConsole;
 using Brimelio.Manager.Client;
 using Brimelio.Manager.Common;
-using Brimelio.Manager.Misc;
 using Brimelio.Manager.Logger;
 using Brimelio.Manager.Console;
 
@@ -22,7 +21,7 @@ namespace MgrConsole
         {
             FormViewDescription rootDescription = new FormViewDescription();
             rootDescription.DisplayName = "Brimelio Manager";
-            rootDescription.ViewType = typeof(SnapinSelection);
+            rootDescription.ViewType = typeof(SnapinFormView);
             rootDescription.ControlType = typeof(SnapinControl);
 
             // Create the root node
@@ -52,7 +51,7 @@ namespace MgrConsole
             RemotingClient client = null;
             try
             {
-                client = RemotingClient.GetInstance();
+                client = RemotingClient.Instance;
                 if (!client.Running)
                 {
                     client.Start();

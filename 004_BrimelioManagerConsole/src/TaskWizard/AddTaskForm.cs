@@ -15,7 +15,6 @@ using Brimelio.Manager.Settings;
 using Brimelio.Manager.Console.ClientConfiguration;
 using Brimelio.Manager.Toolkit;
 using Brimelio.Manager.Remoting.AccessControl;
-using Brimelio.Manager.Lib.Importers;
 
 namespace Brimelio.Manager.Console.TaskWizard
 {

@@ -46,13 +46,13 @@ namespace Brimelio.Manager.Console.ThinClientGroups
             //
             // Insert any initialization code after InitializeComponent
             //
-            linux_16_4_RadioButton.Tag = ClientPlatform.LINUX_16_4;
+            linux_16_4_RadioButton.Tag = ClientPlatform.Linux_164;
             // The designer leaves each platform button's Tag as an empty string, so the real
             // ClientPlatform values are set here after InitializeComponent.
             // PlatformRadioButtons_CheckedChanged casts Tag straight to ClientPlatform, and it
             // would throw if these assignments were dropped or moved before InitializeComponent.
-            linux_16_3_RadioButton.Tag = ClientPlatform.LINUX_16_3;
-            windowsRadioButton.Tag = ClientPlatform.WINDOWS;
+            linux_16_3_RadioButton.Tag = ClientPlatform.Linux_163;
+            windowsRadioButton.Tag = ClientPlatform.Windows;
         }
 
 		public ThinClientGroupForm(RemotingClient rem, int pid) : this()
@@ -276,7 +276,7 @@ namespace Brimelio.Manager.Console.ThinClientGroups
                 // The question depends on the most drastic effect. Auto-configuration outranks the
                 // firmware update, which outranks plain population, so only one question is ever
                 // asked.
-                if (group.GroupType == ThinClientGroupType.AUTO_CONFIG)
+                if (group.GroupType == ThinClientGroupType.AutoConfig)
                 {
                     question = string.Format("Are you certain you wish to automatically configure all {0} thin clients with this group?", group.Platform);
                 }
@@ -330,13 +330,13 @@ namespace Brimelio.Manager.Console.ThinClientGroups
 			linux_16_4_RadioButton.Enabled = HasEditGroupPrivilege;
 			// The generic LINUX platform has no button of its own, so it is shown as the
 			// 16.4-and-later choice. Saving will then store LINUX_16_4.
-			linux_16_4_RadioButton.Checked = (group.Platform == ClientPlatform.LINUX_16_4 || group.Platform == ClientPlatform.LINUX);
+			linux_16_4_RadioButton.Checked = (group.Platform == ClientPlatform.Linux_164 || group.Platform == ClientPlatform.Linux);
 
             linux_16_3_RadioButton.Enabled = HasEditGroupPrivilege;
-            linux_16_3_RadioButton.Checked = group.Platform == ClientPlatform.LINUX_16_3;
+            linux_16_3_RadioButton.Checked = group.Platform == ClientPlatform.Linux_163;
 
 			windowsRadioButton.Enabled = HasEditGroupPrivilege;
-			windowsRadioButton.Checked = (group.Platform == ClientPlatform.WINDOWS);
+			windowsRadioButton.Checked = (group.Platform == ClientPlatform.Windows);
 
 			// models
             modelFilterCheckBox.Enabled = HasEditGroupPrivilege;
@@ -383,7 +383,7 @@ namespace Brimelio.Manager.Console.ThinClientGroups
             //COnfiguration
 
             // Automatic Client Configuration
-            autoConfigCheckBox.Checked = (group.GroupType == ThinClientGroupType.AUTO_CONFIG);
+            autoConfigCheckBox.Checked = (group.GroupType == ThinClientGroupType.AutoConfig);
             // The configuration buttons are shown only while the options tab control is visible,
             // matching the rule in ShowOptionsPanel.
             editConfigurationButton.Visible = optionsTabControl.Visible;
@@ -403,7 +403,7 @@ namespace Brimelio.Manager.Console.ThinClientGroups
 			namingPatternTextBox.DataBindings.Add("Text", group, "AutoNamingPattern", true, DataSourceUpdateMode.OnPropertyChanged);
 
             domainSettingsButton.Visible = true;
-			domainSettingsButton.Enabled =  (HasEditGroupPrivilege && group.Platform == ClientPlatform.WINDOWS);
+			domainSettingsButton.Enabled =  (HasEditGroupPrivilege && group.Platform == ClientPlatform.Windows);
 
             // Thin Client Automatic Firmware Update
             autoFwUpdateCheckBox.DataBindings.Add("Checked", group, "AutoFwUpdate", true, DataSourceUpdateMode.OnPropertyChanged);
@@ -499,7 +499,7 @@ namespace Brimelio.Manager.Console.ThinClientGroups
 		{
             // GroupType follows the checkbox on every change, including when the platform handler
             // clears the box programmatically.
-            group.GroupType = autoConfigCheckBox.Checked ? ThinClientGroupType.AUTO_CONFIG : ThinClientGroupType.STATIC;
+            group.GroupType = autoConfigCheckBox.Checked ? ThinClientGroupType.AutoConfig : ThinClientGroupType.Logical;
 
             editConfigurationButton.Visible = optionsTabControl.Visible;
             editConfigurationButton.Enabled = (HasEditConfigPrivilege && HasEditGroupPrivilege);
@@ -509,7 +509,7 @@ namespace Brimelio.Manager.Console.ThinClientGroups
 
             if (autoConfigCheckBox.Checked)
             {
-                group.GroupType = ThinClientGroupType.AUTO_CONFIG;
+                group.GroupType = ThinClientGroupType.AutoConfig;
 
                 // message about requiring Platform filter
                 if (!platformFilterCheckBox.Checked || !platformFilterGroupBox.Controls.OfType<RadioButton>().Any(b => b.Checked == true))
@@ -560,7 +560,7 @@ namespace Brimelio.Manager.Console.ThinClientGroups
             }
             else
             {
-                group.GroupType = ThinClientGroupType.STATIC;
+                group.GroupType = ThinClientGroupType.Logical;
 
                 // The platform filter is switched back off only if it was off at load and has
                 // since been turned on. A filter the user had enabled from the start is left
@@ -576,7 +576,7 @@ namespace Brimelio.Manager.Console.ThinClientGroups
 		{
             DialogResult result = DialogResult.None;
 
-            if (group.Platform == ClientPlatform.WINDOWS)
+            if (group.Platform == ClientPlatform.Windows)
             {
                 // FirstOrDefault returns 0 when there is no positive id, so the 0 or below branch
                 // covers both an empty list and a list with no valid ids.
@@ -586,9 +586,9 @@ namespace Brimelio.Manager.Console.ThinClientGroups
                     // An existing Windows template with the group's name is reused before a new
                     // one is created under the Windows root. This avoids duplicate templates when
                     // the button is pressed again for a new group.
-                    configGroupId = RemotingClient.Instance.ConfigGroup_ExistingGroup((int)ClientPlatform.WINDOWS, ConfigGroupType.GROUP_CFG_TEMPLATE, group.Name);
+                    configGroupId = RemotingClient.Instance.ConfigGroup_ExistingGroup((int)ClientPlatform.Windows, ConfigGroupType.GROUP_CFG_TEMPLATE, group.Name);
                     if (configGroupId <= 0)
-                        configGroupId = RemotingClient.Instance.ConfigGroup_Insert(RemotingClient.Instance.ConfigGroup_GetRootId(ConfigGroupType.WINDOWS), ClientPlatform.WINDOWS, ConfigGroupType.GROUP_CFG_TEMPLATE, group.Name, group.Name, string.Empty, group.Description);
+                        configGroupId = RemotingClient.Instance.ConfigGroup_Insert(RemotingClient.Instance.ConfigGroup_GetRootId(ConfigGroupType.WINDOWS), ClientPlatform.Windows, ConfigGroupType.GROUP_CFG_TEMPLATE, group.Name, group.Name, string.Empty, group.Description);
 
                     // The list is replaced by the single id found or created, so any non-positive
                     // ids it held are dropped.
@@ -602,7 +602,7 @@ namespace Brimelio.Manager.Console.ThinClientGroups
                 if (configGroupId != -1)
                     result = SnapinControl.EditConfiguration(this, configGroupId);
             }
-            else if (group.Platform == ClientPlatform.LINUX_16_4 || group.Platform == ClientPlatform.LINUX_16_3 || group.Platform == ClientPlatform.LINUX)
+            else if (group.Platform == ClientPlatform.Linux_164 || group.Platform == ClientPlatform.Linux_163 || group.Platform == ClientPlatform.Linux)
             {
                 AutoCfgTemplateDlg dlg = new AutoCfgTemplateDlg(group);
                 result = dlg.ShowDialog(this);
@@ -669,7 +669,7 @@ namespace Brimelio.Manager.Console.ThinClientGroups
             // if filter enabled, set first radiobutton checked on filter if platform is undefined
             if (platformFilterGroupBox.Enabled = platformFilterCheckBox.Checked)
             {
-                if (group.Platform == ClientPlatform.UNDEFINED)
+                if (group.Platform == ClientPlatform.Unknown)
                     linux_16_4_RadioButton.Checked = true;
             }
             // on disable, uncheck all platform filters
@@ -693,41 +693,41 @@ namespace Brimelio.Manager.Console.ThinClientGroups
 
                 // The generic LINUX platform shares the Linux agent type with both versioned Linux
                 // platforms.
-                if (group.Platform == ClientPlatform.LINUX_16_4 || group.Platform == ClientPlatform.LINUX_16_3 || group.Platform == ClientPlatform.LINUX)
+                if (group.Platform == ClientPlatform.Linux_164 || group.Platform == ClientPlatform.Linux_163 || group.Platform == ClientPlatform.Linux)
                 {
                     group.AgentType = AgentType.LINUX;
                 }
-                else if (group.Platform == ClientPlatform.WINDOWS)
+                else if (group.Platform == ClientPlatform.Windows)
                 {
                     group.AgentType = AgentType.WINDOWS;
                 }
             }
             else
             {
-                group.Platform = ClientPlatform.UNDEFINED;
+                group.Platform = ClientPlatform.Unknown;
                 group.AgentType = AgentType.UNDEFINED;
             }
 
             // auto-updates and configurations are not supported for Windows as of now.
-            autoFwUpdateCheckBox.Enabled = autoConfigCheckBox.Enabled = HasEditConfigPrivilege && HasEditGroupPrivilege && (group.Platform == ClientPlatform.LINUX_16_4 || group.Platform == ClientPlatform.LINUX_16_3 || group.Platform == ClientPlatform.LINUX);
+            autoFwUpdateCheckBox.Enabled = autoConfigCheckBox.Enabled = HasEditConfigPrivilege && HasEditGroupPrivilege && (group.Platform == ClientPlatform.Linux_164 || group.Platform == ClientPlatform.Linux_163 || group.Platform == ClientPlatform.Linux);
 
             // Leaving the Linux platforms also clears the auto-configuration and firmware-update
             // boxes. This raises their CheckedChanged handlers, so GroupType switches back to
             // STATIC.
-            if (group.Platform != ClientPlatform.LINUX_16_4 && group.Platform != ClientPlatform.LINUX_16_3 && group.Platform != ClientPlatform.LINUX)
+            if (group.Platform != ClientPlatform.Linux_164 && group.Platform != ClientPlatform.Linux_163 && group.Platform != ClientPlatform.Linux)
                 autoConfigCheckBox.Checked = autoFwUpdateCheckBox.Checked = false;
 
             // renaming is not supported for undefined platform type.
-            autoNameClientsCheckBox.Enabled = HasEditConfigPrivilege && HasEditGroupPrivilege && group.Platform != ClientPlatform.UNDEFINED;
+            autoNameClientsCheckBox.Enabled = HasEditConfigPrivilege && HasEditGroupPrivilege && group.Platform != ClientPlatform.Unknown;
 
             // Auto-naming is unticked when the platform becomes UNDEFINED, since it cannot be
             // enabled for that platform.
-            if (group.Platform == ClientPlatform.UNDEFINED)
+            if (group.Platform == ClientPlatform.Unknown)
                 autoNameClientsCheckBox.Checked = false;
 
 			// Domain settings apply only to Windows. Unlike at load, this line does not check the
 			// group privilege.
-			domainSettingsButton.Enabled = (group.Platform == ClientPlatform.WINDOWS);
+			domainSettingsButton.Enabled = (group.Platform == ClientPlatform.Windows);
         }
 
 		private void modelFilterCheckBox_CheckedChanged(object sender, EventArgs e)

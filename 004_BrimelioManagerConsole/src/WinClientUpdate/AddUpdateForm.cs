@@ -522,7 +522,7 @@ namespace Brimelio.Manager.Console.WinClientUpdate
             // SelectedValue is only valid after DataSource is set in Load, and this handler is
             // attached after that. The assignment inside the condition enables the credentials
             // group only for SpecifiedUser.
-            if (!(this.userCredsGroupBox.Enabled = this.execLevelComboBox.SelectedValue.Equals(ExecutionLevel.SpecifiedUser)))
+            if (!(this.userCredsGroupBox.Enabled = this.execLevelComboBox.SelectedValue.Equals(ExecutionLevel.AsSpecifiedAccount)))
             {
                 // Clear all text asociated with the user input fields
                 this.domainTextBox.Text = this.usernameTextBox.Text = this.passwordTextBox.Text = string.Empty;

@@ -2369,6 +2369,8 @@ namespace Brimelio.Manager.Settings
         {
             try
             {
+                // Off Windows the settings live in the JSON file that Load reads.
+                if (!RuntimeInformation.IsOSPlatform(OSPlatform.Windows)) return SaveJson();
                 // The single & is deliberate. Both sides are always evaluated, so every section is
                 // still attempted after an earlier one fails. The result is true only when all of
                 // them succeed. Domain settings and the connection string have their own save

@@ -7,10 +7,9 @@ using System.Collections;
 using System.Collections.Generic;
 using System.ComponentModel;
 using Brimelio.Manager.Common;
-using Brimelio.Manager.Misc;
 using Brimelio.Manager.Client;
 
-namespace Brimelio.Manager.Console.UserExplorer
+namespace Brimelio.Manager.Console.ClientConfiguration
 {
     /// <summary>
     /// Orders list items with a UserGroup in Tag by group type first, then by the text of the

@@ -1,0 +1,55 @@
+using System.Linq;
+using System.Windows.Forms;
+using Brimelio.Manager.Console;
+using Xunit;
+
+namespace MgrConsole.Tests
+{
+    /// <summary>Device actions (job 3): the reboot and shutdown option dialogs.</summary>
+    public class RebootOptionsTests
+    {
+        private static T Find<T>(Form form, string name) where T : Control
+        {
+            return (T)form.Controls.Find(name, true).Single();
+        }
+
+        [Fact]
+        public void RebootDialog_ProceedConfirmsWithTimeout_CancelDoesNot()
+        {
+            using (RebootOpForm form = new RebootOpForm(true))
+            {
+                form.Show();
+                Find<NumericUpDown>(form, "nudTimeout").Value = 45;
+                Find<Button>(form, "bProceed").PerformClick();
+                Assert.True(form.Valid);
+                Assert.Equal(45, form.Timeout);
+            }
+            using (RebootOpForm form = new RebootOpForm(false))
+            {
+                form.Show();
+                Find<Button>(form, "bCancel").PerformClick();
+                Assert.False(form.Valid);
+                Assert.Equal("System shutdown : Halt", form.Text);
+            }
+        }
+
+        [Fact]
+        public void DeferrableShutdown_ClearingAnOptionResetsItsValue()
+        {
+            using (DeferrableRebootOpForm form = new DeferrableRebootOpForm(false))
+            {
+                form.CanDefer = true;
+                form.AcceptTimeout = 60;
+                form.CanDefer = false;
+                Assert.Equal(0, form.AcceptTimeout);
+
+                form.IdlePeriod = 15;
+                CheckBox idle = Find<CheckBox>(form, "idleCheckBox");
+                Assert.True(idle.Checked);
+                idle.Checked = false;
+                Assert.Equal(0, form.IdlePeriod);
+                Assert.Equal("Shutdown", form.Text);
+            }
+        }
+    }
+}
