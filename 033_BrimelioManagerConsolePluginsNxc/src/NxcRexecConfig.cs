@@ -1,9 +1,10 @@
 using System;
-using System.Collections;
+using System.Collections.Generic;
 using System.Drawing;
 using Brimelio.Manager;
 using Brimelio.Manager.Console;
 using Brimelio.Manager.NxcApi;
+using Brimelio.Manager.Common;
 using NxcRexecPlugin.Properties;
 
 namespace Brimelio.Manager.Console.Plugins.NxcRexec
@@ -38,8 +39,8 @@ namespace Brimelio.Manager.Console.Plugins.NxcRexec
 		{
       Image image = null;
 
-      // Every icon type other than Alt gets the standard icon.
-      if( type == MgrConsolePluginIconType.Alt )
+      // Every icon type other than ALT_LARGE gets the standard icon.
+      if( type == MgrConsolePluginIconType.ALT_LARGE )
 			{
         image = NxcRexecPlugin.Properties.Resources.x1132_alt;
       }
@@ -71,7 +72,7 @@ namespace Brimelio.Manager.Console.Plugins.NxcRexec
 			return base.GetPlatformName();
 		}
 
-		ArrayList IMgrConsolePlugin.EnumerateConnections( int uid )
+		List<ClientConnection> IMgrConsolePlugin.EnumerateConnections( int uid )
 		{
 			return base.EnumerateConnections( uid );
 		}
@@ -86,9 +87,9 @@ namespace Brimelio.Manager.Console.Plugins.NxcRexec
 			base.Copy(uid,name,targetUid);
 		}
 
-		bool IMgrConsolePlugin.Exist(int uid, string name )
+		bool IMgrConsolePlugin.Exists(int uid, string name )
 		{
-			return base.Exist(uid,name);
+			return base.Exists(uid,name);
 		}
 
 		bool IMgrConsolePlugin.HasClient(int uid )
@@ -96,9 +97,9 @@ namespace Brimelio.Manager.Console.Plugins.NxcRexec
 			return base.HasClient(uid);
 		}
 
-		bool IMgrConsolePlugin.CanDo(MgrConsolePluginOperation operation )
+		bool IMgrConsolePlugin.CanDo(int uid, MgrConsolePluginOperation operation )
 		{
-			return base.CanDo(operation);
+			return base.CanDo(uid, operation);
 		}
 	}
 }

@@ -51,7 +51,7 @@ namespace Brimelio.Manager.Plugins.ObderenQuestPlugin
         {
             Image img = null;
 
-            if (type == MgrConsolePluginIconType.Checkbox)
+            if (type == MgrConsolePluginIconType.ALT_LARGE)
             {
                 img = Properties.Resources.quest32_alt;
             }

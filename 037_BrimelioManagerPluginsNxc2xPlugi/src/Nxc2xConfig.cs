@@ -7,8 +7,6 @@ using Brimelio.Controls;
 using Brimelio.Manager.Client;
 using Brimelio.Manager.Common;
 using Brimelio.Manager.Console;
-using Brimelio.Manager.Console.Forms;
-using Brimelio.Manager.Console.Options;
 using Brimelio.Manager.Plugins.Nxc2xPlugin.Properties;
 
 using Brimelio.Manager.Toolkit;
@@ -175,11 +173,11 @@ namespace Brimelio.Manager.Plugins.Nxc2xPlugin
         {
             switch (type)
             {
-                case MgrConsolePluginIconType.MonochromeLarge:
+                case MgrConsolePluginIconType.LARGE:
                     return Resources._2x_conn32.ToBitmap();
-                case MgrConsolePluginIconType.MonochromeLargeHighlight:
+                case MgrConsolePluginIconType.ALT_LARGE:
                     return Resources._2x_conn32_alt.ToBitmap();
-                case MgrConsolePluginIconType.MonochromeSmall:
+                case MgrConsolePluginIconType.SMALL:
                     return Resources._2x_conn16.ToBitmap();
                 default:
                     return null;

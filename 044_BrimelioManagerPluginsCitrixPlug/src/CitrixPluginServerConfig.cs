@@ -81,13 +81,13 @@ namespace Brimelio.Manager.Plugins.CitrixPlugin
             // Icon types not listed return null.
             switch (type)
             {
-                case MgrConsolePluginIconType.Large:
+                case MgrConsolePluginIconType.LARGE:
                     return Resources.citrix32;
 
-                case MgrConsolePluginIconType.InvertedColour:
+                case MgrConsolePluginIconType.ALT_LARGE:
                     return Resources.citrix32_alt;
 
-                case MgrConsolePluginIconType.Small:
+                case MgrConsolePluginIconType.SMALL:
                     return Resources.citrix16;
 
                 default:

@@ -490,7 +490,7 @@ namespace Brimelio.Manager.Plugins.ObderenImprivataPlugin
 			{
 				// The root key is created on first save, so saving an untouched object also makes
 				// Exists true for that profile.
-				int rootRegID = DBRegHelper.OpenRegKey(uid, REGKEY_PATH, createIfNotExists: true);
+				int rootRegID = DBRegHelper.OpenRegKey(uid, REGKEY_PATH, create: true);
 				if (rootRegID <= 0)
 				{
 					return false;
@@ -513,7 +513,7 @@ namespace Brimelio.Manager.Plugins.ObderenImprivataPlugin
 					{
 						// A KeyPath puts the value in a subkey; if that open fails the value falls
 						// back to the root key below.
-						parentRegID = DBRegHelper.OpenRegKey(uid, Path.Combine(REGKEY_PATH, rvia.KeyPath), createIfNotExists: true);
+						parentRegID = DBRegHelper.OpenRegKey(uid, Path.Combine(REGKEY_PATH, rvia.KeyPath), create: true);
 					}
 
 					string _value = "";
@@ -566,7 +566,7 @@ namespace Brimelio.Manager.Plugins.ObderenImprivataPlugin
 				}
 
 				// Opened without create, so loading never adds a key to a profile that lacks one.
-				int rootRegID = DBRegHelper.OpenRegKey(uid, REGKEY_PATH, createIfNotExists: false);
+				int rootRegID = DBRegHelper.OpenRegKey(uid, REGKEY_PATH, create: false);
 				if (rootRegID <= 0)
 				{
 					return null;
@@ -590,7 +590,7 @@ namespace Brimelio.Manager.Plugins.ObderenImprivataPlugin
 					RegistryValue regValue;
 					if (!rvia.KeyPath.IsEmpty())
 					{
-						int regID = DBRegHelper.OpenRegKey(uid, Path.Combine(REGKEY_PATH, rvia.KeyPath), createIfNotExists: false);
+						int regID = DBRegHelper.OpenRegKey(uid, Path.Combine(REGKEY_PATH, rvia.KeyPath), create: false);
 						regValue = DBRegHelper.GetRegValue((regID > 0) ? regID : rootRegID, rvia.ValueName);
 					}
 					else

@@ -8,9 +8,10 @@ namespace Brimelio.Manager.Plugins.ObderenImprivataPlugin
 {
 	/// <summary>
 	/// HasClient and the name methods are hidden with new, not overridden, so a caller holding this
-	/// as ObderenImprivataConfig_v9 or through the interface mapped to v9 gets the v9 versions.
+	/// as ObderenImprivataConfig_v9 gets the v9 versions; the interface is implemented again here so
+	/// that the console reaches the v10 ones.
 	/// </summary>
-	public class ObderenImprivataConfig_v10 : ObderenImprivataConfig_v9
+	public class ObderenImprivataConfig_v10 : ObderenImprivataConfig_v9, IMgrConsolePlugin
 	{
 		private readonly RemotingClient remoting = RemotingClient.Instance;
 
@@ -22,8 +23,8 @@ namespace Brimelio.Manager.Plugins.ObderenImprivataPlugin
 		new public bool HasClient(int uid)
 		{
 			// Only supported by v10
-			bool has_XDG = DBRegHelper.OpenRegKey(uid, Resources.SystemRegKey, createIfNotExists: false) > 0;
-			bool has_LSB = DBRegHelper.OpenRegKey(uid, ImprivataSettings.SYSTEM_REGKEY, createIfNotExists: false) > 0;
+			bool has_XDG = DBRegHelper.OpenRegKey(uid, Resources.SystemRegKey, create: false) > 0;
+			bool has_LSB = DBRegHelper.OpenRegKey(uid, ImprivataSettings.SYSTEM_REGKEY, create: false) > 0;
 			return has_LSB && has_XDG;
 		}
 	}

@@ -27,9 +27,9 @@ namespace Brimelio.Manager.Plugins.ObderenImprivataPlugin
 		{
 			switch (type)
 			{
-				case MgrConsolePluginIconType.XL: return Resources.Imprivata32;
-				case MgrConsolePluginIconType.XLFlag: return Resources.Imprivata32_alt;
-				case MgrConsolePluginIconType.SM: return Resources.Imprivata16;
+				case MgrConsolePluginIconType.LARGE: return Resources.Imprivata32;
+				case MgrConsolePluginIconType.ALT_LARGE: return Resources.Imprivata32_alt;
+				case MgrConsolePluginIconType.SMALL: return Resources.Imprivata16;
 				default: return null;
 			}
 		}
@@ -97,8 +97,8 @@ namespace Brimelio.Manager.Plugins.ObderenImprivataPlugin
 		public bool HasClient(int uid)
 		{
 			// Only supported by v9
-			return DBRegHelper.OpenRegKey(uid, Resources.SystemRegKey, createIfNotExists: false) <= 0
-					&& DBRegHelper.OpenRegKey(uid, ImprivataSettings.SYSTEM_REGKEY, createIfNotExists: false) > 0;
+			return DBRegHelper.OpenRegKey(uid, Resources.SystemRegKey, create: false) <= 0
+					&& DBRegHelper.OpenRegKey(uid, ImprivataSettings.SYSTEM_REGKEY, create: false) > 0;
 		}
 
 		public bool CanDo(int uid, MgrConsolePluginOperation op)

@@ -8,6 +8,7 @@ using Microsoft.Win32;
 
 using Brimelio.Manager.Toolkit;
 using Brimelio.Manager.Logger;
+using Brimelio.Manager.Toolkit.Service;
 
 using Brimelio.Manager.Controller.Properties;
 
@@ -33,8 +34,8 @@ namespace Brimelio.Manager.Controller
     /// Last seen status; the tray only updates when the status differs from it, or while _init is
     /// set.
     /// </summary>
-    private ServiceControllerStatus _oldStatus;
-    private ServiceController _sctrlMgr;
+    private ServiceControllerStatus? _oldStatus;
+    private ServiceControllerEx _sctrlMgr;
 
     /// <summary>
     /// Forces a tray update on the first tick, before _oldStatus holds a real value.
@@ -44,7 +45,7 @@ namespace Brimelio.Manager.Controller
     public AboutDialog()
     {
       WindowState = FormWindowState.Minimized;
-      _sctrlMgr = new ServiceController(SERVICE_NAME);
+      _sctrlMgr = new ServiceControllerEx(SERVICE_NAME);
 
       InitializeComponent();
 
@@ -78,19 +79,19 @@ namespace Brimelio.Manager.Controller
           // while one is in progress.
           if (_sctrlMgr.Status == ServiceControllerStatus.Running)
           {
-            niMgr.Icon = Resources._telvenia_mgr_on;
+            niMgr.Icon = Resources._10_black;
             miExec.Text = "Stop";
             miExec.Enabled = true;
           }
           else if (_sctrlMgr.Status == ServiceControllerStatus.StartPending)
           {
-            niMgr.Icon = Resources._telvenia_mgr_interm;
+            niMgr.Icon = Resources._10_interim;
             miExec.Text = "Starting ...";
             miExec.Enabled = false;
           }
           else if (_sctrlMgr.Status == ServiceControllerStatus.StopPending)
           {
-            niMgr.Icon = Resources._telvenia_mgr_interm;
+            niMgr.Icon = Resources._10_interim;
             miExec.Text = "Stopping ...";
             miExec.Enabled = false;
           }
@@ -99,7 +100,7 @@ namespace Brimelio.Manager.Controller
             // Additional stopper if process still running
             if (procs.Length < 1)
             {
-              niMgr.Icon = Resources._telvenia_mgr_off;
+              niMgr.Icon = Resources._10_gray;
               miExec.Text = "Start";
               miExec.Enabled = true;
             }
@@ -109,7 +110,7 @@ namespace Brimelio.Manager.Controller
           else
           {
             // Paused and other states only change the icon; the menu item keeps its last text.
-            niMgr.Icon = Resources._telvenia_mgr_interm;
+            niMgr.Icon = Resources._10_interim;
           }
         }
         // Saved even when the Stopped branch deferred the update; _init then makes the next tick
@@ -209,7 +210,7 @@ namespace Brimelio.Manager.Controller
           catch (Exception ex) { ServerLog.LogException(ex); }
         }
 
-        niMgr.Icon = Resources._telvenia_mgr_interm;
+        niMgr.Icon = Resources._10_interim;
         // Blocks the UI thread with no timeout until the service reports Stopped.
         _sctrlMgr.WaitForStatus(ServiceControllerStatus.Stopped);
 

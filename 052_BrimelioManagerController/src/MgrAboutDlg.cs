@@ -11,6 +11,7 @@ using System.Windows.Forms;
 using Brimelio.Manager.Logging;
 using Brimelio.Manager.Toolkit;
 using Brimelio.Manager.Toolkit.Service;
+using Brimelio.Manager.Console;
 
 namespace Brimelio.Manager.Controller
 {

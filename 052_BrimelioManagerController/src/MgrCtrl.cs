@@ -113,7 +113,8 @@ namespace Brimelio.Manager.Controller
             Mutex mutex = new Mutex(true, Resources.MUTEX_NAME);
             if (mutex.WaitOne(TimeSpan.Zero, true))
             {
-                Application.Run(new MgrTrayDialog());
+                // The tray dialog of the older start (AboutDialog) is the one this start runs.
+                Application.Run(new AboutDialog());
                 // Released only after the tray's message loop ends, so the name stays held for as
                 // long as the tray is open.
                 mutex.ReleaseMutex();

@@ -65,17 +65,17 @@ namespace Brimelio.Manager.Plugins.XmlConfigPlugin
             if (null != Configuration)
             {
                 retVal = Configuration.GetIconImage();
-                // With no icon in the configuration, Item16 and Item32 both get the 32-pixel
-                // default and Tree16 the 16-pixel one; other types return null.
+                // With no icon in the configuration, LARGE and ALT_LARGE both get the 32-pixel
+                // default and SMALL the 16-pixel one; other types return null.
                 if (null == retVal)
                 {
                     switch (type)
                     {
-                        case MgrConsolePluginIconType.Item16:
-                        case MgrConsolePluginIconType.Item32:
+                        case MgrConsolePluginIconType.ALT_LARGE:
+                        case MgrConsolePluginIconType.LARGE:
                             retVal = global::Brimelio.Manager.Plugins.XmlConfigPlugin.Properties.Resources.default_plg_32;
                             break;
-                        case MgrConsolePluginIconType.Tree16:
+                        case MgrConsolePluginIconType.SMALL:
                             retVal = global::Brimelio.Manager.Plugins.XmlConfigPlugin.Properties.Resources.default_plg_16;
                             break;
                         default:
@@ -279,6 +279,14 @@ namespace Brimelio.Manager.Plugins.XmlConfigPlugin
             {
                 foreach (var signature in remClient.Reg_EnumerateValues(keyXProp))
                 {
+                    try
+                    {
+                        Add(new XmlConfig(XPropDocument.Parse(signature, remClient.Reg_GetValue(keyXProp, signature).String).Configuration));
+                    }
+                    catch (XmlException)
+                    {
+                        remClient.Reg_DeleteValue(keyXProp, signature);
+                    }
                 }
             }
         }

@@ -52,24 +52,24 @@ namespace Brimelio.Manager.Plugins.XmlConfigPlugin
 
                 foreach (var con in cons)
                 {
-                    // Only conditions whose source attribute names StringValue or EnumerableValue
+                    // Only conditions whose source attribute names Value or AuxValue
                     // are applied; every other source attribute is skipped.
-                    if (!XPropCondition.Type.StringValue.ToString().Equals(con.SourceAttribute, StringComparison.OrdinalIgnoreCase)
-                        && !XPropCondition.Type.EnumerableValue.ToString().Equals(con.SourceAttribute, StringComparison.OrdinalIgnoreCase))
+                    if (!XPropCondition.Type.Value.ToString().Equals(con.SourceAttribute, StringComparison.OrdinalIgnoreCase)
+                        && !XPropCondition.Type.AuxValue.ToString().Equals(con.SourceAttribute, StringComparison.OrdinalIgnoreCase))
                         continue;
                     // First apply each condition once against the source's current state, so the
                     // field starts consistent before any change event fires.
                     switch (con.ConditionType)
                     {
-                        case XPropCondition.Type.BooleanEnabled:
+                        case XPropCondition.Type.IsTrue:
                             if (con.TargetAttribute.EqualsIgnoreCase("enabled"))
                                 this.Enabled = con.Source.BooleanValue;
                             break;
-                        case XPropCondition.Type.StringValue:
+                        case XPropCondition.Type.Value:
                             if (con.TargetAttribute.EqualsIgnoreCase("value"))
                                 Value = con.Source.Value;
                             break;
-                        case XPropCondition.Type.EnumerableValue:
+                        case XPropCondition.Type.AuxValue:
                             if (con.TargetAttribute.EqualsIgnoreCase("value"))
                                 Value = con.Source.EnumValue.AuxValue;
                             else if (con.TargetAttribute.EqualsIgnoreCase("enabled"))
@@ -85,15 +85,15 @@ namespace Brimelio.Manager.Plugins.XmlConfigPlugin
                     {
                         switch (con.ConditionType)
                         {
-                            case XPropCondition.Type.BooleanEnabled:
+                            case XPropCondition.Type.IsTrue:
                                 if (con.TargetAttribute.EqualsIgnoreCase("enabled"))
                                     this.Enabled = args.Property.BooleanValue;
                                 break;
-                            case XPropCondition.Type.StringValue:
+                            case XPropCondition.Type.Value:
                                 if (con.TargetAttribute.EqualsIgnoreCase("value"))
                                     Value = args.Property.Value;
                                 break;
-                            case XPropCondition.Type.EnumerableValue:
+                            case XPropCondition.Type.AuxValue:
                                 if (con.TargetAttribute.EqualsIgnoreCase("value"))
                                     Value = args.Property.EnumValue.AuxValue;
                                 else if (con.TargetAttribute.EqualsIgnoreCase("enabled"))

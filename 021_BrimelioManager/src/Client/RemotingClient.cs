@@ -517,14 +517,14 @@ namespace Brimelio.Manager.Client
                         CloseTimeout = TimeSpan.FromMinutes(1),   // 1 minute seconds to close
                         SendTimeout = TimeSpan.FromMinutes(40),    // 40 minutes seconds to send
                         ReceiveTimeout = TimeSpan.FromMinutes(60), // 60 minutes to receive     
-                                                       
-                        ReliableSession =
-                        {
-                            Enabled = true,
-                            Ordered = true,
-                            InactivityTimeout = TimeSpan.FromHours(8),
-                        }
                     };
+                    // Mono's NetTcpBinding has no reliable session (null).
+                    if (tcpBinding.ReliableSession != null)
+                    {
+                        tcpBinding.ReliableSession.Enabled = true;
+                        tcpBinding.ReliableSession.Ordered = true;
+                        tcpBinding.ReliableSession.InactivityTimeout = TimeSpan.FromHours(8);
+                    }
 
                     remoteUri = new Uri($"net.tcp://{host}:{port}/{WCF_SERVICE_WIN_AUTH}");
                     tcpBinding.Security.Message.ClientCredentialType = MessageCredentialType.Windows;
@@ -592,14 +592,14 @@ namespace Brimelio.Manager.Client
                         CloseTimeout = TimeSpan.FromMinutes(1),   // 1 minute seconds to close
                         SendTimeout = TimeSpan.FromMinutes(40),    // 40 minutes seconds to send
                         ReceiveTimeout = TimeSpan.FromMinutes(60), // 60 minutes to receive      
-                        
-                        ReliableSession =
-                        {
-                            Enabled = true,
-                            Ordered = true,
-                            InactivityTimeout = TimeSpan.FromHours(8),
-                        }
                     };
+                    // Mono's NetTcpBinding has no reliable session (null).
+                    if (tcpBinding.ReliableSession != null)
+                    {
+                        tcpBinding.ReliableSession.Enabled = true;
+                        tcpBinding.ReliableSession.Ordered = true;
+                        tcpBinding.ReliableSession.InactivityTimeout = TimeSpan.FromHours(8);
+                    }
 
                     if (!username.IsEmpty())
                     {

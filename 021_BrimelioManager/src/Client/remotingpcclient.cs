@@ -70,8 +70,10 @@ namespace Brimelio.Manager.Client
                 CloseTimeout = TimeSpan.FromSeconds(30), //30sec default
                 SendTimeout = TimeSpan.FromMinutes(40), //40min default
                 ReceiveTimeout = TimeSpan.FromMinutes(60), //60min default
-                ReliableSession = { Enabled = false },
             };
+            // Mono's NetTcpBinding has no reliable session (null).
+            if (binding.ReliableSession != null) binding.ReliableSession.Enabled = false;
+            if (ConsoleSettings.Instance.WcfPerCallPort > 0) port = ConsoleSettings.Instance.WcfPerCallPort;
             EndpointAddress address = new EndpointAddress(
                 new Uri(String.Format("net.tcp://{0}:{1}/telveniaManager/PerCall", host, port)),
                 EndpointIdentity.CreateDnsIdentity(hostname)

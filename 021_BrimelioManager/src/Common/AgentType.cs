@@ -57,6 +57,16 @@ namespace Brimelio.Manager.Common
         Wtc9,
         XTA,
         Xta,
-        XtcLegacy
+        XtcLegacy,
+        Windows,
+        WinCE50,
+        WinCE60,
+        Xp,
+        Windows10,
+        AgentX86,
+        BTLessAgent,
+        SmodTC,
+        SmodTCIBR,
+        Select
     }
 }

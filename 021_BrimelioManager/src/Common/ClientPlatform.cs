@@ -38,6 +38,22 @@ namespace Brimelio.Manager.Common
         Wyse,
         XLC,
         XTC,
-        XpeArm
+        XpeArm,
+        X86,
+        ARM,
+        ARMV7,
+        Select,
+        Advantage,
+        Standard,
+        Ceres,
+        CentOS,
+        Mac,
+        Android,
+        RASPBIAN,
+        WyseX,
+        ThinOS,
+        WE,
+        Other,
+        Default
     }
 }

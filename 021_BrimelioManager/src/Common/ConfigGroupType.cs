@@ -69,6 +69,26 @@ namespace Brimelio.Manager.Common
         User,
         WinCETemplate,
         Xf4GlobalGroup,
-        XmlGroup
+        XmlGroup,
+        ConfigurationWindows,
+        ConfigurationLinuxDebian,
+        ConfigurationLinuxWinCE,
+        Hierarchical,
+        Department,
+        Policy,
+        CfgDefault,
+        CfgGroup,
+        ClientConfig,
+        ComputerGroupsRoot,
+        ComputerRoot,
+        DomainMachinesGroup,
+        GROUP_CFG_TEMPLATE,
+        ImageTemp,
+        LegacyConfig,
+        LegacyGroup,
+        MachinesGroup,
+        WINDOWS,
+        Workstations,
+        XmlConfig
     }
 }

@@ -24,7 +24,10 @@ namespace Brimelio.Manager.Common
         EmbeddedTC,
         Linux,
         Obderen,
-        TcPlus
+        TcPlus,
+        ThinClient,
+        Ubuntu,
+        Xlinux
     }
 
     /// <summary>
@@ -99,7 +102,8 @@ namespace Brimelio.Manager.Common
         FREE,
         [EnumDisplay("Paid")]
         PAID,
-        Rpl
+        Rpl,
+        Rposv1
     }
 
     /// <summary>
@@ -366,7 +370,13 @@ namespace Brimelio.Manager.Common
         ValidateMgrPackageFile,
         WindowsFirmwareActivate,
         XmlConfig,
-        XpInstall
+        XpInstall,
+        CfgSendAndReboot,
+        Hotfix,
+        RestoreReboot,
+        SysPrep_Settings,
+        ThinClientWriteFilterPersistent,
+        UserApprove
     }
 
 	/// <summary>
@@ -461,7 +471,9 @@ namespace Brimelio.Manager.Common
         Gen5C,
         Gen5D,
         Gen5E,
-        Nxg
+        Nxg,
+        Android,
+        Linux_v2
     }
 
     /// <summary>
@@ -560,6 +572,13 @@ namespace Brimelio.Manager.Common
         Execute_Update_Package = ExecuteUpdate,
         Factory_Reset = FactoryDefault,
         Log_Off_User = Logoff,
-        Wake_On_LAN = Wake
+        Wake_On_LAN = Wake,
+        DownloadImage = 13,
+        WakeAndDeploy,
+        RcDelete,
+        RcInstall,
+        BlockingRemoteMessage,
+        CfgSavePlatformSettings,
+        BiosGetSetting
 	}
 }

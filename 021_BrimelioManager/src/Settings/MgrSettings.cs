@@ -395,6 +395,14 @@ namespace Brimelio.Manager.Settings
         public System.ServiceModel.SecurityMode WcfSecurityMode { get; set; } = System.ServiceModel.SecurityMode.TransportWithMessageCredential;
 
         /// <summary>
+        /// Port of the per-call WCF endpoint; 0 (default) shares RemotingPort through Net.TCP port
+        /// sharing, which Mono lacks, so there it needs a port of its own.
+        /// </summary>
+        [JsonProperty("WcfPerCallPort", DefaultValueHandling = DefaultValueHandling.IgnoreAndPopulate)]
+        [DefaultValue(0)]
+        public int WcfPerCallPort { get; set; } = 0;
+
+        /// <summary>
         /// Without DefaultValueHandling this member is always written; [DefaultValue] only
         /// documents the default.
         /// </summary>

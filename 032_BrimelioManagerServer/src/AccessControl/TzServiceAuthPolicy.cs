@@ -126,22 +126,31 @@ namespace Brimelio.Manager.Server.AccessControl
 
 		IEnumerable<string> GetAllowedOpList(IIdentity userIdentity)
 		{
+			var authUser = TzPermissionsPrincipalStore.Get(userIdentity); //-- convert to TzPermissionsPrincipal object
+			return GetAllowedOpList(authUser.WindowsIdentity.User, authUser.WindowsIdentity.IsSystem, authUser.Roles, authUser.RootGroupId, authUser.WindowsIdentity.Name);
+		}
+
+		/// <summary>
+		/// The operations a caller may invoke, from its SID, role SIDs and root group; also used by
+		/// WcfCallerCheck, which has no Windows identity to build a principal from.
+		/// </summary>
+		internal static IEnumerable<string> GetAllowedOpList(SecurityIdentifier user, bool isSystem, List<TzSecurityId> roles, int rootGroupId, string name)
+		{
 			var interfaceType = typeof(IRemoteServer);
 
-			var authUser = TzPermissionsPrincipalStore.Get(userIdentity); //-- convert to TzPermissionsPrincipal object
-			var authUserSid = new TzSecurityId(authUser.WindowsIdentity.User.Value);
+			var authUserSid = new TzSecurityId(user.Value);
 
 			HashSet<string> authenticatedOps;
 			// An empty cached set is ignored and recomputed on each call.
-			if (_authOpLists.TryGetValue(authUser.WindowsIdentity.User, out authenticatedOps)
+			if (_authOpLists.TryGetValue(user, out authenticatedOps)
 				&& authenticatedOps != null && authenticatedOps.Count > 0)
             {
 				return authenticatedOps;
             }
-			else if (authUser.WindowsIdentity.IsSystem)
+			else if (isSystem)
 			{
 				// Operation names take the form prefix + "IRemoteServer/" + method name.
-				_authOpLists[authUser.WindowsIdentity.User] = authenticatedOps = new HashSet<string>(interfaceType.GetMethods().Select(m => "http://telvenia.com/Brimelio.Manager.Remoting/" + interfaceType.Name + "/" + m.Name));
+				_authOpLists[user] = authenticatedOps = new HashSet<string>(interfaceType.GetMethods().Select(m => "http://telvenia.com/Brimelio.Manager.Remoting/" + interfaceType.Name + "/" + m.Name));
 			}
 
 			//As a Individual User - has own account and privileges (NOTE: explicit access restriction or not does not matter
@@ -158,15 +167,15 @@ namespace Brimelio.Manager.Server.AccessControl
 					// unauthorized person
 					else if (!privList.Contains(Privilege.NONE)) privList.Insert(0, Privilege.NONE);
 				}
-				_authOpLists[authUser.WindowsIdentity.User] = authenticatedOps = new HashSet<string>(AccessControlTool.GetAuthorizedActions(privList).Select(a => "http://telvenia.com/Brimelio.Manager.Remoting/" + interfaceType.Name + "/" + a.ToString()));
+				_authOpLists[user] = authenticatedOps = new HashSet<string>(AccessControlTool.GetAuthorizedActions(privList).Select(a => "http://telvenia.com/Brimelio.Manager.Remoting/" + interfaceType.Name + "/" + a.ToString()));
 			}
 
-			else if (authUser != null && authUser.Roles != null && authUser.Roles.Count > 0)
+			else if (roles != null && roles.Count > 0)
 			{
 				// Privileges are read at the root group resolved by the principal.
-				var privList = DAOAccessControl.GetPrivilegeMaskList(authUser.RootGroupId, authUser.Roles.ToArray());
+				var privList = DAOAccessControl.GetPrivilegeMaskList(rootGroupId, roles.ToArray());
 
-				if (DAOAccessControl.RoleExists(authUser.Roles.ToArray()))
+				if (DAOAccessControl.RoleExists(roles.ToArray()))
 				{
 					// empty privList (-- manually missing the auth exp)? This is mis-configured. allow basic actions here
 					if (privList == null) privList = new PrivilegeList(false) { Privilege.NONE };
@@ -178,14 +187,14 @@ namespace Brimelio.Manager.Server.AccessControl
 				// An empty result is not cached.
 				if (privList != null && privList.Count > 0)
 				{
-					_authOpLists[authUser.WindowsIdentity.User] = authenticatedOps = new HashSet<string>(AccessControlTool.GetAuthorizedActions(privList).Select(a => "http://telvenia.com/Brimelio.Manager.Remoting/" + interfaceType.Name + "/" + a.ToString()));
+					_authOpLists[user] = authenticatedOps = new HashSet<string>(AccessControlTool.GetAuthorizedActions(privList).Select(a => "http://telvenia.com/Brimelio.Manager.Remoting/" + interfaceType.Name + "/" + a.ToString()));
 				}
 			}
 
 			else
 			{
 				// Denials are not cached, so they are checked again on every call.
-				Logging.ServerLog.LogError("Access denied. User \"{0}\" does not have defined access privileges or belong to an authorized user group.", authUser.WindowsIdentity.Name);
+				Logging.ServerLog.LogError("Access denied. User \"{0}\" does not have defined access privileges or belong to an authorized user group.", name);
 				authenticatedOps = new HashSet<string>();
 			}
 

@@ -198,7 +198,8 @@ namespace Brimelio.Manager.Server.Remoting {
                     if (certificate == null) { // Couldn't find a suitable cert, create one
                         ServerLog.LogWarning($"Unable to find a suitable SSL cert from the CertStore by service name.");
 
-                        if (settings.AllowSelfSignedCert) {
+                        // WcfSecurityMode None carries no certificate.
+                        if (settings.AllowSelfSignedCert && settings.WcfSecurityMode != SecurityMode.None) {
                             ServerLog.LogMessage("Creating self-signed SSL Certificate...");
                             certificate = CertTool.CreateSelfSignedSubjectCertificate(SERVICE_NAME, null, null, "");
                             if (certificate != null) {
@@ -221,7 +222,7 @@ namespace Brimelio.Manager.Server.Remoting {
                     }
                 }
 
-                if (certificate == null) { // Still no suitable cert
+                if (certificate == null && settings.WcfSecurityMode != SecurityMode.None) { // Still no suitable cert
                     ServerLog.LogError("Failed to obtain a suitable SSL Certificate. Can not start WCF service host.");
                     return false;
                 }
@@ -234,7 +235,7 @@ namespace Brimelio.Manager.Server.Remoting {
                 serviceHost.Credentials.UserNameAuthentication.UserNamePasswordValidationMode =
                     UserNamePasswordValidationMode.Windows;
 
-                pcServiceHost = new ServiceHost(typeof(RemotePcServer), new Uri[] { new Uri(sBaseAddr) });
+                pcServiceHost = new ServiceHost(typeof(RemotePcServer), new Uri[] { new Uri(settings.WcfPerCallPort > 0 ? $"net.tcp://localhost:{settings.WcfPerCallPort}/{SERVICE_NAME}/" : sBaseAddr) });
                 pcServiceHost.Authorization.ServiceAuthorizationManager = new TzServiceAuthManager();
 
                 pcServiceHost.Credentials.ServiceCertificate.Certificate = certificate;
@@ -253,6 +254,12 @@ namespace Brimelio.Manager.Server.Remoting {
                 }
                 authBehavior.ExternalAuthorizationPolicies = policyLst.AsReadOnly();
 
+                if (settings.WcfSecurityMode == SecurityMode.None) {
+                    // Without WCF security the callers are checked by WcfCallerCheck instead.
+                    serviceHost.Description.Behaviors.Add(new WcfCallerCheck());
+                    pcServiceHost.Description.Behaviors.Add(new WcfCallerCheck());
+                }
+
                 var debugBehavior = serviceHost.Description.Behaviors.Find<ServiceDebugBehavior>();
                 if (debugBehavior == null) {
                     debugBehavior = new ServiceDebugBehavior();
@@ -263,7 +270,7 @@ namespace Brimelio.Manager.Server.Remoting {
                 //--- RBAC authorization logic ends here
 
                 // Create the bindings
-                NetTcpBinding winAuthBinding = new NetTcpBinding(SecurityMode.TransportWithMessageCredential, true) {
+                NetTcpBinding winAuthBinding = new NetTcpBinding(settings.WcfSecurityMode, true) {
                     Name = "winAuthNetTcpBinding",
                     Security = {
                         Message = {
@@ -272,7 +279,7 @@ namespace Brimelio.Manager.Server.Remoting {
                     }
                 };
 
-                NetTcpBinding userAuthBinding = new NetTcpBinding(SecurityMode.TransportWithMessageCredential, true) {
+                NetTcpBinding userAuthBinding = new NetTcpBinding(settings.WcfSecurityMode, true) {
                     Name = "userAuthhNetTcpBinding",
                     Security = {
                         Message = {
@@ -290,9 +297,12 @@ namespace Brimelio.Manager.Server.Remoting {
                     binding.SendTimeout = TimeSpan.FromMinutes(40);
                     binding.ReceiveTimeout = TimeSpan.FromMinutes(60);
 
-                    binding.ReliableSession.Enabled = true;
-                    binding.ReliableSession.Ordered = true;
-                    binding.ReliableSession.InactivityTimeout = TimeSpan.FromHours(8);
+                    // Mono's NetTcpBinding has no reliable session (null).
+                    if (binding.ReliableSession != null) {
+                        binding.ReliableSession.Enabled = true;
+                        binding.ReliableSession.Ordered = true;
+                        binding.ReliableSession.InactivityTimeout = TimeSpan.FromHours(8);
+                    }
                 }
 
                 // Add the endpoints
@@ -300,7 +310,7 @@ namespace Brimelio.Manager.Server.Remoting {
                 var userEndpoint = serviceHost.AddServiceEndpoint(typeof(IRemoteServer), userAuthBinding, WCF_SERVICE_USER_AUTH);
 
                 // Create per-call service binding (no ReliableSession support)
-                NetTcpBinding perCallBinding = new NetTcpBinding(SecurityMode.Transport) {
+                NetTcpBinding perCallBinding = new NetTcpBinding(settings.WcfSecurityMode == SecurityMode.None ? SecurityMode.None : SecurityMode.Transport) {
                     Name = "perCallNetTcpBinding",
                     MaxReceivedMessageSize = 134217728,   // e.g. "128 MB"
                     MaxBufferSize = 134217728,            // e.g. "128 MB"
@@ -310,10 +320,9 @@ namespace Brimelio.Manager.Server.Remoting {
                     CloseTimeout = TimeSpan.FromSeconds(1),
                     SendTimeout = TimeSpan.FromMinutes(10), // SendTimeout=00:10:00
                     ReceiveTimeout = TimeSpan.FromMinutes(60),
-
-                    // ReliableSession stays disabled for the per-call endpoint:
-                    ReliableSession = { Enabled = false }
                 };
+                // ReliableSession stays disabled for the per-call endpoint (Mono's binding has none):
+                if (perCallBinding.ReliableSession != null) perCallBinding.ReliableSession.Enabled = false;
 
                 var pcEndpoint = pcServiceHost.AddServiceEndpoint(typeof(IRemotePcServer), perCallBinding, WCF_PC_SERVICE);
 

@@ -44,7 +44,7 @@ namespace NxcDisplayPlugin
          */
         private void RefreshBgList()
         {
-            RemotingClient client = RemotingClient.GetInstance();
+            RemotingClient client = RemotingClient.Instance;
             lbBg.Items.Clear();
             lbBg.Items.Add("None");
             lbBg.Items.Add("Default");
@@ -55,7 +55,7 @@ namespace NxcDisplayPlugin
             {             
                 // Builds the wallpaper folder from the console host's UNC share path. Later
                 // previews and imports resolve file names against this folder.
-                _dir = new DirectoryInfo(ShareSettings.GetUNCPath(ConsoleSettings.GetInstance().Host)+"\\wallpapers\\");
+                _dir = new DirectoryInfo(ShareSettings.GetIpUncPath(ConsoleSettings.Instance.Host)+"\\wallpapers\\");
                 if (_dir.Exists)
                 {
                     // Only .jpg files are listed, which matches the import dialog's filter.

@@ -297,6 +297,16 @@ namespace Brimelio.Manager.Settings
         [DefaultValue(false)]
         public bool EnableWcfTraceLogging { get; set; } = false;
 
+        /// <summary>Security of the WCF client bindings; see MgrSettings.WcfSecurityMode.</summary>
+        [JsonProperty("WcfSecurityMode", DefaultValueHandling = DefaultValueHandling.IgnoreAndPopulate)]
+        [DefaultValue(System.ServiceModel.SecurityMode.TransportWithMessageCredential)]
+        public System.ServiceModel.SecurityMode WcfSecurityMode { get; set; } = System.ServiceModel.SecurityMode.TransportWithMessageCredential;
+
+        /// <summary>Port of the server's per-call endpoint when not the given one; see MgrSettings.WcfPerCallPort.</summary>
+        [JsonProperty("WcfPerCallPort", DefaultValueHandling = DefaultValueHandling.IgnoreAndPopulate)]
+        [DefaultValue(0)]
+        public int WcfPerCallPort { get; set; } = 0;
+
         /// <summary>Backing field for the always prompt for manager credentials setting.</summary>
         protected bool? alwaysPromptForCreds = null;
 

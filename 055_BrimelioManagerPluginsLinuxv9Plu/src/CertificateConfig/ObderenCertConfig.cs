@@ -4,7 +4,6 @@ using System.Windows.Forms;
 using System.Drawing;
 using System.Collections.Generic;
 
-using MgrControls;
 using Brimelio.Manager.Common;
 using Brimelio.Manager.Console;
 using Brimelio.Manager.Client;
@@ -44,9 +43,9 @@ namespace Brimelio.Manager.Plugins.Linux_v9_Plugin.CertificateConfig
         {
             switch (type)
             {
-                case MgrConsolePluginIconType.Xs:
+                case MgrConsolePluginIconType.SMALL:
                     return Resources.cert16;
-                case MgrConsolePluginIconType.Small:
+                case MgrConsolePluginIconType.ALT_LARGE:
                     return Resources.cert32_alt;
                 default:
                     return Resources.cert32;
@@ -122,10 +121,10 @@ namespace Brimelio.Manager.Plugins.Linux_v9_Plugin.CertificateConfig
 
         public bool CanDo(int uid, MgrConsolePluginOperation op)
         {
-            // Only viewing is offered, so operations other than plview report false.
+            // Only viewing is offered, so operations other than EDIT report false.
             switch (op)
             {
-                case MgrConsolePluginOperation.plview:
+                case MgrConsolePluginOperation.EDIT:
                     return true;
                 default:
                     return false;

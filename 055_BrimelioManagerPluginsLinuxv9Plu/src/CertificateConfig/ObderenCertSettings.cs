@@ -8,7 +8,6 @@ using Brimelio.Manager.Console;
 using Brimelio.Manager.Common;
 using Brimelio.Manager.Client;
 
-using MgrControls;
 
 namespace Brimelio.Manager.Plugins.Linux_v9_Plugin.CertificateConfig
 {

@@ -35,9 +35,9 @@ namespace Brimelio.Manager.Plugins.Linux_v9_Plugin.DesktopConfig
 
         public Image GetIcon(MgrConsolePluginIconType type)
         {
-            if (type == MgrConsolePluginIconType.ListView)
+            if (type == MgrConsolePluginIconType.SMALL)
                 return Resources.desk16;
-            else if (type == MgrConsolePluginIconType.LargeImageList)
+            else if (type == MgrConsolePluginIconType.ALT_LARGE)
                 return Resources.desk32_alt;
             else
                 return Resources.desk32;
@@ -80,11 +80,11 @@ namespace Brimelio.Manager.Plugins.Linux_v9_Plugin.DesktopConfig
         }
 
         /// <summary>
-        /// Template groups cannot be cut; every other operation is always allowed.
+        /// Template groups cannot be deleted; every other operation is always allowed.
         /// </summary>
         public bool CanDo(Int32 uid, MgrConsolePluginOperation op)
         {
-            if (op == MgrConsolePluginOperation.Cut)
+            if (op == MgrConsolePluginOperation.DELETE)
             {
                 ConfigGroup grp = RemotingClient.Instance.ConfigGroup_Get(uid);
 

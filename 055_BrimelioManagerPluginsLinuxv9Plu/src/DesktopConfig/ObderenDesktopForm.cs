@@ -1,6 +1,5 @@
 using Brimelio.Manager.Client;
 using Brimelio.Manager.Logging;
-using Brimelio.Manager.MgrLib.Connection;
 using Brimelio.Manager.Toolkit;
 using System;
 using System.Collections;

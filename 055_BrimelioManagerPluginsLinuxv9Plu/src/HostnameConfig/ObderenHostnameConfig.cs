@@ -33,8 +33,8 @@ namespace Brimelio.Manager.Plugins.Linux_v9_Plugin.HostnameConfig
         {
             switch (type)
             {
-                case MgrConsolePluginIconType.SmallIcon: return Resources.name16;
-                case MgrConsolePluginIconType.LargeIcon_Alt: return Resources.name32_alt;
+                case MgrConsolePluginIconType.SMALL: return Resources.name16;
+                case MgrConsolePluginIconType.ALT_LARGE: return Resources.name32_alt;
                 default: return Resources.name32;
             }
         }
@@ -76,13 +76,13 @@ namespace Brimelio.Manager.Plugins.Linux_v9_Plugin.HostnameConfig
         public bool CanDo(int uid, MgrConsolePluginOperation op)
         {
             ConfigGroup group = RemotingClient.Instance.ConfigGroup_Get(uid);
-            if (op == MgrConsolePluginOperation.Delete)
+            if (op == MgrConsolePluginOperation.DELETE)
             {
-                if (group != null && group.Type == ConfigGroupType.Client) return false;
+                if (group != null && group.Type == ConfigGroupType.XmlConfigClient) return false;
             }
-            if (op == MgrConsolePluginOperation.New)
+            if (op == MgrConsolePluginOperation.ADD)
             {
-                if (group != null && group.Type != ConfigGroupType.Client) return false;
+                if (group != null && group.Type != ConfigGroupType.XmlConfigClient) return false;
             }
 
             return true;

@@ -60,11 +60,11 @@ namespace Brimelio.Manager.Plugins.Linux_v9_Plugin.Licensing
         /// </summary>
         public Image GetIcon(MgrConsolePluginIconType type)
         {
-            if (type == MgrConsolePluginIconType.PluginMgrToolStrip)
+            if (type == MgrConsolePluginIconType.SMALL)
             {
                 return Resources.license16;
             }
-            else if (type == MgrConsolePluginIconType.PluginMgrLargeToolStrip)
+            else if (type == MgrConsolePluginIconType.ALT_LARGE)
             {
 
                 return Resources.license32_alt;
@@ -159,8 +159,8 @@ namespace Brimelio.Manager.Plugins.Linux_v9_Plugin.Licensing
 
         public bool CanDo(int uid, MgrConsolePluginOperation op)
         {
-            // New is the only operation offered; the others answer false.
-            if (op == MgrConsolePluginOperation.New)
+            // ADD is the only operation offered; the others answer false.
+            if (op == MgrConsolePluginOperation.ADD)
             {
                 return true;
             }

@@ -5,9 +5,7 @@ using System.Linq;
 using System.IO;
 using System.Security.Cryptography.X509Certificates;
 
-using Brimelio.Manager.IO;
 using System.Security.Cryptography;
-using Brimelio.Manager.Security;
 using Brimelio.Manager.Toolkit;
 
 namespace Brimelio.Manager.Plugins.Linux_v9_Plugin.Licensing

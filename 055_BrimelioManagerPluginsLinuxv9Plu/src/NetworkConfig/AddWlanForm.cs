@@ -1,8 +1,6 @@
 using System;
 using System.Windows.Forms;
-using Brimelio.Management.Global;
 using Brimelio.Manager.Plugins.Linux_v9_Plugin.Properties;
-using Brimelio.Manager.PluginTools;
 
 namespace Brimelio.Manager.Plugins.Linux_v9_Plugin.NetworkConfig
 {
@@ -46,11 +44,11 @@ namespace Brimelio.Manager.Plugins.Linux_v9_Plugin.NetworkConfig
         {
             // The user-scoped setting can be null on first run; an empty collection is bound so
             // the combo box has a list to add to.
-            if (Settings.Default.SsidHistory == null)
+            if (Properties.Settings.Default.SsidHistory == null)
             {
-                Settings.Default.SsidHistory = new System.Collections.Specialized.StringCollection();
+                Properties.Settings.Default.SsidHistory = new System.Collections.Specialized.StringCollection();
             }
-            this.ssidComboBox.DataSource = Settings.Default.SsidHistory;
+            this.ssidComboBox.DataSource = Properties.Settings.Default.SsidHistory;
         }
 
         /// <summary>
@@ -97,8 +95,8 @@ namespace Brimelio.Manager.Plugins.Linux_v9_Plugin.NetworkConfig
                         // case-sensitive, so "Office" and "office" are kept as separate entries.
                         if (!this.ssidComboBox.Items.Contains(ssid))
                         {
-                            Settings.Default.SsidHistory.Add(ssid);
-                            Settings.Default.Save();
+                            Properties.Settings.Default.SsidHistory.Add(ssid);
+                            Properties.Settings.Default.Save();
                         }
                     }
                     // Passes the settings dialog's result on, so this form closes with OK or

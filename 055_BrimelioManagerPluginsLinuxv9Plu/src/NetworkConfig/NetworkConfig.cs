@@ -404,7 +404,7 @@ namespace Brimelio.Manager.Plugins.Linux_v9_Plugin.NetworkConfig
                     // are normalised and the cacerts directory prefix is stripped, so only sorted
                     // file names remain.
                     return (from cert in Manager.Client.RemotingClient.Instance.ClientCfg_GetConfigArchiveFileList(
-                                (clientCfg.Type == Manager.Common.ConfigGroupType.SystemProfile ? "_templates\\" : "") + clientCfg.Name,
+                                (clientCfg.Type == Manager.Common.ConfigGroupType.XmlConfigTemplate ? "_templates\\" : "") + clientCfg.Name,
                                     new String[] { @"tmp\config\files\cacerts\*.crt" })
                                 let value = cert.Replace(Path.AltDirectorySeparatorChar, Path.DirectorySeparatorChar)
                                     .Replace(@"tmp\config\files\cacerts\", "")

@@ -1,6 +1,5 @@
 using System;
 using Brimelio.Manager.Toolkit;
-using MgrLib;
 
 namespace Brimelio.Manager.Plugins.Linux_v9_Plugin.NetworkConfig
 {

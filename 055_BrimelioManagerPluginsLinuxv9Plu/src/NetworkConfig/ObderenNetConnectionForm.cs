@@ -231,14 +231,14 @@ namespace Brimelio.Manager.Plugins.Linux_v9_Plugin.NetworkConfig {
       if ( connection is WiredConnection ) {
         var security = (WiredSecurity)securityComboBox.SelectedValue;
 
-        if ( security == WiredSecurity.none ) {
+        if ( security == WiredSecurity.unsecured ) {
           return;
         }
 
-        // The early return above means security is always above none here, so these panels are
+        // The early return above means security is always above unsecured here, so these panels are
         // always shown for wired security. Only wired_tls adds the client certificate and private
         // key.
-        identityPanel.Visible = caCertPanel.Visible = privateKeyPassPanel.Visible = security > WiredSecurity.none;
+        identityPanel.Visible = caCertPanel.Visible = privateKeyPassPanel.Visible = security > WiredSecurity.unsecured;
         clCertPanel.Visible = privateKeyPanel.Visible = ( security == WiredSecurity.wired_tls );
       }
       else {

@@ -32,9 +32,9 @@ namespace Brimelio.Manager.Plugins.Linux_v9_Plugin.NetworkConfig
 
         public Image GetIcon(Mgr.Console.MgrConsolePluginIconType type)
         {
-            if (type == Mgr.Console.MgrConsolePluginIconType.Grayed)
+            if (type == Mgr.Console.MgrConsolePluginIconType.SMALL)
                 return Plugin.Properties.Resources.network16;
-            else if (type == Mgr.Console.MgrConsolePluginIconType.Tree)
+            else if (type == Mgr.Console.MgrConsolePluginIconType.ALT_LARGE)
                 return Plugin.Properties.Resources.network32_alt;
 
             return Plugin.Properties.Resources.network32;
@@ -84,11 +84,11 @@ namespace Brimelio.Manager.Plugins.Linux_v9_Plugin.NetworkConfig
 
         public Boolean CanDo(Int32 uid, Mgr.Console.MgrConsolePluginOperation op)
         {
-            if (op == Mgr.Console.MgrConsolePluginOperation.Delete)
+            if (op == Mgr.Console.MgrConsolePluginOperation.DELETE)
             {
                 var group = Manager.Client.RemotingClient.Instance.ConfigGroup_Get(uid);
                 // The system default group can never be deleted. An unknown group is allowed.
-                if ((null != group) && group.Type == Mgr.Common.ConfigGroupType.SystemDefault)
+                if ((null != group) && group.Type == Mgr.Common.ConfigGroupType.XmlConfig_Default_Template)
                     return false;
             }
 

@@ -50,7 +50,7 @@ namespace Brimelio.Manager.Plugins.Linux_v9_Plugin.NetworkConfig {
 		public WiredSecurity WireSecurity {
 			get {
 				WiredSecurity val = WiredSecurity.unsecured;
-				EnumHelper.TryParse<WiredSecurity>(this.security, ref val);
+				EnumHelper.TryParse<WiredSecurity>(this.security, out val);
 				return val;
 			}
 			set {

@@ -24,7 +24,7 @@ namespace Brimelio.Manager.Plugins.Linux_v9_Plugin.NetworkConfig {
 		public WirelessSecurity WirelessSecurity {
 			get {
 				WirelessSecurity val = WirelessSecurity.unsecured;
-				EnumHelper.TryParse<WirelessSecurity>(this.security, ref val);
+				EnumHelper.TryParse<WirelessSecurity>(this.security, out val);
 				return val;
 			}
 			set {

@@ -30,7 +30,7 @@ namespace Brimelio.Manager.Plugins.Linux_v9_Plugin.SecurityConfig
 
         public System.Drawing.Image GetIcon(MgrConsolePluginIconType type)
         {
-            bool isSmall = type == MgrConsolePluginIconType.type16;
+            bool isSmall = type == MgrConsolePluginIconType.SMALL;
             System.Drawing.Image result;
             if (isSmall)
             {
@@ -38,7 +38,7 @@ namespace Brimelio.Manager.Plugins.Linux_v9_Plugin.SecurityConfig
             }
             else
             {
-                bool isAlt = type == MgrConsolePluginIconType.AltType32;
+                bool isAlt = type == MgrConsolePluginIconType.ALT_LARGE;
                 if (isAlt)
                 {
                     result = Resources.security32_alt;
@@ -104,12 +104,12 @@ namespace Brimelio.Manager.Plugins.Linux_v9_Plugin.SecurityConfig
 
         public bool CanDo(int uid, MgrConsolePluginOperation op)
         {
-            bool isCopy = op == MgrConsolePluginOperation.Copy;
+            bool isCopy = op == MgrConsolePluginOperation.COPY;
             if (isCopy)
             {
                 // A missing group yields null and the copy is allowed.
                 ConfigGroup configGroup = RemotingClient.Instance.ConfigGroup_Get(uid);
-                bool isAdSync = configGroup != null && configGroup.Type == ConfigGroupType.AdSync;
+                bool isAdSync = configGroup != null && configGroup.Type == ConfigGroupType.ActiveDirectoryBased;
                 if (isAdSync)
                 {
                     return false;

@@ -1,5 +1,4 @@
 using Brimelio.Manager.Toolkit;
-using MgrLib;
 
 namespace Brimelio.Manager.Plugins.Linux_v9_Plugin.SecurityConfig
 {

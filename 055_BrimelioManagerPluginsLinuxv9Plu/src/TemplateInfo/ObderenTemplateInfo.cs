@@ -103,10 +103,10 @@ namespace Brimelio.Manager.Plugins.Linux_v9_Plugin.TemplateInfo
 
         public Image GetIcon(MgrConsolePluginIconType type)
         {
-            if (type == MgrConsolePluginIconType.Active)
+            if (type == MgrConsolePluginIconType.SMALL)
                 return Resources.template_information16;
 
-            if (type == MgrConsolePluginIconType.Selected)
+            if (type == MgrConsolePluginIconType.ALT_LARGE)
                 return Resources.template_information32_alt;
 
             return Resources.template_information32;
@@ -156,7 +156,7 @@ namespace Brimelio.Manager.Plugins.Linux_v9_Plugin.TemplateInfo
         /// </summary>
         public bool CanDo(int uid, MgrConsolePluginOperation op)
         {
-            if (op == MgrConsolePluginOperation.EditData && Exists(uid))
+            if (op == MgrConsolePluginOperation.EDIT && Exists(uid))
                 return true;
             return false;
         }

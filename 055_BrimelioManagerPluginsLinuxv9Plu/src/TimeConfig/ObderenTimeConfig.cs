@@ -480,9 +480,9 @@ namespace Brimelio.Manager.Plugins.Linux_v9_Plugin.TimeConfig
         public Image GetIcon(MgrConsolePluginIconType type) {
             // Tree nodes use the 16-pixel icon and the details pane the alternate 32-pixel one.
             // Any other request gets the standard 32-pixel icon.
-            if (type == MgrConsolePluginIconType.TreeGroups) {
+            if (type == MgrConsolePluginIconType.SMALL) {
                 return Brimelio.Manager.Plugins.Linux_v9_Plugin.Properties.Resources.time16;
-            } else if (type == MgrConsolePluginIconType.DetailsPane) {
+            } else if (type == MgrConsolePluginIconType.ALT_LARGE) {
                 return Brimelio.Manager.Plugins.Linux_v9_Plugin.Properties.Resources.time32_alt;
             }
             return Brimelio.Manager.Plugins.Linux_v9_Plugin.Properties.Resources.time32;
@@ -530,9 +530,9 @@ namespace Brimelio.Manager.Plugins.Linux_v9_Plugin.TimeConfig
         public bool CanDo(int uid, MgrConsolePluginOperation op) {
             // Only deletion is restricted: system-type groups cannot lose these settings. Every
             // other operation is allowed, including when the group lookup returns null.
-            if (op == MgrConsolePluginOperation.CanDelete) {
+            if (op == MgrConsolePluginOperation.DELETE) {
                 ConfigGroup cg = RemotingClient.Instance.ConfigGroup_Get(uid);
-                if (cg != ((ConfigGroup)null) && cg.Type == ConfigGroupType.System) {
+                if (cg != ((ConfigGroup)null) && cg.Type == ConfigGroupType.XmlConfig_Default_Template) {
                     return false;
                 }
             }

@@ -58,11 +58,11 @@ namespace Brimelio.Manager.Plugins.Linux_v9_Plugin.VncShadowingConfig
 		/// <returns>Icon type.</returns>
 		public Image GetIcon(MgrConsolePluginIconType type)
 		{
-			if (type == MgrConsolePluginIconType.Small)
+			if (type == MgrConsolePluginIconType.SMALL)
 			{
 				return Resources.vnc_16;
 			}
-			else if (type == MgrConsolePluginIconType.Alternate)
+			else if (type == MgrConsolePluginIconType.ALT_LARGE)
 			{
 				return Resources.vnc_32_alt;
 			}
@@ -152,12 +152,12 @@ namespace Brimelio.Manager.Plugins.Linux_v9_Plugin.VncShadowingConfig
 		public bool CanDo(int uid, MgrConsolePluginOperation op)
 		{
 			// plugin doesn't support global configs
-			if (op == MgrConsolePluginOperation.Copy)
+			if (op == MgrConsolePluginOperation.COPY)
 			{
 				// Copy is refused only when the group is found and is Global; an unknown UID still
 				// allows it.
 				ConfigGroup cg = RemotingClient.Instance.ConfigGroup_Get(uid);
-				if ((cg != null) && (cg.Type == ConfigGroupType.Global))
+				if ((cg != null) && (cg.Type == ConfigGroupType.XmlConfig_Default_Template))
 				{
 					return false;
 				}

@@ -42,9 +42,9 @@ namespace Brimelio.Manager.Plugins.NxcTelnetPlugin
         {
             Image img = null;
 
-            // Only the large request gets the alt image; every other icon type falls back to the
+            // Only the ALT_LARGE request gets the alt image; every other icon type falls back to the
             // standard one.
-            if (type == Console.MgrConsolePluginIconType.large)
+            if (type == Console.MgrConsolePluginIconType.ALT_LARGE)
             {
                 img = Resources.telnet32_alt;
             }

@@ -250,11 +250,11 @@ namespace Brimelio.Manager.Plugins.ObderenRdpPlugin
       {
          switch (type)
          {
-            case MgrConsolePluginIconType.MgrConsoleTreeLarge:
+            case MgrConsolePluginIconType.LARGE:
                return Resources.connection32.ToBitmap();
-            case MgrConsolePluginIconType.MgrConsoleTreeLarge_Gray:
+            case MgrConsolePluginIconType.ALT_LARGE:
                return Resources.connection32_alt.ToBitmap();
-            case MgrConsolePluginIconType.MgrConsoleTreeSmall:
+            case MgrConsolePluginIconType.SMALL:
                return Resources.connection16.ToBitmap();
          }
 

@@ -32,7 +32,7 @@ namespace Brimelio.Manager.Plugins.GRDPlugin
         public void Edit(IMgrConsole console, int uid, string name)
         {
             // Each edit opens a separate non-modal window sharing the one remoting client.
-            Manager.Plugins.Debug.RegExplorer r = new Manager.Plugins.Debug.RegExplorer(rem);
+            Console.Debug.RegExplorer r = new Console.Debug.RegExplorer(rem);
             r.Show((IWin32Window)console);
         }
 

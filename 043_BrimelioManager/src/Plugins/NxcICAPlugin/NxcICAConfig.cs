@@ -34,14 +34,14 @@ namespace Brimelio.Manager.Plugins.NxcICAPlugin
 
 
         /// <summary>
-        /// Only Large gets the alternate image; every other icon type falls back to the standard
+        /// Only ALT_LARGE gets the alternate image; every other icon type falls back to the standard
         /// one.
         /// </summary>
         public Image GetIcon(MgrConsolePluginIconType type)
         {
             Image img = null;
 
-            if (type == MgrConsolePluginIconType.Large)
+            if (type == MgrConsolePluginIconType.ALT_LARGE)
             {
                 img = Properties.Resources.xen_ica32_alt;
             }

@@ -181,11 +181,11 @@ namespace Brimelio.Manager.Plugins.ObderenKavizaPlugin
         {
             switch (type)
             {
-                case MgrConsolePluginIconType.Large:
+                case MgrConsolePluginIconType.LARGE:
                     return Resources.connection32.ToBitmap();
-                case MgrConsolePluginIconType.Large_Alt:
+                case MgrConsolePluginIconType.ALT_LARGE:
                     return Resources.connection32_alt.ToBitmap();
-                case MgrConsolePluginIconType.Small:
+                case MgrConsolePluginIconType.SMALL:
                     return Resources.connection16.ToBitmap();
                 default:
                     return null;

@@ -215,3 +215,29 @@ namespace Brimelio.Manager.Plugins.RdpCfgPlugin
         HighestQuality = 32
     }
 }
+
+namespace Brimelio.Manager.Plugins.RdpCfgPlugin
+{
+    /// <summary>
+    /// The .rdp "gatewayprofileusagemethod": the client's default gateway settings, or those of
+    /// the connection.
+    /// </summary>
+    [Serializable]
+    public enum GatewayProfileUsage
+    {
+        UseDefault = 0,
+        Override = 1
+    }
+
+    /// <summary>
+    /// The .rdp "gatewayusagemethod"; the gateway form relies on the order of these values.
+    /// </summary>
+    [Serializable]
+    public enum GatewayUsageMethod
+    {
+        DoNotUse = 0,
+        DirectToRdgError = 1,
+        UseGateway = 2,
+        DirectBypassGateway = 4
+    }
+}

@@ -49,11 +49,11 @@ namespace Brimelio.Manager.Plugins.RdpCfgPlugin
         {
             switch (type)
             {
-                case MgrConsolePluginIconType.Standard32:
+                case MgrConsolePluginIconType.LARGE:
                     return Resources.connection32.ToBitmap();
-                case MgrConsolePluginIconType.Alternate32:
+                case MgrConsolePluginIconType.ALT_LARGE:
                     return Resources.connection32_alt.ToBitmap();
-                case MgrConsolePluginIconType.Standard16:
+                case MgrConsolePluginIconType.SMALL:
                     return Resources.connection16.ToBitmap();
                 default:
                     return null;

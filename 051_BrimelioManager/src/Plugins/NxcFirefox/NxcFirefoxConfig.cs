@@ -34,9 +34,9 @@ namespace Brimelio.Manager.Plugins.NxcFirefox
 		{
 			Image img = null;
 			
-			if(type == MgrConsolePluginIconType.Small)
+			if(type == MgrConsolePluginIconType.ALT_LARGE)
 			{
-				// Small icons use the fx32_alt resource; every other icon type falls through to
+				// ALT_LARGE icons use the fx32_alt resource; every other icon type falls through to
 				// fx32.
 				img = NxcFirefoxPlugin.Properties.Resources.fx32_alt;
 			}

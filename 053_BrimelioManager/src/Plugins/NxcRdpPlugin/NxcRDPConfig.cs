@@ -31,8 +31,8 @@ namespace Brimelio.Manager.Plugins.NxcRdpPlugin {
 		public Image GetIcon(MgrConsolePluginIconType type) {
 			Image icon = null;
 	
-			if (type == MgrConsolePluginIconType.Small) {
-				// The Small request gets the alternate image; every other icon type falls through
+			if (type == MgrConsolePluginIconType.ALT_LARGE) {
+				// The ALT_LARGE request gets the alternate image; every other icon type falls through
 				// to the standard one.
 				icon = global::Brimelio.Manager.Plugins.NxcRdpPlugin.Properties.Resources.rdp32_alt;
 			} else {

@@ -41,7 +41,7 @@ namespace Brimelio.Manager.Plugins.NxcTN5250EPlugin
         {
             Image img = null;
 
-            if (type == MgrConsolePluginIconType.Alt)
+            if (type == MgrConsolePluginIconType.ALT_LARGE)
             {
                 img = Resources.tn5250ePrt_alt;
             }

@@ -53,8 +53,8 @@ namespace Brimelio.Manager.Plugins.NxcVNCPlugin
         {
             Image img = null;
 
-            // Every type other than NORMAL gets the plain icon.
-            if (type == MgrConsolePluginIconType.NORMAL)
+            // Every type other than ALT_LARGE gets the plain icon.
+            if (type == MgrConsolePluginIconType.ALT_LARGE)
             {
                 img = Properties.Resources.vnc32_alt;
             }

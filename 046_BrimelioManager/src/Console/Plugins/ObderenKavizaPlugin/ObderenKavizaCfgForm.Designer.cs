@@ -1,4 +1,4 @@
-namespace Brimelio.Manager.Console.Plugins.ObderenKavizaPlugin
+namespace Brimelio.Manager.Plugins.ObderenKavizaPlugin
 {
     partial class ObderenKavizaCfgForm
     {
@@ -164,8 +164,8 @@ namespace Brimelio.Manager.Console.Plugins.ObderenKavizaPlugin
             // 
             this.pictureBox1.BackColor = System.Drawing.Color.White;
             this.pictureBox1.Dock = System.Windows.Forms.DockStyle.Top;
-            this.pictureBox1.Image = global::Brimelio.Manager.Console.Plugins.ObderenKavizaPlugin.Properties.Resources.header;
-            this.pictureBox1.InitialImage = global::Brimelio.Manager.Console.Plugins.ObderenKavizaPlugin.Properties.Resources.header;
+            this.pictureBox1.Image = global::Brimelio.Manager.Plugins.ObderenKavizaPlugin.Properties.Resources.header;
+            this.pictureBox1.InitialImage = global::Brimelio.Manager.Plugins.ObderenKavizaPlugin.Properties.Resources.header;
             this.pictureBox1.Location = new System.Drawing.Point(0, 0);
             this.pictureBox1.Margin = new System.Windows.Forms.Padding(3, 3, 3, 0);
             this.pictureBox1.Name = "pictureBox1";

@@ -2,9 +2,9 @@ using System;
 using System.Data;
 using System.Windows.Forms;
 using Microsoft.Win32;
-using Brimelio.Manager.Console.Plugins.ObderenKavizaPlugin.Properties;
+using Brimelio.Manager.Plugins.ObderenKavizaPlugin.Properties;
 
-namespace Brimelio.Manager.Console.Plugins.ObderenKavizaPlugin
+namespace Brimelio.Manager.Plugins.ObderenKavizaPlugin
 {
     public partial class ObderenKavizaCfgForm : Form
     {

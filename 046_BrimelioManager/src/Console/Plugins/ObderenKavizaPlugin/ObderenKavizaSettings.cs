@@ -2,9 +2,9 @@ using System;
 using System.Text;
 using Brimelio.Manager.Common;
 using Brimelio.Manager.Client;
-using Brimelio.Manager.Console.Plugins.ObderenKavizaPlugin.Properties;
+using Brimelio.Manager.Plugins.ObderenKavizaPlugin.Properties;
 
-namespace Brimelio.Manager.Console.Plugins.ObderenKavizaPlugin
+namespace Brimelio.Manager.Plugins.ObderenKavizaPlugin
 {
     /// <summary>
     /// Holds one connection's options for a single client key and loads or saves them under the
@@ -167,21 +167,21 @@ namespace Brimelio.Manager.Console.Plugins.ObderenKavizaPlugin
 
         private bool SaveConnSettings(int pid)
         {
-            // Every value is written as type 1 and booleans go through LinuxCfgBool so that
+            // Every value is written as a string (type 1) and booleans go through LinuxCfgBool so that
             // GetConnSettings reads them back with the same encoding.
-            _remoting.Reg_SetValue(pid, 1, Resources.KAVIZA_VAL_CONNNAME, _sConnection);
-            _remoting.Reg_SetValue(pid, 1, Resources.KAVIZA_VAL_SERVER, _sMgrServer);
-            _remoting.Reg_SetValue(pid, 1, Resources.KAVIZA_VAL_KIOSK, LinuxCfgBool.GetString(_bKiosk));
-            _remoting.Reg_SetValue(pid, 1, Resources.KAVIZA_VAL_RECONNECT, LinuxCfgBool.GetString(_bAutoReconnect));
-            _remoting.Reg_SetValue(pid, 1, Resources.KAVIZA_VAL_INTERACTIVE, LinuxCfgBool.GetString(_bInteractive));
-            _remoting.Reg_SetValue(pid, 1, Resources.KAVIZA_VAL_START_EXE, Resources.KAVIZA_EXE_PATH);
+            _remoting.Reg_SetValue(pid, Microsoft.Win32.RegistryValueKind.String, Resources.KAVIZA_VAL_CONNNAME, _sConnection);
+            _remoting.Reg_SetValue(pid, Microsoft.Win32.RegistryValueKind.String, Resources.KAVIZA_VAL_SERVER, _sMgrServer);
+            _remoting.Reg_SetValue(pid, Microsoft.Win32.RegistryValueKind.String, Resources.KAVIZA_VAL_KIOSK, LinuxCfgBool.GetString(_bKiosk));
+            _remoting.Reg_SetValue(pid, Microsoft.Win32.RegistryValueKind.String, Resources.KAVIZA_VAL_RECONNECT, LinuxCfgBool.GetString(_bAutoReconnect));
+            _remoting.Reg_SetValue(pid, Microsoft.Win32.RegistryValueKind.String, Resources.KAVIZA_VAL_INTERACTIVE, LinuxCfgBool.GetString(_bInteractive));
+            _remoting.Reg_SetValue(pid, Microsoft.Win32.RegistryValueKind.String, Resources.KAVIZA_VAL_START_EXE, Resources.KAVIZA_EXE_PATH);
             // The start, properties and delete commands all run the same executable and differ
             // only in the flag; each passes the connection name as a single quoted argument.
-            _remoting.Reg_SetValue(pid, 1, Resources.KAVIZA_VAL_START_ARGS, String.Format("-s {0}", QuoteArg(_sConnection)));
-            _remoting.Reg_SetValue(pid, 1, Resources.KAVIZA_VAL_PROP_EXE, Resources.KAVIZA_EXE_PATH);
-            _remoting.Reg_SetValue(pid, 1, Resources.KAVIZA_VAL_PROP_ARGS, String.Format("-e {0}", QuoteArg(_sConnection)));
-            _remoting.Reg_SetValue(pid, 1, Resources.KAVIZA_VAL_DELETE_EXE, Resources.KAVIZA_EXE_PATH);
-            _remoting.Reg_SetValue(pid, 1, Resources.KAVIZA_VAL_DELETE_ARGS, String.Format("-d {0}", QuoteArg(_sConnection)));
+            _remoting.Reg_SetValue(pid, Microsoft.Win32.RegistryValueKind.String, Resources.KAVIZA_VAL_START_ARGS, String.Format("-s {0}", QuoteArg(_sConnection)));
+            _remoting.Reg_SetValue(pid, Microsoft.Win32.RegistryValueKind.String, Resources.KAVIZA_VAL_PROP_EXE, Resources.KAVIZA_EXE_PATH);
+            _remoting.Reg_SetValue(pid, Microsoft.Win32.RegistryValueKind.String, Resources.KAVIZA_VAL_PROP_ARGS, String.Format("-e {0}", QuoteArg(_sConnection)));
+            _remoting.Reg_SetValue(pid, Microsoft.Win32.RegistryValueKind.String, Resources.KAVIZA_VAL_DELETE_EXE, Resources.KAVIZA_EXE_PATH);
+            _remoting.Reg_SetValue(pid, Microsoft.Win32.RegistryValueKind.String, Resources.KAVIZA_VAL_DELETE_ARGS, String.Format("-d {0}", QuoteArg(_sConnection)));
 
             return true;
         }

@@ -1,4 +1,4 @@
-using Brimelio.Manager.Controls;
+using Brimelio.Controls;
 using Brimelio.Manager.Toolkit;
 using System;
 using System.ComponentModel;

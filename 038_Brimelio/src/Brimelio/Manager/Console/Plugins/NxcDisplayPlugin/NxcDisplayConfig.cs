@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.Windows.Forms;
 using System.Drawing;
 using System.Runtime.Remoting.Contexts;
@@ -23,7 +24,7 @@ namespace Brimelio.Manager.Console.Plugins.NxcDisplayPlugin
 
 		public NxcDisplayConfig()
 		{
-			_rem = RemotingClient.GetInstance();
+			_rem = RemotingClient.Instance;
 			_display = new NxcDisplayProperties();
 		}
 
@@ -40,7 +41,7 @@ namespace Brimelio.Manager.Console.Plugins.NxcDisplayPlugin
 		public Image GetIcon(MgrConsolePluginIconType type)
 		{
 			Image img = null;
-			if (type == MgrConsolePluginIconType.smallIcon)
+			if (type == MgrConsolePluginIconType.ALT_LARGE)
 			{
 				img = global::NxcDisplayPlugin.Properties.Resources.dis32_alt;
 			}
@@ -137,7 +138,7 @@ namespace Brimelio.Manager.Console.Plugins.NxcDisplayPlugin
 			_display.Copy(srcid, dstid);
 		}
 
-		public bool CanDo(MgrConsolePluginOperation ope)
+		public bool CanDo(int uid, MgrConsolePluginOperation ope)
 		{
 			// Every operation is reported as supported.
 			return true;
@@ -148,12 +149,12 @@ namespace Brimelio.Manager.Console.Plugins.NxcDisplayPlugin
 			UserGroup ug = _rem.UserGroup_Get(uid);
 			// Platforms are compared as ints because UserGroup.Platform and ThinClientPlatform are
 			// separate types; a missing group counts as no client.
-			if (ug != null &&  (int)ug.Platform == (int)ThinClientPlatform.tcpLinux)
+			if (ug != null &&  (int)ug.Platform == (int)ThinClientPlatform.LINUX)
 				return true;
 			return false;
 		}
 
-		public bool Exist(int uid, string name)
+		public bool Exists(int uid, string name)
 		{
 			int result = _display.OpenDisplayRegKey(uid, false);
 			// A result above zero is treated as the display key being present; zero or a negative
@@ -166,13 +167,13 @@ namespace Brimelio.Manager.Console.Plugins.NxcDisplayPlugin
 			return "Linux";
 		}
 
-		public ArrayList EnumerateConnections(int uid)
+		public List<ClientConnection> EnumerateConnections(int uid)
 		{
-			ArrayList cc = new ArrayList();
+			List<ClientConnection> cc = new List<ClientConnection>();
 
 			// At most one connection is listed per group, and only when its display settings
 			// exist.
-			if (Exist(uid, ""))
+			if (Exists(uid, ""))
 			{
 				cc.Add(new ClientConnection(PLUGIN_NAME, DISPLAY_PROPERTIES, uid));
 			}

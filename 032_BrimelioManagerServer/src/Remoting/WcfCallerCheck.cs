@@ -1,0 +1,155 @@
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.DirectoryServices.AccountManagement;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Reflection;
+using System.Security.Principal;
+using System.ServiceModel;
+using System.ServiceModel.Channels;
+using System.ServiceModel.Description;
+using System.ServiceModel.Dispatcher;
+using Brimelio.Manager.Client;
+using Brimelio.Manager.Common.Security;
+using Brimelio.Manager.Logging;
+using Brimelio.Manager.Server.AccessControl;
+using Brimelio.Manager.Server.Data;
+using Brimelio.Manager.Toolkit;
+
+namespace Brimelio.Manager.Server.Remoting
+{
+    /// <summary>
+    /// Stands in for WCF's own caller check when WcfSecurityMode is None (Mono's WCF lacks
+    /// TransportWithMessageCredential and never calls a ServiceAuthorizationManager). Before each
+    /// operation: a caller that sent a user name (WcfCallerCredentials header) must pass the machine's
+    /// account check and hold the operation through TzServiceAuthPolicy's roles and privileges; a
+    /// caller that sent none is the local process at the other end of the loopback connection, let in
+    /// only when it runs as the system account (as LocalSystem is on Windows). The operation then runs
+    /// under the service's own identity, as TzPermissionsPrincipalStore does without a caller context.
+    /// </summary>
+    public class WcfCallerCheck : IServiceBehavior
+    {
+        private const string ACTION_PREFIX = "http://telvenia.com/Brimelio.Manager.Remoting/";
+
+        public void ApplyDispatchBehavior(ServiceDescription serviceDescription, ServiceHostBase serviceHostBase)
+        {
+            foreach (ChannelDispatcher cd in serviceHostBase.ChannelDispatchers)
+                foreach (EndpointDispatcher ed in cd.Endpoints)
+                    foreach (DispatchOperation op in ed.DispatchRuntime.Operations)
+                        op.Invoker = new CheckingInvoker(op.Invoker);
+        }
+
+        public void AddBindingParameters(ServiceDescription serviceDescription, ServiceHostBase serviceHostBase,
+            Collection<ServiceEndpoint> endpoints, BindingParameterCollection bindingParameters) { }
+
+        public void Validate(ServiceDescription serviceDescription, ServiceHostBase serviceHostBase) { }
+
+        /// <summary>Null when the caller may invoke the operation, else the reason it may not.</summary>
+        public static string Check(OperationContext context)
+        {
+            MessageHeaders headers = context.IncomingMessageHeaders;
+            int i = headers.FindHeader(WcfCallerCredentials.HEADER_NAME, WcfCallerCredentials.HEADER_NAMESPACE);
+            string action = headers.Action;
+
+            if (i < 0)
+            {
+                // No credentials: only the system account of this machine, seen across loopback.
+                int uid = PeerUid(context);
+                return uid == 0 ? null : $"Access denied. The caller (uid {uid}) sent no credentials.";
+            }
+
+            string[] creds = headers.GetHeader<string[]>(i);
+            string username = creds.Length > 0 ? creds[0] : "";
+            string password = creds.Length > 1 ? creds[1] : "";
+
+            using (var machine = new PrincipalContext(ContextType.Machine))
+            {
+                if (!machine.ValidateCredentials(username, password))
+                    return $"Access denied. Unknown user name or bad password for \"{username}\".";
+
+                using (UserPrincipal user = UserPrincipal.FindByIdentity(machine, username))
+                {
+                    var userSid = new TzSecurityId(user.Sid.Value);
+                    var groupSids = user.GetGroups().Select(g => new TzSecurityId(g.Sid.Value)).ToArray();
+
+                    // The roles TzPermissionsPrincipal.EnsureRoles gathers from a Windows token.
+                    var roles = new HashSet<TzSecurityId>();
+                    if (DAOAccessControl.RoleExists(userSid)) roles.Add(userSid);
+                    roles.AddRange(DAOAccessControl.GetAuthorizedRoleGroupSids(groupSids) ?? new List<TzSecurityId>());
+                    if (groupSids.Contains(TzPermissionsPrincipal.LocalAdminsSid)) roles.Add(TzPermissionsPrincipal.LocalAdminsSid);
+
+                    int rootGroupId = roles.Count == 0 ? -1 : (DAOAccessControl.GetRootGroupInfo(roles.ToArray())?.RootGroupId ?? 0);
+
+                    // Only IRemoteServer's operations are granted by privileges; the per-call service
+                    // admits the system account alone, as TzServiceAuthManager does.
+                    var allowed = TzServiceAuthPolicy.GetAllowedOpList(user.Sid, false, roles.ToList(), rootGroupId, username);
+                    return allowed.Contains(action) ? null : $"Access denied. User \"{username}\" may not call {action.Replace(ACTION_PREFIX, "")}.";
+                }
+            }
+        }
+
+        /// <summary>
+        /// The account (uid) of the local process at the other end of the caller's TCP connection,
+        /// read from the kernel's socket tables; -1 when it is not a loopback connection of this machine.
+        /// </summary>
+        private static int PeerUid(OperationContext context)
+        {
+            try
+            {
+                var remote = context.IncomingMessageProperties[RemoteEndpointMessageProperty.Name] as RemoteEndpointMessageProperty;
+                int localPort = context.Channel.LocalAddress.Uri.Port;
+                if (remote == null || !IPAddress.IsLoopback(IPAddress.Parse(remote.Address))) return -1;
+
+                foreach (string table in new[] { "/proc/net/tcp", "/proc/net/tcp6" })
+                {
+                    if (!File.Exists(table)) continue;
+                    foreach (string line in File.ReadLines(table).Skip(1))
+                    {
+                        // sl local_address rem_address st tx:rx tr:when retrnsmt uid ...
+                        string[] f = line.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+                        if (f.Length > 7 && Convert.ToInt32(f[1].Split(':')[1], 16) == remote.Port
+                            && Convert.ToInt32(f[2].Split(':')[1], 16) == localPort)
+                            return int.Parse(f[7]);
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+                ServerLog.LogException(ex, false);
+            }
+            return -1;
+        }
+
+        private class CheckingInvoker : IOperationInvoker
+        {
+            private readonly IOperationInvoker inner;
+
+            public CheckingInvoker(IOperationInvoker inner) { this.inner = inner; }
+
+            public object[] AllocateInputs() => inner.AllocateInputs();
+
+            public object Invoke(object instance, object[] inputs, out object[] outputs)
+            {
+                string denied = Check(OperationContext.Current);
+                if (denied != null)
+                {
+                    ServerLog.LogError(denied);
+                    // Mono's dispatcher turns only exceptions of the invoked method, which reach it
+                    // wrapped like this, into a fault for the caller.
+                    throw new TargetInvocationException(new FaultException(denied));
+                }
+                return inner.Invoke(instance, inputs, out outputs);
+            }
+
+            public IAsyncResult InvokeBegin(object instance, object[] inputs, AsyncCallback callback, object state)
+                => inner.InvokeBegin(instance, inputs, callback, state);
+
+            public object InvokeEnd(object instance, out object[] outputs, IAsyncResult result)
+                => inner.InvokeEnd(instance, out outputs, result);
+
+            public bool IsSynchronous => inner.IsSynchronous;
+        }
+    }
+}
