@@ -501,7 +501,7 @@ namespace MgrRoleAdminTool
 
                     // Roles with no privileges in this group are listed only for users who may
                     // define privileges. Other users see just the roles already granted here.
-                    if (_rem.HasPrivilege(Privilege.AccessControl_DefinePrivileges, 0))
+                    if (_rem.HasPrivilege(Privilege.ManageAccessPrivileges, 0))
                     {
                         var roles = _rem.AccessControl_GetRoles();
 
@@ -562,7 +562,7 @@ namespace MgrRoleAdminTool
                 var principal = rolesTreeListView.SelectedObject != null ? rolesTreeListView.SelectedObject as PrivilegeGroup : null;
 
                 // Settings
-                settingsToolStripButton.Enabled = groupId == 0 && _rem.HasPrivilege(Privilege.AccessControl_DefinePrivileges, 0);
+                settingsToolStripButton.Enabled = groupId == 0 && _rem.HasPrivilege(Privilege.ManageAccessPrivileges, 0);
 
                 addRolesToolStripButton.Enabled = Connected;
                 removeRolesToolStripButton.Enabled = Connected && rolesTreeListView.SelectedObjects.Count > 0 && rolesTreeListView.SelectedObjects.Cast<object>().Any(o => (o is PrivilegeGroup || o is AccessRole));
@@ -1576,7 +1576,7 @@ namespace MgrRoleAdminTool
             {
                 if (updatedRoles != null && updatedRoles.Count > 0)
                 {
-                    _rem.AccessControl_InsertOrUpdatePrivileges(updatedRoles.Values.ToArray<PrivilegeGroup>());
+                    _rem.AccessControl_InsertOrUpdatePrivileges(Enumerable.ToArray(updatedRoles.Values));
                     // The pending set is cleared only after the server call returns. If the call
                     // throws, the entries stay and the next save retries them.
                     updatedRoles.Clear();
