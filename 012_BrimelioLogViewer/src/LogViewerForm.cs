@@ -16,8 +16,10 @@ namespace Brimelio.LogViewer
         /// Win32 call that suspends painting of one window at a time; passing IntPtr.Zero releases
         /// the lock. Each use below is paired with a release in a finally block.
         /// </summary>
-        [DllImport("user32.dll")]
-        public static extern bool LockWindowUpdate(IntPtr hWndLock);
+        [DllImport("user32.dll", EntryPoint = "LockWindowUpdate")]
+        static extern bool LockWindowUpdateWin32(IntPtr hWndLock);
+        // user32 exists only on Windows; elsewhere painting is not locked.
+        public static bool LockWindowUpdate(IntPtr hWndLock) => Environment.OSVersion.Platform == PlatformID.Win32NT && LockWindowUpdateWin32(hWndLock);
         private SynchronizationContext syncContext;
         private const string DEFAULT_LOG_FILENAME = "log.txt";
         private FileInfo fileInfo;

@@ -44,6 +44,7 @@ namespace Brimelio.Syslog {
       }
 
       protected Syslog() {
+         _host = Settings.Default.Host;
       }
 
 
@@ -88,7 +89,16 @@ namespace Brimelio.Syslog {
                Mutex.OpenExisting(mutexName).Close();
                return true;
             } catch (WaitHandleCannotBeOpenedException ) {
-               return false;
+               if (Environment.OSVersion.Platform == PlatformID.Win32NT)
+                  return false;
+               // Named mutexes do not reach other processes under Mono: the bound syslog port tells.
+               try {
+                  using (var probe = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp) { ExclusiveAddressUse = true })
+                     probe.Bind(GetHostEndPoint());
+                  return false;
+               } catch (SocketException) {
+                  return true;
+               }
             } catch (Exception ex) {
                MessageBox.Show("Error otbaining mutex. (" + ex + ")", "TzSyslog Error", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
                return false;

@@ -17,9 +17,13 @@ using Brimelio.Manager.Data.Backup.Properties;
 using Brimelio.Manager.Logging;
 using Brimelio.Manager.Models;
 using Brimelio.Manager.Toolkit;
+using Brimelio.Manager.Toolkit.Service;
 
 namespace Brimelio.Manager.Data.Backup
 {
+	// MgrLib has a Brimelio.Manager.Console namespace.
+	using Console = System.Console;
+
 	internal static class MgrDbBackup
 	{
 		const int ATTACH_PARENT_PROCESS = -1;
@@ -190,15 +194,17 @@ namespace Brimelio.Manager.Data.Backup
 		/// Returns null and logs when the service does not exist. A non-null result must be
 		/// disposed by the caller.
 		/// </summary>
-		public static ServiceController? GetExistingService(string serviceName)
+		public static ServiceControllerEx? GetExistingService(string serviceName)
 		{
 			try
 			{
-				var sc = new ServiceController(serviceName);
+				// ServiceControllerEx reaches the services where there is no service control
+				// manager (Mono): the database host and the services run by mono-service.
+				var sc = new ServiceControllerEx(serviceName);
 				sc.Refresh();
-				// Status throws InvalidOperationException for an unknown service name, so reading
-				// it here tests whether the service exists.
-				var _ = sc.Status; // If refresh succeeds, status will be accessible if exists
+				// Status is null for an unknown service name, so reading it here tests whether the
+				// service exists.
+				var _ = sc.Status ?? throw new InvalidOperationException(); // If refresh succeeds, status will be accessible if exists
 				return sc;
 			}
 			catch (InvalidOperationException)
@@ -546,9 +552,9 @@ namespace Brimelio.Manager.Data.Backup
 				Directory.CreateDirectory(outputPath);
 			}
 
-			// An empty outputPath means the current folder. The trailing backslash is trimmed so
-			// the join below adds only one.
-			var backupDir = new DirectoryInfo($"{(outputPath.IsEmpty() ? (".") : (outputPath.Trim().TrimEnd('\\')))}\\tenzigmgr{(appendDate ? (DateTime.Now.ToString("_yyyyMMdd")) : "")}{(appendTime ? (DateTime.Now.ToString("_HHmm")) : "")}");
+			// An empty outputPath means the current folder. A trailing separator is trimmed so the
+			// join below, with this system's separator, adds only one.
+			var backupDir = new DirectoryInfo($"{(outputPath.IsEmpty() ? (".") : (outputPath.Trim().TrimEnd('\\', '/')))}{Path.DirectorySeparatorChar}tenzigmgr{(appendDate ? (DateTime.Now.ToString("_yyyyMMdd")) : "")}{(appendTime ? (DateTime.Now.ToString("_HHmm")) : "")}");
 			if (compress)
 			{
 				// With compress, everything is first written to backupDir, and this archive beside

@@ -12,6 +12,9 @@ using Brimelio.Manager.Toolkit;
 
 namespace Brimelio.Manager.Data.Backup
 {
+    // MgrLib has a Brimelio.Manager.Console namespace.
+    using Console = System.Console;
+
     /// <summary>
     /// Writes registry branches as text in the regedit export format, or has regedit.exe do the
     /// export. The hand-written exports can leave out chosen subkeys.

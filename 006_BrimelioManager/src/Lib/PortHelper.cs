@@ -167,6 +167,8 @@ namespace Brimelio.Manager.Lib
                     StreamReader outputReader = proc.StandardOutput;
                     StreamReader errorReader = proc.StandardError;
                     output = outputReader.ReadToEnd() + errorReader.ReadToEnd();
+                    // ExitCode throws until the process has exited.
+                    proc.WaitForExit();
                     int exitCode = proc.ExitCode;
                     // No null filter is applied here, so the list holds a null entry for every
                     // header or non-matching row. Callers must skip them.
@@ -200,6 +202,8 @@ namespace Brimelio.Manager.Lib
                     StreamReader outputReader = proc.StandardOutput;
                     StreamReader errorReader = proc.StandardError;
                     output = outputReader.ReadToEnd() + errorReader.ReadToEnd();
+                    // ExitCode throws until the process has exited.
+                    proc.WaitForExit();
                     int exitCode = proc.ExitCode;
                     var portsInUse = PortUseInfo.ParseTcpInUse(output.Split(new[] { "\r\n" }, StringSplitOptions.RemoveEmptyEntries));
                     // The range is inclusive of both minPortRange and 65535. With the default of
@@ -254,6 +258,8 @@ namespace Brimelio.Manager.Lib
                     StreamReader outputReader = proc.StandardOutput;
                     StreamReader errorReader = proc.StandardError;
                     output = outputReader.ReadToEnd() + errorReader.ReadToEnd();
+                    // ExitCode throws until the process has exited.
+                    proc.WaitForExit();
                     int exitCode = proc.ExitCode;
                     // Rows are grouped by port alone, so a TCP and a UDP use of the same port
                     // collapse into one entry. The row that comes first in netstat output wins.
@@ -296,6 +302,8 @@ namespace Brimelio.Manager.Lib
                     StreamReader outputReader = proc.StandardOutput;
                     StreamReader errorReader = proc.StandardError;
                     output = outputReader.ReadToEnd() + errorReader.ReadToEnd();
+                    // ExitCode throws until the process has exited.
+                    proc.WaitForExit();
                     int exitCode = proc.ExitCode;
                     foreach (var item in Regex.Split(output, @"\r\n").Where(t => !string.IsNullOrWhiteSpace(t)))
                     {

@@ -47,17 +47,22 @@ namespace MgrCCAuthorization
       {
       this.pressedok = true;
 
-      // The OK button's DialogResult would close with OK; switching to Cancel when neither field
-      // differs from its starting value makes an unchanged OK count as a cancel.
+      // Closing with Cancel when neither field differs from its starting value makes an unchanged
+      // OK count as a cancel.
       if ( this.oldcode == this.codeEdit.Text && this.olddescription == this.descriptionEdit.Text )
         {
         this.pressedok = false;
         this.DialogResult = DialogResult.Cancel;
         }
+      // Set here and in cancel_Click, not on the buttons: Mono closes a dialog as soon as its
+      // DialogResult is set, which would run the closing checks before pressedok is set.
+      else
+        this.DialogResult = DialogResult.OK;
       }
     private void cancel_Click(object sender, EventArgs e)
       {
       this.pressedok = false;
+      this.DialogResult = DialogResult.Cancel;
       }
     private void generate_Click(object sender, EventArgs e)
       {
@@ -225,7 +230,6 @@ namespace MgrCCAuthorization
       // 
       // ok
       // 
-      this.ok.DialogResult = System.Windows.Forms.DialogResult.OK;
       this.ok.Location = new System.Drawing.Point(386, 230);
       this.ok.Name = "ok";
       this.ok.Size = new System.Drawing.Size(113, 38);
@@ -236,7 +240,6 @@ namespace MgrCCAuthorization
       // 
       // cancel
       // 
-      this.cancel.DialogResult = System.Windows.Forms.DialogResult.Cancel;
       this.cancel.Location = new System.Drawing.Point(505, 230);
       this.cancel.Name = "cancel";
       this.cancel.Size = new System.Drawing.Size(113, 38);

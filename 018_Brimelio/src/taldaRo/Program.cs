@@ -201,7 +201,7 @@ Sid: {ro.CurrentUser.Sid}");
                         case "TreeList":
                             Log.LogMessage("Fetching AD Tree List...");
                             List<TreeListUser> data = argParams.Parameters.Data.ToObject(typeof(List<TreeListUser>));
-                            h.GetTreeList(data);
+                            ro.TreeList = h.GetTreeList(data);
                             break;
 
                         case "UserList":

@@ -211,11 +211,11 @@ namespace Brimelio.Manager.Toolkit
 			process.StartInfo.CreateNoWindow			= true;
 			process.StartInfo.WindowStyle				= ProcessWindowStyle.Hidden;
 
-			// Trailing slashes, spaces and tabs are removed and one backslash is added. For
-			// example, "C:\work\ " and "C:\work" both become "C:\work\".
+			// Trailing slashes, spaces and tabs are removed and one directory separator is added.
+			// For example, "C:\work\ " and "C:\work" both become "C:\work\" on Windows.
 			if( StringExtensions.IsEmpty( workingDir ) == false )
 			{
-				process.StartInfo.WorkingDirectory = workingDir.TrimEnd( new char[] { '/', '\\', ' ', '\t' } ) + "\\";
+				process.StartInfo.WorkingDirectory = workingDir.TrimEnd( new char[] { '/', '\\', ' ', '\t' } ) + Path.DirectorySeparatorChar;
 			}
 
 			process.Start();

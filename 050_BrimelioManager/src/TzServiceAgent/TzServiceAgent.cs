@@ -8,6 +8,9 @@ using Brimelio.Manager.Logging;
 
 namespace Brimelio.Manager.TzServiceAgent
 {
+    // MgrLib has a Brimelio.Manager.Console namespace.
+    using Console = System.Console;
+
     /// <summary>
     /// Windows service wrapper that starts the relay program in OnStart and kills it in OnStop. Its
     /// static members act on the installed service through the service control manager, so console
@@ -17,7 +20,7 @@ namespace Brimelio.Manager.TzServiceAgent
     {
         /// <summary>
         /// Resolved against the folder of this assembly, so the relay executable has to sit next to
-        /// the service binary.
+        /// the service binary, unless the MgrWsRelay app setting names another path.
         /// </summary>
         private const string MGRWSRELAY_BIN = "MgrWsRelay.exe";
 
@@ -128,7 +131,7 @@ namespace Brimelio.Manager.TzServiceAgent
 
             wsRelayProc = Process.Start(new ProcessStartInfo
             {
-                FileName = Path.Combine(sBasePath, MGRWSRELAY_BIN),
+                FileName = Path.Combine(sBasePath, System.Configuration.ConfigurationManager.AppSettings["MgrWsRelay"] ?? MGRWSRELAY_BIN),
                 Arguments = CERT_MGR_SWITCH,
                 WorkingDirectory = sBasePath,
                 CreateNoWindow = true,

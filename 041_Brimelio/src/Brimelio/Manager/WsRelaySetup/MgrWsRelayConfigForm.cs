@@ -72,11 +72,11 @@ namespace Brimelio.Manager.WsRelaySetup
             AcceptButton = okButton;
             CancelButton = cancelButton;
 
-            AddRow(0, Resources.ManagerHostHeaderTitle + " host:", mgrHostTextBox);
-            AddRow(1, Resources.ManagerHostHeaderTitle + " port:", mgrPortNumericUpDown);
-            AddRow(2, Resources.WebConsolePanelHeaderTitle + " host:", webHostTextBox);
-            AddRow(3, Resources.WebConsolePanelHeaderTitle + " port:", webPortNumericUpDown);
-            AddRow(4, "Secure Connector port:", portNumericUpDown);
+            AddRow(0, "Manager host:", mgrHostTextBox);
+            AddRow(1, "Manager port:", mgrPortNumericUpDown);
+            AddRow(2, "Web console host:", webHostTextBox);
+            AddRow(3, "Web console port:", webPortNumericUpDown);
+            AddRow(4, "Connector port:", portNumericUpDown);
             AddRow(5, "Certificate file:", certTextBox);
             AddRow(6, "Key file:", keyTextBox);
             certNameLabel.SetBounds(175, 220, 285, 20);

@@ -1,0 +1,12 @@
+using System.ServiceProcess;
+
+namespace Brimelio.Manager.TzServiceAgent
+{
+    static class Program
+    {
+        static void Main()
+        {
+            ServiceBase.Run(new TzServiceAgent());
+        }
+    }
+}

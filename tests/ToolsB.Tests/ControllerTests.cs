@@ -1,0 +1,172 @@
+using System;
+using System.CodeDom.Compiler;
+using System.IO;
+using System.Linq;
+using System.ServiceProcess;
+using System.Windows.Forms;
+using Brimelio.Controls;
+using Brimelio.Manager.Controller;
+using Brimelio.Manager.Settings;
+using Brimelio.Manager.Toolkit;
+using Brimelio.Manager.Toolkit.Service;
+using Xunit;
+
+namespace ToolsB.Tests
+{
+    /// <summary>
+    /// The controller (MgrCtrl): its start/stop switches, tray poll, settings, firewall and about
+    /// dialogs, against a manager service installed in a fresh service table of this machine.
+    /// </summary>
+    public class ControllerTests : IDisposable
+    {
+        const string MGR_SERVICE = "telveNiaMgr";
+        static readonly Type MgrCtrlType = typeof(MgrAboutDlg).Assembly.GetType("Brimelio.Manager.Controller.MgrCtrl");
+        readonly string dir = Ui.TempDir();
+
+        public ControllerTests()
+        {
+            Environment.SetEnvironmentVariable("MGR_SERVICE_TABLE", Path.Combine(dir, "services"));
+        }
+
+        public void Dispose()
+        {
+            using (var service = new ServiceControllerEx(MGR_SERVICE))
+                if (service.Status == ServiceControllerStatus.Running)
+                {
+                    service.Stop();
+                    service.WaitForStatus(ServiceControllerStatus.Stopped, TimeSpan.FromSeconds(20));
+                }
+            Environment.SetEnvironmentVariable("MGR_SERVICE_TABLE", null);
+            Directory.Delete(dir, true);
+        }
+
+        /// <summary>
+        /// Installs a small ServiceBase program as the manager service; it logs its starts and
+        /// stops.
+        /// </summary>
+        string InstallManagerService()
+        {
+            var log = Path.Combine(dir, "service.log");
+            var exe = Path.Combine(dir, "MgrService.exe");
+            var source = "using System.ServiceProcess; class S : ServiceBase { S() { ServiceName = \"" + MGR_SERVICE + "\"; }"
+                + " protected override void OnStart(string[] a) { System.IO.File.AppendAllText(@\"" + log + "\", \"start;\"); }"
+                + " protected override void OnStop() { System.IO.File.AppendAllText(@\"" + log + "\", \"stop;\"); }"
+                + " static void Main() { ServiceBase.Run(new S()); } }";
+            var result = new Microsoft.CSharp.CSharpCodeProvider().CompileAssemblyFromSource(
+                new CompilerParameters(new[] { "System.dll", "System.ServiceProcess.dll" }, exe) { GenerateExecutable = true }, source);
+            Assert.False(result.Errors.HasErrors);
+            Assert.True(WindowsService.Install(MGR_SERVICE, "telveNia Manager", null, SERVICE_TYPE.SERVICE_WIN32_OWN_PROCESS, START_TYPE.SERVICE_AUTO_START, "\"" + exe + "\""));
+            return log;
+        }
+
+        static ServiceControllerStatus? Status()
+        {
+            using (var service = new ServiceControllerEx(MGR_SERVICE))
+                return service.Status;
+        }
+
+        [Fact]
+        public void StartAndStopSwitchesRunTheManagerServiceThroughTheServiceTable()
+        {
+            var log = InstallManagerService();
+
+            Ui.Run(() => Assert.True((bool)Ui.Call(MgrCtrlType, null, "StartService")));
+            Assert.Equal(ServiceControllerStatus.Running, Status());
+
+            Ui.Run(() => Assert.True((bool)Ui.Call(MgrCtrlType, null, "StopService", false)));
+            using (var service = new ServiceControllerEx(MGR_SERVICE))
+                service.WaitForStatus(ServiceControllerStatus.Stopped, TimeSpan.FromSeconds(20));
+            Assert.Equal("start;stop;", File.ReadAllText(log));
+        }
+
+        [Fact]
+        public void StartFailsWhenNeitherTheManagerNorTheRelayServiceIsInstalled()
+        {
+            Ui.Run(() =>
+            {
+                Assert.False((bool)Ui.Call(MgrCtrlType, null, "StartService"));
+                Assert.False((bool)Ui.Call(MgrCtrlType, null, "StopRelayService"));
+            });
+        }
+
+        [Fact]
+        public void TrayPollShowsTheServiceState()
+        {
+            InstallManagerService();
+            Ui.Run(() =>
+            {
+                using (var tray = new AboutDialog())
+                {
+                    var exec = Ui.Field<ToolStripMenuItem>(tray, "miExec");
+                    Ui.Call(typeof(AboutDialog), tray, "tWatch_Tick", null, EventArgs.Empty);
+                    Assert.Equal("Start", exec.Text);
+
+                    using (var service = new ServiceControllerEx(MGR_SERVICE))
+                    {
+                        service.Start();
+                        service.WaitForStatus(ServiceControllerStatus.Running, TimeSpan.FromSeconds(20));
+                    }
+                    Ui.Call(typeof(AboutDialog), tray, "tWatch_Tick", null, EventArgs.Empty);
+                    Assert.Equal("Stop", exec.Text);
+                }
+            });
+        }
+
+        [Fact]
+        public void SettingDialogSavesTheEditedSettings()
+        {
+            var tftpRoot = Directory.CreateDirectory(Path.Combine(dir, "tftp")).FullName;
+            try
+            {
+                Ui.Run(() =>
+                {
+                    var dialog = new SettingDialog();
+                    dialog.Show();
+                    Ui.Field<FilteredTextBox>(dialog, "remotingPortTextBox").Text = "11150";
+                    Ui.Field<TextBox>(dialog, "tftpRootTextBox").Text = tftpRoot;
+                    Ui.Call(typeof(SettingDialog), dialog, "okButton_Click", null, EventArgs.Empty);
+                    Assert.Equal(DialogResult.OK, dialog.DialogResult);
+                    dialog.Dispose();
+                });
+
+                var saved = MgrSettings.LoadJson();
+                Assert.Equal(11150, saved.RemotingPort);
+                Assert.Equal(tftpRoot, saved.TFTPRootPath);
+            }
+            finally
+            {
+                File.Delete(MgrSettings.DEFAULT_FILEPATH);
+            }
+        }
+
+        [Fact]
+        public void FirewallUpdateKeepsTheManagerRulesForTheCurrentPorts()
+        {
+            MgrSettings.Instance.RemotingPort = 11160;
+            Assert.True(MgrFirewallHelper.Instance.NeedToUpdateFirewall());
+
+            Ui.Run(() => FirewallUpdateDialog.DoFirewallUpdate(MgrSettings.Instance));
+
+            Assert.False(MgrFirewallHelper.Instance.NeedToUpdateFirewall());
+            Assert.StartsWith("11160,", AdvFirewallHelper.Instance.GetRule("telveNia Manager Service (TCP-In)").LocalPorts);
+        }
+
+        [Fact]
+        public void AboutDialogListsTheModuleVersions()
+        {
+            InstallManagerService();
+            string[] rows = null;
+            Ui.Run(() =>
+            {
+                using (var about = new MgrAboutDlg())
+                {
+                    about.Show();
+                    rows = Ui.Field<ListView>(about, "modulesListView").Items.Cast<ListViewItem>()
+                        .Select(i => i.SubItems[0].Text + " v" + i.SubItems[1].Text).ToArray();
+                }
+            });
+            Assert.Contains(rows, r => r.StartsWith("MgrLib.dll v") && r.Length > "MgrLib.dll v".Length);
+            Assert.Contains(rows, r => r.StartsWith("MgrCtrl.exe v"));
+        }
+    }
+}

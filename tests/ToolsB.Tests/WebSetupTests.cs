@@ -1,0 +1,109 @@
+using System;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Security.Cryptography.X509Certificates;
+using Brimelio.Manager.WebSetup;
+using Microsoft.Win32;
+using Xunit;
+
+namespace ToolsB.Tests
+{
+    /// <summary>
+    /// The web console setup (WebSetup): the site settings it saves, the port check against the
+    /// ports in use (netstat stand-in beside the program) and the HTTP/2 cipher suites it offers.
+    /// </summary>
+    public class WebSetupTests : IDisposable
+    {
+        const string SITE_KEY = @"Software\Brimelio\LiteManagerWeb";
+        const string CIPHER_KEY = @"SOFTWARE\Policies\Microsoft\Cryptography\Configuration\SSL\00010002";
+        readonly string dir = Ui.TempDir();
+        readonly string oldDirectory = Environment.CurrentDirectory;
+
+        public WebSetupTests()
+        {
+            // PortHelper runs netstat.exe from the working directory, as the program is started.
+            Environment.CurrentDirectory = Path.GetDirectoryName(typeof(MgrWebConfigForm).Assembly.Location);
+        }
+
+        public void Dispose()
+        {
+            Environment.CurrentDirectory = oldDirectory;
+            Directory.Delete(dir, true);
+            using (var hklm = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry32))
+            {
+                hklm.DeleteSubKeyTree(SITE_KEY, false);
+                hklm.DeleteSubKeyTree(CIPHER_KEY, false);
+            }
+        }
+
+        [Fact]
+        public void SiteSettingsAreSavedAndReadBack()
+        {
+            Ui.Run(() =>
+            {
+                using (var form = new MgrWebConfigForm(dir))
+                {
+                    form.WebPort = 32999;
+                    form.ManagerHost = "127.0.0.1";
+                    form.ManagerPort = 11140;
+                    form.SaveSettings();
+                }
+                using (var form = new MgrWebConfigForm(dir))
+                {
+                    Assert.Equal(32999, form.WebPort);
+                    Assert.Equal("127.0.0.1", form.ManagerHost);
+                    Assert.Equal(11140, form.ManagerPort);
+                }
+            });
+        }
+
+        [Fact]
+        public void PortInUseIsReportedUnlessItIsTheSitesOwn()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            try
+            {
+                var port = ((IPEndPoint)listener.LocalEndpoint).Port;
+                Assert.Contains("TCPv4 port " + port, MgrWebConfigForm.PortConflict(port));
+
+                Ui.Run(() =>
+                {
+                    using (var form = new MgrWebConfigForm(dir) { WebPort = port })
+                        form.SaveSettings();
+                });
+                Assert.Null(MgrWebConfigForm.PortConflict(port));
+            }
+            finally
+            {
+                listener.Stop();
+            }
+        }
+
+        [Fact]
+        public void CertificateChoiceTakesOnlyServerCertificates()
+        {
+            Assert.True(MgrWebConfigForm.IsServerCertificate(new X509Certificate2(Ui.MakeCertificate(dir, "webconsole", "serverAuth"))));
+            Assert.False(MgrWebConfigForm.IsServerCertificate(new X509Certificate2(Ui.MakeCertificate(dir, "someuser", "clientAuth"))));
+        }
+
+        [Fact]
+        public void Http2CipherSuitesAreAddedInFrontOfAnOrderThatLacksThem()
+        {
+            Assert.Empty(MgrWebConfigForm.MissingHttp2CipherSuites());
+
+            using (var hklm = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry32))
+            using (var key = hklm.CreateSubKey(CIPHER_KEY))
+                key.SetValue("Functions", "TLS_RSA_WITH_AES_128_CBC_SHA");
+            Assert.Equal(4, MgrWebConfigForm.MissingHttp2CipherSuites().Length);
+
+            MgrWebConfigForm.EnableHttp2CipherSuites();
+
+            Assert.Empty(MgrWebConfigForm.MissingHttp2CipherSuites());
+            using (var hklm = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry32))
+            using (var key = hklm.OpenSubKey(CIPHER_KEY))
+                Assert.Equal(string.Join(",", MgrWebConfigForm.Http2CipherSuites) + ",TLS_RSA_WITH_AES_128_CBC_SHA", key.GetValue("Functions"));
+        }
+    }
+}
