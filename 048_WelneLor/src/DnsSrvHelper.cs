@@ -1,4 +1,3 @@
-using Brimelio.Manager.Config;
 using Brimelio.Manager.Logging;
 using Brimelio.Manager.Toolkit;
 using System;
