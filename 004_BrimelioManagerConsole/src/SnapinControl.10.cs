@@ -285,7 +285,7 @@ namespace Brimelio.Manager.Console
 
 					// Upgrade jobs are never shown. Each item is inserted at index 0, so the list
 					// shows the server order reversed until ReSort runs.
-					foreach (ThinClientOperation op in ops.Where<ThinClientOperation>(o => o != null && o.Type != ThinClientOperationType.Upgrade))
+					foreach (ThinClientOperation op in ops.Where<ThinClientOperation>(o => o != null && o.Type != ThinClientOperationType.FW_UPGRADE))
 					{
 						if (!this.jobsListView.Items.ContainsKey(op.Id.ToString()))
 						{
@@ -330,7 +330,7 @@ namespace Brimelio.Manager.Console
 					{
 						// The toolbar progress bar stays visible only while some configuration
 						// retrieve job is still in progress on the server.
-						List<int> l = rem.RPC_GetIdListWhere(ThinClientOperationType.ClientConfigurationRetrieve, ThinClientOperationStatus.IN_PROGRESS);
+						List<int> l = rem.RPC_GetIdListWhere(ThinClientOperationType.PULL_CFG, ThinClientOperationStatus.IN_PROGRESS);
 						jobsToolStripProgressBar.Visible = l.Count > 0;
 					}
 					catch (System.Exception) { }
@@ -362,7 +362,7 @@ namespace Brimelio.Manager.Console
 
 				foreach (ThinClientOperation op in opList)
 				{
-					if (op.Type != ThinClientOperationType.Upgrade)
+					if (op.Type != ThinClientOperationType.FW_UPGRADE)
 					{
 						if (this.jobsListView.Items.ContainsKey(op.Id.ToString()))
 						{
@@ -444,7 +444,7 @@ namespace Brimelio.Manager.Console
 				{
 					try
 					{
-						List<int> l = rem.RPC_GetIdListWhere(ThinClientOperationType.ClientConfigurationRetrieve, ThinClientOperationStatus.IN_PROGRESS);
+						List<int> l = rem.RPC_GetIdListWhere(ThinClientOperationType.PULL_CFG, ThinClientOperationStatus.IN_PROGRESS);
 						jobsToolStripProgressBar.Visible = l.Count > 0;
 					}
 					catch (System.Exception) { }
@@ -481,7 +481,7 @@ namespace Brimelio.Manager.Console
 
 				foreach (ThinClientOperation op in opList)
 				{
-					if (op.Type != ThinClientOperationType.Upgrade)
+					if (op.Type != ThinClientOperationType.FW_UPGRADE)
 					{
 						if (this.jobsListView.Items.ContainsKey(op.Id.ToString()))
 						{
@@ -557,7 +557,7 @@ namespace Brimelio.Manager.Console
 				{
 					try
 					{
-						List<int> l = rem.RPC_GetIdListWhere(ThinClientOperationType.ClientConfigurationRetrieve, ThinClientOperationStatus.IN_PROGRESS);
+						List<int> l = rem.RPC_GetIdListWhere(ThinClientOperationType.PULL_CFG, ThinClientOperationStatus.IN_PROGRESS);
 						jobsToolStripProgressBar.Visible = l.Count > 0;
 					}
 					catch (System.Exception) { }

@@ -122,19 +122,19 @@ namespace Brimelio.Manager.Console
 
                     // Types ordered after ConfigurationLinux are never shown in the tree. They
                     // appear only in the list view of their parent.
-                    if (cfg.Type > ConfigGroupType.ConfigurationLinux)
+                    if (cfg.Type > ConfigGroupType.ThinClient)
                     {
                         continue;
                     }
 
                     // A ConfigurationLinux entry becomes a tree node only when it has children. A
                     // leaf configuration is opened from the list view instead.
-                    if (cfg.Type == ConfigGroupType.ConfigurationLinux && !cfg.HasChildren)
+                    if (cfg.Type == ConfigGroupType.ThinClient && !cfg.HasChildren)
                     {
                         continue;
                     }
 
-                    if (cfg.Type == ConfigGroupType.RootTemplates)
+                    if (cfg.Type == ConfigGroupType.TemplateRoot)
                     {
                         continue;
                     }
@@ -942,7 +942,7 @@ namespace Brimelio.Manager.Console
         private object ConfigGroupTypeGetter(object row)
         {
             ConfigGroup cfg = row as ConfigGroup;
-            if (cfg.Type == ConfigGroupType.ConfigurationLinux && (int)cfg.Platform > 0)
+            if (cfg.Type == ConfigGroupType.ThinClient && (int)cfg.Platform > 0)
             {
                 // The string converter casts this value back to ConfigGroupType, so offset values
                 // map to the later enum members when they line up with them, and to "Other" when
@@ -960,27 +960,27 @@ namespace Brimelio.Manager.Console
             ConfigGroupType type = (ConfigGroupType)value;
             switch (type)
             {
-                case ConfigGroupType.RootThinClients:
+                case ConfigGroupType.ThinClientsRoot:
                     return "Thin Clients Root";
-                case ConfigGroupType.RootDomain:
+                case ConfigGroupType.DomainRoot:
                     return "Domain/Roaming Users Root";
-                case ConfigGroupType.RootTemplates:
+                case ConfigGroupType.TemplateRoot:
                     return "Templates Root";
-                case ConfigGroupType.ThinClients:
+                case ConfigGroupType.ThinClientGroup:
                     return "Thin Client Group Configuration";
-                case ConfigGroupType.Automatic:
+                case ConfigGroupType.AutoConfigGroup:
                     return "Automatic Group Configuration";
                 case ConfigGroupType.Domain:
                     return "Domain/Roaming User Group Configuration";
-                case ConfigGroupType.ConfigurationLinux:
+                case ConfigGroupType.ThinClient:
                     return "Thin Client Configuration";
-                case ConfigGroupType.ConfigurationLocalUser:
+                case ConfigGroupType.LocalUser:
                     return "Local User Configuration";
-                case ConfigGroupType.ConfigurationDomainUser:
+                case ConfigGroupType.DomainUser:
                     return "Domain User Configuration";
-                case ConfigGroupType.ConfigurationRoamingUser:
+                case ConfigGroupType.RoamingUser:
                     return "Roaming User Configuration";
-                case ConfigGroupType.ConfigurationTemplate:
+                case ConfigGroupType.Template:
                     return "Template Configuration";
                 case ConfigGroupType.ConfigurationWindows:
                     return "Windows Configuration";
@@ -1120,11 +1120,11 @@ namespace Brimelio.Manager.Console
                     // User, template and leaf Linux configurations open in the editor. Everything
                     // else is a container, so a double-click moves into it in both the list and
                     // the tree.
-                    if (cfg.Type == ConfigGroupType.ConfigurationDomainUser ||
-                        cfg.Type == ConfigGroupType.ConfigurationLocalUser ||
-                        cfg.Type == ConfigGroupType.ConfigurationRoamingUser ||
-                        cfg.Type == ConfigGroupType.ConfigurationTemplate ||
-                        (cfg.Type == ConfigGroupType.ConfigurationLinux && !rem.ConfigGroup_HasChild(cfg.Id)))
+                    if (cfg.Type == ConfigGroupType.DomainUser ||
+                        cfg.Type == ConfigGroupType.LocalUser ||
+                        cfg.Type == ConfigGroupType.RoamingUser ||
+                        cfg.Type == ConfigGroupType.Template ||
+                        (cfg.Type == ConfigGroupType.ThinClient && !rem.ConfigGroup_HasChild(cfg.Id)))
                     {
                         EditConfiguration(cfg.Id, false);
                     }

@@ -540,7 +540,7 @@ namespace Brimelio.Manager.Console
                     }
                     else
                     {
-                        Brimelio.Manager.Console.Controls.MessageDialog.ShowDuplicatedGroup();
+                        global::Brimelio.Controls.MessageDialog.ShowDuplicatedGroup();
                         continue;
                     }
                 }
@@ -594,7 +594,7 @@ namespace Brimelio.Manager.Console
                     }
                     else
                     {
-                        Brimelio.Manager.Console.Controls.MessageDialog.ShowDuplicatedUser();
+                        global::Brimelio.Controls.MessageDialog.ShowDuplicatedUser();
                         continue;
                     }
                 }
@@ -628,8 +628,8 @@ namespace Brimelio.Manager.Console
                 return;
             }
 
-            usrForm.SetDomainList(this.rem.ConfigGroup_GetDomainList());
-            usrForm.SetUserList(this.rem.ConfigGroup_GetLocalUserList());
+            usrForm.SetDomainList(new System.Collections.ArrayList(this.rem.ConfigGroup_GetDomainList()));
+            usrForm.SetUserList(new System.Collections.ArrayList(this.rem.ConfigGroup_GetLocalUserList()));
 
             while (!valid)
             {
@@ -666,7 +666,7 @@ namespace Brimelio.Manager.Console
                     }
                     else
                     {
-                        Brimelio.Manager.Console.Controls.MessageDialog.ShowDuplicatedUser(usrForm.Domain + "\\" + usrForm.UserName);
+                        global::Brimelio.Controls.MessageDialog.ShowDuplicatedUser(usrForm.Domain + "\\" + usrForm.UserName);
                         continue;
                     }
                 }
@@ -740,7 +740,7 @@ namespace Brimelio.Manager.Console
                     }
                     else
                     {
-                        Brimelio.Manager.Console.Controls.MessageDialog.ShowDuplicatedGroup();
+                        global::Brimelio.Controls.MessageDialog.ShowDuplicatedGroup();
                         continue;
                     }
                 }
@@ -794,7 +794,7 @@ namespace Brimelio.Manager.Console
                     }
                     else
                     {
-                        Brimelio.Manager.Console.Controls.MessageDialog.ShowDuplicatedUser(grpForm.UserName);
+                        global::Brimelio.Controls.MessageDialog.ShowDuplicatedUser(grpForm.UserName);
                         continue;
                     }
                 }
@@ -831,8 +831,8 @@ namespace Brimelio.Manager.Console
 
             usrForm = new ClientConfiguration.DomainUsrForm();
 
-            usrForm.SetDomainList(this.rem.ConfigGroup_GetDomainList());
-            usrForm.SetUserList(this.rem.ConfigGroup_GetLocalUserList());
+            usrForm.SetDomainList(new System.Collections.ArrayList(this.rem.ConfigGroup_GetDomainList()));
+            usrForm.SetUserList(new System.Collections.ArrayList(this.rem.ConfigGroup_GetLocalUserList()));
 
             while (!valid)
             {
@@ -861,7 +861,7 @@ namespace Brimelio.Manager.Console
                     }
                     else
                     {
-                        Brimelio.Manager.Console.Controls.MessageDialog.ShowDuplicatedGroup();
+                        global::Brimelio.Controls.MessageDialog.ShowDuplicatedGroup();
                         continue;
                     }
                 }

@@ -97,7 +97,7 @@ namespace Brimelio.Manager.Console
 
       if (Properties.Settings.Default.SearchHistory != null)
       {
-        List<string> searchHist = Properties.Settings.Default.SearchHistory.ToList();
+        List<string> searchHist = Properties.Settings.Default.SearchHistory.ToList<string>();
 
         searchHist.RemoveAll((i) => { return i.IsEmpty(); });
         tcKeywordToolStripComboBox.Items.AddRange(searchHist.ToArray());

@@ -877,7 +877,7 @@ namespace Brimelio.Manager.Console
 
             vncWorker.DoWork += new DoWorkEventHandler((workSender, workArgs) =>
             {
-                workArgs.Result = rem.RPC_CallAndWait(tcId, ThinClientOperationType.StartViewer);
+                workArgs.Result = rem.RPC_CallAndWait(tcId, ThinClientOperationType.START_SHADOWING);
             });
 
             vncWorker.RunWorkerCompleted += new RunWorkerCompletedEventHandler((doneSender, doneArgs) =>
@@ -910,7 +910,7 @@ namespace Brimelio.Manager.Console
                     vnc.Exited += new EventHandler((sender, e) =>
                     {
                         // dispatch an op (don't bother waiting for a reply)
-                        rem.RPC_BeginCall(tcId, ThinClientOperationType.StopViewer);
+                        rem.RPC_BeginCall(tcId, ThinClientOperationType.STOP_SHADOWING);
                     });
                     vnc.Start();
                 }
@@ -970,7 +970,7 @@ namespace Brimelio.Manager.Console
         /// Returns Abort for a null client and Ignore when EWF is anywhere other than Disabled. The
         /// EWF dialog is shown only when EWF is Disabled.
         /// </summary>
-        private DialogResult CheckEWFState(ThinClient tc, bool allowIgnore)
+        private DialogResult CheckEWFState(ThinClient tc, bool allowIgnore = false)
         {
             if (tc == null)
             {

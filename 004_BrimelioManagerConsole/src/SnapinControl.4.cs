@@ -27,7 +27,7 @@ namespace Brimelio.Manager.Console
 	{
 		#region Private Members
 
-		private DialogResult CheckEWFState(IEnumerable<Common.ThinClient> clients, bool allowIgnore)
+		private DialogResult CheckEWFState(IEnumerable<Common.ThinClient> clients, bool allowIgnore = false)
 		{
 			if (clients != null)
 			{
@@ -132,7 +132,7 @@ namespace Brimelio.Manager.Console
 					EWFOpForm opform = new EWFOpForm(EWFOpForm.Mode.Commit);
 					if (ShowDialog(opform) != DialogResult.OK)
 						return;
-					BeginRemoteOperation(tcWhere, Common.ThinClientOperationType.ThinClientWriteFilterCommit, new[]{opform.Reboot.ToString()});
+					BeginRemoteOperation(tcWhere, Common.ThinClientOperationType.COMMIT_EWF, new[]{opform.Reboot.ToString()});
 					RequestTcPopulate(false);
 				}
 			}
@@ -521,7 +521,7 @@ namespace Brimelio.Manager.Console
 						}
 					}
 				}
-				else if (group.Platform == ClientPlatform.WindowsCE)
+				else if (group.Platform == ClientPlatform.WinCE)
 				{
 					// Check for and authenticate a WinLT configuration password
 					if ((hRoot = rem.Reg_OpenRoot(hGroup)) > 0)

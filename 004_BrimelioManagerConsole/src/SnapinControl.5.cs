@@ -97,7 +97,7 @@ namespace Brimelio.Manager.Console
                     // the install. Any other answer lets the operation go ahead.
                     if (DialogResult.OK == result && DialogResult.Cancel != CheckEWFCommit(tc))
                     {
-                        BeginRemoteOperation(tc.Id, ThinClientOperationType.InstallLatestAgent);
+                        BeginRemoteOperation(tc.Id, ThinClientOperationType.INSTALL_LATEST_XTA);
                         RequestTcPopulate(false);
                     }
                     // Return here so the batch prompt below is not also shown for the single
@@ -131,7 +131,7 @@ namespace Brimelio.Manager.Console
                 {
                     return;
                 }
-                BeginRemoteOperation(tcs, ThinClientOperationType.InstallLatestAgent);
+                BeginRemoteOperation(tcs, ThinClientOperationType.INSTALL_LATEST_XTA);
                 RequestTcPopulate(false);
             }
         }
@@ -245,7 +245,7 @@ namespace Brimelio.Manager.Console
             }
             else
             {
-                BeginRemoteOperation(tcs, doPeer ? ThinClientOperationType.PeerFirmwareInstall : ThinClientOperationType.FirmwareInstall, firmwareName, doFactory.ToString(), doPeer.ToString(), hostId);
+                BeginRemoteOperation(tcs, doPeer ? ThinClientOperationType.FW_UPGRADE_USE_PEER : ThinClientOperationType.FirmwareInstall, firmwareName, doFactory.ToString(), doPeer.ToString(), hostId);
             }
         }
 
@@ -264,7 +264,7 @@ namespace Brimelio.Manager.Console
 
             // Unlike its sibling handlers this one has no empty check, so tcs can be null or empty
             // when it is passed to BeginRemoteOperation.
-            BeginRemoteOperation(tcs, ThinClientOperationType.CfgRetrieve);
+            BeginRemoteOperation(tcs, ThinClientOperationType.PULL_CFG);
         }
 
         private void tcSendCfgToolStripButton_Click(object sender, EventArgs e)
@@ -353,14 +353,14 @@ namespace Brimelio.Manager.Console
             {
                 if (DialogResult.OK == MessageDialog.ShowGenericConfirm("power on", tcs.First().Name, "Power On (WOL)"))
                 {
-                    BeginRemoteOperation(tcs.First().Id, ThinClientOperationType.PowerOn);
+                    BeginRemoteOperation(tcs.First().Id, ThinClientOperationType.WAKE_ON_LAN);
                 }
             }
             else
             {
                 if (DialogResult.OK == MessageDialog.ShowGenericConfirm("power on", num, "Power On (WOL)"))
                 {
-                    BeginRemoteOperation(tcs, ThinClientOperationType.PowerOn);
+                    BeginRemoteOperation(tcs, ThinClientOperationType.WAKE_ON_LAN);
                 }
             }
         }
@@ -389,14 +389,14 @@ namespace Brimelio.Manager.Console
                 if (DialogResult.OK == MessageDialog.ShowGenericConfirm("log off the current user from", tcs.First().Name, "User Logoff"))
                 {
                     // FalseString is passed as the operation's single argument.
-                    BeginRemoteOperation(tcs.First().Id, ThinClientOperationType.UserLogoff, bool.FalseString);
+                    BeginRemoteOperation(tcs.First().Id, ThinClientOperationType.LOGOFF_ACTIVE_USER, bool.FalseString);
                 }
             }
             else
             {
                 if (DialogResult.OK == MessageDialog.ShowGenericConfirm("log off the current user from", num, "User Logoff"))
                 {
-                    BeginRemoteOperation(tcs, ThinClientOperationType.UserLogoff, bool.FalseString);
+                    BeginRemoteOperation(tcs, ThinClientOperationType.LOGOFF_ACTIVE_USER, bool.FalseString);
                 }
             }
         }

@@ -94,11 +94,11 @@ namespace Brimelio.Manager.Console
                     // take-ownership request.
                     if (dlg is object && dlg.Password.IsEmpty() == false)
                     {
-                        BeginRemoteOperation(clt.Id, ThinClientOperationType.TakeOwnership, dlg.Password, bool.TrueString);
+                        BeginRemoteOperation(clt.Id, ThinClientOperationType.TAKE_OWNERSHIP, dlg.Password, bool.TrueString);
                     }
                     else
                     {
-                        BeginRemoteOperation(clt.Id, ThinClientOperationType.TakeOwnership);
+                        BeginRemoteOperation(clt.Id, ThinClientOperationType.TAKE_OWNERSHIP);
                     }
                 }
             }
@@ -191,7 +191,7 @@ Click ""OK"" to proceed, or ""Cancel"" to abort.
                         // non-XPe clients get the backup job only.
                         if (olvTcClicked.WindowsVersion.IsXPe)
                         {
-                            BeginRemoteOperation(olvTcClicked.Id, ThinClientOperationType.SysPrep, bool.TrueString, 0.ToString());
+                            BeginRemoteOperation(olvTcClicked.Id, ThinClientOperationType.SYSPREP, bool.TrueString, 0.ToString());
                         }
                         else if (wiz is object)
                         {
@@ -279,7 +279,7 @@ Click ""OK"" to proceed, or ""Cancel"" to abort.
                     // The action is the inverse of the client's current relay state.
                     bEnable = !tc.PXERelayEnabled;
                     if (DialogResult.OK == MmcMessageBox.Show("Are you sure you want to " + (bEnable ? "enable" : "disable") + " relaying of PXE request packets by '" + tc.Name + "'?\r\n\r\nNOTE: The client will be rebooted for the change to take effect.", (bEnable ? "Enable" : "Disable") + " PXE Boot Packet Relaying", MessageBoxButtons.OKCancel, MessageBoxIcon.Exclamation))
-                        BeginRemoteOperation(tc.Id, ThinClientOperationType.PXE_Proxy, bEnable.ToString());
+                        BeginRemoteOperation(tc.Id, ThinClientOperationType.ENABLE_PXE_RELAY, bEnable.ToString());
                 }
                 else if (olvTcClicked is object)
                 {
@@ -298,7 +298,7 @@ Click ""OK"" to proceed, or ""Cancel"" to abort.
                         // The wait cursor is not restored if the call throws, since there is no
                         // finally.
                         Cursor.Current = Cursors.WaitCursor;
-                        BeginRemoteOperation(objects, ThinClientOperationType.PXE_Proxy, bEnable.ToString());
+                        BeginRemoteOperation(objects, ThinClientOperationType.ENABLE_PXE_RELAY, bEnable.ToString());
                         Cursor.Current = Cursors.Default;
                     }
                 }
@@ -328,7 +328,7 @@ Click ""OK"" to proceed, or ""Cancel"" to abort.
                         if (ShowDialog(new WinComputerNameForm(tc)) == DialogResult.OK)
                         {
                             ExpandJobsList();
-                            RequestTcPopulate(IsRefresh: false);
+                            RequestTcPopulate(false);
                         }
                     }
                     else if (tc.Platform == ClientPlatform.Linux || tc.Platform == ClientPlatform.Other && tc.AgentType == AgentType.Linux)
@@ -341,7 +341,7 @@ Click ""OK"" to proceed, or ""Cancel"" to abort.
                                 // An unchanged name, compared without regard to case, sends no
                                 // request.
                                 if (!tc.Name.EqualsIgnoreCase(dlg.Hostname))
-                                    BeginRemoteOperation(tc.Id, ThinClientOperationType.Hostname, dlg.Hostname, bool.FalseString);
+                                    BeginRemoteOperation(tc.Id, ThinClientOperationType.SET_COMPUTER_NAME, dlg.Hostname, bool.FalseString);
                             }
                         }
                     }
@@ -368,7 +368,7 @@ Click ""OK"" to proceed, or ""Cancel"" to abort.
                                 if (ShowDialog(dlg) == DialogResult.OK)
                                 {
                                     if (!tc.Name.EqualsIgnoreCase(dlg.Hostname))
-                                        BeginRemoteOperation(tc.Id, ThinClientOperationType.Hostname, dlg.Hostname, bool.FalseString);
+                                        BeginRemoteOperation(tc.Id, ThinClientOperationType.SET_COMPUTER_NAME, dlg.Hostname, bool.FalseString);
                                 }
                                 else
                                     break;
@@ -377,7 +377,7 @@ Click ""OK"" to proceed, or ""Cancel"" to abort.
                     }
                     // The refresh runs once, even when the loop ended early on a cancel.
                     ExpandJobsList();
-                    RequestTcPopulate(IsRefresh: false);
+                    RequestTcPopulate(false);
                 }
             }
         }
@@ -405,7 +405,7 @@ Click ""OK"" to proceed, or ""Cancel"" to abort.
 
                     frm = new AdminPasswordForm(tc.Name, false);
                     if (ShowDialog(frm) == DialogResult.OK)
-                        BeginRemoteOperation(tc.Id, ThinClientOperationType.AdminPassword, frm.Password);
+                        BeginRemoteOperation(tc.Id, ThinClientOperationType.SET_ADMIN_PASSWORD, frm.Password);
                 }
                 else
                 {
@@ -425,7 +425,7 @@ Click ""OK"" to proceed, or ""Cancel"" to abort.
                         // well, because the dialog is not shown again.
                         if (return_value == DialogResult.OK)
                         {
-                            BeginRemoteOperation(tc.Id, ThinClientOperationType.AdminPassword, frm.Password);
+                            BeginRemoteOperation(tc.Id, ThinClientOperationType.SET_ADMIN_PASSWORD, frm.Password);
                         }
                     }
                 }
@@ -460,7 +460,7 @@ Click ""OK"" to proceed, or ""Cancel"" to abort.
                     rem.Win_GetAutoLogonInfo(tc.Id, ref autoLogonEnabled, ref forceAutoLogon, ref strDomain, ref strUsername, ref strPassword);
                     frm = new AutoLogonForm(tc.Name, autoLogonEnabled, forceAutoLogon, strDomain, strUsername, strPassword);
                     if (ShowDialog(frm) == DialogResult.OK)
-                        BeginRemoteOperation(tc.Id, ThinClientOperationType.AutoLogon, frm.EnableAutoLogon.ToString(), frm.ForceAutoLogon.ToString(), frm.Domain, frm.Username, frm.Password);
+                        BeginRemoteOperation(tc.Id, ThinClientOperationType.SET_AUTO_LOGON_INFO, frm.EnableAutoLogon.ToString(), frm.ForceAutoLogon.ToString(), frm.Domain, frm.Username, frm.Password);
                 }
                 else
                 {
@@ -483,7 +483,7 @@ Click ""OK"" to proceed, or ""Cancel"" to abort.
                         {
                             // Under "apply to all", each client gets its own name as the domain,
                             // so one entered local account maps to every machine.
-                            BeginRemoteOperation(tc.Id, ThinClientOperationType.AutoLogon, frm.EnableAutoLogon.ToString(), frm.ForceAutoLogon.ToString(), applyToAll ? tc.Name : frm.Domain, frm.Username, frm.Password);
+                            BeginRemoteOperation(tc.Id, ThinClientOperationType.SET_AUTO_LOGON_INFO, frm.EnableAutoLogon.ToString(), frm.ForceAutoLogon.ToString(), applyToAll ? tc.Name : frm.Domain, frm.Username, frm.Password);
                         }
                     }
                 }
@@ -557,14 +557,14 @@ Click ""OK"" to proceed, or ""Cancel"" to abort.
                         if (ret == DialogResult.OK)
                         {
                             BeginRemoteOperation(tc.Id, ThinClientOperationType.Hotfix, frm.SelectedUpdate.Name);
-                            RequestTcPopulate(IsRefresh: false);
+                            RequestTcPopulate(false);
                         }
                     }
                     else if (MmcMessageBox.Show(string.Format("Are you sure you want to run the update '{0}' on these {1} clients?", frm.SelectedUpdate.Name, tcObjectListView.SelectedObjects.Count), "Confirm Update Execution", MessageBoxButtons.OKCancel, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1) == DialogResult.OK)
                     {
                         var objects = tcObjectListView.SelectedObjects.Cast<Common.ThinClient>().Where(tc => tc.Authorized && tc.Alive);
                         BeginRemoteOperation(objects, ThinClientOperationType.Hotfix, frm.SelectedUpdate.Name);
-                        RequestTcPopulate(IsRefresh: false);
+                        RequestTcPopulate(false);
                     }
                 }
             }

@@ -210,11 +210,11 @@ namespace Brimelio.Manager.Console
                         // the operation gets just the delete-config flag.
                         if (endForm.FullReset)
                         {
-                            _ = this.BeginRemoteOperation(selectedTc.Id, ThinClientOperationType.FactoryDefault, ConfigBool.ToLowerString(endForm.DeleteConfig), ConfigBool.ToLowerString(endForm.FullReset));
+                            _ = this.BeginRemoteOperation(selectedTc.Id, ThinClientOperationType.FACTORY, ConfigBool.ToLowerString(endForm.DeleteConfig), ConfigBool.ToLowerString(endForm.FullReset));
                         }
                         else
                         {
-                            _ = this.BeginRemoteOperation(selectedTc.Id, ThinClientOperationType.FactoryDefault, ConfigBool.ToLowerString(endForm.DeleteConfig));
+                            _ = this.BeginRemoteOperation(selectedTc.Id, ThinClientOperationType.FACTORY, ConfigBool.ToLowerString(endForm.DeleteConfig));
                         }
                     }
                 }
@@ -230,7 +230,7 @@ namespace Brimelio.Manager.Console
                         from tc in tcObjectListView.SelectedObjects.Cast<ThinClient>()
                         where tc.Authorized && tc.Alive
                         select tc;
-                        _ = this.BeginRemoteOperation(selectedTcs, ThinClientOperationType.FactoryDefault, ConfigBool.ToLowerString(endForm.DeleteConfig), ConfigBool.ToLowerString(endForm.FullReset));
+                        this.BeginRemoteOperation(selectedTcs, ThinClientOperationType.FACTORY, ConfigBool.ToLowerString(endForm.DeleteConfig), ConfigBool.ToLowerString(endForm.FullReset));
                     }
                 }
             }
@@ -272,7 +272,7 @@ namespace Brimelio.Manager.Console
 
             // The template is generated from the server copy (retrieve=false), and the second flag
             // is also false. Generate Template passes true there.
-            int opId = this.BeginRemoteOperation(cloneSource.SourceId, ThinClientOperationType.GenConfigTemplate, uniqueCfgName, false.ToString(), false.ToString());
+            int opId = this.BeginRemoteOperation(cloneSource.SourceId, ThinClientOperationType.GENERATE_CFG_TEMPLATE, uniqueCfgName, false.ToString(), false.ToString());
             ThinClientOperation optrc;
             // This polls every 250 ms while the operation is Waiting and continues once it reaches
             // Running. If the op is lost or already Done, that is reported as failure. An opId of
@@ -283,7 +283,7 @@ namespace Brimelio.Manager.Console
                 {
                     optrc = rem.RPC_GetOp(opId);
 
-                    if (optrc is null || optrc.Status == ThinClientOperationStatus.Done)
+                    if (optrc is null || optrc.Status == ThinClientOperationStatus.SUCCEEDED)
                     {
                         genProgDlg?.Complete();
 
@@ -292,11 +292,11 @@ namespace Brimelio.Manager.Console
                         MmcMessageBox.Show("Failed to generate client configuration for cloning.", "Clone Client Configuration Error", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                         return;
                     }
-                    else if (optrc.Status == ThinClientOperationStatus.Waiting)
+                    else if (optrc.Status == ThinClientOperationStatus.QUEUED)
                     {
                         Thread.Sleep(250);
                     }
-                } while (optrc.Status != ThinClientOperationStatus.Running);
+                } while (optrc.Status != ThinClientOperationStatus.IN_PROGRESS);
             }
 
             genProgDlg?.Complete();
@@ -345,7 +345,7 @@ namespace Brimelio.Manager.Console
                         }
                     }
 
-                    _ = this.BeginRemoteOperation(selectedTc.Id, ThinClientOperationType.ApplyConfigTemplate, cloneParms.ToArray());
+                    _ = this.BeginRemoteOperation(selectedTc.Id, ThinClientOperationType.APPLY_CFG_TEMPLATE, cloneParms.ToArray());
                 }
             }
             else
@@ -394,7 +394,7 @@ namespace Brimelio.Manager.Console
                         }
                     }
 
-                    _ = this.BeginRemoteOperation(selectedTcs, ThinClientOperationType.CloneConfiguration, opParm.ToArray());
+                    this.BeginRemoteOperation(selectedTcs, ThinClientOperationType.CLONE_CLIENT_CFG, opParm.ToArray());
                 }
             }
         }
@@ -430,7 +430,7 @@ namespace Brimelio.Manager.Console
                             retrConfigAR = MmcMessageBox.Show("If any configuration changes have been made directly on the source device, its configuration should be retrieved now\r\nto ensure the server-stored configuration is in sync prior to template generation.\r\n\r\nDo you wish to retrieve the client's configuration now?\r\n\r\n(Choose \"Yes\" to retrieve the configuration before proceeding or \"No\" to use the current configuration on the server.)", "Retrieve Device Configuration?", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
                         }
 
-                        this.BeginRemoteOperation(olvTcClicked.Id, ThinClientOperationType.GenConfigTemplate, cfgTemplate.TemplateName, (retrConfigAR == DialogResult.Yes && olvTcClicked.Alive).ToString(), true.ToString());
+                        this.BeginRemoteOperation(olvTcClicked.Id, ThinClientOperationType.GENERATE_CFG_TEMPLATE, cfgTemplate.TemplateName, (retrConfigAR == DialogResult.Yes && olvTcClicked.Alive).ToString(), true.ToString());
                     }
                 }
             }
@@ -445,7 +445,7 @@ namespace Brimelio.Manager.Console
                             retrConfigAR = MmcMessageBox.Show("If any configuration changes have been made directly on the source device, its configuration should be retrieved now\r\nto ensure the server-stored configuration is in sync prior to template generation.\r\n\r\nDo you wish to retrieve the client's configuration now?\r\n\r\n(Choose \"Yes\" to retrieve the configuration before proceeding or \"No\" to use the current configuration on the server.)", "Retrieve Device Configuration?", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
                         }
 
-                        this.BeginRemoteOperation(olvTcClicked.Id, ThinClientOperationType.GenConfigTemplate, cfgTemplate.TemplateName, (retrConfigAR == DialogResult.Yes && olvTcClicked.Alive).ToString(), true.ToString());
+                        this.BeginRemoteOperation(olvTcClicked.Id, ThinClientOperationType.GENERATE_CFG_TEMPLATE, cfgTemplate.TemplateName, (retrConfigAR == DialogResult.Yes && olvTcClicked.Alive).ToString(), true.ToString());
                     }
                 }
             }
@@ -514,7 +514,7 @@ namespace Brimelio.Manager.Console
                         }
                     }
 
-                    _ = this.BeginRemoteOperation(selectedTc.Id, ThinClientOperationType.ApplyConfigTemplate, cloneParms.ToArray());
+                    _ = this.BeginRemoteOperation(selectedTc.Id, ThinClientOperationType.APPLY_CFG_TEMPLATE, cloneParms.ToArray());
                 }
             }
             else
@@ -540,7 +540,7 @@ namespace Brimelio.Manager.Console
                     // Whether the RUID or the name is sent depends on the template dialog's
                     // platform, not on each target. The target ids travel inside opParm, so the
                     // device id argument below is empty.
-                    List<string> opParm = new List<string>() { (cfgTemplate.XmlConfigPlatform != XmlConfigPlatform.Unknown ? cfgTemplate.TemplateRuid : cfgTemplate.TemplateName), cloneTarget.PushImmediately.ToString(), selectedTcs.Select(x => x.Id).StringJoin(";") };
+                    List<string> opParm = new List<string>() { (cfgTemplate.XmlConfigPlatform != XmlConfigPlatform.None ? cfgTemplate.TemplateRuid : cfgTemplate.TemplateName), cloneTarget.PushImmediately.ToString(), selectedTcs.Select(x => x.Id).StringJoin(";") };
 
                     if (cloneTarget.PushImmediately)
                     {
@@ -562,7 +562,7 @@ namespace Brimelio.Manager.Console
                         }
                     }
 
-                    _ = this.BeginRemoteOperation(string.Empty, ThinClientOperationType.CloneConfiguration, opParm.ToArray());
+                    _ = this.BeginRemoteOperation(string.Empty, ThinClientOperationType.CLONE_CLIENT_CFG, opParm.ToArray());
                 }
             }
         }
@@ -579,7 +579,7 @@ namespace Brimelio.Manager.Console
             // offline or not owned.
             if (tcObjectListView.SelectedObject != null && olvTcClicked.SupportsXmlConfig)
             {
-                _ = this.BeginRemoteOperation(olvTcClicked.Id, ThinClientOperationType.RemoveConfigOverrides);
+                _ = this.BeginRemoteOperation(olvTcClicked.Id, ThinClientOperationType.REMOVE_CLIENT_CFG_OVERRIDES);
             }
             else
             {
@@ -597,7 +597,7 @@ namespace Brimelio.Manager.Console
                 // id list.
                 foreach (ThinClient remTarget in selectedTcs)
                 {
-                    _ = this.BeginRemoteOperation(remTarget.Id, ThinClientOperationType.RemoveConfigOverrides);
+                    _ = this.BeginRemoteOperation(remTarget.Id, ThinClientOperationType.REMOVE_CLIENT_CFG_OVERRIDES);
                 }
             }
         }

@@ -4,6 +4,8 @@ using MGRCM = Brimelio.Manager.Client;
 using MGRCON = Brimelio.Manager.Console;
 using MGRCONFG = Brimelio.Manager.Console.ClientConfiguration;
 using MGRLIB = Brimelio.Manager.Toolkit;
+using Brimelio.Manager.Toolkit;
+using Brimelio.Controls;
 using smt = Microsoft.ManagementConsole.Advanced;
 using p = Brimelio.Manager.Toolkit.ProcessExtensions.ProcessHelper;
 using System;
@@ -50,7 +52,7 @@ namespace Brimelio.Manager.Console
                     // Bring up edit dialog populated with existing data
                     dlgEditAns
                         = new EditAutoNamingEntryForm(tc.Platform, ans,
-                            (tc.DomainMembership == COMM.DomainMembership.Joined && !tc.DomainName.IsEmpty()) ? tc.DomainName : string.Empty);
+                            (tc.DomainMembership == COMM.DomainMembership.Domain && !tc.DomainName.IsEmpty()) ? tc.DomainName : string.Empty);
                     if (ShowDialog(dlgEditAns) == DialogResult.OK)
                     {
                         // The settings are written back only when the dialog changed them, which
@@ -66,7 +68,7 @@ namespace Brimelio.Manager.Console
                     // Bring up edit dialog populated with thin client data
                     dlgEditAns
                         = new EditAutoNamingEntryForm(tc.Platform, tc.MAC, tc.Name,
-                            (tc.DomainMembership == COMM.DomainMembership.Joined && !tc.DomainName.IsEmpty()) ? tc.DomainName : string.Empty);
+                            (tc.DomainMembership == COMM.DomainMembership.Domain && !tc.DomainName.IsEmpty()) ? tc.DomainName : string.Empty);
                     if (ShowDialog(dlgEditAns) == DialogResult.OK)
                     {
                         rem.AutoNaming_AddSettings(dlgEditAns.Settings);
@@ -117,7 +119,7 @@ namespace Brimelio.Manager.Console
                                 ans = new COMM.AutoNamingSettings(tc.MAC, tc.Name);
                                 // Domain join settings are copied only for new entries; an
                                 // existing entry keeps whatever domain settings it already had.
-                                if (tc.DomainMembership == COMM.DomainMembership.Joined)
+                                if (tc.DomainMembership == COMM.DomainMembership.Domain)
                                 {
                                     ans.JoinDomain = true;
                                     ans.DomainName = tc.DomainName;
@@ -195,7 +197,7 @@ namespace Brimelio.Manager.Console
                     DialogResult.Cancel == CheckEWFCommit(tc)) return;
 
                 // Send the download command
-                BeginRemoteOperation(tc.Id, COMM.ThinClientOperationType.UpgradeAgent, frm.SelectedFile);
+                BeginRemoteOperation(tc.Id, COMM.ThinClientOperationType.INSTALL_XTA, frm.SelectedFile);
                 // The list is repopulated so the pending upgrade state shows without waiting for
                 // the next refresh.
                 RequestTcPopulate(false);
@@ -220,7 +222,7 @@ namespace Brimelio.Manager.Console
                     .Where(tc => tc.Authorized && tc.Alive);
 
                 // Batch update the client since it's simply the same thing to do as a group
-                BeginRemoteOperation(tcs, COMM.ThinClientOperationType.UpgradeAgent, frm.SelectedFile);
+                BeginRemoteOperation(tcs, COMM.ThinClientOperationType.INSTALL_XTA, frm.SelectedFile);
                 RequestTcPopulate(false);
             }
         }
@@ -311,7 +313,7 @@ namespace Brimelio.Manager.Console
                                 }
 
                                 // Issue operation command with BIOS package name as the first operation param
-                                BeginRemoteOperation(tc.Id, COMM.ThinClientOperationType.BiosFlashPackage, biosPkg.Name);
+                                BeginRemoteOperation(tc.Id, COMM.ThinClientOperationType.FLASH_CLIENT_BIOS, biosPkg.Name);
                             }
                         }
                     }
@@ -333,7 +335,7 @@ namespace Brimelio.Manager.Console
             if (ShowDialog(dlgLogs) != DialogResult.OK) return;
 
             // Issue operation
-            BeginRemoteOperation(tc.Id, COMM.ThinClientOperationType.DownloadLogs, dlgLogs.Filename);
+            BeginRemoteOperation(tc.Id, COMM.ThinClientOperationType.DOWNLOAD_LOGS, dlgLogs.Filename);
         }
 
         private void StartVncViewer(string host)
@@ -388,7 +390,7 @@ namespace Brimelio.Manager.Console
                     switch (tc.AgentType)
                     {
                         // CE v3.x
-                        case COMM.AgentType.Ce:
+                        case COMM.AgentType.WinCE:
                             // Each registry handle is checked for a positive value before reading,
                             // so a missing key leaves isOnBoot false and leads to the shadowing
                             // fallback.
@@ -751,6 +753,6 @@ namespace Brimelio.Manager.Console
         /// Base folder for the VNC viewer used when reading its version information; it is static,
         /// so all instances share it.
         /// </summary>
-        private static string CurrentPath;
+        private static string CurrentPath = Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location);
     }
 }

@@ -291,7 +291,7 @@ namespace Brimelio.Manager.Console
                         {
                             configGroup.SubGroupIds.Remove(group.Id);
 
-                            if (DialogResult.OK == rem.ThinClientGroup_Update(configGroup))
+                            rem.ThinClientGroup_Update(configGroup);
                             {
                                 // This runs on the dialog's worker thread and removes a tree node
                                 // directly.
@@ -630,7 +630,7 @@ namespace Brimelio.Manager.Console
             { return; }
             catch (Exception ex)
             {
-                ConsoleLog.LogException(ex, displayErrorbox: true);
+                ConsoleLog.LogException(ex);
                 MmcMessageBox.Show($"Error updating thin client tree. ({ex.Message})", "Thin Client Tree Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
             }
             finally
@@ -675,7 +675,8 @@ namespace Brimelio.Manager.Console
             }
             catch (Exception ex)
             {
-                ConsoleLog.LogException(ex, displayErrorbox: true);
+                ConsoleLog.LogException(ex);
+                MmcMessageBox.Show(ex.Message, "Thin Client Tree Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
             }
         }
 
@@ -741,7 +742,7 @@ namespace Brimelio.Manager.Console
             { return; }
             catch (Exception ex)
             {
-                ConsoleLog.LogException(ex, displayErrorbox: true);
+                ConsoleLog.LogException(ex);
                 MmcMessageBox.Show($"Error updating thin client tree. ({ex.Message})", "Thin Client Tree Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
             }
             finally
@@ -775,7 +776,7 @@ namespace Brimelio.Manager.Console
             {
                 // The id is stored in the user settings and in the current group at the same time,
                 // so the same group is selected on the next start.
-                Settings.Default.SelectedTcGroup = currentGroupId = group.Id;
+                Properties.Settings.Default.SelectedTcGroup = currentGroupId = group.Id;
 
                 // Setting SelectedNode raises AfterSelect with the action Unknown, which that
                 // handler ignores. This prevents a second populate request.
@@ -784,7 +785,7 @@ namespace Brimelio.Manager.Console
                     tcTreeView.SelectedNode = node;
                 }
 
-                RequestTcPopulate();
+                RequestTcPopulate(false);
             }
             finally
             {

@@ -359,6 +359,7 @@ namespace Brimelio.Manager.Console
         private TzToolBarSeparator tcToolBarSeparator10;
         private SplitContainer tcListViewSplitContainer;
         private GlacialList jobsListView;
+        private readonly System.Collections.ArrayList ActiveJobs = new System.Collections.ArrayList();
         private ToolStripContainer tcListViewToolStripContainer;
         private ToolStrip jobsToolStrip;
         private ToolStripLabel jobsToolStripLabel;

@@ -169,7 +169,7 @@ namespace Brimelio.Manager.Console
                         {
                             tcEWFToolStripMenuItem.Visible = true;
 
-                            if (olvTcClicked.Alive && olvTcClicked.EWFState != EWFState.Invalid)
+                            if (olvTcClicked.Alive && olvTcClicked.EWFState != EWFState.NotAvailable)
                             {
                                 tcEWFToolStripMenuItem.Enabled = olvTcClicked.Authorized;
                                 tcCommitEWFToolStripMenuItem.Visible = tcEwfToolStripSeparator1.Visible = !olvTcClicked.WindowsVersion.IsWin10OrLater;
@@ -442,7 +442,7 @@ namespace Brimelio.Manager.Console
 
                         tcEWFToolStripMenuItem.Visible = multipleDevicesType;
 
-                        if (singleDeviceSelected && allowed && multipleDevices && olvTcClicked.EWFState != EWFState.Invalid)
+                        if (singleDeviceSelected && allowed && multipleDevices && olvTcClicked.EWFState != EWFState.NotAvailable)
                         {
                             tcEWFToolStripMenuItem.Enabled = true;
 

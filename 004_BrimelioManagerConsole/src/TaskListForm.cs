@@ -102,7 +102,7 @@ namespace Brimelio.Manager.Console
 
             // BiosGetSetting tasks are shown only when the console setting allows them and the
             // user holds BiosManagementView; losing either one hides them.
-            if (!ConsoleSettings.Instance.ShowBiosOperations || !this.rem.HasPrivilege(Privilege.BiosManagementView))
+            if (!ConsoleSettings.Instance.ShowBiosOperations || !this.rem.HasPrivilege(Privilege.ManageBiosPackages))
             {
                 list = list.Where(t => t.Action != TaskAction.BiosGetSetting).ToList();
             }
@@ -127,7 +127,7 @@ namespace Brimelio.Manager.Console
                 var task = data as ScheduledTask;
                 switch (task.Action)
                 {
-                    case TaskAction.SetFirmware:
+                    case TaskAction.UpdateFirmware:
                         return EnumHelper.GetDisplayName(task.Action) + " - Firmware \"" + task.Firmware + "\"";
                     case TaskAction.DownloadImage:
                         return EnumHelper.GetDisplayName(task.Action) + " - Image \"" + task.ImageName + "\"";

@@ -20,7 +20,6 @@ using System.Windows.Documents;
 using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Media.Animation;
-using Brimelio.Manager.SecurityPasswords;
 using ContextMenu = System.Windows.Controls.ContextMenu;
 using TextBox = System.Windows.Controls.TextBox;
 
@@ -704,6 +703,7 @@ namespace WelneLor
         /// </summary>
         public void SystemInfo_AddCategory(string catText = "", bool extraTopMargin = true)
         {
+            sysInfoItems.Category = catText;
             Application.Current.Dispatcher.Invoke(new System.Action(() =>
             {
                 Run run = new Run();
@@ -740,6 +740,7 @@ namespace WelneLor
         /// </summary>
         public void SystemInfo_AddItem(string labelText = "", string valueText = "")
         {
+            sysInfoItems.Add(labelText, valueText);
             this.Dispatcher.Invoke(new System.Action(() =>
             {
                 Run runLabel = new Run();
@@ -813,6 +814,7 @@ namespace WelneLor
             {
                 // Clearing happens on the UI thread before the background task begins adding rows.
                 sysInfo_panel.Children.Clear();
+                sysInfoItems = new SysInfoItems();
                 SystemInfo_ToggleButtons(false);
                 await LoadingSystemInfo(true, "Gathering system info...", true, "left", 0.25, 50, true);
 

@@ -3,20 +3,13 @@ using System.ServiceProcess;
 using System.Linq;
 using System.Net;
 using System.Threading.Tasks;
-using Microsoft.Web.Administration;
 using System.Windows;
 using Newtonsoft.Json;
 using Brimelio.Manager.Toolkit;
-using MgrLib.User;
-using Brimelio.Manager.Updates;
 using Microsoft.Win32;
 using System.Windows.Controls;
 using NetFwTypeLib;
-using WcfClientExtension;
-using smcfa;
 using System.DirectoryServices.ActiveDirectory;
-using BrimeLio.Manager.SmartDashboardClient;
-using Brimelio.Manager.Toolkit.Network;
 
 namespace WelneLor
 {

@@ -1,4 +1,3 @@
-using Microsoft.Web.Administration;
 using System.IO;
 using System.Management; // if this is an error you need to add a reference to System.Management
 using System.Net.NetworkInformation;
@@ -9,8 +8,6 @@ using System.Windows.Controls;
 using System.IO.Compression;
 using Path = System.IO.Path;
 using System.Windows.Media.Animation;
-using static WelneLor.Globals;
-using Util;
 
 namespace WelneLor
 {

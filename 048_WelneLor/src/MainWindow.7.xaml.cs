@@ -6,7 +6,6 @@ using System.Security.Principal;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Forms;
-using Microsoft.Web.Administration;
 using Microsoft.Win32;
 using Newtonsoft.Json;
 using System.Management;

@@ -8,7 +8,6 @@ using System.ServiceProcess;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
-using WelneLor.Tabs;
 using System.Management;
 using Newtonsoft.Json;
 using Formatting = Newtonsoft.Json.Formatting;

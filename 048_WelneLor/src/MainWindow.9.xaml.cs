@@ -1,4 +1,3 @@
-using Microsoft.Web.Administration;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;

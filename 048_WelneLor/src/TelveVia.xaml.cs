@@ -8,7 +8,6 @@ using System.Windows.Input;
 using Newtonsoft.Json;
 using System.IO.Compression;
 using Microsoft.Win32;
-using Xceed.Wpf.Toolkit.PropertyGrid.Attributes;
 using Brimelio.Manager.Toolkit;
 
 namespace WelneLor {

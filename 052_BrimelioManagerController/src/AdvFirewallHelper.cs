@@ -6,7 +6,7 @@ namespace Brimelio.Manager.Toolkit
     /// <summary>
     /// The Windows Advanced Firewall (FwPolicy2) API: adds or replaces the manager's rules.
     /// </summary>
-    public class AdvFirewallHelper
+    public partial class AdvFirewallHelper
     {
         private static AdvFirewallHelper instance;
         private readonly INetFwPolicy2 policy;
@@ -51,11 +51,12 @@ namespace Brimelio.Manager.Toolkit
         /// <summary>
         /// Replaces the rules of the rule's name with the given one.
         /// </summary>
-        public void UpdateRule(INetFwRule rule)
+        public bool UpdateRule(INetFwRule rule)
         {
             while (GetRule(rule.Name) != null)
                 policy.Rules.Remove(rule.Name);
             policy.Rules.Add(rule);
+            return true;
         }
     }
 }

@@ -9,7 +9,7 @@ namespace Brimelio.Manager.Toolkit
     /// <summary>
     /// The inbound firewall rules the manager service needs for its current settings.
     /// </summary>
-    public class MgrFirewallHelper
+    public partial class MgrFirewallHelper
     {
         private const string SERVICE_EXE = "MgrService.exe";
 

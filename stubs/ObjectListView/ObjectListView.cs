@@ -514,7 +514,7 @@ namespace Brimelio.Controls
                 {
                     OLVColumn col = GetColumn(i);
                     string text = col != null ? col.GetStringValue(row) : "";
-                    if (i == 0) item.Text = text; else item.SubItems.Add(text);
+                    if (i == 0) item.SubItems[0] = new OLVListSubItem(text); else item.SubItems.Add(new OLVListSubItem(text));
                 }
                 object image = Columns.Count > 0 ? GetColumn(0)?.GetImage(row) : null;
                 if (image is int idx) item.ImageIndex = idx;

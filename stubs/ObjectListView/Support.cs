@@ -36,6 +36,12 @@ namespace Brimelio.Controls
         internal OLVGroup Group2;
     }
 
+    /// <summary>A cell of an OLVListItem.</summary>
+    public class OLVListSubItem : ListViewItem.ListViewSubItem
+    {
+        public OLVListSubItem(string text) { Text = text; }
+    }
+
     /// <summary>A group of rows with one key (from the group-by column).</summary>
     public class OLVGroup
     {

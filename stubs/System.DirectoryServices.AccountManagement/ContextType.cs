@@ -1,6 +1,6 @@
 // Stand-in for the .NET Framework's System.DirectoryServices.AccountManagement, which Mono does not ship.
-// Only the types that MgrLib holds in fields (AccessRole, PrivilegeSet), so that MgrLib's types load under Mono
-// (ASP.NET MVC scans every type of the site's assemblies); the directory look-ups are not stood in for.
+// Users and groups of this machine, kept in a local account store (LocalAccountStore.cs); no domain
+// directory can be reached, so a domain context throws PrincipalServerDownException.
 namespace System.DirectoryServices.AccountManagement
 {
     public enum ContextType

@@ -100,7 +100,7 @@ namespace Brimelio.Manager.Console.ClientConfiguration {
       
       // The privilege is read again on every load. It decides whether cells can be edited by a
       // single click or not at all.
-      this.hasManageTemplatesPrivilege = this.rem.HasPrivilege(Privilege.Managed_Mgr_Templates);
+      this.hasManageTemplatesPrivilege = this.rem.HasPrivilege(Privilege.ManageTemplateConfigurations);
       templatesObjectListView.CellEditActivation = (this.HasManageTemplatesPrivilege ? 
         ObjectListView.CellEditActivateMode.SingleClick : ObjectListView.CellEditActivateMode.None);
 

@@ -53,6 +53,8 @@ namespace Brimelio.Manager.Console.ClientConfiguration
             // 
             this.smallImageList.ImageStream = ((System.Windows.Forms.ImageListStreamer)(resources.GetObject("smallImageList.ImageStream")));
             this.smallImageList.TransparentColor = System.Drawing.Color.Transparent;
+            // The resources are blank placeholders: one blank image per key set below.
+            this.smallImageList.Images.AddRange(new System.Drawing.Image[] { new System.Drawing.Bitmap(16, 16), new System.Drawing.Bitmap(16, 16) });
             this.smallImageList.Images.SetKeyName(0, "database_table.png");
             this.smallImageList.Images.SetKeyName(1, "XmlRegEdit_16.png");
             // 

@@ -21,7 +21,7 @@ namespace Brimelio.Manager.Console.ClientConfiguration
 
         /// <summary>
         /// Starts true so the getter has a value before Load runs. Load overwrites it with the
-        /// server's answer for Privilege.EditTemplates.
+        /// server's answer for Privilege.ManageTemplateConfigurations.
         /// </summary>
         private bool hasManageTemplatesPrivilege = true;
 
@@ -136,7 +136,7 @@ namespace Brimelio.Manager.Console.ClientConfiguration
             // The delete button is hidden here. The selection handler still sets its Enabled
             // state, but a hidden button cannot be clicked.
             this.deleteToolStripButton.Visible = false;
-            this.hasManageTemplatesPrivilege = this.rem.HasPrivilege(Privilege.EditTemplates, 0);
+            this.hasManageTemplatesPrivilege = this.rem.HasPrivilege(Privilege.ManageTemplateConfigurations, 0);
 
             // Size.Empty means no size has been saved yet, and then the designer size is kept.
             // FormClosing writes the value back on every close.

@@ -124,6 +124,8 @@ namespace Brimelio.Manager.Console.ClientConfiguration
             // 
             this.cfgImageList.ImageStream = ( (System.Windows.Forms.ImageListStreamer)( resources.GetObject( "cfgImageList.ImageStream" ) ) );
             this.cfgImageList.TransparentColor = System.Drawing.Color.Transparent;
+            // The resources are blank placeholders: one blank image per key set below.
+            this.cfgImageList.Images.AddRange(new System.Drawing.Image[] { new System.Drawing.Bitmap(16, 16), new System.Drawing.Bitmap(16, 16) });
             this.cfgImageList.Images.SetKeyName( 0, "cconn.png" );
             this.cfgImageList.Images.SetKeyName( 1, "pconn.png" );
             // 

@@ -211,7 +211,7 @@ namespace Brimelio.Manager.Console.ClientConfiguration
                             }
 
                             if ( grp.Type == ConfigGroupType.Department ||
-                                grp.Platform != ClientPlatform.NONE )
+                                grp.Platform != ClientPlatform.Unknown )
                             {
                                 //Skip any non-agent plugin for client platform configuration groups
                                 if ( grp.Type >= ConfigGroupType.Department &&
@@ -322,7 +322,7 @@ namespace Brimelio.Manager.Console.ClientConfiguration
                         // This relies on the order of the ClientPlatform enum: only platforms
                         // declared after Win32 get the repository browse button, and only when the
                         // console runs on the local host.
-                        if ( tc.Platform > ClientPlatform.Win32 )
+                        if ( tc.Platform > ClientPlatform.Windows )
                         {
                             browseToolStripSeparator.Visible =
                             browseToolStripButton.Visible =
@@ -337,7 +337,7 @@ namespace Brimelio.Manager.Console.ClientConfiguration
                 if ( xmlConfigObj != null )
                 {
                     // get ThinClient object if a Thin Client Configuration
-                    if ( isTC = ( xmlConfigObj.Type == XmlConfigObjectType.ThinClient ) )
+                    if ( isTC = ( xmlConfigObj.Type == XmlConfigObjectType.Client ) )
                     {
                         // For a client object, the thin client is looked up by the object's UID
                         // instead of by name.
@@ -385,8 +385,8 @@ namespace Brimelio.Manager.Console.ClientConfiguration
                 {
                     // Icons must be registered under the plugin name before the first
                     // PopulateListView, because it finds them by key.
-                    cfgImageList.Images.Add( plg.GetPluginName(), plg.GetIcon( MgrConsolePluginIconType.Active ) );
-                    cfgImageList.Images.Add( plg.GetPluginName() + "_alt", plg.GetIcon( MgrConsolePluginIconType.Passive ) );
+                    cfgImageList.Images.Add( plg.GetPluginName(), plg.GetIcon( MgrConsolePluginIconType.LARGE ) );
+                    cfgImageList.Images.Add( plg.GetPluginName() + "_alt", plg.GetIcon( MgrConsolePluginIconType.ALT_LARGE ) );
                 }
                 currentConn = null;
 
@@ -403,7 +403,7 @@ namespace Brimelio.Manager.Console.ClientConfiguration
                 else if ( xmlConfigObjId > 0 )
                 {
                     xmlConfigObj = rem.XMLConfig_FindConfigObject( xmlConfigObjId );
-                    if ( xmlConfigObj != null && Modal == true && xmlConfigObj.Type == XmlConfigObjectType.ThinClient )
+                    if ( xmlConfigObj != null && Modal == true && xmlConfigObj.Type == XmlConfigObjectType.Client )
                     {
                         ShowConfigGroupButtons();
                     }
@@ -529,7 +529,7 @@ namespace Brimelio.Manager.Console.ClientConfiguration
                         if ( conn != null && conn.UserId == grpId )
                         {
                             IMgrConsolePlugin plugin = loader[ conn.PluginName ];
-                            if ( plugin != null && plugin.CanDo( conn.UserId, MgrConsolePluginOperation.Delete ) )
+                            if ( plugin != null && plugin.CanDo( conn.UserId, MgrConsolePluginOperation.DELETE ) )
                             {
                                 try
                                 {
@@ -600,7 +600,7 @@ namespace Brimelio.Manager.Console.ClientConfiguration
                 plugin = loader[ conn.PluginName ];
                 try
                 {
-                    if ( plugin.CanDo( grpId, MgrConsolePluginOperation.Copy ) )
+                    if ( plugin.CanDo( grpId, MgrConsolePluginOperation.COPY ) )
                     {
                         if ( plugin.Exists( grpId, conn.Name ) )
                         {
@@ -645,8 +645,8 @@ namespace Brimelio.Manager.Console.ClientConfiguration
                     {
                         if ( ( plugin = loader[ conn.PluginName ] ) != null )
                         {
-                            canDelete |= plugin.CanDo( conn.UserId, MgrConsolePluginOperation.Delete );
-                            canCopy |= plugin.CanDo( conn.UserId, MgrConsolePluginOperation.Copy );
+                            canDelete |= plugin.CanDo( conn.UserId, MgrConsolePluginOperation.DELETE );
+                            canCopy |= plugin.CanDo( conn.UserId, MgrConsolePluginOperation.COPY );
                         }
                     }
                 }
@@ -674,8 +674,8 @@ namespace Brimelio.Manager.Console.ClientConfiguration
                     customizeToolStripMenuItem.Visible = false;
                     // The Copy and Delete permissions are asked for the current group id, not for
                     // the connection's owner.
-                    copyToolStripMenuItem.Visible = plugin.CanDo( grpId, MgrConsolePluginOperation.Copy );
-                    deleteToolStripMenuItem.Visible = plugin.CanDo( grpId, MgrConsolePluginOperation.Delete );
+                    copyToolStripMenuItem.Visible = plugin.CanDo( grpId, MgrConsolePluginOperation.COPY );
+                    deleteToolStripMenuItem.Visible = plugin.CanDo( grpId, MgrConsolePluginOperation.DELETE );
                 }
                 else
                 {
@@ -727,8 +727,8 @@ namespace Brimelio.Manager.Console.ClientConfiguration
                     {
                         editToolStripMenuItem.Visible = true;
                         customizeToolStripMenuItem.Visible = false;
-                        copyToolStripMenuItem.Visible = plugin.CanDo( grpId, MgrConsolePluginOperation.Copy );
-                        deleteToolStripMenuItem.Visible = plugin.CanDo( grpId, MgrConsolePluginOperation.Delete );
+                        copyToolStripMenuItem.Visible = plugin.CanDo( grpId, MgrConsolePluginOperation.COPY );
+                        deleteToolStripMenuItem.Visible = plugin.CanDo( grpId, MgrConsolePluginOperation.DELETE );
                     }
                     else
                     {
@@ -900,11 +900,11 @@ namespace Brimelio.Manager.Console.ClientConfiguration
                 cfgDone.Reset();
 
                 Cursor.Current = Cursors.WaitCursor;                    
-                if ( opType == ThinClientOperationType.RetrieveConfig )
+                if ( opType == ThinClientOperationType.PULL_CFG )
                 {
                     opText = "Retrieving configuration for \"" + tc.Name + "\"";
                 }
-                else if ( opType == ThinClientOperationType.SendConfig )
+                else if ( opType == ThinClientOperationType.PUSH_CFG )
                 {
                     // Marks a send in progress so the closing prompt does not offer a second send.
                     sending = true;
@@ -930,7 +930,7 @@ namespace Brimelio.Manager.Console.ClientConfiguration
             }
             else
             {
-                if ( opType == ThinClientOperationType.SendConfig )
+                if ( opType == ThinClientOperationType.PUSH_CFG )
                 {
                     sending = true;
                 }
@@ -942,26 +942,26 @@ namespace Brimelio.Manager.Console.ClientConfiguration
         {
             if ( tc != null && tc.Alive )
             {
-                DoConfigJob( tc, ThinClientOperationType.RetrieveConfig, true );                
+                DoConfigJob( tc, ThinClientOperationType.PULL_CFG, true );                
             }
         }
 
         private void sendToolStripButton_Click( object sender, EventArgs e )
         {
-            if ( tc != null && tc.Alive && tc.Platform != ClientPlatform.NONE )
+            if ( tc != null && tc.Alive && tc.Platform != ClientPlatform.Unknown )
             {
                 // Win32 clients are sent to without asking. Other platforms reboot after
                 // receiving, so the user must confirm first.
-                if ( tc.Platform == ClientPlatform.Win32 )
+                if ( tc.Platform == ClientPlatform.Windows )
                 {
-                    DoConfigJob( tc, ThinClientOperationType.SendConfig, true );
+                    DoConfigJob( tc, ThinClientOperationType.PUSH_CFG, true );
                 }
                 else
                 {
                     if ( DialogResult.OK == MessageBox.Show( this, "Once the configuration has been sent, the client will be reboot.\r\nDo you wish to continue?", "Confirm Sending Configuration",
                         MessageBoxButtons.OKCancel, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1 ) )
                     {
-                        DoConfigJob( tc, ThinClientOperationType.SendConfig, true );
+                        DoConfigJob( tc, ThinClientOperationType.PUSH_CFG, true );
                     }
                 }
             }
@@ -969,7 +969,7 @@ namespace Brimelio.Manager.Console.ClientConfiguration
 
         private void browseToolStripButton_Click( object sender, EventArgs e )
         {
-            if ( tc != null && tc.Platform != ClientPlatform.Win32 )
+            if ( tc != null && tc.Platform != ClientPlatform.Windows )
             {
                 if ( DialogResult.OK == MmcMessageBox.Show( "WARNING: This functionality is available for debugging purposes. Please be aware that any changes to these configuration files can adversely affect the target device.",
                     "Warning", MessageBoxButtons.OKCancel, MessageBoxIcon.Warning ) )
@@ -993,12 +993,12 @@ namespace Brimelio.Manager.Console.ClientConfiguration
             // Offers one send on exit only if something was edited through a non-debug plugin, no
             // send is already running and the device is alive. The send does not wait, so the form
             // closes without tracking it.
-            if ( tc != null && tc.Alive && cfgEdited == true && sending == false && tc.Platform != ClientPlatform.NONE )
+            if ( tc != null && tc.Alive && cfgEdited == true && sending == false && tc.Platform != ClientPlatform.Unknown )
             {
                 if ( DialogResult.Yes == MessageBox.Show( this, "Do you wish to send the configuration to \"" + tc.Name + "\" before exiting?", "Send Configuration?",
                         MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1 ) )
                 {
-                    DoConfigJob( tc, ThinClientOperationType.SendConfig, false );
+                    DoConfigJob( tc, ThinClientOperationType.PUSH_CFG, false );
                 }
             }
         }
@@ -1033,11 +1033,11 @@ namespace Brimelio.Manager.Console.ClientConfiguration
                     // Refreshing re-enables the toolbar buttons that DoConfigJob disabled and
                     // reloads connections a retrieve may have changed.
                     RefreshConnectionList();
-                    if ( op.Type == ThinClientOperationType.RetrieveConfig )
+                    if ( op.Type == ThinClientOperationType.PULL_CFG )
                     {
                         cfgDone.Set();
                     }
-                    else if ( op.Type == ThinClientOperationType.SendConfig )
+                    else if ( op.Type == ThinClientOperationType.PUSH_CFG )
                     {
                         // Clearing sending lets the closing prompt offer a send again.
                         sending = false;

@@ -182,7 +182,7 @@ namespace Brimelio.Manager.Console.ClientConfiguration
                     // starts the list with groups off.
                     templatesObjectListView.ShowGroups = true;
                 }
-                else if (Platform != ClientPlatform.None)
+                else if (Platform != ClientPlatform.Unknown)
                 {
                     templates = new List<IConfigObject>(clientConfigTemplates);
                 }
@@ -206,7 +206,7 @@ namespace Brimelio.Manager.Console.ClientConfiguration
         {
             // The privilege is read before any control state that depends on
             // HasManageTemplatesPrivilege is set below.
-            hasManageTemplatesPrivilege = rem.HasPrivilege(Privilege.ManageTemplates);
+            hasManageTemplatesPrivilege = rem.HasPrivilege(Privilege.ManageTemplateConfigurations);
 
             // Size.Empty means no size has been saved yet, so the designer size is kept.
             if (Console.Properties.Settings.Default.TemplatesFormSize != Size.Empty)
@@ -998,7 +998,7 @@ namespace Brimelio.Manager.Console.ClientConfiguration
                                     saveFileDlg.DefaultExt = "zip";
                                     saveFileDlg.FileName = template.Name + ".zip";
                                 }
-                                else if (platform == ClientPlatform.Linux || platform == ClientPlatform.None)
+                                else if (platform == ClientPlatform.Linux || platform == ClientPlatform.Unknown)
                                 {
                                     saveFileDlg.Filter = "Tar GZip Files (*.tar.gz)|*.tar.gz|Tar Files (*.tar)|*.tar|All Files (*.*)|*.*";
                                     saveFileDlg.DefaultExt = "tar.gz";
@@ -1072,7 +1072,7 @@ namespace Brimelio.Manager.Console.ClientConfiguration
                                             exportFileName += ".zip";
                                         }
                                         else if ((configGroup as ConfigGroup).Platform == ClientPlatform.Linux ||
-                                                 (configGroup as ConfigGroup).Platform == ClientPlatform.None)
+                                                 (configGroup as ConfigGroup).Platform == ClientPlatform.Unknown)
                                         {
                                             exportFileName += ".tar.gz";
                                         }

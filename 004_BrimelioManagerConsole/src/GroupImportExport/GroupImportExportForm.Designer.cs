@@ -75,6 +75,8 @@ namespace Brimelio.Manager.Console.GroupImportExport
             // 
             this.tcGroupImageList.ImageStream = ((System.Windows.Forms.ImageListStreamer)(resources.GetObject("tcGroupImageList.ImageStream")));
             this.tcGroupImageList.TransparentColor = System.Drawing.Color.Transparent;
+            // The resources are blank placeholders: one blank image per key set below.
+            this.tcGroupImageList.Images.AddRange(new System.Drawing.Image[] { new System.Drawing.Bitmap(16, 16), new System.Drawing.Bitmap(16, 16), new System.Drawing.Bitmap(16, 16), new System.Drawing.Bitmap(16, 16) });
             this.tcGroupImageList.Images.SetKeyName(0, "group.png");
             this.tcGroupImageList.Images.SetKeyName(1, "auto_group.png");
             this.tcGroupImageList.Images.SetKeyName(2, "autoconfig_group.png");
@@ -94,7 +96,8 @@ namespace Brimelio.Manager.Console.GroupImportExport
             // 
             // toolStripContainer.BottomToolStripPanel
             // 
-            this.toolStripContainer.BottomToolStripPanel.BackColor = System.Drawing.Color.Transparent;
+            // Mono's ToolStripPanel refuses a transparent back colour; unset, it paints its parent's colour.
+            // this.toolStripContainer.BottomToolStripPanel.BackColor = System.Drawing.Color.Transparent;
             this.toolStripContainer.BottomToolStripPanel.Controls.Add(this.statusStrip1);
             // 
             // toolStripContainer.ContentPanel

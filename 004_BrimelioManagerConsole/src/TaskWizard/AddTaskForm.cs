@@ -81,7 +81,7 @@ namespace Brimelio.Manager.Console.TaskWizard
                 Privilege? privilege =  AccessControlTool.GetAssociatedPrivilege(taskAction);
                 if (privilege.HasValue && rem.HasPrivilege(privilege.Value))
                 {
-                    if (privilege.Value == Privilege.Bios && !ConsoleSettings.Instance.ShowBiosOperations)
+                    if (privilege.Value == Privilege.FlashClientBios && !ConsoleSettings.Instance.ShowBiosOperations)
                         continue;
 
                     // Each action's enum tag is a string naming the platforms it supports. An
@@ -124,7 +124,7 @@ namespace Brimelio.Manager.Console.TaskWizard
             frequencyComboBox.DataBindings.Add("SelectedValue", Task, "Frequency", true, DataSourceUpdateMode.OnPropertyChanged);
             frequencyComboBox.SelectedIndexChanged += (freqSender, freqArgs) =>
             {
-                intervalPanel.Visible = (TaskFrequency.Interval == (TaskFrequency)frequencyComboBox.SelectedValue);
+                intervalPanel.Visible = (TaskFrequency.OnInterval == (TaskFrequency)frequencyComboBox.SelectedValue);
                 weeklyDaysGroupBox.Visible = (TaskFrequency.Weekly == (TaskFrequency)frequencyComboBox.SelectedValue);
             };
 
@@ -164,7 +164,7 @@ namespace Brimelio.Manager.Console.TaskWizard
             StringBuilder sbAction = new StringBuilder(EnumHelper.GetDisplayName(Task.Action));
             switch(Task.Action)
             {
-                case TaskAction.Firmware:
+                case TaskAction.UpdateFirmware:
                     if (!Task.Firmware.IsEmpty())
                         sbAction.AppendLine("\r\nFirmware: \"" + Task.Firmware + "\"\r\n");
                     if (Task.DoFactory)
@@ -177,11 +177,11 @@ namespace Brimelio.Manager.Console.TaskWizard
                             sbAction.AppendLine("- Get firmware from available peer host.");
                     }
                     break;
-                case TaskAction.RecImageRestore:
+                case TaskAction.DeployImage:
                     if (!Task.ImageName.IsEmpty())
                         sbAction.Append("\r\nImage: \"" + Task.ImageName.Trim(new char[]{'/', '\\'}) + "\"");
                     break;
-                case TaskAction.WinClientUpdate:
+                case TaskAction.ExecuteUpdate:
                     if (!Task.UpdateName.IsEmpty())
                         sbAction.Append("\r\nUpdate: \"" + Task.UpdateName + "\"");
                     break;
@@ -189,7 +189,7 @@ namespace Brimelio.Manager.Console.TaskWizard
                     if (!Task.UpdateName.IsEmpty())
                         sbAction.Append("\r\nTemplate: \"" + Task.UpdateName + "\"");
                     break;
-                case TaskAction.BiosFlash:
+                case TaskAction.FlashClientBios:
                     if (!Task.UpdateName.IsEmpty())
                     {
                         // If no package object was kept from this session, the summary falls back
@@ -204,9 +204,9 @@ namespace Brimelio.Manager.Console.TaskWizard
 
             summaryOperationLabel.Text = sbAction.ToString();
 
-            if (Task.Frequency == TaskFrequency.OneTime)
+            if (Task.Frequency == TaskFrequency.Once)
                 summaryOccurrenceLabel.Text = "Task will run once at " + Task.StartDateTime.Value.ToLongTimeString() + " on " + Task.StartDateTime.Value.ToShortDateString();
-            else if (Task.Frequency == TaskFrequency.Interval)
+            else if (Task.Frequency == TaskFrequency.OnInterval)
                 summaryOccurrenceLabel.Text = String.Format("Task will run every {0} minute(s) beginning at {1} on {2}", Task.Interval, Task.StartDateTime.Value.ToLongTimeString(), Task.StartDateTime.Value.ToShortDateString());
             else if (Task.Frequency == TaskFrequency.Daily)
                 summaryOccurrenceLabel.Text = "Task will run every day at " + Task.StartDateTime.Value.ToLongTimeString() + " beginning on " + Task.StartDateTime.Value.ToShortDateString();
@@ -228,7 +228,7 @@ namespace Brimelio.Manager.Console.TaskWizard
                             System.Windows.Forms.MessageBox.Show(this, "The specified task is invalid. Please select a valid task before proceeding.", "Invalid Task", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                             taskActionComboBox.Focus();
                             return;
-                        case TaskAction.Firmware:
+                        case TaskAction.UpdateFirmware:
                             // Group targets open the dialog with the group; otherwise the client
                             // id is used. Cancelling any picker returns and leaves the wizard on
                             // the task page.
@@ -251,7 +251,7 @@ namespace Brimelio.Manager.Console.TaskWizard
                                 Task.MaxDeferralTime = fwdlg.MaxDeferralTime;
                             }
                             break;
-                        case TaskAction.RecImageRestore:
+                        case TaskAction.DeployImage:
                             ImageDlg imgdlg = new ImageDlg();
                             using (imgdlg)
                             {
@@ -270,7 +270,7 @@ namespace Brimelio.Manager.Console.TaskWizard
                                 }
                             }
                             break;
-                        case TaskAction.WinClientUpdate:
+                        case TaskAction.ExecuteUpdate:
                             UpdateListForm updlg = new UpdateListForm(UpdateListForm.Mode.Select);
                             using (updlg)
                             {
@@ -299,7 +299,7 @@ namespace Brimelio.Manager.Console.TaskWizard
                                 Task.MessageContent = remoteMessageDlg.MessageContent;
                             }
                             break;
-                        case TaskAction.BiosFlash:
+                        case TaskAction.FlashClientBios:
                             BiosPackageDialog pkdlg = grp != null ? new BiosPackageDialog(grp, true) : new BiosPackageDialog(Task.ClientId, true);
                             using (pkdlg)
                             {
@@ -401,7 +401,7 @@ namespace Brimelio.Manager.Console.TaskWizard
                             return;
                         }
                     }
-                    else if (Task.Frequency == TaskFrequency.OneTime)
+                    else if (Task.Frequency == TaskFrequency.Once)
                         Task.DaysOfWeek = new List<DayOfWeek> { startTimePicker.Value.DayOfWeek };
                     else
                         Task.DaysOfWeek = ScheduledTask.EveryDay;

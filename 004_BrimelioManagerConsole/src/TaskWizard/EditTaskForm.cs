@@ -86,7 +86,7 @@ namespace Brimelio.Manager.Console.TaskWizard
                 return Valid = false;
             }
 
-            if (TaskFrequency.Once == Task.Frequency || TaskFrequency.Interval == Task.Frequency)
+            if (TaskFrequency.Once == Task.Frequency || TaskFrequency.OnInterval == Task.Frequency)
             {
                 // Both checks read startTimePicker because it carries the full bound
                 // StartDateTime; startDatePicker only feeds its date into it. The date test runs
@@ -108,7 +108,7 @@ namespace Brimelio.Manager.Console.TaskWizard
                     return Valid = false;
                 }
             }
-            else if (TaskFrequency.DaysOfWeek == Task.Frequency && Task.DaysOfWeek.Count < 1)
+            else if (TaskFrequency.Weekly == Task.Frequency && Task.DaysOfWeek.Count < 1)
             {
                 MessageBox.Show("You have not chosen any days on which to execute the task. Please specify at least one day before proceeding.", "No Days Specified",
                     MessageBoxButtons.OK, MessageBoxIcon.Warning);
@@ -120,16 +120,16 @@ namespace Brimelio.Manager.Console.TaskWizard
             // default and be rejected.
             switch (Task.Action)
             {
-                case TaskAction.ShutDown:
-                case TaskAction.Restart:
-                case TaskAction.Wol:
+                case TaskAction.Shutdown:
+                case TaskAction.Reboot:
+                case TaskAction.Wake:
                 case TaskAction.WakeAndDeploy:
                     // These actions take no per-action options, so any options left over from a
                     // previously chosen action are dropped before saving.
                     Task.Options.Clear();
                     goto case TaskAction.RcDelete;
 
-                case TaskAction.FirmwareUpdate:
+                case TaskAction.UpdateFirmware:
                     if (!Task.Firmware.IsEmpty()) goto case TaskAction.RcDelete;
                     MessageBox.Show("You have chosen to schedule a device firmware update, but no firmware has been specified.\r\nPlease select a firmware before proceeding.",
                                                 "No Firmware Specified", MessageBoxButtons.OK, MessageBoxIcon.Warning);
@@ -145,14 +145,14 @@ namespace Brimelio.Manager.Console.TaskWizard
                     taskSettingsButton_Click(null, null);
                     return Valid = false;
 
-                case TaskAction.WindowsUpdate:
+                case TaskAction.ExecuteUpdate:
                     if (!Task.UpdateName.IsEmpty()) goto case TaskAction.RcDelete;
                     MessageBox.Show("You have chosen to schedule a Windows update, but no update has been specified.\r\nPlease select an update before proceeding.",
                                                 "No Update Specified", MessageBoxButtons.OK, MessageBoxIcon.Warning);
                     taskSettingsButton_Click(null, null);
                     return Valid = false;
 
-                case TaskAction.ApplyTemplate:
+                case TaskAction.ApplyTemplateConfig:
                     // Templates and BIOS packages are stored in UpdateName, the same field Windows
                     // updates use, so switching between these actions can leave a value behind
                     // that passes this check.
@@ -162,7 +162,7 @@ namespace Brimelio.Manager.Console.TaskWizard
                     taskSettingsButton_Click(null, null);
                     return Valid = false;
 
-                case TaskAction.RemoteMessage:
+                case TaskAction.DisplayRemoteMessage:
                     // A remote message needs both a title and content; either one empty fails.
                     if (!Task.MessageTitle.IsEmpty() && !Task.MessageContent.IsEmpty()) goto case TaskAction.RcDelete;
                     MessageBox.Show("You have chosen to schedule a remote message, but no message or title has been specified.\r\nPlease enter a valid message or title before proceeding.",
@@ -170,7 +170,7 @@ namespace Brimelio.Manager.Console.TaskWizard
                     taskSettingsButton_Click(null, null);
                     return Valid = false;
 
-                case TaskAction.BiosFlash:
+                case TaskAction.FlashClientBios:
                     if (!Task.UpdateName.IsEmpty()) goto case TaskAction.RcDelete;
                     MessageBox.Show("You have chosen to schedule a BIOS flash, but no BIOS package has been specified.\r\nPlease select a BIOS before proceeding.",
                                                 "No BIOS Specified", MessageBoxButtons.OK, MessageBoxIcon.Warning);
@@ -199,7 +199,7 @@ namespace Brimelio.Manager.Console.TaskWizard
         {
             ThinClient thinClient = null;
             ThinClientGroup thinClientGroup = null;
-            ClientPlatform platform = ClientPlatform.N_A;
+            ClientPlatform platform = ClientPlatform.Unknown;
 
             // A group with id 0 or one the server does not return leaves platform as N_A, which
             // later shows every permitted action instead of filtering by platform.
@@ -279,17 +279,17 @@ namespace Brimelio.Manager.Console.TaskWizard
             // with no privilege are never listed.
             foreach (TaskAction taskAction in Enum.GetValues(typeof(TaskAction)))
             {
-                var priv = Remoting.AccessControl.AccessControlTool.GetAssociatedPrivilege(taskAction);
+                var priv = global::Brimelio.Manager.Remoting.AccessControl.AccessControlTool.GetAssociatedPrivilege(taskAction);
                 if (null != priv && rem.HasPrivilege(priv.Value))
                 {
                     // BIOS flashing is hidden entirely unless the console setting enables it, even
                     // for users holding the privilege.
-                    if (Remoting.AccessControl.Privilege.BiosFlash == priv.Value && !Settings.ConsoleSettings.Instance.ShowBiosOperations)
+                    if (global::Brimelio.Manager.Remoting.AccessControl.Privilege.FlashClientBios == priv.Value && !Settings.ConsoleSettings.Instance.ShowBiosOperations)
                         continue;
 
                     // With a known platform, an action is listed only when its enum tag string
                     // contains the platform name; with N_A every permitted action is listed.
-                    if (ClientPlatform.N_A == platform
+                    if (ClientPlatform.Unknown == platform
                         || (EnumTag.GetTag(taskAction) as string).Contains(platform.ToString()))
                     {
                         taskActionBindingList.Add(new EnumComboBoxItem(taskAction, EnumHelper.GetDisplayName<TaskAction>(taskAction)));
@@ -313,8 +313,8 @@ namespace Brimelio.Manager.Console.TaskWizard
         {
             // Panels are enabled only for the frequency that uses them; their values stay on the
             // task even while disabled.
-            daysPanel.Enabled = TaskFrequency.DaysOfWeek == Task.Frequency;
-            intervalPanel.Enabled = TaskFrequency.Interval == Task.Frequency;
+            daysPanel.Enabled = TaskFrequency.Weekly == Task.Frequency;
+            intervalPanel.Enabled = TaskFrequency.OnInterval == Task.Frequency;
         }
 
         void advancedSettingsButton_Click(object sender, EventArgs e)
@@ -343,7 +343,7 @@ namespace Brimelio.Manager.Console.TaskWizard
         {
             // Outside DaysOfWeek frequency any checkbox change resets the task to every day,
             // keeping the day list from restricting other schedules.
-            if (Task.Frequency == TaskFrequency.DaysOfWeek)
+            if (Task.Frequency == TaskFrequency.Weekly)
             {
                 IEnumerable<CheckBox> checkedDays = daysPanel.Controls.Cast<CheckBox>().Where(cb => cb.Checked);
                 if (checkedDays.Any())
@@ -379,7 +379,7 @@ namespace Brimelio.Manager.Console.TaskWizard
                     actionSettingsButton.Text = "Options...";
                     actionSettingsButton.Enabled = true;
                     break;
-                case TaskAction.FirmwareUpdate:
+                case TaskAction.UpdateFirmware:
                     actionSettingsButton.Text = "Firmware...";
                     actionSettingsButton.Enabled = true;
                     if (!Task.Firmware.IsEmpty())
@@ -407,7 +407,7 @@ namespace Brimelio.Manager.Console.TaskWizard
                         description.AppendFormat("\r\nImage: \"{0}\"", Task.ImageName.Trim('/', '\\'));
                     }
                     break;
-                case TaskAction.WindowsUpdate:
+                case TaskAction.ExecuteUpdate:
                     actionSettingsButton.Text = "Update...";
                     actionSettingsButton.Enabled = true;
                     if (!Task.UpdateName.IsEmpty())
@@ -415,7 +415,7 @@ namespace Brimelio.Manager.Console.TaskWizard
                         description.AppendFormat("\r\nUpdate: \"{0}\"", Task.UpdateName);
                     }
                     break;
-                case TaskAction.ApplyTemplate:
+                case TaskAction.ApplyTemplateConfig:
                     actionSettingsButton.Text = "Template...";
                     actionSettingsButton.Enabled = true;
                     if (!Task.UpdateName.IsEmpty())
@@ -423,12 +423,12 @@ namespace Brimelio.Manager.Console.TaskWizard
                         description.AppendFormat("\r\nTemplate: \"{0}\"", Task.UpdateName);
                     }
                     break;
-                case TaskAction.RemoteMessage:
+                case TaskAction.DisplayRemoteMessage:
                     actionSettingsButton.Text = "Message...";
                     actionSettingsButton.Enabled = true;
                     if (!Task.MessageTitle.IsEmpty()) { description.AppendFormat("\r\nMessage: \"{0}\"", Task.MessageTitle); }
                     break;
-                case TaskAction.BiosFlash:
+                case TaskAction.FlashClientBios:
                     actionSettingsButton.Text = "BIOS Package...";
                     actionSettingsButton.Enabled = true;
                     if (!Task.UpdateName.IsEmpty())
@@ -484,7 +484,7 @@ namespace Brimelio.Manager.Console.TaskWizard
                         }
                     }
                     break;
-                case TaskAction.FirmwareUpdate:
+                case TaskAction.UpdateFirmware:
                     MessageBox.Show("Please make certain to select an appropriate firmware package for the target thin client(s). Thin clients should only be upgraded with compatible firmware versions.",
                         "Firmware Compatibility", MessageBoxButtons.OK, MessageBoxIcon.Warning);
                     // A single-client task passes its client id so the dialog can tailor the
@@ -558,7 +558,7 @@ namespace Brimelio.Manager.Console.TaskWizard
                         }
                     }
                     break;
-                case TaskAction.WindowsUpdate:
+                case TaskAction.ExecuteUpdate:
                     using (WinClientUpdate.UpdateListForm updateListForm = new WinClientUpdate.UpdateListForm(WinClientUpdate.UpdateListForm.Mode.Select))
                     {
                         if (DialogResult.OK == updateListForm.ShowDialog(this))
@@ -571,8 +571,8 @@ namespace Brimelio.Manager.Console.TaskWizard
                         }
                     }
                     break;
-                case TaskAction.ApplyTemplate:
-                    using (ClientConfiguration.CfgTemplateDlg cfgTemplateDlg = new ClientConfiguration.CfgTemplateDlg(ClientPlatform.N_A, ClientConfiguration.CfgTemplateDlg.Mode.Apply))
+                case TaskAction.ApplyTemplateConfig:
+                    using (ClientConfiguration.CfgTemplateDlg cfgTemplateDlg = new ClientConfiguration.CfgTemplateDlg(ClientPlatform.Unknown, ClientConfiguration.CfgTemplateDlg.Mode.Apply))
                     {
                         if (DialogResult.OK == cfgTemplateDlg.ShowDialog(this))
                         {
@@ -604,7 +604,7 @@ namespace Brimelio.Manager.Console.TaskWizard
                         }
                     }
                     break;
-                case TaskAction.RemoteMessage:
+                case TaskAction.DisplayRemoteMessage:
                     using (var msgDlg = new ClientConfiguration.DisplayRemoteMsgDlg(Task.MessageType, Task.MessageTitle, Task.MessageContent))
                     {
                         // Returning here skips the description refresh at the end, leaving the
@@ -615,7 +615,7 @@ namespace Brimelio.Manager.Console.TaskWizard
                         Task.MessageContent = msgDlg.MessageContent;
                     }
                     break;
-                case TaskAction.BiosFlash:
+                case TaskAction.FlashClientBios:
 
                     using (BiosPackageDialog biosDialog = !Task.IsGroup && !Task.ClientId.IsEmpty() ? new BiosPackageDialog(Task.ClientId, true) : new BiosPackageDialog(true))
                     {

@@ -260,7 +260,7 @@ namespace Brimelio.Manager.Console.ThinClientGroups
                 // handler set something else earlier.
                 if (linux_16_3_RadioButton.Checked || linux_16_4_RadioButton.Checked)
                 {
-                    group.AgentType = AgentType.LINUX;
+                    group.AgentType = AgentType.Linux;
                 }
             }
 
@@ -309,8 +309,8 @@ namespace Brimelio.Manager.Console.ThinClientGroups
 				rem = RemotingClient.Instance;
 
             // Check for edit privileges
-			hasEditGroupPrivilege = rem.HasPrivilege(Privilege.MANAGE_GROUPS);
-			hasEditConfigPrivilege = rem.HasPrivilege(Privilege.MANAGE_CONFIG);
+			hasEditGroupPrivilege = rem.HasPrivilege(Privilege.EditGroupProperties);
+			hasEditConfigPrivilege = rem.HasPrivilege(Privilege.EditClientConfiguration);
 
             //General
 			nameTextBox.Enabled = HasEditGroupPrivilege;
@@ -695,17 +695,17 @@ namespace Brimelio.Manager.Console.ThinClientGroups
                 // platforms.
                 if (group.Platform == ClientPlatform.Linux_164 || group.Platform == ClientPlatform.Linux_163 || group.Platform == ClientPlatform.Linux)
                 {
-                    group.AgentType = AgentType.LINUX;
+                    group.AgentType = AgentType.Linux;
                 }
                 else if (group.Platform == ClientPlatform.Windows)
                 {
-                    group.AgentType = AgentType.WINDOWS;
+                    group.AgentType = AgentType.Windows;
                 }
             }
             else
             {
                 group.Platform = ClientPlatform.Unknown;
-                group.AgentType = AgentType.UNDEFINED;
+                group.AgentType = AgentType.Unknown;
             }
 
             // auto-updates and configurations are not supported for Windows as of now.

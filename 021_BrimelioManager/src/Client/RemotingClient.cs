@@ -3643,7 +3643,7 @@ namespace Brimelio.Manager.Client
             {
                 try
                 {
-                    return Channel.Reg_CreateKey(pid, path);
+                    return Channel.Reg_CreateKey(pid, path?.Replace('/', '\\'));
                 }
                 catch (Exception ex) { HandleException("Reg_CreateKey", ex); }
             }
@@ -3656,7 +3656,7 @@ namespace Brimelio.Manager.Client
             {
                 try
                 {
-                    return Channel.Reg_OpenKey(pid, path, create);
+                    return Channel.Reg_OpenKey(pid, path?.Replace('/', '\\'), create);
                 }
                 catch (Exception ex) { HandleException("Reg_OpenKey", ex); }
             }

@@ -16,9 +16,5 @@ namespace Brimelio.Manager.Common
 		Enabled = 0,
 		[Toolkit.EnumDisplay("Disabled")]
 		Disabled,
-		NOT_INSTALLED = NotAvailable,
-		NotApplicable = NotAvailable,
-		Off = Disabled,
-		On = Enabled
 	}
 }

@@ -89,8 +89,6 @@ namespace Brimelio.Manager.Common
         Unjoined,
         Workgroup,
         Domain,
-        Joined = Domain,
-        NotJoined = Unjoined
     }
 
     [Serializable()]
@@ -151,35 +149,6 @@ namespace Brimelio.Manager.Common
         PENDING_REBOOT,
         [EnumDisplay("Cancelled")]
         CANCELLED,
-        Complete = SUCCEEDED,
-        Completed = SUCCEEDED,
-        CompletedOffline = SUCCEEDED,
-        CompletedOnline = SUCCEEDED,
-        ERROR = FAILED,
-        EXEC = IN_PROGRESS,
-        Error = FAILED,
-        FAIL = FAILED,
-        Failure = FAILED,
-        Fatal = FAILED,
-        FinishedError = FAILED,
-        InProcess = IN_PROGRESS,
-        InQueue = QUEUED,
-        NONE = ANY,
-        NotStarted = QUEUED,
-        PROCESSING = IN_PROGRESS,
-        PendingRebootTimedOut = FAILED,
-        PendingRestart = PENDING_REBOOT,
-        Processing = IN_PROGRESS,
-        Progress = IN_PROGRESS,
-        RebootPending = PENDING_REBOOT,
-        Rejected = FAILED,
-        Running = IN_PROGRESS,
-        SUCCESS = SUCCEEDED,
-        Scheduled = QUEUED,
-        Skipped = CANCELLED,
-        Started = IN_PROGRESS,
-        Success = SUCCEEDED,
-        Successful = SUCCEEDED,
         TimedOut,
         Uploading,
         Warned,
@@ -401,9 +370,7 @@ namespace Brimelio.Manager.Common
 		InProgress,
 		Succeeded,
 		Failed,
-		Failure = Failed,
 		Inactive,
-		Success = Succeeded
 	}
 
 	/// <summary>
@@ -567,12 +534,6 @@ namespace Brimelio.Manager.Common
         [EnumDisplay("Flash client BIOS", Description = "Excecute BIOS flash on remote Linux client(s).")]
         [Privilege(Privilege.FlashClientBios)]
         FlashClientBios = 12,
-        Apply_Template = ApplyTemplateConfig,
-        Display_Message = DisplayRemoteMessage,
-        Execute_Update_Package = ExecuteUpdate,
-        Factory_Reset = FactoryDefault,
-        Log_Off_User = Logoff,
-        Wake_On_LAN = Wake,
         DownloadImage = 13,
         WakeAndDeploy,
         RcDelete,

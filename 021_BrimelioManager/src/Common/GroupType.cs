@@ -30,12 +30,8 @@ namespace Brimelio.Manager.Common
 		Template = 10,
 		GT_MACHINE,
 		GT_SUBNET,
-		GT_THINCLIENT = ThinClient,
 		GT_USER,
 		TmpRoot,
-		UG_DOMAIN_USER = DomainUser,
-		UG_LOCAL_USER = LocalUser,
-		UG_ROAMING_USER = RoamingUser,
 		UG_USER_GROUP
 	}
 }

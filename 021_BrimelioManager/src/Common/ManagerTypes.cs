@@ -50,12 +50,7 @@ namespace Brimelio.Manager.Common.WinClientUpdate
         AsLoggedOnUser,
         [Toolkit.EnumDisplay("As specifed account", Description = "Execute the update with the specfied logon credentials.")]
         AsSpecifiedAccount,
-        ASCurrentUser = AsLoggedOnUser,
         Admin,
-        CurrentUser = AsLoggedOnUser,
-        System = AsLocalSystem,
-        SystemAccount = AsLocalSystem,
-        User = AsLoggedOnUser
     }
 
     /// <summary>

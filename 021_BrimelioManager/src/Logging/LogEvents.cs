@@ -39,9 +39,9 @@ namespace Brimelio.Manager.Logging
 		Trivial,
 		VERBOSE,
 		Verbose,
-		Warn = Warning,
 		high,
-		verbose
+		verbose,
+		Low
 	}
 
 	/// <summary>

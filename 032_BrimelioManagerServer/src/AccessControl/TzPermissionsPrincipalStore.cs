@@ -58,8 +58,9 @@ namespace Brimelio.Manager.Server.AccessControl
 
             WindowsIdentity winId = identity as WindowsIdentity;
 
+            // SYSTEM by its well-known SID: Mono's WindowsIdentity has no User.
             if (winId != null)
-                return String.Format("{0}|{1}", winId.User, groupId);
+                return String.Format("{0}|{1}", winId.IsSystem ? TzPermissionsPrincipal.LocalSystemSid.UID : winId.User.Value, groupId);
 
             return String.Format("{0}|{1}", identity.Name, groupId);
         }

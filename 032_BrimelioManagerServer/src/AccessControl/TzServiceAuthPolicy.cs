@@ -150,7 +150,7 @@ namespace Brimelio.Manager.Server.AccessControl
 			else if (isSystem)
 			{
 				// Operation names take the form prefix + "IRemoteServer/" + method name.
-				_authOpLists[user] = authenticatedOps = new HashSet<string>(interfaceType.GetMethods().Select(m => "http://telvenia.com/Brimelio.Manager.Remoting/" + interfaceType.Name + "/" + m.Name));
+				_authOpLists[user] = authenticatedOps = new HashSet<string>(interfaceType.GetMethods().Select(m => "http://vendor.example/Brimelio.Manager.Remoting/" + interfaceType.Name + "/" + m.Name));
 			}
 
 			//As a Individual User - has own account and privileges (NOTE: explicit access restriction or not does not matter
@@ -167,7 +167,7 @@ namespace Brimelio.Manager.Server.AccessControl
 					// unauthorized person
 					else if (!privList.Contains(Privilege.NONE)) privList.Insert(0, Privilege.NONE);
 				}
-				_authOpLists[user] = authenticatedOps = new HashSet<string>(AccessControlTool.GetAuthorizedActions(privList).Select(a => "http://telvenia.com/Brimelio.Manager.Remoting/" + interfaceType.Name + "/" + a.ToString()));
+				_authOpLists[user] = authenticatedOps = new HashSet<string>(AccessControlTool.GetAuthorizedActions(privList).Select(a => "http://vendor.example/Brimelio.Manager.Remoting/" + interfaceType.Name + "/" + a.ToString()));
 			}
 
 			else if (roles != null && roles.Count > 0)
@@ -187,7 +187,7 @@ namespace Brimelio.Manager.Server.AccessControl
 				// An empty result is not cached.
 				if (privList != null && privList.Count > 0)
 				{
-					_authOpLists[user] = authenticatedOps = new HashSet<string>(AccessControlTool.GetAuthorizedActions(privList).Select(a => "http://telvenia.com/Brimelio.Manager.Remoting/" + interfaceType.Name + "/" + a.ToString()));
+					_authOpLists[user] = authenticatedOps = new HashSet<string>(AccessControlTool.GetAuthorizedActions(privList).Select(a => "http://vendor.example/Brimelio.Manager.Remoting/" + interfaceType.Name + "/" + a.ToString()));
 				}
 			}
 

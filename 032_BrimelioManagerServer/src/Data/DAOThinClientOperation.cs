@@ -378,7 +378,7 @@ WHERE v.`id` = @valId",
                 // `onlyIfPending` restricts the match to rows in Processing status. An empty list
                 // matches nothing.
                 using (var r = DBConnection.Instance.ExecuteReader(
-                    $"SELECT `id` FROM client_op WHERE `tcid` = @tcid AND FIND_IN_SET (`optype`, @optypes) != 0{(onlyIfPending ? " AND `opstatus` = " + ((int)Common.ThinClientOperationStatus.Processing).ToString() : string.Empty)} ORDER BY `optime` DESC LIMIT 1",
+                    $"SELECT `id` FROM client_op WHERE `tcid` = @tcid AND FIND_IN_SET (`optype`, @optypes) != 0{(onlyIfPending ? " AND `opstatus` = " + ((int)Common.ThinClientOperationStatus.IN_PROGRESS).ToString() : string.Empty)} ORDER BY `optime` DESC LIMIT 1",
                     new MySqlParameter("@tcid", tcid),
                     new MySqlParameter("@optypes", intJobs.StringJoin<int>(","))))
                 {
@@ -418,7 +418,7 @@ WHERE v.`id` = @valId",
 SELECT `id` FROM client_op
 WHERE `tcid` = @tcid
 AND `optype` = @optype
-{(onlyIfPending ? $"AND `opstatus` = {(int)Common.ThinClientOperationStatus.Processing}" : "")}
+{(onlyIfPending ? $"AND `opstatus` = {(int)Common.ThinClientOperationStatus.IN_PROGRESS}" : "")}
 ORDER BY `optime` DESC LIMIT 1",
                     new MySqlParameter("@tcid", tcid),
                     new MySqlParameter("@optype", (int)type)))
@@ -474,7 +474,7 @@ ORDER BY `optime` DESC LIMIT 1",
 SELECT `id` FROM client_op
 WHERE `tcid` = @tcid
 AND `optype` = @optype
-{(onlyIfPending ? $"AND `opstatus` = {(int)Common.ThinClientOperationStatus.Processing}" : "")}
+{(onlyIfPending ? $"AND `opstatus` = {(int)Common.ThinClientOperationStatus.IN_PROGRESS}" : "")}
 ORDER BY `optime` DESC LIMIT 1",
                     new MySqlParameter("@tcid", tcid),
                     new MySqlParameter("@optype", (int)type)))
@@ -525,7 +525,7 @@ ORDER BY `optime` DESC LIMIT 1",
 SELECT `id` FROM client_op
 WHERE `tcid` = @tcid
 AND `optype` = @optype
-{(onlyIfPending ? $"AND `opstatus` = {(int)Common.ThinClientOperationStatus.Processing}" : "")}
+{(onlyIfPending ? $"AND `opstatus` = {(int)Common.ThinClientOperationStatus.IN_PROGRESS}" : "")}
 ORDER BY `optime` DESC LIMIT 1",
                     new MySqlParameter("@tcid", tcid),
                     new MySqlParameter("@optype", (int)type)))
@@ -564,7 +564,7 @@ ORDER BY `optime` DESC LIMIT 1",
                     var job = Get(id);
                     if (job != null)
                     {
-                        if (job.Status == Common.ThinClientOperationStatus.PENDING || job.Status == Common.ThinClientOperationStatus.Processing)
+                        if (job.Status == Common.ThinClientOperationStatus.PENDING || job.Status == Common.ThinClientOperationStatus.IN_PROGRESS)
                         {
                             UpdateStatus(id, ThinClientOperationStatus.CANCELLED);
                             UpdateMessage(id, "Operation cancelled.");
@@ -574,7 +574,7 @@ ORDER BY `optime` DESC LIMIT 1",
             }
             else
             {
-                var jobIds = GetIdList(Common.ThinClientOperationType.Any, Common.ThinClientOperationStatus.Processing, Common.ThinClientOperationStatus.PENDING);
+                var jobIds = GetIdList(Common.ThinClientOperationType.Any, Common.ThinClientOperationStatus.IN_PROGRESS, Common.ThinClientOperationStatus.PENDING);
                 foreach (int id in jobIds)
                 {
                     UpdateStatus(id, ThinClientOperationStatus.CANCELLED);
@@ -601,9 +601,9 @@ ORDER BY `optime` DESC LIMIT 1",
             {
                 DBConnection.Instance.ExecuteCommand($@"
 DELETE FROM {TABLE_NAME}
-WHERE (`opstatus` > {(int)Common.ThinClientOperationStatus.Processing}
-AND `opstatus` < {(int)Common.ThinClientOperationStatus.Fatal})
-OR `opstatus` = {(int)Common.ThinClientOperationStatus.Skipped}");
+WHERE (`opstatus` > {(int)Common.ThinClientOperationStatus.IN_PROGRESS}
+AND `opstatus` < {(int)Common.ThinClientOperationStatus.FAILED})
+OR `opstatus` = {(int)Common.ThinClientOperationStatus.CANCELLED}");
             }
             DBConnection.Instance.ResetAutoIncrement(TABLE_NAME, "BrimelioMgr");
 

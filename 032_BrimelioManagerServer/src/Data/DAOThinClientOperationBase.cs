@@ -567,7 +567,7 @@ ORDER BY `optime` DESC");
 SELECT EXISTS (
     SELECT 1 FROM {TABLE_NAME}
     WHERE optype IN ({(int)ThinClientOperationType.FwImageClassicType}, {(int)ThinClientOperationType.FwImageCraneEVFc}, {(int)ThinClientOperationType.FwImageCraneEVMixed})
-    AND opstatus IN ({((int)ThinClientOperationStatus.NotStarted)}, {((int)ThinClientOperationStatus.IN_PROGRESS)})");
+    AND opstatus IN ({((int)ThinClientOperationStatus.QUEUED)}, {((int)ThinClientOperationStatus.IN_PROGRESS)})");
 
                 // With the default empty tcid, every thin client is checked. Otherwise only the
                 // given client is checked.

@@ -37,7 +37,7 @@ namespace Brimelio.Manager.Server.Remoting
 
         public bool Authorize()
         {
-            TzServiceAuthPolicy.RemoveAuthorizedOpCache(ServiceSecurityContext.Current.WindowsIdentity.User);
+            TzServiceAuthPolicy.RemoveAuthorizedOpCache(ServiceSecurityContext.Current?.WindowsIdentity?.User);
             return true;
         }
 
@@ -49,37 +49,37 @@ namespace Brimelio.Manager.Server.Remoting
 
         public List<UiElementName> GetAuthorizedUiElements(int groupId = 0)
         {
-            return TzPermissionsPrincipalStore.Get(ServiceSecurityContext.Current.WindowsIdentity, 0).GetAuthorizedUiElements(groupId).ToList();
+            return TzPermissionsPrincipalStore.Current.GetAuthorizedUiElements(groupId).ToList();
         }
 
         public List<string> GetAuthorizedUiElementNames(int groupId = 0)
         {
-            return TzPermissionsPrincipalStore.Get(ServiceSecurityContext.Current.WindowsIdentity, 0).GetAuthorizedUiElementNames(groupId).ToList();
+            return TzPermissionsPrincipalStore.Current.GetAuthorizedUiElementNames(groupId).ToList();
         }
 
         public List<UiElementName> GetUnauthorizedUiElements(int groupId = 0)
         {
-            return TzPermissionsPrincipalStore.Get(ServiceSecurityContext.Current.WindowsIdentity, 0).GetUnauthorizedUiElements(groupId).ToList();
+            return TzPermissionsPrincipalStore.Current.GetUnauthorizedUiElements(groupId).ToList();
         }
 
         public List<string> GetUnauthorizedUiElementNames(int groupId = 0)
         {
-            return TzPermissionsPrincipalStore.Get(ServiceSecurityContext.Current.WindowsIdentity, 0).GetUnauthorizedUiElementNames(groupId).ToList();
+            return TzPermissionsPrincipalStore.Current.GetUnauthorizedUiElementNames(groupId).ToList();
         }
 
         public bool HasAccess(int groupId = 0)
         {
-            return TzPermissionsPrincipalStore.Get(ServiceSecurityContext.Current.WindowsIdentity, 0).HasAccess(groupId);
+            return TzPermissionsPrincipalStore.Current.HasAccess(groupId);
         }
 
         public bool HasPrivilege(Privilege privilege, int groupId = 0)
         {
-            return TzPermissionsPrincipalStore.Get(ServiceSecurityContext.Current.WindowsIdentity, 0).HasPrivileges(groupId, privilege);
+            return TzPermissionsPrincipalStore.Current.HasPrivileges(groupId, privilege);
         }
 
         public bool HasPrivileges(int groupId, params Privilege[] privileges)
         {
-            return TzPermissionsPrincipalStore.Get(ServiceSecurityContext.Current.WindowsIdentity, 0).HasPrivileges(groupId, privileges);
+            return TzPermissionsPrincipalStore.Current.HasPrivileges(groupId, privileges);
         }
 
         #endregion
@@ -113,7 +113,7 @@ namespace Brimelio.Manager.Server.Remoting
         {
             bool bRet = false;
             //reset admin priv cache
-            TzServiceAuthPolicy.RemoveAuthorizedOpCache(ServiceSecurityContext.Current.WindowsIdentity.User);
+            TzServiceAuthPolicy.RemoveAuthorizedOpCache(ServiceSecurityContext.Current?.WindowsIdentity?.User);
 
             if (uri == null)
             { // use named pipe endpoint
@@ -1081,7 +1081,7 @@ namespace Brimelio.Manager.Server.Remoting
         /// </summary>
         public void ThinClientGroup_Refresh(int grpid)
         {
-            var principal = TzPermissionsPrincipalStore.Get(ServiceSecurityContext.Current.WindowsIdentity, 0);
+            var principal = TzPermissionsPrincipalStore.Current;
             if (principal.HasPrivileges(grpid, Privilege.GroupLevelForceEdit, Privilege.TcRegister))
             {
                 MgrThinClient.Instance.RefreshGroup(grpid, true);
@@ -1093,7 +1093,7 @@ namespace Brimelio.Manager.Server.Remoting
         /// </summary>
         public void ThinClientGroup_Reregister(int grpid)
         {
-            var principal = TzPermissionsPrincipalStore.Get(ServiceSecurityContext.Current.WindowsIdentity, 0);
+            var principal = TzPermissionsPrincipalStore.Current;
             if (principal.HasPrivileges(grpid, Privilege.GroupLevelForceEdit, Privilege.TcRegister))
             {
                 MgrThinClient.Instance.RefreshGroup(grpid, false);
@@ -1599,7 +1599,7 @@ namespace Brimelio.Manager.Server.Remoting
 
         public bool ClientCfg_ImportTemplate(ClientPlatform platform, string importName)
         {
-            var requester = ServiceSecurityContext.Current.WindowsIdentity;
+            var requester = ServiceSecurityContext.Current?.WindowsIdentity;
             if (platform == ClientPlatform.Linux ||
                 platform == ClientPlatform.Unknown)
             {
@@ -1740,7 +1740,7 @@ namespace Brimelio.Manager.Server.Remoting
 
         public bool XMLConfig_UpdateConfigObject(XmlConfigObject configObj)
         {
-            var requester = ServiceSecurityContext.Current.WindowsIdentity;
+            var requester = ServiceSecurityContext.Current?.WindowsIdentity;
 
             configObj.UserModifiedSid = requester?.User?.Value;
             configObj.UserModified = requester?.Name;
@@ -1750,7 +1750,7 @@ namespace Brimelio.Manager.Server.Remoting
 
         public bool XMLConfig_UpdateConfigBindingList(string uid, params string[] uidBindingList)
         {
-            var requester = ServiceSecurityContext.Current.WindowsIdentity;
+            var requester = ServiceSecurityContext.Current?.WindowsIdentity;
 
             if (DAOXmlConfigObject.UpdateUidBindingList(uid, uidBindingList))
             {
@@ -1771,7 +1771,7 @@ namespace Brimelio.Manager.Server.Remoting
 
         public string XMLConfig_CreateTemplate(XmlConfigObject template, params XmlConfigRegKey[] regKeys)
         {
-            return XmlConfigTemplate.CreateTemplate(ServiceSecurityContext.Current.WindowsIdentity, template, regKeys);
+            return XmlConfigTemplate.CreateTemplate(ServiceSecurityContext.Current?.WindowsIdentity, template, regKeys);
         }
 
         public bool XMLConfig_TemplateNameExists(string templateName)
@@ -1781,22 +1781,22 @@ namespace Brimelio.Manager.Server.Remoting
 
         public bool XMLConfig_ExportTemplate(string uid, string exportPath)
         {
-            return XmlConfigTemplate.Export(ServiceSecurityContext.Current.WindowsIdentity, uid, exportPath);
+            return XmlConfigTemplate.Export(ServiceSecurityContext.Current?.WindowsIdentity, uid, exportPath);
         }
 
         public bool XMLConfig_ImportTemplate(string importFileName, string newTemplateName = null, string newTemplateDescription = null)
         {
-            return XmlConfigTemplate.Import(ServiceSecurityContext.Current.WindowsIdentity, importFileName, newTemplateName, newTemplateDescription);
+            return XmlConfigTemplate.Import(ServiceSecurityContext.Current?.WindowsIdentity, importFileName, newTemplateName, newTemplateDescription);
         }
 
         public bool XMLConfig_CopyTemplate(string uid, string newTemplateName, string newDescription = null)
         {
-            return XmlConfigTemplate.Copy(ServiceSecurityContext.Current.WindowsIdentity, uid, newTemplateName, newDescription);
+            return XmlConfigTemplate.Copy(ServiceSecurityContext.Current?.WindowsIdentity, uid, newTemplateName, newDescription);
         }
         
         public bool XMLConfig_RenameTemplate(string uid, string newTemplateName, string newDescription = null)
         {
-            var requester = ServiceSecurityContext.Current.WindowsIdentity;
+            var requester = ServiceSecurityContext.Current?.WindowsIdentity;
             if (XmlConfigTemplate.Rename(uid, newTemplateName, newDescription))
             {
                 DAOXmlConfigObject.SetModified(uid, requester?.User?.Value, requester?.Name);
@@ -1877,7 +1877,7 @@ namespace Brimelio.Manager.Server.Remoting
                     regKey.KeyId = id;
                     regKey.UpdateMd5();
                     DAOXmlRegistry.SetValue(regKey);
-                    var ownerSid = ServiceSecurityContext.Current.WindowsIdentity;
+                    var ownerSid = ServiceSecurityContext.Current?.WindowsIdentity;
                     DAOXmlConfigObject.SetModified(uid, ownerSid?.User?.Value, ownerSid?.Name);
                     return true;
                 }
@@ -1920,7 +1920,7 @@ namespace Brimelio.Manager.Server.Remoting
                     regKey.UpdateMd5();
                     DAOXmlRegistry.SetValue(regKey);
                 }
-                var ownerSid = ServiceSecurityContext.Current.WindowsIdentity;
+                var ownerSid = ServiceSecurityContext.Current?.WindowsIdentity;
                 DAOXmlConfigObject.SetModified(uid, ownerSid?.User?.Value, ownerSid?.Name);
                 return true;
             }
@@ -1942,7 +1942,7 @@ namespace Brimelio.Manager.Server.Remoting
             if (id > 0)
             {
                 DAOXmlRegistry.DeleteValue(id, keyPath);
-                var ownerSid = ServiceSecurityContext.Current.WindowsIdentity;
+                var ownerSid = ServiceSecurityContext.Current?.WindowsIdentity;
                 DAOXmlConfigObject.SetModified(uid, ownerSid?.User?.Value, ownerSid?.Name);
                 return true;
             }
@@ -1976,7 +1976,7 @@ namespace Brimelio.Manager.Server.Remoting
                 {
                     DAOXmlRegistry.DeleteValue(id, keyPath);
                 }
-                var ownerSid = ServiceSecurityContext.Current.WindowsIdentity;
+                var ownerSid = ServiceSecurityContext.Current?.WindowsIdentity;
                 DAOXmlConfigObject.SetModified(uid, ownerSid?.User?.Value, ownerSid?.Name);
                 return true;
             }

@@ -307,7 +307,10 @@ namespace Brimelio.Manager.Server.Remoting {
 
                 // Add the endpoints
                 var winEndpoint = serviceHost.AddServiceEndpoint(typeof(IRemoteServer), winAuthBinding, WCF_SERVICE_WIN_AUTH);
-                var userEndpoint = serviceHost.AddServiceEndpoint(typeof(IRemoteServer), userAuthBinding, WCF_SERVICE_USER_AUTH);
+                // Without security the two bindings are alike; Mono opens one listener per binding
+                // object, so both endpoints then share one.
+                var userEndpoint = serviceHost.AddServiceEndpoint(typeof(IRemoteServer),
+                    settings.WcfSecurityMode == SecurityMode.None ? winAuthBinding : userAuthBinding, WCF_SERVICE_USER_AUTH);
 
                 // Create per-call service binding (no ReliableSession support)
                 NetTcpBinding perCallBinding = new NetTcpBinding(settings.WcfSecurityMode == SecurityMode.None ? SecurityMode.None : SecurityMode.Transport) {

@@ -31,7 +31,7 @@ namespace Brimelio.Manager.Server.Remoting
     /// </summary>
     public class WcfCallerCheck : IServiceBehavior
     {
-        private const string ACTION_PREFIX = "http://telvenia.com/Brimelio.Manager.Remoting/";
+        private const string ACTION_PREFIX = "http://vendor.example/Brimelio.Manager.Remoting/";
 
         public void ApplyDispatchBehavior(ServiceDescription serviceDescription, ServiceHostBase serviceHostBase)
         {
@@ -78,14 +78,19 @@ namespace Brimelio.Manager.Server.Remoting
                     var roles = new HashSet<TzSecurityId>();
                     if (DAOAccessControl.RoleExists(userSid)) roles.Add(userSid);
                     roles.AddRange(DAOAccessControl.GetAuthorizedRoleGroupSids(groupSids) ?? new List<TzSecurityId>());
-                    if (groupSids.Contains(TzPermissionsPrincipal.LocalAdminsSid)) roles.Add(TzPermissionsPrincipal.LocalAdminsSid);
+                    if (groupSids.Any(g => g.UID == TzPermissionsPrincipal.LocalAdminsSid.UID)) roles.Add(TzPermissionsPrincipal.LocalAdminsSid);
 
                     int rootGroupId = roles.Count == 0 ? -1 : (DAOAccessControl.GetRootGroupInfo(roles.ToArray())?.RootGroupId ?? 0);
 
                     // Only IRemoteServer's operations are granted by privileges; the per-call service
                     // admits the system account alone, as TzServiceAuthManager does.
                     var allowed = TzServiceAuthPolicy.GetAllowedOpList(user.Sid, false, roles.ToList(), rootGroupId, username);
-                    return allowed.Contains(action) ? null : $"Access denied. User \"{username}\" may not call {action.Replace(ACTION_PREFIX, "")}.";
+                    if (!allowed.Contains(action))
+                        return $"Access denied. User \"{username}\" may not call {action.Replace(ACTION_PREFIX, "")}.";
+
+                    // Signing in makes the next call read the privileges afresh, as RemoteServer.Authorize does.
+                    if (action.EndsWith("/Authorize")) TzServiceAuthPolicy.RemoveAuthorizedOpCache(user.Sid);
+                    return null;
                 }
             }
         }
@@ -98,9 +103,14 @@ namespace Brimelio.Manager.Server.Remoting
         {
             try
             {
-                var remote = context.IncomingMessageProperties[RemoteEndpointMessageProperty.Name] as RemoteEndpointMessageProperty;
-                int localPort = context.Channel.LocalAddress.Uri.Port;
-                if (remote == null || !IPAddress.IsLoopback(IPAddress.Parse(remote.Address))) return -1;
+                // Mono hands out no RemoteEndpointMessageProperty on net.tcp: the connection's
+                // socket is found behind the channel (or the request context of a per-call channel).
+                var socket = FindSocket(context.RequestContext, 0, new HashSet<object>())
+                    ?? FindSocket(System.Runtime.Remoting.RemotingServices.IsTransparentProxy(context.Channel)
+                        ? System.Runtime.Remoting.RemotingServices.GetRealProxy(context.Channel) : (object)context.Channel, 0, new HashSet<object>());
+                var remote = socket?.RemoteEndPoint as IPEndPoint;
+                var local = socket?.LocalEndPoint as IPEndPoint;
+                if (remote == null || local == null || !IPAddress.IsLoopback(remote.Address)) return -1;
 
                 foreach (string table in new[] { "/proc/net/tcp", "/proc/net/tcp6" })
                 {
@@ -110,7 +120,7 @@ namespace Brimelio.Manager.Server.Remoting
                         // sl local_address rem_address st tx:rx tr:when retrnsmt uid ...
                         string[] f = line.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
                         if (f.Length > 7 && Convert.ToInt32(f[1].Split(':')[1], 16) == remote.Port
-                            && Convert.ToInt32(f[2].Split(':')[1], 16) == localPort)
+                            && Convert.ToInt32(f[2].Split(':')[1], 16) == local.Port)
                             return int.Parse(f[7]);
                     }
                 }
@@ -120,6 +130,23 @@ namespace Brimelio.Manager.Server.Remoting
                 ServerLog.LogException(ex, false);
             }
             return -1;
+        }
+
+        private static System.Net.Sockets.Socket FindSocket(object o, int depth, HashSet<object> seen)
+        {
+            if (o == null || depth > 8 || o is string || o.GetType().IsPrimitive || !seen.Add(o)) return null;
+            if (o is System.Net.Sockets.Socket s) return s.Connected ? s : null;
+            for (Type t = o.GetType(); t != null && t != typeof(object); t = t.BaseType)
+            {
+                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    // The dispatcher leads to the listening socket, not the caller's.
+                    if (f.FieldType.IsPrimitive || f.FieldType.IsEnum || f.Name == "dispatcher" || typeof(Delegate).IsAssignableFrom(f.FieldType)) continue;
+                    var found = FindSocket(f.GetValue(o), depth + 1, seen);
+                    if (found != null) return found;
+                }
+            }
+            return null;
         }
 
         private class CheckingInvoker : IOperationInvoker

@@ -394,7 +394,7 @@ namespace Brimelio.Manager.Server.TC
                     if (source3.Platform == ClientPlatform.Windows)
                     {
                         int operationId = Brimelio.Manager.Server.Data.DAOThinClientOperation.Insert(tc.Id, tc.Name, ThinClientOperationType.GetUIData, new string[0]);
-                        Brimelio.Manager.Server.Data.DAOThinClientOperation.UpdateStatus(operationId, ThinClientOperationStatus.Started);
+                        Brimelio.Manager.Server.Data.DAOThinClientOperation.UpdateStatus(operationId, ThinClientOperationStatus.IN_PROGRESS);
                         Brimelio.Manager.Logging.ServerLog.LogDebug("Moving config entry for '{0}' ({1}) into Auto-Config group '{2}' ({3})...", (object)tc.Name, (object)configId, (object)source3.ConfigGroups[0].Name, (object)source3.ConfigGroups[0].Id);
                         Brimelio.Manager.Server.ClientConfig.MgrGroupConfig.MoveGroup(configId, source3.ConfigGroups[0].Id);
                         bool flag = RemoteCalls.PushCfg(new MgrRPCOperation(tc.Id, operationId, ThinClientOperationType.GetUIData, new string[0]), tc, false);
@@ -421,7 +421,7 @@ namespace Brimelio.Manager.Server.TC
                         if (source2.Count == 1 && source3.ConfigGroups.Count == 1)
                         {
                             int operationId = Brimelio.Manager.Server.Data.DAOThinClientOperation.Insert(tc.Id, tc.Name, ThinClientOperationType.ApplyTemplate, new string[0]);
-                            Brimelio.Manager.Server.Data.DAOThinClientOperation.UpdateStatus(operationId, ThinClientOperationStatus.Started);
+                            Brimelio.Manager.Server.Data.DAOThinClientOperation.UpdateStatus(operationId, ThinClientOperationStatus.IN_PROGRESS);
                             Brimelio.Manager.Common.ConfigGroup configGroup = source3.ConfigGroups.Last<Brimelio.Manager.Common.ConfigGroup>();
                             bool flag = RemoteCalls.GroupApplyCfgTemplate(operationId, tc.Id, configGroup.Name, true, source3.Id, shouldAutoRename, newName);
                             if (flag)
@@ -442,7 +442,7 @@ namespace Brimelio.Manager.Server.TC
                                 for (int index2 = 0; index2 < tcGroup.ConfigGroups.Count; ++index2)
                                 {
                                     int operationId = Brimelio.Manager.Server.Data.DAOThinClientOperation.Insert(tc.Id, tc.Name, ThinClientOperationType.ApplyTemplate, new string[0]);
-                                    Brimelio.Manager.Server.Data.DAOThinClientOperation.UpdateStatus(operationId, ThinClientOperationStatus.Started);
+                                    Brimelio.Manager.Server.Data.DAOThinClientOperation.UpdateStatus(operationId, ThinClientOperationStatus.IN_PROGRESS);
                                     if (index1 == 0 && index2 == 0)
                                     {
                                         if (RemoteCalls.ApplyCfgTemplate(operationId, tc.Id, tcGroup.ConfigGroups[index2].Name, false))

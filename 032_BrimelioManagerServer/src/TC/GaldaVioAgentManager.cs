@@ -827,12 +827,12 @@ namespace Brimelio.Manager.Server.TC
                         // = 4294967296.
                         id.RAMCap = sysinfo.RAMCap * 1024d * 1024d; // MB -> Bytes
                         id.RAMFree = sysinfo.RAMFree; // Bytes
-                        id.EWFState = agent.IsUwfEnabledAsync().ConfigureAwait(false).GetAwaiter().GetResult() ? EWFState.On : EWFState.Off;
+                        id.EWFState = agent.IsUwfEnabledAsync().ConfigureAwait(false).GetAwaiter().GetResult() ? EWFState.Enabled : EWFState.Disabled;
                         GetOemOsInfo(agent, ref id);
 
                         // Query for the domain membership of the tc
 				        var dmInfo = agent.GetDomainMembershipAsync().ConfigureAwait(false).GetAwaiter().GetResult();
-                        id.DomainMembership = dmInfo.IsDomainMember ? DomainMembership.Joined : DomainMembership.Workgroup;
+                        id.DomainMembership = dmInfo.IsDomainMember ? DomainMembership.Domain : DomainMembership.Workgroup;
                         // For a non-member the workgroup name is stored in DomainName.
                         id.DomainName = !string.IsNullOrWhiteSpace(dmInfo.DomainName) ? dmInfo.DomainName : dmInfo.WorkgroupName;
 
@@ -1903,7 +1903,7 @@ namespace Brimelio.Manager.Server.TC
                         var domainStatus = GetClientDomainMembership(tzclient, ref domainName);
                         // Only a joined client is unjoined; workgroup, not joined and unknown all
                         // return false.
-                        if (domainStatus != DomainMembership.Joined)
+                        if (domainStatus != DomainMembership.Domain)
                         {
                             ServerLog.LogWarning($"({id}) Client is not joined to a domain.");
                             return false;
@@ -2112,7 +2112,7 @@ namespace Brimelio.Manager.Server.TC
                             // User level runs with the update's credentials, and an empty domain
                             // becomes "." for a local account. Admin runs in the logged-in user's
                             // session. Any other level runs as System.
-                            if (update.ExecutionLevel == ExecutionLevel.User)
+                            if (update.ExecutionLevel == ExecutionLevel.AsLoggedOnUser)
                             {
                                 result = tzclient.RunProcessAsUserAsync(new ProcessStartWithLogonRequest
                                 {
@@ -2242,7 +2242,7 @@ namespace Brimelio.Manager.Server.TC
 
             try
             {
-                if (update.ExecutionLevel == ExecutionLevel.System)
+                if (update.ExecutionLevel == ExecutionLevel.AsLocalSystem)
                 {
                     var req = new ProcessStartRequest
                     {
@@ -2284,7 +2284,7 @@ namespace Brimelio.Manager.Server.TC
                         return false;
                     }
                 }
-                else if (update.ExecutionLevel == ExecutionLevel.User)
+                else if (update.ExecutionLevel == ExecutionLevel.AsLoggedOnUser)
                 {
                     var req = new ProcessStartWithLogonRequest
                     {
@@ -2679,7 +2679,7 @@ namespace Brimelio.Manager.Server.TC
                 if (info.IsDomainMember)
                 {
                     domainName = UnquoteApiString(info.DomainName);
-                    return DomainMembership.Joined;
+                    return DomainMembership.Domain;
                 }
                 if (!string.IsNullOrWhiteSpace(info.WorkgroupName))
                 {
@@ -2688,7 +2688,7 @@ namespace Brimelio.Manager.Server.TC
                 }
 
                 domainName = "";
-                return DomainMembership.NotJoined;
+                return DomainMembership.Unjoined;
             }
             catch (Exception exptn)
             {
@@ -2713,7 +2713,7 @@ namespace Brimelio.Manager.Server.TC
             // Defaults are applied only when a join is requested or the stored record already
             // shows a domain member. Only blank fields are filled from the manager's domain
             // settings.
-            if (!settings.JoinDomain && tc.DomainMembership != DomainMembership.Joined)
+            if (!settings.JoinDomain && tc.DomainMembership != DomainMembership.Domain)
             {
                 return;
             }
@@ -2849,7 +2849,7 @@ namespace Brimelio.Manager.Server.TC
             // either not joined or joined to a different domain.
             return settings.JoinDomain &&
                 !settings.DomainName.IsEmpty() &&
-                (domainStatus != DomainMembership.Joined || !AreSameDomain(settings.DomainName, currentDomain));
+                (domainStatus != DomainMembership.Domain || !AreSameDomain(settings.DomainName, currentDomain));
         }
 
         private static void RebootAfterAutoNaming(ThinClient tc)
@@ -2879,7 +2879,7 @@ namespace Brimelio.Manager.Server.TC
                 // The client is already in the target domain, or no target is set, so the rename
                 // happens in place. Any existing computer account with the new name is deleted
                 // first, and a failure there is only logged.
-                if (domainStatus == DomainMembership.Joined && (settings.DomainName.IsEmpty() || AreSameDomain(settings.DomainName, currentDomain)))
+                if (domainStatus == DomainMembership.Domain && (settings.DomainName.IsEmpty() || AreSameDomain(settings.DomainName, currentDomain)))
                 {
                     try
                     {
@@ -2903,7 +2903,7 @@ namespace Brimelio.Manager.Server.TC
                 }
                 else if (SupportsDomainRenameAndJoin(tc) && settings.JoinDomain && !settings.DomainName.IsEmpty())
                 {
-                    if (domainStatus != DomainMembership.Joined || !AreSameDomain(settings.DomainName, currentDomain))
+                    if (domainStatus != DomainMembership.Domain || !AreSameDomain(settings.DomainName, currentDomain))
                     {
                         success = Server.TC.RemoteCalls.DoProcedureCall(null, tc.Id, ThinClientOperationType.RENAME_AND_JOIN_DOMAIN, new string[] { settings.NewName, settings.DomainName, username, settings.Password, bool.TrueString }).Success;
                         if (success && !settings.DomainOu.IsEmpty())

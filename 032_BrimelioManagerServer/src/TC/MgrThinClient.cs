@@ -2107,7 +2107,7 @@ namespace Brimelio.Manager.Server.TC
 
         public List<Common.ThinClientOperation> GetRPCOpList()
         {
-            return DAO.DAOThinClientOperationBase.GetOpList(Common.ThinClientOperationType.NONE, Common.ThinClientOperationStatus.NONE);
+            return DAO.DAOThinClientOperationBase.GetOpList(Common.ThinClientOperationType.NONE, Common.ThinClientOperationStatus.ANY);
         }
 
         public List<Common.ThinClientOperation> GetRPCOpList(int count)

@@ -557,7 +557,7 @@ namespace Brimelio.Manager.Server.TC
                                             if (msg.Contains("User has cancelled", StringComparison.OrdinalIgnoreCase))
                                             {
                                                 ServerLog.LogError("({0}) {1}", host, msg);
-                                                DAOThinClientOperation.UpdateStatus(opId, ThinClientOperationStatus.ERROR, msg.Replace("INFO: ", string.Empty));
+                                                DAOThinClientOperation.UpdateStatus(opId, ThinClientOperationStatus.FAILED, msg.Replace("INFO: ", string.Empty));
                                                 return false;
                                             }
                                             // Download and checksum progress lines are logged but

@@ -49,7 +49,7 @@ namespace Brimelio.Manager.Server.TC
                 // Any non-positive ID triggers the lookup, not only -1. FirstOrDefault yields 0
                 // when no pending flash exists, and every later message and status update is then
                 // made with 0.
-                opId = DAOThinClientOperation.Find(tc.Id, ThinClientOperationStatus.EXEC, ThinClientOperationType.FLASH_BIOS).FirstOrDefault();
+                opId = DAOThinClientOperation.Find(tc.Id, ThinClientOperationStatus.IN_PROGRESS, ThinClientOperationType.FLASH_BIOS).FirstOrDefault();
             }
 
             //check if BIOS package name is valid
@@ -116,7 +116,7 @@ namespace Brimelio.Manager.Server.TC
 
                 ServerLog.LogDebug("URI: {0}, Timeout: {1}, ReadWriteTimeout: {2}", req.RequestUri, req.Timeout, req.ReadWriteTimeout);
 
-                DAOThinClientOperation.UpdateStatus(opId, ThinClientOperationStatus.EXEC, "Flashing BIOS '" + biosInfo.Name + "' (" + biosInfo.ModelString + " " + biosInfo.VersionString + ")...");
+                DAOThinClientOperation.UpdateStatus(opId, ThinClientOperationStatus.IN_PROGRESS, "Flashing BIOS '" + biosInfo.Name + "' (" + biosInfo.ModelString + " " + biosInfo.VersionString + ")...");
 
                 using (HttpWebResponse res = (HttpWebResponse)req.GetResponse())
                 {
@@ -138,12 +138,12 @@ namespace Brimelio.Manager.Server.TC
                                 {
                                     if (line.Contains("error", StringComparison.OrdinalIgnoreCase))
                                     {
-                                        DAOThinClientOperation.UpdateStatus(opId, ThinClientOperationStatus.FAIL, "Error occurred when flashing BIOS '" + biosInfo.Name + "' (" + biosInfo.ModelString + " " + biosInfo.VersionString + ").");
+                                        DAOThinClientOperation.UpdateStatus(opId, ThinClientOperationStatus.FAILED, "Error occurred when flashing BIOS '" + biosInfo.Name + "' (" + biosInfo.ModelString + " " + biosInfo.VersionString + ").");
                                         return false;
                                     }
                                     else if (line.Contains("starting", StringComparison.OrdinalIgnoreCase))
                                     {
-                                        DAOThinClientOperation.UpdateStatus(opId, ThinClientOperationStatus.EXEC, "Flashing BIOS '" + biosInfo.Name + "' (" + biosInfo.ModelString + " " + biosInfo.VersionString + ")...");
+                                        DAOThinClientOperation.UpdateStatus(opId, ThinClientOperationStatus.IN_PROGRESS, "Flashing BIOS '" + biosInfo.Name + "' (" + biosInfo.ModelString + " " + biosInfo.VersionString + ")...");
                                     }
                                 }
                             }
@@ -172,7 +172,7 @@ namespace Brimelio.Manager.Server.TC
                                 else
                                 {
                                     ServerLog.LogError("(" + tc.Name + ", " + tc.Id + ", " + clientIpStr + ") Timed out waiting for client to reboot.");
-                                    DAOThinClientOperation.UpdateStatus(opId, ThinClientOperationStatus.FAIL, "Timed out waiting for client to reboot.");
+                                    DAOThinClientOperation.UpdateStatus(opId, ThinClientOperationStatus.FAILED, "Timed out waiting for client to reboot.");
                                     return false;
                                 }
                             }
@@ -191,7 +191,7 @@ namespace Brimelio.Manager.Server.TC
                                 else
                                 {
                                     ServerLog.LogError("(" + tc.Name + ", " + tc.Id + ", " + clientIpStr + ") Timed out waiting for client to come back online.");
-                                    DAOThinClientOperation.UpdateStatus(opId, ThinClientOperationStatus.FAIL, "Timed out waiting for client to come back online.");
+                                    DAOThinClientOperation.UpdateStatus(opId, ThinClientOperationStatus.FAILED, "Timed out waiting for client to come back online.");
                                     return false;
                                 }
                             }
@@ -213,20 +213,20 @@ namespace Brimelio.Manager.Server.TC
                                 if (tcNew.BiosVersion.Equals(biosInfo.VersionString, StringComparison.OrdinalIgnoreCase) || tcNew.BiosVersion.StartsWith(biosInfo.VersionString, StringComparison.OrdinalIgnoreCase))
                                 {
                                     ServerLog.LogMessage("(" + tcNew.Name + ", " + tcNew.Id + ", " + tcNew.LastIP + ") Successfully flashed BIOS '" + biosInfo.Name + "' (" + biosInfo.ModelString + " " + biosInfo.VersionString + ").");
-                                    DAOThinClientOperation.UpdateStatus(opId, ThinClientOperationStatus.SUCCESS, "Successfully flashed BIOS '" + biosInfo.Name + "' (" + biosInfo.ModelString + " " + biosInfo.VersionString + ").");
+                                    DAOThinClientOperation.UpdateStatus(opId, ThinClientOperationStatus.SUCCEEDED, "Successfully flashed BIOS '" + biosInfo.Name + "' (" + biosInfo.ModelString + " " + biosInfo.VersionString + ").");
                                     return true;
                                 }
                                 else
                                 {
                                     ServerLog.LogError("(" + tcNew.Name + ", " + tcNew.Id + ", " + tcNew.LastIP + ") Reported BIOS version " + tcNew.BiosModel + " " + tcNew.BiosVersion + " does not match target '" + biosInfo.Name + "' (" + biosInfo.ModelString + " " + biosInfo.VersionString + ").");
-                                    DAOThinClientOperation.UpdateStatus(opId, ThinClientOperationStatus.FAIL, "Reported BIOS version " + tcNew.BiosModel + " " + tcNew.BiosVersion + " does not match target '" + biosInfo.Name + "' (" + biosInfo.ModelString + " " + biosInfo.VersionString + ").");
+                                    DAOThinClientOperation.UpdateStatus(opId, ThinClientOperationStatus.FAILED, "Reported BIOS version " + tcNew.BiosModel + " " + tcNew.BiosVersion + " does not match target '" + biosInfo.Name + "' (" + biosInfo.ModelString + " " + biosInfo.VersionString + ").");
                                 }
                             }
                         }
                         else
                         {
                             ServerLog.LogError(string.Format("({0}, {1}, {2}) Failed to flash BIOS '{3}' ({4} {5}) (Code: {6}).", tc.Name, tc.Id, clientIpStr, biosInfo.Name, biosInfo.ModelString, biosInfo.VersionString, res.StatusCode));
-                            DAOThinClientOperation.UpdateStatus(opId, ThinClientOperationStatus.FAIL, string.Format("Failed to flash BIOS '{0}' ({1} {2}) (Code: {3}).", biosInfo.Name, biosInfo.ModelString, biosInfo.VersionString, res.StatusCode));
+                            DAOThinClientOperation.UpdateStatus(opId, ThinClientOperationStatus.FAILED, string.Format("Failed to flash BIOS '{0}' ({1} {2}) (Code: {3}).", biosInfo.Name, biosInfo.ModelString, biosInfo.VersionString, res.StatusCode));
                         }
                     }
                 }
@@ -359,7 +359,7 @@ namespace Brimelio.Manager.Server.TC
                         tc.Model = info.Model;
                         tc.VersionString = info.FirmwareVersion;
                         tc.Authorized = true;
-                        tc.EWFState = EWFState.NotApplicable;
+                        tc.EWFState = EWFState.NotAvailable;
                         tc.HDDCap = (double)info.HDCapacity;
                         tc.Timestamp = DateTime.Now;
 

@@ -338,7 +338,7 @@ namespace Brimelio.Manager.Server.TC
                     }
                     if (success)
                     {
-                        DAOThinClientOperation.UpdateStatus(opId, ThinClientOperationStatus.SUCCESS, $"Successfully applied auto-configuration to '{tc.Name}'.");
+                        DAOThinClientOperation.UpdateStatus(opId, ThinClientOperationStatus.SUCCEEDED, $"Successfully applied auto-configuration to '{tc.Name}'.");
                     }
                     else
                     {

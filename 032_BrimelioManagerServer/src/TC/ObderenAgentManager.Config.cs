@@ -222,7 +222,7 @@ namespace Brimelio.Manager.Server.TC
                         {
                             // A missing export directory keeps success true from the export but
                             // leaves overridesRemoved false.
-                            ServerLog.LogDebug(Level.Warn, $"({tc.Name}, {tc.Id}, {host}) No exported XML Config registry files found.");
+                            ServerLog.LogDebug(Level.Warning, $"({tc.Name}, {tc.Id}, {host}) No exported XML Config registry files found.");
                         }
                     }
                     else
@@ -239,7 +239,7 @@ namespace Brimelio.Manager.Server.TC
 
                     // A manifest without override keys counts as success, and nothing is pushed to
                     // the client.
-                    ServerLog.LogDebug(Level.Warn, $"({tc.Name}, {tc.Id}, {host}) No client XML Config overrides found in manifest.");
+                    ServerLog.LogDebug(Level.Warning, $"({tc.Name}, {tc.Id}, {host}) No client XML Config overrides found in manifest.");
                 }
 
                 #endregion Remove configuration overrides

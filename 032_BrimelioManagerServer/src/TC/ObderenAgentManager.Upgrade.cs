@@ -113,9 +113,9 @@ namespace Brimelio.Manager.Server.TC
 					ServerLog.LogDebug($"URI: {req.RequestUri}, Timeout: {req.Timeout}, ReadWriteTimeout: {req.ReadWriteTimeout}");
 
 					if (usePeer)
-						DAOThinClientOperation.UpdateStatus(opId, ThinClientOperationStatus.Running, $"Upgrading from peer ({server})...");
+						DAOThinClientOperation.UpdateStatus(opId, ThinClientOperationStatus.IN_PROGRESS, $"Upgrading from peer ({server})...");
 					else
-						DAOThinClientOperation.UpdateStatus(opId, ThinClientOperationStatus.Running, $"Upgrading from Manager repository ({path})...");
+						DAOThinClientOperation.UpdateStatus(opId, ThinClientOperationStatus.IN_PROGRESS, $"Upgrading from Manager repository ({path})...");
 
 					bool upgradeInProgress = false;
 
@@ -197,7 +197,7 @@ namespace Brimelio.Manager.Server.TC
 													return true; // indicates schedule
 												} else if (lastLog.Contains("pending:", StringComparison.OrdinalIgnoreCase)) {
 													ServerLog.LogMessage($"({client}) {lastLog}");
-													DAOThinClientOperation.UpdateStatus(opId, ThinClientOperationStatus.Running, $"Stage 1 complete, wating for client reboot to proceed with stage 2...");
+													DAOThinClientOperation.UpdateStatus(opId, ThinClientOperationStatus.IN_PROGRESS, $"Stage 1 complete, wating for client reboot to proceed with stage 2...");
 													MgrThinClient.Instance.SetLockTag(thinClient.Id, TWO_STAGE_LOCK_TAG);
 													MgrDiscovery.WaitForClientOffline(tcId, MgrSettings.Instance.FwUpdateTimeout / 1000);
 
@@ -238,7 +238,7 @@ namespace Brimelio.Manager.Server.TC
 											} else if (code == (int)UpgradeRptCode.Success) {
 												if (lastLog.Contains("pending:", StringComparison.OrdinalIgnoreCase)) {
 													ServerLog.LogMessage($"({client}) {lastLog}");
-													DAOThinClientOperation.UpdateStatus(opId, ThinClientOperationStatus.Running, $"Stage 1 complete, wating for client reboot to proceed with stage 2...");
+													DAOThinClientOperation.UpdateStatus(opId, ThinClientOperationStatus.IN_PROGRESS, $"Stage 1 complete, wating for client reboot to proceed with stage 2...");
 													MgrThinClient.Instance.SetLockTag(thinClient.Id, TWO_STAGE_LOCK_TAG);
 													MgrDiscovery.WaitForClientOffline(tcId, MgrSettings.Instance.FwUpdateTimeout / 1000);
 

@@ -569,7 +569,7 @@ namespace Brimelio.Manager.Server.TC
 			// An operation that is already in progress, queued or scheduled for this client is
 			// reused, so a retry does not add a second row. FirstOrDefault gives 0 when none is
 			// found, and only then is a new row inserted.
-			int opId = DAOThinClientOperationBase.Find(tc.Id, ThinClientOperationType.RestoreFactory, ThinClientOperationStatus.Progress, ThinClientOperationStatus.InQueue, ThinClientOperationStatus.Scheduled).FirstOrDefault();
+			int opId = DAOThinClientOperationBase.Find(tc.Id, ThinClientOperationType.RestoreFactory, ThinClientOperationStatus.IN_PROGRESS, ThinClientOperationStatus.QUEUED, ThinClientOperationStatus.QUEUED).FirstOrDefault();
 
 			if (0 >= opId)
 			{
@@ -578,12 +578,12 @@ namespace Brimelio.Manager.Server.TC
 
 			// The row is set to Progress before the capability check, so unsupported firmware
 			// leaves it in Error rather than in its earlier state.
-			DAOThinClientOperation.UpdateStatus(opId, ThinClientOperationStatus.Progress, "Resetting '{0}' to factory default ...", tc.Name);
+			DAOThinClientOperation.UpdateStatus(opId, ThinClientOperationStatus.IN_PROGRESS, "Resetting '{0}' to factory default ...", tc.Name);
 
 			if (!SupportsMethod(host, MethodName.soft_factory))
 			{
 				ServerLog.LogWarning("({0}, {1}, {2}) Client firmware does not support factory reset during auto-configuration.", tc.Name, tc.Id, host);
-				DAOThinClientOperation.UpdateStatus(opId, ThinClientOperationStatus.Error, "'{0}' Client firmware does not support factory reset during auto-configuration.", tc.Name);
+				DAOThinClientOperation.UpdateStatus(opId, ThinClientOperationStatus.FAILED, "'{0}' Client firmware does not support factory reset during auto-configuration.", tc.Name);
 
 				return false;
 			}
@@ -602,12 +602,12 @@ namespace Brimelio.Manager.Server.TC
 			if (success)
 			{
 				ServerLog.LogMessage("({0}, {1}, {2}) Successfully reset client to factory default.", tc.Name, tc.Id, host);
-				DAOThinClientOperation.UpdateStatus(opId, ThinClientOperationStatus.Success, "Successfully reset '{0}' to factory default.", tc.Name);
+				DAOThinClientOperation.UpdateStatus(opId, ThinClientOperationStatus.SUCCEEDED, "Successfully reset '{0}' to factory default.", tc.Name);
 			}
 			else
 			{
 				ServerLog.LogMessage("({0}, {1}, {2}) Failed to reset client to factory default. ({3})", tc.Name, tc.Id, host, jret["Result"]["Message"].Value<string>());
-				DAOThinClientOperation.UpdateStatus(opId, ThinClientOperationStatus.Error, "Failed to reset '{0}' to factory default.", tc.Name);
+				DAOThinClientOperation.UpdateStatus(opId, ThinClientOperationStatus.FAILED, "Failed to reset '{0}' to factory default.", tc.Name);
 			}
 
 			return success;

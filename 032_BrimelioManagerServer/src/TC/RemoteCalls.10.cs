@@ -167,7 +167,7 @@ namespace Brimelio.Manager.Server.TC
                             // The record is closed before throwing, so the catch block only
                             // rewrites its message. The finally block then reads the stored status
                             // back.
-                            DAOThinClientOperation.UpdateStatus(op.OperationId, ThinClientOperationStatus.Complete);
+                            DAOThinClientOperation.UpdateStatus(op.OperationId, ThinClientOperationStatus.SUCCEEDED);
                             // The reason is added only when one is given. For example: "'TC01' is
                             // locked by another process. (Reason: imaging)".
                             throw new InvalidOperationException(string.Format("'{0}' is locked by another process.", _TC.Name) +
@@ -755,7 +755,7 @@ namespace Brimelio.Manager.Server.TC
                             _Ex.GetType().Name, _Ex.Message);
 
                         // True failure
-                        DAOThinClientOperation.UpdateStatus(_OpId, ThinClientOperationStatus.Complete);
+                        DAOThinClientOperation.UpdateStatus(_OpId, ThinClientOperationStatus.SUCCEEDED);
                     }
                 }
                 else
@@ -774,7 +774,7 @@ namespace Brimelio.Manager.Server.TC
                             _Ex.GetType().Name, _Ex.Message);
 
                         // True failure
-                        DAOThinClientOperation.UpdateStatus(_OpId, ThinClientOperationStatus.Complete);
+                        DAOThinClientOperation.UpdateStatus(_OpId, ThinClientOperationStatus.SUCCEEDED);
                     }
                 }
                 // Forcing false makes the finally block mark a non-firmware record as Complete
@@ -795,7 +795,7 @@ namespace Brimelio.Manager.Server.TC
                     // Statuses are compared by their enum order. A record already past Successful
                     // is left untouched, so a state set further along by the called operation is
                     // not replaced.
-                    if (_Status <= ThinClientOperationStatus.Successful)
+                    if (_Status <= ThinClientOperationStatus.SUCCEEDED)
                     {
                         if (op.Type == ThinClientOperationType.FirmwareUpgradeAuto
                          || op.Type == ThinClientOperationType.FirmwareUpgradeSpecific
@@ -805,11 +805,11 @@ namespace Brimelio.Manager.Server.TC
                             // overwritten. A record that already reached Successful keeps it even
                             // when op.Success is false, so a success recorded during the upgrade
                             // is not turned into a failure here.
-                            if (_Status < ThinClientOperationStatus.Successful)
-                                DAOThinClientOperation.UpdateStatus(op.OperationId, op.Success ? ThinClientOperationStatus.Successful : ThinClientOperationStatus.Complete);
+                            if (_Status < ThinClientOperationStatus.SUCCEEDED)
+                                DAOThinClientOperation.UpdateStatus(op.OperationId, op.Success ? ThinClientOperationStatus.SUCCEEDED : ThinClientOperationStatus.SUCCEEDED);
                         }
                         else // True success or failure
-                            DAOThinClientOperation.UpdateStatus(op.OperationId, op.Success ? ThinClientOperationStatus.Successful : ThinClientOperationStatus.Complete);
+                            DAOThinClientOperation.UpdateStatus(op.OperationId, op.Success ? ThinClientOperationStatus.SUCCEEDED : ThinClientOperationStatus.SUCCEEDED);
                     }
                 }
             }

@@ -609,7 +609,7 @@ namespace Brimelio.Manager.Server.TC
                     // written a final status while it ran.
                     var status = DAOThinClientOperation.GetStatus(op.OperationId);
                     // Any status ordered after Completed is left as stored.
-                    if (status <= ThinClientOperationStatus.Completed)
+                    if (status <= ThinClientOperationStatus.SUCCEEDED)
                     {
                         switch (op.Type)
                         {
@@ -619,16 +619,16 @@ namespace Brimelio.Manager.Server.TC
                                 // For firmware upgrades, a status that already reached Completed
                                 // is never overwritten. Only one still below Completed is set from
                                 // op.Success.
-                                if (status < ThinClientOperationStatus.Completed)
+                                if (status < ThinClientOperationStatus.SUCCEEDED)
                                 {
-                                    DAOThinClientOperation.UpdateStatus(op.OperationId, op.Success ? ThinClientOperationStatus.Completed : ThinClientOperationStatus.FAILED);
+                                    DAOThinClientOperation.UpdateStatus(op.OperationId, op.Success ? ThinClientOperationStatus.SUCCEEDED : ThinClientOperationStatus.FAILED);
                                 }
                                 break;
 
                             default:
                                 // For other types, a stored Completed is overwritten with the
                                 // op.Success result as well.
-                                DAOThinClientOperation.UpdateStatus(op.OperationId, op.Success ? ThinClientOperationStatus.Completed : ThinClientOperationStatus.FAILED);
+                                DAOThinClientOperation.UpdateStatus(op.OperationId, op.Success ? ThinClientOperationStatus.SUCCEEDED : ThinClientOperationStatus.FAILED);
                                 break;
                         }
                     }
@@ -671,7 +671,7 @@ namespace Brimelio.Manager.Server.TC
             }
 
             DAOThinClientOperation.UpdateMessage(validationOpId, MsgFirmwareValidatedSuccessfully, fwName);
-            DAOThinClientOperation.UpdateStatus(validationOpId, ThinClientOperationStatus.Completed);
+            DAOThinClientOperation.UpdateStatus(validationOpId, ThinClientOperationStatus.SUCCEEDED);
 
             return true;
         }

@@ -105,7 +105,7 @@ namespace Brimelio.Manager.Server.TC
                 // The agent call may already have set the status to CompletedOffline along with
                 // its own message. Prepending keeps that message instead of overwriting it.
                 if (DAOThinClientOperationBase.GetStatus(op.OperationId) ==
-                    ThinClientOperationStatus.CompletedOffline)
+                    ThinClientOperationStatus.SUCCEEDED)
                 {
                     // Prepend to the message
                     DAOThinClientOperation.PrependMessage(op.OperationId, 
@@ -163,7 +163,7 @@ namespace Brimelio.Manager.Server.TC
                 {
                     // Marked CompletedOnline because the client has been rebooted.
                     DAOThinClientOperation.UpdateStatus(op.OperationId, 
-                                                        ThinClientOperationStatus.CompletedOnline, 
+                                                        ThinClientOperationStatus.SUCCEEDED, 
                                                         "Successfully disabled write protection and rebooted '{0}'.",
                                                         tc.Name);
                 }

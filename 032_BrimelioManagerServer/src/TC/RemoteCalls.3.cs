@@ -612,7 +612,7 @@ namespace Brimelio.Manager.Server.TC
                     }
                     else
                     {
-                        if (DAOThinClientOperationBase.GetStatus(op.OperationId) == ThinClientOperationStatus.RebootPending)
+                        if (DAOThinClientOperationBase.GetStatus(op.OperationId) == ThinClientOperationStatus.PENDING_REBOOT)
                         {
                             var pendingOp = DAOThinClientOperationBase.Get(op.OperationId);
                             // The operation's DateTime is compared with local time. For example, a

@@ -92,7 +92,7 @@ namespace Brimelio.Manager.Server.TC
 
                 DAOThinClientOperation.UpdateStatus(
                 	op.OperationId,
-                    ThinClientOperationStatus.InProcess,
+                    ThinClientOperationStatus.IN_PROGRESS,
                     "Updating Windows Agent to version {0} on '{1}'...",
                     latestVersion,
                     tc.Name);
@@ -183,7 +183,7 @@ namespace Brimelio.Manager.Server.TC
 
                 DAOThinClientOperation.UpdateStatus(
                 	op.OperationId,
-                    ThinClientOperationStatus.InProcess,
+                    ThinClientOperationStatus.IN_PROGRESS,
                     "Setting local administrator password on '{0}'...",
                     tc.Name);
 
@@ -220,7 +220,7 @@ namespace Brimelio.Manager.Server.TC
             // A missing client is reported as offline; op itself must not be null.
             if (tc == null)
             {
-                DAOThinClientOperation.UpdateStatus(op.OperationId, ThinClientOperationStatus.Failure, "Client does not appear to be online.");
+                DAOThinClientOperation.UpdateStatus(op.OperationId, ThinClientOperationStatus.FAILED, "Client does not appear to be online.");
                 return false;
             }
 
@@ -228,7 +228,7 @@ namespace Brimelio.Manager.Server.TC
             {
                 DAOThinClientOperation.UpdateStatus(
                     op.OperationId,
-                    ThinClientOperationStatus.Failure,
+                    ThinClientOperationStatus.FAILED,
                     "Set BIOS password operation is not supported on {0} client '{1}'.",
                     Brimelio.Manager.Toolkit.EnumHelper.GetDisplayName(tc.Platform),
                     tc.Name);
@@ -237,7 +237,7 @@ namespace Brimelio.Manager.Server.TC
 
             if (!tc.Alive)
             {
-                DAOThinClientOperation.UpdateStatus(op.OperationId, ThinClientOperationStatus.Failure, "Client does not appear to be online.");
+                DAOThinClientOperation.UpdateStatus(op.OperationId, ThinClientOperationStatus.FAILED, "Client does not appear to be online.");
                 return false;
             }
 
@@ -245,7 +245,7 @@ namespace Brimelio.Manager.Server.TC
             {
                 DAOThinClientOperation.UpdateStatus(
                     op.OperationId,
-                    ThinClientOperationStatus.Failure,
+                    ThinClientOperationStatus.FAILED,
                     "Setting BIOS password requires a secure connector session on '{0}'.",
                     tc.Name);
                 return false;
@@ -258,7 +258,7 @@ namespace Brimelio.Manager.Server.TC
                 var label = !string.IsNullOrEmpty(tc.Model) ? tc.Model : tc.BiosModel;
                 DAOThinClientOperation.UpdateStatus(
                     op.OperationId,
-                    ThinClientOperationStatus.Failure,
+                    ThinClientOperationStatus.FAILED,
                     "Setting BIOS password is not supported on model '{0}' (client '{1}').",
                     label,
                     tc.Name);
@@ -269,7 +269,7 @@ namespace Brimelio.Manager.Server.TC
             {
                 DAOThinClientOperation.UpdateStatus(
                     op.OperationId,
-                    ThinClientOperationStatus.Failure,
+                    ThinClientOperationStatus.FAILED,
                     "Setting BIOS password is not supported on model '{0}' (client '{1}').",
                     tc.Model,
                     tc.Name);
@@ -282,14 +282,14 @@ namespace Brimelio.Manager.Server.TC
             {
                 DAOThinClientOperation.UpdateStatus(
                     op.OperationId,
-                    ThinClientOperationStatus.Failure,
+                    ThinClientOperationStatus.FAILED,
                     "BIOS password does not meet complexity requirements (uppercase, lowercase, digit, special).");
                 return false;
             }
 
             DAOThinClientOperation.UpdateStatus(
                 op.OperationId,
-                ThinClientOperationStatus.InProcess,
+                ThinClientOperationStatus.IN_PROGRESS,
                 "Setting BIOS password on '{0}'...",
                 tc.Name);
 
@@ -321,7 +321,7 @@ namespace Brimelio.Manager.Server.TC
             {
                 DAOThinClientOperation.UpdateStatus(
                     op.OperationId,
-                    ThinClientOperationStatus.Success,
+                    ThinClientOperationStatus.SUCCEEDED,
                     "Successfully set BIOS password on '{0}'.",
                     tc.Name);
                 return true;
@@ -494,7 +494,7 @@ namespace Brimelio.Manager.Server.TC
 
             DAOThinClientOperation.UpdateStatus(
                 operationId,
-                ThinClientOperationStatus.Failure,
+                ThinClientOperationStatus.FAILED,
                 "Failed to set BIOS password on '{0}': {1}",
                 clientName,
                 reason);
@@ -667,7 +667,7 @@ namespace Brimelio.Manager.Server.TC
                 // error is only logged.
                 if (op != null)
                 {
-                    DAOThinClientOperation.UpdateStatus(op.OperationId, ThinClientOperationStatus.Failure, "Invalid client data specified.");
+                    DAOThinClientOperation.UpdateStatus(op.OperationId, ThinClientOperationStatus.FAILED, "Invalid client data specified.");
                 }
                 else
                 {
@@ -688,13 +688,13 @@ namespace Brimelio.Manager.Server.TC
             if (computerName.IsEmpty())
             {
                 ServerLog.LogError("New computer name is empty.");
-                DAOThinClientOperation.UpdateStatus(op.OperationId, ThinClientOperationStatus.Failure, "New computer name is empty.");
+                DAOThinClientOperation.UpdateStatus(op.OperationId, ThinClientOperationStatus.FAILED, "New computer name is empty.");
                 return false;
             }
             else if (!AutoNamingSettings.ValidComputerNameRegex.IsMatch(computerName))
             {
                 ServerLog.LogError("New computer name (\"" + computerName + "\") has invalid format.");
-                DAOThinClientOperation.UpdateStatus(op.OperationId, ThinClientOperationStatus.Failure, "New computer name (\"" + computerName + "\") has invalid format.");
+                DAOThinClientOperation.UpdateStatus(op.OperationId, ThinClientOperationStatus.FAILED, "New computer name (\"" + computerName + "\") has invalid format.");
                 return false;
             }
             else if (computerName.Contains("."))
@@ -713,7 +713,7 @@ namespace Brimelio.Manager.Server.TC
                 if (computerName.Length > MaxComputerNameLen)
                 {
                     ServerLog.LogError(string.Format("New computer name (\"{0}\") is longer than {1} characters.", computerName, MaxComputerNameLen));
-                    DAOThinClientOperation.UpdateStatus(op.OperationId, ThinClientOperationStatus.Failure, string.Format("New computer name (\"{0}\") is longer than {1} characters.", computerName, MaxComputerNameLen));
+                    DAOThinClientOperation.UpdateStatus(op.OperationId, ThinClientOperationStatus.FAILED, string.Format("New computer name (\"{0}\") is longer than {1} characters.", computerName, MaxComputerNameLen));
                     return false;
                 }
 
@@ -761,7 +761,7 @@ namespace Brimelio.Manager.Server.TC
 
                 DAOThinClientOperation.UpdateStatus(
                 	op.OperationId,
-                    ThinClientOperationStatus.InProcess,
+                    ThinClientOperationStatus.IN_PROGRESS,
                     "Changing computer name of '{0}' to '{1}'...",
                     tc.Name,
                     computerName);
@@ -788,7 +788,7 @@ namespace Brimelio.Manager.Server.TC
 
                 if (tc.EWFState == EWFState.Disabled && !tc.WindowsVersion.IsWin10OrLater)
                 {
-                    DAOThinClientOperation.UpdateStatus(op.OperationId, ThinClientOperationStatus.InProcess, "Committing EWF changes...");
+                    DAOThinClientOperation.UpdateStatus(op.OperationId, ThinClientOperationStatus.IN_PROGRESS, "Committing EWF changes...");
 
                     if (!(success = XtcAgentManager.CommitEWF(op.TcId, false)))
                     {
@@ -803,7 +803,7 @@ namespace Brimelio.Manager.Server.TC
                 {
                     DAOThinClientOperation.UpdateStatus(
                     	op.OperationId,
-                        ThinClientOperationStatus.InProcess,
+                        ThinClientOperationStatus.IN_PROGRESS,
                         "Rebooting '{0}'...",
                         tc.Name);
 
@@ -830,13 +830,13 @@ namespace Brimelio.Manager.Server.TC
                 if (computerName.Length > 64)
                 {
                     ServerLog.LogError(string.Format("New computer name (\"{0}\") is longer than {1} characters.", computerName, 64));
-                    DAOThinClientOperation.UpdateStatus(op.OperationId, ThinClientOperationStatus.Failure, string.Format("New computer name (\"{0}\") is longer than {1} characters.", computerName, 64));
+                    DAOThinClientOperation.UpdateStatus(op.OperationId, ThinClientOperationStatus.FAILED, string.Format("New computer name (\"{0}\") is longer than {1} characters.", computerName, 64));
                     return false;
                 }
 
                 DAOThinClientOperation.UpdateStatus(
                 	op.OperationId,
-                    ThinClientOperationStatus.InProcess,
+                    ThinClientOperationStatus.IN_PROGRESS,
                     "Changing computer name of '{0}' to '{1}'...",
                     tc.Name,
                     computerName);
@@ -867,7 +867,7 @@ namespace Brimelio.Manager.Server.TC
                 // exception below.
                 DAOThinClientOperation.UpdateStatus(
                     op.OperationId,
-                    ThinClientOperationStatus.InProcess,
+                    ThinClientOperationStatus.IN_PROGRESS,
                     "Changing computer name of '{0}' to '{1}'...",
                     tc.Name,
                     computerName);
@@ -891,7 +891,7 @@ namespace Brimelio.Manager.Server.TC
 
             // Only paths that fall through reach this line. Every early return leaves the status
             // as it was last set above.
-            DAOThinClientOperation.UpdateStatus(op.OperationId, success ? ThinClientOperationStatus.Success : ThinClientOperationStatus.Failure);
+            DAOThinClientOperation.UpdateStatus(op.OperationId, success ? ThinClientOperationStatus.SUCCEEDED : ThinClientOperationStatus.FAILED);
 
             return success;
         }

@@ -45,13 +45,13 @@ namespace Brimelio.Manager.Server.TC
                 // the record's DateTime with >= (e.g. created 10:00 Monday, checked 10:00 Tuesday,
                 // so it times out). A younger one re-enables the write filter before the change is
                 // applied.
-                if (Data.DAOThinClientOperation.GetStatus(op.OperationId) == ThinClientOperationStatus.RebootPending)
+                if (Data.DAOThinClientOperation.GetStatus(op.OperationId) == ThinClientOperationStatus.PENDING_REBOOT)
                 {
                     ThinClientOperation o = Data.DAOThinClientOperation.Get(op.OperationId);
                     if (DateTime.Now - o.DateTime >= TimeSpan.FromDays(1))
                     {
                         Data.DAOThinClientOperation.UpdateStatus(op.OperationId, 
-                                                                  ThinClientOperationStatus.FinishedError, 
+                                                                  ThinClientOperationStatus.FAILED, 
                                                                   "Timed-out pending setting auto-logon info on '{0}'.", tc.Name);
                         return false;
                     }
@@ -118,13 +118,13 @@ namespace Brimelio.Manager.Server.TC
                     return DisableWriteFilterAndReboot(op, tc, false);
                 }
 
-                if (Data.DAOThinClientOperation.GetStatus(op.OperationId) == ThinClientOperationStatus.RebootPending)
+                if (Data.DAOThinClientOperation.GetStatus(op.OperationId) == ThinClientOperationStatus.PENDING_REBOOT)
                 {
                     ThinClientOperation o = Data.DAOThinClientOperation.Get(op.OperationId);
                     if (DateTime.Now - o.DateTime >= TimeSpan.FromDays(1))
                     {
                         Data.DAOThinClientOperation.UpdateStatus(op.OperationId,
-                                                                     ThinClientOperationStatus.FinishedError,
+                                                                     ThinClientOperationStatus.FAILED,
                                                                      "Timed-out pending enabling PXE relay on '{0}'.", tc.Name);
                         return false;
                     }
@@ -197,13 +197,13 @@ namespace Brimelio.Manager.Server.TC
                     return DisableWriteFilterAndReboot(op, tc, false);
                 }
 
-                if (Data.DAOThinClientOperation.GetStatus(op.OperationId) == ThinClientOperationStatus.RebootPending)
+                if (Data.DAOThinClientOperation.GetStatus(op.OperationId) == ThinClientOperationStatus.PENDING_REBOOT)
                 {
                     ThinClientOperation o = Data.DAOThinClientOperation.Get(op.OperationId);
                     if (DateTime.Now - o.DateTime >= TimeSpan.FromDays(1))
                     {
                         Data.DAOThinClientOperation.UpdateStatus(op.OperationId,
-                                                                     ThinClientOperationStatus.FinishedError,
+                                                                     ThinClientOperationStatus.FAILED,
                                                                      "Timed-out pending setting VNC prompting on '{0}'.", tc.Name);
                         return false;
                     }

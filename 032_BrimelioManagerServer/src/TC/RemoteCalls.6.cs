@@ -132,7 +132,7 @@ namespace Brimelio.Manager.Server.TC
 
                             ServerLog.LogMessage("({0}, {1}, {2}) Applying configuration template '{3}' to client...",
                                 client.Name, client.LastIP, client.Id, xmlConfig.Name);
-                            DAOThinClientOperation.UpdateStatus(opId, ThinClientOperationStatus.Running,
+                            DAOThinClientOperation.UpdateStatus(opId, ThinClientOperationStatus.IN_PROGRESS,
                                 "Applying configuration template '{0}' to '{1}'...", xmlConfig.Name, client.Name);
 
                             // The client needs its own XML config object record before a template
@@ -156,7 +156,7 @@ namespace Brimelio.Manager.Server.TC
                                 // Otherwise the applied template stays stored on the server.
                                 if (sendNow && client.Alive)
                                 {
-                                    DAOThinClientOperation.UpdateStatus(opId, ThinClientOperationStatus.Running,
+                                    DAOThinClientOperation.UpdateStatus(opId, ThinClientOperationStatus.IN_PROGRESS,
                                         "Sending configuration to '{0}'...", client.Name);
 
                                     result = ObderenAgentManager.SetConfig(client.Id);
@@ -302,7 +302,7 @@ namespace Brimelio.Manager.Server.TC
                                 // make sure the SA is aware of the configuration and that we have the files in the DB.
                                 ServerLog.LogMessage("({0}, {1}, {2}) Retrieving initial configuration from client...",
                                     client.Name, client.LastIP, client.Id);
-                                DAOThinClientOperation.UpdateStatus(opId, ThinClientOperationStatus.Running,
+                                DAOThinClientOperation.UpdateStatus(opId, ThinClientOperationStatus.IN_PROGRESS,
                                     "Retrieving initial configuration from '{0}'...", client.Name);
 
                                 // The retrieval call depends on the agent type, because the
@@ -350,7 +350,7 @@ namespace Brimelio.Manager.Server.TC
 
                             ServerLog.LogMessage("({0}, {1}, {2}) Applying configuration template '{3}' to client...",
                                 client.Name, client.LastIP, client.Id, configTemplate.Name);
-                            DAOThinClientOperation.UpdateStatus(opId, ThinClientOperationStatus.Running,
+                            DAOThinClientOperation.UpdateStatus(opId, ThinClientOperationStatus.IN_PROGRESS,
                                 "Applying configuration template '{0}' to '{1}'...", configTemplate.Name, client.Name);
 
                             if ((result = LinuxCfgTemplate.ApplyTo(configTemplate.Name, configId)))
@@ -370,7 +370,7 @@ namespace Brimelio.Manager.Server.TC
                                 {
                                     if (sendNow && client.Alive)
                                     {
-                                        DAOThinClientOperation.UpdateStatus(opId, ThinClientOperationStatus.Running,
+                                        DAOThinClientOperation.UpdateStatus(opId, ThinClientOperationStatus.IN_PROGRESS,
                                             "Sending configuration to '{0}'...", client.Name);
 
                                         if (client.AgentType == AgentType.LTrax)
@@ -506,7 +506,7 @@ namespace Brimelio.Manager.Server.TC
                             // make sure the SA is aware of the configuration and that we have the files in the DB.
                             ServerLog.LogMessage("({0}, {1}, {2}) Retrieving initial configuration from client...",
                                 client.Name, client.LastIP, client.Id);
-                            DAOThinClientOperation.UpdateStatus(opId, ThinClientOperationStatus.Running,
+                            DAOThinClientOperation.UpdateStatus(opId, ThinClientOperationStatus.IN_PROGRESS,
                                 "Retrieving initial configuration from client '{0}'...", client.Name);
 
                             // The agent type picks the manager, as on the LTrax path.
@@ -558,7 +558,7 @@ namespace Brimelio.Manager.Server.TC
                                 // anything.
                                 if (sendNow && client.Alive)
                                 {
-                                    DAOThinClientOperation.UpdateStatus(opId, ThinClientOperationStatus.Running,
+                                    DAOThinClientOperation.UpdateStatus(opId, ThinClientOperationStatus.IN_PROGRESS,
                                         "Sending configuration to '{0}'...", client.Name);
 
                                     if (client.AgentType == AgentType.WinCE)
@@ -636,7 +636,7 @@ namespace Brimelio.Manager.Server.TC
                     // therefore ends with status Failed, and this overwrites a Warned or Running
                     // status set earlier.
                     DAOThinClientOperation.UpdateStatus(opId, result
-                            ? ThinClientOperationStatus.Completed
+                            ? ThinClientOperationStatus.SUCCEEDED
                             : ThinClientOperationStatus.FAILED);
                 }
             }

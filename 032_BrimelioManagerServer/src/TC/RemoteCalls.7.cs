@@ -150,14 +150,14 @@ namespace Brimelio.Manager.Server.TC
                                 ServerLog.LogError("New computer name is empty.");
                                 // Name errors set Error directly and return. The finally block
                                 // then writes Error again because rc is false.
-                                DAOThinClientOperation.UpdateStatus(opId, ThinClientOperationStatus.Error,
+                                DAOThinClientOperation.UpdateStatus(opId, ThinClientOperationStatus.FAILED,
                                         "New computer name is empty.");
                                 return false;
                             }
                             else if (!AutoNamingSettings.ValidComputerNameRegex.IsMatch(newHostname))
                             {
                                 ServerLog.LogError("New computer name (\"" + newHostname + "\") has invalid format.");
-                                DAOThinClientOperation.UpdateStatus(opId, ThinClientOperationStatus.Error,
+                                DAOThinClientOperation.UpdateStatus(opId, ThinClientOperationStatus.FAILED,
                                         "New computer name (\"" + newHostname + "\") has invalid format.");
                                 return false;
                             }
@@ -172,7 +172,7 @@ namespace Brimelio.Manager.Server.TC
                             else if (newHostname.Length > 64)
                             {
                                 ServerLog.LogError("New computer name (\"" + newHostname + "\") is longer than " + 64 + " characters.");
-                                DAOThinClientOperation.UpdateStatus(opId, ThinClientOperationStatus.Error,
+                                DAOThinClientOperation.UpdateStatus(opId, ThinClientOperationStatus.FAILED,
                                         "New computer name (\"" + newHostname + "\") is longer than " + 64 + " characters.");
                                 return false;
                             }
@@ -378,7 +378,7 @@ namespace Brimelio.Manager.Server.TC
                     // elsewhere is not overwritten.
                     if (!(DAOThinClientOperationBase.GetStatus(opId) == ThinClientOperationStatus.CANCELLED))
                     {
-                        DAOThinClientOperation.UpdateStatus(opId, rc ? ThinClientOperationStatus.Complete : ThinClientOperationStatus.Error);
+                        DAOThinClientOperation.UpdateStatus(opId, rc ? ThinClientOperationStatus.SUCCEEDED : ThinClientOperationStatus.FAILED);
                     }
                 }
             }
@@ -515,14 +515,14 @@ namespace Brimelio.Manager.Server.TC
                                         if (newHostname.IsEmpty())
                                         {
                                             ServerLog.LogError("New computer name is empty.");
-                                            DAOThinClientOperation.UpdateStatus(opId, ThinClientOperationStatus.Error,
+                                            DAOThinClientOperation.UpdateStatus(opId, ThinClientOperationStatus.FAILED,
                                                     "New computer name is empty.");
                                             return false;
                                         }
                                         else if (!AutoNamingSettings.ValidComputerNameRegex.IsMatch(newHostname))
                                         {
                                             ServerLog.LogError("New computer name (\"" + newHostname + "\") has invalid format.");
-                                            DAOThinClientOperation.UpdateStatus(opId, ThinClientOperationStatus.Error,
+                                            DAOThinClientOperation.UpdateStatus(opId, ThinClientOperationStatus.FAILED,
                                                     "New computer name (\"" + newHostname + "\") has invalid format.");
                                             return false;
                                         }
@@ -537,7 +537,7 @@ namespace Brimelio.Manager.Server.TC
                                         else if (newHostname.Length > 64)
                                         {
                                             ServerLog.LogError("New computer name (\"" + newHostname + "\") is longer than " + 64 + " characters.");
-                                            DAOThinClientOperation.UpdateStatus(opId, ThinClientOperationStatus.Error,
+                                            DAOThinClientOperation.UpdateStatus(opId, ThinClientOperationStatus.FAILED,
                                                     "New computer name (\"" + newHostname + "\") is longer than " + 64 + " characters.");
                                             return false;
                                         }
@@ -558,14 +558,14 @@ namespace Brimelio.Manager.Server.TC
                                         if (newHostname.IsEmpty())
                                         {
                                             ServerLog.LogError("New computer name is empty.");
-                                            DAOThinClientOperation.UpdateStatus(opId, ThinClientOperationStatus.Error,
+                                            DAOThinClientOperation.UpdateStatus(opId, ThinClientOperationStatus.FAILED,
                                                     "New computer name is empty.");
                                             return false;
                                         }
                                         else if (!AutoNamingSettings.ValidComputerNameRegex.IsMatch(newHostname))
                                         {
                                             ServerLog.LogError("New computer name (\"" + newHostname + "\") has invalid format.");
-                                            DAOThinClientOperation.UpdateStatus(opId, ThinClientOperationStatus.Error,
+                                            DAOThinClientOperation.UpdateStatus(opId, ThinClientOperationStatus.FAILED,
                                                     "New computer name (\"" + newHostname + "\") has invalid format.");
                                             return false;
                                         }
@@ -578,7 +578,7 @@ namespace Brimelio.Manager.Server.TC
                                         else if (newHostname.Length > 64)
                                         {
                                             ServerLog.LogError("New computer name (\"" + newHostname + "\") is longer than " + 64 + " characters.");
-                                            DAOThinClientOperation.UpdateStatus(opId, ThinClientOperationStatus.Error,
+                                            DAOThinClientOperation.UpdateStatus(opId, ThinClientOperationStatus.FAILED,
                                                     "New computer name (\"" + newHostname + "\") is longer than " + 64 + " characters.");
                                             return false;
                                         }
@@ -667,7 +667,7 @@ namespace Brimelio.Manager.Server.TC
                 {
                     // Runs on every exit from the try, including early returns and lock retries,
                     // and sets the final status from rc.
-                    DAOThinClientOperation.UpdateStatus(opId, rc ? ThinClientOperationStatus.Complete : ThinClientOperationStatus.Error);
+                    DAOThinClientOperation.UpdateStatus(opId, rc ? ThinClientOperationStatus.SUCCEEDED : ThinClientOperationStatus.FAILED);
                 }
             }
             return rc;

@@ -160,7 +160,7 @@ namespace Brimelio.Manager.Server.TC
                             if (success)
                             {
                                 // receiver rejected the configuration
-                                if (DAOThinClientOperation.GetStatus(opId) == ThinClientOperationStatus.Rejected)
+                                if (DAOThinClientOperation.GetStatus(opId) == ThinClientOperationStatus.FAILED)
                                 {
                                     return true;
                                 }
@@ -220,8 +220,8 @@ namespace Brimelio.Manager.Server.TC
                     // This runs on every exit from the try, including returns and the continue.
                     // Each retry therefore rewrites the final status, except when the operation
                     // has already been marked Rejected.
-                    if (DAOThinClientOperation.GetStatus(opId) != ThinClientOperationStatus.Rejected)
-                        DAOThinClientOperation.UpdateStatus(opId, success ? ThinClientOperationStatus.Successful : ThinClientOperationStatus.FAILED);
+                    if (DAOThinClientOperation.GetStatus(opId) != ThinClientOperationStatus.FAILED)
+                        DAOThinClientOperation.UpdateStatus(opId, success ? ThinClientOperationStatus.SUCCEEDED : ThinClientOperationStatus.FAILED);
                 }
             }
             return success;
@@ -286,8 +286,8 @@ namespace Brimelio.Manager.Server.TC
 
                         // A Rejected status set during the call is kept. Any other outcome is
                         // overwritten with Successful or Failed.
-                        if (DAOThinClientOperation.GetStatus(opId) != ThinClientOperationStatus.Rejected)
-                            DAOThinClientOperation.UpdateStatus(opId, success ? ThinClientOperationStatus.Successful : ThinClientOperationStatus.FAILED);
+                        if (DAOThinClientOperation.GetStatus(opId) != ThinClientOperationStatus.FAILED)
+                            DAOThinClientOperation.UpdateStatus(opId, success ? ThinClientOperationStatus.SUCCEEDED : ThinClientOperationStatus.FAILED);
 
                         Task removedTask;
 
@@ -401,7 +401,7 @@ namespace Brimelio.Manager.Server.TC
                 {
                     // There is no Rejected guard here, so the status is always set to Successful
                     // or Failed, on retries as well.
-                    DAOThinClientOperation.UpdateStatus(opId, success ? ThinClientOperationStatus.Successful : ThinClientOperationStatus.FAILED);
+                    DAOThinClientOperation.UpdateStatus(opId, success ? ThinClientOperationStatus.SUCCEEDED : ThinClientOperationStatus.FAILED);
                 }
             }
 
@@ -462,7 +462,7 @@ namespace Brimelio.Manager.Server.TC
                         // today.
                         if (DateTime.Now - opInfo.DateTime >= TimeSpan.FromDays(1))
                         {
-                            DAOThinClientOperation.UpdateStatus(op.OperationId, ThinClientOperationStatus.PendingRebootTimedOut, "Timed-out pending sysprep on '{0}'.", tc.Name);
+                            DAOThinClientOperation.UpdateStatus(op.OperationId, ThinClientOperationStatus.FAILED, "Timed-out pending sysprep on '{0}'.", tc.Name);
                             return false;
                         }
                     }
@@ -563,7 +563,7 @@ namespace Brimelio.Manager.Server.TC
                     // out after one full day.
                     if (DateTime.Now - opInfo.DateTime >= TimeSpan.FromDays(1))
                     {
-                        DAOThinClientOperation.UpdateStatus(op.OperationId, ThinClientOperationStatus.PendingRebootTimedOut, "Timed-out pending joining '{0}' to workgroup.", tc.Name, workgroup);
+                        DAOThinClientOperation.UpdateStatus(op.OperationId, ThinClientOperationStatus.FAILED, "Timed-out pending joining '{0}' to workgroup.", tc.Name, workgroup);
                         return false;
                     }
 

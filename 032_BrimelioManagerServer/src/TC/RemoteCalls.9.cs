@@ -76,7 +76,7 @@ namespace Brimelio.Manager.Server.TC
                     return (DisableWriteFilterAndReboot(op, tc, false));
 
                 // If this was already EWF Disabled and flushed on a prior attempt, check for Pending Restart.
-                if (DAOThinClientOperation.GetStatus(op.OperationId) == ThinClientOperationStatus.PendingRestart)
+                if (DAOThinClientOperation.GetStatus(op.OperationId) == ThinClientOperationStatus.PENDING_REBOOT)
                 {
                     var operation = DAOThinClientOperation.Get(op.OperationId);
                     if (DateTime.Now - operation.DateTime >= TimeSpan.FromDays(1))
@@ -183,7 +183,7 @@ namespace Brimelio.Manager.Server.TC
                 // Should be checked on client side as well, but make another
                 // check here just to be safe...
                 ServerLog.LogError("New computer name is empty.");
-                DAOThinClientOperation.UpdateStatus(op.OperationId, ThinClientOperationStatus.Error,
+                DAOThinClientOperation.UpdateStatus(op.OperationId, ThinClientOperationStatus.FAILED,
                     "New computer name is empty.");
                 return false;
             }
@@ -193,7 +193,7 @@ namespace Brimelio.Manager.Server.TC
                 // Should be checked on client side as well, but make another
                 // check here just to be safe...
                 ServerLog.LogError("New computer name (\"" + newName + "\") has invalid format.");
-                DAOThinClientOperation.UpdateStatus(op.OperationId, ThinClientOperationStatus.Error,
+                DAOThinClientOperation.UpdateStatus(op.OperationId, ThinClientOperationStatus.FAILED,
                     "New computer name (\"" + newName + "\") has invalid format.");
                 return false;
             }
@@ -208,7 +208,7 @@ namespace Brimelio.Manager.Server.TC
             else if (newName.Length > 15)
             {
                 ServerLog.LogError($"New computer name (\"{newName}\") is longer than {15} characters.");
-                DAOThinClientOperation.UpdateStatus(op.OperationId, ThinClientOperationStatus.Error,
+                DAOThinClientOperation.UpdateStatus(op.OperationId, ThinClientOperationStatus.FAILED,
                     $"New computer name (\"{newName}\") is longer than {15} characters.");
                 return false;
             }
@@ -254,7 +254,7 @@ namespace Brimelio.Manager.Server.TC
                     return (DisableWriteFilterAndReboot(op, tc, false));
 
                 // If this was already EWF Disabled and flushed on a prior attempt, check for Pending Restart.
-                if (DAOThinClientOperation.GetStatus(op.OperationId) == ThinClientOperationStatus.PendingRestart)
+                if (DAOThinClientOperation.GetStatus(op.OperationId) == ThinClientOperationStatus.PENDING_REBOOT)
                 {
                     var operation = DAOThinClientOperation.Get(op.OperationId);
                     if (DateTime.Now - operation.DateTime >= TimeSpan.FromDays(1))
@@ -356,7 +356,7 @@ namespace Brimelio.Manager.Server.TC
                 // Should be checked on client side as well, but make another
                 // check here just to be safe...
                 ServerLog.LogError("New computer name is empty.");
-                DAOThinClientOperation.UpdateStatus(op.OperationId, ThinClientOperationStatus.Error,
+                DAOThinClientOperation.UpdateStatus(op.OperationId, ThinClientOperationStatus.FAILED,
                     "New computer name is empty.");
                 return false;
             }
@@ -366,7 +366,7 @@ namespace Brimelio.Manager.Server.TC
                 // Should be checked on client side as well, but make another
                 // check here just to be safe...
                 ServerLog.LogError("New computer name (\"" + newName + "\") has invalid format.");
-                DAOThinClientOperation.UpdateStatus(op.OperationId, ThinClientOperationStatus.Error,
+                DAOThinClientOperation.UpdateStatus(op.OperationId, ThinClientOperationStatus.FAILED,
                     "New computer name (\"" + newName + "\") has invalid format.");
                 return false;
             }
@@ -381,7 +381,7 @@ namespace Brimelio.Manager.Server.TC
             else if (newName.Length > 15)
             {
                 ServerLog.LogError($"New computer name (\"{newName}\") is longer than {15} characters.");
-                DAOThinClientOperation.UpdateStatus(op.OperationId, ThinClientOperationStatus.Error,
+                DAOThinClientOperation.UpdateStatus(op.OperationId, ThinClientOperationStatus.FAILED,
                     $"New computer name (\"{newName}\") is longer than {15} characters.");
                 return false;
             }
@@ -427,7 +427,7 @@ namespace Brimelio.Manager.Server.TC
                     return (DisableWriteFilterAndReboot(op, tc, false));
 
                 // If this was already EWF Disabled and flushed on a prior attempt, check for Pending Restart.
-                if (DAOThinClientOperation.GetStatus(op.OperationId) == ThinClientOperationStatus.PendingRestart)
+                if (DAOThinClientOperation.GetStatus(op.OperationId) == ThinClientOperationStatus.PENDING_REBOOT)
                 {
                     var operation = DAOThinClientOperation.Get(op.OperationId);
                     if (DateTime.Now - operation.DateTime >= TimeSpan.FromDays(1))
@@ -561,7 +561,7 @@ namespace Brimelio.Manager.Server.TC
                     return (DisableWriteFilterAndReboot(op, tc, false));
 
                 // If this was already EWF Disabled and flushed on a prior attempt, check for Pending Restart.
-                if (DAOThinClientOperation.GetStatus(op.OperationId) == ThinClientOperationStatus.PendingRestart)
+                if (DAOThinClientOperation.GetStatus(op.OperationId) == ThinClientOperationStatus.PENDING_REBOOT)
                 {
                     var operation = DAOThinClientOperation.Get(op.OperationId);
                     if (DateTime.Now - operation.DateTime >= TimeSpan.FromDays(1))
@@ -723,7 +723,7 @@ namespace Brimelio.Manager.Server.TC
                 }
 
                 // If this was already EWF Disabled and flushed on a prior attempt, check for Pending Restart.
-                if (DAOThinClientOperation.GetStatus(op.OperationId) == ThinClientOperationStatus.PendingRestart)
+                if (DAOThinClientOperation.GetStatus(op.OperationId) == ThinClientOperationStatus.PENDING_REBOOT)
                 {
                     var operation = DAOThinClientOperation.Get(op.OperationId);
                     if (DateTime.Now - operation.DateTime >= TimeSpan.FromDays(1))

@@ -826,7 +826,7 @@ namespace Brimelio.Manager.Server.TC
                     {
                         // Marks the operation as successful and exits the loop.
                         isSuccessful = true;
-                        DAOThinClientOperation.UpdateStatus(opId, ThinClientOperationStatus.SUCCESS,
+                        DAOThinClientOperation.UpdateStatus(opId, ThinClientOperationStatus.SUCCEEDED,
                             "Firmware update successful on '{0}' to '{1}'. {2}, Version: {3}, Target: {4}",
                             connInfo.Id, firmware, status.description, status.version, status.target);
                         break;
@@ -842,7 +842,7 @@ namespace Brimelio.Manager.Server.TC
                         else
                         {
                             // Updates the status and waits for 15 seconds before checking again.
-                            DAOThinClientOperation.UpdateStatus(opId, ThinClientOperationStatus.PROCESSING, "{0}", status.description);
+                            DAOThinClientOperation.UpdateStatus(opId, ThinClientOperationStatus.IN_PROGRESS, "{0}", status.description);
                             System.Threading.Thread.Sleep(15000);
                         }
                     }
@@ -1046,7 +1046,7 @@ namespace Brimelio.Manager.Server.TC
                     wstc.VersionString = info.FirmwareVersion;
                     wstc.Authorized = true;
 
-                    wstc.EWFState = EWFState.NOT_INSTALLED;
+                    wstc.EWFState = EWFState.NotAvailable;
                     wstc.HDDCap = info.HDCapacity;
                     wstc.Timestamp = DateTime.Now;
                     if (!info.IdleTime.IsEmpty())
@@ -2160,7 +2160,7 @@ namespace Brimelio.Manager.Server.TC
                 // Takes the first PROCESSING firmware update or rollback operation for this
                 // client. FirstOrDefault yields 0 when none exists, and that 0 is then used for
                 // every status update.
-                int opId = DAOThinClientOperationBase.Find(tc.Id, ThinClientOperationStatus.PROCESSING, ThinClientOperationType.FIRMWARE_UPDATE, ThinClientOperationType.FIRMWARE_ROLLBACK).FirstOrDefault();
+                int opId = DAOThinClientOperationBase.Find(tc.Id, ThinClientOperationStatus.IN_PROGRESS, ThinClientOperationType.FIRMWARE_UPDATE, ThinClientOperationType.FIRMWARE_ROLLBACK).FirstOrDefault();
 
                 // The upgrade command only provisions the update. Success here means the agent
                 // accepted the command, and completion is then learned by polling.
@@ -2192,7 +2192,7 @@ namespace Brimelio.Manager.Server.TC
                             ServerLog.LogMessage("({0}, {1}) Firmware update completed successfully.", tc.Name, tc.Id);
                         }
 
-                        DAOThinClientOperation.UpdateStatus(opId, ThinClientOperationStatus.SUCCESS, "Successfully upgraded firmware upgrade on '{0}' to '{1}'.", tc.Name, firmware);
+                        DAOThinClientOperation.UpdateStatus(opId, ThinClientOperationStatus.SUCCEEDED, "Successfully upgraded firmware upgrade on '{0}' to '{1}'.", tc.Name, firmware);
                     }
                     else
                     {

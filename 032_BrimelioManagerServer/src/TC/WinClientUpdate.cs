@@ -364,7 +364,7 @@ namespace Brimelio.Manager.Server.TC
 
                     // Test for if a user is logged in, and if GUI automation is intended
                     // For GUI automation, we need the ClientName for LogonUser API
-                    if (xtc.IsUserLoggedOn() && (update.ExecutionLevel == ExecutionLevel.SystemAccount) && !string.IsNullOrWhiteSpace(xtc.GetActiveUserName()) && update.DomainName.IsEmpty())
+                    if (xtc.IsUserLoggedOn() && (update.ExecutionLevel == ExecutionLevel.AsLocalSystem) && !string.IsNullOrWhiteSpace(xtc.GetActiveUserName()) && update.DomainName.IsEmpty())
                     {
                         // If currently logged on as user, automation "can be" supposed to be GUI automation
                         // If client was TRULY joined to a domain, it would be domain .... but good chance
@@ -401,7 +401,7 @@ namespace Brimelio.Manager.Server.TC
                         {
                         // Map a drive on the client
                             if (xtc.MapNetworkDrive(shareUncPath, Path.Combine(ShareSettings.Instance.Domain, ShareSettings.Instance.Username), ShareSettings.Instance.Password,
-                            update.ExecutionLevel == ExecutionLevel.ASCurrentUser, out mappedDrive))
+                            update.ExecutionLevel == ExecutionLevel.AsLoggedOnUser, out mappedDrive))
                         {
                             ServerLog.LogMessage("({0}, {1}) '{2}' Client successfully mapped network drive, '{3}' -> '{4}'", tc.Name, tc.LastIP, update.Name, mappedDrive, shareUncPath);
                         }
@@ -412,7 +412,7 @@ namespace Brimelio.Manager.Server.TC
                             // we tried with hostname, try again with ip
                             shareUncPath = ShareSettings.Instance.ShareIpUncPath;
                             if (xtc.MapNetworkDrive(shareUncPath, Path.Combine(ShareSettings.Instance.Domain, ShareSettings.Instance.Username), ShareSettings.Instance.Password,
-                                update.ExecutionLevel == ExecutionLevel.ASCurrentUser, out mappedDrive))
+                                update.ExecutionLevel == ExecutionLevel.AsLoggedOnUser, out mappedDrive))
                             {
                                 ServerLog.LogMessage("({0}, {1}) '{2}' Client successfully mapped network drive, '{3}' -> '{4}'", tc.Name, tc.LastIP, update.Name, mappedDrive, shareUncPath);
                             }
@@ -534,14 +534,14 @@ namespace Brimelio.Manager.Server.TC
                     }
 
                     ServerLog.LogDebug("({0}, {1}) '{2}' Command Line: {3}", tc.Name, tc.LastIP, update.Name, commandLine);
-                    if (update.ExecutionLevel == ExecutionLevel.SystemAccount)
+                    if (update.ExecutionLevel == ExecutionLevel.AsLocalSystem)
                     {
                         success = xtc.ExecProcWithLogon(update.DomainName.IsEmpty() ? "." : update.DomainName, update.Username,
                             update.Password, update.WaitForExit, ref exitCode, tempFolder, commandLine);
                     }
                     else
                     {
-                        success = xtc.ExecProcEx(update.ExecutionLevel == ExecutionLevel.ASCurrentUser, update.WaitForExit, ref exitCode, tempFolder, commandLine);
+                        success = xtc.ExecProcEx(update.ExecutionLevel == ExecutionLevel.AsLoggedOnUser, update.WaitForExit, ref exitCode, tempFolder, commandLine);
                     }
                     ServerLog.LogDebug("({0}, {1}) '{2}' Executing result: {3}", tc.Name, tc.LastIP, update.Name, success);
 
@@ -663,7 +663,7 @@ namespace Brimelio.Manager.Server.TC
                         {
                         try
                         {
-                                xtc.DisconnectNetworkDrive(mappedDrive, true, update.ExecutionLevel != ExecutionLevel.CurrentUser);
+                                xtc.DisconnectNetworkDrive(mappedDrive, true, update.ExecutionLevel != ExecutionLevel.AsLoggedOnUser);
                         }
                         catch (Exception x)
                         {
@@ -852,7 +852,7 @@ namespace Brimelio.Manager.Server.TC
                 TSA.Entities.ProcessInfo processInfo = null;
                 try
                 {
-                    if (update.ExecutionLevel == ExecutionLevel.SystemAccount)
+                    if (update.ExecutionLevel == ExecutionLevel.AsLocalSystem)
                     {
                         processInfo = tc2.RunProcessAsUserAsync(new TSA.Entities.ProcessStartWithLogonRequest
                         {
@@ -863,7 +863,7 @@ namespace Brimelio.Manager.Server.TC
                             WaitForExit = update.WaitForExit
                         }).ConfigureAwait(false).GetAwaiter().GetResult();
                     }
-                    else if (update.ExecutionLevel == ExecutionLevel.ASCurrentUser)
+                    else if (update.ExecutionLevel == ExecutionLevel.AsLoggedOnUser)
                     {
                         processInfo = tc2.RunProcessAsLoggedInUserAsync(new TSA.Entities.ProcessStartRequest
                         {

@@ -263,7 +263,7 @@ namespace Brimelio.Manager.Server.TaskScheduling
                 if (client == null)
                 {
                     ServerLog.LogError("({0}, {1}) Specified client ID '{2}' does not exist.", task.Id, task.Action, clientId);
-                    DAOTask.UpdateStatus(task.Id, TzTaskStatus.Failure);
+                    DAOTask.UpdateStatus(task.Id, TzTaskStatus.Failed);
                     if (task.IsGroup)
                     {
                         DAOTask.AppendMessage(task.Id, "Specified client ID '{0}' does not exist.", clientId);
@@ -288,7 +288,7 @@ namespace Brimelio.Manager.Server.TaskScheduling
                 // Progress and success messages are written only for individual tasks. A group
                 // task shares one record across clients running in parallel, so per-client text
                 // there is only appended, and only for failures and unsupported clients.
-                if (task.Action == TaskAction.Wake_On_LAN)
+                if (task.Action == TaskAction.Wake)
                 {
                     DAOTask.UpdateStatus(task.Id, TzTaskStatus.InProgress);
                     if (!task.IsGroup)
@@ -318,7 +318,7 @@ namespace Brimelio.Manager.Server.TaskScheduling
                         }
                     }
                 }
-                else if (task.Action == TaskAction.Log_Off_User)
+                else if (task.Action == TaskAction.Logoff)
                 {
                     if (client.Platform == ClientPlatform.Windows)
                     {
@@ -563,12 +563,12 @@ namespace Brimelio.Manager.Server.TaskScheduling
                             {
                                 if (task.IsGroup)
                                 {
-                                    DAOTask.UpdateStatus(task.Id, TzTaskStatus.Failure);
+                                    DAOTask.UpdateStatus(task.Id, TzTaskStatus.Failed);
                                     DAOTask.AppendMessage(task.Id, "Failed to update firmware on '{0}' with '{1}' because the client already has this firmware version.", client.Name, task.Firmware);
                                 }
                                 else
                                 {
-                                    DAOTask.UpdateStatus(task.Id, TzTaskStatus.Failure, "Failed to update firmware on '{0}' with '{1}' because the client already has this firmware version.", client.Name, task.Firmware);
+                                    DAOTask.UpdateStatus(task.Id, TzTaskStatus.Failed, "Failed to update firmware on '{0}' with '{1}' because the client already has this firmware version.", client.Name, task.Firmware);
                                 }
                                 return;
                             }
@@ -757,7 +757,7 @@ namespace Brimelio.Manager.Server.TaskScheduling
                         success = false;
                     }
                 }
-                else if (task.Action == TaskAction.Execute_Update_Package)
+                else if (task.Action == TaskAction.ExecuteUpdate)
                 {
                     if (client.Platform == ClientPlatform.Windows)
                     {
@@ -803,7 +803,7 @@ namespace Brimelio.Manager.Server.TaskScheduling
                         success = false;
                     }
                 }
-                else if (task.Action == TaskAction.Apply_Template)
+                else if (task.Action == TaskAction.ApplyTemplateConfig)
                 {
                     if (client.Platform == ClientPlatform.Linux_X86 || client.Platform == ClientPlatform.Linux_ARM)
                     {
@@ -853,7 +853,7 @@ namespace Brimelio.Manager.Server.TaskScheduling
                         success = false;
                     }
                 }
-                else if (task.Action == TaskAction.Factory_Reset)
+                else if (task.Action == TaskAction.FactoryDefault)
                 {
                     if (client.AgentType == AgentType.Console || client.AgentType == AgentType.TCP_Transport || client.AgentType == AgentType.ThinWorkbench || client.AgentType == AgentType.Mini)
                     {
@@ -899,7 +899,7 @@ namespace Brimelio.Manager.Server.TaskScheduling
                         success = false;
                     }
                 }
-                else if (task.Action == TaskAction.Display_Message)
+                else if (task.Action == TaskAction.DisplayRemoteMessage)
                 {
                     // Display_Message writes no InProgress status and no task message. Its outcome
                     // reaches the record only through the final status step. For unsupported
@@ -1012,9 +1012,9 @@ namespace Brimelio.Manager.Server.TaskScheduling
                 // Individual tasks always get this client's final result. For a group task the
                 // status sticks at Failure: once any client has written Failure, later clients
                 // leave the status unchanged and only add their operation message below.
-                if (!task.IsGroup || (task.IsGroup && DAOTask.GetCurrentStatus(task.Id) != TzTaskStatus.Failure))
+                if (!task.IsGroup || (task.IsGroup && DAOTask.GetCurrentStatus(task.Id) != TzTaskStatus.Failed))
                 {
-                    DAOTask.UpdateStatus(task.Id, success ? TzTaskStatus.Success : TzTaskStatus.Failure);
+                    DAOTask.UpdateStatus(task.Id, success ? TzTaskStatus.Succeeded : TzTaskStatus.Failed);
                 }
                 else if (op != null)
                 {
@@ -1111,7 +1111,7 @@ namespace Brimelio.Manager.Server.TaskScheduling
                                 {
                                     // use different thread scheduled only for these 3 tasks since they tend to take longer time and so will possibly exhaust the thread pool regardless of being a group or individual task
                                     if (task.Action == TaskAction.DeployImage
-                                        || task.Action == TaskAction.Execute_Update_Package
+                                        || task.Action == TaskAction.ExecuteUpdate
                                         || task.Action == TaskAction.UpdateFirmware)
                                     {
                                         // Since C# 5, foreach variables (task, tcId) are fresh in
@@ -1149,7 +1149,7 @@ namespace Brimelio.Manager.Server.TaskScheduling
                             {
                                 // use different thread scheduled only for these 3 tasks since they tend to take longer time and so will possibly exhaust the thread pool regardless of being a group or individual task
                                 if (task.Action == TaskAction.DeployImage
-                                    || task.Action == TaskAction.Execute_Update_Package
+                                    || task.Action == TaskAction.ExecuteUpdate
                                     || task.Action == TaskAction.UpdateFirmware)
                                 {
                                     Task _task = Task.Factory.StartNew(() => { DoClientTask(task, _cancelSource.Token); }

@@ -18,7 +18,7 @@ namespace Brimelio.Manager.Server.User
             string qname = grp.QName;
             // Thin-client groups store the client id in Domain, so their display name comes from
             // the thin-client record rather than QName.
-            if ( grp.Type == GroupType.GT_THINCLIENT ) qname = DAOThinClient.GetName(grp.Domain);
+            if ( grp.Type == GroupType.ThinClient ) qname = DAOThinClient.GetName(grp.Domain);
             return qname;
         }
 
@@ -117,13 +117,13 @@ namespace Brimelio.Manager.Server.User
 			// Allowed targets: local users only under a thin client, thin clients and subnets
 			// under subnets or the machine root, user kinds under user groups or the user root.
 			// Any other type cannot move.
-			if ( gt == GroupType.UG_LOCAL_USER ) 
+			if ( gt == GroupType.LocalUser ) 
 			{
-				if (np_gt == GroupType.GT_THINCLIENT ) bRc = true;
-			}else if ( gt == GroupType.GT_THINCLIENT || gt == GroupType.GT_SUBNET ) 
+				if (np_gt == GroupType.ThinClient ) bRc = true;
+			}else if ( gt == GroupType.ThinClient || gt == GroupType.GT_SUBNET ) 
 			{
 				if ( np_gt == GroupType.GT_SUBNET || np_gt == GroupType.GT_MACHINE ) bRc = true;
-			}else if ( gt == GroupType.UG_DOMAIN_USER || gt == GroupType.UG_ROAMING_USER || gt == GroupType.UG_USER_GROUP) {
+			}else if ( gt == GroupType.DomainUser || gt == GroupType.RoamingUser || gt == GroupType.UG_USER_GROUP) {
 				if ( np_gt == GroupType.UG_USER_GROUP || np_gt == GroupType.GT_USER) bRc = true;
 			}
 
@@ -148,7 +148,7 @@ namespace Brimelio.Manager.Server.User
 			// The database row goes first; the config folder is deleted only for thin clients and
 			// only if it exists.
 			DAOUserGroup.Delete(grpid);
-            if( grp != null && grp.Type == GroupType.GT_THINCLIENT ) {
+            if( grp != null && grp.Type == GroupType.ThinClient ) {
                 ct_path = CMAgentManager.GetConfigPath(grp.QName);
                 if( System.IO.Directory.Exists(ct_path) ) {
                     System.IO.Directory.Delete(ct_path,true);
@@ -185,8 +185,8 @@ namespace Brimelio.Manager.Server.User
         static public bool DomainUserExists(GroupType type, string domain, string user)
         {
             // Ids above zero count as found; the lookups return -1 when nothing matches.
-            if( (type == GroupType.UG_ROAMING_USER && DAOUserGroup.FindRoamingUser(user)>0) ||
-                (type == GroupType.UG_DOMAIN_USER && DAOUserGroup.FindDomainUser(domain, user)>0))
+            if( (type == GroupType.RoamingUser && DAOUserGroup.FindRoamingUser(user)>0) ||
+                (type == GroupType.DomainUser && DAOUserGroup.FindDomainUser(domain, user)>0))
             {
                 return true;
             }

@@ -1,7 +1,10 @@
 // Stand-in for the MMC host program: does MMC's part for one snap-in and no more. It loads the
 // snap-in assembly (default MgrConsole.dll beside this program), creates the class that carries
-// SnapInSettingsAttribute, expands the root node, creates the default form view and its control,
-// and shows that control in a window.
+// SnapInSettingsAttribute, expands the root node, creates the default form view's control and shows
+// it in a window. With --mmc the control is handed its FormView, as MMC does (the control then signs
+// in as the current Windows identity, which WCF under Mono cannot pass). Without it the control is
+// started through its own stand-alone entry, Initialize(Form, bool), which signs in through its
+// sign-in dialog; that is how the console signs in on this machine.
 using System;
 using System.IO;
 using System.Linq;
@@ -17,6 +20,8 @@ namespace MmcHost
         private static int Main(string[] args)
         {
             Application.EnableVisualStyles();
+            bool mmc = args.Contains("--mmc");
+            args = args.Where(a => a != "--mmc").ToArray();
             string path = Path.GetFullPath(args.Length > 0 ? args[0] : Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "MgrConsole.dll"));
             Type snapInType = Assembly.LoadFrom(path).GetTypes()
                 .FirstOrDefault(t => typeof(SnapIn).IsAssignableFrom(t) && t.GetCustomAttribute<SnapInSettingsAttribute>() != null);
@@ -45,10 +50,14 @@ namespace MmcHost
                 if (views.Count > 0 && views[views.DefaultIndex] is FormViewDescription description)
                 {
                     window.Text = $"{settings.DisplayName} - {description.DisplayName}";
-                    FormView view = FormView.Create(snapIn.RootNode, description);
-                    view.Control.Dock = DockStyle.Fill;
-                    window.Controls.Add(view.Control);
-                    view.Control.BringToFront();
+                    MethodInfo standAlone = description.ControlType.GetMethod("Initialize", new[] { typeof(Form), typeof(bool) });
+                    Control control = mmc || standAlone == null ? FormView.Create(snapIn.RootNode, description).Control
+                        : (Control)Activator.CreateInstance(description.ControlType);
+                    control.Dock = DockStyle.Fill;
+                    window.Controls.Add(control);
+                    control.BringToFront();
+                    if (!mmc && standAlone != null)
+                        standAlone.Invoke(control, new object[] { window, false });
                 }
             };
             Application.Run(window);

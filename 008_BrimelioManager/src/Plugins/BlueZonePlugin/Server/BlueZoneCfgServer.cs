@@ -67,7 +67,7 @@ namespace Brimelio.Manager.Plugins.BlueZonePlugin.Server
                 }
                 catch (Exception Ex)
                 {
-                    ServerLog.LogException(Level.Warn, Ex, true, logTitle);
+                    ServerLog.LogException(Level.Warning, Ex, true, logTitle);
                 }
             }
             return false;
@@ -96,7 +96,7 @@ namespace Brimelio.Manager.Plugins.BlueZonePlugin.Server
                 }
                 catch (Exception Ex)
                 {
-                    ServerLog.LogException(Level.Warn, Ex, true, logTitle);
+                    ServerLog.LogException(Level.Warning, Ex, true, logTitle);
                 }
             }
             return false;
@@ -137,7 +137,7 @@ namespace Brimelio.Manager.Plugins.BlueZonePlugin.Server
                 }
                 catch (Exception Ex)
                 {
-                    ServerLog.LogException(Level.Warn, Ex, true, logTitle);
+                    ServerLog.LogException(Level.Warning, Ex, true, logTitle);
                 }
                 ServerLog.LogDebug(Level.Debug, "{0} Failed to update BlueZone Profile Mode registry value.", logTitle);
             }
@@ -170,7 +170,7 @@ namespace Brimelio.Manager.Plugins.BlueZonePlugin.Server
                 }
                 catch (Exception Ex)
                 {
-                    ServerLog.LogException(Level.Warn, Ex, true, logTitle);
+                    ServerLog.LogException(Level.Warning, Ex, true, logTitle);
                 }
                 ServerLog.LogDebug(Level.Debug, "{0} Failed to enumerate BlueZone sessions.", logTitle);
             }
@@ -245,7 +245,7 @@ namespace Brimelio.Manager.Plugins.BlueZonePlugin.Server
             }
             catch (Exception Ex)
             {
-                ServerLog.LogException(Level.Warn, Ex, true);
+                ServerLog.LogException(Level.Warning, Ex, true);
             }
 
             return false;
@@ -359,7 +359,7 @@ namespace Brimelio.Manager.Plugins.BlueZonePlugin.Server
             catch (Exception Ex)
             {
                 shortcuts.Clear();
-                ServerLog.LogException(Level.Warn, Ex, true);
+                ServerLog.LogException(Level.Warning, Ex, true);
             }
 
             return shortcuts;

@@ -1,0 +1,33 @@
+using System.Linq;
+using System.Windows.Forms;
+using Brimelio.Manager.Console.GroupImportExport;
+using Xunit;
+
+// Windows Forms under Mono is not safe to drive from two test threads at once.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace MgrConsole.Tests
+{
+    /// <summary>Group import/export (job 9): the import pane, which needs no server until Import runs.</summary>
+    public class GroupImportExportTests
+    {
+        [Fact]
+        public void ImportPane_ImportEnabledOnlyForNonBlankJson()
+        {
+            using (GroupImportExportForm form = new GroupImportExportForm())
+            {
+                ToolStrip toolStrip = (ToolStrip)form.Controls.Find("mainToolStrip", true).Single();
+                Button importButton = (Button)form.Controls.Find("importButton", true).Single();
+
+                toolStrip.Items["importToolStripButton"].PerformClick();
+                Assert.False(importButton.Enabled);
+
+                form.JsonImportText = "[{\"Name\":\"Lab\"}]";
+                Assert.True(importButton.Enabled);
+
+                form.JsonImportText = "   ";
+                Assert.False(importButton.Enabled);
+            }
+        }
+    }
+}

@@ -1,0 +1,125 @@
+using System;
+using System.DirectoryServices.AccountManagement;
+using System.Linq;
+using Brimelio.Manager.Client;
+using Brimelio.Manager.Common;
+using Brimelio.Manager.Remoting.AccessControl;
+using Brimelio.Manager.Toolkit;
+using Microsoft.Win32;
+using Xunit;
+
+namespace MgrService.Tests
+{
+    /// <summary>The server's core remote API, called as the consoles call it (RemotingClient).</summary>
+    [Collection("server")]
+    public class JobTests : IDisposable
+    {
+        private readonly ServerFixture server;
+        private readonly RemotingClient client;
+
+        public JobTests(ServerFixture server)
+        {
+            this.server = server;
+            client = server.SignIn();
+            Assert.True(client.Start(false));
+        }
+
+        public void Dispose() => client.Close();
+
+        [Fact]
+        public void RolesPrivilegesAndAuditLog()
+        {
+            // The server gave the built-in Administrators group a role and its default privileges.
+            Assert.True(client.AccessControl_RoleExists(AccessControlTool.LocalAdminGroupSidString));
+            var adminPrivs = client.AccessControl_GetPrivilegeSet(AccessControlTool.LocalAdminGroupSidString);
+            Assert.Contains(Privilege.ChangeBrimelioManagerSettings, adminPrivs);
+            Assert.DoesNotContain(Privilege.GlobalSuperUser, adminPrivs);
+
+            // A new role for a local user, with a privilege set of its own.
+            Assert.True(LocalAccountHelper.CreateLocalUser("operator1", "Op-pass-1"));
+            string sid = LocalAccountHelper.GetLocalUser("operator1").Sid.Value;
+            Assert.True(client.AccessControl_AddOrUpdateRole(new AccessRole(sid, "", "operator1", "test operator", false)));
+            Assert.Contains(client.AccessControl_GetRoles(), r => r.SidString == sid);
+
+            Assert.False(client.AccessControl_PrivilegeSetExists(sid));
+
+            Assert.Contains(client.AccessControl_GetAuditLog(), e => e.RoleSid == sid);
+
+            Assert.True(client.AccessControl_DeleteRole(new AccessRole(sid, "", "operator1", "test operator", false)));
+            Assert.False(client.AccessControl_RoleExists(sid));
+        }
+
+        [Fact]
+        public void ThinClientsAndGroups()
+        {
+            int root = client.ThinClientGroup_GetRootGroupId();
+            int lab = client.ThinClientGroup_Insert(root, ThinClientGroupType.Logical, "Lab", "lab group");
+            int office = client.ThinClientGroup_Insert(root, ThinClientGroupType.Logical, "Office", "office group");
+            Assert.True(lab > 0 && office > 0 && lab != office);
+
+            string id = "0A1B2C3D4E5F";
+            client.ThinClient_UpdateEntry(new ThinClient(id) { Name = "tc-lab-1", Platform = ClientPlatform.Linux });
+            client.ThinClient_AddLogicalClient(id, root);
+            Assert.Equal("tc-lab-1", client.ThinClient_Get(id).Name);
+            Assert.Contains(id, client.ThinClient_GetAllIdList());
+
+            client.ThinClient_AddLogicalClient(id, lab);
+            Assert.Contains(id, client.ThinClient_GetGroupIdList(lab));
+            client.ThinClient_Move(id, lab, office);
+            Assert.DoesNotContain(id, client.ThinClient_GetGroupIdList(lab));
+            Assert.Contains(id, client.ThinClient_GetGroupIdList(office));
+
+            var page = client.ThinClient_GetGroupClientListPaginated(office, 1, 10);
+            Assert.Equal(1, page.totalCount);
+            Assert.Equal(id, page.items.Single().Id);
+
+            var group = client.ThinClientGroup_Get(lab);
+            group.Name = "Lab B";
+            client.ThinClientGroup_Update(group);
+            Assert.Equal("Lab B", client.ThinClientGroup_Get(lab).Name);
+
+            client.ThinClientGroup_ChangeParent(office, lab);
+            Assert.True(client.ThinClientGroup_IsChild(office, lab));
+
+            client.ThinClient_Delete(id);
+            Assert.Null(client.ThinClient_Get(id));
+            client.ThinClientGroup_Delete(lab);
+            Assert.DoesNotContain(lab, client.ThinClientGroup_GetAllIdList());
+        }
+
+        [Fact]
+        public void ConfigGroupsRegistryTemplatesAndXmlConfig()
+        {
+            int tcRoot = client.ConfigGroup_GetRootId(ConfigGroupType.ThinClientsRoot);
+            int grp = client.ConfigGroup_Insert(tcRoot, ClientPlatform.Linux, ConfigGroupType.ThinClientGroup, "Kiosks", "Kiosks", "", "kiosk settings");
+            Assert.True(grp > 0);
+            Assert.Equal("Kiosks", client.ConfigGroup_Get(grp).Name);
+            Assert.Contains(grp, client.ConfigGroup_GetIdList(tcRoot));
+
+            // The group's settings live in the database registry.
+            int key = client.Reg_OpenRoot(grp, true);
+            int sub = client.Reg_CreateKey(key, "Display\\Wallpaper");
+            client.Reg_SetValue(sub, RegistryValueKind.String, "Color", "blue");
+            Assert.Equal("blue", client.Reg_GetValue(sub, "Color").Value);
+            Assert.Contains("Color", client.Reg_EnumerateValues(sub));
+            Assert.Contains("Display", client.Reg_EnumerateSubKeys(key));
+            Assert.Equal(sub, client.ClientCfg_FindExistingRegKey(grp, "Display\\Wallpaper"));
+            client.Reg_DeleteValue(sub, "Color");
+            Assert.DoesNotContain("Color", client.Reg_EnumerateValues(sub));
+
+            Assert.NotNull(client.ClientCfg_EnumAllTemplates());
+
+            string uid = client.XMLConfig_CreateTemplate(
+                new XmlConfigObject { Name = "Kiosk template", Description = "xml", Platform = XmlConfigPlatform.NOS_C },
+                new XmlConfigRegKey("Software\\Kiosk", "Mode", "locked"));
+            Assert.False(string.IsNullOrEmpty(uid));
+            Assert.True(client.XMLConfig_TemplateNameExists("Kiosk template"));
+            Assert.Contains(client.XMLConfig_GetRegKeys(uid), k => k.ValueName == "Mode" && k.Value == "locked");
+            Assert.True(client.XMLConfig_DeleteConfig(uid));
+            Assert.False(client.XMLConfig_TemplateNameExists("Kiosk template"));
+
+            client.ConfigGroup_DeleteGroup(grp);
+            Assert.DoesNotContain(grp, client.ConfigGroup_GetIdList(tcRoot));
+        }
+    }
+}

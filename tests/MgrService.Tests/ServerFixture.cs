@@ -1,0 +1,166 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using Brimelio.Manager.Client;
+using Brimelio.Manager.Toolkit;
+using MySqlConnector;
+using Xunit;
+
+namespace MgrService.Tests
+{
+    /// <summary>
+    /// Starts the built manager server (out/MgrService) under mono-service on a fresh BrimelioMgr
+    /// database of the MariaDB at 127.0.0.1:3306 (user mgr/mgr), every listener on its own free port,
+    /// with a local account store holding one administrator; stops it at the end.
+    /// </summary>
+    public sealed class ServerFixture : IDisposable
+    {
+        public const string DB = "SERVER=127.0.0.1;PORT=3306;SSLMODE=None;USER=mgr;PASSWORD=mgr";
+        public const string AdminUser = "mgradmin";
+        public const string AdminPassword = "Adm1n-pass";
+
+        public static readonly string ServerDir = FindServerDir();
+        public string WorkDir { get; }
+        public int Port { get; }
+        public int PerCallPort { get; }
+        public ServerProcess Server { get; }
+
+        public ServerFixture()
+        {
+            WorkDir = Path.Combine(Path.GetTempPath(), "mgrsvc-tests-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(WorkDir);
+
+            // The schema name is fixed in the server's SQL (BrimelioMgr): start from an empty one.
+            using (var c = new MySqlConnection(DB + ";Pooling=false;AutoEnlist=false"))
+            {
+                c.Open();
+                new MySqlCommand("DROP DATABASE IF EXISTS BrimelioMgr", c).ExecuteNonQuery();
+            }
+
+            // The machine's account store, shared by this process and the server.
+            Environment.SetEnvironmentVariable("BRIMELIO_LOCAL_ACCOUNTS", Path.Combine(WorkDir, "LocalAccounts.txt"));
+            Assert.True(LocalAccountHelper.CreateLocalUser(AdminUser, AdminPassword));
+            Assert.True(LocalAccountHelper.AddUserToGroup(AdminUser, "Administrators"));
+
+            Port = FreePort();
+            PerCallPort = FreePort();
+            File.WriteAllText(Path.Combine(WorkDir, "ConsoleSettings.json"),
+                $"{{ \"WcfSecurityMode\": \"None\", \"WcfPerCallPort\": {PerCallPort} }}");
+            // ConsoleSettings and MgrSettings are read from the working directory.
+            Environment.CurrentDirectory = WorkDir;
+
+            Server = new ServerProcess(WorkDir, Port, PerCallPort);
+            Server.Start();
+        }
+
+        public RemotingClient SignIn(string user = AdminUser, string password = AdminPassword)
+        {
+            return RemotingClient.Create(null, "127.0.0.1", Port, user, password, false);
+        }
+
+        public static int FreePort()
+        {
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            return port;
+        }
+
+        private static string FindServerDir()
+        {
+            var dir = new DirectoryInfo(Path.GetDirectoryName(typeof(ServerFixture).Assembly.Location));
+            while (dir != null && !File.Exists(Path.Combine(dir.FullName, "out", "MgrService", "MgrService.exe")))
+                dir = dir.Parent;
+            if (dir == null) throw new InvalidOperationException("Built server out/MgrService not found");
+            return Path.Combine(dir.FullName, "out", "MgrService");
+        }
+
+        public void Dispose()
+        {
+            Server.Stop();
+            try { Directory.Delete(WorkDir, true); } catch { }
+        }
+    }
+
+    /// <summary>One mono-service run of MgrService.exe with its own settings folder and ports.</summary>
+    public sealed class ServerProcess
+    {
+        private readonly string dir;
+        private Process process;
+        public int Port { get; }
+        public int PerCallPort { get; }
+        public int RpcPort { get; } = ServerFixture.FreePort();
+        public int HttpPort { get; } = ServerFixture.FreePort();
+
+        public ServerProcess(string dir, int port, int perCallPort)
+        {
+            this.dir = dir;
+            Port = port;
+            PerCallPort = perCallPort;
+            Directory.CreateDirectory(dir);
+            File.WriteAllText(Path.Combine(dir, "MgrSettings.json"), $@"{{
+  ""DBC"": ""{ServerFixture.DB};DATABASE=BrimelioMgr"",
+  ""WcfSecurityMode"": ""None"", ""RemotingPort"": {port}, ""WcfPerCallPort"": {perCallPort},
+  ""MgrRPCPort"": {RpcPort}, ""NxcHTTPPort"": {HttpPort}, ""HttpsPort"": {ServerFixture.FreePort()},
+  ""JsonRpcWsPort"": {ServerFixture.FreePort()}, ""ObderenHTTPPort"": {ServerFixture.FreePort()},
+  ""NxcTCPPort"": {ServerFixture.FreePort()}, ""NxcUDPPort"": {ServerFixture.FreePort()},
+  ""AllowExternalHttp"": false, ""AutoDiscovery"": false, ""BroadcastDiscovery"": false,
+  ""MulticastDiscovery"": false, ""ICMPDiscovery"": false, ""TCPDiscovery"": false,
+  ""BootServerEnabled"": false, ""TFTPHost"": ""127.0.0.1"", ""RebuildGroupsOnStart"": false
+}}");
+        }
+
+        public void Start()
+        {
+            process = Process.Start(new ProcessStartInfo("mono-service",
+                $"--no-daemon -l:\"{Path.Combine(dir, "svc.lock")}\" -d:\"{dir}\" \"{Path.Combine(ServerFixture.ServerDir, "MgrService.exe")}\"")
+            {
+                UseShellExecute = false,
+                WorkingDirectory = dir,
+            });
+            var deadline = DateTime.UtcNow.AddSeconds(90);
+            while (!(Listening(Port) && Listening(PerCallPort)))
+            {
+                if (DateTime.UtcNow > deadline || process.HasExited)
+                {
+                    Stop();
+                    throw new InvalidOperationException("MgrService did not start");
+                }
+                Thread.Sleep(300);
+            }
+        }
+
+        /// <summary>Ends the service as its host does (SIGTERM runs OnStop) and waits for it.</summary>
+        public bool Stop()
+        {
+            if (process == null || process.HasExited) return true;
+            Process.Start("kill", "-TERM " + process.Id).WaitForExit();
+            bool exited = process.WaitForExit(30000);
+            if (!exited) process.Kill();
+            return exited;
+        }
+
+        public static bool Listening(int port)
+        {
+            try
+            {
+                using (var c = new TcpClient())
+                {
+                    c.Connect(IPAddress.Loopback, port);
+                    return true;
+                }
+            }
+            catch (SocketException)
+            {
+                return false;
+            }
+        }
+    }
+
+    [CollectionDefinition("server")]
+    public class ServerCollection : ICollectionFixture<ServerFixture> { }
+}
