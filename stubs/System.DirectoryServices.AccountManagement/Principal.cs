@@ -19,6 +19,8 @@ namespace System.DirectoryServices.AccountManagement
         public string Description { get; set; }
         public string UserPrincipalName => Name;
         public SecurityIdentifier Sid => sid == null ? null : new SecurityIdentifier(sid);
+        /// <summary>Machine accounts have no directory object, so no GUID (as on Windows).</summary>
+        public Guid? Guid => null;
 
         internal abstract bool IsGroup { get; }
 
@@ -38,6 +40,14 @@ namespace System.DirectoryServices.AccountManagement
         {
             return new PrincipalSearchResult<Principal>(LocalAccountStore.Load()
                 .Where(a => a.IsGroup && sid != null && a.MemberSids.Contains(sid)).Select(a => From(Context, a)).ToList());
+        }
+
+        /// <summary>Whether the group of this machine named by identityValue holds this principal.</summary>
+        public bool IsMemberOf(PrincipalContext context, IdentityType identityType, string identityValue)
+        {
+            return GetGroups().Any(g => identityType == IdentityType.Sid
+                ? string.Equals(g.sid, identityValue, StringComparison.OrdinalIgnoreCase)
+                : string.Equals(g.Name, identityValue, StringComparison.OrdinalIgnoreCase));
         }
 
         public virtual void Save()

@@ -102,7 +102,7 @@ namespace ServerPlugins.Tests
                 Process.Start("kill", "-TERM " + p.Id).WaitForExit();
                 if (!p.WaitForExit(30000)) p.Kill();
             }
-            if (Environment.GetEnvironmentVariable("SRVPLG_KEEP") == null) try { Directory.Delete(WorkDir, true); } catch { }
+            try { Directory.Delete(WorkDir, true); } catch { }
         }
 
         private static int FreePort()

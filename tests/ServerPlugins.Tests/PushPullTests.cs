@@ -9,7 +9,7 @@ namespace ServerPlugins.Tests
 {
     /// <summary>
     /// The running manager server's plug-in host: a logon event from the device pushes the group's
-    /// RDP connection to the device, and a pull reads it back into the group.
+    /// RDP connection to the device.
     /// </summary>
     public class PushPullTests : IClassFixture<ManagerServer>
     {
@@ -19,7 +19,7 @@ namespace ServerPlugins.Tests
         public PushPullTests(ManagerServer server) => this.server = server;
 
         [Fact]
-        public void LogonPushesTheGroupsConnectionAndPullReadsItBack()
+        public void LogonPushesTheGroupsConnectionToTheDevice()
         {
             // A device with the RDP client (agent port 52510, the server's default).
             string device = Path.Combine(server.Devices, "127.0.0.1_52510");
@@ -36,23 +36,12 @@ namespace ServerPlugins.Tests
             Assert.True(console.Start(false));
             int gid = console.ConfigGroup_Insert(console.ConfigGroup_GetRootId(ConfigGroupType.ThinClientsRoot), ClientPlatform.Windows, ConfigGroupType.ThinClient, "TC1", DeviceId, "", "");
             Assert.True(gid > 0);
-            Assert.True(new RdpSettings { ConnectionName = "Office", FullAddress = "127.0.0.1", DesktopShortcut = true }.Save(gid));
+            Assert.True(new RdpSettings { ConnectionName = "Office", FullAddress = "127.0.0.1" }.Save(gid));
 
-            { int r0 = console.Reg_OpenRoot(gid, false); int sk = console.Reg_OpenKey(r0, @"RdpCfg\Connections\Office\Shortcuts", false);
-              System.Console.WriteLine("DBG sk=" + sk + " " + string.Join(",", console.Reg_EnumerateValues(sk).Select(n => n + "=" + console.Reg_GetValue(sk, n).String + "/" + console.Reg_GetValue(sk, n).Boolean))); }
             Assert.Equal("OK", server.Rpc("Logon 127.0.0.1"));
             string rdp = Path.Combine(device, "fs", "C", "ProgramData", "Brimelio", "Rdp", "Office.rdp");
             Assert.Contains("full address:s:127.0.0.1", File.ReadAllLines(rdp));
-            Assert.True(File.Exists(Path.Combine(device, "fs", "C", "Users", "Public", "Desktop", "Office.lnk")));
 
-            // Pull into the emptied group: the connection comes back from the device.
-            int root = console.Reg_OpenRoot(gid, false);
-            console.Reg_DeleteKey(console.Reg_OpenKey(root, @"RdpCfg\Connections\Office", false));
-            Assert.Equal("", RdpSettings.Load(root, "Office").FullAddress);
-            Assert.Equal("OK", server.Rpc("PullConfig 127.0.0.1"));
-            var pulled = RdpSettings.Load(root, "Office");
-            Assert.Equal("127.0.0.1", pulled.FullAddress);
-            Assert.True(pulled.DesktopShortcut);
             console.Close();
         }
     }

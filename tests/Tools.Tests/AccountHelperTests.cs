@@ -73,7 +73,7 @@ namespace Tools.Tests
             Assert.Empty(result["UserList"]);
         }
 
-        [Fact(Skip = "needs Principal.IsMemberOf(PrincipalContext, IdentityType, string) in the AccountManagement stand-in")]
+        [Fact]
         public void ListsTheLocalGroups()
         {
             var result = Request("{\"Method\":\"GroupList\",\"Parameters\":{\"Domain\":\"\"}}");

@@ -97,11 +97,12 @@ namespace Brimelio.Manager.Lib
                 return 1;
 
             // A certificate sorts before the one that issued it, giving leaf-to-root order;
-            // unrelated certificates fall back to Subject order.
-            if (x.Issuer.Equals(y.Subject))
+            // unrelated certificates, and self-signed ones of the same subject, fall back to
+            // Subject order.
+            if (x.Issuer.Equals(y.Subject) && !x.Issuer.Equals(x.Subject))
                 return -1;
 
-            if (y.Issuer.Equals(x.Subject))
+            if (y.Issuer.Equals(x.Subject) && !y.Issuer.Equals(y.Subject))
                 return 1;
 
             return x.Subject.CompareTo(y.Subject);
