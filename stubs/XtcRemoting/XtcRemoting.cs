@@ -314,7 +314,8 @@ namespace Brimelio.Manager.PelteVel
 
         /// <summary>
         /// Shuts the device down or restarts it: the user is logged off, processes end, mapped
-        /// drives go, and an EWF overlay that wasn't committed is dropped.
+        /// drives go, and an EWF overlay that wasn't committed is dropped; the manager is told that
+        /// the device went offline.
         /// </summary>
         public bool SystemShutdown(bool reboot, int timeout = 0)
         {
@@ -331,7 +332,14 @@ namespace Brimelio.Manager.PelteVel
                 SetRegValue(AGENT_KEY, "EwfPendingState", null);
             }
             AppendLog((reboot ? "REBOOT" : "SHUTDOWN") + " timeout=" + timeout);
-            return SetRegValue(AGENT_KEY, "LastShutdown", (reboot ? "reboot " : "shutdown ") + DateTime.UtcNow.ToString("o"));
+            bool done = SetRegValue(AGENT_KEY, "LastShutdown", (reboot ? "reboot " : "shutdown ") + DateTime.UtcNow.ToString("o"));
+            // Going down, the agent tells the manager (on this machine) with the discovery notice
+            // "OF"; it is gone a moment later.
+            var offline = System.Text.Encoding.ASCII.GetBytes("XTCR\u0001AOF");
+            using (var udp = new System.Net.Sockets.UdpClient(new System.Net.IPEndPoint(IPEndPoint.Address, 0)))
+                udp.Send(offline, offline.Length, new System.Net.IPEndPoint(System.Net.IPAddress.Loopback, Settings.MgrSettings.Instance.BroadcastDiscoveryPort));
+            System.Threading.Thread.Sleep(200);
+            return done;
         }
 
         public bool CancelShutdown()

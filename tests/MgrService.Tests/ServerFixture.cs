@@ -18,7 +18,8 @@ namespace MgrService.Tests
     /// </summary>
     public sealed class ServerFixture : IDisposable
     {
-        public const string DB = "SERVER=127.0.0.1;PORT=3306;SSLMODE=None;USER=mgr;PASSWORD=mgr";
+        // MGRSVC_TEST_DB names another MariaDB (e.g. a private one, so that runs don't share a schema).
+        public static readonly string DB = Environment.GetEnvironmentVariable("MGRSVC_TEST_DB") ?? "SERVER=127.0.0.1;PORT=3306;SSLMODE=None;USER=mgr;PASSWORD=mgr";
         public const string AdminUser = "mgradmin";
         public const string AdminPassword = "Adm1n-pass";
 
@@ -42,6 +43,8 @@ namespace MgrService.Tests
 
             // The machine's account store, shared by this process and the server.
             Environment.SetEnvironmentVariable("BRIMELIO_LOCAL_ACCOUNTS", Path.Combine(WorkDir, "LocalAccounts.txt"));
+            // The thin clients on this machine (device stand-in, stubs/XtcRemoting) of this run.
+            Environment.SetEnvironmentVariable("XTC_DEVICES_DIR", Path.Combine(WorkDir, "devices"));
             Assert.True(LocalAccountHelper.CreateLocalUser(AdminUser, AdminPassword));
             Assert.True(LocalAccountHelper.AddUserToGroup(AdminUser, "Administrators"));
 
@@ -109,7 +112,8 @@ namespace MgrService.Tests
   ""JsonRpcWsPort"": {ServerFixture.FreePort()}, ""ObderenHTTPPort"": {ServerFixture.FreePort()},
   ""NxcTCPPort"": {ServerFixture.FreePort()}, ""NxcUDPPort"": {ServerFixture.FreePort()},
   ""AllowExternalHttp"": false, ""AutoDiscovery"": false, ""BroadcastDiscovery"": false,
-  ""MulticastDiscovery"": false, ""ICMPDiscovery"": false, ""TCPDiscovery"": false,
+  ""MulticastDiscovery"": true, ""ICMPDiscovery"": false, ""TCPDiscovery"": false,
+  ""BroadcastDiscoveryPort"": {ServerFixture.FreePort()},
   ""BootServerEnabled"": false, ""TFTPHost"": ""127.0.0.1"", ""RebuildGroupsOnStart"": false
 }}");
         }

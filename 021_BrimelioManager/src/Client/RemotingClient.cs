@@ -5291,7 +5291,7 @@ namespace Brimelio.Manager.Client
             {
                 try
                 {
-                    return Channel.Firmware_IsInstalled(biosName);
+                    return Channel.Bios_IsInstalled(biosName);
                 }
                 catch (Exception ex) { HandleException("Bios_IsInstalled", ex); }
             }

@@ -259,7 +259,7 @@ namespace Brimelio.Manager.Settings
                     using (WinImpersonation imp = new WinImpersonation(username, password))
                     {
                         imp.NetImpersonate();
-                        return (shareAccessible = NetPath.IsReachable(userSharePath) && Directory.Exists(userSharePath));
+                        return (shareAccessible = NetPath.IsReachable(userSharePath) && Directory.Exists(NetPath.GetLocalPath(userSharePath)));
                     }
                 }
                 catch (Exception ex)

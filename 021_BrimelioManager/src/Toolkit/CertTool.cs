@@ -5,6 +5,14 @@ using System.Net;
 using System.Net.NetworkInformation;
 using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
+using Org.BouncyCastle.Asn1.X509;
+using Org.BouncyCastle.Crypto;
+using Org.BouncyCastle.Crypto.Generators;
+using Org.BouncyCastle.Crypto.Operators;
+using Org.BouncyCastle.Math;
+using Org.BouncyCastle.Pkcs;
+using Org.BouncyCastle.Security;
+using Org.BouncyCastle.X509;
 
 namespace Brimelio.Manager.Toolkit
 {
@@ -93,26 +101,37 @@ namespace Brimelio.Manager.Toolkit
         {
             try
             {
-                using (var rsa = RSA.Create(2048))
-                {
-                    var request = new CertificateRequest("CN=" + subjectName, rsa, HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1);
-                    var san = new SubjectAlternativeNameBuilder();
-                    foreach (var name in new[] { subjectName, Environment.MachineName, GetFQDN() }.Concat(dnsNames ?? new string[0]).Distinct(StringComparer.OrdinalIgnoreCase))
-                        san.AddDnsName(name);
-                    foreach (var address in ipAddresses ?? new IPAddress[0])
-                        san.AddIpAddress(address);
-                    request.CertificateExtensions.Add(san.Build());
-                    request.CertificateExtensions.Add(new X509KeyUsageExtension(X509KeyUsageFlags.DigitalSignature | X509KeyUsageFlags.KeyEncipherment, false));
-                    request.CertificateExtensions.Add(new X509EnhancedKeyUsageExtension(new OidCollection { new Oid("1.3.6.1.5.5.7.3.1") }, false));
+                // Made with BouncyCastle: Mono has no CertificateRequest.
+                var random = new SecureRandom();
+                var keyGenerator = new RsaKeyPairGenerator();
+                keyGenerator.Init(new KeyGenerationParameters(random, 2048));
+                AsymmetricCipherKeyPair keys = keyGenerator.GenerateKeyPair();
+                var name = new X509Name("CN=" + subjectName);
+                var generator = new X509V3CertificateGenerator();
+                generator.SetSerialNumber(BigInteger.ProbablePrime(120, new Random()));
+                generator.SetIssuerDN(name);
+                generator.SetSubjectDN(name);
+                generator.SetNotBefore(DateTime.UtcNow.AddDays(-1));
+                generator.SetNotAfter(DateTime.UtcNow.AddYears(5));
+                generator.SetPublicKey(keys.Public);
+                var san = new[] { subjectName, Environment.MachineName, GetFQDN() }.Concat(dnsNames ?? new string[0]).Distinct(StringComparer.OrdinalIgnoreCase)
+                    .Select(n => new GeneralName(GeneralName.DnsName, n))
+                    .Concat((ipAddresses ?? new IPAddress[0]).Select(a => new GeneralName(GeneralName.IPAddress, a.ToString())));
+                generator.AddExtension(X509Extensions.SubjectAlternativeName, false, new GeneralNames(san.ToArray()));
+                generator.AddExtension(X509Extensions.KeyUsage, false, new KeyUsage(KeyUsage.DigitalSignature | KeyUsage.KeyEncipherment));
+                generator.AddExtension(X509Extensions.ExtendedKeyUsage, false, new ExtendedKeyUsage(KeyPurposeID.IdKPServerAuth));
+                var created = generator.Generate(new Asn1SignatureFactory("SHA256WITHRSA", keys.Private, random));
 
-                    using (var created = request.CreateSelfSigned(DateTimeOffset.UtcNow.AddDays(-1), DateTimeOffset.UtcNow.AddYears(5)))
-                    {
-                        var certificate = new X509Certificate2(created.Export(X509ContentType.Pfx), (string)null,
-                            X509KeyStorageFlags.MachineKeySet | X509KeyStorageFlags.PersistKeySet | X509KeyStorageFlags.Exportable);
-                        if (!string.IsNullOrEmpty(friendlyName) && Environment.OSVersion.Platform == PlatformID.Win32NT)
-                            certificate.FriendlyName = friendlyName;
-                        return certificate;
-                    }
+                var pkcs12 = new Pkcs12StoreBuilder().Build();
+                pkcs12.SetKeyEntry(subjectName, new AsymmetricKeyEntry(keys.Private), new[] { new X509CertificateEntry(created) });
+                using (var stream = new System.IO.MemoryStream())
+                {
+                    pkcs12.Save(stream, subjectName.ToCharArray(), random);
+                    var certificate = new X509Certificate2(stream.ToArray(), subjectName,
+                        X509KeyStorageFlags.MachineKeySet | X509KeyStorageFlags.PersistKeySet | X509KeyStorageFlags.Exportable);
+                    if (!string.IsNullOrEmpty(friendlyName) && Environment.OSVersion.Platform == PlatformID.Win32NT)
+                        certificate.FriendlyName = friendlyName;
+                    return certificate;
                 }
             }
             catch (Exception)

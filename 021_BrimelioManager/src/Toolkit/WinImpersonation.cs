@@ -173,6 +173,11 @@ namespace Brimelio.Manager.Toolkit
         /// </summary>
         public static WindowsImpersonationContext Impersonate(string username, string domain, string password, LogonType logonType, LogonProvider logonProvider)
         {
+            // Mono has no LogonUser. A new-credentials logon only changes the identity used for
+            // network access, and this machine's shares are local folders (NetShare): the process
+            // identity stays.
+            if (logonType == LogonType.LOGON32_LOGON_NEW_CREDENTIALS && Environment.OSVersion.Platform != PlatformID.Win32NT)
+                return null;
             IntPtr token = IntPtr.Zero;
             try
             {

@@ -145,7 +145,7 @@ VALUES(@tcid, @tcname, @optype, @opstatus, @user_sid, @username, @params)",
                     new MySqlParameter("@tcname", tcname),
                     new MySqlParameter("@optype", (int)type),
                     new MySqlParameter("@opstatus", (int)Common.ThinClientOperationStatus.PENDING),
-                    new MySqlParameter("@user_sid", principal?.WindowsIdentity?.User?.Value),
+                    new MySqlParameter("@user_sid", principal != null && principal.IsSystem ? TzPermissionsPrincipal.LocalSystemSid.UID : principal?.WindowsIdentity?.User?.Value),
                     new MySqlParameter("@username", principal?.WindowsIdentity?.Name),
                     new MySqlParameter("@params", parameters.ToDelimitedString(";"))
                 );
@@ -173,7 +173,7 @@ VALUES(@tcid, @tcname, @optype, @opstatus, @user_sid, @username, @params)",
                     new MySqlParameter("@tcname", tcname),
                     new MySqlParameter("@optype", (int)type),
                     new MySqlParameter("@opstatus", (int)Common.ThinClientOperationStatus.PENDING),
-                    new MySqlParameter("@user_sid", principal?.WindowsIdentity?.User?.Value),
+                    new MySqlParameter("@user_sid", principal != null && principal.IsSystem ? TzPermissionsPrincipal.LocalSystemSid.UID : principal?.WindowsIdentity?.User?.Value),
                     new MySqlParameter("@username", principal?.WindowsIdentity?.Name),
                     new MySqlParameter("@params", parameters.ToDelimitedString(";"))
                 );
@@ -198,7 +198,7 @@ VALUES(@tcid, @tcname, @optype, @opstatus, @user_sid, @username, @params)",
                     new MySqlParameter("@tcname", tcname),
                     new MySqlParameter("@optype", (int)type),
                     new MySqlParameter("@opstatus", (int)Common.ThinClientOperationStatus.PENDING),
-                    new MySqlParameter("@user_sid", principal?.WindowsIdentity?.User?.Value),
+                    new MySqlParameter("@user_sid", principal != null && principal.IsSystem ? TzPermissionsPrincipal.LocalSystemSid.UID : principal?.WindowsIdentity?.User?.Value),
                     new MySqlParameter("@username", principal?.WindowsIdentity?.Name),
                     new MySqlParameter("@params", parameters.ToDelimitedString(";"))
                 );
@@ -602,7 +602,7 @@ ORDER BY `optime` DESC LIMIT 1",
                 DBConnection.Instance.ExecuteCommand($@"
 DELETE FROM {TABLE_NAME}
 WHERE (`opstatus` > {(int)Common.ThinClientOperationStatus.IN_PROGRESS}
-AND `opstatus` < {(int)Common.ThinClientOperationStatus.FAILED})
+AND `opstatus` < {(int)Common.ThinClientOperationStatus.DEFERRED})
 OR `opstatus` = {(int)Common.ThinClientOperationStatus.CANCELLED}");
             }
             DBConnection.Instance.ResetAutoIncrement(TABLE_NAME, "BrimelioMgr");

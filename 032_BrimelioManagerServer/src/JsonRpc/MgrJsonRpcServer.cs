@@ -245,7 +245,9 @@ namespace Brimelio.Manager.Server.JsonRpc
                 {
                     WaitTime = TimeSpan.FromSeconds(30)
                 };
-                this.webSocketServer.AddWebSocketService<MgrWebSocketBehavior>("/mgr_json_rpc_service", () => new MgrWebSocketBehavior(this));
+                // Agents connect to the path followed by the relay code (see ValidateOrigin); the
+                // WebSocket library serves exact paths only.
+                this.webSocketServer.AddWebSocketService<MgrWebSocketBehavior>("/mgr_json_rpc_service/" + MgrSettings.Instance.WsRelayCode, () => new MgrWebSocketBehavior(this));
 
                 // URL reservation and certificate binding happen only for a secure server. A plain
                 // server goes straight to Start.

@@ -74,6 +74,7 @@ namespace Brimelio.Manager.Server.TC
                     #endregion
 
                     case ThinClientOperationType.RPC_RemoteControl_TakeOwnership: // 1
+                    case ThinClientOperationType.TAKE_OWNERSHIP:
 
                         #region RPC_RemoteControl_TakeOwnership
                         // Both arguments are optional. A missing first one becomes an empty string
@@ -167,7 +168,7 @@ namespace Brimelio.Manager.Server.TC
                             // The record is closed before throwing, so the catch block only
                             // rewrites its message. The finally block then reads the stored status
                             // back.
-                            DAOThinClientOperation.UpdateStatus(op.OperationId, ThinClientOperationStatus.SUCCEEDED);
+                            DAOThinClientOperation.UpdateStatus(op.OperationId, ThinClientOperationStatus.FAILED);
                             // The reason is added only when one is given. For example: "'TC01' is
                             // locked by another process. (Reason: imaging)".
                             throw new InvalidOperationException(string.Format("'{0}' is locked by another process.", _TC.Name) +
@@ -297,6 +298,8 @@ namespace Brimelio.Manager.Server.TC
                                     #endregion
 
                                     case ThinClientOperationType.RPC_UserLogoff: // 5
+                                    case ThinClientOperationType.LOGOFF_ACTIVE_USER:
+                                    case ThinClientOperationType.LogOffUser:
 
                                         #region RPC_UserLogoff
                                         // The first argument is read without a length check. If it
@@ -308,6 +311,9 @@ namespace Brimelio.Manager.Server.TC
                                     #endregion
 
                                     case ThinClientOperationType.RPC_Shutdown: // 6
+                                    case ThinClientOperationType.SYSTEM_SHUTDOWN:
+                                    case ThinClientOperationType.Shutdown:
+                                    case ThinClientOperationType.RebootOrShutdown:
 
                                         #region RPC_Shutdown
                                         if (_Args != null && _Args.Length > 0)
@@ -331,6 +337,7 @@ namespace Brimelio.Manager.Server.TC
                                     #endregion
 
                                     case ThinClientOperationType.RPC_CancelShutdown: // 7
+                                    case ThinClientOperationType.CANCEL_SHUTDOWN:
 
                                         #region RPC_CancelShutdown
                                         op.Success = CancelShutdown(op, _TC);
@@ -363,6 +370,7 @@ namespace Brimelio.Manager.Server.TC
                                     #endregion // RPC_CfgPush
 
                                     case ThinClientOperationType.RPC_EwfStateConfigure: // 10
+                                    case ThinClientOperationType.SET_EWF_STATE:
 
                                         #region RPC_EwfStateConfigure
                                         // All four write-filter flags are required, in this order.
@@ -384,6 +392,7 @@ namespace Brimelio.Manager.Server.TC
                                     #endregion // RPC_EwfStateConfigure
 
                                     case ThinClientOperationType.RPC_EwfCommit: // 11
+                                    case ThinClientOperationType.COMMIT_EWF:
 
                                         #region RPC_EwfCommit
                                         // The first argument is read without a length check. If it
@@ -755,7 +764,7 @@ namespace Brimelio.Manager.Server.TC
                             _Ex.GetType().Name, _Ex.Message);
 
                         // True failure
-                        DAOThinClientOperation.UpdateStatus(_OpId, ThinClientOperationStatus.SUCCEEDED);
+                        DAOThinClientOperation.UpdateStatus(_OpId, ThinClientOperationStatus.FAILED);
                     }
                 }
                 else
@@ -774,7 +783,7 @@ namespace Brimelio.Manager.Server.TC
                             _Ex.GetType().Name, _Ex.Message);
 
                         // True failure
-                        DAOThinClientOperation.UpdateStatus(_OpId, ThinClientOperationStatus.SUCCEEDED);
+                        DAOThinClientOperation.UpdateStatus(_OpId, ThinClientOperationStatus.FAILED);
                     }
                 }
                 // Forcing false makes the finally block mark a non-firmware record as Complete
@@ -794,8 +803,9 @@ namespace Brimelio.Manager.Server.TC
                     var _Status = DAOThinClientOperationBase.GetStatus(op.OperationId);
                     // Statuses are compared by their enum order. A record already past Successful
                     // is left untouched, so a state set further along by the called operation is
-                    // not replaced.
-                    if (_Status <= ThinClientOperationStatus.SUCCEEDED)
+                    // not replaced. Pending, the status a record is inserted with, counts as not
+                    // yet there.
+                    if (_Status <= ThinClientOperationStatus.SUCCEEDED || _Status == ThinClientOperationStatus.PENDING)
                     {
                         if (op.Type == ThinClientOperationType.FirmwareUpgradeAuto
                          || op.Type == ThinClientOperationType.FirmwareUpgradeSpecific
@@ -805,11 +815,11 @@ namespace Brimelio.Manager.Server.TC
                             // overwritten. A record that already reached Successful keeps it even
                             // when op.Success is false, so a success recorded during the upgrade
                             // is not turned into a failure here.
-                            if (_Status < ThinClientOperationStatus.SUCCEEDED)
-                                DAOThinClientOperation.UpdateStatus(op.OperationId, op.Success ? ThinClientOperationStatus.SUCCEEDED : ThinClientOperationStatus.SUCCEEDED);
+                            if (_Status < ThinClientOperationStatus.SUCCEEDED || _Status == ThinClientOperationStatus.PENDING)
+                                DAOThinClientOperation.UpdateStatus(op.OperationId, op.Success ? ThinClientOperationStatus.SUCCEEDED : ThinClientOperationStatus.FAILED);
                         }
                         else // True success or failure
-                            DAOThinClientOperation.UpdateStatus(op.OperationId, op.Success ? ThinClientOperationStatus.SUCCEEDED : ThinClientOperationStatus.SUCCEEDED);
+                            DAOThinClientOperation.UpdateStatus(op.OperationId, op.Success ? ThinClientOperationStatus.SUCCEEDED : ThinClientOperationStatus.FAILED);
                     }
                 }
             }

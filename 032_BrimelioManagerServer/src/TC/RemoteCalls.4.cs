@@ -37,7 +37,7 @@ namespace Brimelio.Manager.Server.TC
 
             if (tc.Platform == ClientPlatform.Windows)
             {
-                if (tc.UsingWsRelay && tc.AgentType == AgentType.Xta)
+                if (tc.UsingWsRelay && tc.AgentType == AgentType.XTC)
                 {
                     XtcRemoting xtc = null;
 
@@ -139,7 +139,7 @@ namespace Brimelio.Manager.Server.TC
 
             if (tc.Platform == ClientPlatform.Windows)
             {
-				if (tc.UsingWsRelay && tc.AgentType == AgentType.Xta)
+				if (tc.UsingWsRelay && tc.AgentType == AgentType.XTC)
 				{
 					XtcRemoting xtc = null;
 
@@ -717,7 +717,7 @@ namespace Brimelio.Manager.Server.TC
                     return false;
                 }
 
-                if (tc.UsingWsRelay && tc.AgentType == AgentType.Xta)
+                if (tc.UsingWsRelay && tc.AgentType == AgentType.XTC)
                 {
                     XtcRemoting xtc = null;
 
@@ -766,7 +766,7 @@ namespace Brimelio.Manager.Server.TC
                     tc.Name,
                     computerName);
 
-                if (tc.AgentType == AgentType.Xta)
+                if (tc.AgentType == AgentType.XTC)
                 {
                     success = XtcAgentManager.SetComputerName(op.TcId, computerName, false);
                 }
@@ -807,7 +807,7 @@ namespace Brimelio.Manager.Server.TC
                         "Rebooting '{0}'...",
                         tc.Name);
 
-                    if (tc.AgentType == AgentType.Xta)
+                    if (tc.AgentType == AgentType.XTC)
                     {
                         success = XtcAgentManager.SystemShutdownAndWait(op.TcId, true, 0, true);
                     }

@@ -22,14 +22,14 @@ namespace Brimelio.Manager.Server.TC
         private const string MsgFirmwareValidationFailed = "Firmware validation failed: {0}";
 
         /// <summary>
-        /// Only WinXP clients are handled. Any other platform throws before the operation record is
+        /// Only Windows clients are handled. Any other platform throws before the operation record is
         /// touched. password and setPassword go unchanged to XtcAgentManager.TakeOwnership.
         /// </summary>
         public static bool TakeOwnership(MgrRPCOperation op, ThinClient tc, string password = "", bool setPassword = false)
         {
             bool bRes = true;
 
-            if (tc.Platform == ClientPlatform.WinXP)
+            if (tc.Platform == ClientPlatform.Windows)
             {
                 // Update status
                 DAOThinClientOperation.UpdateStatus(op.OperationId, ThinClientOperationStatus.IN_PROGRESS, "Taking ownership of '{0}'...", tc.Name);
@@ -387,9 +387,9 @@ namespace Brimelio.Manager.Server.TC
         {
             bool bRes = true;
 
-            // WinXP only, always through the XTC manager. reboot and timeout are passed through
+            // Windows only, always through the XTC manager. reboot and timeout are passed through
             // unchanged.
-            if (tc.Platform == ClientPlatform.WinXP)
+            if (tc.Platform == ClientPlatform.Windows)
             {
                 // Update status
                 DAOThinClientOperation.UpdateStatus(op.OperationId, ThinClientOperationStatus.IN_PROGRESS,
@@ -513,13 +513,13 @@ namespace Brimelio.Manager.Server.TC
         {
             bool bRes = true;
 
-            if (tc.Platform == ClientPlatform.WinXP)
+            if (tc.Platform == ClientPlatform.Windows)
             {
                 // Update status
                 DAOThinClientOperation.UpdateStatus(op.OperationId, ThinClientOperationStatus.IN_PROGRESS,
                     "Logging off active user on '{0}'...", tc.Name);
 
-                // On WinXP a GaldaVio agent takes precedence. bWait reaches only the XTC agent.
+                // On Windows a GaldaVio agent takes precedence. bWait reaches only the XTC agent.
                 if (tc.AgentType == AgentType.GaldaVio)
                 {
                     bRes = GaldaVioAgentManager.LogOffActiveUser(op.TcId);
@@ -772,8 +772,8 @@ namespace Brimelio.Manager.Server.TC
         {
             bool bRes = true;
 
-            // WinXP only, and always the XTC manager whatever tc.AgentType is.
-            if (tc.Platform == ClientPlatform.WinXP)
+            // Windows only, and always the XTC manager whatever tc.AgentType is.
+            if (tc.Platform == ClientPlatform.Windows)
             {
                 // Update status
                 DAOThinClientOperation.UpdateStatus(op.OperationId, ThinClientOperationStatus.IN_PROGRESS,
@@ -814,9 +814,9 @@ namespace Brimelio.Manager.Server.TC
                 "Retrieving configuration from '{0}'...", tc.Name);
 
             // Attempt to get the local configuration cfg file
-            if (tc.Platform == ClientPlatform.WinXP)
+            if (tc.Platform == ClientPlatform.Windows)
             {
-                // WinXP always uses the XTC manager. LinuxTC and WinCE choose by agent type, and
+                // Windows always uses the XTC manager. LinuxTC and WinCE choose by agent type, and
                 // agents other than OBDEREN or WTC go to the CM manager's platform-specific call.
                 bRes = XtcAgentManager.PullConfig(op.TcId);
             }

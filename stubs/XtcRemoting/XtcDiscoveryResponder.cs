@@ -1,0 +1,88 @@
+// Stand-in for the discovery side of the agent on a thin client (the device): it answers the
+// manager's discovery request on UDP for the devices of this machine (see XtcRemoting.cs; a device
+// is a folder <devices>/<loopback address>_<port>). Request: "XTCR", version 1, type 'M' (manager), "DC";
+// answer: "XTCR", version 1, type 'A' (XTC agent), "RR" (register request), sent to the
+// discovery port of the address the request came from.
+// The manager listens on the same port of this machine (on all addresses), so the device holds
+// the port on its own loopback address only while it waits for a request and lets it go while it
+// answers.
+using System;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+
+namespace Brimelio.Manager.PelteVel
+{
+    public sealed class XtcDiscoveryResponder : IDisposable
+    {
+        private static readonly byte[] Request = Encoding.ASCII.GetBytes("XTCR\u0001MDC");
+        private static readonly byte[] Answer = Encoding.ASCII.GetBytes("XTCR\u0001ARR");
+        private readonly int _port;
+        private readonly IPAddress _address;
+        private readonly Thread _thread;
+        private volatile bool _run = true;
+
+        /// <summary>
+        /// Answers on port, the manager's discovery port (its BroadcastDiscoveryPort setting), for the
+        /// devices at address (a loopback address; 127.0.0.1 when not given).
+        /// </summary>
+        public XtcDiscoveryResponder(int port, IPAddress address = null)
+        {
+            _port = port;
+            _address = address ?? IPAddress.Loopback;
+            _thread = new Thread(Run) { IsBackground = true };
+            _thread.Start();
+        }
+
+        /// <summary>
+        /// Number of requests answered.
+        /// </summary>
+        public int Answered { get; private set; }
+
+        private void Run()
+        {
+            while (_run)
+            {
+                IPEndPoint from = null;
+                byte[] data;
+                using (var listener = new UdpClient(AddressFamily.InterNetwork))
+                {
+                    listener.Client.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReuseAddress, true);
+                    listener.Client.Bind(new IPEndPoint(_address, _port));
+                    listener.Client.ReceiveTimeout = 300;
+                    try
+                    {
+                        data = listener.Receive(ref from);
+                    }
+                    catch (SocketException)
+                    {
+                        continue;
+                    }
+                }
+                if (!IsRequest(data) || !System.IO.Directory.Exists(XtcRemoting.DevicesRoot)
+                    || System.IO.Directory.GetDirectories(XtcRemoting.DevicesRoot, _address + "_*").Length == 0)
+                    continue;
+                using (var sender = new UdpClient(new IPEndPoint(_address, 0)))
+                    sender.Send(Answer, Answer.Length, new IPEndPoint(from.Address, _port));
+                Answered++;
+            }
+        }
+
+        private static bool IsRequest(byte[] data)
+        {
+            if (data == null || data.Length != Request.Length)
+                return false;
+            for (int i = 0; i < data.Length; i++)
+                if (data[i] != Request[i])
+                    return false;
+            return true;
+        }
+
+        public void Dispose()
+        {
+            _run = false;
+            _thread.Join();
+        }
+    }
+}

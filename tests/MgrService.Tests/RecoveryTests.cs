@@ -1,0 +1,96 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+using Brimelio.Manager.Client;
+using Brimelio.Manager.Common;
+using Newtonsoft.Json.Linq;
+using Xunit;
+
+namespace MgrService.Tests
+{
+    /// <summary>
+    /// Recovery with the boot server on: a second server run on the same database whose boot
+    /// server listens on loopback ("lo"), with TFTP on 127.0.0.1 and Wake-on-LAN sent to a port of
+    /// this test.
+    /// </summary>
+    [Collection("server")]
+    public class RecoveryTests
+    {
+        private readonly ServerFixture server;
+
+        public RecoveryTests(ServerFixture server) => this.server = server;
+
+        [Fact]
+        public void MacFilterTftpAndWakeOnLan()
+        {
+            string dir = Path.Combine(server.WorkDir, "boot");
+            string root = Path.Combine(dir, "TFTPRoot");
+            Directory.CreateDirectory(root);
+            File.WriteAllText(Path.Combine(root, "pxelinux.0"), "boot loader");
+
+            using (var wol = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0)))
+            {
+                var boot = new ServerProcess(dir, ServerFixture.FreePort(), ServerFixture.FreePort());
+                string settingsFile = Path.Combine(dir, "MgrSettings.json");
+                var settings = JObject.Parse(File.ReadAllText(settingsFile));
+                settings["BootServerEnabled"] = true;
+                settings["SelectedNetworkAdapter"] = "lo";
+                settings["TFTPEnabled"] = true;
+                settings["TFTPRootPath"] = root;
+                settings["TFTPTimeout"] = 2000;
+                settings["WakeOnLanPort"] = ((IPEndPoint)wol.Client.LocalEndPoint).Port;
+                File.WriteAllText(settingsFile, settings.ToString());
+                boot.Start();
+                var client = RemotingClient.Create(null, "127.0.0.1", boot.Port, ServerFixture.AdminUser, ServerFixture.AdminPassword, false);
+                try
+                {
+                    Assert.True(client.Start(false));
+                    // The first range holding the address decides, so only this one is kept.
+                    client.IPRange_GetList().ForEach(client.IPRange_Delete);
+                    client.IPRange_Insert(new IpRange("127.0.0.1", "127.0.0.1", "255.255.255.255", true));
+                    // Wake-on-LAN: the /32 range for 127.0.0.1 makes the packet go to 127.0.0.1.
+                    client.Recovery_WakeOnLANWithIp("001A2B3C4D5E", "127.0.0.1");
+                    wol.Client.ReceiveTimeout = 5000;
+                    IPEndPoint sender = null;
+                    byte[] magic = wol.Receive(ref sender);
+                    Assert.Equal(102, magic.Length);
+                    Assert.Equal(new byte[] { 0xFF, 0xFF, 0xFF, 0xFF, 0xFF, 0xFF, 0x00, 0x1A, 0x2B, 0x3C, 0x4D, 0x5E }, magic.Take(12).ToArray());
+
+                    // PXE filter: add, switch off, remove, clear (database, list and boot server).
+                    client.Recovery_Add("00:1A:2B:3C:4D:5E");
+                    Assert.Contains("001A2B3C4D5E", client.Recovery_GetAddressList());
+                    Assert.True(client.Recovery_Get("001A2B3C4D5E").PXE);
+                    client.Recovery_EnablePXE("001A2B3C4D5E", false);
+                    Assert.False(client.Recovery_Get("001A2B3C4D5E").PXE);
+                    client.Recovery_Add("001A2B3C4D5F");
+                    client.Recovery_Remove("001A2B3C4D5E");
+                    Assert.DoesNotContain("001A2B3C4D5E", client.Recovery_GetAddressList());
+                    client.Recovery_Clear();
+                    Assert.Empty(client.Recovery_GetClientList());
+
+                    // TFTP: one read request on 127.0.0.1:69 gives the file in one block.
+                    using (var tftp = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0)))
+                    {
+                        tftp.Client.ReceiveTimeout = 5000;
+                        byte[] rrq = new byte[] { 0, 1 }.Concat(Encoding.ASCII.GetBytes("pxelinux.0\0octet\0")).ToArray();
+                        tftp.Send(rrq, rrq.Length, new IPEndPoint(IPAddress.Loopback, 69));
+                        IPEndPoint from = null;
+                        byte[] data = tftp.Receive(ref from);
+                        Assert.Equal(new byte[] { 0, 3, 0, 1 }, data.Take(4).ToArray());
+                        Assert.Equal("boot loader", Encoding.ASCII.GetString(data, 4, data.Length - 4));
+                        tftp.Send(new byte[] { 0, 4, 0, 1 }, 4, from);
+                    }
+                }
+                finally
+                {
+                    client.Close();
+                    boot.Stop();
+                }
+            }
+        }
+    }
+}

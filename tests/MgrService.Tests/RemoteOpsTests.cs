@@ -1,0 +1,65 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Brimelio.Manager.Client;
+using Brimelio.Manager.Common;
+using Brimelio.Manager.PelteVel;
+using Xunit;
+
+namespace MgrService.Tests
+{
+    /// <summary>Remote operations reach the thin client on 127.0.0.1 and the job list reports them.</summary>
+    [Collection("server")]
+    public class RemoteOpsTests : IDisposable
+    {
+        private readonly ServerFixture server;
+        private readonly RemotingClient client;
+
+        public RemoteOpsTests(ServerFixture server)
+        {
+            this.server = server;
+            client = server.SignIn();
+            Assert.True(client.Start(false));
+        }
+
+        public void Dispose() => client.Close();
+
+        [Fact]
+        public void OperationsReachTheDeviceAndTheJobListReportsThem()
+        {
+            using (var device = new LoopbackDevice("02AB34CD5701", "tc-ops", "127.0.0.2"))
+            {
+                device.Set(XtcRemoting.AGENT_KEY, "ActiveUser", "bob");
+                device.Set(XtcRemoting.AGENT_KEY, "EwfState", "1");
+                device.Adopt(server, client);
+
+                var rename = LoopbackDevice.WaitForOp(client, client.RPC_BeginCall(device.Id, ThinClientOperationType.SET_COMPUTER_NAME, "tc-renamed", bool.FalseString));
+                Assert.Equal(ThinClientOperationStatus.SUCCEEDED, rename.Status);
+                Assert.Equal("tc-renamed", device.Get(XtcRemoting.COMPUTER_NAME_KEY, "ComputerName"));
+                Assert.Equal("tc-renamed", client.ThinClient_Get(device.Id).Name);
+
+                var logoff = LoopbackDevice.WaitForOp(client, client.RPC_BeginCall(device.Id, ThinClientOperationType.LOGOFF_ACTIVE_USER, bool.FalseString));
+                Assert.Equal(ThinClientOperationStatus.SUCCEEDED, logoff.Status);
+                Assert.Null(device.Get(XtcRemoting.AGENT_KEY, "ActiveUser"));
+
+                // Restart as the console asks for it; the client goes offline, so a rename now fails.
+                int reboots = device.Reboots;
+                var reboot = LoopbackDevice.WaitForOp(client, client.RPC_BeginCall(device.Id, ThinClientOperationType.Shutdown, bool.TrueString, "0"));
+                Assert.Equal(ThinClientOperationStatus.SUCCEEDED, reboot.Status);
+                Assert.True(device.Reboots > reboots);
+                var offline = LoopbackDevice.WaitForOp(client, client.RPC_BeginCall(device.Id, ThinClientOperationType.SET_COMPUTER_NAME, "tc-other", bool.FalseString));
+                Assert.Equal(ThinClientOperationStatus.FAILED, offline.Status);
+                Assert.Equal("tc-renamed", device.Get(XtcRemoting.COMPUTER_NAME_KEY, "ComputerName"));
+
+                var jobs = client.RPC_GetOpList();
+                Assert.Contains(jobs, j => j.Id == reboot.Id && j.ThinClientId == device.Id && j.Status == ThinClientOperationStatus.SUCCEEDED);
+                Assert.Contains(rename.Id, client.RPC_GetIdListWhere(ThinClientOperationType.SET_COMPUTER_NAME, ThinClientOperationStatus.SUCCEEDED));
+
+                // Clearing the list removes the jobs that have ended.
+                client.RPC_ClearList(false);
+                Assert.DoesNotContain(client.RPC_GetOpList(), j => j.Id == rename.Id || j.Id == offline.Id);
+                client.ThinClient_Delete(device.Id);
+            }
+        }
+    }
+}
