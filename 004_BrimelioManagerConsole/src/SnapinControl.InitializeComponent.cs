@@ -360,10 +360,10 @@ namespace Brimelio.Manager.Console
             this.tcLastAppliedTemplateOlvColumn.AspectName = "LastAppliedTemplate";
             this.tcTemplateDateOlvColumn.AspectName = "TemplateAppliedDateString";
             this.tcCommentOlvColumn.AspectName = "Comment";
-            this.tcHddCapOlvColumn.AspectName = "HDDCapString";
-            this.tcHddFreeOlvColumn.AspectName = "HDDFreeString";
+            this.tcHddCapOlvColumn.AspectName = "HDDCap";
+            this.tcHddFreeOlvColumn.AspectName = "HDDFree";
             this.tcEwfOlvColumn.AspectName = "EWFStateString";
-            this.tcRamOlvColumn.AspectName = "RAMCapString";
+            this.tcRamOlvColumn.AspectName = "RAMCap";
             this.tcLastRespondedOlvColumn.AspectName = "TimestampString";
             this.tcObjectListView.AllColumns.AddRange(new OLVColumn[] { this.tcIconOlvColumn, this.tcUserBusyOlvColumn, this.tcNameOlvColumn, this.tcGroupOlvColumn, this.tcIpOlvColumn, this.tcLastIpOlvColumn, this.tcPrivateIpOlvColumn, this.tcMacOlvColumn, this.tcLastUserOlvColumn, this.tcPlatformOlvColumn, this.tcModelOlvColumn, this.tcVersionOlvColumn, this.tcFwAddonsOlvColumn, this.tcWinImageOlvColumn, this.tcTemplateOlvColumn, this.tcLastAppliedTemplateOlvColumn, this.tcTemplateDateOlvColumn, this.tcCommentOlvColumn, this.tcHddCapOlvColumn, this.tcHddFreeOlvColumn, this.tcEwfOlvColumn, this.tcRamOlvColumn, this.tcLastRespondedOlvColumn, this.tcBiosVersionOlvColumn });
             this.tcObjectListView.Columns.AddRange(new ColumnHeader[] { this.tcIconOlvColumn, this.tcUserBusyOlvColumn, this.tcNameOlvColumn, this.tcGroupOlvColumn, this.tcIpOlvColumn, this.tcLastIpOlvColumn, this.tcPrivateIpOlvColumn, this.tcMacOlvColumn, this.tcLastUserOlvColumn, this.tcPlatformOlvColumn, this.tcModelOlvColumn, this.tcVersionOlvColumn, this.tcFwAddonsOlvColumn, this.tcWinImageOlvColumn, this.tcTemplateOlvColumn, this.tcLastAppliedTemplateOlvColumn, this.tcTemplateDateOlvColumn, this.tcCommentOlvColumn, this.tcHddCapOlvColumn, this.tcHddFreeOlvColumn, this.tcEwfOlvColumn, this.tcRamOlvColumn, this.tcLastRespondedOlvColumn, this.tcBiosVersionOlvColumn });
@@ -391,6 +391,10 @@ namespace Brimelio.Manager.Console
             this.cfgObjectListView.FullRowSelect = true;
             this.cfgObjectListView.View = View.Details;
             this.cfgObjectListView.HideSelection = false;
+            // The images themselves are not in the sources: blank ones hold the indexes the code uses
+            // (one per ThinClientStatus value; idle and busy user).
+            for (int i = 0; i < 6; i++) this.tcImageList.Images.Add(new System.Drawing.Bitmap(16, 16));
+            this.userImageList.Images.AddRange(new System.Drawing.Image[] { new System.Drawing.Bitmap(16, 16), new System.Drawing.Bitmap(16, 16) });
             this.tcObjectListView.SmallImageList = this.tcImageList;
             this.rcvObjectListView.SmallImageList = this.rcvImageList;
             this.tcTreeView.ImageList = this.tcGroupImageList;

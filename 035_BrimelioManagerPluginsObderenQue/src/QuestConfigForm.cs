@@ -53,6 +53,7 @@ namespace Brimelio.Manager.Plugins.ObderenQuestPlugin {
         public QuestConfigForm(ObderenQuestConfig config, int uid) : this() {
             _config = config;
             _uid = uid;
+            Settings = null;
         }
 
         public QuestConfigForm(ObderenQuestConfig config, int uid, VworkspaceSettings settings) : this(config, uid) {

@@ -119,6 +119,13 @@ namespace Brimelio.Manager.Server.BootServer
                 if (_pxeServer != null &&
                     !_pxeServer.Running && !_pxeServer.Start()) return false;
 
+                // The command loop (Execute) runs on the thread that Stop ends.
+                if (_serverThread == null || !_serverThread.IsAlive)
+                {
+                    _serverThread = new Thread(() => Execute()) { IsBackground = true };
+                    _serverThread.Start();
+                }
+
                 return true;
             }
             catch (Exception e) { BootServerLog.LogException(e, false); }

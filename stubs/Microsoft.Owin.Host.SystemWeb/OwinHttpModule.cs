@@ -21,7 +21,7 @@ namespace Microsoft.Owin.Host.SystemWeb
     {
         private static readonly object Sync = new object();
         private static AppBuilder app;
-        private static HubDispatcher dispatcher;
+        private static HubConfiguration hubConfig;
         private static string hubPath;
 
         public void Init(HttpApplication context)
@@ -41,8 +41,7 @@ namespace Microsoft.Owin.Host.SystemWeb
                         var config = (HubConfiguration)app.Properties[SignalRAppBuilderExtensions.HubConfigurationKey] ?? new HubConfiguration();
                         // What the OWIN host's data-protection provider gives SignalR: tokens protected for this host.
                         config.Resolver.Register(typeof(IProtectedData), () => new HostProtectedData());
-                        dispatcher = new HubDispatcher(config);
-                        dispatcher.Initialize(config.Resolver);
+                        hubConfig = config;
                         hubPath = (string)path;
                     }
                 }
@@ -55,7 +54,7 @@ namespace Microsoft.Owin.Host.SystemWeb
             var application = (HttpApplication)sender;
             var request = application.Request;
             string local = request.AppRelativeCurrentExecutionFilePath.Substring(1) + request.PathInfo;
-            if (dispatcher == null || !(local.Equals(hubPath, StringComparison.OrdinalIgnoreCase) || local.StartsWith(hubPath + "/", StringComparison.OrdinalIgnoreCase)))
+            if (hubConfig == null || !(local.Equals(hubPath, StringComparison.OrdinalIgnoreCase) || local.StartsWith(hubPath + "/", StringComparison.OrdinalIgnoreCase)))
                 return;
 
             var response = application.Response;
@@ -81,6 +80,9 @@ namespace Microsoft.Owin.Host.SystemWeb
                 ["host.AppName"] = HttpRuntime.AppDomainAppId ?? "MgrWeb",
             };
             env["owin.ResponseBody"] = new ResponseStream(response, env);
+            // A dispatcher serves one request (it keeps the request's hubs and connection), as SignalR's OWIN middleware does.
+            var dispatcher = new HubDispatcher(hubConfig);
+            dispatcher.Initialize(hubConfig.Resolver);
             dispatcher.ProcessRequest(env).Wait();
             ((ResponseStream)env["owin.ResponseBody"]).Flush();
             application.CompleteRequest();

@@ -132,7 +132,12 @@ namespace System.DirectoryServices.AccountManagement
         public bool Contains(UserPrincipal user) => Contains((Principal)user);
         public bool Contains(GroupPrincipal group) => Contains((Principal)group);
         public void Clear() => Sids.Clear();
-        public void CopyTo(Principal[] array, int index) => this.ToList().CopyTo(array, index);
+        public void CopyTo(Principal[] array, int index)
+        {
+            // Not ToList(): List's constructor copies an ICollection through this CopyTo.
+            foreach (var principal in this)
+                array[index++] = principal;
+        }
 
         public IEnumerator<Principal> GetEnumerator()
         {

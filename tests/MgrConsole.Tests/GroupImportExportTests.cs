@@ -9,10 +9,15 @@ using Xunit;
 namespace MgrConsole.Tests
 {
     /// <summary>Group import/export (job 9): the import pane, which needs no server until Import runs.</summary>
+    [Collection("console")]
     public class GroupImportExportTests
     {
+        private readonly ConsoleFixture c;
+
+        public GroupImportExportTests(ConsoleFixture c) => this.c = c;
+
         [Fact]
-        public void ImportPane_ImportEnabledOnlyForNonBlankJson()
+        public void ImportPane_ImportEnabledOnlyForNonBlankJson() => c.Ui(() =>
         {
             using (GroupImportExportForm form = new GroupImportExportForm())
             {
@@ -28,6 +33,6 @@ namespace MgrConsole.Tests
                 form.JsonImportText = "   ";
                 Assert.False(importButton.Enabled);
             }
-        }
+        });
     }
 }

@@ -6,15 +6,20 @@ using Xunit;
 namespace MgrConsole.Tests
 {
     /// <summary>Device actions (job 3): the reboot and shutdown option dialogs.</summary>
+    [Collection("console")]
     public class RebootOptionsTests
     {
+        private readonly ConsoleFixture c;
+
+        public RebootOptionsTests(ConsoleFixture c) => this.c = c;
+
         private static T Find<T>(Form form, string name) where T : Control
         {
             return (T)form.Controls.Find(name, true).Single();
         }
 
         [Fact]
-        public void RebootDialog_ProceedConfirmsWithTimeout_CancelDoesNot()
+        public void RebootDialog_ProceedConfirmsWithTimeout_CancelDoesNot() => c.Ui(() =>
         {
             using (RebootOpForm form = new RebootOpForm(true))
             {
@@ -31,10 +36,10 @@ namespace MgrConsole.Tests
                 Assert.False(form.Valid);
                 Assert.Equal("System shutdown : Halt", form.Text);
             }
-        }
+        });
 
         [Fact]
-        public void DeferrableShutdown_ClearingAnOptionResetsItsValue()
+        public void DeferrableShutdown_ClearingAnOptionResetsItsValue() => c.Ui(() =>
         {
             using (DeferrableRebootOpForm form = new DeferrableRebootOpForm(false))
             {
@@ -50,6 +55,6 @@ namespace MgrConsole.Tests
                 Assert.Equal(0, form.IdlePeriod);
                 Assert.Equal("Shutdown", form.Text);
             }
-        }
+        });
     }
 }

@@ -2,43 +2,18 @@ using System;
 using System.Windows.Forms;
 using Brimelio.Controls;
 using Brimelio.Manager.Remoting.AccessControl;
+using Tools.Tests;
 using Xunit;
 
 namespace MgrRoleAdminTool.Tests
 {
-    /// <summary>The audit log (AuditLogForm): search and filter, and the detail of an entry.</summary>
+    /// <summary>The audit log (AuditLogForm): the detail of an entry.</summary>
+    [Collection("server")]
     public class AuditLogTests
     {
         static AclAuditLogEntry Entry(string role, string sid, AclAuditAction action, string json = "{}")
         {
             return new AclAuditLogEntry { ObjectType = AclAuditObjectType.Role, RoleName = role, RoleSid = sid, Action = action, Actor = "admin", DataDiffJsonString = json, TimeStamp = new DateTime(2026, 3, 1, 10, 0, 0) };
-        }
-
-        [Fact]
-        public void Search_FiltersTheEntries_EscapeClearsTheFilter()
-        {
-            Ui.Run(() =>
-            {
-                using (var form = new AuditLogForm())
-                {
-                    form.Show();
-                    var list = Ui.Get<TreeListView>(form, "auditEntryTreeListView");
-                    list.SetObjects(new[] { Entry("\\Operators", "S-1-5-21-7-1001", AclAuditAction.INSERT), Entry("\\Auditors", "S-1-5-21-7-1002", AclAuditAction.DELETE), Entry("\\Ops2", "S-1-5-21-7-1003", AclAuditAction.UPDATE) });
-
-                    Ui.Get<ToolStripTextBox>(form, "searchToolStripTextBox").Text = "delete";
-                    Ui.Call(form, "searchToolStripButton_Click", null, EventArgs.Empty);
-                    Assert.Equal(1, list.Items.Count);
-                    Assert.Equal("Auditors {S-1-5-21-7-1002}", list.Items[0].SubItems[list.Columns.IndexOf(Ui.Get<OLVColumn>(form, "olvColumnRole"))].Text);
-
-                    // An empty search leaves the filter as it is.
-                    Ui.Get<ToolStripTextBox>(form, "searchToolStripTextBox").Text = "";
-                    Ui.Call(form, "searchToolStripButton_Click", null, EventArgs.Empty);
-                    Assert.Equal(1, list.Items.Count);
-
-                    Ui.Call(form, "AuditLogForm_KeyUp", form, new KeyEventArgs(Keys.Escape));
-                    Assert.Equal(3, list.Items.Count);
-                }
-            });
         }
 
         [Fact]

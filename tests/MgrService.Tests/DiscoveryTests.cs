@@ -80,7 +80,9 @@ namespace MgrService.Tests
             Directory.CreateDirectory(Dir);
             Set(XtcRemoting.AGENT_KEY, "Id", id);
             Set(XtcRemoting.AGENT_KEY, "Model", "TX-1");
-            Set(XtcRemoting.AGENT_KEY, "OSVersion", "6.1.7601");
+            // As an agent reports them: its NIC's address and WinClientVersion's text form.
+            Set(XtcRemoting.AGENT_KEY, "MAC", id);
+            Set(XtcRemoting.AGENT_KEY, "OSVersion", "\"PlatformId\"=Win32NT;\"WinVer\"=6.1.7601;");
             Set(XtcRemoting.COMPUTER_NAME_KEY, "ComputerName", name);
         }
 

@@ -20,12 +20,13 @@ namespace MgrService.Tests
     [Collection("server")]
     public class PackageTests : IDisposable
     {
-        // One folder for every run: the server reads the share settings from this machine's registry.
-        private static readonly string Store = Path.Combine(Path.GetTempPath(), "mgrsvc-tests-ImageStore");
+        // A folder of this run (the server reads the share settings from this machine's registry).
+        private readonly string Store;
         private readonly RemotingClient client;
 
         public PackageTests(ServerFixture server)
         {
+            Store = Path.Combine(server.WorkDir, "ImageStore");
             if (Directory.Exists(Store)) Directory.Delete(Store, true);
             Directory.CreateDirectory(Store);
             ShareSettings.Instance.SharePath = Store;

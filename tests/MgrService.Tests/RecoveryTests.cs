@@ -60,15 +60,23 @@ namespace MgrService.Tests
                     Assert.Equal(102, magic.Length);
                     Assert.Equal(new byte[] { 0xFF, 0xFF, 0xFF, 0xFF, 0xFF, 0xFF, 0x00, 0x1A, 0x2B, 0x3C, 0x4D, 0x5E }, magic.Take(12).ToArray());
 
-                    // PXE filter: add, switch off, remove, clear (database, list and boot server).
+                    // PXE filter: add, switch off, remove, clear (database, list and boot server);
+                    // the PXE server on 127.0.0.1:67 acknowledges only the MACs its filter allows.
                     client.Recovery_Add("00:1A:2B:3C:4D:5E");
                     Assert.Contains("001A2B3C4D5E", client.Recovery_GetAddressList());
                     Assert.True(client.Recovery_Get("001A2B3C4D5E").PXE);
+                    client.Recovery_Add("001A2B3C4D5F");
+                    Assert.Equal(new[] { "001A2B3C4D5E", "001A2B3C4D5F" }, PxeAcks("001A2B3C4D5E", "001A2B3C4D5F"));
                     client.Recovery_EnablePXE("001A2B3C4D5E", false);
                     Assert.False(client.Recovery_Get("001A2B3C4D5E").PXE);
-                    client.Recovery_Add("001A2B3C4D5F");
+                    Assert.Equal(new[] { "001A2B3C4D5F" }, PxeAcks("001A2B3C4D5E", "001A2B3C4D5F"));
+                    // The boot server's command socket (127.0.0.1:3000) takes the same filter commands.
+                    using (var cmd = new UdpClient()) cmd.Send(new byte[] { 1, 0x00, 0x1A, 0x2B, 0x3C, 0x4D, 0x5E }, 7, new IPEndPoint(IPAddress.Loopback, 3000));
+                    Thread.Sleep(500);
+                    Assert.Equal(new[] { "001A2B3C4D5E", "001A2B3C4D5F" }, PxeAcks("001A2B3C4D5E", "001A2B3C4D5F"));
                     client.Recovery_Remove("001A2B3C4D5E");
                     Assert.DoesNotContain("001A2B3C4D5E", client.Recovery_GetAddressList());
+                    Assert.Equal(new[] { "001A2B3C4D5F" }, PxeAcks("001A2B3C4D5E", "001A2B3C4D5F"));
                     client.Recovery_Clear();
                     Assert.Empty(client.Recovery_GetClientList());
 
@@ -91,6 +99,37 @@ namespace MgrService.Tests
                     boot.Stop();
                 }
             }
+        }
+
+        /// <summary>
+        /// PXE clients' DHCPREQUESTs from 127.0.0.1:68, the last MAC an allowed one: the MACs the
+        /// boot server acknowledges, waiting for the last one's answer (10 s at most).
+        /// </summary>
+        private static string[] PxeAcks(params string[] macs)
+        {
+            var acked = new System.Collections.Generic.SortedSet<string>();
+            using (var pxe = new UdpClient(new IPEndPoint(IPAddress.Loopback, 68)))
+            {
+                foreach (string mac in macs)
+                {
+                    var request = new byte[240];
+                    request[0] = 1; request[1] = 1; request[2] = 6;
+                    for (int i = 0; i < 6; i++) request[28 + i] = Convert.ToByte(mac.Substring(2 * i, 2), 16);
+                    new byte[] { 99, 130, 83, 99 }.CopyTo(request, 236);
+                    request = request.Concat(new byte[] { 53, 1, 3, 60, 9 }).Concat(Encoding.ASCII.GetBytes("PXEClient")).Concat(new byte[] { 255 }).ToArray();
+                    pxe.Send(request, request.Length, new IPEndPoint(IPAddress.Loopback, 67));
+                }
+                var until = DateTime.UtcNow.AddSeconds(10);
+                while (DateTime.UtcNow < until)
+                {
+                    pxe.Client.ReceiveTimeout = (int)(until - DateTime.UtcNow).TotalMilliseconds + 1;
+                    IPEndPoint from = null;
+                    try { acked.Add(BitConverter.ToString(pxe.Receive(ref from), 28, 6).Replace("-", "")); }
+                    catch (SocketException) { break; }
+                    if (acked.Contains(macs.Last())) until = DateTime.UtcNow.AddMilliseconds(500);
+                }
+            }
+            return acked.ToArray();
         }
     }
 }

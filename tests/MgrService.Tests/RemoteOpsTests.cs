@@ -31,6 +31,7 @@ namespace MgrService.Tests
             {
                 device.Set(XtcRemoting.AGENT_KEY, "ActiveUser", "bob");
                 device.Set(XtcRemoting.AGENT_KEY, "EwfState", "1");
+                device.Set(XtcRemoting.AGENT_KEY, "OSVersion", "\"PlatformId\"=Win32NT;\"WinVer\"=6.1.7601;");
                 device.Adopt(server, client);
 
                 var rename = LoopbackDevice.WaitForOp(client, client.RPC_BeginCall(device.Id, ThinClientOperationType.SET_COMPUTER_NAME, "tc-renamed", bool.FalseString));
@@ -41,6 +42,11 @@ namespace MgrService.Tests
                 var logoff = LoopbackDevice.WaitForOp(client, client.RPC_BeginCall(device.Id, ThinClientOperationType.LOGOFF_ACTIVE_USER, bool.FalseString));
                 Assert.Equal(ThinClientOperationStatus.SUCCEEDED, logoff.Status);
                 Assert.Null(device.Get(XtcRemoting.AGENT_KEY, "ActiveUser"));
+
+                // Windows 7 has EWF: switched off on the device for its next start.
+                var ewf = LoopbackDevice.WaitForOp(client, client.RPC_BeginCall(device.Id, ThinClientOperationType.SET_EWF_STATE, bool.FalseString, bool.FalseString, bool.FalseString, bool.FalseString));
+                Assert.Equal(ThinClientOperationStatus.SUCCEEDED, ewf.Status);
+                Assert.Equal("0", device.Get(XtcRemoting.AGENT_KEY, "EwfPendingState"));
 
                 // Restart as the console asks for it; the client goes offline, so a rename now fails.
                 int reboots = device.Reboots;
@@ -58,6 +64,35 @@ namespace MgrService.Tests
                 // Clearing the list removes the jobs that have ended.
                 client.RPC_ClearList(false);
                 Assert.DoesNotContain(client.RPC_GetOpList(), j => j.Id == rename.Id || j.Id == offline.Id);
+                client.ThinClient_Delete(device.Id);
+            }
+        }
+
+        [Fact]
+        public void ConsoleOperationsOnADeviceWithoutEwf()
+        {
+            using (var device = new LoopbackDevice("02AB34CD5702", "tc-ops2", "127.0.0.3"))
+            {
+                device.Adopt(server, client);
+                // Registration keeps the Windows version the device reports (the web console's sysprep reads it).
+                Assert.NotNull(client.ThinClient_Get(device.Id).WindowsVersion);
+                // Push and pull work on the client's configuration group.
+                int gid = client.ConfigGroup_Insert(client.ConfigGroup_GetRootId(ConfigGroupType.ThinClientsRoot), ClientPlatform.Windows, ConfigGroupType.ThinClient, "tc-ops2", device.Id, "", "");
+                foreach (var call in new (ThinClientOperationType type, string[] args)[] {
+                    (ThinClientOperationType.RPC_CfgPull, new string[0]),
+                    (ThinClientOperationType.RPC_CfgPush, new string[0]),
+                    (ThinClientOperationType.RPC_EwfCommit, new[] { bool.FalseString }),
+                    (ThinClientOperationType.SET_COMPUTER_NAME, new[] { "tc-ops3", bool.FalseString }),
+                    // Restarts the device, which then is offline.
+                    (ThinClientOperationType.PxeRelayEnable, new[] { bool.TrueString }),
+                    (ThinClientOperationType.RPC_PowerOn, new string[0]) })
+                {
+                    var op = LoopbackDevice.WaitForOp(client, client.RPC_BeginCall(device.Id, call.type, call.args));
+                    Assert.True(op.Status == ThinClientOperationStatus.SUCCEEDED, call.type + ": " + op.Message);
+                }
+                Assert.Equal("tc-ops3", device.Get(XtcRemoting.COMPUTER_NAME_KEY, "ComputerName"));
+                Assert.Equal("1", device.Get(XtcRemoting.AGENT_KEY, "PxeRelay"));
+                client.ConfigGroup_DeleteGroup(gid);
                 client.ThinClient_Delete(device.Id);
             }
         }

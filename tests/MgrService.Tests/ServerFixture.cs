@@ -51,7 +51,7 @@ namespace MgrService.Tests
             Port = FreePort();
             PerCallPort = FreePort();
             File.WriteAllText(Path.Combine(WorkDir, "ConsoleSettings.json"),
-                $"{{ \"WcfSecurityMode\": \"None\", \"WcfPerCallPort\": {PerCallPort} }}");
+                $"{{ \"WcfSecurityMode\": \"None\", \"WcfPerCallPort\": {PerCallPort}, \"MgrHost\": \"127.0.0.1\", \"MgrPort\": {Port} }}");
             // ConsoleSettings and MgrSettings are read from the working directory.
             Environment.CurrentDirectory = WorkDir;
 
@@ -105,6 +105,10 @@ namespace MgrService.Tests
             Port = port;
             PerCallPort = perCallPort;
             Directory.CreateDirectory(dir);
+            // The server's files, linked into its folder: mono-service makes the folder (-d) both
+            // the working folder (settings) and the application base (config, plug-ins' references).
+            Process.Start(new ProcessStartInfo("cp", $"-rsn \"{ServerFixture.ServerDir}/.\" \"{dir}\"") { UseShellExecute = false }).WaitForExit();
+            File.Delete(Path.Combine(dir, "MgrSettings.json"));
             File.WriteAllText(Path.Combine(dir, "MgrSettings.json"), $@"{{
   ""DBC"": ""{ServerFixture.DB};DATABASE=BrimelioMgr"",
   ""WcfSecurityMode"": ""None"", ""RemotingPort"": {port}, ""WcfPerCallPort"": {perCallPort},
@@ -121,7 +125,7 @@ namespace MgrService.Tests
         public void Start()
         {
             process = Process.Start(new ProcessStartInfo("mono-service",
-                $"--no-daemon -l:\"{Path.Combine(dir, "svc.lock")}\" -d:\"{dir}\" \"{Path.Combine(ServerFixture.ServerDir, "MgrService.exe")}\"")
+                $"--no-daemon -l:\"{Path.Combine(dir, "svc.lock")}\" -d:\"{dir}\" \"{Path.Combine(dir, "MgrService.exe")}\"")
             {
                 UseShellExecute = false,
                 WorkingDirectory = dir,

@@ -1,39 +1,53 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Http;
-using System.Net.Sockets;
 using System.Threading;
+using System.Threading.Tasks;
+using MgrService.Tests;
+using Newtonsoft.Json.Linq;
+using Xunit;
 
 namespace MgrWebConsole.Tests
 {
     /// <summary>
-    /// Serves the built site (out/MgrWebConsole) on a free loopback port with the site's host
-    /// (bin/MgrWebHost.exe under mono) for the tests of one class, and stops it afterwards.
+    /// Starts the manager server (ServerFixture) and serves the built site (out/MgrWebConsole) on a
+    /// free loopback port with the site's host (bin/MgrWebHost.exe under mono); the site works in a
+    /// folder of this run whose WebConsoleSettings.json and ConsoleSettings.json point at the server.
     /// </summary>
     public sealed class SiteFixture : IDisposable
     {
         private readonly Process host;
+        public ServerFixture Server { get; }
         public Uri BaseUri { get; }
+        public string SiteWorkDir { get; }
 
         public SiteFixture()
         {
-            var dir = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory);
+            var dir = new DirectoryInfo(Path.GetDirectoryName(typeof(SiteFixture).Assembly.Location));
             while (dir != null && !Directory.Exists(Path.Combine(dir.FullName, "out", "MgrWebConsole", "bin")))
                 dir = dir.Parent;
             if (dir == null) throw new InvalidOperationException("Built site out/MgrWebConsole not found");
             var site = Path.Combine(dir.FullName, "out", "MgrWebConsole");
 
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
+            Server = new ServerFixture();
+            SiteWorkDir = Path.Combine(Server.WorkDir, "web");
+            Directory.CreateDirectory(SiteWorkDir);
+            File.WriteAllText(Path.Combine(SiteWorkDir, "WebConsoleSettings.json"),
+                $"{{ \"WebMgrHost\": \"127.0.0.1\", \"WebMgrPort\": {Server.Port}, \"WebMaxFailedAttemptsFromAddress\": 4, " +
+                "\"WebMaxFailedAttemptsWithName\": 3, \"WebAddressLockoutTime\": 3000, \"WebUserLockoutTime\": 3000, " +
+                "\"WebPrivateActivityTimeout\": 20, \"WebPublicActivityTimeout\": 4 }");
+            File.WriteAllText(Path.Combine(SiteWorkDir, "ConsoleSettings.json"),
+                $"{{ \"WcfSecurityMode\": \"None\", \"WcfPerCallPort\": {Server.PerCallPort}, \"MgrHost\": \"127.0.0.1\", \"MgrPort\": {Server.Port} }}");
 
+            int port = ServerFixture.FreePort();
             host = Process.Start(new ProcessStartInfo("mono", $"\"{Path.Combine(site, "bin", "MgrWebHost.exe")}\" --address 127.0.0.1 --port {port} --root \"{site}\"")
             {
                 UseShellExecute = false,
-                WorkingDirectory = site, // the site reads WebConsoleSettings.json from here
+                WorkingDirectory = SiteWorkDir, // the site reads its settings from here
             });
             BaseUri = new Uri($"http://127.0.0.1:{port}/");
 
@@ -43,10 +57,7 @@ namespace MgrWebConsole.Tests
             {
                 try
                 {
-                    using (var c = NewClient())
-                    {
-                        if (c.GetAsync("BrimelioMgr/Login").Result.StatusCode == HttpStatusCode.OK) break;
-                    }
+                    if (new WebSession(this).Get("BrimelioMgr/Login").Result.StatusCode == HttpStatusCode.OK) break;
                 }
                 catch (Exception) when (DateTime.UtcNow < deadline && !host.HasExited)
                 {
@@ -56,16 +67,80 @@ namespace MgrWebConsole.Tests
             }
         }
 
-        public HttpClient NewClient(CookieContainer cookies = null)
+        /// <summary>A browser session signed in through the login page's CheckCreds.</summary>
+        public WebSession SignIn(bool privateComp = false)
         {
-            var handler = new HttpClientHandler { AllowAutoRedirect = false, CookieContainer = cookies ?? new CookieContainer() };
-            return new HttpClient(handler) { BaseAddress = BaseUri, Timeout = TimeSpan.FromSeconds(90) };
+            var s = new WebSession(this);
+            var answer = s.Json("BrimelioMgr/CheckCreds", ("userName", ServerFixture.AdminUser), ("userPass", ServerFixture.AdminPassword), ("privateComp", privateComp.ToString())).Result;
+            Assert.Equal("/BrimelioMgr/Index", (string)answer["Redirect"]);
+            return s;
         }
 
         public void Dispose()
         {
             try { if (!host.HasExited) host.Kill(); } catch (InvalidOperationException) { }
             host.Dispose();
+            Server.Dispose();
         }
     }
+
+    /// <summary>
+    /// One browser: keeps the site's cookies. The site marks every cookie Secure; a browser keeps
+    /// sending them to a loopback address over plain HTTP, so this jar sends them too.
+    /// </summary>
+    public sealed class WebSession : IDisposable
+    {
+        private readonly HttpClient client;
+        private readonly Dictionary<string, string> cookies = new Dictionary<string, string>();
+
+        public WebSession(SiteFixture site)
+        {
+            client = new HttpClient(new HttpClientHandler { AllowAutoRedirect = false, UseCookies = false }) { BaseAddress = site.BaseUri, Timeout = TimeSpan.FromSeconds(90) };
+        }
+
+        public IReadOnlyDictionary<string, string> Cookies => cookies;
+
+        public async Task<HttpResponseMessage> Send(HttpRequestMessage request)
+        {
+            lock (cookies)
+                if (cookies.Count > 0) request.Headers.Add("Cookie", string.Join("; ", cookies.Select(c => c.Key + "=" + c.Value)));
+            var response = await client.SendAsync(request);
+            if (response.Headers.TryGetValues("Set-Cookie", out var set))
+                lock (cookies)
+                    foreach (var c in set)
+                    {
+                        var nv = c.Split(';')[0].Split(new[] { '=' }, 2);
+                        if (nv.Length == 2 && nv[1] != "" && !c.Contains("-1999 ")) cookies[nv[0].Trim()] = nv[1];
+                        else cookies.Remove(nv[0].Trim());
+                    }
+            return response;
+        }
+
+        public Task<HttpResponseMessage> Get(string url) => Send(new HttpRequestMessage(HttpMethod.Get, url));
+
+        public Task<HttpResponseMessage> Post(string url, params (string, string)[] form) =>
+            Send(new HttpRequestMessage(HttpMethod.Post, url) { Content = new FormUrlEncodedContent(form.Select(f => new KeyValuePair<string, string>(f.Item1, f.Item2))) });
+
+        /// <summary>Posts a JSON body (as the pages do for forms of objects) and parses the JSON answer.</summary>
+        public async Task<JToken> PostJson(string url, object body)
+        {
+            var response = await Send(new HttpRequestMessage(HttpMethod.Post, url) { Content = new StringContent(JToken.FromObject(body).ToString(), System.Text.Encoding.UTF8, "application/json") });
+            return JToken.Parse(await response.Content.ReadAsStringAsync());
+        }
+
+        /// <summary>Posts the form as the pages' scripts do and parses the JSON answer.</summary>
+        public async Task<JToken> Json(string url, params (string, string)[] form)
+        {
+            var response = await Post(url, form);
+            var text = await response.Content.ReadAsStringAsync();
+            Assert.True(response.StatusCode == HttpStatusCode.OK, url + ": " + (int)response.StatusCode + " " + text);
+            // The answer is the first JSON value (actions that stream their answer end the response themselves).
+            return JToken.ReadFrom(new Newtonsoft.Json.JsonTextReader(new StringReader(text)) { SupportMultipleContent = true });
+        }
+
+        public void Dispose() => client.Dispose();
+    }
+
+    [CollectionDefinition("site")]
+    public class SiteCollection : ICollectionFixture<SiteFixture> { }
 }

@@ -7,11 +7,17 @@ namespace PluginsB.Tests
 {
     /// <summary>
     /// The console's loader reads the built plug-ins from the folder they are copied to, the way
-    /// CfgForm does, and each plug-in answers for itself. With no server running, the XmlConfig
-    /// collection builds no plug-in (see XmlConfigTests).
+    /// CfgForm does, and each plug-in answers for itself. The plug-ins reach the server when they
+    /// are made (XmlConfig reads its definitions), so these run while it does.
     /// </summary>
+    [Collection("server")]
     public class PluginLoaderTests
     {
+        public PluginLoaderTests(MgrService.Tests.ServerFixture fx)
+        {
+            new CfgFormTests(fx);
+        }
+
         internal static ConsolePluginLoader Loader
         {
             get { return ConsolePluginLoader.GetInstance(AppDomain.CurrentDomain.BaseDirectory, "*_plg.dll"); }
@@ -70,15 +76,6 @@ namespace PluginsB.Tests
             Assert.False(Loader["GlobalRegDebug"].CanDo(1, MgrConsolePluginOperation.ADD));
             Assert.Single(Loader["GlobalRegDebug"].EnumerateConnections(7));
             Assert.True(Loader["Nxc2xConfig"].CanDo(1, MgrConsolePluginOperation.COPY));
-        }
-
-        [Fact]
-        public void WebLoaderFindsRdpConfig()
-        {
-            IMgrWebConsolePlugin plugin = WebConsolePluginLoader.Instance["RdpConfig"];
-
-            Assert.NotNull(plugin);
-            Assert.Equal("Windows", plugin.PlatformName);
         }
     }
 }

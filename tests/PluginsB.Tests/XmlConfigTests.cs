@@ -11,7 +11,7 @@ namespace PluginsB.Tests
     /// </summary>
     public class XmlConfigTests
     {
-        const string Definition = @"<?xml version=""1.0""?>
+        internal const string Definition = @"<?xml version=""1.0""?>
 <!DOCTYPE xprop>
 <xprop version=""0.1"">
   <configuration name=""Demo"" display_name=""Demo Connection"" key=""/demo/demo.cfg/"">

@@ -85,6 +85,23 @@ namespace Tools.Tests
         }
 
         [Fact]
+        public void OpensAFileChosenWithTheOpenButton()
+        {
+            string other = Path.Combine(dir, "other.txt");
+            File.WriteAllText(other, "12-13-26 10:00:00:000 <Error> only one\r\n");
+            Ui.Run(() =>
+            {
+                using (var f = Open(path))
+                {
+                    Ui.Get<OpenFileDialog>(f, "openFileDialog").FileName = other;
+                    Ui.Call(f, "openToolStripButton_Click", null, EventArgs.Empty);
+                    Assert.True(Ui.PumpUntil(() => Idle(f) && View(f).LineCount == 1));
+                    Assert.Equal(other, f.LogPath);
+                }
+            }, d => d.GetType().Assembly == typeof(Form).Assembly && Ui.Click(d, "Open"));
+        }
+
+        [Fact]
         public void FollowsLinesAppendedToTheFile()
         {
             Ui.Run(() =>
@@ -157,6 +174,25 @@ namespace Tools.Tests
                     Assert.Equal(1, view.GetLineFromCharIndex(view.SelectionStart));
                     Assert.Equal("MgrServer", view.SelectedText);
                 }
+            });
+        }
+
+        [Fact]
+        public void GoesToTheLineAskedFor()
+        {
+            File.WriteAllText(path, string.Concat(Enumerable.Range(1, 400).Select(i => "12-13-26 10:00:00:000 <14>line " + i + "\r\n")));
+            Ui.Run(() =>
+            {
+                using (var f = Open(path))
+                {
+                    Ui.Call(f, "goToLineToolStripMenuItem_Click", null, EventArgs.Empty);
+                    Assert.InRange(View(f).CenterVisibleLine, 298, 300);
+                }
+            }, d =>
+            {
+                if (d.Text != "Go To Line") return false;
+                d.Controls.OfType<NumericUpDown>().Single().Value = 300;
+                return Ui.Click(d, "Go To");
             });
         }
 

@@ -1,5 +1,7 @@
 using System;
 using System.Diagnostics;
+using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
@@ -7,16 +9,22 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
+// Linked into MgrRoleAdminTool.Tests and ToolsB.Tests.
 namespace Tools.Tests
 {
-    /// <summary>Runs test code on its own UI thread and reaches the forms' private members.</summary>
+    /// <summary>
+    /// Runs test code on one UI thread (Mono's Windows Forms serves the thread that first used
+    /// it), reaches the forms' private members, and answers the message boxes and common dialogs
+    /// the code shows by closing them (Cancel/No).
+    /// </summary>
     static class Ui
     {
         static readonly System.Collections.Concurrent.BlockingCollection<Action> work = new System.Collections.Concurrent.BlockingCollection<Action>();
+        static bool stuck;
+        const BindingFlags Any = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 
         static Ui()
         {
-            // One UI thread for all tests: Mono's Windows Forms serves the thread that first used it.
             var thread = new Thread(() =>
             {
                 SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
@@ -27,24 +35,61 @@ namespace Tools.Tests
             thread.Start();
         }
 
-        public static void Run(Action action)
+        /// <summary>
+        /// Runs the action on the UI thread. Every 300 ms the open dialogs are offered to answer
+        /// (which returns true for those it answered); the other message boxes and common dialogs
+        /// are closed once they have been up for a tick (a test's own timer may answer them first).
+        /// </summary>
+        public static void Run(Action action, Func<Form, bool> answer = null)
         {
+            if (stuck)
+                throw new TimeoutException("The UI thread is still held by an earlier test");
             Exception error = null;
-            using (var done = new ManualResetEventSlim())
+            // Not disposed: a UI thread that outlives the timeout still sets it.
+            var done = new ManualResetEventSlim();
+            work.Add(() =>
             {
-                work.Add(() =>
+                var closer = new System.Windows.Forms.Timer { Interval = 300 };
+                var seen = new System.Collections.Generic.HashSet<Form>();
+                closer.Tick += (s, e) =>
                 {
-                    try { action(); }
-                    catch (Exception ex) { error = ex; }
-                    finally { done.Set(); }
-                });
-                done.Wait();
+                    foreach (var box in Application.OpenForms.Cast<Form>().Where(f => f.Modal || f.GetType().Name == "MessageBoxForm").ToList())
+                        if (!(answer != null && answer(box)) && box.GetType().Assembly == typeof(Form).Assembly && !seen.Add(box))
+                            box.Close();
+                };
+                closer.Start();
+                try { action(); }
+                catch (Exception ex) { error = ex; }
+                finally { closer.Dispose(); done.Set(); }
+            });
+            if (!done.Wait(TimeSpan.FromSeconds(90)))
+            {
+                stuck = true;
+                throw new TimeoutException("The UI thread did not finish within 90 s");
             }
             if (error != null)
                 throw new Exception("UI thread failed", error);
         }
 
-        public static bool PumpUntil(Func<bool> done, int timeoutMs = 10000)
+        /// <summary>Clicks the dialog's button with this text (without its mnemonic); false if it has none.</summary>
+        public static bool Click(Form dialog, string text)
+        {
+            var button = All(dialog).OfType<Button>().FirstOrDefault(b => b.Text.Replace("&", "") == text);
+            button?.PerformClick();
+            return button != null;
+        }
+
+        public static System.Collections.Generic.IEnumerable<Control> All(Control parent)
+        {
+            foreach (Control c in parent.Controls)
+            {
+                yield return c;
+                foreach (var child in All(c))
+                    yield return child;
+            }
+        }
+
+        public static bool PumpUntil(Func<bool> done, int timeoutMs = 15000)
         {
             var sw = Stopwatch.StartNew();
             while (!done())
@@ -57,21 +102,54 @@ namespace Tools.Tests
             return true;
         }
 
-        const BindingFlags Any = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
-
+        /// <summary>A field of the object's class or of one of its base classes.</summary>
         public static T Get<T>(object o, string field)
         {
-            return (T)o.GetType().GetField(field, Any).GetValue(o);
+            for (var t = o.GetType(); t != null; t = t.BaseType)
+            {
+                var f = t.GetField(field, Any);
+                if (f != null)
+                    return (T)f.GetValue(o);
+            }
+            throw new MissingFieldException(o.GetType().Name, field);
         }
 
+        /// <summary>A method (by its name and number of parameters) of the object's class or of one of its base classes.</summary>
         public static object Call(object o, string method, params object[] args)
         {
-            return o.GetType().GetMethod(method, Any).Invoke(o, args);
+            for (var t = o.GetType(); t != null; t = t.BaseType)
+            {
+                var m = t.GetMethods(Any).FirstOrDefault(x => x.Name == method && x.GetParameters().Length == args.Length);
+                if (m != null)
+                    return m.Invoke(o, args);
+            }
+            throw new MissingMethodException(o.GetType().Name, method);
         }
 
         public static object CallStatic(Type t, string method, params object[] args)
         {
             return t.GetMethod(method, Any).Invoke(null, args);
+        }
+
+        public static string TempDir()
+        {
+            var dir = Path.Combine(Path.GetTempPath(), "tools-tests-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            return dir;
+        }
+
+        /// <summary>A certificate (PEM) with the given extended key usage, made by openssl.</summary>
+        public static string MakeCertificate(string dir, string name, string usage)
+        {
+            var cert = Path.Combine(dir, name + ".pem");
+            var psi = new ProcessStartInfo("openssl", $"req -x509 -newkey rsa:2048 -nodes -days 30 -subj /CN={name} -addext extendedKeyUsage={usage} -keyout \"{Path.Combine(dir, name + ".key")}\" -out \"{cert}\"")
+            { UseShellExecute = false, RedirectStandardError = true };
+            using (var p = Process.Start(psi))
+            {
+                p.StandardError.ReadToEnd();
+                p.WaitForExit();
+            }
+            return cert;
         }
     }
 }

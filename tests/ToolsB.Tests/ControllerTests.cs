@@ -9,6 +9,7 @@ using Brimelio.Manager.Controller;
 using Brimelio.Manager.Settings;
 using Brimelio.Manager.Toolkit;
 using Brimelio.Manager.Toolkit.Service;
+using Tools.Tests;
 using Xunit;
 
 namespace ToolsB.Tests
@@ -70,10 +71,10 @@ namespace ToolsB.Tests
         {
             var log = InstallManagerService();
 
-            Ui.Run(() => Assert.True((bool)Ui.Call(MgrCtrlType, null, "StartService")));
+            Ui.Run(() => Assert.True((bool)Ui.CallStatic(MgrCtrlType, "StartService")));
             Assert.Equal(ServiceControllerStatus.Running, Status());
 
-            Ui.Run(() => Assert.True((bool)Ui.Call(MgrCtrlType, null, "StopService", false)));
+            Ui.Run(() => Assert.True((bool)Ui.CallStatic(MgrCtrlType, "StopService", false)));
             using (var service = new ServiceControllerEx(MGR_SERVICE))
                 service.WaitForStatus(ServiceControllerStatus.Stopped, TimeSpan.FromSeconds(20));
             Assert.Equal("start;stop;", File.ReadAllText(log));
@@ -84,8 +85,8 @@ namespace ToolsB.Tests
         {
             Ui.Run(() =>
             {
-                Assert.False((bool)Ui.Call(MgrCtrlType, null, "StartService"));
-                Assert.False((bool)Ui.Call(MgrCtrlType, null, "StopRelayService"));
+                Assert.False((bool)Ui.CallStatic(MgrCtrlType, "StartService"));
+                Assert.False((bool)Ui.CallStatic(MgrCtrlType, "StopRelayService"));
             });
         }
 
@@ -97,8 +98,8 @@ namespace ToolsB.Tests
             {
                 using (var tray = new AboutDialog())
                 {
-                    var exec = Ui.Field<ToolStripMenuItem>(tray, "miExec");
-                    Ui.Call(typeof(AboutDialog), tray, "tWatch_Tick", null, EventArgs.Empty);
+                    var exec = Ui.Get<ToolStripMenuItem>(tray, "miExec");
+                    Ui.Call(tray, "tWatch_Tick", null, EventArgs.Empty);
                     Assert.Equal("Start", exec.Text);
 
                     using (var service = new ServiceControllerEx(MGR_SERVICE))
@@ -106,10 +107,45 @@ namespace ToolsB.Tests
                         service.Start();
                         service.WaitForStatus(ServiceControllerStatus.Running, TimeSpan.FromSeconds(20));
                     }
-                    Ui.Call(typeof(AboutDialog), tray, "tWatch_Tick", null, EventArgs.Empty);
+                    Ui.Call(tray, "tWatch_Tick", null, EventArgs.Empty);
                     Assert.Equal("Stop", exec.Text);
                 }
             });
+        }
+
+        [Fact]
+        public void TrayStartStopItemStartsAndStopsTheService()
+        {
+            var log = InstallManagerService();
+            Ui.Run(() =>
+            {
+                using (var tray = new AboutDialog())
+                {
+                    Ui.Call(tray, "miExec_Click", null, EventArgs.Empty);
+                    using (var service = new ServiceControllerEx(MGR_SERVICE))
+                        service.WaitForStatus(ServiceControllerStatus.Running, TimeSpan.FromSeconds(20));
+                    Ui.Call(tray, "tWatch_Tick", null, EventArgs.Empty);
+                    Ui.Call(tray, "miExec_Click", null, EventArgs.Empty);
+                    using (var service = new ServiceControllerEx(MGR_SERVICE))
+                        service.WaitForStatus(ServiceControllerStatus.Stopped, TimeSpan.FromSeconds(20));
+                }
+            });
+            Assert.Equal("start;stop;", File.ReadAllText(log));
+        }
+
+        [Fact]
+        public void StopCloseSwitchStopsTheServiceAndEnds()
+        {
+            var log = InstallManagerService();
+            using (var service = new ServiceControllerEx(MGR_SERVICE))
+            {
+                service.Start();
+                service.WaitForStatus(ServiceControllerStatus.Running, TimeSpan.FromSeconds(20));
+            }
+            Ui.Run(() => Ui.CallStatic(MgrCtrlType, "Main", (object)new[] { "-x" }));
+            using (var service = new ServiceControllerEx(MGR_SERVICE))
+                service.WaitForStatus(ServiceControllerStatus.Stopped, TimeSpan.FromSeconds(20));
+            Assert.Equal("start;stop;", File.ReadAllText(log));
         }
 
         [Fact]
@@ -122,9 +158,9 @@ namespace ToolsB.Tests
                 {
                     var dialog = new SettingDialog();
                     dialog.Show();
-                    Ui.Field<FilteredTextBox>(dialog, "remotingPortTextBox").Text = "11150";
-                    Ui.Field<TextBox>(dialog, "tftpRootTextBox").Text = tftpRoot;
-                    Ui.Call(typeof(SettingDialog), dialog, "okButton_Click", null, EventArgs.Empty);
+                    Ui.Get<FilteredTextBox>(dialog, "remotingPortTextBox").Text = "11150";
+                    Ui.Get<TextBox>(dialog, "tftpRootTextBox").Text = tftpRoot;
+                    Ui.Call(dialog, "okButton_Click", null, EventArgs.Empty);
                     Assert.Equal(DialogResult.OK, dialog.DialogResult);
                     dialog.Dispose();
                 });
@@ -161,7 +197,7 @@ namespace ToolsB.Tests
                 using (var about = new MgrAboutDlg())
                 {
                     about.Show();
-                    rows = Ui.Field<ListView>(about, "modulesListView").Items.Cast<ListViewItem>()
+                    rows = Ui.Get<ListView>(about, "modulesListView").Items.Cast<ListViewItem>()
                         .Select(i => i.SubItems[0].Text + " v" + i.SubItems[1].Text).ToArray();
                 }
             });

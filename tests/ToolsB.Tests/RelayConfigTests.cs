@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using Brimelio.Manager.WsRelaySetup;
 using Microsoft.Win32;
+using Tools.Tests;
 using Xunit;
 
 namespace ToolsB.Tests

@@ -5,6 +5,7 @@ using System.Net.Sockets;
 using System.Security.Cryptography.X509Certificates;
 using Brimelio.Manager.WebSetup;
 using Microsoft.Win32;
+using Tools.Tests;
 using Xunit;
 
 namespace ToolsB.Tests

@@ -171,7 +171,7 @@ namespace Brimelio.Manager.Console.XtaUpdate
                     }
                     // Packages live in a fixed subdirectory of the share; it is created on first
                     // use so an empty repository still lists without error.
-                    this.repositoryPath = Path.Combine(this.uncPath, PACKAGES_SUBPATH);
+                    this.repositoryPath = Toolkit.NetPath.GetLocalPath(Path.Combine(this.uncPath, PACKAGES_SUBPATH));
                     if (!Directory.Exists(this.repositoryPath))
                     {
                         try

@@ -728,10 +728,11 @@ namespace Brimelio.Manager.Common
                 {
                     if (!value.IsEmpty())
                     {
-                        // A Windows value with no newline is taken as the OS version string itself
-                        // rather than a key/value list. Platform must therefore be assigned before
+                        // A Windows value with no newline and no '=' is taken as the OS version
+                        // string itself rather than a key/value list (a single entry such as
+                        // "Comment=x" is a list). Platform must therefore be assigned before
                         // InfoString.
-                        if (platform == ClientPlatform.Windows && !value.Contains("\n"))
+                        if (platform == ClientPlatform.Windows && !value.Contains("\n") && !value.Contains("="))
                         {
                             info[OSVERSION_VALUENAME] = value;
                         }

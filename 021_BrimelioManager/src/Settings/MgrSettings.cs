@@ -349,8 +349,9 @@ namespace Brimelio.Manager.Settings
             {
                 if (!string.IsNullOrWhiteSpace(value) && NetAdapters != null)
                 {
-                    // Ids are matched without regard to case, and the first match wins.
-                    SelectedNetAdapter = NetAdapters.FirstOrDefault(a => a.Id.EqualsIgnoreCase(value));
+                    // Ids are matched without regard to case, and the first match wins; an id
+                    // outside the list (the loopback adapter) is looked up by itself.
+                    SelectedNetAdapter = NetAdapters.FirstOrDefault(a => a.Id.EqualsIgnoreCase(value)) ?? NetAdapter.GetNetworkAdapter(value);
                 }
                 else
                 {

@@ -105,6 +105,7 @@ namespace Brimelio.Manager.Server.TC
                     #endregion
 
                     case ThinClientOperationType.RPC_PowerOn: // 33
+                    case ThinClientOperationType.WAKE_ON_LAN:
 
                         #region RPC_PowerOn
                         op.Success = Wake(op, _TC);

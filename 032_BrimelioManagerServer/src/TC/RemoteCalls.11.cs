@@ -608,8 +608,9 @@ namespace Brimelio.Manager.Server.TC
                     // The status is re-read from storage because the operation itself may have
                     // written a final status while it ran.
                     var status = DAOThinClientOperation.GetStatus(op.OperationId);
-                    // Any status ordered after Completed is left as stored.
-                    if (status <= ThinClientOperationStatus.SUCCEEDED)
+                    // Any status ordered after Completed is left as stored, except Pending, the
+                    // status a record is inserted with.
+                    if (status <= ThinClientOperationStatus.SUCCEEDED || status == ThinClientOperationStatus.PENDING)
                     {
                         switch (op.Type)
                         {
@@ -619,7 +620,7 @@ namespace Brimelio.Manager.Server.TC
                                 // For firmware upgrades, a status that already reached Completed
                                 // is never overwritten. Only one still below Completed is set from
                                 // op.Success.
-                                if (status < ThinClientOperationStatus.SUCCEEDED)
+                                if (status < ThinClientOperationStatus.SUCCEEDED || status == ThinClientOperationStatus.PENDING)
                                 {
                                     DAOThinClientOperation.UpdateStatus(op.OperationId, op.Success ? ThinClientOperationStatus.SUCCEEDED : ThinClientOperationStatus.FAILED);
                                 }

@@ -185,6 +185,10 @@ namespace Brimelio.Manager.Server.TC
 
                 DAOThinClient.UpdateLastIP(id, host.ToString());
                 DAOThinClient.UpdateGeneralInfo(id, xtc.Name, xtc.Model, xtc.OSVersion);
+                // ThinClient.WindowsVersion is read from the info's OSVersion value.
+                var info = existing?.Info ?? new ClientInfo();
+                info[ThinClient.OSVERSION_VALUENAME] = xtc.OSVersion;
+                DAOThinClient.UpdateInfo(id, info.ToString(), false);
                 if (!xtc.MAC.IsEmpty())
                     DAOThinClient.UpdatePreferredNIC(id, xtc.MAC.CleanUpMAC(), false);
                 DAOThinClient.UpdateAuthorized(id, xtc.Authorized);

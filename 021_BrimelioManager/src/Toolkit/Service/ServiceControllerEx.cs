@@ -170,13 +170,13 @@ namespace Brimelio.Manager.Toolkit.Service
         {
             try
             {
-                using (var client = new TcpClient())
+                // A connect in progress is waited for by Poll, not by a thread-pool completion: on a
+                // busy host that came later than the 2 seconds, and the service read as stopped.
+                using (var socket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp) { Blocking = false })
                 {
-                    var connect = client.BeginConnect(endPoint.Item1, endPoint.Item2, null, null);
-                    if (!connect.AsyncWaitHandle.WaitOne(TimeSpan.FromSeconds(2)))
-                        return false;
-                    client.EndConnect(connect);
-                    return true;
+                    try { socket.Connect(endPoint.Item1, endPoint.Item2); }
+                    catch (SocketException e) when (e.SocketErrorCode == SocketError.WouldBlock || e.SocketErrorCode == SocketError.InProgress) { }
+                    return socket.Poll(2000000, SelectMode.SelectWrite) && (int)socket.GetSocketOption(SocketOptionLevel.Socket, SocketOptionName.Error) == 0;
                 }
             }
             catch (SocketException)

@@ -321,8 +321,9 @@ namespace Brimelio.Manager.Toolkit
         }
 
         /// <summary>
-        /// Finds an interface by Id, compared case-insensitively, applying the same filter as
-        /// Enumerate. Returns null for a blank id or when there is no match.
+        /// Finds an interface by Id, compared case-insensitively, among the IPv4 interfaces; unlike
+        /// Enumerate, a loopback interface named by its Id is found too. Returns null for a blank id
+        /// or when there is no match.
         /// </summary>
         public static NetAdapter GetNetworkAdapter(string id)
         {
@@ -331,7 +332,7 @@ namespace Brimelio.Manager.Toolkit
                 if (!string.IsNullOrWhiteSpace(id))
                 {
                     NetworkInterface netInterface = NetworkInterface.GetAllNetworkInterfaces()
-                        .Where(n => n.Supports(NetworkInterfaceComponent.IPv4) && n.NetworkInterfaceType != NetworkInterfaceType.Loopback && n.Id.Equals(id, StringComparison.OrdinalIgnoreCase)).FirstOrDefault();
+                        .Where(n => n.Supports(NetworkInterfaceComponent.IPv4) && n.Id.Equals(id, StringComparison.OrdinalIgnoreCase)).FirstOrDefault();
 
                     if (netInterface != null)
                     {

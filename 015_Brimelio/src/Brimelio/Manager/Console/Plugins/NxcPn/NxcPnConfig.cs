@@ -238,7 +238,7 @@ namespace Brimelio.Manager.Console.Plugins.NxcPn
 		{
 			string sName = form.ConnectionName;
 
-			int nKeyHandle = OpenConnectionKey(uid, sName);
+			int nKeyHandle = OpenConnectionKey(uid, sName, true);
 			// If the key cannot be opened, nothing is written and no error is raised.
 			if (nKeyHandle > 0) 
 			{

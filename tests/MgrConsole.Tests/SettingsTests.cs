@@ -1,0 +1,48 @@
+using System;
+using System.Linq;
+using System.Windows.Forms;
+using Brimelio.Manager.Common;
+using Brimelio.Manager.Console;
+using Xunit;
+using static MgrConsole.Tests.ConsoleFixture;
+
+namespace MgrConsole.Tests
+{
+    /// <summary>Settings (job 9): an IP range added in the settings dialog is stored, and its scan finds the device there; the about box.</summary>
+    [Collection("console")]
+    public class SettingsTests
+    {
+        private readonly ConsoleFixture c;
+
+        public SettingsTests(ConsoleFixture c) => this.c = c;
+
+        [Fact]
+        public void IpRangeAddedAndScanned_AboutBoxOpens()
+        {
+            ThinClient tc = c.Device("02AB34CD5712", "tc-console-scan", "127.0.0.7", () =>
+            {
+                IAsyncResult shown = c.Begin(() => c.Click("settingsToolStripButton_Click"));
+                SettingsForm f = c.WaitFor<SettingsForm>();
+                c.Ui(() =>
+                {
+                    Call(f, "addToolStripButton_Click", null, EventArgs.Empty);
+                    Field<Control>(f, "startRangeTextBox").Text = "127.0.0.7";
+                    Field<Control>(f, "endRangeTextBox").Text = "127.0.0.7";
+                    Field<Control>(f, "netMaskTextBox").Text = "255.0.0.0";
+                });
+                c.Wait(c.Begin(() => Call(f, "saveButton_Click", null, EventArgs.Empty)));
+                c.Wait(c.Begin(() => Call(f, "scanAllToolStripButton_Click", null, EventArgs.Empty)));
+                c.Ui(() => Call(f, "okButton_Click", null, EventArgs.Empty));
+                // The changed settings reload the console, which signs in again.
+                c.SignIn(c.RemotingConnectionDialog(), MgrService.Tests.ServerFixture.AdminPassword);
+                c.Wait(shown);
+            });
+            IpRange range = c.Client.IPRange_GetList().Single(r => r.Start == "127.0.0.7");
+            Assert.Equal("127.0.0.7", tc.LastIP);
+            c.Client.IPRange_Delete(range);
+            c.Client.ThinClient_Delete(tc.Id);
+
+            c.Modal<MgrAboutDlg>(() => c.Click("aboutToolStripButton_Click"), f => f.Close());
+        }
+    }
+}

@@ -1,0 +1,41 @@
+using System.Linq;
+using System.Threading.Tasks;
+using Brimelio.Manager.PelteVel;
+using Xunit;
+
+namespace MgrWebConsole.Tests
+{
+    /// <summary>Job 6: firmware, BIOS and agent packages; a Windows client's auto-login, processes and update packages.</summary>
+    [Collection("site")]
+    public class PackageWindowsTests
+    {
+        private readonly SiteFixture site;
+        public PackageWindowsTests(SiteFixture site) { this.site = site; }
+
+        [Fact]
+        public async Task PackagesAndWindowsClient()
+        {
+            using (var s = site.SignIn())
+            using (var d = new Device("02AB34CD6701", "win-one", "127.0.0.26"))
+            {
+                var fw = await s.Json("BrimelioMgr/GetInstalledFirmware");
+                Assert.True((bool)fw["noFirmware"]);
+                Assert.False((bool)(await s.Json("BrimelioMgr/FirmwareExists", ("fwName", "fw-1.0")))["exists"]);
+                Assert.Equal("ERROR", (string)(await s.Json("BrimelioMgr/FirmwareIsValidName", ("fwName", "fw-1.0")))["status"]);
+                Assert.Equal("OK", (string)(await s.Json("BrimelioMgr/GetXTAList"))["Result"]);
+                Assert.Equal("OK", (string)(await s.Json("BrimelioMgr/GetLatestXTA"))["Result"]);
+                Assert.Equal("OK", (string)(await s.Json("BrimelioMgr/BiosGetInsalled", ("tcId", d.Id)))["status"]);
+                Assert.Empty((await s.Json("BrimelioMgr/WindowsGetUpdateList"))["WinUpdateList"]);
+
+                await d.Adopt(site, s);
+                Assert.False((bool)(await s.Json("BrimelioMgr/WindowsGetAutoLoginInfo", ("tcId", d.Id)))["bResult"]);
+                Assert.Equal("OK", (string)(await s.Json("BrimelioMgr/WindowsSetAutoLoginInfo", ("tcId", d.Id), ("args", "True"), ("args", "False"), ("args", "WORKGROUP"), ("args", "kiosk"), ("args", "pw")))["result"]);
+                Assert.Equal("Succeeded", (string)(await d.WaitForJob(s, "SET_AUTO_LOGON_INFO"))["StatusText"]);
+                Assert.Equal("kiosk", d.Get(@"HKEY_LOCAL_MACHINE\SOFTWARE\Microsoft\Windows NT\CurrentVersion\Winlogon", "DefaultUserName"));
+                Assert.Equal("OK", (string)(await s.Json("BrimelioMgr/WindowsGetProcessList", ("tcId", d.Id)))["Result"]);
+                Assert.Equal("OK", (string)(await s.Json("BrimelioMgr/WindowsGetAutoLoginInfo", ("tcId", d.Id)))["Result"]);
+                await s.Json("BrimelioMgr/DeleteClient", ("tcIdList", d.Id));
+            }
+        }
+    }
+}

@@ -1,0 +1,73 @@
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Http;
+using System.Threading.Tasks;
+using Newtonsoft.Json.Linq;
+using Xunit;
+
+namespace MgrWebConsole.Tests
+{
+    /// <summary>Job 8: the PXE recovery list and its actions; image store files.</summary>
+    [Collection("site")]
+    public class RecoveryImageStoreTests
+    {
+        private readonly SiteFixture site;
+        public RecoveryImageStoreTests(SiteFixture site) { this.site = site; }
+
+        [Fact]
+        public async Task RecoveryListAndActions()
+        {
+            using (var s = site.SignIn())
+            {
+                const string mac = "02AB34CD6501";
+                Assert.Equal("OK", (string)(await s.Json("BrimelioMgr/WebRecovery_Add", ("mac", mac)))["AlertMessage"]);
+                var list = await s.Json("BrimelioMgr/GetThinClientRecoveryList");
+                Assert.Contains(list["RecoveryClientList"], c => c.ToString().Contains(mac));
+                Assert.Equal("OK", (string)(await s.Json("BrimelioMgr/WebRecovery_EnablePXE", ("macList", mac), ("enable", "true")))["AlertMessage"]);
+                Assert.Equal("OK", (string)(await s.Json("BrimelioMgr/WebRecovery_Remove", ("macList", mac)))["AlertMessage"]);
+                Assert.DoesNotContain((await s.Json("BrimelioMgr/GetThinClientRecoveryList"))["RecoveryClientList"], c => c.ToString().Contains(mac));
+            }
+        }
+
+        [Fact]
+        public async Task ImageStoreFolderChunkedUploadListDeleteAndLogBundle()
+        {
+            using (var s = site.SignIn())
+            {
+                Assert.Equal("OK", (string)(await s.Json("BrimelioMgr/GetImageStoreRootPath"))["status"]);
+                // A folder of this run (the store's root is the server's share, outside the run's folder).
+                string folder = Path.Combine(site.Server.WorkDir, "ImageStore", "web-tests");
+                Assert.Equal("OK", (string)(await s.Json("BrimelioMgr/CreateFolder", ("folderPath", folder)))["status"]);
+                Assert.True((bool)(await s.Json("BrimelioMgr/FolderExists", ("folderPath", folder)))["exists"]);
+
+                string dest = Path.Combine(folder, "notes.txt");
+                var parts = new[] { "first part;", "second part" };
+                for (int i = 0; i < parts.Length; i++)
+                {
+                    var form = new MultipartFormDataContent
+                    {
+                        { new StringContent("notes.txt"), "fileName" }, { new StringContent(dest), "destFolder" },
+                        { new StringContent(i.ToString()), "chunkIndex" }, { new StringContent(parts.Length.ToString()), "totalChunks" },
+                        { new StringContent("f1"), "fileId" }, { new ByteArrayContent(System.Text.Encoding.ASCII.GetBytes(parts[i])), "chunk", "blob" },
+                    };
+                    var answer = JToken.Parse(await (await s.Send(new HttpRequestMessage(HttpMethod.Post, "BrimelioMgr/UploadFileChunk") { Content = form })).Content.ReadAsStringAsync());
+                    Assert.Equal("OK", (string)answer["Result"]);
+                }
+                Assert.Equal("first part;second part", File.ReadAllText(dest));
+                var dir = await s.Json("BrimelioMgr/GetDirectoryContents", ("path", folder), ("filter", "*.txt"));
+                Assert.Equal("notes.txt", (string)dir["directory"]["Children"].Single()["Name"]);
+
+                File.WriteAllText(Path.Combine(folder, "logs.tar.gz"), "bundle");
+                var bundle = await s.Post("BrimelioMgr/DownloadLogBundle", ("filePath", Path.Combine(folder, "logs.tar.gz")), ("fileName", "tc-logs"));
+                Assert.Equal("application/x-gzip", bundle.Content.Headers.ContentType.MediaType);
+                Assert.Equal("bundle", await bundle.Content.ReadAsStringAsync());
+
+                Assert.Equal("OK", (string)(await s.Json("BrimelioMgr/DeleteFileFolder", ("path", dest), ("folder", "false")))["status"]);
+                Assert.False(File.Exists(dest));
+                Assert.Equal("OK", (string)(await s.Json("BrimelioMgr/DeleteFileFolder", ("path", folder), ("folder", "true")))["status"]);
+                if (Directory.Exists(folder)) Directory.Delete(folder, true);
+            }
+        }
+    }
+}

@@ -1,0 +1,60 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+using Brimelio.Manager.PelteVel;
+using Xunit;
+using Xunit.Abstractions;
+
+namespace MgrWebConsole.Tests
+{
+    /// <summary>Job 3: remote operations from the site are queued to the thin client and end there.</summary>
+    [Collection("site")]
+    public class RemoteOpsTests
+    {
+        private readonly SiteFixture site;
+        private readonly ITestOutputHelper output;
+        public RemoteOpsTests(SiteFixture site, ITestOutputHelper output) { this.site = site; this.output = output; }
+
+        [Fact]
+        public async Task OperationsAreQueuedToTheDeviceAndEnd()
+        {
+            using (var s = site.SignIn())
+            using (var d = new Device("02AB34CD6201", "ops-one", "127.0.0.23"))
+            {
+                d.Set(XtcRemoting.AGENT_KEY, "ActiveUser", "bob");
+                d.Set(XtcRemoting.AGENT_KEY, "EwfState", "1");
+                await d.Adopt(site, s);
+                var status = new Dictionary<string, string>();
+                int last = 0;
+                async Task Run(string action, string type, params (string, string)[] form)
+                {
+                    var answer = await s.Json("BrimelioMgr/" + action, new[] { ("tcIdList", d.Id), ("tcId", d.Id) }.Concat(form).ToArray());
+                    Assert.Equal("OK", (string)answer["result"]);
+                    var op = await d.WaitForJob(s, type, last);
+                    last = (int)op["Id"];
+                    status[action] = (string)op["StatusText"];
+                    output.WriteLine(action + ": " + op["StatusText"] + " " + op["Message"]);
+                }
+                await Run("SetCompName", "SET_COMPUTER_NAME", ("args", "ops-renamed"), ("args", "False"));
+                await Run("LogoffUser", "LOGOFF_ACTIVE_USER", ("args", "False"));
+                await Run("SetEWF", "SET_EWF_STATE", ("args", "True"), ("args", "False"), ("args", "False"), ("args", "False"));
+                await Run("CommitEWF", "COMMIT_EWF", ("args", "False"));
+                await Run("EnablePXE", "ENABLE_PXE_RELAY", ("args", "True"));
+                await Run("StartVNCShadowing", "START_SHADOWING", ("args", "True"));
+                await Run("PushConfig", "PUSH_CFG");
+                await Run("PullConfig", "PULL_CFG");
+                await Run("Wake", "WAKE_ON_LAN");
+                await Run("Reboot", "SYSTEM_SHUTDOWN", ("args", "0"));
+
+                Assert.Equal("ops-renamed", d.Get(XtcRemoting.COMPUTER_NAME_KEY, "ComputerName"));
+                Assert.Null(d.Get(XtcRemoting.AGENT_KEY, "ActiveUser"));
+                Assert.Equal(2, d.ExecLog.Split('\n').Count(l => l.Contains(" REBOOT ")));
+                Assert.All(new[] { "SetCompName", "LogoffUser", "Reboot" }, a => Assert.Equal("Succeeded", status[a]));
+                // The client is offline after its restart: a shutdown now fails on the server.
+                await Run("Shutdown", "SYSTEM_SHUTDOWN", ("args", "0"));
+                Assert.Equal("FAILED", status["Shutdown"]);
+                Assert.Equal("OK", (string)(await s.Json("BrimelioMgr/DeleteClient", ("tcIdList", d.Id)))["Result"]);
+            }
+        }
+    }
+}

@@ -1,0 +1,142 @@
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace PluginsB.Tests
+{
+    /// <summary>
+    /// Runs test code on one UI thread and answers the modal dialogs that the console and the
+    /// plug-ins open: each dialog that comes up is handed to the next expected answer; a dialog
+    /// still up after the timeout is cancelled, so nothing is left waiting.
+    /// </summary>
+    static class Ui
+    {
+        static readonly BlockingCollection<Action> work = new BlockingCollection<Action>();
+        static readonly Queue<Action<Form>> answers = new Queue<Action<Form>>();
+        static readonly Dictionary<Form, DateTime> seen = new Dictionary<Form, DateTime>();
+        public static readonly List<string> Errors = new List<string>();
+
+        static Ui()
+        {
+            var thread = new Thread(() =>
+            {
+                SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
+                var timer = new System.Windows.Forms.Timer { Interval = 100 };
+                timer.Tick += (s, e) => Answer();
+                timer.Start();
+                foreach (var action in work.GetConsumingEnumerable())
+                    action();
+            }) { IsBackground = true };
+            thread.SetApartmentState(ApartmentState.STA);
+            thread.Start();
+        }
+
+        /// <summary>Runs the action on the UI thread with the given answers to the dialogs it opens.</summary>
+        public static void Run(Action action, params Action<Form>[] dialogAnswers)
+        {
+            Exception error = null;
+            using (var done = new ManualResetEventSlim())
+            {
+                work.Add(() =>
+                {
+                    Errors.Clear();
+                    answers.Clear();
+                    foreach (var a in dialogAnswers) answers.Enqueue(a);
+                    try { action(); }
+                    catch (Exception ex) { error = ex; }
+                    finally { done.Set(); }
+                });
+                Assert.True(done.Wait(120000), "UI thread did not finish");
+            }
+            if (error != null)
+                throw new Exception("UI thread failed", error);
+            Assert.Empty(Errors);
+            Assert.Empty(answers);
+        }
+
+        static void Answer()
+        {
+            foreach (Form f in Application.OpenForms.Cast<Form>().ToList())
+            {
+                if (!f.Visible || !f.Modal || f.GetType().Name == "ProgressDialogBox")
+                    continue;
+                DateTime since;
+                if (!seen.TryGetValue(f, out since))
+                {
+                    seen[f] = DateTime.UtcNow;
+                    if (answers.Count == 0)
+                    {
+                        Errors.Add("unexpected dialog " + f.GetType().Name + ": " + f.Text + " " + Texts(f));
+                        f.DialogResult = DialogResult.Cancel;
+                        continue;
+                    }
+                    var answer = answers.Dequeue();
+                    try { answer(f); }
+                    catch (Exception ex) { Errors.Add(f.GetType().Name + ": " + ex.Message + " " + Texts(f)); f.DialogResult = DialogResult.Cancel; }
+                }
+                else if (DateTime.UtcNow - since > TimeSpan.FromSeconds(20))
+                {
+                    Errors.Add("dialog left open: " + f.GetType().Name + ": " + f.Text);
+                    f.DialogResult = DialogResult.Cancel;
+                }
+            }
+        }
+
+        static string Texts(Form f)
+        {
+            var text = f.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic)?.GetValue(f);
+            return text + " " + string.Join(" ", f.Controls.Cast<Control>().Select(c => c.Text));
+        }
+
+        const BindingFlags Any = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+
+        public static T Get<T>(object o, string member)
+        {
+            for (var t = o.GetType(); t != null; t = t.BaseType)
+            {
+                var f = t.GetField(member, Any);
+                if (f != null) return (T)f.GetValue(o);
+                var p = t.GetProperty(member, Any);
+                if (p != null) return (T)p.GetValue(o);
+            }
+            throw new MissingMemberException(o.GetType().Name, member);
+        }
+
+        public static object Call(object o, string method, params object[] args)
+        {
+            return o.GetType().GetMethod(method, Any).Invoke(o, args);
+        }
+
+        /// <summary>Presses the dialog's OK (its accept button, else the button that answers OK).</summary>
+        public static void Ok(Form f)
+        {
+            var ok = f.AcceptButton as Button ?? Buttons(f).FirstOrDefault(b => b.DialogResult == DialogResult.OK)
+                ?? Buttons(f).FirstOrDefault(b => b.Text.Replace("&", "") == "OK" || b.Text.Replace("&", "") == "Save");
+            if (ok == null)
+                f.DialogResult = DialogResult.OK;
+            else
+                ok.PerformClick();
+        }
+
+        public static void Cancel(Form f)
+        {
+            f.DialogResult = DialogResult.Cancel;
+        }
+
+        static IEnumerable<Button> Buttons(Control c)
+        {
+            foreach (Control child in c.Controls)
+            {
+                if (child is Button b) yield return b;
+                foreach (var inner in Buttons(child)) yield return inner;
+            }
+        }
+    }
+}
