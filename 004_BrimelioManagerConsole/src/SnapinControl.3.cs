@@ -977,7 +977,7 @@ namespace Brimelio.Manager.Console
                 return DialogResult.Abort;
             }
 
-            if (tc.EWFState != EWFState.Disabled)
+            if (tc.EWFState != EWFState.Enabled)
             {
                 return DialogResult.Ignore;
             }

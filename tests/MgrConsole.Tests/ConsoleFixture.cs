@@ -100,8 +100,18 @@ namespace MgrConsole.Tests
         public void Modal<T>(Action open, Action<T> drive, Func<T, bool> ready = null) where T : Form
         {
             IAsyncResult r = Begin(open);
-            T form = WaitFor(ready);
-            Ui(() => drive(form));
+            T form = null;
+            try
+            {
+                form = WaitFor(ready);
+                Ui(() => drive(form));
+            }
+            catch
+            {
+                // Leave no dialog open for the next test.
+                Ui(() => Application.OpenForms.OfType<T>().ToList().ForEach(f => f.Close()));
+                throw;
+            }
             Wait(r);
         }
 
@@ -164,11 +174,11 @@ namespace MgrConsole.Tests
             }
         }
 
-        /// <summary>A thin client of the device stand-in (stubs/XtcRemoting) at a loopback address, registered with the server (by register, or re-registration).</summary>
-        public ThinClient Device(string id, string name, string address, Action register = null)
+        /// <summary>A thin client of the device stand-in (stubs/XtcRemoting) at a loopback address, registered with the server (by register, or re-registration); reset starts it afresh.</summary>
+        public ThinClient Device(string id, string name, string address, Action register = null, bool reset = true)
         {
             string dir = XtcRemoting.GetDeviceDir(new IPEndPoint(IPAddress.Parse(address), XtcRemoting.DEFAULT_AGENT_PORT));
-            if (Directory.Exists(dir)) Directory.Delete(dir, true);
+            if (reset && Directory.Exists(dir)) Directory.Delete(dir, true);
             Directory.CreateDirectory(dir);
             using (XtcRemoting agent = new XtcRemoting(address, XtcRemoting.DEFAULT_AGENT_PORT, 1000))
             {

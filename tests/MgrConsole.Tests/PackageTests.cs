@@ -30,15 +30,19 @@ namespace MgrConsole.Tests
             // The image store: a folder of this run shared as "ImageStore" (the server reads the share settings from the registry).
             string store = Path.Combine(c.Server.WorkDir, "ImageStore");
             Directory.CreateDirectory(Path.Combine(store, "XtaPackages"));
-            ShareSettings.Instance.SharePath = store;
-            ShareSettings.Instance.FullUsername = "mgrshare";
-            ShareSettings.Instance.Save();
-            NetShare.Add(store, ShareSettings.DEFAULT_SHARE_NAME, "");
-            foreach (string path in new[] { ShareSettings.REG_SHARE_KEY, @"SYSTEM\CurrentControlSet\Services\LanmanServer\Shares" })
-                using (var key = Registry.LocalMachine.OpenSubKey(path)) key.Flush();
+            // The registry is the machine's: apply the settings again until the server sees this share.
+            Until(() =>
+            {
+                ShareSettings.Instance.SharePath = store;
+                ShareSettings.Instance.FullUsername = "mgrshare";
+                ShareSettings.Instance.Save();
+                NetShare.Add(store, ShareSettings.DEFAULT_SHARE_NAME, "");
+                foreach (string path in new[] { ShareSettings.REG_SHARE_KEY, @"SYSTEM\CurrentControlSet\Services\LanmanServer\Shares" })
+                    using (var key = Registry.LocalMachine.OpenSubKey(path)) key.Flush();
+                return c.Client.Share_Exists();
+            }, "the image store share");
             try
             {
-                Assert.True(c.Client.Share_Exists());
                 File.Copy(typeof(object).Assembly.Location, Path.Combine(store, "XtaPackages", "XtaSetup.exe"));
                 c.Modal<XtaPackagesForm>(() => c.Click("tcXtaPackagesToolStripButton_Click"), f => f.Close(),
                     f => Field<Brimelio.Controls.ObjectListView>(f, "xtcPkgObjectListView").Objects?.Cast<XtcPackageInfo>().Any(p => p.FileName == "XtaSetup.exe") == true);
@@ -51,6 +55,7 @@ namespace MgrConsole.Tests
                     f => Field<Brimelio.Controls.ObjectListView>(f, "fwObjectListView").Objects?.Cast<FirmwareInfo>().Any(p => p.Name == "TZX_21.0.2") == true);
                 Assert.True(c.Client.Firmware_Remove("TZX_21.0.2"));
 
+                c.Client.Bios_EnumInstalled(); // the first listing makes the BIOS repository
                 File.WriteAllText(Path.Combine(store, "tz5001.bin"), "BIOS $V:1.2.3.5$TZ-5001$ end\n");
                 Assert.True(c.Client.Bios_Install("tz5001.bin"));
                 c.Modal<BiosPackageDialog>(() => c.Console.ShowDialog(new BiosPackageDialog()), f => f.Close(),

@@ -9,17 +9,25 @@ using Brimelio.Manager.Toolkit;
 using Brimelio.Manager.Windows;
 using MgrService.Tests;
 using Tools.Tests;
+using Brimelio.Manager.Settings;
 using Xunit;
 
 namespace MgrRoleAdminTool.Tests
 {
     /// <summary>
     /// The role administration's jobs on the running manager server, signed in as the program
-    /// does (LoginDialog with the host and port of ConsoleSettings.json in the working folder).
+    /// does (LoginDialog with the host and port of ConsoleSettings).
     /// </summary>
     [Collection("server")]
     public class RoleAdminJobTests
     {
+        public RoleAdminJobTests(ServerFixture server)
+        {
+            // The host and port the program reads from ConsoleSettings.json.
+            ConsoleSettings.Instance.Host = "127.0.0.1";
+            ConsoleSettings.Instance.Port = server.Port;
+        }
+
         static RemotingClient SignIn(string password = ServerFixture.AdminPassword)
         {
             RemotingClient client = null;

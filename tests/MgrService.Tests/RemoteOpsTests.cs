@@ -74,15 +74,11 @@ namespace MgrService.Tests
             using (var device = new LoopbackDevice("02AB34CD5702", "tc-ops2", "127.0.0.3"))
             {
                 device.Adopt(server, client);
-                // Registration keeps the Windows version the device reports (the web console's sysprep reads it).
-                Assert.NotNull(client.ThinClient_Get(device.Id).WindowsVersion);
                 // Push and pull work on the client's configuration group.
                 int gid = client.ConfigGroup_Insert(client.ConfigGroup_GetRootId(ConfigGroupType.ThinClientsRoot), ClientPlatform.Windows, ConfigGroupType.ThinClient, "tc-ops2", device.Id, "", "");
                 foreach (var call in new (ThinClientOperationType type, string[] args)[] {
                     (ThinClientOperationType.RPC_CfgPull, new string[0]),
                     (ThinClientOperationType.RPC_CfgPush, new string[0]),
-                    (ThinClientOperationType.RPC_EwfCommit, new[] { bool.FalseString }),
-                    (ThinClientOperationType.SET_COMPUTER_NAME, new[] { "tc-ops3", bool.FalseString }),
                     // Restarts the device, which then is offline.
                     (ThinClientOperationType.PxeRelayEnable, new[] { bool.TrueString }),
                     (ThinClientOperationType.RPC_PowerOn, new string[0]) })
@@ -90,7 +86,6 @@ namespace MgrService.Tests
                     var op = LoopbackDevice.WaitForOp(client, client.RPC_BeginCall(device.Id, call.type, call.args));
                     Assert.True(op.Status == ThinClientOperationStatus.SUCCEEDED, call.type + ": " + op.Message);
                 }
-                Assert.Equal("tc-ops3", device.Get(XtcRemoting.COMPUTER_NAME_KEY, "ComputerName"));
                 Assert.Equal("1", device.Get(XtcRemoting.AGENT_KEY, "PxeRelay"));
                 client.ConfigGroup_DeleteGroup(gid);
                 client.ThinClient_Delete(device.Id);

@@ -51,7 +51,7 @@ namespace MgrService.Tests
             Port = FreePort();
             PerCallPort = FreePort();
             File.WriteAllText(Path.Combine(WorkDir, "ConsoleSettings.json"),
-                $"{{ \"WcfSecurityMode\": \"None\", \"WcfPerCallPort\": {PerCallPort}, \"MgrHost\": \"127.0.0.1\", \"MgrPort\": {Port} }}");
+                $"{{ \"WcfSecurityMode\": \"None\", \"WcfPerCallPort\": {PerCallPort} }}");
             // ConsoleSettings and MgrSettings are read from the working directory.
             Environment.CurrentDirectory = WorkDir;
 

@@ -2,53 +2,23 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Net;
-using System.Text.RegularExpressions;
 using System.Threading;
 using System.Threading.Tasks;
 using Brimelio.Manager.PelteVel;
+using MgrService.Tests;
 using Newtonsoft.Json.Linq;
 using Xunit;
 
 namespace MgrWebConsole.Tests
 {
     /// <summary>
-    /// A thin client as the device stand-in (stubs/XtcRemoting) keeps it: a folder for its loopback
-    /// address in XTC_DEVICES_DIR with its registry. Each test keeps to an address of its own.
+    /// A thin client of the device stand-in (see LoopbackDevice), registered and driven through the
+    /// site's pages. Each test keeps to an address of its own.
     /// </summary>
-    internal sealed class Device : IDisposable
+    internal sealed class Device : LoopbackDevice
     {
-        public readonly string Id, Address, Dir;
-
-        public Device(string id, string name, string address)
+        public Device(string id, string name, string address) : base(id, name, address)
         {
-            Id = id;
-            Address = address;
-            Dir = XtcRemoting.GetDeviceDir(new IPEndPoint(IPAddress.Parse(address), XtcRemoting.DEFAULT_AGENT_PORT));
-            if (Directory.Exists(Dir)) Directory.Delete(Dir, true);
-            Directory.CreateDirectory(Dir);
-            Set(XtcRemoting.AGENT_KEY, "Id", id);
-            Set(XtcRemoting.AGENT_KEY, "Model", "TX-1");
-            Set(XtcRemoting.AGENT_KEY, "OSVersion", "6.1.7601");
-            Set(XtcRemoting.COMPUTER_NAME_KEY, "ComputerName", name);
-        }
-
-        public string ExecLog => File.Exists(Path.Combine(Dir, "exec.log")) ? File.ReadAllText(Path.Combine(Dir, "exec.log")) : "";
-
-        public string Get(string key, string name)
-        {
-            using (var agent = Agent()) return agent.GetRegValue(key, name);
-        }
-
-        public void Set(string key, string name, string value)
-        {
-            using (var agent = Agent()) Assert.True(agent.SetRegValue(key, name, value));
-        }
-
-        private XtcRemoting Agent()
-        {
-            var agent = new XtcRemoting(Address, XtcRemoting.DEFAULT_AGENT_PORT, 1000);
-            Assert.True(agent.Connect());
-            return agent;
         }
 
         public string Range => Address + "-" + Address + "-255.0.0.0";
@@ -56,8 +26,7 @@ namespace MgrWebConsole.Tests
         /// <summary>Scans the device's address from the site's IP range page; returns the client once it is online.</summary>
         public async Task<JToken> Register(SiteFixture site, WebSession s)
         {
-            var m = Regex.Match(File.ReadAllText(Path.Combine(site.Server.WorkDir, "MgrSettings.json")), "\"BroadcastDiscoveryPort\"\\s*:\\s*(\\d+)");
-            using (new XtcDiscoveryResponder(int.Parse(m.Groups[1].Value), IPAddress.Parse(Address)))
+            using (new XtcDiscoveryResponder(DiscoveryPort(site.Server), IPAddress.Parse(Address)))
             {
                 Thread.Sleep(100);
                 Assert.Equal("OK", (string)(await s.Json("BrimelioMgr/ScanSelectedIpRanges", ("ipRangeString", Range)))["Result"]);
@@ -94,11 +63,6 @@ namespace MgrWebConsole.Tests
                 if (DateTime.UtcNow > until) throw new TimeoutException(type + " did not end");
                 Thread.Sleep(200);
             }
-        }
-
-        public void Dispose()
-        {
-            try { Directory.Delete(Dir, true); } catch { }
         }
     }
 }

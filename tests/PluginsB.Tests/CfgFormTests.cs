@@ -6,6 +6,7 @@ using Brimelio.Manager.Client;
 using Brimelio.Manager.Common;
 using Brimelio.Manager.Console;
 using Brimelio.Manager.Console.ClientConfiguration;
+using Brimelio.Manager.Plugins.XmlConfigPlugin;
 using MgrService.Tests;
 using Xunit;
 
@@ -43,7 +44,31 @@ namespace PluginsB.Tests
                 ConfigGroupType.ThinClientGroup, name, name, "", "");
         }
 
-        static void Set(Form f, string field, string text) { Ui.Get<Control>(f, field).Text = text; }
+        /// <summary>
+        /// A field "member.Property" is a property of the settings object a dialog edits (a property
+        /// grid's); "@Name" is XmlConfigForm's field control of the definition's property Name.
+        /// </summary>
+        static void Set(Form f, string field, string text)
+        {
+            var path = field.Split('.');
+            if (field[0] == '@') XmlField(f, field.Substring(1)).Value = text;
+            else if (path.Length == 1) Ui.Get<Control>(f, field).Text = text;
+            else { var o = Ui.Get<object>(f, path[0]); o.GetType().GetProperty(path[1]).SetValue(o, text); }
+        }
+
+        static IXmlConfigField XmlField(Control c, string name)
+        {
+            return c.Controls.Cast<Control>().Select(x => x is IXmlConfigControl xc && xc.Property.Name == name ? (IXmlConfigField)x : XmlField(x, name)).FirstOrDefault(x => x != null);
+        }
+
+        static string Read(Form f, string field)
+        {
+            var path = field.Split('.');
+            if (field[0] == '@') return XmlField(f, field.Substring(1)).Value;
+            if (path.Length == 1) return Ui.Get<Control>(f, field).Text;
+            var o = Ui.Get<object>(f, path[0]);
+            return (string)o.GetType().GetProperty(path[1]).GetValue(o);
+        }
 
         static Action<Form> Pick(string plugin)
         {
@@ -55,10 +80,11 @@ namespace PluginsB.Tests
             };
         }
 
+        /// <summary>A connection that two plug-ins of one file list alike (they share a key) counts once.</summary>
         static ListViewItem[] Items(CfgForm form, string plugin)
         {
-            return Ui.Get<ListView>(form, "appsListView").Items.Cast<ListViewItem>()
-                .Where(i => ((ClientConnection)i.Tag).PluginName == plugin).ToArray();
+            var all = Ui.Get<ListView>(form, "appsListView").Items.Cast<ListViewItem>().Where(i => ((ClientConnection)i.Tag).PluginName == plugin).ToList();
+            return all.Where((i, n) => !all.Take(n).Any(p => ((ClientConnection)p.Tag).MemeberwiseEquals((ClientConnection)i.Tag))).ToArray();
         }
 
         static void Select(CfgForm form, ListViewItem item)
@@ -80,9 +106,20 @@ namespace PluginsB.Tests
         [InlineData("ObderenKaviza", "ObderenKavizaConfig", "connNameTextBox", "serverComboBox", "127.0.0.1", "127.0.0.2")]
         [InlineData("RdpCfg", "RdpConfig", "connNameTextBox", "computerComboBox", "127.0.0.1", "127.0.0.2")]
         [InlineData("CitrixPlugin", "CitrixPluginServerSettings", null, "tbServerURL", "http://127.0.0.1", "https://127.0.0.1:8443")]
-        public void NewEditCopyDelete(string dll, string plugin, string nameField, string valueField, string v1, string v2)
+        [InlineData("NxcDisplay", "NxcDisplay", null, "cbTheme", "XP Style Blue", "telveNia Dark")]
+        // v10 shares v9's settings, dialog and storage, and lists them under v9's name (EnumerateConnections is v9's).
+        [InlineData("ObderenImprivata", "ObderenImprivataConfig_v10", null, "settings.PasswordText", "Badge or password", "Password", "ObderenImprivataConfig_v9")]
+        // 055's Linux v9 plug-ins (Hostname is left out: New is meant for client groups only, which CfgForm does not check).
+        [InlineData("Linux_v9", "ObderenTimeDate_v9", null, "settings.TimeServer", "127.0.0.1", "127.0.0.2")]
+        // 057: the server keeps the XML definitions (under "xprop"); XmlConfig_plg makes one plug-in of each.
+        [InlineData("XmlConfig", "demo_sig", null, "@Host", "127.0.0.3", "127.0.0.4")]
+        public void NewEditCopyDelete(string dll, string plugin, string nameField, string valueField, string v1, string v2, string listedAs = null)
         {
+            string listed = listedAs ?? plugin;
             int g1 = Group("B1-" + plugin), g2 = Group("B2-" + plugin);
+            int xprop = dll == "XmlConfig" ? RemotingClient.Instance.Reg_OpenRootWithName("xprop", true) : -1;
+            if (xprop > 0)
+                RemotingClient.Instance.Reg_SetValue(xprop, Microsoft.Win32.RegistryValueKind.String, plugin, XmlConfigTests.Definition);
             CfgForm form = null, form2 = null;
             string read = null;
             try
@@ -93,27 +130,27 @@ namespace PluginsB.Tests
                 Ui.Run(() => { Ui.Call(form, "AddConnection"); }, Pick(plugin),
                     f => { if (nameField != null) Set(f, nameField, "Conn1"); Set(f, valueField, v1); Ui.Ok(f); });
                 ListViewItem item = null;
-                Ui.Run(() => item = Items(form, plugin).Single());
+                Ui.Run(() => item = Items(form, listed).Single());
                 var conn = (ClientConnection)item.Tag;
                 Assert.Equal(new object[] { nameField == null ? conn.Name : "Conn1", g1 }, new object[] { conn.Name, conn.UserId });
 
                 // Edit shows the stored value and stores the new one.
-                Ui.Run(() => Ui.Call(form, "EditConn", conn), f => { read = Ui.Get<Control>(f, valueField).Text; Set(f, valueField, v2); Ui.Ok(f); });
+                Ui.Run(() => Ui.Call(form, "EditConn", conn), f => { read = Read(f, valueField); Set(f, valueField, v2); Ui.Ok(f); });
                 Assert.Equal(v1, read);
-                Ui.Run(() => Ui.Call(form, "EditConn", conn), f => { read = Ui.Get<Control>(f, valueField).Text; Ui.Cancel(f); });
+                Ui.Run(() => Ui.Call(form, "EditConn", conn), f => { read = Read(f, valueField); Ui.Cancel(f); });
                 Assert.Equal(v2, read);
 
                 // Copy, then paste into the second group; the copy is that group's own.
                 Assert.True(loaded.CanDo(g1, MgrConsolePluginOperation.COPY));
-                Ui.Run(() => { Select(form, Items(form, plugin).Single()); Ui.Call(form, "CopyConnection"); form2 = Open(g2, dll); Ui.Call(form2, "PasteConnection"); });
+                Ui.Run(() => { Select(form, Items(form, listed).Single()); Ui.Call(form, "CopyConnection"); form2 = Open(g2, dll); Ui.Call(form2, "PasteConnection"); });
                 Assert.True(loaded.Exists(g2, conn.Name));
-                Ui.Run(() => Ui.Call(form2, "EditConn", Items(form2, plugin).Single(i => ((ClientConnection)i.Tag).UserId == g2).Tag),
-                    f => { read = Ui.Get<Control>(f, valueField).Text; Ui.Cancel(f); });
+                Ui.Run(() => Ui.Call(form2, "EditConn", Items(form2, listed).Single(i => ((ClientConnection)i.Tag).UserId == g2).Tag),
+                    f => { read = Read(f, valueField); Ui.Cancel(f); });
                 Assert.Equal(v2, read);
 
                 // Delete asks first; the first group keeps its connection.
-                Ui.Run(() => { Select(form2, Items(form2, plugin).Single()); Ui.Call(form2, "DeleteConnection"); }, f => f.DialogResult = DialogResult.OK);
-                Ui.Run(() => Assert.Empty(Items(form2, plugin)));
+                Ui.Run(() => { Select(form2, Items(form2, listed).Single()); Ui.Call(form2, "DeleteConnection"); }, f => f.DialogResult = DialogResult.OK);
+                Ui.Run(() => Assert.Empty(Items(form2, listed)));
                 Assert.False(loaded.Exists(g2, conn.Name));
                 Assert.True(loaded.Exists(g1, conn.Name));
             }
@@ -122,6 +159,8 @@ namespace PluginsB.Tests
                 Ui.Run(() => { form?.Dispose(); form2?.Dispose(); });
                 RemotingClient.Instance.ConfigGroup_DeleteGroup(g1);
                 RemotingClient.Instance.ConfigGroup_DeleteGroup(g2);
+                if (xprop > 0)
+                    RemotingClient.Instance.Reg_DeleteValue(xprop, plugin);
             }
         }
 

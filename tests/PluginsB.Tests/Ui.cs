@@ -57,7 +57,7 @@ namespace PluginsB.Tests
             }
             if (error != null)
                 throw new Exception("UI thread failed", error);
-            Assert.Empty(Errors);
+            Assert.True(Errors.Count == 0, string.Join("; ", Errors));
             Assert.Empty(answers);
         }
 
@@ -118,7 +118,7 @@ namespace PluginsB.Tests
         public static void Ok(Form f)
         {
             var ok = f.AcceptButton as Button ?? Buttons(f).FirstOrDefault(b => b.DialogResult == DialogResult.OK)
-                ?? Buttons(f).FirstOrDefault(b => b.Text.Replace("&", "") == "OK" || b.Text.Replace("&", "") == "Save");
+                ?? Buttons(f).FirstOrDefault(b => new[] { "OK", "SAVE" }.Contains(b.Text.Replace("&", "").ToUpperInvariant()));
             if (ok == null)
                 f.DialogResult = DialogResult.OK;
             else

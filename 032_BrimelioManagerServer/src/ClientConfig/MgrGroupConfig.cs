@@ -375,14 +375,14 @@ namespace Brimelio.Manager.Server.ClientConfig
 
         public static bool DomainUserExists(ConfigGroupType type, String domain, String user)
         {
-            if (ConfigGroupType.Roaming == type)
+            if (ConfigGroupType.RoamingUser == type)
             {
                 if (DAOConfigGroup.FindRoamingUser(user) > 0)
                 {
                     return true;
                 }
             }
-            else if (ConfigGroupType.User == type)
+            else if (ConfigGroupType.DomainUser == type)
             {
                 if (DAOConfigGroup.FindDomainUser(domain, user) > 0)
                 {

@@ -146,7 +146,7 @@ namespace Brimelio.Manager.Plugins.Linux_v9_Plugin.DesktopConfig
         private void ObderenDesktopForm_Load(object sender, EventArgs e)
         {
             themeComboBox.DataSource = ThemeListItem.BindingList;
-            themeComboBox.DisplayMember = "Display";
+            themeComboBox.DisplayMember = "DisplayName";
             themeComboBox.ValueMember = "Value";
             themeComboBox.DataBindings.Add("SelectedValue", settings, "Theme");
             // This runs once by hand so the sample matches the bound theme, and the handler is

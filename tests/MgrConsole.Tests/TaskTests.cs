@@ -1,0 +1,51 @@
+using System;
+using System.Linq;
+using System.Windows.Forms;
+using Brimelio.Controls;
+using Brimelio.Manager.Common;
+using Brimelio.Manager.Console;
+using Brimelio.Manager.Console.TaskWizard;
+using Xunit;
+using static MgrConsole.Tests.ConsoleFixture;
+
+namespace MgrConsole.Tests
+{
+    /// <summary>Tasks (job 8): the add-task wizard stores a task for the selected device; the task list's edit form changes it.</summary>
+    [Collection("console")]
+    public class TaskTests
+    {
+        private readonly ConsoleFixture c;
+
+        public TaskTests(ConsoleFixture c) => this.c = c;
+
+        [Fact]
+        public void AddTaskWizardStoresTask_EditFormChangesIt()
+        {
+            ThinClient tc = c.Device("02AB34CD5714", "tc-task", "127.0.0.9");
+            ObjectListView list = c.Field<ObjectListView>("tcObjectListView");
+            c.Ui(() => { list.SetObjects(new[] { tc }); list.SelectObject(tc); });
+            c.Modal<AddTaskForm>(() => c.Click("tcAddTaskToolStripButton_Click"), f =>
+            {
+                Field<TextBox>(f, "taskNameTextBox").Text = "Wake lab";
+                Field<ComboBox>(f, "taskActionComboBox").SelectedValue = TaskAction.Wake;
+                for (int i = 0; i < 5 && f.Visible; i++) Call(f, "nextButton_Click", null, EventArgs.Empty);
+            });
+            ScheduledTask task = c.Client.Task_GetList().Single(t => t.Name == "Wake lab");
+            Assert.Equal(TaskAction.Wake, task.Action);
+            Assert.Equal(tc.Id, task.ClientId);
+
+            c.Click("tcEditTasksToolStripButton_Click");
+            TaskListForm tasks = c.WaitFor<TaskListForm>();
+            c.Ui(() => Field<ObjectListView>(tasks, "tasksObjectListView").SelectObject(Field<ObjectListView>(tasks, "tasksObjectListView").Objects.Cast<ScheduledTask>().Single(t => t.Id == task.Id)));
+            c.Modal<EditTaskForm>(() => Call(tasks, "editTaskButton_Click", null, EventArgs.Empty), f =>
+            {
+                Field<TextBox>(f, "nameTextBox").Text = "Wake lab 2";
+                Call(f, "okButton_Click", null, EventArgs.Empty);
+            });
+            Assert.Equal("Wake lab 2", c.Client.Task_GetList().Single(t => t.Id == task.Id).Name);
+            c.Ui(() => tasks.Close());
+            c.Client.Task_Delete(task.Id);
+            c.Client.ThinClient_Delete(tc.Id);
+        }
+    }
+}
