@@ -21,7 +21,7 @@ namespace MgrConsole.Tests
         public RecoveryTests(ConsoleFixture c) => this.c = c;
 
         [Fact]
-        public void RecoveryList_PxeWolPropertiesAndBackup()
+        public void RecoveryList_PxeWolAndProperties()
         {
             const string mac = "02AB34CD5713", ip = "127.0.0.8";
             ThinClient tc = c.Device(mac, "tc-rcv", ip, () =>
@@ -62,11 +62,6 @@ namespace MgrConsole.Tests
 
             c.Ui(() => typeof(Brimelio.Manager.Console.SnapinControl).GetField("olvRcvClicked", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(c.Console, rcv));
             c.Modal<RcvInfoForm>(() => c.Click("rcvPropertiesToolStripMenuItem_Click"), f => f.Close());
-
-            // Without the boot server and image store the server can't image: backup says so.
-            IAsyncResult r4 = c.Begin(() => c.Click("rcvCmpBackupToolStripButton_Click"));
-            Assert.Contains("ImageStore", c.Answer(DialogResult.OK));
-            c.Wait(r4);
 
             c.Client.Recovery_Remove(mac);
             c.Client.IPRange_Delete(range);

@@ -28,6 +28,8 @@ namespace MgrConsole.Tests
             {
                 Field<TextBox>(f, "taskNameTextBox").Text = "Wake lab";
                 Field<ComboBox>(f, "taskActionComboBox").SelectedValue = TaskAction.Wake;
+                // A start still ahead when the schedule page is checked, however slow the run.
+                Field<DateTimePicker>(f, "startTimePicker").Value = DateTime.Now.AddMinutes(30);
                 for (int i = 0; i < 5 && f.Visible; i++) Call(f, "nextButton_Click", null, EventArgs.Empty);
             });
             ScheduledTask task = c.Client.Task_GetList().Single(t => t.Name == "Wake lab");

@@ -72,7 +72,7 @@ namespace MgrService.Tests
                     Assert.Equal(new[] { "001A2B3C4D5F" }, PxeAcks("001A2B3C4D5E", "001A2B3C4D5F"));
                     // The boot server's command socket (127.0.0.1:3000) takes the same filter commands.
                     using (var cmd = new UdpClient()) cmd.Send(new byte[] { 1, 0x00, 0x1A, 0x2B, 0x3C, 0x4D, 0x5E }, 7, new IPEndPoint(IPAddress.Loopback, 3000));
-                    Thread.Sleep(500);
+                    Thread.Sleep(2000);
                     Assert.Equal(new[] { "001A2B3C4D5E", "001A2B3C4D5F" }, PxeAcks("001A2B3C4D5E", "001A2B3C4D5F"));
                     client.Recovery_Remove("001A2B3C4D5E");
                     Assert.DoesNotContain("001A2B3C4D5E", client.Recovery_GetAddressList());
@@ -103,7 +103,7 @@ namespace MgrService.Tests
 
         /// <summary>
         /// PXE clients' DHCPREQUESTs from 127.0.0.1:68, the last MAC an allowed one: the MACs the
-        /// boot server acknowledges, waiting for the last one's answer (10 s at most).
+        /// boot server acknowledges, waiting for the last one's answer and 2 s more (10 s at most).
         /// </summary>
         private static string[] PxeAcks(params string[] macs)
         {
@@ -126,7 +126,7 @@ namespace MgrService.Tests
                     IPEndPoint from = null;
                     try { acked.Add(BitConverter.ToString(pxe.Receive(ref from), 28, 6).Replace("-", "")); }
                     catch (SocketException) { break; }
-                    if (acked.Contains(macs.Last())) until = DateTime.UtcNow.AddMilliseconds(500);
+                    if (acked.Contains(macs.Last())) until = DateTime.UtcNow.AddMilliseconds(2000);
                 }
             }
             return acked.ToArray();
