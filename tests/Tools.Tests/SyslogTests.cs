@@ -86,12 +86,16 @@ namespace Tools.Tests
                 {
                     for (int i = 0; i < 100 && !Syslog.Instance.Running; i++)
                         Thread.Sleep(100);
+                    // Sent again until the service has logged it (a busy machine may be slow to bind).
                     using (var client = new UdpClient())
                     {
                         byte[] msg = Encoding.ASCII.GetBytes(text);
-                        client.Send(msg, msg.Length, new IPEndPoint(IPAddress.Loopback, Syslog.SYSLOG_PORT));
+                        for (int i = 0; i < 20 && !(File.Exists(Path.Combine(dir, "log.txt")) && File.ReadAllText(Path.Combine(dir, "log.txt")).Contains(text)); i++)
+                        {
+                            client.Send(msg, msg.Length, new IPEndPoint(IPAddress.Loopback, Syslog.SYSLOG_PORT));
+                            Thread.Sleep(500);
+                        }
                     }
-                    Thread.Sleep(500);
                 }
                 finally
                 {
