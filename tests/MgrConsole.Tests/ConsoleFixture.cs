@@ -187,9 +187,7 @@ namespace MgrConsole.Tests
                 agent.SetRegValue(XtcRemoting.AGENT_KEY, "Model", "TX-1");
                 agent.SetRegValue(XtcRemoting.COMPUTER_NAME_KEY, "ComputerName", name);
             }
-            int port = int.Parse(System.Text.RegularExpressions.Regex.Match(File.ReadAllText(Path.Combine(Server.WorkDir, "MgrSettings.json")),
-                "\"BroadcastDiscoveryPort\"\\s*:\\s*(\\d+)").Groups[1].Value);
-            using (new XtcDiscoveryResponder(port, IPAddress.Parse(address)))
+            using (new XtcDiscoveryResponder(LoopbackDevice.DiscoveryPort(Server), IPAddress.Parse(address)))
             {
                 Thread.Sleep(100);
                 (register ?? (() => Client.ThinClient_Reregister(new List<string> { address })))();
