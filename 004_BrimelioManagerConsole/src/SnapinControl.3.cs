@@ -298,6 +298,7 @@ namespace Brimelio.Manager.Console
                         }
                     }
                     catch (ObjectDisposedException) { } // do nothing if cancelled
+                    catch (OperationCanceledException) { } // the run was cancelled while this was queued
                     catch (IndexOutOfRangeException) { } // in case tclist changes while refreshing happens.
                     catch (InvalidOperationException) { } // shouldn't happen.
                     catch (ThreadAbortException) { } // shouldn't happen

@@ -297,7 +297,7 @@ namespace Brimelio.Manager.Console
                     DeferrableRebootOpForm deferrableRebootOpForm = new DeferrableRebootOpForm(true);
                     if (ShowDialog(deferrableRebootOpForm) == DialogResult.OK && deferrableRebootOpForm.Valid)
                     {
-                        BeginRemoteOperation(tcs, ThinClientOperationType.CfgSendAndReboot,
+                        BeginRemoteOperation(tcs, ThinClientOperationType.PUSH_CFG,
                             deferrableRebootOpForm.CanDefer.ToString(),
                             deferrableRebootOpForm.AcceptTimeout.ToString(), deferrableRebootOpForm.IdlePeriod.ToString(),
                             deferrableRebootOpForm.MaxDeferralTime.ToString());
@@ -315,7 +315,7 @@ namespace Brimelio.Manager.Console
                 }
             }
 
-            BeginRemoteOperation(tcs, ThinClientOperationType.CfgSendAndReboot);
+            BeginRemoteOperation(tcs, ThinClientOperationType.PUSH_CFG);
         }
 
         private void tcManageCfgTemplatesToolStripButton_Click(object sender, EventArgs e)

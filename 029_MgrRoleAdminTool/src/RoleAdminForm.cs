@@ -1368,7 +1368,7 @@ namespace MgrRoleAdminTool
                 {
                     // The clipboard holds a detached copy with no principal, so later edits to the
                     // source role do not change what gets pasted.
-                    clipboard = new PrivilegeGroup(null, privGroup);
+                    clipboard = new PrivilegeGroup(null, privGroup.Select(p => (PrivilegeItem)p.Clone()));
                     UpdateToolStripButtons();
                 }
             }
@@ -1441,7 +1441,7 @@ namespace MgrRoleAdminTool
                     var progDialog = new ProgressDialogBox(PROGRESS_CAPTION, "Copying privileges to \"{0}\"...", privGroup.Name);
                     progDialog.DoWork += (workSender, workArgs) =>
                     {
-                        (currentRole = privGroup).AddRange(clipboard);
+                        (currentRole = privGroup).AddRange(clipboard.Select(p => (PrivilegeItem)p.Clone()));
                         privilegeTreeListView.SetObjects(currentRole.GetPrivilegeCategories(), true);
                     };
                     progDialog.RunWorkerCompleted += (doneSender, doneArgs) =>

@@ -20,7 +20,7 @@ namespace Brimelio.Manager.Toolkit
 
         public static void StartProcess(string fileName, string arguments, bool hideWindow, bool waitForExit)
         {
-            using (ProcessHelper.CreateProcess(fileName, arguments, hideWindow, waitForExit)) { }
+            using (ProcessHelper.CreateProcess(fileName, arguments, hide_window: hideWindow, wait_for_exit: waitForExit)) { }
         }
     }
 }

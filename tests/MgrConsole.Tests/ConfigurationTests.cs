@@ -1,14 +1,18 @@
+using System;
 using System.Linq;
 using System.Windows.Forms;
+using Brimelio.Controls;
 using Brimelio.Manager.Common;
 using Brimelio.Manager.Console;
 using Brimelio.Manager.Console.ClientConfiguration;
+using Brimelio.Manager.PelteVel;
+using Microsoft.Win32;
 using Xunit;
 using static MgrConsole.Tests.ConsoleFixture;
 
 namespace MgrConsole.Tests
 {
-    /// <summary>Configuration (jobs 5 and 6): the configuration tab's group and CfgForm with the plug-ins of plugins/*_plg.dll; tasks (job 8).</summary>
+    /// <summary>Configuration (jobs 5 and 6): the configuration tab's group and CfgForm with the plug-ins of plugins/*_plg.dll; a client's configuration retrieved, sent and deleted; tasks (job 8).</summary>
     [Collection("console")]
     public class ConfigurationTests
     {
@@ -30,6 +34,39 @@ namespace MgrConsole.Tests
             c.Click("tcEditTasksToolStripButton_Click");
             TaskListForm tasks = c.WaitFor<TaskListForm>();
             c.Ui(() => tasks.Close());
+        }
+
+        [Fact]
+        public void ClientConfigurationRetrievedSentAndDeleted()
+        {
+            const string id = "02AB34CD5732", ip = "127.0.0.32";
+            ThinClient tc = c.Device(id, "tc-config", ip);
+            ObjectListView list = c.Field<ObjectListView>("tcObjectListView");
+            Func<ThinClientOperationType, bool> done = type => c.Client.RPC_GetOpList().Any(o => o.ThinClientId == id && o.Type == type && o.Status == ThinClientOperationStatus.SUCCEEDED);
+            c.Ui(() => { list.SetObjects(new[] { tc }); list.SelectObject(tc); });
+            c.Click("tcTakeOwnershipToolStripMenuItem_Click");
+            Until(() => done(ThinClientOperationType.TAKE_OWNERSHIP), "the ownership job");
+            tc = c.Device(id, "tc-config", ip, reset: false);
+            c.Ui(() => { list.SetObjects(new[] { tc }); list.SelectObject(tc); });
+
+            // The client's node in the thin-client tree holds its stored configuration.
+            int gid = c.Client.ConfigGroup_Insert(c.Client.ConfigGroup_GetRootId(ConfigGroupType.ThinClientsRoot), ClientPlatform.Windows, ConfigGroupType.ThinClient, "tc-config", id, "", "");
+
+            c.Click("tcRetrieveCfgToolStripButton_Click");
+            Until(() => done(ThinClientOperationType.PULL_CFG), "the retrieved configuration");
+            int key = c.Client.ClientCfg_FindExistingRegKey(gid, XtcRemoting.COMPUTER_NAME_KEY);
+            Assert.Equal("tc-config", c.Client.Reg_GetValue(key, "ComputerName").Value);
+            c.Client.Reg_SetValue(key, RegistryValueKind.String, "ComputerName", "tc-sent");
+            c.Click("tcSendCfgToolStripButton_Click");
+            Until(() => done(ThinClientOperationType.PUSH_CFG), "the sent configuration");
+            using (var agent = new XtcRemoting(ip, XtcRemoting.DEFAULT_AGENT_PORT, 1000))
+                Assert.Equal("tc-sent", agent.Connect() ? agent.GetRegValue(XtcRemoting.COMPUTER_NAME_KEY, "ComputerName") : null);
+
+            IAsyncResult delete = c.Begin(() => c.Click("tcDeleteCfgToolStripMenuItem_Click"));
+            Assert.Contains("delete the stored configuration for", c.Answer(DialogResult.OK));
+            c.Wait(delete);
+            Until(() => c.Client.ConfigGroup_FindThinClientGroupId(id) <= 0, "the deleted configuration");
+            c.Client.ThinClient_Delete(id);
         }
     }
 }

@@ -11,6 +11,7 @@ using Brimelio.Manager.Common;
 using Brimelio.Manager.Console;
 using Brimelio.Manager.PelteVel;
 using Brimelio.Manager.Settings;
+using Brimelio.Manager.Toolkit;
 using MgrService.Tests;
 using Xunit;
 
@@ -25,15 +26,34 @@ namespace MgrConsole.Tests
     public sealed class ConsoleFixture : IDisposable
     {
         public static readonly TimeSpan Timeout = TimeSpan.FromSeconds(30);
-        public ServerFixture Server { get; } = new ServerFixture();
+        public ServerFixture Server { get; }
+        /// <summary>The image store: a folder of this run shared as "ImageStore".</summary>
+        public string Store { get; } = Path.Combine(Path.GetTempPath(), "mgrconsole-store-" + Guid.NewGuid().ToString("N"));
+        private static readonly string RegistryDir = Path.Combine(Path.GetTempPath(), "mgrconsole-registry-" + Guid.NewGuid().ToString("N"));
         public Form Window { get; private set; }
         public SnapinControl Console { get; private set; }
         public RemotingClient Client { get; private set; }
         private Thread ui;
 
+        static ConsoleFixture()
+        {
+            // Mono keeps the machine registry in files: this run and the server it starts get their own (other programs' tests set the share there too).
+            Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", RegistryDir);
+        }
+
         public ConsoleFixture()
         {
-            try { Start(); }
+            try
+            {
+                // The share is set before the server starts: the server reads the share's account once, on first use.
+                Directory.CreateDirectory(Path.Combine(Store, "XtaPackages"));
+                ShareSettings.Instance.SharePath = Store;
+                ShareSettings.Instance.FullUsername = "mgrshare";
+                ShareSettings.Instance.Save();
+                NetShare.Add(Store, ShareSettings.DEFAULT_SHARE_NAME, "");
+                Server = new ServerFixture();
+                Start();
+            }
             catch { Dispose(); throw; }
         }
 
@@ -208,7 +228,9 @@ namespace MgrConsole.Tests
             try { Ui(() => Window.Close()); } catch { }
             ui?.Join(5000);
             try { Client?.Close(); } catch { }
-            Server.Dispose();
+            Server?.Dispose();
+            foreach (string dir in new[] { Store, RegistryDir })
+                try { Directory.Delete(dir, true); } catch { }
         }
     }
 

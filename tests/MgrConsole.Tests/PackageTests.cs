@@ -8,9 +8,6 @@ using Brimelio.Manager.Common.WinClientUpdate;
 using Brimelio.Manager.Console;
 using Brimelio.Manager.Console.WinClientUpdate;
 using Brimelio.Manager.Console.XtaUpdate;
-using Brimelio.Manager.Settings;
-using Brimelio.Manager.Toolkit;
-using Microsoft.Win32;
 using Xunit;
 using static MgrConsole.Tests.ConsoleFixture;
 
@@ -24,45 +21,29 @@ namespace MgrConsole.Tests
 
         public PackageTests(ConsoleFixture c) => this.c = c;
 
-        [Fact(Skip = "open: the server (another process) does not always see the share that this test writes into Mono's machine registry; passes alone")]
+        [Fact]
         public void PackageDialogsListTheStore_UpdatesAreAddedAndEdited()
         {
-            // The image store: a folder of this run shared as "ImageStore" (the server reads the share settings from the registry).
-            string store = Path.Combine(c.Server.WorkDir, "ImageStore");
-            Directory.CreateDirectory(Path.Combine(store, "XtaPackages"));
-            // The registry is the machine's: apply the settings again until the server sees this share.
-            Until(() =>
-            {
-                ShareSettings.Instance.SharePath = store;
-                ShareSettings.Instance.FullUsername = "mgrshare";
-                ShareSettings.Instance.Save();
-                NetShare.Add(store, ShareSettings.DEFAULT_SHARE_NAME, "");
-                foreach (string path in new[] { ShareSettings.REG_SHARE_KEY, @"SYSTEM\CurrentControlSet\Services\LanmanServer\Shares" })
-                    using (var key = Registry.LocalMachine.OpenSubKey(path)) key.Flush();
-                return c.Client.Share_Exists();
-            }, "the image store share");
-            try
-            {
-                File.Copy(typeof(object).Assembly.Location, Path.Combine(store, "XtaPackages", "XtaSetup.exe"));
-                c.Modal<XtaPackagesForm>(() => c.Click("tcXtaPackagesToolStripButton_Click"), f => f.Close(),
-                    f => Field<Brimelio.Controls.ObjectListView>(f, "xtcPkgObjectListView").Objects?.Cast<XtcPackageInfo>().Any(p => p.FileName == "XtaSetup.exe") == true);
+            string store = c.Store;
+            Assert.True(c.Client.Share_Exists());
+            File.Copy(typeof(object).Assembly.Location, Path.Combine(store, "XtaPackages", "XtaSetup.exe"));
+            c.Modal<XtaPackagesForm>(() => c.Click("tcXtaPackagesToolStripButton_Click"), f => f.Close(),
+                f => Field<Brimelio.Controls.ObjectListView>(f, "xtcPkgObjectListView").Objects?.Cast<XtcPackageInfo>().Any(p => p.FileName == "XtaSetup.exe") == true);
 
-                Directory.CreateDirectory(Path.Combine(store, "fw"));
-                File.WriteAllText(Path.Combine(store, "fw", "rootfs.img"), "image");
-                Process.Start("tar", $"-czf \"{Path.Combine(store, "TZX_21.0.2.tar")}\" -C \"{Path.Combine(store, "fw")}\" rootfs.img").WaitForExit();
-                Assert.True(c.Client.Firmware_Install("TZX_21.0.2.tar"));
-                c.Modal<FirmwareDialog>(() => c.Console.ShowDialog(new FirmwareDialog()), f => f.Close(),
-                    f => Field<Brimelio.Controls.ObjectListView>(f, "fwObjectListView").Objects?.Cast<FirmwareInfo>().Any(p => p.Name == "TZX_21.0.2") == true);
-                Assert.True(c.Client.Firmware_Remove("TZX_21.0.2"));
+            Directory.CreateDirectory(Path.Combine(store, "fw"));
+            File.WriteAllText(Path.Combine(store, "fw", "rootfs.img"), "image");
+            Process.Start("tar", $"-czf \"{Path.Combine(store, "TZX_21.0.2.tar")}\" -C \"{Path.Combine(store, "fw")}\" rootfs.img").WaitForExit();
+            Assert.True(c.Client.Firmware_Install("TZX_21.0.2.tar"));
+            c.Modal<FirmwareDialog>(() => c.Console.ShowDialog(new FirmwareDialog()), f => f.Close(),
+                f => Field<Brimelio.Controls.ObjectListView>(f, "fwObjectListView").Objects?.Cast<FirmwareInfo>().Any(p => p.Name == "TZX_21.0.2") == true);
+            Assert.True(c.Client.Firmware_Remove("TZX_21.0.2"));
 
-                c.Client.Bios_EnumInstalled(); // the first listing makes the BIOS repository
-                File.WriteAllText(Path.Combine(store, "tz5001.bin"), "BIOS $V:1.2.3.5$TZ-5001$ end\n");
-                Assert.True(c.Client.Bios_Install("tz5001.bin"));
-                c.Modal<BiosPackageDialog>(() => c.Console.ShowDialog(new BiosPackageDialog()), f => f.Close(),
-                    f => Field<Brimelio.Controls.ObjectListView>(f, "biosPackageObjectListView").Objects?.Cast<BiosInfo>().Any(p => p.Name == "tz5001.bin") == true);
-                Assert.True(c.Client.Bios_Remove("tz5001.bin"));
-            }
-            finally { NetShare.Delete(ShareSettings.DEFAULT_SHARE_NAME); }
+            c.Client.Bios_EnumInstalled(); // the first listing makes the BIOS repository
+            File.WriteAllText(Path.Combine(store, "tz5001.bin"), "BIOS $V:1.2.3.5$TZ-5001$ end\n");
+            Assert.True(c.Client.Bios_Install("tz5001.bin"));
+            c.Modal<BiosPackageDialog>(() => c.Console.ShowDialog(new BiosPackageDialog()), f => f.Close(),
+                f => Field<Brimelio.Controls.ObjectListView>(f, "biosPackageObjectListView").Objects?.Cast<BiosInfo>().Any(p => p.Name == "tz5001.bin") == true);
+            Assert.True(c.Client.Bios_Remove("tz5001.bin"));
 
             // A Windows update through the add wizard, then changed in the edit form.
             c.Modal<AddUpdateForm>(() => c.Console.ShowDialog(new AddUpdateForm()), f =>

@@ -193,6 +193,23 @@ namespace MgrRoleAdminTool.Tests
         }
 
         [Fact]
+        public void Paste_GivesTheTargetItsOwnCopy_LaterEditsLeaveTheClipboard()
+        {
+            WithForm((form, roles) =>
+            {
+                Select(roles, "Administrators");
+                Ui.Call(form, "copyToolStripButton_Click", null, EventArgs.Empty);
+                Select(roles, "telveNia Manager Technicians");
+                Ui.Call(form, "pasteToolStripButton_Click", null, EventArgs.Empty);
+
+                // Unticking a pasted privilege of the target changes neither the clipboard nor the next paste.
+                var item = Ui.Get<TreeListView>(form, "privilegeTreeListView").Objects.Cast<PrivilegeGroup>().SelectMany(c => c).First(p => p.Privilege == Privilege.ManageAccessPrivileges);
+                Ui.Get<OLVColumn>(form, "olvColumnEnabled").PutValue(item, false);
+                Assert.True(Ui.Get<PrivilegeGroup>(form, "clipboard")[Privilege.ManageAccessPrivileges]);
+            });
+        }
+
+        [Fact]
         public void ResetToDefault_IsRevealedByCtrlAltR_AndCancelledLeavesTheRoles()
         {
             WithForm((form, roles) =>

@@ -61,6 +61,8 @@ namespace PluginsA.Tests
         [InlineData("Linux_v10_plg.dll", "ObderenSecurity_v10", "Protected=True;NewPassword=pw-a", "Protected=False")]
         [InlineData("Linux_v10_plg.dll", "CloudAgentConfig_v10", "Enabled=True;ProxyServer=127.0.0.1", "ProxyServer=127.0.0.2")]
         [InlineData("Linux_v10_plg.dll", "ObderenDpms_v10", "enableCheckBox=True;standbyNumericUpDown=5", "standbyNumericUpDown=7")]
+        [InlineData("Linux_v10_plg.dll", "ObderenTimeDate_v10", "UseNTP=True;TimeServer=127.0.0.1", "TimeServer=127.0.0.2")]
+        [InlineData("Linux_v10_plg.dll", "ObderenKeyboard_v10", "modelComboBox=Generic 104-key PC", "modelComboBox=Generic 105-key PC (intl.)")]
         public void NewEditCopyDelete(string file, string plugin, string created, string edited)
         {
             var newValues = Values(created);
@@ -141,6 +143,175 @@ namespace PluginsA.Tests
                 Environment.CurrentDirectory = cwd;
                 System.IO.Directory.Delete(Brimelio.Manager.NxcApi.NxcConsolePlugin.UTILS_PATH, true);
             }
+        }
+
+        /// <summary>
+        /// NxcTermProp is listed for a configuration that holds a device's settings; its Edit
+        /// fetches the configuration's files.tar.gz from the server, runs the terminal properties
+        /// tool (term.exe, a script here) in the unpacked files, and sends the sessions and the
+        /// repacked archive back.
+        /// </summary>
+        [Fact]
+        public void TermPropEditRunsTheToolAndStoresItsChanges()
+        {
+            int a = NewGroup("PlgA NxcTermProp");
+            string serial = "TP" + a, work = System.IO.Path.Combine(System.IO.Path.GetTempPath(), serial);
+            // the configuration as a device's retrieve leaves it: serial, sessions and files on the server
+            int root = client.Reg_OpenRoot(a, true);
+            client.Reg_SetValue(client.Reg_CreateKey(root, "properties"), Microsoft.Win32.RegistryValueKind.String, "Serial", serial);
+            client.Reg_SetValue(client.Reg_CreateKey(root, @"sessions.conf\HKEY_LOCAL_MACHINE\Software\CompuMaster\Term"), Microsoft.Win32.RegistryValueKind.String, "Font", "fixed");
+            System.IO.Directory.CreateDirectory(System.IO.Path.Combine(work, "tmp", "config"));
+            System.IO.File.WriteAllText(System.IO.Path.Combine(work, "tmp", "config", "term.cfg"), "font=fixed\n");
+            new Brimelio.Manager.Toolkit.TarGzArchive(System.IO.Path.Combine(work, "files.tar.gz")).CreateFrom(System.IO.Path.Combine(work, "tmp"));
+            Assert.True(client.ClientCfg_PutConfigFile(serial, "files.tar.gz", System.IO.File.ReadAllBytes(System.IO.Path.Combine(work, "files.tar.gz"))));
+            string dir = System.IO.Path.Combine(Brimelio.Manager.NxcApi.NxcConsolePlugin.FLTK_UTILS_PATH, Brimelio.Manager.NxcApi.NxcConsolePlugin.DEF_FLTK), tool = System.IO.Path.Combine(dir, "term.exe");
+            System.IO.Directory.CreateDirectory(dir);
+            System.IO.File.WriteAllText(tool, "#!/bin/sh\necho font=big > tmp/config/term.cfg\nsed -i 's/^Font=1fixed/Font=1big/' \"$REGISTRYPATH\"\n");
+            System.Diagnostics.Process.Start("chmod", "+x " + tool).WaitForExit();
+            string cwd = Environment.CurrentDirectory;
+            try
+            {
+                using (var console = new ConsoleDriver(a, "NxcTermProp_plg.dll"))
+                {
+                    console.Edit(console.Select("NxcTermProp"));
+                    // the tool runs on the plug-in's own thread, which then stores what it changed
+                    string sent = null, back = System.IO.Path.Combine(work, "back");
+                    for (var until = DateTime.UtcNow.AddSeconds(30); DateTime.UtcNow < until && sent?.Contains("big") != true; System.Threading.Thread.Sleep(200))
+                    {
+                        System.Windows.Forms.Application.DoEvents();
+                        if (System.IO.Directory.Exists(back)) System.IO.Directory.Delete(back, true);
+                        System.IO.Directory.CreateDirectory(back);
+                        System.IO.File.WriteAllBytes(System.IO.Path.Combine(back, "files.tar.gz"), client.ClientCfg_GetConfigFile(serial, "files.tar.gz"));
+                        new Brimelio.Manager.Toolkit.TarGzArchive(System.IO.Path.Combine(back, "files.tar.gz")).Extract();
+                        sent = System.IO.File.ReadAllText(System.IO.Path.Combine(back, "tmp", "config", "term.cfg"));
+                    }
+                    Assert.Equal("font=big", sent?.Trim());
+                    int term = client.Reg_OpenKey(client.Reg_OpenRoot(a, false), @"sessions.conf\HKEY_LOCAL_MACHINE\Software\CompuMaster\Term", false);
+                    Assert.Equal("big", client.Reg_GetValue(term, "Font").String);
+                    Assert.True(console.Unexpected.Count == 0, string.Join(" | ", console.Unexpected));
+                }
+            }
+            finally
+            {
+                Environment.CurrentDirectory = cwd;
+                System.IO.Directory.Delete(Brimelio.Manager.NxcApi.NxcConsolePlugin.UTILS_PATH, true);
+                System.IO.Directory.Delete(work, true);
+                System.IO.Directory.Delete(Brimelio.Manager.NxcApi.NxcConsolePlugin.GetConfigPath(serial), true);
+            }
+        }
+
+        /// <summary>
+        /// XmlConfigEditor is the one entry of a client configuration object (CfgForm on the
+        /// object); its Edit opens the object's registry keys, and Save stores a changed value.
+        /// </summary>
+        [Fact]
+        public void XmlConfigEditorOpensTheObjectsKeysAndSaves()
+        {
+            string uid = client.XMLConfig_CreateTemplate(
+                new XmlConfigObject { Name = "PlgA xml", Description = "xml", Platform = XmlConfigPlatform.NOS_C },
+                new XmlConfigRegKey("user/software/kiosk", XmlConfigRegKey.DEFAULT_VALUE_NAME, "<kiosk mode=\"locked\"/>"));
+            try
+            {
+                using (var console = new ConsoleDriver(client.XMLConfig_GetConfigObjectId(uid)))
+                {
+                    var conn = console.Connections.Single();
+                    Assert.Equal("XmlConfigEditor", conn.PluginName);
+                    console.Edit(conn);
+                    var editor = System.Windows.Forms.Application.OpenForms.OfType<Brimelio.Manager.Plugins.XmlConfigEditPlugin.Console.XmlConfigEditorForm>().Single();
+                    T Field<T>(string name) => (T)editor.GetType().GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(editor);
+                    var keys = Field<System.Windows.Forms.ListBox>("keyList");
+                    keys.SelectedItem = keys.Items.Cast<XmlConfigRegKey>().Single(k => k.KeyPath == "user/software/kiosk");
+                    Assert.Equal("<kiosk mode=\"locked\"/>", Field<System.Windows.Forms.TextBox>("valueTextBox").Text);
+                    Field<System.Windows.Forms.TextBox>("valueTextBox").Text = "<kiosk mode=\"open\"/>";
+                    Field<System.Windows.Forms.Button>("saveButton").PerformClick();
+                    Assert.Equal("<kiosk mode=\"open\"/>", client.XMLConfig_GetRegKeys(uid).Single(k => k.KeyPath == "user/software/kiosk").Value);
+                    Assert.True(console.Unexpected.Count == 0, string.Join(" | ", console.Unexpected));
+                }
+            }
+            finally
+            {
+                client.XMLConfig_DeleteConfig(uid);
+            }
+        }
+
+        /// <summary>
+        /// GroupDebug's one "Groups" entry opens the group explorer on the server's group tree:
+        /// the group shows under its root with its fields, and a double click opens its registry.
+        /// </summary>
+        [Fact]
+        public void GroupDebugExploresTheGroupTree()
+        {
+            // under a root the explorer shows (a fresh server has no thin-client root yet)
+            int a = client.ConfigGroup_Insert(client.ConfigGroup_GetRootId(ConfigGroupType.DomainRoot), ClientPlatform.Unknown, ConfigGroupType.DomainGroup, "PlgA GroupDebug", "PlgA GroupDebug", "", "");
+            groups.Add(a);
+            using (var console = new ConsoleDriver(a, "GroupDebug_plg.dll"))
+            {
+                console.Edit(console.Select("GroupDebug"));
+                var explorer = System.Windows.Forms.Application.OpenForms.OfType<Brimelio.Manager.Plugins.Debug.GrpExplorer>().Single();
+                T Field<T>(string name) => (T)explorer.GetType().GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(explorer);
+                var tv = Field<System.Windows.Forms.TreeView>("tv");
+                var top = tv.Nodes.Cast<System.Windows.Forms.TreeNode>().Single(n => ((ConfigGroup)n.Tag).Type == ConfigGroupType.DomainRoot);
+                top.Expand();
+                var node = top.Nodes.Cast<System.Windows.Forms.TreeNode>().Single(n => (n.Tag as ConfigGroup)?.Id == a);
+                tv.SelectedNode = node;
+                Assert.Equal("PlgA GroupDebug", ((ConfigGroup)Field<System.Windows.Forms.PropertyGrid>("pg").SelectedObject).Name);
+                explorer.GetType().GetMethod("tv_NodeMouseDoubleClick", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+                    .Invoke(explorer, new object[] { tv, new System.Windows.Forms.TreeNodeMouseClickEventArgs(node, System.Windows.Forms.MouseButtons.Left, 2, 0, 0) });
+                Assert.Single(System.Windows.Forms.Application.OpenForms.OfType<Brimelio.Manager.Console.Debug.RegExplorer>());
+                explorer.Close();
+                Assert.True(console.Unexpected.Count == 0, string.Join(" | ", console.Unexpected));
+            }
+        }
+
+        /// <summary>
+        /// The v10 display plug-in edits the display settings over the status a device reported
+        /// (its display_0.stat key, as a retrieve stores it): New opens them, OK stores the change,
+        /// and Edit shows it.
+        /// </summary>
+        [Fact]
+        public void DisplayEditStoresSettingsOverTheReportedStatus()
+        {
+            int a = NewGroup("PlgA ObderenDisplay_v10");
+            var DWord = Microsoft.Win32.RegistryValueKind.DWord;
+            int stat = client.Reg_CreateKey(client.Reg_CreateKey(client.Reg_OpenRoot(a, true), Brimelio.Manager.Plugins.Linux_v10_Plugin.DisplayConfig.DisplaySettings.REG_KEY), "display_0.stat");
+            client.Reg_SetValue(stat, DWord, "outputs", "00000001");
+            client.Reg_SetValue(stat, DWord, "active_outputs", "00000001");
+            client.Reg_SetValue(stat, DWord, "depth", "00000018");
+            client.Reg_SetValue(stat, Microsoft.Win32.RegistryValueKind.String, "output_0", "HDMI-1");
+            using (var console = new ConsoleDriver(a, "Linux_v10_plg.dll"))
+            {
+                Assert.True(console.Click("addToolStripButton", ConsoleDriver.Pick("ObderenDisplay_v10"), ConsoleDriver.Fill(Values("DisplayColorDepth=16"), Values("DisplayColorDepth=24"))));
+                console.Edit(console.Select("ObderenDisplay_v10"), ConsoleDriver.Expect(Values("DisplayColorDepth=16")));
+                Assert.True(console.Unexpected.Count == 0, string.Join(" | ", console.Unexpected));
+            }
+        }
+
+        /// <summary>
+        /// The v10 certificate plug-in opens on the certificate files that the configuration's
+        /// archive on the server holds.
+        /// </summary>
+        [Fact]
+        public void CertificatesListTheConfigurationsCertificateFiles()
+        {
+            int a = NewGroup("PlgA ObderenCertConfig_v10");
+            string work = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "PlgACert" + a), certs = System.IO.Path.Combine(work, "tmp", "config", "files", "cacerts");
+            System.IO.Directory.CreateDirectory(certs);
+            System.IO.File.WriteAllText(System.IO.Path.Combine(certs, "root.crt"), "");
+            new Brimelio.Manager.Toolkit.TarGzArchive(System.IO.Path.Combine(work, "files.tar.gz")).CreateFrom(System.IO.Path.Combine(work, "tmp"));
+            Assert.True(client.ClientCfg_PutConfigFile(client.ConfigGroup_Get(a).Name, "files.tar.gz", System.IO.File.ReadAllBytes(System.IO.Path.Combine(work, "files.tar.gz"))));
+            System.IO.Directory.Delete(work, true);
+            List<string> listed = null;
+            using (var console = new ConsoleDriver(a, "Linux_v10_plg.dll"))
+            {
+                Assert.True(console.Click("addToolStripButton", ConsoleDriver.Pick("ObderenCertConfig_v10"), f =>
+                {
+                    var view = f.Controls.Find("filesObjectListView", true).Single();
+                    listed = ((System.Collections.IEnumerable)view.GetType().GetProperty("Objects").GetValue(view)).Cast<System.IO.FileInfo>().Select(fi => fi.Name).ToList();
+                    f.DialogResult = System.Windows.Forms.DialogResult.Cancel;
+                }));
+                Assert.True(console.Unexpected.Count == 0, string.Join(" | ", console.Unexpected));
+            }
+            Assert.Equal(new[] { "root.crt" }, listed);
         }
     }
 }

@@ -41,6 +41,16 @@ namespace PluginsA.Tests
             timer.Tick += (s, e) => Answer();
         }
 
+        /// <summary>The console on a client configuration object (XML), with the console's own plug-in folder.</summary>
+        public ConsoleDriver(int xmlConfigObjectId)
+        {
+            Brimelio.Manager.Console.ConsolePluginLoader.GetInstance(AppDomain.CurrentDomain.BaseDirectory, "none");
+            Form = new CfgForm(xmlConfigObjectId, -1, false, false);
+            Form.Show();
+            Application.DoEvents();
+            timer.Tick += (s, e) => Answer();
+        }
+
         /// <summary>
         /// Signs the console in (RemotingClient.Instance) to the test's server, which is also where
         /// the console reconnects to.
@@ -195,7 +205,7 @@ namespace PluginsA.Tests
             if (c is CheckBox cb) cb.Checked = bool.Parse(value);
             else if (c is RadioButton rb) rb.Checked = bool.Parse(value);
             else if (c is NumericUpDown n) n.Value = decimal.Parse(value);
-            else if (c is ComboBox box && box.DropDownStyle == ComboBoxStyle.DropDownList) box.SelectedItem = value;
+            else if (c is ComboBox box && box.DropDownStyle == ComboBoxStyle.DropDownList) box.SelectedIndex = box.FindStringExact(value);
             else if (c != null) c.Text = value;
             else
             {

@@ -116,5 +116,24 @@ namespace PluginsA.Tests
             Assert.Contains("iSeriesDisplay1", File.ReadAllText(cfg));
             Assert.Contains("127.0.0.1", File.ReadAllText(cfg));
         }
+
+        /// <summary>
+        /// SolriZa's push sends the TCP/IP settings the console stored for the group (under the
+        /// user key) into the logged-on user's temp folder.
+        /// </summary>
+        [Fact]
+        public void SolrizaPushSendsTheGroupsHostsToTheUser()
+        {
+            Device("");
+            using (var agent = XtcRemoting.ConnectTo(Host)) agent.SetRegValue(XtcRemoting.AGENT_KEY, "BosEmul", "1");
+            var settings = new Brimelio.Manager.Plugins.SolrizaPlugin.SolrizaSettings(client, client.Reg_OpenRoot(group, true)) { DefaultHostName = "AS400" };
+            settings.HostConfigList.Add(new Brimelio.Manager.Plugins.SolrizaPlugin.HostConfig { ID = 1, SystemName = "AS400", HostIPAddress = "127.0.0.1" });
+            settings.SaveSettings();
+
+            Assert.True(Plugin("SolrizaServer").PushConfig(Host));
+            string cfg = File.ReadAllText(Path.Combine(device, "fs", "C", "Windows", "Temp", "solriza.cfg"));
+            Assert.Contains(@"SOFTWARE\SolriZa\User\TCPIP\Hosts\1]", cfg);
+            Assert.Contains("127.0.0.1", cfg);
+        }
     }
 }

@@ -6,6 +6,7 @@ using Brimelio.Manager.Client;
 using Brimelio.Manager.Common;
 using Brimelio.Manager.Console;
 using Brimelio.Manager.Console.ClientConfiguration;
+using Brimelio.Manager.Console.Debug;
 using Brimelio.Manager.Plugins.XmlConfigPlugin;
 using MgrService.Tests;
 using Xunit;
@@ -37,22 +38,28 @@ namespace PluginsB.Tests
             RemotingClient.CreateInstance(null, "127.0.0.1", fx.Port, ServerFixture.AdminUser, ServerFixture.AdminPassword, false);
         }
 
-        static int Group(string name)
+        static int Group(string name, ConfigGroupType type = ConfigGroupType.ThinClientGroup)
         {
             var rem = RemotingClient.Instance;
             return rem.ConfigGroup_Insert(rem.ConfigGroup_GetRootId(ConfigGroupType.Hierarchical), ClientPlatform.Unknown,
-                ConfigGroupType.ThinClientGroup, name, name, "", "");
+                type, name, name, "", "");
         }
 
         /// <summary>
         /// A field "member.Property" is a property of the settings object a dialog edits (a property
-        /// grid's); "@Name" is XmlConfigForm's field control of the definition's property Name.
+        /// grid's); "@Name" is XmlConfigForm's field control of the definition's property Name. A
+        /// field's data bindings are written as when the user leaves it.
         /// </summary>
         static void Set(Form f, string field, string text)
         {
             var path = field.Split('.');
             if (field[0] == '@') XmlField(f, field.Substring(1)).Value = text;
-            else if (path.Length == 1) Ui.Get<Control>(f, field).Text = text;
+            else if (path.Length == 1)
+            {
+                var c = Ui.Get<Control>(f, field);
+                if (c is CheckBox box) box.Checked = bool.Parse(text); else c.Text = text;
+                foreach (Binding b in c.DataBindings) b.WriteValue();
+            }
             else { var o = Ui.Get<object>(f, path[0]); o.GetType().GetProperty(path[1]).SetValue(o, text); }
         }
 
@@ -65,7 +72,7 @@ namespace PluginsB.Tests
         {
             var path = field.Split('.');
             if (field[0] == '@') return XmlField(f, field.Substring(1)).Value;
-            if (path.Length == 1) return Ui.Get<Control>(f, field).Text;
+            if (path.Length == 1) return (Ui.Get<Control>(f, field) as CheckBox)?.Checked.ToString() ?? Ui.Get<Control>(f, field).Text;
             var o = Ui.Get<object>(f, path[0]);
             return (string)o.GetType().GetProperty(path[1]).GetValue(o);
         }
@@ -107,16 +114,20 @@ namespace PluginsB.Tests
         [InlineData("RdpCfg", "RdpConfig", "connNameTextBox", "computerComboBox", "127.0.0.1", "127.0.0.2")]
         [InlineData("CitrixPlugin", "CitrixPluginServerSettings", null, "tbServerURL", "http://127.0.0.1", "https://127.0.0.1:8443")]
         [InlineData("NxcDisplay", "NxcDisplay", null, "cbTheme", "XP Style Blue", "telveNia Dark")]
+        [InlineData("ObderenQuest", "ObderenQuestConfig", "nameTextBox", "serverTextBox", "127.0.0.1", "127.0.0.2")]
+        [InlineData("ObderenRdp", "ObderenRdpConfig", "connNameTextBox", "serverComboBox", "127.0.0.1", "127.0.0.2")]
         // v10 shares v9's settings, dialog and storage, and lists them under v9's name (EnumerateConnections is v9's).
         [InlineData("ObderenImprivata", "ObderenImprivataConfig_v10", null, "settings.PasswordText", "Badge or password", "Password", "ObderenImprivataConfig_v9")]
-        // 055's Linux v9 plug-ins (Hostname is left out: New is meant for client groups only, which CfgForm does not check).
+        // 055's Linux v9 plug-ins. Hostname offers New on client groups only and deletes from other groups only.
         [InlineData("Linux_v9", "ObderenTimeDate_v9", null, "settings.TimeServer", "127.0.0.1", "127.0.0.2")]
+        [InlineData("Linux_v9", "ObderenSecurity_v9", null, "hideConnConfigCheckBox", "True", "False")]
+        [InlineData("Linux_v9", "ObderenHostname_v9", null, "hostnameTextBox", "pc-1", "pc-2", null, ConfigGroupType.XmlConfigClient)]
         // 057: the server keeps the XML definitions (under "xprop"); XmlConfig_plg makes one plug-in of each.
         [InlineData("XmlConfig", "demo_sig", null, "@Host", "127.0.0.3", "127.0.0.4")]
-        public void NewEditCopyDelete(string dll, string plugin, string nameField, string valueField, string v1, string v2, string listedAs = null)
+        public void NewEditCopyDelete(string dll, string plugin, string nameField, string valueField, string v1, string v2, string listedAs = null, ConfigGroupType g1Type = ConfigGroupType.ThinClientGroup)
         {
             string listed = listedAs ?? plugin;
-            int g1 = Group("B1-" + plugin), g2 = Group("B2-" + plugin);
+            int g1 = Group("B1-" + plugin, g1Type), g2 = Group("B2-" + plugin);
             int xprop = dll == "XmlConfig" ? RemotingClient.Instance.Reg_OpenRootWithName("xprop", true) : -1;
             if (xprop > 0)
                 RemotingClient.Instance.Reg_SetValue(xprop, Microsoft.Win32.RegistryValueKind.String, plugin, XmlConfigTests.Definition);
@@ -165,6 +176,160 @@ namespace PluginsB.Tests
         }
 
         /// <summary>
+        /// The global registry view (GRDebug) lists one entry; Edit opens the console's registry
+        /// explorer on the server's registry roots, where a value under a group's root is edited
+        /// through the value dialog and deleted.
+        /// </summary>
+        [Fact]
+        public void GlobalRegistryExplorerEditsAndDeletesAValue()
+        {
+            var rem = RemotingClient.Instance;
+            int g = Group("B-GRDebug");
+            int root = rem.Reg_OpenRoot(g, true), key = rem.Reg_CreateKey(root, "B-GRDebug");
+            rem.Reg_SetValue(key, Microsoft.Win32.RegistryValueKind.String, "V", "1");
+            CfgForm form = null;
+            RegExplorer explorer = null;
+            string read = null;
+            try
+            {
+                Ui.Run(() =>
+                {
+                    form = Open(g, "GRDebug");
+                    Ui.Call(form, "EditConn", Items(form, "GlobalRegDebug").Single().Tag);
+                    explorer = Application.OpenForms.OfType<RegExplorer>().Single();
+                    var tv = Ui.Get<TreeView>(explorer, "tv");
+                    tv.SelectedNode = tv.Nodes.Cast<TreeNode>().Single(n => n.Name == root.ToString());
+                    tv.SelectedNode = tv.SelectedNode.Nodes.Cast<TreeNode>().Single(n => n.Text == "B-GRDebug");
+                    Ui.Get<ListView>(explorer, "lv").Items["V"].Selected = true;
+                    Ui.Call(explorer, "tsmiLvModify_Click", null, EventArgs.Empty);
+                }, f => { read = Ui.Get<TextBox>(f, "tbData").Text; Ui.Get<TextBox>(f, "tbData").Text = "2"; Ui.Ok(f); });
+                Assert.Equal("1", read);
+                Assert.Equal("2", rem.Reg_GetValue(key, "V").String);
+
+                Ui.Run(() => { Ui.Get<ListView>(explorer, "lv").Items["V"].Selected = true; Ui.Call(explorer, "tsmiLvDelete_Click", null, EventArgs.Empty); });
+                Assert.DoesNotContain("V", rem.Reg_EnumerateValues(key));
+            }
+            finally
+            {
+                Ui.Run(() => { explorer?.Dispose(); form?.Dispose(); });
+                rem.ConfigGroup_DeleteGroup(g);
+            }
+        }
+
+        /// <summary>
+        /// The licence page (055) adds a device's licence files through its own file dialog; files
+        /// that make no licence are refused with the page's message and nothing is queued.
+        /// </summary>
+        [Fact]
+        public void LicencePageRefusesFilesThatAreNoLicence()
+        {
+            int g = Group("B-Licence");
+            string dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "lic-" + Guid.NewGuid().ToString("N"))).FullName;
+            File.WriteAllText(Path.Combine(dir, "cert.pem"), "not a certificate");
+            File.WriteAllText(Path.Combine(dir, "key.pem"), "not a key");
+            CfgForm form = null;
+            string message = null;
+            int queued = -1;
+            try
+            {
+                Ui.Run(() => form = Open(g, "Linux_v9"));
+                Ui.Run(() => Ui.Call(form, "AddConnection"), Pick("LicenseConfig_v9"),
+                    f => { Ui.Call(f, "AddFiles"); queued = Ui.Get<ListBox>(f, "filesListBox").Items.Count; Ui.Ok(f); },
+                    OpenFiles(dir, "cert.pem", "key.pem"),
+                    f => { message = Ui.Get<string>(f, "msgbox_text"); Ui.Ok(f); });
+                Assert.StartsWith("No licence found", message);
+                Assert.Equal(0, queued);
+            }
+            finally
+            {
+                Ui.Run(() => form?.Dispose());
+                RemotingClient.Instance.ConfigGroup_DeleteGroup(g);
+                Directory.Delete(dir, true);
+            }
+        }
+
+        /// <summary>Answers Mono's open-file dialog: goes to the folder, then opens the files.</summary>
+        static Action<Form> OpenFiles(string dir, params string[] names)
+        {
+            return f =>
+            {
+                var combos = All(f).OfType<ComboBox>().ToList();
+                var name = combos[combos.Count - 2];
+                var open = All(f).OfType<Button>().First(b => b.Text.Replace("&", "") == "Open");
+                name.Text = dir;
+                open.PerformClick();
+                name.Text = string.Join(" ", names.Select(n => "\"" + n + "\""));
+                open.PerformClick();
+            };
+        }
+
+        static System.Collections.Generic.IEnumerable<Control> All(Control c)
+        {
+            return c.Controls.Cast<Control>().SelectMany(x => new[] { x }.Concat(All(x)));
+        }
+
+        /// <summary>
+        /// The template information page (055) shows what the server keeps of a Linux template: its
+        /// name, and the id, manager version and date the server sets when the template changes.
+        /// </summary>
+        [Fact]
+        public void TemplateInfoShowsWhatTheServerKeeps()
+        {
+            var rem = RemotingClient.Instance;
+            int t = rem.ConfigGroup_Insert(rem.ConfigGroup_GetRootId(ConfigGroupType.Hierarchical), ClientPlatform.Linux, ConfigGroupType.Template, "B-Tmpl", "B-Tmpl", "", "");
+            // The name is stored as the server's template generation stores it.
+            int key = rem.Reg_OpenKey(rem.Reg_OpenRoot(t, true), @"sessions.conf\HKEY_LOCAL_MACHINE\Software\telveNia\template", true);
+            rem.Reg_SetValue(key, Microsoft.Win32.RegistryValueKind.String, "template_name", "B-Tmpl");
+            CfgForm form = null;
+            string[] shown = null;
+            try
+            {
+                Assert.True(rem.ClientCfg_UpdateConfigUuid(t));
+                Ui.Run(() => { form = Open(t, "Linux_v9"); Ui.Call(form, "EditConn", Items(form, "ObderenTemplateInfo_v9").Single().Tag); },
+                    f => { shown = new[] { "TemplateName", "TemplateUuid", "TemplateManagerVersion" }.Select(p => Ui.Get<string>(f, p)).ToArray(); Ui.Ok(f); });
+                Assert.Equal(new[] { "B-Tmpl", rem.Reg_GetValue(key, "template_uuid").String }, shown.Take(2));
+                Assert.NotEmpty(shown[2]);
+            }
+            finally
+            {
+                Ui.Run(() => form?.Dispose());
+                rem.ConfigGroup_DeleteGroup(t);
+            }
+        }
+
+        /// <summary>
+        /// The network page (055): New adds a wireless connection (its SSID, then its settings
+        /// dialog) and stores the configuration; Edit lists it; Delete removes the configuration.
+        /// </summary>
+        [Fact]
+        public void NetworkPageAddsAWirelessConnection()
+        {
+            int g = Group("B-Network");
+            CfgForm form = null;
+            string[] listed = null;
+            try
+            {
+                Ui.Run(() => form = Open(g, "Linux_v9"));
+                Ui.Run(() => Ui.Call(form, "AddConnection"), Pick("ObderenNetwork_v9"),
+                    f => { Ui.Call(f, "addButton_Click", null, EventArgs.Empty); Ui.Ok(f); },
+                    f => { Ui.Get<ComboBox>(f, "ssidComboBox").Text = "B-WLAN"; Ui.Call(f, "okButton_Click", null, EventArgs.Empty); },
+                    Ui.Ok);
+                Func<ListViewItem> item = () => Ui.Get<ListView>(form, "appsListView").Items.Cast<ListViewItem>().Single(i => ((ClientConnection)i.Tag).PluginName == "ObderenNetwork_v9");
+                Ui.Run(() => Ui.Call(form, "EditConn", item().Tag),
+                    f => { listed = Ui.Get<Brimelio.Manager.Plugins.Linux_v9_Plugin.NetworkConfig.NetworkConfig>(f, "settings").Connections.OfType<Brimelio.Manager.Plugins.Linux_v9_Plugin.NetworkConfig.WirelessConnection>().Select(c => c.Essid).ToArray(); Ui.Cancel(f); });
+                Assert.Equal(new[] { "B-WLAN" }, listed);
+
+                Ui.Run(() => { Select(form, item()); Ui.Call(form, "DeleteConnection"); }, f => f.DialogResult = DialogResult.OK);
+                Assert.False(Brimelio.Manager.Plugins.Linux_v9_Plugin.NetworkConfig.NetworkConfig.Exists(g));
+            }
+            finally
+            {
+                Ui.Run(() => form?.Dispose());
+                RemotingClient.Instance.ConfigGroup_DeleteGroup(g);
+            }
+        }
+
+        /// <summary>
         /// The terminal plug-ins edit sessions in the device's own terminal applet (term.exe), which
         /// this machine lacks; a session comes in as the plug-ins import the applet's sessions.conf.
         /// </summary>
@@ -175,6 +340,7 @@ namespace PluginsB.Tests
         [InlineData("NxcFirefox", "NxcFirefox", "Browser")]
         [InlineData("NxcRDP", "NxcRDP", "RDP")]
         [InlineData("NxcTN5250E", "NxcTN5250EPrinterCfg", "TN5250PRT")]
+        [InlineData("NxcTN5250E", "NxcTN5250EDisplayCfg", "TN5250DSP")]
         [InlineData("NxcVNC", "NxcVNC", "VNCviewer")]
         public void TerminalSessionsListCopyDelete(string dll, string plugin, string type)
         {

@@ -77,9 +77,13 @@ namespace PluginsB.Tests
                         f.DialogResult = DialogResult.Cancel;
                         continue;
                     }
+                    // Answered after this tick returns, so a dialog the answer opens is answered too.
                     var answer = answers.Dequeue();
-                    try { answer(f); }
-                    catch (Exception ex) { Errors.Add(f.GetType().Name + ": " + ex.Message + " " + Texts(f)); f.DialogResult = DialogResult.Cancel; }
+                    f.BeginInvoke((Action)(() =>
+                    {
+                        try { answer(f); }
+                        catch (Exception ex) { Errors.Add(f.GetType().Name + ": " + ex.Message + " " + Texts(f)); f.DialogResult = DialogResult.Cancel; }
+                    }));
                 }
                 else if (DateTime.UtcNow - since > TimeSpan.FromSeconds(20))
                 {

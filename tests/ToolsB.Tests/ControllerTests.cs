@@ -21,6 +21,7 @@ namespace ToolsB.Tests
     public class ControllerTests : IDisposable
     {
         const string MGR_SERVICE = "telveNiaMgr";
+        const string RELAY_SERVICE = "MgrWsRelay";
         static readonly Type MgrCtrlType = typeof(MgrAboutDlg).Assembly.GetType("Brimelio.Manager.Controller.MgrCtrl");
         readonly string dir = Ui.TempDir();
 
@@ -31,38 +32,39 @@ namespace ToolsB.Tests
 
         public void Dispose()
         {
-            using (var service = new ServiceControllerEx(MGR_SERVICE))
-                if (service.Status == ServiceControllerStatus.Running)
-                {
-                    service.Stop();
-                    service.WaitForStatus(ServiceControllerStatus.Stopped, TimeSpan.FromSeconds(20));
-                }
+            foreach (var name in new[] { MGR_SERVICE, RELAY_SERVICE })
+                using (var service = new ServiceControllerEx(name))
+                    if (service.Status == ServiceControllerStatus.Running)
+                    {
+                        service.Stop();
+                        service.WaitForStatus(ServiceControllerStatus.Stopped, TimeSpan.FromSeconds(20));
+                    }
             Environment.SetEnvironmentVariable("MGR_SERVICE_TABLE", null);
             Directory.Delete(dir, true);
         }
 
         /// <summary>
-        /// Installs a small ServiceBase program as the manager service; it logs its starts and
+        /// Installs a small ServiceBase program as the named service (the manager by default); it logs its starts and
         /// stops.
         /// </summary>
-        string InstallManagerService()
+        string InstallManagerService(string name = MGR_SERVICE)
         {
-            var log = Path.Combine(dir, "service.log");
-            var exe = Path.Combine(dir, "MgrService.exe");
-            var source = "using System.ServiceProcess; class S : ServiceBase { S() { ServiceName = \"" + MGR_SERVICE + "\"; }"
+            var log = Path.Combine(dir, name + ".log");
+            var exe = Path.Combine(dir, name + ".exe");
+            var source = "using System.ServiceProcess; class S : ServiceBase { S() { ServiceName = \"" + name + "\"; }"
                 + " protected override void OnStart(string[] a) { System.IO.File.AppendAllText(@\"" + log + "\", \"start;\"); }"
                 + " protected override void OnStop() { System.IO.File.AppendAllText(@\"" + log + "\", \"stop;\"); }"
                 + " static void Main() { ServiceBase.Run(new S()); } }";
             var result = new Microsoft.CSharp.CSharpCodeProvider().CompileAssemblyFromSource(
                 new CompilerParameters(new[] { "System.dll", "System.ServiceProcess.dll" }, exe) { GenerateExecutable = true }, source);
             Assert.False(result.Errors.HasErrors);
-            Assert.True(WindowsService.Install(MGR_SERVICE, "telveNia Manager", null, SERVICE_TYPE.SERVICE_WIN32_OWN_PROCESS, START_TYPE.SERVICE_AUTO_START, "\"" + exe + "\""));
+            Assert.True(WindowsService.Install(name, "telveNia Manager", null, SERVICE_TYPE.SERVICE_WIN32_OWN_PROCESS, START_TYPE.SERVICE_AUTO_START, "\"" + exe + "\""));
             return log;
         }
 
-        static ServiceControllerStatus? Status()
+        static ServiceControllerStatus? Status(string name = MGR_SERVICE)
         {
-            using (var service = new ServiceControllerEx(MGR_SERVICE))
+            using (var service = new ServiceControllerEx(name))
                 return service.Status;
         }
 
@@ -76,6 +78,18 @@ namespace ToolsB.Tests
 
             Ui.Run(() => Assert.True((bool)Ui.CallStatic(MgrCtrlType, "StopService", false)));
             using (var service = new ServiceControllerEx(MGR_SERVICE))
+                service.WaitForStatus(ServiceControllerStatus.Stopped, TimeSpan.FromSeconds(20));
+            Assert.Equal("start;stop;", File.ReadAllText(log));
+        }
+
+        [Fact]
+        public void RelaySwitchesStartAndStopTheRelayService()
+        {
+            var log = InstallManagerService(RELAY_SERVICE);
+            Ui.Run(() => Assert.True((bool)Ui.CallStatic(MgrCtrlType, "StartRelayService")));
+            Assert.Equal(ServiceControllerStatus.Running, Status(RELAY_SERVICE));
+            Ui.Run(() => Assert.True((bool)Ui.CallStatic(MgrCtrlType, "StopRelayService")));
+            using (var service = new ServiceControllerEx(RELAY_SERVICE))
                 service.WaitForStatus(ServiceControllerStatus.Stopped, TimeSpan.FromSeconds(20));
             Assert.Equal("start;stop;", File.ReadAllText(log));
         }
@@ -131,6 +145,36 @@ namespace ToolsB.Tests
                 }
             });
             Assert.Equal("start;stop;", File.ReadAllText(log));
+        }
+
+        [Fact]
+        public void TrayDoubleClickOpensTheConsoleOfTheInstallFolder()
+        {
+            // The console host the tray starts (mmc.exe, found on PATH) records what it was given.
+            var bin = Directory.CreateDirectory(Path.Combine(dir, "bin")).FullName;
+            var mmc = Path.Combine(bin, "mmc.exe");
+            File.WriteAllText(mmc, "#!/bin/sh\necho \"$@\" > \"" + Path.Combine(dir, "mmc.args") + "\"\n");
+            System.Diagnostics.Process.Start("chmod", "+x " + mmc).WaitForExit();
+            var path = Environment.GetEnvironmentVariable("PATH");
+            Environment.SetEnvironmentVariable("PATH", bin + ":" + path);
+            try
+            {
+                using (var key = Microsoft.Win32.Registry.LocalMachine.CreateSubKey(@"SOFTWARE\telveNia\telveNia Manager"))
+                    key.SetValue("Path", dir);
+                Ui.Run(() =>
+                {
+                    using (var tray = new AboutDialog())
+                        Ui.Call(tray, "niMgr_MouseDoubleClick", null, new MouseEventArgs(MouseButtons.Left, 2, 0, 0, 0));
+                });
+                Assert.True(Ui.PumpUntil(() => File.Exists(Path.Combine(dir, "mmc.args")) && File.ReadAllText(Path.Combine(dir, "mmc.args")).Length > 0));
+                // A Windows path (folder\MgrConsole.msc), which MONO_IOMAP resolves.
+                Assert.Equal(Path.Combine(dir, "MgrConsole.msc"), File.ReadAllText(Path.Combine(dir, "mmc.args")).Trim().Replace('\\', '/'));
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("PATH", path);
+                Microsoft.Win32.Registry.LocalMachine.DeleteSubKeyTree(@"SOFTWARE\telveNia", false);
+            }
         }
 
         [Fact]

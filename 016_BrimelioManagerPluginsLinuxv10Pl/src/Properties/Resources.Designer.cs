@@ -537,7 +537,7 @@ namespace Brimelio.Manager.Plugins.Linux_v10_Plugin.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to data/zoneinfo/.
+        ///   Looks up a localized string similar to the zone table: country; coordinates; name; comment; offset; DST offset; link.
         /// </summary>
         internal static string zone {
             get {

@@ -9,9 +9,10 @@ namespace Brimelio.Manager.Toolkit.ProcessExtensions
     {
         /// <summary>
         /// Starts a program, with or without its window; with wait_for_exit the call returns once
-        /// the program has ended.
+        /// the program has ended. The wait comes before hide_window, as the callers give them
+        /// (NxcLinuxConsolePlugin waits for the tool and reads its exit code; mstsc names hide_window).
         /// </summary>
-        public static Process CreateProcess(string fileName, string arguments, bool hide_window = true, bool wait_for_exit = false)
+        public static Process CreateProcess(string fileName, string arguments, bool wait_for_exit = false, bool hide_window = false)
         {
             ProcessStartInfo info = new ProcessStartInfo(fileName, arguments ?? string.Empty)
             {

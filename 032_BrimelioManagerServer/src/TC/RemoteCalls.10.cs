@@ -186,6 +186,7 @@ namespace Brimelio.Manager.Server.TC
                                 break;
 
                             case ThinClientOperationType.RPC_CfgTemplateGenerate: // 23
+                            case ThinClientOperationType.GENERATE_CFG_TEMPLATE:
 
                                 // The template name and two flags are required. The fourth
                                 // argument is optional and passed as null when absent.
@@ -205,6 +206,7 @@ namespace Brimelio.Manager.Server.TC
                                 break;
 
                             case ThinClientOperationType.RPC_CfgTemplateApply: // 24
+                            case ThinClientOperationType.APPLY_CFG_TEMPLATE:
 
                                 if (_Args != null && _Args.Length > 0)
                                 {
@@ -347,6 +349,7 @@ namespace Brimelio.Manager.Server.TC
                                     #endregion
 
                                     case ThinClientOperationType.RPC_CfgPull: // 8
+                                    case ThinClientOperationType.PULL_CFG:
 
                                         #region RPC_CfgPull
                                         op.Success = PullCfg(op, _TC);
@@ -355,6 +358,7 @@ namespace Brimelio.Manager.Server.TC
                                     #endregion
 
                                     case ThinClientOperationType.RPC_CfgPush: // 9
+                                    case ThinClientOperationType.PUSH_CFG:
 
                                         #region RPC_CfgPush
                                         // Every argument is optional. Missing flags default to

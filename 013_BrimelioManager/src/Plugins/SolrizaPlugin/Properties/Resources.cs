@@ -116,7 +116,7 @@ namespace Brimelio.Manager.Plugins.SolrizaPlugin.Properties
         internal static string SolrizaConfigFile { get { return "solriza.cfg"; } }
         internal static string SolrizaKey { get { return "SOFTWARE\\SolriZa"; } }
         internal static string SolrizaSettingsJS { get { return ""; } }
-        internal static string SolrizaTcpipMainKey { get { return "SOFTWARE\\SolriZa\\TCPIP"; } }
+        internal static string SolrizaTcpipMainKey { get { return "SOFTWARE\\SolriZa\\Set1\\TCPIP"; } }
         internal static string SolrizaTcpipUserKey { get { return "SOFTWARE\\SolriZa\\User\\TCPIP"; } }
         internal static string SolrizaTemplate { get { return "SolrizaTemplate"; } }
         internal static string SolrizaUserPolicyFile { get { return "userpolicy.reg"; } }

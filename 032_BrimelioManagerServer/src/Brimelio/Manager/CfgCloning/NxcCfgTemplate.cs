@@ -155,9 +155,9 @@ namespace Brimelio.Manager.CfgCloning
 				// A source stored as a configuration set passes on its own description and
 				// platform. Otherwise the platform argument is used with an empty description.
 				if (group != null && group.Type == ConfigGroupType.ConfigurationSet)
-					tmplGrpId = DAOConfigGroup.Insert(MgrGroupConfig.GetRootId(ConfigGroupType.ConfigTemplate), group.Type, tmplName, tmplName, "", group.Description, group.Platform);
+					tmplGrpId = DAOConfigGroup.Insert(MgrGroupConfig.GetRootId(ConfigGroupType.TemplateRoot), group.Type, tmplName, tmplName, "", group.Description, group.Platform);
 				else
-					tmplGrpId = DAOConfigGroup.Insert(MgrGroupConfig.GetRootId(ConfigGroupType.ConfigTemplate), ConfigGroupType.ConfigurationSet, tmplName, tmplName, "", "", platform);
+					tmplGrpId = DAOConfigGroup.Insert(MgrGroupConfig.GetRootId(ConfigGroupType.TemplateRoot), ConfigGroupType.ConfigurationSet, tmplName, tmplName, "", "", platform);
 
 				if (tmplGrpId < 0)
 				{
@@ -282,7 +282,7 @@ namespace Brimelio.Manager.CfgCloning
 		public static List<ConfigGroup> Enumerate()
 		{
 			List<ConfigGroup> templates = new List<ConfigGroup>();
-			List<int> cfgids = MgrGroupConfig.GetGroupIdList(MgrGroupConfig.GetRootId(ConfigGroupType.ConfigTemplate));
+			List<int> cfgids = MgrGroupConfig.GetGroupIdList(MgrGroupConfig.GetRootId(ConfigGroupType.TemplateRoot));
 			ConfigGroup group = null;
 
 			if (cfgids != null)
@@ -300,7 +300,7 @@ namespace Brimelio.Manager.CfgCloning
 		public static List<ConfigGroup> Enumerate(ClientPlatform platform)
 		{
 			List<ConfigGroup> templates = new List<ConfigGroup>();
-			List<int> cfgids = MgrGroupConfig.GetGroupIdList(MgrGroupConfig.GetRootId(ConfigGroupType.ConfigTemplate));
+			List<int> cfgids = MgrGroupConfig.GetGroupIdList(MgrGroupConfig.GetRootId(ConfigGroupType.TemplateRoot));
 			ConfigGroup group = null;
 
 			if (cfgids != null)
@@ -309,8 +309,8 @@ namespace Brimelio.Manager.CfgCloning
 				{
 					if (null != (group = MgrGroupConfig.GetGroup(cfgid)))
 					{
-						// Any matches every template regardless of its platform.
-						if (platform == ClientPlatform.Any || platform == group.Platform)
+						// Any, and Unknown (what the console passes for no platform), match every template regardless of its platform.
+						if (platform == ClientPlatform.Any || platform == ClientPlatform.Unknown || platform == group.Platform)
 							templates.Add(group);
 					}
 				}
