@@ -233,19 +233,19 @@ namespace Brimelio.Manager.Console
             // Always zero here; it fills the maxDeferral slot that the deferrable operation
             // expects.
             maxDeferral = 0;
-            // Any deferral, idle wait or on-reboot option sends the longer FirmwareUpdate argument
-            // list in the order shown. Otherwise a direct install is sent, as a peer or a plain
-            // install depending on UsePeer.
+            // Any deferral, idle wait or on-reboot option sends the longer deferrable argument
+            // list in the order shown. Otherwise a direct update is sent, from a peer or plain
+            // depending on UsePeer.
             if (canDefer || idlePeriod > 0 || onReboot)
             {
                 // firmware_id, doFactory, usePeer, peerId, canDefer, acceptTimeout, idleTimeout, onReboot, maxDeferral
-                BeginRemoteOperation(tcs, ThinClientOperationType.FirmwareUpdate, firmwareName, doFactory.ToString(),
+                BeginRemoteOperation(tcs, ThinClientOperationType.FW_UPGRADE_DEFERRABLE, firmwareName, doFactory.ToString(),
                     doPeer.ToString(), hostId, canDefer.ToString(), acceptTimeout.ToString(), idlePeriod.ToString(), onReboot.ToString(),
                     maxDeferral.ToString());
             }
             else
             {
-                BeginRemoteOperation(tcs, doPeer ? ThinClientOperationType.FW_UPGRADE_USE_PEER : ThinClientOperationType.FirmwareInstall, firmwareName, doFactory.ToString(), doPeer.ToString(), hostId);
+                BeginRemoteOperation(tcs, doPeer ? ThinClientOperationType.FW_UPGRADE_USE_PEER : ThinClientOperationType.FW_UPGRADE, firmwareName, doFactory.ToString(), doPeer.ToString(), hostId);
             }
         }
 

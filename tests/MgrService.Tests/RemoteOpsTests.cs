@@ -91,5 +91,21 @@ namespace MgrService.Tests
                 client.ThinClient_Delete(device.Id);
             }
         }
+
+        [Fact]
+        public void FirmwareJobsAsTheConsolesSendThemReachTheFirmwareHandler()
+        {
+            using (var device = new LoopbackDevice("02AB34CD5703", "tc-fw", "127.0.0.11"))
+            {
+                device.Adopt(server, client);
+                foreach (var type in new[] { ThinClientOperationType.FW_UPGRADE, ThinClientOperationType.FW_UPGRADE_USE_PEER, ThinClientOperationType.FW_UPGRADE_DEFERRABLE })
+                {
+                    // The handler names the firmware in the job's message; the stand-in's platform takes no firmware.
+                    var op = LoopbackDevice.WaitForOp(client, client.RPC_BeginCall(device.Id, type, new[] { "TZX_9.9.9", bool.FalseString, (type == ThinClientOperationType.FW_UPGRADE_USE_PEER).ToString(), "", (type == ThinClientOperationType.FW_UPGRADE_DEFERRABLE).ToString() }));
+                    Assert.True(op.Message.Contains("(Firmware: TZX_9.9.9)"), (int)type + ": " + op.Status + " " + op.Message);
+                }
+                client.ThinClient_Delete(device.Id);
+            }
+        }
     }
 }

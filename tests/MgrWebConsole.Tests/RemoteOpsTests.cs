@@ -40,6 +40,7 @@ namespace MgrWebConsole.Tests
                 await Run("SetEWF", "SET_EWF_STATE", ("args", "True"), ("args", "False"), ("args", "False"), ("args", "False"));
                 await Run("CommitEWF", "COMMIT_EWF", ("args", "False"));
                 await Run("EnablePXE", "ENABLE_PXE_RELAY", ("args", "True"));
+                await d.Register(site, s); // the relay switch restarts the client
                 await Run("StartVNCShadowing", "START_SHADOWING", ("args", "True"));
                 await Run("PushConfig", "PUSH_CFG");
                 await Run("PullConfig", "PULL_CFG");
@@ -48,8 +49,8 @@ namespace MgrWebConsole.Tests
 
                 Assert.Equal("ops-renamed", d.Get(XtcRemoting.COMPUTER_NAME_KEY, "ComputerName"));
                 Assert.Null(d.Get(XtcRemoting.AGENT_KEY, "ActiveUser"));
-                Assert.Equal(2, d.ExecLog.Split('\n').Count(l => l.Contains(" REBOOT ")));
-                Assert.All(new[] { "SetCompName", "LogoffUser", "Reboot" }, a => Assert.Equal("Succeeded", status[a]));
+                Assert.Equal(3, d.ExecLog.Split('\n').Count(l => l.Contains(" REBOOT ")));
+                Assert.All(new[] { "SetCompName", "LogoffUser", "EnablePXE", "Reboot" }, a => Assert.Equal("Succeeded", status[a]));
                 // The client is offline after its restart: a shutdown now fails on the server.
                 await Run("Shutdown", "SYSTEM_SHUTDOWN", ("args", "0"));
                 Assert.Equal("FAILED", status["Shutdown"]);

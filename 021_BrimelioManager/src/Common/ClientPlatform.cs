@@ -22,8 +22,9 @@ namespace Brimelio.Manager.Common
         Any,
         Brimelio,
         Cpm21,
-        LTrax,
-        LinuxTC,
+        // The Linux platform under the name the template code gives it.
+        LTrax = Linux,
+        LinuxTC = 11,
         Linux_ARM,
         Linux_X86,
         Linux_x86_64,

@@ -14,17 +14,18 @@ namespace Brimelio.Manager.Toolkit
         /// <summary>
         /// Returns the first EnumDisplayAttribute's name, or the member name when there is none. A
         /// value that is not a single named member (a flag combination or an undefined number)
-        /// finds no field and gives "".
+        /// finds no field and gives "". A value with several names takes the first one declared
+        /// (ToString may give any of them).
         /// </summary>
         public static string GetDisplayName<TEnum>(this TEnum value)
         {
             // GetCustomAttributes(Type, bool) returns an array of that attribute type, so the cast
             // pattern matches even when the array is empty.
-            if (value.GetType().GetField(value.ToString()) is System.Reflection.FieldInfo fieldInfo
+            if (value.GetType().GetFields(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Static).FirstOrDefault(f => f.GetValue(null).Equals(value)) is System.Reflection.FieldInfo fieldInfo
                 && fieldInfo.GetCustomAttributes(typeof(EnumDisplayAttribute), false) is EnumDisplayAttribute[] array)
             {
                 if (array.Length <= 0)
-                    return value.ToString();
+                    return fieldInfo.Name;
                 return array[0].DisplayName;
             }
             return "";

@@ -74,7 +74,6 @@ namespace Brimelio.Manager.Server.TC
                     #endregion
 
                     case ThinClientOperationType.RPC_RemoteControl_TakeOwnership: // 1
-                    case ThinClientOperationType.TAKE_OWNERSHIP:
 
                         #region RPC_RemoteControl_TakeOwnership
                         // Both arguments are optional. A missing first one becomes an empty string
@@ -105,7 +104,6 @@ namespace Brimelio.Manager.Server.TC
                     #endregion
 
                     case ThinClientOperationType.RPC_PowerOn: // 33
-                    case ThinClientOperationType.WAKE_ON_LAN:
 
                         #region RPC_PowerOn
                         op.Success = Wake(op, _TC);
@@ -186,7 +184,6 @@ namespace Brimelio.Manager.Server.TC
                                 break;
 
                             case ThinClientOperationType.RPC_CfgTemplateGenerate: // 23
-                            case ThinClientOperationType.GENERATE_CFG_TEMPLATE:
 
                                 // The template name and two flags are required. The fourth
                                 // argument is optional and passed as null when absent.
@@ -206,7 +203,6 @@ namespace Brimelio.Manager.Server.TC
                                 break;
 
                             case ThinClientOperationType.RPC_CfgTemplateApply: // 24
-                            case ThinClientOperationType.APPLY_CFG_TEMPLATE:
 
                                 if (_Args != null && _Args.Length > 0)
                                 {
@@ -301,7 +297,6 @@ namespace Brimelio.Manager.Server.TC
                                     #endregion
 
                                     case ThinClientOperationType.RPC_UserLogoff: // 5
-                                    case ThinClientOperationType.LOGOFF_ACTIVE_USER:
                                     case ThinClientOperationType.LogOffUser:
 
                                         #region RPC_UserLogoff
@@ -314,7 +309,6 @@ namespace Brimelio.Manager.Server.TC
                                     #endregion
 
                                     case ThinClientOperationType.RPC_Shutdown: // 6
-                                    case ThinClientOperationType.SYSTEM_SHUTDOWN:
                                     case ThinClientOperationType.Shutdown:
                                     case ThinClientOperationType.RebootOrShutdown:
 
@@ -340,7 +334,6 @@ namespace Brimelio.Manager.Server.TC
                                     #endregion
 
                                     case ThinClientOperationType.RPC_CancelShutdown: // 7
-                                    case ThinClientOperationType.CANCEL_SHUTDOWN:
 
                                         #region RPC_CancelShutdown
                                         op.Success = CancelShutdown(op, _TC);
@@ -349,7 +342,6 @@ namespace Brimelio.Manager.Server.TC
                                     #endregion
 
                                     case ThinClientOperationType.RPC_CfgPull: // 8
-                                    case ThinClientOperationType.PULL_CFG:
 
                                         #region RPC_CfgPull
                                         op.Success = PullCfg(op, _TC);
@@ -358,7 +350,6 @@ namespace Brimelio.Manager.Server.TC
                                     #endregion
 
                                     case ThinClientOperationType.RPC_CfgPush: // 9
-                                    case ThinClientOperationType.PUSH_CFG:
 
                                         #region RPC_CfgPush
                                         // Every argument is optional. Missing flags default to
@@ -375,7 +366,6 @@ namespace Brimelio.Manager.Server.TC
                                     #endregion // RPC_CfgPush
 
                                     case ThinClientOperationType.RPC_EwfStateConfigure: // 10
-                                    case ThinClientOperationType.SET_EWF_STATE:
 
                                         #region RPC_EwfStateConfigure
                                         // All four write-filter flags are required, in this order.
@@ -397,7 +387,6 @@ namespace Brimelio.Manager.Server.TC
                                     #endregion // RPC_EwfStateConfigure
 
                                     case ThinClientOperationType.RPC_EwfCommit: // 11
-                                    case ThinClientOperationType.COMMIT_EWF:
 
                                         #region RPC_EwfCommit
                                         // The first argument is read without a length check. If it
