@@ -1,11 +1,13 @@
 using Brimelio.Manager.Client;
+using System.Threading;
 using Brimelio.Manager.Common;
+using Brimelio.Manager.Console.Remoting;
 using Brimelio.Manager.Plugins.RdpCfgPlugin;
 using Xunit;
 
 namespace MgrService.Tests
 {
-    /// <summary>The console's authorization-code and session-naming calls, answered from the database.</summary>
+    /// <summary>The console's authorization-code, session-naming, plug-in and registration calls.</summary>
     [Collection("server")]
     public class ConsoleCallsTests
     {
@@ -39,7 +41,7 @@ namespace MgrService.Tests
             client.Close();
         }
 
-        [Fact(Skip = "open: the server's own client (MgrHost/MgrPort in its ConsoleSettings.json), which server plug-ins need, makes later privilege checks fail")]
+        [Fact(Skip = "open: with MgrHost/MgrPort in the server's ConsoleSettings.json (its own client, which server plug-ins need), Mono's Net.TCP listener now and then leaves an accepted connection unserved, so a later sign-in waits forever")]
         public void PluginConnectionsAnswerThroughTheServerAndSignInStillWorks()
         {
             var client = server.SignIn();
@@ -54,6 +56,22 @@ namespace MgrService.Tests
             again.Close();
 
             client.ConfigGroup_DeleteGroup(gid);
+            client.Close();
+        }
+
+        [Fact]
+        public void RegisteredConsoleIsCalledBackWhenTheJobListChanges()
+        {
+            var console = new RemoteConsole();
+            var refreshed = new ManualResetEventSlim();
+            console.RefreshJobs += (s, e) => refreshed.Set();
+            var client = RemotingClient.Create(console, "127.0.0.1", server.Port, ServerFixture.AdminUser, ServerFixture.AdminPassword, false);
+            Assert.True(client.Start(false));
+
+            Assert.True(client.Console_Register(null));
+            client.RPC_ClearList(false);
+            Assert.True(refreshed.Wait(30000));
+            Assert.True(client.Console_Unregister(null));
             client.Close();
         }
     }

@@ -74,6 +74,9 @@ namespace Brimelio.Manager.Server.Data
                     csBuilder.ConnectionLifeTime = 900;
                     csBuilder.ConnectionTimeout = 30;
                     csBuilder.SslMode = MySqlSslMode.None;
+                    // Mono's WCF leaves an ambient transaction on a thread that opens a channel (its
+                    // transaction-flow element); the data layer uses none, so it never enlists.
+                    csBuilder.AutoEnlist = false;
 
                     // Each Insert(0) puts its version at the front, so with AllowTls11 set the
                     // result is "TLSv1.0,TLSv1.1,TLSv1.2", and otherwise just "TLSv1.2".
@@ -107,6 +110,7 @@ namespace Brimelio.Manager.Server.Data
                         csBuilder.ConnectionLifeTime = 900;
                         csBuilder.ConnectionTimeout = 30;
                         csBuilder.SslMode = MySqlSslMode.None;
+                        csBuilder.AutoEnlist = false;
 
                         var l = new List<string>() { "TLSv1.2" };
                         if (mgrSettings.AllowTls11)
@@ -148,6 +152,7 @@ namespace Brimelio.Manager.Server.Data
                     csScalarBuilder.ConnectionTimeout = 15;
                     csScalarBuilder.ConnectionLifeTime = 0;
                     csScalarBuilder.SslMode = MySqlSslMode.None;
+                    csScalarBuilder.AutoEnlist = false;
 
                     var l = new List<string>() { "TLSv1.2" };
                     if (mgrSettings.AllowTls11)
@@ -176,6 +181,7 @@ namespace Brimelio.Manager.Server.Data
                         csScalarBuilder.ConnectionTimeout = 15;
                         csScalarBuilder.ConnectionLifeTime = 0;
                         csScalarBuilder.SslMode = MySqlSslMode.None;
+                        csScalarBuilder.AutoEnlist = false;
 
                         var l = new List<string>() { "TLSv1.2" };
                         if (mgrSettings.AllowTls11)
