@@ -218,12 +218,11 @@ namespace PluginsA.Tests
                     Assert.Equal("XmlConfigEditor", conn.PluginName);
                     console.Edit(conn);
                     var editor = System.Windows.Forms.Application.OpenForms.OfType<Brimelio.Manager.Plugins.XmlConfigEditPlugin.Console.XmlConfigEditorForm>().Single();
-                    T Field<T>(string name) => (T)editor.GetType().GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(editor);
-                    var keys = Field<System.Windows.Forms.ListBox>("keyList");
+                    var keys = ConsoleDriver.Field<System.Windows.Forms.ListBox>(editor, "keyList");
                     keys.SelectedItem = keys.Items.Cast<XmlConfigRegKey>().Single(k => k.KeyPath == "user/software/kiosk");
-                    Assert.Equal("<kiosk mode=\"locked\"/>", Field<System.Windows.Forms.TextBox>("valueTextBox").Text);
-                    Field<System.Windows.Forms.TextBox>("valueTextBox").Text = "<kiosk mode=\"open\"/>";
-                    Field<System.Windows.Forms.Button>("saveButton").PerformClick();
+                    Assert.Equal("<kiosk mode=\"locked\"/>", ConsoleDriver.Field<System.Windows.Forms.TextBox>(editor, "valueTextBox").Text);
+                    ConsoleDriver.Field<System.Windows.Forms.TextBox>(editor, "valueTextBox").Text = "<kiosk mode=\"open\"/>";
+                    ConsoleDriver.Field<System.Windows.Forms.Button>(editor, "saveButton").PerformClick();
                     Assert.Equal("<kiosk mode=\"open\"/>", client.XMLConfig_GetRegKeys(uid).Single(k => k.KeyPath == "user/software/kiosk").Value);
                     Assert.True(console.Unexpected.Count == 0, string.Join(" | ", console.Unexpected));
                 }
@@ -248,13 +247,12 @@ namespace PluginsA.Tests
             {
                 console.Edit(console.Select("GroupDebug"));
                 var explorer = System.Windows.Forms.Application.OpenForms.OfType<Brimelio.Manager.Plugins.Debug.GrpExplorer>().Single();
-                T Field<T>(string name) => (T)explorer.GetType().GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(explorer);
-                var tv = Field<System.Windows.Forms.TreeView>("tv");
+                var tv = ConsoleDriver.Field<System.Windows.Forms.TreeView>(explorer, "tv");
                 var top = tv.Nodes.Cast<System.Windows.Forms.TreeNode>().Single(n => ((ConfigGroup)n.Tag).Type == ConfigGroupType.DomainRoot);
                 top.Expand();
                 var node = top.Nodes.Cast<System.Windows.Forms.TreeNode>().Single(n => (n.Tag as ConfigGroup)?.Id == a);
                 tv.SelectedNode = node;
-                Assert.Equal("PlgA GroupDebug", ((ConfigGroup)Field<System.Windows.Forms.PropertyGrid>("pg").SelectedObject).Name);
+                Assert.Equal("PlgA GroupDebug", ((ConfigGroup)ConsoleDriver.Field<System.Windows.Forms.PropertyGrid>(explorer, "pg").SelectedObject).Name);
                 explorer.GetType().GetMethod("tv_NodeMouseDoubleClick", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
                     .Invoke(explorer, new object[] { tv, new System.Windows.Forms.TreeNodeMouseClickEventArgs(node, System.Windows.Forms.MouseButtons.Left, 2, 0, 0) });
                 Assert.Single(System.Windows.Forms.Application.OpenForms.OfType<Brimelio.Manager.Console.Debug.RegExplorer>());

@@ -36,9 +36,7 @@ namespace PluginsA.Tests
             // plug-ins made anew, with the current connection
             Brimelio.Manager.Console.ConsolePluginLoader.GetInstance(dir, "none");
             Form = new CfgForm(dir, "*_plg.dll", grpId, false, true);
-            Form.Show();
-            Application.DoEvents();
-            timer.Tick += (s, e) => Answer();
+            Show();
         }
 
         /// <summary>The console on a client configuration object (XML), with the console's own plug-in folder.</summary>
@@ -46,6 +44,11 @@ namespace PluginsA.Tests
         {
             Brimelio.Manager.Console.ConsolePluginLoader.GetInstance(AppDomain.CurrentDomain.BaseDirectory, "none");
             Form = new CfgForm(xmlConfigObjectId, -1, false, false);
+            Show();
+        }
+
+        private void Show()
+        {
             Form.Show();
             Application.DoEvents();
             timer.Tick += (s, e) => Answer();
@@ -74,7 +77,10 @@ namespace PluginsA.Tests
         private static Brimelio.Manager.Client.RemotingClient signedIn;
         private static int signedInPort;
 
-        public T Get<T>(string field) => (T)typeof(CfgForm).GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Form);
+        public T Get<T>(string field) => Field<T>(Form, field);
+
+        /// <summary>A private field of a form the console opened.</summary>
+        public static T Field<T>(object target, string field) => (T)target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
 
         public List<ClientConnection> Connections => Get<ListView>("appsListView").Items.Cast<ListViewItem>().Select(i => (ClientConnection)i.Tag).ToList();
 

@@ -72,7 +72,7 @@ namespace PluginsB.Tests
         {
             var path = field.Split('.');
             if (field[0] == '@') return XmlField(f, field.Substring(1)).Value;
-            if (path.Length == 1) return (Ui.Get<Control>(f, field) as CheckBox)?.Checked.ToString() ?? Ui.Get<Control>(f, field).Text;
+            if (path.Length == 1) { var c = Ui.Get<Control>(f, field); return c is CheckBox box ? box.Checked.ToString() : c.Text; }
             var o = Ui.Get<object>(f, path[0]);
             return (string)o.GetType().GetProperty(path[1]).GetValue(o);
         }
