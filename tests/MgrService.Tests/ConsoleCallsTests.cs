@@ -41,7 +41,7 @@ namespace MgrService.Tests
             client.Close();
         }
 
-        [Fact(Skip = "open: with MgrHost/MgrPort in the server's ConsoleSettings.json (its own client, which server plug-ins need), Mono's Net.TCP listener now and then leaves an accepted connection unserved, so a later sign-in waits forever")]
+        [Fact(Skip = "open: with MgrHost/MgrPort in the server's ConsoleSettings.json (its own client, which server plug-ins need), Mono's Net.TCP listener now and then leaves a connection the server makes to itself accepted but unread (its preamble stays in the socket), so the call inside the server and its caller wait forever")]
         public void PluginConnectionsAnswerThroughTheServerAndSignInStillWorks()
         {
             var client = server.SignIn();

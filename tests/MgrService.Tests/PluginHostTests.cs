@@ -30,7 +30,7 @@ namespace MgrService.Tests
             }
         }
 
-        [Fact(Skip = "open: with MgrHost/MgrPort in the server's ConsoleSettings.json (its own client, which server plug-ins need), Mono's Net.TCP listener now and then leaves an accepted connection unserved, so a later sign-in waits forever")]
+        [Fact(Skip = "open: with MgrHost/MgrPort in the server's ConsoleSettings.json (its own client, which server plug-ins need), Mono's Net.TCP listener now and then leaves a connection the server makes to itself accepted but unread (its preamble stays in the socket), so the call inside the server and its caller wait forever")]
         public void LogonPushesTheGroupsConnectionAndPullReadsTheDevicesBack()
         {
             using (var device = new LoopbackDevice("0A1B2C3D4E70", "tc-plg", "127.0.0.9"))

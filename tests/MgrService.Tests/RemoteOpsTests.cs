@@ -79,6 +79,8 @@ namespace MgrService.Tests
                 foreach (var call in new (ThinClientOperationType type, string[] args)[] {
                     (ThinClientOperationType.RPC_CfgPull, new string[0]),
                     (ThinClientOperationType.RPC_CfgPush, new string[0]),
+                    // The console's VNC prompt toggle, sent under another version's name.
+                    (ThinClientOperationType.UserApprove, new[] { bool.TrueString }),
                     // Restarts the device, which then is offline.
                     (ThinClientOperationType.PxeRelayEnable, new[] { bool.TrueString }),
                     (ThinClientOperationType.RPC_PowerOn, new string[0]) })
@@ -87,6 +89,7 @@ namespace MgrService.Tests
                     Assert.True(op.Status == ThinClientOperationStatus.SUCCEEDED, call.type + ": " + op.Message);
                 }
                 Assert.Equal("1", device.Get(XtcRemoting.AGENT_KEY, "PxeRelay"));
+                Assert.Equal("1", device.Get(XtcRemoting.AGENT_KEY, "VncPrompt"));
                 client.ConfigGroup_DeleteGroup(gid);
                 client.ThinClient_Delete(device.Id);
             }

@@ -108,17 +108,21 @@ namespace PluginsA.Tests
 
         /// <summary>
         /// NxcWebConnect's New starts the setup tool from the console's Nxc folder with "-w", in the
-        /// group's exported configuration (a script there records its arguments).
+        /// group's exported configuration (a script there records its arguments and adds a
+        /// connection to the sessions), and the connection the tool added is listed.
         /// </summary>
         [Fact]
         public void WebConnectNewStartsTheSetupTool()
         {
             int a = NewGroup("PlgA NxcWebConnect");
+            // a device's configuration (by its serial; a group's own is a path with '\' that only this process maps)
+            client.Reg_SetValue(client.Reg_CreateKey(client.Reg_OpenRoot(a, true), "properties"), Microsoft.Win32.RegistryValueKind.String, "Serial", "WC" + a);
             string dir = System.IO.Path.Combine(Brimelio.Manager.NxcApi.NxcConsolePlugin.FLTK_UTILS_PATH, Brimelio.Manager.NxcApi.NxcConsolePlugin.DEF_FLTK);
             string tool = System.IO.Path.Combine(dir, "webConnectClient.exe"), record = System.IO.Path.Combine(dir, "args.txt");
             System.IO.Directory.CreateDirectory(dir);
             System.IO.File.Delete(record);
-            System.IO.File.WriteAllText(tool, "#!/bin/sh\necho \"$*|$REGISTRYPATH\" > \"$(dirname \"$0\")/args.txt\"\n");
+            System.IO.File.WriteAllText(tool, "#!/bin/sh\nprintf '[HKEY_LOCAL_MACHINE\\\\Software\\\\Microsoft\\\\WBT\\\\Clients\\\\Registration\\\\EricomWebConnect\\\\Connections\\\\Web A]\\nName=1Web A\\n' >> \"$REGISTRYPATH\"\n" +
+                "echo \"$*|$REGISTRYPATH\" > \"$(dirname \"$0\")/args.txt\"\n");
             System.Diagnostics.Process.Start("chmod", "+x " + tool).WaitForExit();
             string cwd = Environment.CurrentDirectory;
             try
@@ -134,6 +138,8 @@ namespace PluginsA.Tests
                     var args = System.IO.File.ReadAllText(record).Trim().Split('|');
                     Assert.Equal("-w", args[0]);
                     Assert.EndsWith("sessions.conf", args[1]);
+                    console.Form.RefreshConnectionList();
+                    Assert.Equal(a, console.Connections.Single(c => c.PluginName == "NxcWebConnect" && c.Name == "Web A").UserId);
                     Assert.True(console.Unexpected.Count == 0, string.Join(" | ", console.Unexpected));
                 }
             }
@@ -142,6 +148,7 @@ namespace PluginsA.Tests
                 // the plug-in moves the console's working folder to the configuration it exported
                 Environment.CurrentDirectory = cwd;
                 System.IO.Directory.Delete(Brimelio.Manager.NxcApi.NxcConsolePlugin.UTILS_PATH, true);
+                System.IO.Directory.Delete(Brimelio.Manager.NxcApi.NxcConsolePlugin.GetConfigPath("WC" + a), true);
             }
         }
 
@@ -310,6 +317,32 @@ namespace PluginsA.Tests
                 Assert.True(console.Unexpected.Count == 0, string.Join(" | ", console.Unexpected));
             }
             Assert.Equal(new[] { "root.crt" }, listed);
+        }
+
+        /// <summary>
+        /// The v10 keyboard dialog shows the layouts of the keyboard resource's xkb list as a tree
+        /// with each layout's variants under it: a variant chosen there is stored on the server,
+        /// and Edit shows it chosen.
+        /// </summary>
+        [Fact]
+        public void KeyboardVariantChosenInTheLayoutTreeIsStored()
+        {
+            int a = NewGroup("PlgA keyboard layout");
+            var de = Brimelio.Manager.Plugins.Linux_v10_Plugin.KeyboardConfig.ObderenKeyboardSettings.LayoutList["de"];
+            using (var console = new ConsoleDriver(a, "Linux_v10_plg.dll"))
+            {
+                Assert.True(console.Click("addToolStripButton", ConsoleDriver.Pick("ObderenKeyboard_v10"), f =>
+                {
+                    var tree = f.Controls.Find("layoutTreeListView", true).Single();
+                    tree.GetType().GetMethod("Expand").Invoke(tree, new object[] { de });
+                    tree.GetType().GetMethod("SelectObject").Invoke(tree, new object[] { de.Variants["de:nodeadkeys"], false });
+                    ConsoleDriver.Ok(f);
+                }));
+                int key = client.Reg_OpenKey(client.Reg_OpenRoot(a, false), Brimelio.Manager.Plugins.Linux_v10_Plugin.KeyboardConfig.ObderenKeyboardSettings.REG_KEY, false);
+                Assert.Equal("de:nodeadkeys", client.Reg_GetValue(key, "layout").String);
+                console.Edit(console.Select("ObderenKeyboard_v10"), ConsoleDriver.Expect(Values("layoutTextBox=German (no dead keys)")));
+                Assert.True(console.Unexpected.Count == 0, string.Join(" | ", console.Unexpected));
+            }
         }
     }
 }

@@ -97,11 +97,13 @@ namespace PluginsA.Tests
             Assert.Equal(new[] { "Farm A" }, FarmSettings.EnumerateConnections(group).Select(c => c.Name));
         }
 
+        private const string BlueZone = @",
+""HKEY_LOCAL_MACHINE\\SOFTWARE\\BlueZone"": { ""InstallationDirectory"": ""C:\\BlueZone"", ""ProfileMode"": ""hex:01"" }";
+
         [Fact]
         public void BlueZoneLogonSendsTheGroupsSessions()
         {
-            Device(@",
-""HKEY_LOCAL_MACHINE\\SOFTWARE\\BlueZone"": { ""InstallationDirectory"": ""C:\\BlueZone"", ""ProfileMode"": ""hex:01"" }", @"C:\BlueZone\bzad.exe", @"C:\BlueZone\bzap.exe");
+            Device(BlueZone, @"C:\BlueZone\bzad.exe", @"C:\BlueZone\bzap.exe");
             var session = new Brimelio.Manager.Plugins.BlueZonePlugin.BzIDisplaySettings(client, client.Reg_OpenRoot(group, true))
             {
                 SessionName = "iSeriesDisplay1", ConnectionName = "Display A", HostAddress = "127.0.0.1",
@@ -132,8 +134,32 @@ namespace PluginsA.Tests
 
             Assert.True(Plugin("SolrizaServer").PushConfig(Host));
             string cfg = File.ReadAllText(Path.Combine(device, "fs", "C", "Windows", "Temp", "solriza.cfg"));
-            Assert.Contains(@"SOFTWARE\SolriZa\User\TCPIP\Hosts\1]", cfg);
+            // (Mono's machine registry, which the save syncs from, keeps key names in lower case)
+            Assert.Contains(@"SOFTWARE\SolriZa\User\TCPIP\Hosts\1]", cfg, StringComparison.OrdinalIgnoreCase);
             Assert.Contains("127.0.0.1", cfg);
+        }
+
+        /// <summary>
+        /// A device's registration marks the plug-in on the device's own configuration, so the
+        /// console lists the group's connection there.
+        /// </summary>
+        [Theory]
+        [InlineData("SolrizaServer", "Solriza_plg.dll", "SolrizaConfig")]
+        [InlineData("BlueZoneCfgServer", "BlueZone_plg.dll", "BzIDisplayCfg")]
+        public void RegistrationListsTheGroupsConnectionOnTheDevice(string server, string file, string plugin)
+        {
+            // SolriZa's emulator and BlueZone's display client on the device
+            Device(BlueZone, @"C:\BlueZone\bzad.exe");
+            using (var agent = XtcRemoting.ConnectTo(Host)) agent.SetRegValue(XtcRemoting.AGENT_KEY, "BosEmul", "1");
+            int root = client.Reg_OpenRoot(group, true);
+            if (plugin == "SolrizaConfig")
+                new Brimelio.Manager.Plugins.SolrizaPlugin.SolrizaSettings(client, root) { DefaultHostName = "AS400" }.SaveSettings();
+            else
+                new Brimelio.Manager.Plugins.BlueZonePlugin.BzIDisplaySettings(client, root) { SessionName = "iSeries Display1", ConnectionName = "Display A", HostAddress = "127.0.0.1" }.SaveSettings();
+
+            Plugin(server).RegisterClient(Host);
+            using (var console = new ConsoleDriver(member, file))
+                Assert.Equal(group, console.Select(plugin).UserId);
         }
     }
 }

@@ -7,6 +7,8 @@ using Brimelio.Manager.Common;
 using Brimelio.Manager.Console;
 using Brimelio.Manager.Console.ClientConfiguration;
 using Brimelio.Manager.Console.Debug;
+using Brimelio.Manager.Settings;
+using Brimelio.Manager.Toolkit;
 using Brimelio.Manager.Plugins.XmlConfigPlugin;
 using MgrService.Tests;
 using Xunit;
@@ -56,11 +58,19 @@ namespace PluginsB.Tests
             if (field[0] == '@') XmlField(f, field.Substring(1)).Value = text;
             else if (path.Length == 1)
             {
-                var c = Ui.Get<Control>(f, field);
+                var c = Shown(Ui.Get<Control>(f, field));
                 if (c is CheckBox box) box.Checked = bool.Parse(text); else c.Text = text;
                 foreach (Binding b in c.DataBindings) b.WriteValue();
             }
             else { var o = Ui.Get<object>(f, path[0]); o.GetType().GetProperty(path[1]).SetValue(o, text); }
+        }
+
+        /// <summary>A control on a tab page is bound once its page has been shown, as the user does.</summary>
+        static Control Shown(Control c)
+        {
+            for (var p = c.Parent; p != null; p = p.Parent)
+                if (p is TabPage page) ((TabControl)page.Parent).SelectedTab = page;
+            return c;
         }
 
         static IXmlConfigField XmlField(Control c, string name)
@@ -72,7 +82,7 @@ namespace PluginsB.Tests
         {
             var path = field.Split('.');
             if (field[0] == '@') return XmlField(f, field.Substring(1)).Value;
-            if (path.Length == 1) { var c = Ui.Get<Control>(f, field); return c is CheckBox box ? box.Checked.ToString() : c.Text; }
+            if (path.Length == 1) { var c = Shown(Ui.Get<Control>(f, field)); return c is CheckBox box ? box.Checked.ToString() : c.Text; }
             var o = Ui.Get<object>(f, path[0]);
             return (string)o.GetType().GetProperty(path[1]).GetValue(o);
         }
@@ -121,6 +131,8 @@ namespace PluginsB.Tests
         // 055's Linux v9 plug-ins. Hostname offers New on client groups only and deletes from other groups only.
         [InlineData("Linux_v9", "ObderenTimeDate_v9", null, "settings.TimeServer", "127.0.0.1", "127.0.0.2")]
         [InlineData("Linux_v9", "ObderenSecurity_v9", null, "hideConnConfigCheckBox", "True", "False")]
+        [InlineData("Linux_v9", "ObderenDesktop_v9", null, "autoHideCheckBox", "True", "False")]
+        [InlineData("Linux_v9", "ObderenVncShadowing_v9", null, "protectedCheckBox", "True", "False")]
         [InlineData("Linux_v9", "ObderenHostname_v9", null, "hostnameTextBox", "pc-1", "pc-2", null, ConfigGroupType.XmlConfigClient)]
         // 057: the server keeps the XML definitions (under "xprop"); XmlConfig_plg makes one plug-in of each.
         [InlineData("XmlConfig", "demo_sig", null, "@Host", "127.0.0.3", "127.0.0.4")]
@@ -245,7 +257,99 @@ namespace PluginsB.Tests
                 Ui.Run(() => form?.Dispose());
                 RemotingClient.Instance.ConfigGroup_DeleteGroup(g);
                 Directory.Delete(dir, true);
+                DropArchive("B-Licence");
             }
+        }
+
+        /// <summary>
+        /// The certificate page (055) adds a certificate to the group's configuration archive: the
+        /// console copies it into the image-store share (a folder of this run shared as ImageStore),
+        /// the server moves it into the group's archive; removing it takes it out again.
+        /// </summary>
+        [Fact]
+        public void CertificatePageAddsAndRemovesACertificate()
+        {
+            int g = Group("B-Cert");
+            string dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "cert-" + Guid.NewGuid().ToString("N"))).FullName;
+            File.WriteAllText(Path.Combine(dir, "ca.pem"), "-----BEGIN CERTIFICATE-----");
+            Func<string[]> archive = () => RemotingClient.Instance.ClientCfg_GetConfigArchiveFileList("B-Cert", @"tmp\config\files\cacerts\*.pem").ToArray();
+            CfgForm form = null;
+            string[] listed = null;
+            try
+            {
+                ShareStore();
+                Ui.Run(() => { form = Open(g, "Linux_v9"); Ui.Call(form, "EditConn", Items(form, "ObderenCertConfig_v9").Single().Tag); },
+                    f => { Ui.Call(f, "AddFiles"); Ui.Ok(f); }, OpenFiles(dir, "ca.pem"));
+                Assert.Equal(new[] { "tmp/config/files/cacerts/ca.pem" }, archive().Select(p => p.Replace('\\', '/')));
+
+                Ui.Run(() => Ui.Call(form, "EditConn", Items(form, "ObderenCertConfig_v9").Single().Tag),
+                    f => { var list = Ui.Get<ListBox>(f, "filesListBox"); listed = list.Items.Cast<string>().ToArray(); list.SelectedIndex = 0; All(f).OfType<Button>().Single(b => b.Text == "Remove").PerformClick(); Ui.Ok(f); });
+                Assert.Single(listed);
+                Assert.Empty(archive());
+            }
+            finally
+            {
+                Ui.Run(() => form?.Dispose());
+                RemotingClient.Instance.ConfigGroup_DeleteGroup(g);
+                Directory.Delete(dir, true);
+                DropArchive("B-Cert");
+            }
+        }
+
+        /// <summary>
+        /// The v10 certificate page (016) of an XML-configured client's group: an imported
+        /// certificate is written as PEM (.crt) and goes through the share into the group's
+        /// archive; removing it (after the page asks) takes it out again.
+        /// </summary>
+        [Fact]
+        public void V10CertificatePageAddsAndRemovesACertificate()
+        {
+            int g = Group("B-Cert10", ConfigGroupType.XmlConfigClient);
+            string dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "cert-" + Guid.NewGuid().ToString("N"))).FullName;
+            // Any certificate will do; a public CA certificate of this machine is used.
+            File.Copy(Directory.GetFiles("/etc/ssl/certs", "*.pem").First(), Path.Combine(dir, "ca.pem"));
+            Func<string[]> archive = () => RemotingClient.Instance.ClientCfg_GetConfigArchiveFileList("B-Cert10", @"tmp\config\files\cacerts\*.crt").ToArray();
+            CfgForm form = null;
+            try
+            {
+                ShareStore();
+                Ui.Run(() => { form = Open(g, "Linux_v10"); Ui.Call(form, "EditConn", Items(form, "ObderenCertConfig_v10").Single().Tag); },
+                    f => { Ui.Call(f, "importButton_Click", null, EventArgs.Empty); Ui.Ok(f); }, OpenFiles(dir, "ca.pem"));
+                Assert.Equal(new[] { "tmp/config/files/cacerts/ca.crt" }, archive().Select(p => p.Replace('\\', '/')));
+
+                Ui.Run(() => Ui.Call(form, "EditConn", Items(form, "ObderenCertConfig_v10").Single().Tag),
+                    f => { Ui.Get<ListView>(f, "filesObjectListView").Items[0].Selected = true; Ui.Call(f, "deleteButton_Click", null, EventArgs.Empty); Ui.Ok(f); },
+                    f => f.DialogResult = DialogResult.Yes);
+                Assert.Empty(archive());
+            }
+            finally
+            {
+                Ui.Run(() => form?.Dispose());
+                RemotingClient.Instance.ConfigGroup_DeleteGroup(g);
+                Directory.Delete(dir, true);
+                DropArchive("B-Cert10");
+            }
+        }
+
+        /// <summary>The server keeps a group's archive in the repository beside its program.</summary>
+        static void DropArchive(string group)
+        {
+            string archive = Path.Combine(ServerFixture.ServerDir, "repository", group);
+            if (Directory.Exists(archive)) Directory.Delete(archive, true);
+        }
+
+        /// <summary>The image store: a folder of the server's run, shared as ImageStore on this machine.</summary>
+        static void ShareStore()
+        {
+            string store = Path.Combine(signedIn.WorkDir, "ImageStore");
+            Directory.CreateDirectory(store);
+            ShareSettings.Instance.SharePath = store;
+            ShareSettings.Instance.Save();
+            NetShare.Delete(ShareSettings.DEFAULT_SHARE_NAME);
+            NetShare.Add(store, ShareSettings.DEFAULT_SHARE_NAME, "");
+            // Mono writes registry changes to disk later; the server reads them from there.
+            foreach (string key in new[] { ShareSettings.REG_SHARE_KEY, @"SYSTEM\CurrentControlSet\Services\LanmanServer\Shares" })
+                using (var k = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(key)) k.Flush();
         }
 
         /// <summary>Answers Mono's open-file dialog: goes to the folder, then opens the files.</summary>
@@ -326,6 +430,46 @@ namespace PluginsB.Tests
             {
                 Ui.Run(() => form?.Dispose());
                 RemotingClient.Instance.ConfigGroup_DeleteGroup(g);
+                DropArchive("B-Network");
+            }
+        }
+
+        /// <summary>
+        /// New of a terminal plug-in (here Telnet) runs the terminal applet (term.exe, a script
+        /// here) with the client type, in the group's exported sessions; the session it adds is
+        /// imported and listed as the group's own.
+        /// </summary>
+        [Fact]
+        public void TerminalNewRunsTheAppletAndListsItsSession()
+        {
+            int g = Group("B-TelnetNew");
+            var rem = RemotingClient.Instance;
+            string serial = "B-TelnetNew", fltk = Path.Combine(Brimelio.Manager.NxcApi.NxcConsolePlugin.FLTK_UTILS_PATH, Brimelio.Manager.NxcApi.NxcConsolePlugin.DEF_FLTK);
+            string tool = Path.Combine(fltk, "term.exe"), record = Path.Combine(fltk, "args.txt");
+            rem.Reg_SetValue(rem.Reg_CreateKey(rem.Reg_OpenRoot(g, true), "properties"), Microsoft.Win32.RegistryValueKind.String, "Serial", serial);
+            Directory.CreateDirectory(fltk);
+            File.WriteAllText(tool, "#!/bin/sh\nprintf '[HKEY_LOCAL_MACHINE\\\\Software\\\\Microsoft\\\\WBT\\\\Clients\\\\Registration\\\\Telnet\\\\Connections\\\\Host2]\\nDescription=1Host2\\n' >> \"$REGISTRYPATH\"\necho \"$*\" > \"$(dirname \"$0\")/args.txt\"\n");
+            System.Diagnostics.Process.Start("chmod", "+x " + tool).WaitForExit();
+            string cwd = Environment.CurrentDirectory;
+            CfgForm form = null;
+            try
+            {
+                Ui.Run(() => form = Open(g, "NxcTelnet"));
+                Ui.Run(() => Ui.Call(form, "AddConnection"), Pick("NxcTelnet"));
+                // The applet runs on the plug-in's own thread, which then imports its sessions.
+                var loaded = ConsolePluginLoader.GetInstance(PluginDir, "NxcTelnet_plg.dll")["NxcTelnet"];
+                for (var until = DateTime.UtcNow.AddSeconds(30); !loaded.Exists(g, "Host2") && DateTime.UtcNow < until;) System.Threading.Thread.Sleep(200);
+                Assert.Equal("-c telnet", File.ReadAllText(record).Trim());
+                Assert.Equal(g, loaded.EnumerateConnections(g).Single(c => c.Name == "Host2").UserId);
+            }
+            finally
+            {
+                // The plug-in moves the working folder to the configuration it exported.
+                Environment.CurrentDirectory = cwd;
+                Ui.Run(() => form?.Dispose());
+                rem.ConfigGroup_DeleteGroup(g);
+                Directory.Delete(Brimelio.Manager.NxcApi.NxcConsolePlugin.UTILS_PATH, true);
+                Directory.Delete(Brimelio.Manager.NxcApi.NxcConsolePlugin.GetConfigPath(serial), true);
             }
         }
 

@@ -9,6 +9,12 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
+namespace System.Runtime.CompilerServices
+{
+    [AttributeUsage(AttributeTargets.Method)]
+    sealed class ModuleInitializerAttribute : Attribute { }
+}
+
 namespace PluginsB.Tests
 {
     /// <summary>
@@ -22,6 +28,19 @@ namespace PluginsB.Tests
         static readonly Queue<Action<Form>> answers = new Queue<Action<Form>>();
         static readonly Dictionary<Form, DateTime> seen = new Dictionary<Form, DateTime>();
         public static readonly List<string> Errors = new List<string>();
+
+        /// <summary>
+        /// Runs before any other code of this assembly, so before the server starts: Mono keeps
+        /// HKEY_LOCAL_MACHINE, where the image-store share is set, in the folder MONO_REGISTRY_PATH
+        /// names; this run and its server get one of their own beside the tests, empty at the start.
+        /// </summary>
+        [System.Runtime.CompilerServices.ModuleInitializer]
+        internal static void OwnRegistry()
+        {
+            string registry = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "registry");
+            if (System.IO.Directory.Exists(registry)) System.IO.Directory.Delete(registry, true);
+            Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", registry);
+        }
 
         static Ui()
         {
@@ -63,6 +82,9 @@ namespace PluginsB.Tests
 
         static void Answer()
         {
+            // A dialog that is loading behind a progress dialog is answered once that work is done.
+            if (Application.OpenForms.Cast<Form>().Any(f => f.Visible && f.GetType().Name == "ProgressDialogBox"))
+                return;
             foreach (Form f in Application.OpenForms.Cast<Form>().ToList())
             {
                 if (!f.Visible || !f.Modal || f.GetType().Name == "ProgressDialogBox")

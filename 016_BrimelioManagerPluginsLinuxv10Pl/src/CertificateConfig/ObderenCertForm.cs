@@ -128,8 +128,9 @@ namespace Brimelio.Manager.Plugins.Linux_v10_Plugin.CertificateConfig
                         }
 
                         // The destination mirrors the archive layout, so files copied here appear
-                        // under tmp\config\files\cacerts on the server.
-                        string cluFolder = Path.Combine(uncRepPath, @"tmp\config\files\cacerts");
+                        // under tmp\config\files\cacerts on the server. A share of this machine is
+                        // reached at its local folder.
+                        string cluFolder = NetPath.GetLocalPath(Path.Combine(uncRepPath, @"tmp\config\files\cacerts"));
 
                         if (addFileList.Count > 0)
                         {
@@ -530,8 +531,9 @@ namespace Brimelio.Manager.Plugins.Linux_v10_Plugin.CertificateConfig
 
                     // Entries read from the server archive carry relative paths under
                     // tmp\config\files. Only those are queued for removal on the server. Locally
-                    // imported temp files are only dropped from the displayed list.
-                    if (fileInfo.ToString().StartsWith(@"tmp\config\files"))
+                    // imported temp files are only dropped from the displayed list. The archive's
+                    // paths keep '/' where that is the directory separator (Mono).
+                    if (fileInfo.ToString().Replace('/', '\\').StartsWith(@"tmp\config\files"))
                     {
                         removeFileList.Add(fileInfo.ToString());
                     }

@@ -129,7 +129,8 @@ namespace Brimelio.Manager.Plugins.Linux_v10_Plugin.ResourceInstaller
                 {
                     uncRepPath = System.IO.Path.Combine(uncPath, "ConfigImport", @"_templates" + @"\" + grp.Name);
                 }
-                impDir = uncRepPath;
+                // A share of this machine is reached at its local folder.
+                impDir = NetPath.GetLocalPath(uncRepPath);
 
                 foreach( TreeNode node in this.treeView.Nodes )
                 {

@@ -8,6 +8,9 @@ using System.Net.Sockets;
 using System.Resources;
 using System.Runtime.InteropServices;
 using System.Runtime.CompilerServices;
+using System.Runtime.Remoting.Messaging;
+using System.Runtime.Remoting.Proxies;
+using System.Reflection;
 using System.Security.Principal;
 using System.ServiceModel;
 using System.ServiceModel.Channels;
@@ -176,7 +179,31 @@ namespace Brimelio.Manager.Client
 
         public IRemoteServer Channel
         {
-            get { return ((IRemoteServer)client?.Channel); }
+            get
+            {
+                if (client == null || Type.GetType("Mono.Runtime") == null) return (IRemoteServer)client?.Channel;
+                // Mono's duplex channel hands replies to the waiting calls in the order they were sent: calls go one at a time.
+                return (IRemoteServer)new SerialChannel(client.Channel, channelLock).GetTransparentProxy();
+            }
+        }
+
+        private readonly object channelLock = new object();
+
+        private sealed class SerialChannel : RealProxy
+        {
+            private readonly object channel, gate;
+            public SerialChannel(object channel, object gate) : base(typeof(IRemoteServer)) { this.channel = channel; this.gate = gate; }
+
+            public override IMessage Invoke(IMessage msg)
+            {
+                IMethodCallMessage call = (IMethodCallMessage)msg;
+                object[] args = call.Args;
+                lock (gate)
+                {
+                    try { return new ReturnMessage(call.MethodBase.Invoke(channel, args), args, args.Length, call.LogicalCallContext, call); }
+                    catch (TargetInvocationException e) { return new ReturnMessage(e.InnerException, call); }
+                }
+            }
         }
 
         public ChannelFactory<IRemoteServer> ChannelFactory { get { return client?.ChannelFactory; } }
@@ -957,7 +984,8 @@ namespace Brimelio.Manager.Client
         [MethodImpl(MethodImplOptions.Synchronized)]
         public void HandleException(string method, Exception ex)
         {
-            if((ex is SocketException) || 
+            // Mono wraps a lost connection's SocketException in an IOException (and that in a CommunicationException).
+            if((ex.GetBaseException() is SocketException) || 
                 (ex is InvalidOperationException &&
                 (ex.Message.Contains("The connection has been disabled.") || 
                 ex.Message.Contains("The connection's current state is closed."))))

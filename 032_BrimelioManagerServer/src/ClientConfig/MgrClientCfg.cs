@@ -151,7 +151,8 @@ namespace Brimelio.Manager.Server.ClientConfig
                 }
                 if (!sourcePath.IsEmpty())
                 {
-                    var srcpath = sourcePath.Replace('/', '\\');
+                    // A share of this machine is read at its local folder.
+                    var srcpath = NetPath.GetLocalPath(sourcePath.Replace('/', '\\'));
 
                     if (Path.IsPathRooted(srcpath) && !Path.GetPathRoot(srcpath).Equals("\\"))
                     {

@@ -297,7 +297,6 @@ namespace Brimelio.Manager.Server.TC
                                     #endregion
 
                                     case ThinClientOperationType.RPC_UserLogoff: // 5
-                                    case ThinClientOperationType.LogOffUser:
 
                                         #region RPC_UserLogoff
                                         // The first argument is read without a length check. If it
@@ -309,8 +308,6 @@ namespace Brimelio.Manager.Server.TC
                                     #endregion
 
                                     case ThinClientOperationType.RPC_Shutdown: // 6
-                                    case ThinClientOperationType.Shutdown:
-                                    case ThinClientOperationType.RebootOrShutdown:
 
                                         #region RPC_Shutdown
                                         if (_Args != null && _Args.Length > 0)

@@ -6,6 +6,7 @@ using System.Windows.Forms;
 using Brimelio.Manager.Client;
 using Brimelio.Manager.Common;
 using Brimelio.Manager.Logging;
+using Brimelio.Manager.Toolkit;
 
 namespace Brimelio.Manager.Plugins.Linux_v9_Plugin
 {
@@ -119,7 +120,8 @@ namespace Brimelio.Manager.Plugins.Linux_v9_Plugin
             try
             {
                 string repPath = Path.Combine(RemotingClient.Instance.Share_GetUncPath(), "ConfigImport", ArchiveName);
-                string folder = Path.Combine(repPath, archiveFolder);
+                // The share's folder as this machine reaches it (a share of this machine is its local folder).
+                string folder = NetPath.GetLocalPath(Path.Combine(repPath, archiveFolder));
                 if (addFiles.Count > 0)
                     Directory.CreateDirectory(folder);
                 foreach (FileInfo file in addFiles.Where(f => f.Exists))
