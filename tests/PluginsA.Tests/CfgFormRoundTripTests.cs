@@ -62,6 +62,7 @@ namespace PluginsA.Tests
         [InlineData("Linux_v10_plg.dll", "CloudAgentConfig_v10", "Enabled=True;ProxyServer=127.0.0.1", "ProxyServer=127.0.0.2")]
         [InlineData("Linux_v10_plg.dll", "ObderenDpms_v10", "enableCheckBox=True;standbyNumericUpDown=5", "standbyNumericUpDown=7")]
         [InlineData("Linux_v10_plg.dll", "ObderenTimeDate_v10", "UseNTP=True;TimeServer=127.0.0.1", "TimeServer=127.0.0.2")]
+        [InlineData("Solriza_plg.dll", "SolrizaConfig", "DefaultHostName=AS400;TelnetProxyEnabled=True;TelnetProxyAddress=127.0.0.1", "TelnetProxyAddress=127.0.0.2")]
         [InlineData("Linux_v10_plg.dll", "ObderenKeyboard_v10", "modelComboBox=Generic 104-key PC", "modelComboBox=Generic 105-key PC (intl.)")]
         public void NewEditCopyDelete(string file, string plugin, string created, string edited)
         {

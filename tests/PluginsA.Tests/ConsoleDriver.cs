@@ -224,7 +224,7 @@ namespace PluginsA.Tests
 
         private static (object, PropertyDescriptor) SettingsProperty(Form f, string key)
         {
-            foreach (object obj in new[] { f.GetType().GetProperty("Settings")?.GetValue(f), All<PropertyGrid>(f).FirstOrDefault()?.SelectedObject, f })
+            foreach (object obj in new[] { f.GetType().GetProperty("Settings")?.GetValue(f) ?? f.GetType().GetField("settings", BindingFlags.Instance | BindingFlags.NonPublic)?.GetValue(f), All<PropertyGrid>(f).FirstOrDefault()?.SelectedObject, f })
                 if (obj != null && TypeDescriptor.GetProperties(obj)[key] != null) return (obj, TypeDescriptor.GetProperties(obj)[key]);
             throw new InvalidOperationException("no field " + key);
         }

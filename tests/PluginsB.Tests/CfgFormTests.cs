@@ -317,9 +317,16 @@ namespace PluginsB.Tests
                     f => { Ui.Call(f, "importButton_Click", null, EventArgs.Empty); Ui.Ok(f); }, OpenFiles(dir, "ca.pem"));
                 Assert.Equal(new[] { "tmp/config/files/cacerts/ca.crt" }, archive().Select(p => p.Replace('\\', '/')));
 
+                // The form loads its list behind a progress dialog: the answer waits until the list is filled.
+                Action<Form> remove = null;
+                remove = f =>
+                {
+                    var list = Ui.Get<ListView>(f, "filesObjectListView");
+                    if (list.Items.Count == 0) { System.Threading.Tasks.Task.Delay(200).ContinueWith(_ => { if (!f.IsDisposed) f.BeginInvoke((Action)(() => remove(f))); }); return; }
+                    list.Items[0].Selected = true; Ui.Call(f, "deleteButton_Click", null, EventArgs.Empty); Ui.Ok(f);
+                };
                 Ui.Run(() => Ui.Call(form, "EditConn", Items(form, "ObderenCertConfig_v10").Single().Tag),
-                    f => { Ui.Get<ListView>(f, "filesObjectListView").Items[0].Selected = true; Ui.Call(f, "deleteButton_Click", null, EventArgs.Empty); Ui.Ok(f); },
-                    f => f.DialogResult = DialogResult.Yes);
+                    remove, f => f.DialogResult = DialogResult.Yes);
                 Assert.Empty(archive());
             }
             finally
