@@ -144,6 +144,7 @@ namespace Brimelio.Manager.Console
                     }
                     else // copy
                     {
+                        DisableAutoRefreshTask();
                         if (IsManuallyRefreshing()) CancelManualRefresh();
                         // The duplicate is created on the server under the target, and then only
                         // the new group's subtree is added to the tree.

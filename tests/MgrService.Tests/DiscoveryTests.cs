@@ -57,5 +57,21 @@ namespace MgrService.Tests
             client.IPRange_Delete(wider);
             Assert.DoesNotContain(client.IPRange_GetList(), r => r.Start == "127.0.0.1");
         }
+
+        [Fact]
+        public void ALinuxClientAnsweringTheBrowsingRequestRegistersAsLinux()
+        {
+            using (var device = new LinuxLoopbackDevice(server, "0002AB34CD5A0100", "ltc-scan", "127.0.0.40"))
+            {
+                var tc = device.Register(client);
+                Assert.Equal("ltc-scan", tc.Name);
+                Assert.Equal(ClientPlatform.Linux, tc.Platform);
+                Assert.Equal(AgentType.Linux, tc.AgentType);
+                Assert.Equal("02AB34CD5A01", tc.MAC);
+                Assert.Equal("1.2.3", tc.VersionString);
+                Assert.Equal(1024000, tc.RAMCap); // from the device's meminfo, read over FTP
+                client.ThinClient_Delete(device.Id);
+            }
+        }
     }
 }

@@ -108,39 +108,65 @@ namespace PluginsA.Tests
         }
 
         /// <summary>
-        /// NxcWebConnect's New starts the setup tool from the console's Nxc folder with "-w", in the
-        /// group's exported configuration (a script there records its arguments and adds a
-        /// connection to the sessions), and the connection the tool added is listed.
+        /// NxcWebConnect's New and Edit start the setup tool from the console's Nxc folder ("-w",
+        /// "-e name") in the group's exported configuration (a script there records its arguments
+        /// and adds or changes a connection in the sessions); what the tool wrote is stored and
+        /// listed, and Copy, Paste and Delete act on it.
         /// </summary>
         [Fact]
-        public void WebConnectNewStartsTheSetupTool()
+        public void WebConnectNewEditCopyDelete()
         {
-            int a = NewGroup("PlgA NxcWebConnect");
+            int a = NewGroup("PlgA NxcWebConnect"), b = NewGroup("PlgB NxcWebConnect");
             // a device's configuration (by its serial; a group's own is a path with '\' that only this process maps)
             client.Reg_SetValue(client.Reg_CreateKey(client.Reg_OpenRoot(a, true), "properties"), Microsoft.Win32.RegistryValueKind.String, "Serial", "WC" + a);
             string dir = System.IO.Path.Combine(Brimelio.Manager.NxcApi.NxcConsolePlugin.FLTK_UTILS_PATH, Brimelio.Manager.NxcApi.NxcConsolePlugin.DEF_FLTK);
             string tool = System.IO.Path.Combine(dir, "webConnectClient.exe"), record = System.IO.Path.Combine(dir, "args.txt");
             System.IO.Directory.CreateDirectory(dir);
-            System.IO.File.Delete(record);
-            System.IO.File.WriteAllText(tool, "#!/bin/sh\nprintf '[HKEY_LOCAL_MACHINE\\\\Software\\\\Microsoft\\\\WBT\\\\Clients\\\\Registration\\\\EricomWebConnect\\\\Connections\\\\Web A]\\nName=1Web A\\n' >> \"$REGISTRYPATH\"\n" +
+            System.IO.File.WriteAllText(tool, "#!/bin/sh\ncase \"$1\" in\n" +
+                "-w) printf '[HKEY_LOCAL_MACHINE\\\\Software\\\\Microsoft\\\\WBT\\\\Clients\\\\Registration\\\\EricomWebConnect\\\\Connections\\\\Web A]\\nName=1Web A\\nURL=1http://127.0.0.1/a\\n' >> \"$REGISTRYPATH\";;\n" +
+                "-e) sed -i 's|^URL=1.*|URL=1http://127.0.0.1/b|' \"$REGISTRYPATH\";;\nesac\n" +
                 "echo \"$*|$REGISTRYPATH\" > \"$(dirname \"$0\")/args.txt\"\n");
             System.Diagnostics.Process.Start("chmod", "+x " + tool).WaitForExit();
+            int Key(int grp) => client.Reg_OpenKey(client.Reg_OpenRoot(grp, false), Brimelio.Manager.NxcApi.NxcLinuxConsolePlugin.CLIENT_REG_PATH + @"\EricomWebConnect\Connections\Web A", false);
+            string Url(int grp) => client.Reg_GetValue(Key(grp), "URL")?.String;
+            // the tool runs on the plug-in's own thread, which then imports what it wrote and refreshes the list
+            string[] Run(Action start, string url)
+            {
+                System.IO.File.Delete(record);
+                start();
+                for (var until = DateTime.UtcNow.AddSeconds(30); !(System.IO.File.Exists(record) && Url(a) == url) && DateTime.UtcNow < until;) { System.Windows.Forms.Application.DoEvents(); System.Threading.Thread.Sleep(50); }
+                for (var until = DateTime.UtcNow.AddSeconds(1); DateTime.UtcNow < until;) { System.Windows.Forms.Application.DoEvents(); System.Threading.Thread.Sleep(50); }
+                return System.IO.File.ReadAllText(record).Trim().Split('|');
+            }
             string cwd = Environment.CurrentDirectory;
             try
             {
                 using (var console = new ConsoleDriver(a, "NxcWebConnect_plg.dll"))
                 {
-                    Assert.True(console.Click("addToolStripButton", ConsoleDriver.Pick("NxcWebConnect")));
-                    // the tool runs on the plug-in's own thread, which then imports and refreshes the list
-                    var until = DateTime.UtcNow.AddSeconds(30);
-                    while (!System.IO.File.Exists(record) && DateTime.UtcNow < until) { System.Windows.Forms.Application.DoEvents(); System.Threading.Thread.Sleep(50); }
-                    until = DateTime.UtcNow.AddSeconds(3);
-                    while (DateTime.UtcNow < until) { System.Windows.Forms.Application.DoEvents(); System.Threading.Thread.Sleep(50); }
-                    var args = System.IO.File.ReadAllText(record).Trim().Split('|');
+                    var args = Run(() => Assert.True(console.Click("addToolStripButton", ConsoleDriver.Pick("NxcWebConnect"))), "http://127.0.0.1/a");
                     Assert.Equal("-w", args[0]);
                     Assert.EndsWith("sessions.conf", args[1]);
                     console.Form.RefreshConnectionList();
-                    Assert.Equal(a, console.Connections.Single(c => c.PluginName == "NxcWebConnect" && c.Name == "Web A").UserId);
+                    var conn = console.Select("NxcWebConnect");
+                    Assert.Equal(("Web A", a), (conn.Name, conn.UserId));
+
+                    Assert.Equal("-e Web A", Run(() => console.Edit(conn), "http://127.0.0.1/b")[0]);
+                    // the exported sessions end in their own closing section, which no connection takes in
+                    Assert.Equal(new[] { "Name", "URL" }, client.Reg_EnumerateValues(Key(a)).OrderBy(n => n));
+                    console.Form.RefreshConnectionList();
+
+                    console.Select("NxcWebConnect");
+                    Assert.True(console.Click("copyToolStripButton"));
+                    using (var other = new ConsoleDriver(b, "NxcWebConnect_plg.dll"))
+                    {
+                        Assert.True(other.Click("pasteToolStripButton"));
+                        Assert.Equal(b, other.Select("NxcWebConnect").UserId);
+                        Assert.Equal("http://127.0.0.1/b", Url(b));
+                    }
+
+                    console.Select("NxcWebConnect");
+                    Assert.True(console.Click("deleteToolStripButton", ConsoleDriver.Confirm));
+                    Assert.DoesNotContain(console.Connections, c => c.PluginName == "NxcWebConnect");
                     Assert.True(console.Unexpected.Count == 0, string.Join(" | ", console.Unexpected));
                 }
             }

@@ -60,12 +60,14 @@ namespace PluginsA.Tests
             }
         }
 
+        private const string Horizon = @",
+""HKEY_LOCAL_MACHINE\\SOFTWARE\\VMware, Inc.\\VMware VDM"": { ""ClientInstallPath"": ""C:\\Program Files\\VMware\\Horizon"" },
+""HKEY_LOCAL_MACHINE\\SOFTWARE\\VMware, Inc.\\VMware VDM\\Client"": { ""Version"": ""5.0.0"" }";
+
         [Fact]
         public void HorizonLogonPushesGroupConnectionsAndPullReadsThemBack()
         {
-            Device(@",
-""HKEY_LOCAL_MACHINE\\SOFTWARE\\VMware, Inc.\\VMware VDM"": { ""ClientInstallPath"": ""C:\\Program Files\\VMware\\Horizon"" },
-""HKEY_LOCAL_MACHINE\\SOFTWARE\\VMware, Inc.\\VMware VDM\\Client"": { ""Version"": ""5.0.0"" }", @"C:\Program Files\VMware\Horizon\vmware-view.exe");
+            Device(Horizon, @"C:\Program Files\VMware\Horizon\vmware-view.exe");
             Assert.True(new HorizonConnectionSettings { ConnectionName = "View A", ServerURL = "127.0.0.1", DesktopShortcut = false }.Save(group));
             var plugin = Plugin("HorizonViewCfgServer");
 
@@ -146,16 +148,24 @@ namespace PluginsA.Tests
         [Theory]
         [InlineData("SolrizaServer", "Solriza_plg.dll", "SolrizaConfig")]
         [InlineData("BlueZoneCfgServer", "BlueZone_plg.dll", "BzIDisplayCfg")]
+        [InlineData("HorizonViewCfgServer", "HorizonView_plg.dll", "HorizonViewConnection")]
+        [InlineData("vWorkspaceConfigServer", "Vworkspace_plg.dll", "vWorkspaceFarmSettings")]
         public void RegistrationListsTheGroupsConnectionOnTheDevice(string server, string file, string plugin)
         {
-            // SolriZa's emulator and BlueZone's display client on the device
-            Device(BlueZone, @"C:\BlueZone\bzad.exe");
+            // SolriZa's emulator and the BlueZone, Horizon and vWorkspace clients on the device
+            Device(BlueZone + Horizon + @",
+""HKEY_LOCAL_MACHINE\\SOFTWARE\\Provision Networks\\Provision-IT Client"": { ""InstallPath"": ""C:\\Program Files\\Provision Networks"" }",
+                @"C:\BlueZone\bzad.exe", @"C:\Program Files\VMware\Horizon\vmware-view.exe", @"C:\Program Files\Provision Networks\pnap32.exe");
             using (var agent = XtcRemoting.ConnectTo(Host)) agent.SetRegValue(XtcRemoting.AGENT_KEY, "BosEmul", "1");
             int root = client.Reg_OpenRoot(group, true);
             if (plugin == "SolrizaConfig")
                 new Brimelio.Manager.Plugins.SolrizaPlugin.SolrizaSettings(client, root) { DefaultHostName = "AS400" }.SaveSettings();
-            else
+            else if (plugin == "BzIDisplayCfg")
                 new Brimelio.Manager.Plugins.BlueZonePlugin.BzIDisplaySettings(client, root) { SessionName = "iSeries Display1", ConnectionName = "Display A", HostAddress = "127.0.0.1" }.SaveSettings();
+            else if (plugin == "HorizonViewConnection")
+                Assert.True(new HorizonConnectionSettings { ConnectionName = "View A", ServerURL = "127.0.0.1" }.Save(group));
+            else
+                new FarmSettings(1) { Name = "Farm A", ServerURL = "http://127.0.0.1/a" }.Save(group);
 
             Plugin(server).RegisterClient(Host);
             using (var console = new ConsoleDriver(member, file))

@@ -22,10 +22,10 @@ namespace Brimelio.Manager.Common
         Any,
         Brimelio,
         Cpm21,
-        // The Linux platform under the name the template code gives it.
+        // The Linux platform under the names the template and remote-operation code give it.
         LTrax = Linux,
-        LinuxTC = 11,
-        Linux_ARM,
+        LinuxTC = Linux,
+        Linux_ARM = 12,
         Linux_X86,
         Linux_x86_64,
         MgrThinClient,

@@ -432,9 +432,9 @@ namespace Brimelio.Manager.NxcApi
 									writer.Write("\r\n");
 								}
 							}
-							writer.Write("[\\END]\\r\\n");
-							writer.Write("dummy=1dummy\\r\\n");
-							writer.Write("\\r\\n");
+							writer.Write("[\\END]\r\n");
+							writer.Write("dummy=1dummy\r\n");
+							writer.Write("\r\n");
 						}
 					}
 				}
