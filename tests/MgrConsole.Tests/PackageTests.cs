@@ -32,11 +32,11 @@ namespace MgrConsole.Tests
 
             Directory.CreateDirectory(Path.Combine(store, "fw"));
             File.WriteAllText(Path.Combine(store, "fw", "rootfs.img"), "image");
-            Process.Start("tar", $"-czf \"{Path.Combine(store, "TZX_21.0.2.tar")}\" -C \"{Path.Combine(store, "fw")}\" rootfs.img").WaitForExit();
-            Assert.True(c.Client.Firmware_Install("TZX_21.0.2.tar"));
+            Process.Start("tar", $"-czf \"{Path.Combine(store, "TZX_9.0.2.tar")}\" -C \"{Path.Combine(store, "fw")}\" rootfs.img").WaitForExit();
+            Assert.True(c.Client.Firmware_Install("TZX_9.0.2.tar"));
             c.Modal<FirmwareDialog>(() => c.Console.ShowDialog(new FirmwareDialog()), f => f.Close(),
-                f => Field<Brimelio.Controls.ObjectListView>(f, "fwObjectListView").Objects?.Cast<FirmwareInfo>().Any(p => p.Name == "TZX_21.0.2") == true);
-            Assert.True(c.Client.Firmware_Remove("TZX_21.0.2"));
+                f => Field<Brimelio.Controls.ObjectListView>(f, "fwObjectListView").Objects?.Cast<FirmwareInfo>().Any(p => p.Name == "TZX_9.0.2") == true);
+            Assert.True(c.Client.Firmware_Remove("TZX_9.0.2"));
 
             c.Client.Bios_EnumInstalled(); // the first listing makes the BIOS repository
             File.WriteAllText(Path.Combine(store, "tz5001.bin"), "BIOS $V:1.2.3.5$TZ-5001$ end\n");

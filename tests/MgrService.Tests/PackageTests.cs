@@ -73,12 +73,12 @@ namespace MgrService.Tests
             string content = Path.Combine(Store, "fw");
             Directory.CreateDirectory(content);
             File.WriteAllText(Path.Combine(content, "rootfs.img"), "image");
-            Process.Start("tar", $"-czf \"{Path.Combine(Store, "TZX_21.0.1.tar")}\" -C \"{content}\" rootfs.img").WaitForExit();
-            Assert.True(client.Firmware_Install("TZX_21.0.1.tar"));
-            Assert.Contains(client.Firmware_EnumInstalled(), f => f.Name == "TZX_21.0.1");
-            Assert.True(client.Firmware_IsInstalled("TZX_21.0.1"));
-            Assert.True(client.Firmware_Remove("TZX_21.0.1"));
-            Assert.False(client.Firmware_IsInstalled("TZX_21.0.1"));
+            Process.Start("tar", $"-czf \"{Path.Combine(Store, "TZX_9.0.1.tar")}\" -C \"{content}\" rootfs.img").WaitForExit();
+            Assert.True(client.Firmware_Install("TZX_9.0.1.tar"));
+            Assert.Contains(client.Firmware_EnumInstalled(), f => f.Name == "TZX_9.0.1");
+            Assert.True(client.Firmware_IsInstalled("TZX_9.0.1"));
+            Assert.True(client.Firmware_Remove("TZX_9.0.1"));
+            Assert.False(client.Firmware_IsInstalled("TZX_9.0.1"));
 
             // BIOS: a BIOS file is moved into the repository (made by the first listing) and its manifest.
             Assert.DoesNotContain(client.Bios_EnumInstalled(), b => b.Name == "tz5000.bin");

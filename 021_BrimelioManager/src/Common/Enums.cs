@@ -430,18 +430,21 @@ namespace Brimelio.Manager.Common
         OBDEREN11    = 11,
         OBDEREN12   = 12,
         OBDEREN16    = 16,
-        CE5,
-        Gen2,
-        Gen3,
-        Gen3Dual,
-        Gen5,
-        Gen5A,
-        Gen5C,
-        Gen5D,
-        Gen5E,
-        Nxg,
-        Android,
-        Linux_v2
+        // The generations under the names the server's install, dispatch and CM upgrade code give
+        // them: CE5 and Gen3 are CMCE, Gen3Dual (old 4.0 CM Agent, .installed) and Nxg are CMLX,
+        // Gen2 (WTC agent) is WTC, Gen5..Gen5E are the OBDEREN generations in order.
+        CE5 = CMCE,
+        Gen2 = WTC,
+        Gen3 = CMCE,
+        Gen3Dual = CMLX,
+        Gen5 = OBDEREN,
+        Gen5A = OBDEREN10,
+        Gen5C = OBDEREN11,
+        Gen5D = OBDEREN12,
+        Gen5E = OBDEREN16,
+        Nxg = CMLX,
+        Android = 27,
+        Linux_v2 = 28
     }
 
     /// <summary>
