@@ -102,7 +102,7 @@ namespace MgrService.Tests
         }
 
         /// <summary>
-        /// PXE clients' DHCPREQUESTs from 127.0.0.1:68, the last MAC an allowed one: the MACs the
+        /// PXE clients' DHCPREQUESTs from 127.0.0.1:68, 300 ms apart, the last MAC an allowed one: the MACs the
         /// boot server acknowledges, waiting for the last one's answer and 2 s more (10 s at most).
         /// </summary>
         private static string[] PxeAcks(params string[] macs)
@@ -118,6 +118,9 @@ namespace MgrService.Tests
                     new byte[] { 99, 130, 83, 99 }.CopyTo(request, 236);
                     request = request.Concat(new byte[] { 53, 1, 3, 60, 9 }).Concat(Encoding.ASCII.GetBytes("PXEClient")).Concat(new byte[] { 255 }).ToArray();
                     pxe.Send(request, request.Length, new IPEndPoint(IPAddress.Loopback, 67));
+                    // The PXE server posts its next receive before its callback has read the last
+                    // datagram from the UdpClient's one buffer: requests arriving together can be read as one.
+                    Thread.Sleep(300);
                 }
                 var until = DateTime.UtcNow.AddSeconds(10);
                 while (DateTime.UtcNow < until)
