@@ -18,9 +18,8 @@ namespace MgrService.Tests
     /// its NxcUDPPort with the device's 88-byte product packet, and serves the device's configuration files
     /// from a folder over FTP (user admin/admin) on port 21 of its address, the port FtpClient always uses
     /// (the tests run as root). The agent's commands come as RETR of a command word (reboot, lockupdate,
-    /// update, message, ...): each is logged in Commands and acknowledged with 226; after "update" the
-    /// device restarts at the next "message" (drops the connection). Only the commands FtpClient sends
-    /// are understood.
+    /// update, message, ...): each is logged in Commands and acknowledged with 226. Only the commands
+    /// FtpClient sends are understood.
     /// </summary>
     internal sealed class LinuxLoopbackDevice : IDisposable
     {
@@ -32,7 +31,7 @@ namespace MgrService.Tests
         private readonly byte[] product;
         private readonly UdpClient discovery;
         private readonly TcpListener ftp;
-        private volatile bool run = true, updating;
+        private volatile bool run = true;
 
         /// <param name="serial">16 hex digits: the device's id; digits 3..14 are its MAC.</param>
         public LinuxLoopbackDevice(ServerFixture server, string serial, string name, string address, string model = "TBT-4810")
@@ -140,7 +139,6 @@ namespace MgrService.Tests
                     {
                         string file = Path.Combine(Dir, Path.GetFileName(arg));
                         if (verb == "RETR" && !File.Exists(file) && !Command.IsMatch(arg)) { writer.WriteLine("550 No such file"); continue; }
-                        if (verb == "RETR" && arg == "message" && updating) return; // restarts into the new firmware
                         var accept = pasv.AcceptTcpClientAsync();
                         if (!accept.Wait(10000)) { writer.WriteLine("425 No data connection"); continue; }
                         writer.WriteLine("150 Opening data connection");
@@ -157,7 +155,6 @@ namespace MgrService.Tests
                         if (verb == "RETR" && !File.Exists(file))
                         {
                             lock (Commands) Commands.Add(arg);
-                            updating |= arg == "update";
                             writer.WriteLine(arg == "message" ? "226 No Message" : "226 OK, " + arg);
                         }
                         else writer.WriteLine("226 Transfer complete");
