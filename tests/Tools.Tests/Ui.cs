@@ -38,7 +38,9 @@ namespace Tools.Tests
         /// <summary>
         /// Runs the action on the UI thread. Every 300 ms the open dialogs are offered to answer
         /// (which returns true for those it answered); the other message boxes and common dialogs
-        /// are closed once they have been up for a tick (a test's own timer may answer them first).
+        /// are closed once they have been up for a tick (a test's own timer may answer them first),
+        /// and so is a dialog still up after 20 answers. The ticks come from a thread timer posted
+        /// to the UI thread, since an idle modal loop under Xvfb need not wake for a Forms timer.
         /// </summary>
         public static void Run(Action action, Func<Form, bool> answer = null)
         {
@@ -49,15 +51,23 @@ namespace Tools.Tests
             var done = new ManualResetEventSlim();
             work.Add(() =>
             {
-                var closer = new System.Windows.Forms.Timer { Interval = 300 };
+                var ui = SynchronizationContext.Current;
+                var answers = new System.Collections.Generic.Dictionary<Form, int>();
                 var seen = new System.Collections.Generic.HashSet<Form>();
-                closer.Tick += (s, e) =>
+                SendOrPostCallback tick = _ =>
                 {
+                    if (done.IsSet)
+                        return;
                     foreach (var box in Application.OpenForms.Cast<Form>().Where(f => f.Modal || f.GetType().Name == "MessageBoxForm").ToList())
-                        if (!(answer != null && answer(box)) && box.GetType().Assembly == typeof(Form).Assembly && !seen.Add(box))
+                    {
+                        answers.TryGetValue(box, out int n);
+                        if (n < 20 && answer != null && answer(box))
+                            answers[box] = n + 1;
+                        else if ((n > 0 || box.GetType().Assembly == typeof(Form).Assembly) && !seen.Add(box))
                             box.Close();
+                    }
                 };
-                closer.Start();
+                var closer = new System.Threading.Timer(_ => ui.Post(tick, null), null, 300, 300);
                 try { action(); }
                 catch (Exception ex) { error = ex; }
                 finally { closer.Dispose(); done.Set(); }
@@ -65,7 +75,8 @@ namespace Tools.Tests
             if (!done.Wait(TimeSpan.FromSeconds(90)))
             {
                 stuck = true;
-                throw new TimeoutException("The UI thread did not finish within 90 s");
+                throw new TimeoutException("The UI thread did not finish within 90 s; open: " +
+                    string.Join(", ", Application.OpenForms.Cast<Form>().Select(f => f.GetType().Name + " '" + f.Text + "'")));
             }
             if (error != null)
                 throw new Exception("UI thread failed", error);
