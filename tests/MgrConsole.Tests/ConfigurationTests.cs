@@ -42,10 +42,9 @@ namespace MgrConsole.Tests
             const string id = "02AB34CD5732", ip = "127.0.0.32";
             ThinClient tc = c.Device(id, "tc-config", ip);
             ObjectListView list = c.Field<ObjectListView>("tcObjectListView");
-            Func<ThinClientOperationType, bool> done = type => c.Client.RPC_GetOpList().Any(o => o.ThinClientId == id && o.Type == type && o.Status == ThinClientOperationStatus.SUCCEEDED);
             c.Ui(() => { list.SetObjects(new[] { tc }); list.SelectObject(tc); });
             c.Click("tcTakeOwnershipToolStripMenuItem_Click");
-            Until(() => done(ThinClientOperationType.TAKE_OWNERSHIP), "the ownership job");
+            Until(() => c.Succeeded(id, ThinClientOperationType.TAKE_OWNERSHIP), "the ownership job");
             tc = c.Device(id, "tc-config", ip, reset: false);
             c.Ui(() => { list.SetObjects(new[] { tc }); list.SelectObject(tc); });
 
@@ -53,12 +52,12 @@ namespace MgrConsole.Tests
             int gid = c.Client.ConfigGroup_Insert(c.Client.ConfigGroup_GetRootId(ConfigGroupType.ThinClientsRoot), ClientPlatform.Windows, ConfigGroupType.ThinClient, "tc-config", id, "", "");
 
             c.Click("tcRetrieveCfgToolStripButton_Click");
-            Until(() => done(ThinClientOperationType.PULL_CFG), "the retrieved configuration");
+            Until(() => c.Succeeded(id, ThinClientOperationType.PULL_CFG), "the retrieved configuration");
             int key = c.Client.ClientCfg_FindExistingRegKey(gid, XtcRemoting.COMPUTER_NAME_KEY);
             Assert.Equal("tc-config", c.Client.Reg_GetValue(key, "ComputerName").Value);
             c.Client.Reg_SetValue(key, RegistryValueKind.String, "ComputerName", "tc-sent");
             c.Click("tcSendCfgToolStripButton_Click");
-            Until(() => done(ThinClientOperationType.PUSH_CFG), "the sent configuration");
+            Until(() => c.Succeeded(id, ThinClientOperationType.PUSH_CFG), "the sent configuration");
             using (var agent = new XtcRemoting(ip, XtcRemoting.DEFAULT_AGENT_PORT, 1000))
                 Assert.Equal("tc-sent", agent.Connect() ? agent.GetRegValue(XtcRemoting.COMPUTER_NAME_KEY, "ComputerName") : null);
 

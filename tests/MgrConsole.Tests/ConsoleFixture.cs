@@ -6,6 +6,7 @@ using System.Net;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
+using Brimelio.Controls;
 using Brimelio.Manager.Client;
 using Brimelio.Manager.Common;
 using Brimelio.Manager.Console;
@@ -192,6 +193,16 @@ namespace MgrConsole.Tests
                     throw new TimeoutException("waited for " + what + "; open: " + OpenForms());
                 Thread.Sleep(100);
             }
+        }
+
+        /// <summary>Whether the server lists a succeeded job of this type for the client.</summary>
+        public bool Succeeded(string id, ThinClientOperationType type) => Client.RPC_GetOpList().Any(o => o.ThinClientId == id && o.Type == type && o.Status == ThinClientOperationStatus.SUCCEEDED);
+
+        /// <summary>Lists the client alone in the thin-client list and selects it as a click on its row does (which also makes it the clicked client).</summary>
+        public void ClickClient(ThinClient tc)
+        {
+            ObjectListView list = Field<ObjectListView>("tcObjectListView");
+            Ui(() => { list.SetObjects(new[] { tc }); list.SelectObject(tc); typeof(SnapinControl).GetField("olvTcClicked", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(Console, tc); });
         }
 
         /// <summary>A thin client of the device stand-in (stubs/XtcRemoting) at a loopback address, registered with the server (by register, or re-registration); reset starts it afresh.</summary>

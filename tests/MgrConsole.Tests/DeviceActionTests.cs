@@ -44,7 +44,7 @@ namespace MgrConsole.Tests
             ObjectListView list = c.Field<ObjectListView>("tcObjectListView");
             c.Ui(() => { list.SetObjects(new[] { tc }); list.SelectObject(tc); });
             c.Click("tcTakeOwnershipToolStripMenuItem_Click");
-            Until(() => c.Client.RPC_GetOpList().Any(o => o.ThinClientId == id && o.Type == ThinClientOperationType.TAKE_OWNERSHIP && o.Status == ThinClientOperationStatus.SUCCEEDED), "the ownership job");
+            Until(() => c.Succeeded(id, ThinClientOperationType.TAKE_OWNERSHIP), "the ownership job");
             tc = c.Device(id, "tc-actions", ip, reset: false);
             Assert.True(tc.Authorized);
             c.Ui(() => { list.SetObjects(new[] { tc }); list.SelectObject(tc); });

@@ -35,12 +35,9 @@ namespace MgrConsole.Tests
                 Assert.True(archive.CreateFrom(Path.Combine(device.Dir, "tmp")));
             Directory.Delete(Path.Combine(device.Dir, "tmp"), true);
             ThinClient tc = device.Register(c.Client);
-            ObjectListView list = c.Field<ObjectListView>("tcObjectListView");
-            c.Ui(() => { list.SetObjects(new[] { tc }); list.SelectObject(tc); typeof(SnapinControl).GetField("olvTcClicked", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(c.Console, tc); });
+            c.ClickClient(tc);
             return tc;
         }
-
-        private bool Done(string id, ThinClientOperationType type) => c.Client.RPC_GetOpList().Any(o => o.ThinClientId == id && o.Type == type && o.Status == ThinClientOperationStatus.SUCCEEDED);
 
         private RegistryValue Color(int group) => c.Client.Reg_GetValue(c.Client.ClientCfg_FindExistingRegKey(group, DisplayKey), "Color");
 
@@ -51,7 +48,7 @@ namespace MgrConsole.Tests
             {
                 Start(device, "ltc-config", "green", out int gid);
                 c.Click("tcRetrieveCfgToolStripButton_Click");
-                Until(() => Done(device.Id, ThinClientOperationType.PULL_CFG), "the retrieved configuration");
+                Until(() => c.Succeeded(device.Id, ThinClientOperationType.PULL_CFG), "the retrieved configuration");
                 Assert.Equal("green", Color(gid).Value);
 
                 // A new colour, and a wallpaper from the share's wallpapers as the desktop properties name it.
@@ -60,7 +57,7 @@ namespace MgrConsole.Tests
                 File.WriteAllText(Path.Combine(c.Store, "wallpapers", "ltc.jpg"), "jpeg");
                 c.Client.Reg_SetValue(c.Client.Reg_CreateKey(c.Client.ClientCfg_FindExistingRegKey(gid, "properties"), "display"), RegistryValueKind.String, "wallpaper", "ltc.jpg");
                 c.Modal<RebootOpForm>(() => c.Click("tcSendCfgToolStripButton_Click"), f => Find<Button>(f, "bProceed").PerformClick());
-                Until(() => Done(device.Id, ThinClientOperationType.PUSH_CFG), "the sent configuration");
+                Until(() => c.Succeeded(device.Id, ThinClientOperationType.PUSH_CFG), "the sent configuration");
                 Assert.Contains("Color=1yellow", device.Read("sessions.conf"));
                 using (var archive = new TarGzArchive(Path.Combine(device.Dir, "files.tar.gz")))
                     Assert.Equal(new[] { "tmp/config/files/ltc.jpg", "tmp/config/files/note.txt" }, archive.List().OrderBy(n => n));
@@ -85,7 +82,7 @@ namespace MgrConsole.Tests
                 c.Ui(() => { Find<TextBox>(dlg, "nameTextBox").Text = "ltpl"; Call(dlg, "okButton_Click", null, EventArgs.Empty); });
                 Assert.Contains("retrieve the client's configuration now", c.Answer(DialogResult.Yes));
                 c.Wait(generate);
-                Until(() => Done(device.Id, ThinClientOperationType.GENERATE_CFG_TEMPLATE), "the generated template");
+                Until(() => c.Succeeded(device.Id, ThinClientOperationType.GENERATE_CFG_TEMPLATE), "the generated template");
                 int tpl = c.Client.ConfigGroup_FindTemplateId("ltpl");
                 Assert.Equal("red", Color(tpl).Value);
                 c.Client.Reg_SetValue(c.Client.ClientCfg_FindExistingRegKey(tpl, DisplayKey), RegistryValueKind.String, "Color", "purple");
@@ -102,7 +99,7 @@ namespace MgrConsole.Tests
                 CloneTargetDlg target = c.WaitFor<CloneTargetDlg>();
                 c.Ui(() => { target.PushImmediately = false; target.DialogResult = DialogResult.OK; });
                 c.Wait(apply);
-                Until(() => Done(device.Id, ThinClientOperationType.APPLY_CFG_TEMPLATE), "the applied template");
+                Until(() => c.Succeeded(device.Id, ThinClientOperationType.APPLY_CFG_TEMPLATE), "the applied template");
                 Assert.Equal("purple", Color(gid).Value);
                 c.Client.ConfigGroup_DeleteGroup(tpl);
                 Directory.Delete(Path.Combine(ServerFixture.ServerDir, "repository", "_templates", "ltpl"), true);

@@ -55,8 +55,7 @@ namespace MgrConsole.Tests
             const string id = "02AB34CD5731", ip = "127.0.0.31";
             ThinClient tc = c.Device(id, "tc-template", ip);
             tc.Platform = ClientPlatform.Linux;
-            ObjectListView tcList = c.Field<ObjectListView>("tcObjectListView");
-            c.Ui(() => { tcList.SetObjects(new[] { tc }); tcList.SelectObject(tc); typeof(SnapinControl).GetField("olvTcClicked", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(c.Console, tc); });
+            c.ClickClient(tc);
             IAsyncResult apply = c.Begin(() => c.Click("tcApplyCfgTemplateToolStripMenuItem_Click"));
             CfgTemplateDlg pick = c.WaitFor<CfgTemplateDlg>(f => Lists(f, "tpl-copy"));
             c.Ui(() =>

@@ -67,7 +67,7 @@ namespace MgrConsole.Tests
             c.Ui(() => { list.SetObjects(new[] { tc }); list.SelectObject(tc); });
             c.Click("tcTakeOwnershipToolStripMenuItem_Click");
             GlacialList jobs = c.Field<GlacialList>("jobsListView");
-            Until(() => c.Client.RPC_GetOpList().Any(o => o.ThinClientId == tc.Id && o.Type == ThinClientOperationType.TAKE_OWNERSHIP && o.Status == ThinClientOperationStatus.SUCCEEDED), "the ownership job");
+            Until(() => c.Succeeded(tc.Id, ThinClientOperationType.TAKE_OWNERSHIP), "the ownership job");
             Assert.Contains(" REBOOT ", c.ExecLog("127.0.0.6"));
             c.Ui(() => Call(c.Console, "PopulateJobsListView"));
             Until(() => c.Ui(() => jobs.Items.Count) > 0, "the jobs pane");
