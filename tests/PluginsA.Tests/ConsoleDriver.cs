@@ -22,7 +22,6 @@ namespace PluginsA.Tests
         private readonly Queue<Action<Form>> answers = new Queue<Action<Form>>();
         private readonly HashSet<Form> seen = new HashSet<Form>();
         private readonly Dictionary<Form, DateTime> shown = new Dictionary<Form, DateTime>();
-        private readonly System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 100 };
         private DateTime deadline;
         public readonly List<string> Unexpected = new List<string>();
         public CfgForm Form { get; }
@@ -51,7 +50,6 @@ namespace PluginsA.Tests
         {
             Form.Show();
             Application.DoEvents();
-            timer.Tick += (s, e) => Answer();
         }
 
         /// <summary>
@@ -116,8 +114,11 @@ namespace PluginsA.Tests
         {
             foreach (var d in dialogs) answers.Enqueue(d);
             deadline = DateTime.UtcNow.AddSeconds(30);
-            timer.Start();
-            try { action(); } finally { timer.Stop(); }
+            // Ticks from a thread timer posted to the form's thread: an idle modal loop under Xvfb
+            // need not wake for a Forms timer.
+            var ticker = new System.Threading.Timer(_ => Form.BeginInvoke((Action)Answer), null, 100, 100);
+            try { action(); }
+            finally { using (var gone = new System.Threading.ManualResetEvent(false)) { ticker.Dispose(gone); gone.WaitOne(); } }
             Application.DoEvents();
             foreach (var f in OpenModal()) f.Close();
             answers.Clear();
@@ -231,7 +232,6 @@ namespace PluginsA.Tests
 
         public void Dispose()
         {
-            timer.Stop();
             Form.Close();
             Form.Dispose();
             Application.DoEvents();

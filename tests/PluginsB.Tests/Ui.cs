@@ -28,6 +28,7 @@ namespace PluginsB.Tests
         static readonly Queue<Action<Form>> answers = new Queue<Action<Form>>();
         static readonly Dictionary<Form, DateTime> seen = new Dictionary<Form, DateTime>();
         public static readonly List<string> Errors = new List<string>();
+        static bool stuck;
 
         /// <summary>
         /// Runs before any other code of this assembly, so before the server starts: Mono keeps
@@ -47,9 +48,6 @@ namespace PluginsB.Tests
             var thread = new Thread(() =>
             {
                 SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
-                var timer = new System.Windows.Forms.Timer { Interval = 100 };
-                timer.Tick += (s, e) => Answer();
-                timer.Start();
                 foreach (var action in work.GetConsumingEnumerable())
                     action();
             }) { IsBackground = true };
@@ -57,22 +55,34 @@ namespace PluginsB.Tests
             thread.Start();
         }
 
-        /// <summary>Runs the action on the UI thread with the given answers to the dialogs it opens.</summary>
+        /// <summary>
+        /// Runs the action on the UI thread with the given answers to the dialogs it opens. The
+        /// dialogs are looked at every 100 ms from a thread timer posted to the UI thread, since an
+        /// idle modal loop under Xvfb need not wake for a Forms timer.
+        /// </summary>
         public static void Run(Action action, params Action<Form>[] dialogAnswers)
         {
+            if (stuck)
+                throw new TimeoutException("The UI thread is still held by an earlier test");
             Exception error = null;
-            using (var done = new ManualResetEventSlim())
+            // Not disposed: a UI thread that outlives the timeout still sets it.
+            var done = new ManualResetEventSlim();
+            work.Add(() =>
             {
-                work.Add(() =>
-                {
-                    Errors.Clear();
-                    answers.Clear();
-                    foreach (var a in dialogAnswers) answers.Enqueue(a);
-                    try { action(); }
-                    catch (Exception ex) { error = ex; }
-                    finally { done.Set(); }
-                });
-                Assert.True(done.Wait(120000), "UI thread did not finish");
+                Errors.Clear();
+                answers.Clear();
+                foreach (var a in dialogAnswers) answers.Enqueue(a);
+                var ui = SynchronizationContext.Current;
+                var ticker = new System.Threading.Timer(_ => ui.Post(__ => { if (!done.IsSet) Answer(); }, null), null, 100, 100);
+                try { action(); }
+                catch (Exception ex) { error = ex; }
+                finally { ticker.Dispose(); done.Set(); }
+            });
+            if (!done.Wait(120000))
+            {
+                stuck = true;
+                throw new TimeoutException("The UI thread did not finish within 120 s; open: " +
+                    string.Join(", ", Application.OpenForms.Cast<Form>().Select(f => f.GetType().Name + " '" + f.Text + "'" + (f.Visible ? " shown" : "") + (f.Modal ? " modal" : ""))));
             }
             if (error != null)
                 throw new Exception("UI thread failed", error);
@@ -82,9 +92,18 @@ namespace PluginsB.Tests
 
         static void Answer()
         {
-            // A dialog that is loading behind a progress dialog is answered once that work is done.
-            if (Application.OpenForms.Cast<Form>().Any(f => f.Visible && f.GetType().Name == "ProgressDialogBox"))
-                return;
+            // A dialog that is loading behind a progress dialog is answered once that work is done;
+            // a progress dialog up for 30 s holds the answers back no longer.
+            foreach (Form p in Application.OpenForms.Cast<Form>().Where(f => f.Visible && f.GetType().Name == "ProgressDialogBox").ToList())
+            {
+                if (!seen.TryGetValue(p, out DateTime up))
+                    seen[p] = up = DateTime.UtcNow;
+                string left = "progress dialog left open: " + p.Text;
+                if (DateTime.UtcNow - up < TimeSpan.FromSeconds(30))
+                    return;
+                if (!Errors.Contains(left))
+                    Errors.Add(left);
+            }
             foreach (Form f in Application.OpenForms.Cast<Form>().ToList())
             {
                 if (!f.Visible || !f.Modal || f.GetType().Name == "ProgressDialogBox")

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading;
 using System.Windows.Forms;
 using MgrCCAuthorization;
 using Xunit;
@@ -17,16 +18,20 @@ namespace Tools.Tests
         {
             var queue = new Queue<Action>(steps);
             int boxes = 0;
-            var timer = new Timer() { Interval = 100 };
-            timer.Tick += (s, e) =>
+            bool over = false;
+            SendOrPostCallback tick = _ =>
             {
+                if (over) return;
                 var box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f != dlg && f.GetType().Name.Contains("MessageBox"));
                 if (box != null) { boxes++; box.DialogResult = DialogResult.OK; }
                 // Run outside the tick, so a message box the step opens does not hold up the timer.
                 else if (queue.Count > 0) dlg.BeginInvoke(queue.Dequeue());
             };
-            timer.Start();
+            // A thread timer posted to the UI thread, as Ui.Run's ticks.
+            var ui = SynchronizationContext.Current;
+            var timer = new System.Threading.Timer(_ => ui.Post(tick, null), null, 100, 100);
             DialogResult result = dlg.ShowDialog();
+            over = true;
             timer.Dispose();
             messageBoxes = boxes;
             return result;
