@@ -39,8 +39,9 @@ namespace Tools.Tests
         /// Runs the action on the UI thread. Every 300 ms the open dialogs are offered to answer
         /// (which returns true for those it answered); the other message boxes and common dialogs
         /// are closed once they have been up for a tick (a test's own timer may answer them first),
-        /// and so is a dialog still up after 20 answers. The ticks come from a thread timer posted
-        /// to the UI thread, since an idle modal loop under Xvfb need not wake for a Forms timer.
+        /// and so is a dialog it has answered once it answers it no more, or after 20 answers. The
+        /// ticks come from a thread timer posted to the UI thread, since an idle modal loop under
+        /// Xvfb need not wake for a Forms timer.
         /// </summary>
         public static void Run(Action action, Func<Form, bool> answer = null)
         {
