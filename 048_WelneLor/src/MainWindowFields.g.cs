@@ -8,9 +8,52 @@ namespace WelneLor {
 
         public void InitializeComponent() => XamlPage.Load( this, ref _contentLoaded, "mainwindow.xaml" );
         void IComponentConnector.Connect( int id, object target ) {
-            // MainWindow.xaml is missing, so its connection ids are unknown: named elements go to the field of their name.
+            // Named elements go to the field of their name (the two transforms, which have no Name, by id); the event attributes of
+            // MainWindow.xaml are attached by the connection id the XAML compiler gives (document order of the elements that have
+            // an x:Name or an event attribute).
             if( target is FrameworkElement element && !string.IsNullOrEmpty( element.Name ) )
                 GetType().GetField( element.Name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic )?.SetValue( this, target );
+            switch( id ) {
+                case 1: ((WelneLor.MainWindow)(target)).Loaded += new System.Windows.RoutedEventHandler(this.Window_Loaded); ((WelneLor.MainWindow)(target)).Closing += new System.ComponentModel.CancelEventHandler(this.Window_Closing); ((WelneLor.MainWindow)(target)).Closed += new System.EventHandler(this.Window_Closed); break;
+                case 4: this.loadingPanelTransform = ((System.Windows.Media.TranslateTransform)(target)); break;
+                case 11: ((System.Windows.Controls.MenuItem)(target)).Click += new System.Windows.RoutedEventHandler(this.MenuItem_Export_System_Info_Click); break;
+                case 12: ((System.Windows.Controls.MenuItem)(target)).Click += new System.Windows.RoutedEventHandler(this.MenuItem_Click_Exit); break;
+                case 13: ((System.Windows.Controls.MenuItem)(target)).Click += new System.Windows.RoutedEventHandler(this.MenuItem_Click_Privacy); break;
+                case 14: ((System.Windows.Controls.MenuItem)(target)).Click += new System.Windows.RoutedEventHandler(this.MenuItem_Click_EULA); break;
+                case 15: ((System.Windows.Controls.MenuItem)(target)).Click += new System.Windows.RoutedEventHandler(this.MenuItem_Click_About); break;
+                case 18: ((System.Windows.Controls.Button)(target)).Click += new System.Windows.RoutedEventHandler(this.sysInfo_GetInfoBtn_Click); break;
+                case 19: ((System.Windows.Controls.Button)(target)).Click += new System.Windows.RoutedEventHandler(this.btnSysInfo_Click); break;
+                case 20: ((System.Windows.Controls.Button)(target)).Click += new System.Windows.RoutedEventHandler(this.sysInfo_CopyToClipBdBtn_Click); break;
+                case 21: ((System.Windows.Controls.Button)(target)).Click += new System.Windows.RoutedEventHandler(this.okBtn_Click); break;
+                case 22: ((System.Windows.Controls.Button)(target)).Click += new System.Windows.RoutedEventHandler(this.cancelBtn_Click); break;
+                case 23: ((System.Windows.Controls.Button)(target)).Click += new System.Windows.RoutedEventHandler(this.applyBtn_Click); break;
+                case 25: ((System.Windows.Controls.TabControl)(target)).SelectionChanged += new System.Windows.Controls.SelectionChangedEventHandler(this.MenuTabControl_SelectionChanged); break;
+                case 29: ((System.Windows.Controls.TabControl)(target)).SelectionChanged += new System.Windows.Controls.SelectionChangedEventHandler(this.MsMenuTabControl_SelectionChanged); break;
+                case 34: ((System.Windows.Controls.Button)(target)).Click += new System.Windows.RoutedEventHandler(this.msRelayCodeToClipboardButton_Click); break;
+                case 50: ((System.Windows.Controls.CheckBox)(target)).Checked += new System.Windows.RoutedEventHandler(this.msAdvBootSrvrCheckBox_Changed); ((System.Windows.Controls.CheckBox)(target)).Unchecked += new System.Windows.RoutedEventHandler(this.msAdvBootSrvrCheckBox_Changed); break;
+                case 52: ((System.Windows.Controls.TextBox)(target)).GotKeyboardFocus += new System.Windows.Input.KeyboardFocusChangedEventHandler(this.TextBox_GotKeyboardFocus); ((System.Windows.Controls.TextBox)(target)).LostKeyboardFocus += new System.Windows.Input.KeyboardFocusChangedEventHandler(this.TextBox_LostKeyboardFocus); break;
+                case 53: ((System.Windows.Controls.CheckBox)(target)).Click += new System.Windows.RoutedEventHandler(this.msAdvFtpSrvrEnableCheckBox_Click); break;
+                case 55: ((System.Windows.Controls.TextBox)(target)).GotKeyboardFocus += new System.Windows.Input.KeyboardFocusChangedEventHandler(this.TextBox_GotKeyboardFocus); ((System.Windows.Controls.TextBox)(target)).LostKeyboardFocus += new System.Windows.Input.KeyboardFocusChangedEventHandler(this.TextBox_LostKeyboardFocus); break;
+                case 56: ((System.Windows.Controls.Button)(target)).Click += new System.Windows.RoutedEventHandler(this.msAdvTftpServerPathBtn_Click); break;
+                case 59: ((System.Windows.Controls.CheckBox)(target)).Checked += new System.Windows.RoutedEventHandler(this.msAdvAllowFileUploadCheckBox_Changed); ((System.Windows.Controls.CheckBox)(target)).Unchecked += new System.Windows.RoutedEventHandler(this.msAdvAllowFileUploadCheckBox_Changed); break;
+                case 66: ((System.Windows.Controls.TextBox)(target)).TextChanged += new System.Windows.Controls.TextChangedEventHandler(this.imageStoreSharePath_TextChanged); ((System.Windows.Controls.TextBox)(target)).GotKeyboardFocus += new System.Windows.Input.KeyboardFocusChangedEventHandler(this.TextBox_GotKeyboardFocus); ((System.Windows.Controls.TextBox)(target)).LostKeyboardFocus += new System.Windows.Input.KeyboardFocusChangedEventHandler(this.TextBox_LostKeyboardFocus); break;
+                case 67: ((System.Windows.Controls.Button)(target)).Click += new System.Windows.RoutedEventHandler(this.imageStoreSharePathBtn_Click); break;
+                case 68: ((System.Windows.Controls.TextBox)(target)).TextChanged += new System.Windows.Controls.TextChangedEventHandler(this.imageStoreUsername_TextChanged); ((System.Windows.Controls.TextBox)(target)).GotKeyboardFocus += new System.Windows.Input.KeyboardFocusChangedEventHandler(this.TextBox_GotKeyboardFocus); ((System.Windows.Controls.TextBox)(target)).LostKeyboardFocus += new System.Windows.Input.KeyboardFocusChangedEventHandler(this.TextBox_LostKeyboardFocus); break;
+                case 69: ((System.Windows.Controls.PasswordBox)(target)).PasswordChanged += new System.Windows.RoutedEventHandler(this.imageStorePassword_Validation); ((System.Windows.Controls.PasswordBox)(target)).GotFocus += new System.Windows.RoutedEventHandler(this.PasswordBox_SelectAllText); break;
+                case 70: ((System.Windows.Controls.PasswordBox)(target)).PasswordChanged += new System.Windows.RoutedEventHandler(this.imageStorePassword_Validation); ((System.Windows.Controls.PasswordBox)(target)).GotFocus += new System.Windows.RoutedEventHandler(this.PasswordBox_SelectAllText); break;
+                case 72: ((System.Windows.Controls.Button)(target)).Click += new System.Windows.RoutedEventHandler(this.imageStoreRecreateBtn_Click); break;
+                case 73: ((System.Windows.Controls.Button)(target)).Click += new System.Windows.RoutedEventHandler(this.imageStoreTestBtn_Click); break;
+                case 77: ((System.Windows.Controls.TabControl)(target)).SelectionChanged += new System.Windows.Controls.SelectionChangedEventHandler(this.McMenuTabControl_SelectionChanged); break;
+                case 84: ((System.Windows.Controls.TabControl)(target)).SelectionChanged += new System.Windows.Controls.SelectionChangedEventHandler(this.CcMenuTabControl_SelectionChanged); break;
+                case 94: ((System.Windows.Controls.CheckBox)(target)).Checked += new System.Windows.RoutedEventHandler(this.ccWcDisableExternal_Changed); ((System.Windows.Controls.CheckBox)(target)).Unchecked += new System.Windows.RoutedEventHandler(this.ccWcDisableExternal_Changed); break;
+                case 96: ((System.Windows.Controls.CheckBox)(target)).Checked += new System.Windows.RoutedEventHandler(this.ccWcEnableInternal_Changed); ((System.Windows.Controls.CheckBox)(target)).Unchecked += new System.Windows.RoutedEventHandler(this.ccWcEnableInternal_Changed); break;
+                case 105: ((System.Windows.Controls.CheckBox)(target)).Checked += new System.Windows.RoutedEventHandler(this.ccEnableOnDemandPort_Changed); ((System.Windows.Controls.CheckBox)(target)).Unchecked += new System.Windows.RoutedEventHandler(this.ccEnableOnDemandPort_Changed); break;
+                case 107: ((Xceed.Wpf.Toolkit.SingleUpDown)(target)).ValueChanged += new System.Windows.RoutedPropertyChangedEventHandler<object>(this.ccOnDportStartSpinner_ValueChanged); break;
+                case 108: ((Xceed.Wpf.Toolkit.SingleUpDown)(target)).ValueChanged += new System.Windows.RoutedPropertyChangedEventHandler<object>(this.ccOnDportCountSpinner_ValueChanged); break;
+                case 112: ((System.Windows.Controls.TabControl)(target)).SelectionChanged += new System.Windows.Controls.SelectionChangedEventHandler(this.WcMenuTabControl_SelectionChanged); break;
+                case 125: ((System.Windows.Controls.CheckBox)(target)).Checked += new System.Windows.RoutedEventHandler(this.wcAdvCcSrvrCheckBox_Changed); ((System.Windows.Controls.CheckBox)(target)).Unchecked += new System.Windows.RoutedEventHandler(this.wcAdvCcSrvrCheckBox_Changed); break;
+                case 131: this.loadingPanelTransform_sysInfo = ((System.Windows.Media.TranslateTransform)(target)); break;
+            }
         }
     }
 
