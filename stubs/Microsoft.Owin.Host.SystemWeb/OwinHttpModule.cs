@@ -57,6 +57,9 @@ namespace Microsoft.Owin.Host.SystemWeb
             if (hubConfig == null || !(local.Equals(hubPath, StringComparison.OrdinalIgnoreCase) || local.StartsWith(hubPath + "/", StringComparison.OrdinalIgnoreCase)))
                 return;
 
+            // SignalR ends its requests itself (a long poll after its connection timeout): the host's request
+            // timeout is not for them, as under IIS, where the OWIN host runs them asynchronously.
+            application.Server.ScriptTimeout = int.MaxValue;
             var response = application.Response;
             var headers = new Dictionary<string, string[]>(StringComparer.OrdinalIgnoreCase);
             foreach (string key in request.Headers)

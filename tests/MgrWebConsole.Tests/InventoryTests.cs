@@ -44,5 +44,17 @@ namespace MgrWebConsole.Tests
                 Assert.Equal("ERROR", (string)(await s.Json("BrimelioMgr/DeleteClient"))["Result"]);
             }
         }
+
+        [Fact]
+        public async Task ClientListsAreJson()
+        {
+            // The lists stream their answer; each body is one JSON object (Json parses the whole body).
+            using (var s = site.SignIn())
+            {
+                Assert.Equal("OK", (string)(await s.Json("BrimelioMgr/GetThinClientList", ("grpId", "0")))["Result"]);
+                Assert.Equal("OK", (string)(await s.Json("BrimelioMgr/GetThinClientListWhere", ("searchStr", "no-such-client")))["Result"]);
+                Assert.Equal("OK", (string)(await s.Json("BrimelioMgr/GetThinClientListPaginated", ("grpId", "0")))["Result"]);
+            }
+        }
     }
 }

@@ -1,3 +1,4 @@
+using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using Brimelio.Manager.PelteVel;
@@ -35,6 +36,23 @@ namespace MgrWebConsole.Tests
                 Assert.Equal("OK", (string)(await s.Json("BrimelioMgr/WindowsGetProcessList", ("tcId", d.Id)))["Result"]);
                 Assert.Equal("OK", (string)(await s.Json("BrimelioMgr/WindowsGetAutoLoginInfo", ("tcId", d.Id)))["Result"]);
                 await s.Json("BrimelioMgr/DeleteClient", ("tcIdList", d.Id));
+            }
+        }
+
+        [Fact]
+        public async Task AgentPackageIsInstalledIntoTheRepositoryOrRefused()
+        {
+            using (var s = site.SignIn())
+            {
+                // A versioned program stands for the agent's setup; a text file is no package.
+                string package = Path.Combine(site.Server.WorkDir, "XtaSetup.exe"), text = Path.Combine(site.Server.WorkDir, "notes.txt");
+                File.Copy(typeof(object).Assembly.Location, package, true);
+                File.WriteAllText(text, "no version");
+                Assert.Equal("OK", (string)(await s.Json("BrimelioMgr/InstallXTAPackage", ("uncPath", package)))["Msg"]);
+                Assert.Contains((await s.Json("BrimelioMgr/GetXTAList"))["XTAList"], p => Path.GetFileName((string)p["FileName"]) == "XtaSetup.exe");
+                var refused = await s.Json("BrimelioMgr/InstallXTAPackage", ("uncPath", text));
+                Assert.Equal("ERROR", (string)refused["Msg"]);
+                Assert.Contains("notes.txt", (string)refused["Error"]);
             }
         }
     }

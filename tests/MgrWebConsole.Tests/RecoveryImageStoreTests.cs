@@ -36,8 +36,7 @@ namespace MgrWebConsole.Tests
             using (var s = site.SignIn())
             {
                 Assert.Equal("OK", (string)(await s.Json("BrimelioMgr/GetImageStoreRootPath"))["status"]);
-                // A folder of this run (the store's root is the server's share, outside the run's folder).
-                string folder = Path.Combine(site.Server.WorkDir, "ImageStore", "web-tests");
+                string folder = Path.Combine(site.Store, "web-tests");
                 Assert.Equal("OK", (string)(await s.Json("BrimelioMgr/CreateFolder", ("folderPath", folder)))["status"]);
                 Assert.True((bool)(await s.Json("BrimelioMgr/FolderExists", ("folderPath", folder)))["exists"]);
 

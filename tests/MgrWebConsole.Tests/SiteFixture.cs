@@ -7,7 +7,10 @@ using System.Net;
 using System.Net.Http;
 using System.Threading;
 using System.Threading.Tasks;
+using Brimelio.Manager.Settings;
+using Brimelio.Manager.Toolkit;
 using MgrService.Tests;
+using Microsoft.Win32;
 using Newtonsoft.Json.Linq;
 using Xunit;
 
@@ -24,6 +27,7 @@ namespace MgrWebConsole.Tests
         public ServerFixture Server { get; }
         public Uri BaseUri { get; }
         public string SiteWorkDir { get; }
+        public string Store { get; }
 
         public SiteFixture()
         {
@@ -32,6 +36,18 @@ namespace MgrWebConsole.Tests
                 dir = dir.Parent;
             if (dir == null) throw new InvalidOperationException("Built site out/MgrWebConsole not found");
             var site = Path.Combine(dir.FullName, "out", "MgrWebConsole");
+
+            // The image store share of this run, as MgrShare makes it: the store actions and agent packages need one.
+            // It is made before the server starts, which reads these registry keys once (Mono keeps a key it has read).
+            Store = Path.Combine(Path.GetTempPath(), "mgrweb-store-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(Store);
+            ShareSettings.Instance.SharePath = Store;
+            ShareSettings.Instance.FullUsername = "mgrshare";
+            ShareSettings.Instance.Save();
+            NetShare.Delete(ShareSettings.DEFAULT_SHARE_NAME);
+            NetShare.Add(Store, ShareSettings.DEFAULT_SHARE_NAME, "");
+            foreach (string path in new[] { ShareSettings.REG_SHARE_KEY, @"SYSTEM\CurrentControlSet\Services\LanmanServer\Shares" })
+                using (var key = Registry.LocalMachine.OpenSubKey(path)) key.Flush();
 
             Server = new ServerFixture();
             SiteWorkDir = Path.Combine(Server.WorkDir, "web");
@@ -68,9 +84,9 @@ namespace MgrWebConsole.Tests
         }
 
         /// <summary>A browser session signed in through the login page's CheckCreds.</summary>
-        public WebSession SignIn(bool privateComp = false)
+        public WebSession SignIn(bool privateComp = false, int timeoutSeconds = 90)
         {
-            var s = new WebSession(this);
+            var s = new WebSession(this, timeoutSeconds);
             var answer = s.Json("BrimelioMgr/CheckCreds", ("userName", ServerFixture.AdminUser), ("userPass", ServerFixture.AdminPassword), ("privateComp", privateComp.ToString())).Result;
             Assert.Equal("/BrimelioMgr/Index", (string)answer["Redirect"]);
             return s;
@@ -81,6 +97,7 @@ namespace MgrWebConsole.Tests
             try { if (!host.HasExited) host.Kill(); } catch (InvalidOperationException) { }
             host.Dispose();
             Server.Dispose();
+            try { Directory.Delete(Store, true); } catch (IOException) { }
         }
     }
 
@@ -93,9 +110,9 @@ namespace MgrWebConsole.Tests
         private readonly HttpClient client;
         private readonly Dictionary<string, string> cookies = new Dictionary<string, string>();
 
-        public WebSession(SiteFixture site)
+        public WebSession(SiteFixture site, int timeoutSeconds = 90)
         {
-            client = new HttpClient(new HttpClientHandler { AllowAutoRedirect = false, UseCookies = false }) { BaseAddress = site.BaseUri, Timeout = TimeSpan.FromSeconds(90) };
+            client = new HttpClient(new HttpClientHandler { AllowAutoRedirect = false, UseCookies = false }) { BaseAddress = site.BaseUri, Timeout = TimeSpan.FromSeconds(timeoutSeconds) };
         }
 
         public IReadOnlyDictionary<string, string> Cookies => cookies;
@@ -134,9 +151,22 @@ namespace MgrWebConsole.Tests
             var response = await Post(url, form);
             var text = await response.Content.ReadAsStringAsync();
             Assert.True(response.StatusCode == HttpStatusCode.OK, url + ": " + (int)response.StatusCode + " " + text);
-            // The answer is the first JSON value (actions that stream their answer end the response themselves).
-            return JToken.ReadFrom(new Newtonsoft.Json.JsonTextReader(new StringReader(text)) { SupportMultipleContent = true });
+            return JToken.Parse(text);
         }
+
+        /// <summary>Connects to the site's hub as a page does (long polling): the connection id, the query of its requests and the first message id.</summary>
+        public async Task<(string Id, string Query, string Cursor)> ConnectHub()
+        {
+            const string hubs = "connectionData=%5B%7B%22name%22%3A%22brimeliowebhub%22%7D%5D&clientProtocol=1.5";
+            var negotiate = await Json("signalr/negotiate?" + hubs);
+            string q = hubs + "&transport=longPolling&connectionToken=" + Uri.EscapeDataString((string)negotiate["ConnectionToken"]);
+            var init = JToken.Parse(await (await Get("signalr/connect?" + q)).Content.ReadAsStringAsync());
+            Assert.Equal("started", (string)JToken.Parse(await (await Get("signalr/start?" + q)).Content.ReadAsStringAsync())["Response"]);
+            return ((string)negotiate["ConnectionId"], q, (string)init["C"]);
+        }
+
+        /// <summary>The page's next long poll: SignalR answers it with the messages after the given message id.</summary>
+        public Task<HttpResponseMessage> Poll(string query, string cursor) => Get("signalr/poll?" + query + "&messageId=" + Uri.EscapeDataString(cursor));
 
         public void Dispose() => client.Dispose();
     }

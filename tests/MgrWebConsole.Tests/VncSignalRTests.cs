@@ -4,6 +4,7 @@ using System.Linq;
 using System.Net;
 using System.Net.Http;
 using System.Threading.Tasks;
+using Brimelio.Manager.Common;
 using Newtonsoft.Json.Linq;
 using Xunit;
 
@@ -27,21 +28,17 @@ namespace MgrWebConsole.Tests
                 Assert.Equal(HttpStatusCode.OK, (await s.Get("BrimelioMgr/VNC")).StatusCode);
 
                 // A page connects to the hub (long polling), then asks the site to push the job list to its connection.
-                const string hubs = "connectionData=%5B%7B%22name%22%3A%22brimeliowebhub%22%7D%5D&clientProtocol=1.5";
-                var negotiate = await s.Json("signalr/negotiate?" + hubs);
-                string q = hubs + "&transport=longPolling&connectionToken=" + Uri.EscapeDataString((string)negotiate["ConnectionToken"]);
-                var init = JToken.Parse(await (await s.Get("signalr/connect?" + q)).Content.ReadAsStringAsync());
-                Assert.Equal("started", (string)JToken.Parse(await (await s.Get("signalr/start?" + q)).Content.ReadAsStringAsync())["Response"]);
-                var poll = s.Get("signalr/poll?" + q + "&messageId=" + Uri.EscapeDataString((string)init["C"]));
-                Assert.Equal("OK", (string)(await s.Json("BrimelioMgr/InitTcLog", ("hubId", (string)negotiate["ConnectionId"])))["status"]);
+                var hub = await s.ConnectHub();
+                var poll = s.Poll(hub.Query, hub.Cursor);
+                Assert.Equal("OK", (string)(await s.Json("BrimelioMgr/InitTcLog", ("hubId", hub.Id)))["status"]);
                 var pushed = JToken.Parse(await (await poll).Content.ReadAsStringAsync());
                 var msg = pushed["M"].Single();
                 Assert.Equal("JobList", (string)msg["M"]);
                 Assert.NotNull(msg["A"][0]["opList"]);
 
                 // The page hands its connection to the session; a file upload then reports its progress to it.
-                poll = s.Get("signalr/poll?" + q + "&messageId=" + Uri.EscapeDataString((string)pushed["C"]));
-                Assert.Equal("OK", (string)(await s.Json("BrimelioMgr/SetSessionVars", ("SignalR.Id", (string)negotiate["ConnectionId"]), ("SignalR.IsConnected", "true")))["Result"]);
+                poll = s.Poll(hub.Query, (string)pushed["C"]);
+                Assert.Equal("OK", (string)(await s.Json("BrimelioMgr/SetSessionVars", ("SignalR.Id", hub.Id), ("SignalR.IsConnected", "true")))["Result"]);
                 var form = new MultipartFormDataContent
                 {
                     { new StringContent("push.txt"), "fileName" }, { new StringContent(Path.Combine(site.Server.WorkDir, "push.txt")), "destFolder" },
@@ -51,6 +48,45 @@ namespace MgrWebConsole.Tests
                 var progress = JToken.Parse(await (await poll).Content.ReadAsStringAsync())["M"].First();
                 Assert.Equal("progressbar", (string)progress["M"]);
                 Assert.False((bool)progress["A"][0]["error"]);
+            }
+        }
+
+        [Fact]
+        public async Task RebootQueuedFromTheWebPushesTheJobListToAConnectedPage()
+        {
+            using (var s = site.SignIn())
+            using (var d = new Device("02AB34CD6801", "push-one", "127.0.0.27"))
+            {
+                await d.Register(site, s);
+                var hub = await s.ConnectHub();
+                Assert.Equal("OK", (string)(await s.Json("BrimelioMgr/Reboot", ("tcIdList", d.Id), ("args", "0")))["result"]);
+                // The server tells the site of the job's changes; the site pushes the list to the pages.
+                string cursor = hub.Cursor;
+                var until = DateTime.UtcNow.AddSeconds(30);
+                while (true)
+                {
+                    var pushed = JToken.Parse(await (await s.Poll(hub.Query, cursor)).Content.ReadAsStringAsync());
+                    cursor = (string)pushed["C"];
+                    if (pushed["M"].Any(m => (string)m["M"] == "taskListMonitor" && m["A"][0].Any(op => (string)op["ThinClientId"] == d.Id && (int)op["Type"] == (int)ThinClientOperationType.SYSTEM_SHUTDOWN))) break;
+                    Assert.True(DateTime.UtcNow < until, "no job list with the reboot was pushed");
+                }
+                await s.Json("BrimelioMgr/DeleteClient", ("tcIdList", d.Id));
+            }
+        }
+
+        [Fact]
+        public async Task IdleLongPollIsAnsweredBySignalR()
+        {
+            // SignalR answers a poll with no messages after its connection timeout (110 s, the site keeps SignalR's default).
+            using (var s = site.SignIn(timeoutSeconds: 150))
+            {
+                var hub = await s.ConnectHub();
+                var poll = await s.Poll(hub.Query, hub.Cursor);
+                var text = await poll.Content.ReadAsStringAsync();
+                Assert.True(poll.StatusCode == HttpStatusCode.OK, (int)poll.StatusCode + " " + text);
+                var answer = JToken.Parse(text);
+                Assert.Equal(hub.Cursor, (string)answer["C"]);
+                Assert.Empty(answer["M"]);
             }
         }
     }

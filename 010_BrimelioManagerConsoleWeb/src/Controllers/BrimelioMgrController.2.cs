@@ -131,6 +131,13 @@ namespace Brimelio.Manager.Console.Web.Controllers
                 Session["PrivateComputer"] = privateComp;
                 Session["ActivityTimeout"] = privateComp ? WebConsoleSettings.Instance.PrivateActivityTimeout : WebConsoleSettings.Instance.PublicActivityTimeout;
 
+                // The site hears of job changes as the console does: through a callback it registers with the server.
+                if (jobsConsole?.IsChannelOpen != true)
+                {
+                    jobsConsole = RemotingClient.Create(new Brimelio.Manager.Console.Remoting.RemoteWebConsole { RefreshJobsMethod = id => PopulateJobsLV(), UpdateJobsMethod = (id, opList) => UpdateJobsLV(opList) }, mgrMachineName, port);
+                    if (jobsConsole != null && jobsConsole.Start(false)) jobsConsole.Console_Register(null);
+                }
+
                 if (failedAttempts.ContainsKey(hostIp)) failedAttempts.Remove(hostIp);
                 if (failedAttempts.ContainsKey(username)) failedAttempts.Remove(username);
                 if (previousLoginAttempts.Contains(username)) previousLoginAttempts.Clear();

@@ -172,7 +172,7 @@ namespace Brimelio.Manager.Console.Web.Controllers
                         writer.WriteEndObject();
                     }
                     Response.Flush();
-                    Response.End();
+                    HttpContext.ApplicationInstance.CompleteRequest();
                 }
 
             }

@@ -98,7 +98,15 @@ namespace Brimelio.Manager.Console.Web.Controllers {
 
         public ActionResult InstallXTAPackage(string uncPath = "") {
             try {
-
+                using (RemotingPcClient rmt = GetRemotingClient(Session)) {
+                    // As the console adds a package: into the package repository of the share (the server's first listing makes
+                    // it), which the server then lists with the package if it is a versioned agent setup.
+                    string packageName = System.IO.Path.GetFileName(uncPath);
+                    rmt.Xta_EnumeratePackages();
+                    TransferFile(rmt, uncPath, Manager.Toolkit.NetPath.GetLocalPath(System.IO.Path.Combine(rmt.Share_GetUncPath(), "XtaPackages", packageName)), "Installing XTC Agent package...");
+                    if (!rmt.Xta_EnumeratePackages().Contains(packageName))
+                        return Json(new { Msg = "ERROR", Error = "The XTC Agent package '" + packageName + "' was not installed: it is not a valid package, or the server's image store share is not available." });
+                }
                 return Json(new { Msg = "OK", JsonRequestBehavior.AllowGet });
 
             } catch (Exception ex) {

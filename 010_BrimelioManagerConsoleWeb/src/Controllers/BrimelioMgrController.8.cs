@@ -95,6 +95,9 @@ namespace Brimelio.Manager.Console.Web.Controllers
             }
         }
 
+        // The site's callback registration with the server (made at sign-in): job changes come to the two methods below.
+        private static RemotingClient jobsConsole;
+
         public static void PopulateJobsLV()
         {
             try

@@ -63,7 +63,7 @@ namespace Brimelio.Manager.Console.Web.Controllers
                     }
 
                     Response.Flush();
-                    Response.End();
+                    HttpContext.ApplicationInstance.CompleteRequest();
                     return null; // We've already written to the response stream
                 }
             }
@@ -127,7 +127,7 @@ namespace Brimelio.Manager.Console.Web.Controllers
                     }
 
                     Response.Flush();
-                    Response.End();
+                    HttpContext.ApplicationInstance.CompleteRequest();
                     return null;
                 }
             }
