@@ -323,6 +323,13 @@ namespace Brimelio.Manager.Console
             this.cfgToolStrip.Items.AddRange(new ToolStripItem[] { this.cfgViewTypeToolStripSplitButton });
             this.cfgViewTypeToolStripSplitButton.DropDownItems.AddRange(new ToolStripItem[] { this.cfgIconViewToolStripMenuItem, this.cfgDetailViewToolStripMenuItem, this.cfgTileViewToolStripMenuItem });
             this.rcvToolStrip.Items.AddRange(new ToolStripItem[] { this.rcvAddToolStripButton, this.rcvDeleteToolStripButton, this.rcvImportToolStripButton, this.rcvToolBarSeparator1, this.rcvCmpBackupToolStripButton, this.rcvCmpRestoreToolStripButton, this.rcvBinBackupToolStripButton, this.rcvBinRestoreToolStripButton, this.rcvToolBarSeparator2, this.rcvEnablePXEToolStripButton, this.rcvDisablePXEToolStripButton, this.rcvToolBarSeparator3, this.rcvWOLToolStripButton, this.rcvRebootToolStripButton, this.rcvShutdownToolStripButton, this.rcvToolBarSeparator4, this.rcvSelectAllToolStripButton, this.rcvInvertSelectionToolStripButton });
+            this.tcToolStrip.AutoSize = false;
+            this.tcToolStrip.MaximumSize = this.tcToolStrip.Size = new Size(1180, 25);
+            this.tcKeywordToolStripComboBox.Overflow = ToolStripItemOverflow.Never;
+            this.tcSearchToolStripButton.Overflow = ToolStripItemOverflow.Never;
+            this.tcSearchClearToolStripButton.Overflow = ToolStripItemOverflow.Never;
+            this.rcvToolStrip.AutoSize = false;
+            this.rcvToolStrip.MaximumSize = this.rcvToolStrip.Size = new Size(1180, 25);
             this.jobsToolStrip.Items.AddRange(new ToolStripItem[] { this.jobsToolStripLabel, this.jobsToolStripProgressBar, this.jobsToolBarSeparator1, this.jobsShownToolStripLabel, this.jobsToolStripComboBox, this.jobsExpandToolStripButton });
             this.mainStatusStrip.Items.AddRange(new ToolStripItem[] { this.messageToolStripStatusLabel, this.springToolStripStatusLabel, this.discoveringToolStripStatusLabel, this.refreshingToolStripStatusLabel, this.autoRefreshingToolStripStatusLabel, this.clientCountToolStripStatusLabel });
             this.tcContextMenuStrip.Items.AddRange(new ToolStripItem[] { this.tcPropertiesToolStripMenuItem, this.tcRenameToolStripMenuItem, this.tcRefreshToolStripMenuItem, this.tcToolStripSeparator1, this.tcTakeOwnershipToolStripMenuItem, this.tcReregisterToolStripMenuItem, this.tcAddTaskToolStripMenuItem, this.tcEditTaskToolStripMenuItem, this.tcReportingToolStripMenuItem, this.tcToolStripSeparator2, this.tcSystemToolStripMenuItem, this.tcEWFToolStripMenuItem, this.tcConfigToolStripMenuItem, this.tcFirmwareUpdateToolStripMenuItem, this.tcXtaUpdateToolStripMenuItem, this.tcBiosUpdateToolStripMenuItem, this.tcWinUpdateToolStripMenuItem, this.tcAutoNamingToolStripMenuItem, this.tcRecoveryToolStripMenuItem, this.tcWinAdminToolStripMenuItem, this.tcToolStripSeparator3, this.tcVNCToolStripMenuItem, this.tcSSHToolStripMenuItem, this.tcWebCgiToolStripMenuItem, this.tcDownloadLogsToolStripMenuItem, this.tcDriveToolStripSeparator1, this.tcRemoveToolStripMenuItem, this.tcDeleteToolStripMenuItem });
@@ -409,6 +416,7 @@ namespace Brimelio.Manager.Console
             this.tcTreeView.AllowDrop = true;
             this.cfgTreeView.AllowDrop = true;
             this.jobsListView.Dock = DockStyle.Fill;
+            this.jobsListView.Columns.AddRange(new ColumnHeader[] { new ColumnHeader { Text = "Time", Width = 130 }, new ColumnHeader { Text = "Client", Width = 120 }, new ColumnHeader { Text = "IP Address", Width = 100 }, new ColumnHeader { Text = "Description", Width = 220 }, new ColumnHeader { Text = "Status", Width = 110 }, new ColumnHeader { Text = "Message", Width = 250 } });
             this.jobsToolStripComboBox.Items.AddRange(new object[] { "25", "50", "100", "250", "All" });
             this.jobsToolStripComboBox.DropDownStyle = ComboBoxStyle.DropDownList;
             this.springToolStripStatusLabel.Spring = true;
@@ -421,8 +429,9 @@ namespace Brimelio.Manager.Console
             this.cfgTabPage.Text = "Configuration and Users";
             this.rcvTabPage.Text = "Recovery and Imaging";
             this.tcTabPage.Controls.Add(this.tcSplitContainer);
-            this.tcSplitContainer.Dock = DockStyle.Fill;
+            this.tcSplitContainer.Size = new Size(1024, 650);
             this.tcSplitContainer.SplitterDistance = 220;
+            this.tcSplitContainer.Dock = DockStyle.Fill;
             this.tcSplitContainer.Panel1.Controls.Add(this.tcTreeView);
             this.tcSplitContainer.Panel2.Controls.Add(this.tcListViewSplitContainer);
             this.tcListViewSplitContainer.Dock = DockStyle.Fill;
@@ -433,8 +442,9 @@ namespace Brimelio.Manager.Console
             this.tcListViewToolStripContainer.TopToolStripPanel.Controls.Add(this.jobsToolStrip);
             this.tcListViewToolStripContainer.ContentPanel.Controls.Add(this.jobsListView);
             this.cfgTabPage.Controls.Add(this.cfgSplitContainer);
-            this.cfgSplitContainer.Dock = DockStyle.Fill;
+            this.cfgSplitContainer.Size = new Size(1024, 650);
             this.cfgSplitContainer.SplitterDistance = 220;
+            this.cfgSplitContainer.Dock = DockStyle.Fill;
             this.cfgSplitContainer.Panel1.Controls.Add(this.cfgTreeView);
             this.cfgSplitContainer.Panel2.Controls.Add(this.cfgObjectListView);
             this.rcvTabPage.Controls.Add(this.rcvObjectListView);
