@@ -849,7 +849,7 @@ namespace Brimelio.Manager.Console
                 }   
 
                 tcObjectListView.BeginUpdate();
-                tcObjectListView.UpdateObjects(group.ThinClientList);
+                tcObjectListView.SetObjects(group.ThinClientList);
                 tcObjectListView.EndUpdate();
             }
             catch (Exception se)

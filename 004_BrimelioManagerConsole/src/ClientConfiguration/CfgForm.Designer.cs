@@ -119,6 +119,7 @@ namespace Brimelio.Manager.Console.ClientConfiguration
             this.appsListView.ItemSelectionChanged += new System.Windows.Forms.ListViewItemSelectionChangedEventHandler( this.appListView_ItemSelectionChanged );
             this.appsListView.KeyUp += new System.Windows.Forms.KeyEventHandler( this.appListView_KeyUp );
             this.appsListView.MouseDoubleClick += new System.Windows.Forms.MouseEventHandler( this.appListView_MouseDoubleClick );
+            this.appsListView.MouseUp += new System.Windows.Forms.MouseEventHandler( this.appListView_MouseUp );
             // 
             // cfgImageList
             // 

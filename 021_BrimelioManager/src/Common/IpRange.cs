@@ -211,8 +211,8 @@ namespace Brimelio.Manager.Common
 			}
 			else
 			{
-				End = end;
 				Start = start;
+				End = end;
 			}
 
 			SubnetMask = mask;

@@ -626,12 +626,13 @@ namespace Brimelio.Manager.Settings
         }
 
         /// <summary>
-        /// Save settings to the Windows Registry (Windows only).
+        /// Save settings to the Windows Registry, or off Windows to the JSON file that Load reads.
         /// </summary>
         public void Save()
         {
             try
             {
+                if (!RuntimeInformation.IsOSPlatform(OSPlatform.Windows)) { SaveJson(); return; }
                 // Windows Registry
                 if (RuntimeInformation.IsOSPlatform(OSPlatform.Windows))
                 {
