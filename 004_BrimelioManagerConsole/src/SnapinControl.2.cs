@@ -83,7 +83,7 @@ namespace Brimelio.Manager.Console
       mainToolStrip.GripStyle = ToolStripGripStyle.Hidden;
       mainToolStrip.Renderer = new TzToolStripRenderer();
 
-      tcToolStrip.Location = new Point(3, 25);
+      tcToolStrip.Location = new Point(200, 0);
       tcToolStrip.GripStyle = ToolStripGripStyle.Hidden;
       tcToolStrip.Renderer = new TzToolStripRenderer();
 
@@ -91,7 +91,7 @@ namespace Brimelio.Manager.Console
       cfgToolStrip.GripStyle = ToolStripGripStyle.Hidden;
       cfgToolStrip.Renderer = new TzToolStripRenderer();
 
-      rcvToolStrip.Location = new Point(3, 25);
+      rcvToolStrip.Location = new Point(800, 0);
       rcvToolStrip.GripStyle = ToolStripGripStyle.Hidden;
       rcvToolStrip.Renderer = new TzToolStripRenderer();
 
