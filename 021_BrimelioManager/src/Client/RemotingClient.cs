@@ -241,6 +241,36 @@ namespace Brimelio.Manager.Client
             UseDefaultExceptionHandling = useDefaultExHandler;
 
             client.RegisterChannelEvents(RemotingClient_Opened, RemotingClient_Closed, RemotingClient_Faulted);
+            if (Type.GetType("Mono.Runtime") != null)
+                client = OpenChannel(client, () => { RecreateChannel(); return client; }, binding.OpenTimeout);
+        }
+
+        /// <summary>How long the first open of a channel waits on Mono before it connects again.</summary>
+        internal static readonly TimeSpan FirstOpenWait = TimeSpan.FromSeconds(5);
+
+        /// <summary>
+        /// Opens the channel. Mono's Net.TCP listener now and then accepts a connection and serves it only when the
+        /// next one arrives, and Mono's client waits for the server's handshake without a limit (it applies no
+        /// OpenTimeout): on Mono the first open waits FirstOpenWait, then the channel is dropped and a new one, on a
+        /// new connection, is opened once, as a user would try again.
+        /// </summary>
+        internal static T OpenChannel<T>(T channel, Func<T> again, TimeSpan openTimeout) where T : ICommunicationObject
+        {
+            if (Type.GetType("Mono.Runtime") == null) { channel.Open(); return channel; }
+            for (int attempt = 1; ; attempt++)
+            {
+                T opening = channel;
+                var open = System.Threading.Tasks.Task.Run(() => opening.Open());
+                if (System.Threading.Tasks.Task.WaitAny(new[] { open }, attempt == 1 ? FirstOpenWait : openTimeout) == 0)
+                {
+                    open.GetAwaiter().GetResult();
+                    return channel;
+                }
+                channel.Abort();
+                if (attempt == 2) throw new TimeoutException($"The server did not answer the connection within {openTimeout}.");
+                Log.LogWarning("The server did not answer the connection within {0}; connecting again.", FirstOpenWait);
+                channel = again();
+            }
         }
 
         public ServiceEndpoint Endpoint => client?.Endpoint;
@@ -940,6 +970,9 @@ namespace Brimelio.Manager.Client
 
         public void Close()
         {
+            // A call that Mono's channel sends while it closes waits for its reply until SendTimeout (40 minutes):
+            // the calls of other threads wait until the channel is closed, and then fail at once.
+            lock (channelLock)
             try
             {
                 // This call will notify the service to unregister this endpoint for status callbacks.

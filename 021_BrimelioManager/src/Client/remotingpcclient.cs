@@ -43,7 +43,7 @@ namespace Brimelio.Manager.Client
             }
         }
 
-        readonly ChannelFactory<IRemotePcServer> factory;
+        ChannelFactory<IRemotePcServer> factory;
         readonly IRemotePcServer proxy;
         readonly ICommunicationObject comm;
 
@@ -78,12 +78,15 @@ namespace Brimelio.Manager.Client
                 new Uri(String.Format("net.tcp://{0}:{1}/telveniaManager/PerCall", host, port)),
                 EndpointIdentity.CreateDnsIdentity(hostname)
             );
-            factory = new ChannelFactory<IRemotePcServer>(binding, address);
-            factory.Credentials.ServiceCertificate.Authentication.CertificateValidationMode = X509CertificateValidationMode.None;
-
-            proxy = factory.CreateChannel();
-            comm = (ICommunicationObject)proxy;
-            comm.Open();
+            // On Mono aborting a channel aborts its factory too: connecting again takes a new factory.
+            Func<ICommunicationObject> connect = () =>
+            {
+                factory = new ChannelFactory<IRemotePcServer>(binding, address);
+                factory.Credentials.ServiceCertificate.Authentication.CertificateValidationMode = X509CertificateValidationMode.None;
+                return (ICommunicationObject)factory.CreateChannel();
+            };
+            comm = RemotingClient.OpenChannel(connect(), connect, binding.OpenTimeout);
+            proxy = (IRemotePcServer)comm;
         }
 
         public void Dispose()
