@@ -22,6 +22,7 @@ namespace Brimelio.Manager.PelteVel
         private readonly IPAddress _address;
         private readonly Thread _thread;
         private volatile bool _run = true;
+        private UdpClient _listener;
 
         /// <summary>
         /// Answers on port, the manager's discovery port (its BroadcastDiscoveryPort setting), for the
@@ -31,6 +32,8 @@ namespace Brimelio.Manager.PelteVel
         {
             _port = port;
             _address = address ?? IPAddress.Loopback;
+            // The port is held before the constructor returns, so a request sent after it is not missed.
+            _listener = Listen();
             _thread = new Thread(Run) { IsBackground = true };
             _thread.Start();
         }
@@ -46,27 +49,33 @@ namespace Brimelio.Manager.PelteVel
             {
                 IPEndPoint from = null;
                 byte[] data;
-                using (var listener = new UdpClient(AddressFamily.InterNetwork))
+                try
                 {
-                    listener.Client.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReuseAddress, true);
-                    listener.Client.Bind(new IPEndPoint(_address, _port));
-                    listener.Client.ReceiveTimeout = 300;
-                    try
-                    {
-                        data = listener.Receive(ref from);
-                    }
-                    catch (SocketException)
-                    {
-                        continue;
-                    }
+                    data = _listener.Receive(ref from);
+                }
+                catch (SocketException)
+                {
+                    continue;
                 }
                 if (!IsRequest(data) || !System.IO.Directory.Exists(XtcRemoting.DevicesRoot)
                     || System.IO.Directory.GetDirectories(XtcRemoting.DevicesRoot, _address + "_*").Length == 0)
                     continue;
+                _listener.Close();
                 using (var sender = new UdpClient(new IPEndPoint(_address, 0)))
                     sender.Send(Answer, Answer.Length, new IPEndPoint(from.Address, _port));
                 Answered++;
+                _listener = Listen();
             }
+            _listener.Close();
+        }
+
+        private UdpClient Listen()
+        {
+            var listener = new UdpClient(AddressFamily.InterNetwork);
+            listener.Client.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReuseAddress, true);
+            listener.Client.Bind(new IPEndPoint(_address, _port));
+            listener.Client.ReceiveTimeout = 300;
+            return listener;
         }
 
         private static bool IsRequest(byte[] data)
