@@ -5,9 +5,7 @@ using System.Linq;
 using Brimelio.Manager.Client;
 using Brimelio.Manager.Common;
 using Brimelio.Manager.Common.WinClientUpdate;
-using Brimelio.Manager.Settings;
 using Brimelio.Manager.Toolkit;
-using Microsoft.Win32;
 using Xunit;
 
 namespace MgrService.Tests
@@ -20,22 +18,13 @@ namespace MgrService.Tests
     [Collection("server")]
     public class PackageTests : IDisposable
     {
-        // A folder of this run (the server reads the share settings from this machine's registry).
+        // The share the fixture sets before the server starts (the server reads its account once, at its start).
         private readonly string Store;
         private readonly RemotingClient client;
 
         public PackageTests(ServerFixture server)
         {
-            Store = Path.Combine(server.WorkDir, "ImageStore");
-            if (Directory.Exists(Store)) Directory.Delete(Store, true);
-            Directory.CreateDirectory(Store);
-            ShareSettings.Instance.SharePath = Store;
-            ShareSettings.Instance.FullUsername = "mgrshare";
-            ShareSettings.Instance.Save();
-            NetShare.Add(Store, ShareSettings.DEFAULT_SHARE_NAME, "");
-            // Mono writes registry changes to disk later; the server process reads them from there.
-            foreach (string path in new[] { ShareSettings.REG_SHARE_KEY, @"SYSTEM\CurrentControlSet\Services\LanmanServer\Shares" })
-                using (var key = Registry.LocalMachine.OpenSubKey(path)) key.Flush();
+            Store = server.Store;
             client = server.SignIn();
             Assert.True(client.Start(false));
         }

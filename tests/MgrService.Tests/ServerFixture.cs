@@ -5,7 +5,9 @@ using System.Net;
 using System.Net.Sockets;
 using System.Threading;
 using Brimelio.Manager.Client;
+using Brimelio.Manager.Settings;
 using Brimelio.Manager.Toolkit;
+using Microsoft.Win32;
 using MySqlConnector;
 using Xunit;
 
@@ -28,6 +30,8 @@ namespace MgrService.Tests
         public int Port { get; }
         public int PerCallPort { get; }
         public ServerProcess Server { get; }
+        /// <summary>The image store: the folder shared as "ImageStore" (one of this run, unless the caller shared one before).</summary>
+        public string Store { get; }
 
         public ServerFixture()
         {
@@ -54,6 +58,22 @@ namespace MgrService.Tests
                 $"{{ \"WcfSecurityMode\": \"None\", \"WcfPerCallPort\": {PerCallPort} }}");
             // ConsoleSettings and MgrSettings are read from the working directory.
             Environment.CurrentDirectory = WorkDir;
+
+            // The server reads the share's account once, when it starts: the share is set before that (not left from another run).
+            if (NetShare.Exists(ShareSettings.DEFAULT_SHARE_NAME, out string shared) && Directory.Exists(shared))
+                Store = shared;
+            else
+            {
+                Store = Directory.CreateDirectory(Path.Combine(WorkDir, "ImageStore")).FullName;
+                ShareSettings.Instance.SharePath = Store;
+                ShareSettings.Instance.FullUsername = "mgrshare";
+                ShareSettings.Instance.Save();
+                NetShare.Delete(ShareSettings.DEFAULT_SHARE_NAME);
+                NetShare.Add(Store, ShareSettings.DEFAULT_SHARE_NAME, "");
+                // Mono writes registry changes to disk later; the server process reads them from there.
+                foreach (string path in new[] { ShareSettings.REG_SHARE_KEY, @"SYSTEM\CurrentControlSet\Services\LanmanServer\Shares" })
+                    using (var key = Registry.LocalMachine.OpenSubKey(path)) key.Flush();
+            }
 
             Server = new ServerProcess(WorkDir, Port, PerCallPort);
             Server.Start();
