@@ -102,13 +102,14 @@ namespace MgrService.Tests
             return Discover(server, () => client.ThinClient_Reregister(loopback), client);
         }
 
-        /// <summary>Waits until the job has ended and returns it as the job list has it.</summary>
+        /// <summary>Waits until the job has ended (a firmware job that the server leaves Uploading, once it has a message) and returns it as the job list has it.</summary>
         public static ThinClientOperation WaitForOp(RemotingClient client, int opId)
         {
             Assert.True(opId > 0);
             var until = DateTime.UtcNow.AddSeconds(20);
             ThinClientOperation op;
-            while ((op = client.RPC_GetOp(opId)) == null || op.Status == ThinClientOperationStatus.QUEUED || op.Status == ThinClientOperationStatus.PENDING || op.Status == ThinClientOperationStatus.IN_PROGRESS)
+            while ((op = client.RPC_GetOp(opId)) == null || op.Status == ThinClientOperationStatus.QUEUED || op.Status == ThinClientOperationStatus.PENDING || op.Status == ThinClientOperationStatus.IN_PROGRESS
+                || op.Status == ThinClientOperationStatus.Uploading && string.IsNullOrEmpty(op.Message))
             {
                 if (DateTime.UtcNow > until) throw new TimeoutException("job " + opId + " did not end");
                 Thread.Sleep(200);

@@ -260,7 +260,8 @@ namespace Brimelio.Manager.Client
             for (int attempt = 1; ; attempt++)
             {
                 T opening = channel;
-                var open = System.Threading.Tasks.Task.Run(() => opening.Open());
+                // On a thread of its own: pool threads may all be waiting for the server.
+                var open = System.Threading.Tasks.Task.Factory.StartNew(() => opening.Open(), System.Threading.Tasks.TaskCreationOptions.LongRunning);
                 if (System.Threading.Tasks.Task.WaitAny(new[] { open }, attempt == 1 ? FirstOpenWait : openTimeout) == 0)
                 {
                     open.GetAwaiter().GetResult();
