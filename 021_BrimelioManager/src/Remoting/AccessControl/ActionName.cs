@@ -1339,11 +1339,23 @@ namespace Brimelio.Manager.Remoting.AccessControl
         [Privilege(Privilege.FlashClientBios)]
         FLASH_CLIENT_BIOS,
 
-        /// <summary>
-        /// Last member. A member appended after it takes the next number and leaves every earlier
-        /// value unchanged.
-        /// </summary>
         [Privilege(Privilege.SetBiosPassword)]
         SET_BIOS_PASSWORD,
+
+        /// <summary>
+        /// Queries appended after the other members, so that no earlier value changes; like the
+        /// group, client-list and configuration-group queries above, each needs only general access.
+        /// </summary>
+        [Privilege(Privilege.GeneralAuthorization)]
+        ThinClientGroup_GetRootGroupId,
+
+        [Privilege(Privilege.GeneralAuthorization)]
+        ThinClientGroup_GetRootGroup,
+
+        [Privilege(Privilege.GeneralAuthorization)]
+        ThinClient_GetGroupClientListPaginatedWithSearch,
+
+        [Privilege(Privilege.GeneralAuthorization)]
+        UserGroup_Get,
     }
 }
