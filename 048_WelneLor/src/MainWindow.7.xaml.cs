@@ -543,7 +543,7 @@ namespace WelneLor {
 					sys_info.Add("PXE TFTP MTU: " + telveVia.MsTFTPMtu);
 					sys_info.Add("PXE TFTP Allow File Upload: " + telveVia.MsTFTPAllowWrite.ToString());
 					sys_info.Add("PXE TFTP Allow Overwritting: " + telveVia.MsTFTPAllowOverwrite.ToString());
-					sys_info.Add("Log Level: " + telveVia.MsLoggingLevel.ToString());
+					sys_info.Add("Log Level: " + Brimelio.Manager.Toolkit.EnumHelper.GetName(telveVia.MsLoggingLevel));
 					sys_info.Add("Firmware Upload Timeout: " + telveVia.MsFwTimeoutMinutes + " minutes");
 
 
@@ -600,7 +600,7 @@ namespace WelneLor {
 					sys_info.Add("\r\n");
 					sys_info.Add("Advanced:");
 					sys_info.Add("-------------------------");
-					sys_info.Add("Log Level: " + telveVia.CcLoggingLevel.ToString());
+					sys_info.Add("Log Level: " + Brimelio.Manager.Toolkit.EnumHelper.GetName(telveVia.CcLoggingLevel));
 					sys_info.Add("Secure Agent Authorization: " + telveVia.CcEnableCAA.ToString());
 					sys_info.Add("On Demand Port Allocation: " + telveVia.CcEnableOnDemandPort.ToString());
 					sys_info.Add("On Demand Port Start: " + telveVia.CcOnDportStart);

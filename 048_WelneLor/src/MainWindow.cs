@@ -551,7 +551,7 @@ namespace WelneLor
                 SystemInfo_AddItem("PXE TFTP MTU: ", telveVia.MsTFTPMtu.ToString());
                 SystemInfo_AddItem("PXE TFTP Allow File Upload: ", telveVia.MsTFTPAllowWrite.ToString());
                 SystemInfo_AddItem("PXE TFTP Allow Overwritting: ", telveVia.MsTFTPAllowOverwrite.ToString());
-                SystemInfo_AddItem("Log Level: ", telveVia.MsLoggingLevel.ToString());
+                SystemInfo_AddItem("Log Level: ", telveVia.MsLoggingLevel.GetName());
                 SystemInfo_AddItem("Firmware Upload Timeout: ", telveVia.MsFwTimeoutMinutes.ToString() + " minutes");
                 SystemInfo_AddSubCategory("Image Store", true);
                 SystemInfo_AddItem("Share Path: ", telveVia.ImageStoreSharePath);
@@ -584,7 +584,7 @@ namespace WelneLor
                 SystemInfo_AddItem("Manager Server Host: ", telveVia.CcMgrHost);
                 SystemInfo_AddItem("Relay Code: ", telveVia.CcRelayCode);
                 SystemInfo_AddSubCategory("Advanced", true);
-                SystemInfo_AddItem("Log Level: ", telveVia.CcLoggingLevel.ToString());
+                SystemInfo_AddItem("Log Level: ", telveVia.CcLoggingLevel.GetName());
                 SystemInfo_AddItem("Secure Agent Authorization: ", telveVia.CcEnableCAA.ToString());
                 SystemInfo_AddItem("On Demand Port Allocation: ", telveVia.CcEnableOnDemandPort.ToString());
                 SystemInfo_AddItem("On Demand Port Start: ", telveVia.CcOnDportStart.ToString());

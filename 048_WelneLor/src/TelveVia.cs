@@ -224,7 +224,7 @@ namespace WelneLor {
         public int ClientsInTransferCount => IPGlobalProperties.GetIPGlobalProperties().GetActiveTcpConnections().Count( c => c.LocalEndPoint.Port == MsRemotingPort && c.State == TcpState.Established );
         public IEnumerable<object> MsLogItems => LogItems;
         public IEnumerable<object> CcLogItems => LogItems;
-        private static IEnumerable<object> LogItems => Enum.GetValues( typeof( Level ) ).Cast<Level>().Select( l => new { Display = l.ToString(), Value = l } ).ToList();
+        private static IEnumerable<object> LogItems => EnumHelper.GetValues<Level>().Select( l => new { Display = l.GetName(), Value = l } ).ToList();
 
         public bool MsSaveSettings() {
             var s = MsMgrSettings;

@@ -215,8 +215,8 @@ namespace Brimelio.Manager.Console.ClientConfiguration
                             {
                                 //Skip any non-agent plugin for client platform configuration groups
                                 if ( grp.Type >= ConfigGroupType.Department &&
-                                    !plg.GetPlatformName().Equals( grp.Platform.ToString(), StringComparison.OrdinalIgnoreCase ) &&
-                                    !plg.GetPlatformName().StartsWith( grp.Platform.ToString(), StringComparison.OrdinalIgnoreCase ) )
+                                    !plg.GetPlatformName().Equals( Brimelio.Manager.Toolkit.EnumHelper.GetName(grp.Platform), StringComparison.OrdinalIgnoreCase ) &&
+                                    !plg.GetPlatformName().StartsWith( Brimelio.Manager.Toolkit.EnumHelper.GetName(grp.Platform), StringComparison.OrdinalIgnoreCase ) )
                                 {
                                     continue;
                                 }

@@ -87,7 +87,7 @@ namespace Brimelio.Manager.Console.TaskWizard
                     // Each action's enum tag is a string naming the platforms it supports. An
                     // Unknown platform, such as a missing group or client, shows every permitted
                     // action. A null tag here would throw.
-                    if (platform == ClientPlatform.Unknown || ((EnumTag.GetTag(taskAction) as string).Contains(platform.ToString())))
+                    if (platform == ClientPlatform.Unknown || ((EnumTag.GetTag(taskAction) as string).Contains(platform.GetName())))
                         taskActionComboBoxData.Add(new EnumComboBoxItem(taskAction, EnumHelper.GetDisplayName(taskAction)));
                 }
             }

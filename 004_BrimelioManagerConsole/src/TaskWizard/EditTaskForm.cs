@@ -290,7 +290,7 @@ namespace Brimelio.Manager.Console.TaskWizard
                     // With a known platform, an action is listed only when its enum tag string
                     // contains the platform name; with N_A every permitted action is listed.
                     if (ClientPlatform.Unknown == platform
-                        || (EnumTag.GetTag(taskAction) as string).Contains(platform.ToString()))
+                        || (EnumTag.GetTag(taskAction) as string).Contains(platform.GetName()))
                     {
                         taskActionBindingList.Add(new EnumComboBoxItem(taskAction, EnumHelper.GetDisplayName<TaskAction>(taskAction)));
                     }

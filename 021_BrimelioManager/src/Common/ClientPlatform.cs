@@ -19,27 +19,34 @@ namespace Brimelio.Manager.Common
         PHAROS = 4,
         Linux_163 = 5,
         Linux_164 = 6,
-        Any,
-        Brimelio,
-        Cpm21,
-        // The Linux platform under the names the template and remote-operation code give it.
+        // Other names of no platform in particular.
+        Any = Unknown,
+        Default = Unknown,
+        // Other names of the Windows platform (the Windows and secure agents register under it).
+        XTC = Windows,
+        Win64 = Windows,
+        WinXP = Windows,
+        WindowsEmbedded = Windows,
+        Brimelio = Windows,
+        // Other names of the Linux platform (the template, remote-operation and firmware code give it these).
         LTrax = Linux,
         LinuxTC = Linux,
-        Linux_ARM = 12,
-        Linux_X86,
-        Linux_x86_64,
-        MgrThinClient,
+        Linux_ARM = Linux,
+        Linux_X86 = Linux,
+        Linux_x86_64 = Linux,
+        OBDEREN = Linux,
+        WyseX = Linux,
+        Android = Linux,
+        // Other names of the WinCE platform (WtcAgentManager registers its WinCE devices under XpeArm).
+        XpeArm = WinCE,
+        Cpm21 = WinCE,
+        // No original platform means these.
+        MgrThinClient = 7,
         NOS,
-        OBDEREN,
         Unlisted,
         Web,
-        Win64,
-        WinXP,
-        WindowsEmbedded,
         Wyse,
         XLC,
-        XTC,
-        XpeArm,
         X86,
         ARM,
         ARMV7,
@@ -49,12 +56,9 @@ namespace Brimelio.Manager.Common
         Ceres,
         CentOS,
         Mac,
-        Android,
         RASPBIAN,
-        WyseX,
         ThinOS,
         WE,
-        Other,
-        Default
+        Other
     }
 }

@@ -47,49 +47,60 @@ namespace Brimelio.Manager.Common
         XmlConfigTemplate = 14,
         [EnumDisplay("XmlConfig Template Defaults")]
         XmlConfig_Default_Template = 15,
-        AD,
-        ActiveDirectoryBased,
-        ConfigManager,
-        // A template's group (the server reads and writes templates under these names too).
+        // Other names of the thin clients root (the server makes it and files new clients under it by these names).
+        ThinClientRoot = ThinClientsRoot,
+        TCRoot = ThinClientsRoot,
+        Organisation = ThinClientsRoot,
+        Organization = ThinClientsRoot,
+        ManagerRoot = ThinClientsRoot,
+        Location = ThinClientsRoot,
+        Hierarchical = ThinClientsRoot,
+        ComputerGroupsRoot = ThinClientsRoot,
+        // Other names of the domain users root.
+        AD = DomainRoot,
+        ComputerRoot = DomainRoot,
+        // Other names of the templates root.
+        Templates = TemplateRoot,
+        SA = TemplateRoot,
+        WINDOWS = TemplateRoot,
+        ConfigManager = TemplateRoot,
+        // Other names of a thin client group.
+        Group = ThinClientGroup,
+        MachinesGroup = ThinClientGroup,
+        // Other names of a domain group (the console captions Domain as the domain/roaming user group).
+        Domain = DomainGroup,
+        ActiveDirectoryBased = DomainGroup,
+        // Other names of a thin client.
+        TC = ThinClient,
+        Workstations = ThinClient,
+        // Other names of a domain user.
+        User = DomainUser,
+        // Other names of a roaming user.
+        Roaming = RoamingUser,
+        // Other names of a template's group (the server reads and writes templates under these names too).
         ConfigTemplate = Template,
         ConfigurationSet = Template,
-        Domain = 21,
-        ExportGroup,
-        Group,
-        Location,
-        ManagerRoot,
-        Organisation,
-        Organization,
-        Roaming,
-        SA,
-        TC,
-        TCRoot,
-        TempCloneConfig,
-        Templates = TemplateRoot,
-        ThinClientRoot = 34,
-        User,
         WinCETemplate = Template,
-        Xf4GlobalGroup = 37,
-        XmlGroup,
+        GROUP_CFG_TEMPLATE = Template,
+        TempCloneConfig = Template,
+        // Other names of the first XmlConfig kind (the console compares kinds from it on).
+        Department = XmlConfigClient,
+        // Other names of an XmlConfig group.
+        XmlGroup = XmlConfigGroup,
+        // No original kind means these.
+        ExportGroup = 16,
+        Xf4GlobalGroup,
         ConfigurationWindows,
         ConfigurationLinuxDebian,
         ConfigurationLinuxWinCE,
-        Hierarchical,
-        Department,
         Policy,
         CfgDefault,
         CfgGroup,
         ClientConfig,
-        ComputerGroupsRoot,
-        ComputerRoot,
         DomainMachinesGroup,
-        GROUP_CFG_TEMPLATE,
         ImageTemp,
         LegacyConfig,
         LegacyGroup,
-        MachinesGroup,
-        WINDOWS,
-        Workstations,
         XmlConfig
     }
 }

@@ -66,7 +66,8 @@ namespace Brimelio.Manager.Common
         Template,
         [EnumDisplay("XmlConfig Template Defaults")]
         Default_Template,
-        RESERVED_TEMPLATE
+        // The name the server saves XML templates under.
+        RESERVED_TEMPLATE = Template
     }
 
     /// <summary>
@@ -79,7 +80,7 @@ namespace Brimelio.Manager.Common
         Root = 0,
         Logical = 1,
         AutoConfig = 2,
-        AutoConfiguration
+        AutoConfiguration = AutoConfig
     }
 
     [Serializable()]
@@ -100,8 +101,9 @@ namespace Brimelio.Manager.Common
         FREE,
         [EnumDisplay("Paid")]
         PAID,
-        Rpl,
-        Rposv1
+        // The licence that needs a support subscription for firmware updates.
+        Rpl = FREE,
+        Rposv1 = FREE
     }
 
     /// <summary>
@@ -149,10 +151,11 @@ namespace Brimelio.Manager.Common
         PENDING_REBOOT,
         [EnumDisplay("Cancelled")]
         CANCELLED,
-        TimedOut,
-        Uploading,
-        Warned,
-        Warning
+        // A job that timed out has failed; one uploading or warned of a bad name goes on.
+        TimedOut = FAILED,
+        Uploading = IN_PROGRESS,
+        Warned = IN_PROGRESS,
+        Warning = IN_PROGRESS
     }
 
     /// <summary>
@@ -254,16 +257,10 @@ namespace Brimelio.Manager.Common
         [EnumDisplay("Set BIOS password")]
         SET_BIOS_PASSWORD,
         Any,
-        ApplyCfgTemplateBulk,
-        ApplyConfiguration,
         ApplyMasterConfiguration,
-        BIOSPasswordUpdate,
-        BiosUpdate,
         ClientProvisioning,
         DownFirmware2Host,
         FIRMWARE_ROLLBACK,
-        GetUIData,
-        Refresh,
         RestartAgent,
         TcInstall,
         ThinOSFwUpdate,
@@ -346,7 +343,13 @@ namespace Brimelio.Manager.Common
         UserApprove = ENABLE_VNC_PROMPT,
         WindowsFirmwareActivate = DISPLAY_REMOTE_MESSAGE,
         DisplayMessage = DISPLAY_REMOTE_MESSAGE,
-        FLASH_BIOS = FLASH_CLIENT_BIOS
+        FLASH_BIOS = FLASH_CLIENT_BIOS,
+        BiosUpdate = FLASH_CLIENT_BIOS,
+        BIOSPasswordUpdate = SET_BIOS_PASSWORD,
+        ApplyConfiguration = PUSH_CFG,
+        GetUIData = PUSH_CFG,
+        Refresh = PULL_CFG,
+        ApplyCfgTemplateBulk = APPLY_GROUP_AUTO_CFG_TEMPLATE
     }
 
 	/// <summary>

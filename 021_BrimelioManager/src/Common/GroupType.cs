@@ -28,10 +28,11 @@ namespace Brimelio.Manager.Common
 		DomainUser = 8,
 		RoamingUser = 9,
 		Template = 10,
-		GT_MACHINE,
-		GT_SUBNET,
-		GT_USER,
-		TmpRoot,
-		UG_USER_GROUP
+		// The names the user-group code gives to the roots and groups above.
+		GT_MACHINE = ThinClientsRoot,
+		GT_SUBNET = ThinClientGroup,
+		GT_USER = DomainRoot,
+		TmpRoot = TemplateRoot,
+		UG_USER_GROUP = DomainGroup
 	}
 }

@@ -50,7 +50,8 @@ namespace Brimelio.Manager.Common.WinClientUpdate
         AsLoggedOnUser,
         [Toolkit.EnumDisplay("As specifed account", Description = "Execute the update with the specfied logon credentials.")]
         AsSpecifiedAccount,
-        Admin,
+        // The secure agent's name for running in the logged-on user's session.
+        Admin = AsLoggedOnUser,
     }
 
     /// <summary>

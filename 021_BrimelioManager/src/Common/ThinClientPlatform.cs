@@ -16,8 +16,9 @@ namespace Brimelio.Manager.Common
 		WINNT					= 1,
 		LINUX					= 2,
 		WINCE					= 3,
-		NxHC,
-		NxdRnd,
-		WindowsMobile
+		// A user group's platform when none is given, and the WinCE platform CMSyncQueue names.
+		NxHC = UNKNOWN,
+		WindowsMobile = WINCE,
+		NxdRnd = 4
 	}
 }

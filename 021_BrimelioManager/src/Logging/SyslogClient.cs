@@ -78,7 +78,7 @@ namespace Brimelio.Manager.Logging
                     {
                         // Local time as month-day-year, with milliseconds after a colon, then
                         // "<Level>" and the message.
-                        var strBuff = $"{DateTime.Now.ToString("MM-dd-yyyy HH:mm:ss:fff")} <{level.ToString()}> {msg}";
+                        var strBuff = $"{DateTime.Now.ToString("MM-dd-yyyy HH:mm:ss:fff")} <{level.GetName()}> {msg}";
                         // ASCII encoding turns every non-ASCII character into '?'.
                         socket.SendTo(Encoding.ASCII.GetBytes(strBuff), remoteEndPoint);           // RFC 5425 says UTF-8 is allowed for syslog 
                     }

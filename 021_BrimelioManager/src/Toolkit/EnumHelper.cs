@@ -30,6 +30,18 @@ namespace Brimelio.Manager.Toolkit
             }
             return "";
         }
+        /// <summary>
+        /// The first declared name of a value (ToString may give any of its names), or ToString
+        /// when no member has the value.
+        /// </summary>
+        public static string GetName<TEnum>(this TEnum value) where TEnum : System.Enum =>
+            value.GetType().GetFields(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Static).FirstOrDefault(f => f.GetValue(null).Equals(value))?.Name ?? value.ToString();
+        /// <summary>
+        /// Each value once (Enum.GetValues repeats a value for each of its names), and its first
+        /// declared name.
+        /// </summary>
+        public static TEnum[] GetValues<TEnum>() where TEnum : System.Enum => System.Enum.GetValues(typeof(TEnum)).Cast<TEnum>().Distinct().ToArray();
+        public static string[] GetNames<TEnum>() where TEnum : System.Enum => GetValues<TEnum>().Select(v => v.GetName()).ToArray();
         public static string[] GetDisplayNames(Type enumType)
         {
             try
@@ -38,6 +50,7 @@ namespace Brimelio.Manager.Toolkit
                 var values = System.Enum.GetValues(enumType);
                 return values
                     .Cast<System.Enum>()
+                    .Distinct()
                     ?.Select(e => e.GetDisplayName())
                     ?.ToArray();
             }
@@ -59,7 +72,7 @@ namespace Brimelio.Manager.Toolkit
             {
                 System.Reflection.FieldInfo fieldInfo = null;
                 Attribute[] attributes = null;
-                if (null != (fieldInfo = value.GetType().GetField(value.ToString())))
+                if (null != (fieldInfo = value.GetType().GetField((value as System.Enum).GetName())))
                 {
                     if ((attributes = (EnumDisplayAttribute[])fieldInfo.GetCustomAttributes(typeof(EnumDisplayAttribute), false))
                         is EnumDisplayAttribute[] array
@@ -113,7 +126,7 @@ namespace Brimelio.Manager.Toolkit
         /// </summary>
         public static string GetStringValue<TEnum>(this TEnum value) where TEnum : System.Enum
         {
-            if (value.GetType().GetField(value.ToString()) is System.Reflection.FieldInfo fieldInfo
+            if (value.GetType().GetField(value.GetName()) is System.Reflection.FieldInfo fieldInfo
                 && fieldInfo.GetCustomAttributes(typeof(EnumStringValueAttribute), false) is EnumStringValueAttribute[] array)
             {
                 if (array.Length < 1)
@@ -152,7 +165,8 @@ namespace Brimelio.Manager.Toolkit
             BindingList<EnumComboBoxItem> bindingList = new BindingList<EnumComboBoxItem>();
             try
             {
-                foreach(object value in System.Enum.GetValues(enumType))
+                // A value with several names is listed once.
+                foreach(object value in System.Enum.GetValues(enumType).Cast<object>().Distinct())
                 {
                     bindingList.Add(new EnumComboBoxItem(value, GetDisplayName<System.Enum>(value as System.Enum)));
                 }

@@ -16,7 +16,7 @@ namespace Brimelio.Manager.Toolkit
         /// </summary>
         public static object GetTag(this Enum value)
         {
-            if (value.GetType().GetField(value.ToString()) is System.Reflection.FieldInfo fieldInfo
+            if (value.GetType().GetField(value.GetName()) is System.Reflection.FieldInfo fieldInfo
                 && fieldInfo.GetCustomAttributes(typeof(EnumTagAttribute), false) is EnumTagAttribute[] array
                 && array.Length > 0)
             {

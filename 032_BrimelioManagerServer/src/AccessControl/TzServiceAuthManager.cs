@@ -95,7 +95,7 @@ namespace Brimelio.Manager.Server.AccessControl
         /// reaches groups whose privilege set is created after the change.
         /// </summary>
         private static readonly IEnumerable<KeyValuePair<Privilege, Boolean>> DEFAULT_ADMIN_PRIVILEGES =
-            Enum.GetValues(typeof(Privilege)).Cast<Privilege>().Select(p =>
+            EnumHelper.GetValues<Privilege>().Cast<Privilege>().Select(p =>
                 new KeyValuePair<Privilege, Boolean>(p, p != Privilege.AdministerTokens && p != Privilege.GlobalSuperUser));
 
         /// <summary>
@@ -221,7 +221,8 @@ namespace Brimelio.Manager.Server.AccessControl
 
                             // An explicit list rather than one derived from the enum, so a new
                             // Privilege value is left out of the technicians' set unless it is
-                            // added here.
+                            // added here. Each privilege is named once: its other names (PoweroffTerminal
+                            // beside RestartTerminal, and the like) would write its column twice.
                             DAOAccessControl.InsertOrUpdatePrivileges(mgrTechniciansSid, 0,
                                 new[]
                                     {
@@ -231,7 +232,6 @@ namespace Brimelio.Manager.Server.AccessControl
                                         new KeyValuePair<Privilege, Boolean>(Privilege.EditRecoveryTask, true),
                                         new KeyValuePair<Privilege, Boolean>(Privilege.CreateRecoveryImage, false),
                                         new KeyValuePair<Privilege, Boolean>(Privilege.ViewManagerReports, false),
-                                        new KeyValuePair<Privilege, Boolean>(Privilege.CreateReportEntries, false),
                                         new KeyValuePair<Privilege, Boolean>(Privilege.AddDiscoveryTask, true),
                                         new KeyValuePair<Privilege, Boolean>(Privilege.CreateSmartGroups, false),
                                         new KeyValuePair<Privilege, Boolean>(Privilege.OpenRemoteConsole, true),
@@ -239,10 +239,8 @@ namespace Brimelio.Manager.Server.AccessControl
                                         new KeyValuePair<Privilege, Boolean>(Privilege.RestartTerminal, true),
                                         new KeyValuePair<Privilege, Boolean>(Privilege.EditAppliedPolicy, true),
                                         new KeyValuePair<Privilege, Boolean>(Privilege.ViewAppliedPolicy, true),
-                                        new KeyValuePair<Privilege, Boolean>(Privilege.ModifyManagerProperties, true),
                                         new KeyValuePair<Privilege, Boolean>(Privilege.CreateAppliedPolicy, true),
                                         new KeyValuePair<Privilege, Boolean>(Privilege.RemoveAppliedPolicy, true),
-                                        new KeyValuePair<Privilege, Boolean>(Privilege.PoweroffTerminal, false),
                                         new KeyValuePair<Privilege, Boolean>(Privilege.AddNewImage, true),
                                         new KeyValuePair<Privilege, Boolean>(Privilege.EditImage, false),
                                         new KeyValuePair<Privilege, Boolean>(Privilege.DeleteTask, false),
@@ -264,12 +262,9 @@ namespace Brimelio.Manager.Server.AccessControl
                                         new KeyValuePair<Privilege, Boolean>(Privilege.AccessTaskbar, false),
                                         new KeyValuePair<Privilege, Boolean>(Privilege.AccessDesktop, true),
                                         new KeyValuePair<Privilege, Boolean>(Privilege.CreateTerminalTask, false),
-                                        new KeyValuePair<Privilege, Boolean>(Privilege.EditTerminalTask, false),
-                                        new KeyValuePair<Privilege, Boolean>(Privilege.DeleteTerminalTask, false),
                                         new KeyValuePair<Privilege, Boolean>(Privilege.CreateRecoveryFTPServer, false),
                                         new KeyValuePair<Privilege, Boolean>(Privilege.EditRecoveryFTPServer, false),
                                         new KeyValuePair<Privilege, Boolean>(Privilege.DeleteRecoveryFTPServer, false),
-                                        new KeyValuePair<Privilege, Boolean>(Privilege.PurgeManagedComputers, true),
                                         new KeyValuePair<Privilege, Boolean>(Privilege.AttachGroupMembers, true),
                                         new KeyValuePair<Privilege, Boolean>(Privilege.AttachImage, false),
                                         new KeyValuePair<Privilege, Boolean>(Privilege.AttachPolicy, true),

@@ -415,7 +415,7 @@ CREATE TABLE IF NOT EXISTS `access_privileges` (
     `sid` VARCHAR(184) NOT NULL,
     `ruid` CHAR(36) DEFAULT NULL,
     `groupId` INT NOT NULL DEFAULT 0,
-    " + String.Join(",\n    ", Enum.GetNames(typeof(Privilege)).Select(n => $"`{n}` TINYINT(1)")) + @",
+    " + String.Join(",\n    ", EnumHelper.GetNames<Privilege>().Select(n => $"`{n}` TINYINT(1)")) + @",
     PRIMARY KEY(`sid`, `groupId`)
 ) ENGINE = InnoDB DEFAULT CHARSET = latin1;
 ");
@@ -506,7 +506,7 @@ DROP TEMPORARY TABLE IF EXISTS tmp;
                     // Every tinyint(1) column is treated as a privilege. Any column of that type
                     // whose name is not an enum member is dropped below, so a non-privilege column
                     // of that type cannot live in this table.
-                    var desiredPrivileges = new LinkedList<string>(Enum.GetNames(typeof(Privilege)));
+                    var desiredPrivileges = new LinkedList<string>(EnumHelper.GetNames<Privilege>());
                     var dbPrivileges = DBConnection.Instance.EnumerateColumns(PRIVILEGES_TABLE_NAME, "tinyint(1)");
                     var columnsToDelete = dbPrivileges.Keys.Except(desiredPrivileges).ToArray();
                     var columnsToAdd = desiredPrivileges.Except(dbPrivileges.Keys).ToList();
@@ -794,7 +794,7 @@ BEGIN
             'role_name', _role_name,
             'groupId', NEW.groupId,
             'ruid', NEW.ruid,
-            " + String.Join(",\n            ", Enum.GetNames(typeof(Privilege)).Select(n => $"'{n}', NEW.{n}")) + @"
+            " + String.Join(",\n            ", EnumHelper.GetNames<Privilege>().Select(n => $"'{n}', NEW.{n}")) + @"
         ),
         'INSERT',
         coalesce(" + USER_VARNAME + @", 'system')
@@ -823,7 +823,7 @@ BEGIN
 
                     // One change test per Privilege column, with the same NULL-equals-empty rule
                     // as above.
-                    foreach (var nam in Enum.GetNames(typeof(Privilege)))
+                    foreach (var nam in EnumHelper.GetNames<Privilege>())
                     {
                         sql.Append(@$"
 
@@ -910,7 +910,7 @@ BEGIN
             'role_name', _role_name,
             'groupId', OLD.groupId,
             'ruid', OLD.ruid,
-            " + String.Join(",\n            ", Enum.GetNames(typeof(Privilege)).Select(n => $"'{n}', OLD.{n}")) + @"
+            " + String.Join(",\n            ", EnumHelper.GetNames<Privilege>().Select(n => $"'{n}', OLD.{n}")) + @"
         ),
         'DELETE',
         coalesce(" + USER_VARNAME + @", 'system')
@@ -1791,9 +1791,9 @@ AND pr.`" + Privilege.GeneralAuthorization.ToString() + @"` = 1"))
 
                     privMask = new PrivilegeList(roSid.UID, reader.GetIntOrDefault("groupId", 0), false);
 
-                    foreach (var prv in (Privilege[])Enum.GetValues(typeof(Privilege)))
+                    foreach (var prv in EnumHelper.GetValues<Privilege>())
                     {
-                        var hasPrv = reader.GetBooleanOrDefault(prv.ToString(), false);
+                        var hasPrv = reader.GetBooleanOrDefault(prv.GetName(), false);
 
                         if (prv == Privilege.GeneralAuthorization && !hasPrv)
                         {
@@ -1853,9 +1853,9 @@ AND pr.`" + Privilege.GeneralAuthorization.ToString() + @"` = 1"))
                     privMask.SidString = roSid.UID;
                     privMask.GroupId = reader.GetIntOrDefault("groupId", 0);
 
-                    foreach (var prv in (Privilege[])Enum.GetValues(typeof(Privilege)))
+                    foreach (var prv in EnumHelper.GetValues<Privilege>())
                     {
-                        var hasPrv = reader.GetBooleanOrDefault(prv.ToString(), false);
+                        var hasPrv = reader.GetBooleanOrDefault(prv.GetName(), false);
 
                         privMask[prv] = hasPrv;
 
@@ -2147,9 +2147,9 @@ JOIN access_roles AS ro ON pr.`sid` = ro.`sid`"))
                         null,
                         false);
 
-                    foreach (var prv in (Privilege[])Enum.GetValues(typeof(Privilege)))
+                    foreach (var prv in EnumHelper.GetValues<Privilege>())
                     {
-                        privSet[prv] = reader.GetBooleanOrDefault(prv.ToString(), false);
+                        privSet[prv] = reader.GetBooleanOrDefault(prv.GetName(), false);
                     }
                 }
             }
@@ -2206,26 +2206,26 @@ JOIN access_roles AS ro ON pr.`sid` = ro.`sid`"))
 
                     privMask.GroupId = reader.GetIntOrDefault("groupId", 0);
 
-                    foreach (var prv in (Privilege[])Enum.GetValues(typeof(Privilege)))
+                    foreach (var prv in EnumHelper.GetValues<Privilege>())
                     {
                         if (privMask.ContainsKey(prv))
                         {
                             if (prv == Privilege.GeneralAuthorization)
                             {
                                 // General authorization must be granted at every level...
-                                privMask[prv] &= reader.GetBooleanOrDefault(prv.ToString(), false);
+                                privMask[prv] &= reader.GetBooleanOrDefault(prv.GetName(), false);
                             }
                             else
                             {
                                 // Other privileges accumulate across levels...
-                                privMask[prv] |= reader.GetBooleanOrDefault(prv.ToString(), false);
+                                privMask[prv] |= reader.GetBooleanOrDefault(prv.GetName(), false);
                             }
                         }
                         else
                         {
                             // The first row for a privilege sets its value directly, because there
                             // is nothing yet to combine it with.
-                            privMask[prv] = reader.GetBooleanOrDefault(prv.ToString(), false);
+                            privMask[prv] = reader.GetBooleanOrDefault(prv.GetName(), false);
                         }
                     }
 
@@ -2741,7 +2741,7 @@ AND pr.`groupId` = @groupId");
                             GroupId = reader.GetIntOrDefault("groupId", 0)
                         };
 
-                        foreach (var prv in Enum.GetNames(typeof(Privilege)))
+                        foreach (var prv in EnumHelper.GetNames<Privilege>())
                         {
                             if (EnumHelper.TryParse<Privilege>(prv, out var p))
                             {
@@ -2812,7 +2812,7 @@ WHERE pr.`groupId` = @groupId");
                                     GroupId = reader.GetIntOrDefault("groupId", 0)
                                 };
 
-                                foreach (var prv in Enum.GetNames(typeof(Privilege)))
+                                foreach (var prv in EnumHelper.GetNames<Privilege>())
                                 {
                                     if (EnumHelper.TryParse<Privilege>(prv, out var p))
                                     {
@@ -2926,15 +2926,15 @@ LIMIT 1)"));
                         {
                             // Parameter and column names come from Privilege values, so only enum
                             // names are ever inlined into the SQL.
-                            parameters.AddRange(s.Select(priv => new MySqlParameter($"@{priv.Key}", priv.Value)));
+                            parameters.AddRange(s.Select(priv => new MySqlParameter($"@{priv.Key.GetName()}", priv.Value)));
 
                             DBConnection.Instance.ExecuteInsert($@"
 SET {USER_VARNAME} := '{wi.Name.Replace("\\", "\\\\").Replace("'", "''")}';
 
 INSERT IGNORE INTO access_privileges
-    (`sid`, `groupId`, " + s.Select(priv => $"`{priv.Key}`").StringJoin(", ") + @")
-VALUES(@sid, @groupId, " + s.Select(priv => $"@{priv.Key}").StringJoin(", ") + @")
-ON DUPLICATE KEY UPDATE " + s.Select(priv => $"`{priv.Key}` = @{priv.Key}").StringJoin(", "),
+    (`sid`, `groupId`, " + s.Select(priv => $"`{priv.Key.GetName()}`").StringJoin(", ") + @")
+VALUES(@sid, @groupId, " + s.Select(priv => $"@{priv.Key.GetName()}").StringJoin(", ") + @")
+ON DUPLICATE KEY UPDATE " + s.Select(priv => $"`{priv.Key.GetName()}` = @{priv.Key.GetName()}").StringJoin(", "),
                                 parameters.ToArray());
                         }
                         else
@@ -2977,15 +2977,15 @@ INSERT IGNORE INTO access_privileges (`sid`, `groupId`) VALUES(@sid, @groupId)",
 
                         if (s.Count > 0)
                         {
-                            parameters.AddRange(s.Select(priv => new MySqlParameter($"@{priv}", true)));
+                            parameters.AddRange(s.Select(priv => new MySqlParameter($"@{priv.GetName()}", true)));
 
                             DBConnection.Instance.ExecuteInsert($@"
 SET {USER_VARNAME} := '{wi.Name.Replace("\\", "\\\\").Replace("'", "''")}';
 
 INSERT IGNORE INTO access_privileges
-    (`sid`, `groupId`, " + s.Select(priv => $"`{priv}`").StringJoin(", ") + @")
-VALUES(@sid, @groupId, " + s.Select(priv => $"@{priv}").StringJoin(", ") + @")
-ON DUPLICATE KEY UPDATE " + s.Select(priv => $"`{priv}` = @{priv}").StringJoin(", "),
+    (`sid`, `groupId`, " + s.Select(priv => $"`{priv.GetName()}`").StringJoin(", ") + @")
+VALUES(@sid, @groupId, " + s.Select(priv => $"@{priv.GetName()}").StringJoin(", ") + @")
+ON DUPLICATE KEY UPDATE " + s.Select(priv => $"`{priv.GetName()}` = @{priv.GetName()}").StringJoin(", "),
                                 parameters.ToArray());
                         }
                         else
@@ -3020,15 +3020,15 @@ INSERT IGNORE INTO access_privileges (`sid`, `groupId`) VALUES(@sid, @groupId)",
 
                 if (privileges is not null && privileges.Length > 0)
                 {
-                    parameters.AddRange(privileges.Select(priv => new MySqlParameter($"@{priv.Key}", priv.Value)));
+                    parameters.AddRange(privileges.Select(priv => new MySqlParameter($"@{priv.Key.GetName()}", priv.Value)));
 
                     DBConnection.Instance.ExecuteInsert($@"
 SET {USER_VARNAME} := '{wi.Name.Replace("\\", "\\\\").Replace("'", "''")}';
 
 INSERT IGNORE INTO access_privileges
-    (`sid`, `groupId`, " + privileges.Select(priv => $"`{priv.Key}`").StringJoin(", ") + @")
-VALUES(@sid, @groupId, " + privileges.Select(priv => $"@{priv.Key}").StringJoin(", ") + @")
-ON DUPLICATE KEY UPDATE " + privileges.Select(priv => $"`{priv.Key}` = @{priv.Key}").StringJoin(", "),
+    (`sid`, `groupId`, " + privileges.Select(priv => $"`{priv.Key.GetName()}`").StringJoin(", ") + @")
+VALUES(@sid, @groupId, " + privileges.Select(priv => $"@{priv.Key.GetName()}").StringJoin(", ") + @")
+ON DUPLICATE KEY UPDATE " + privileges.Select(priv => $"`{priv.Key.GetName()}` = @{priv.Key.GetName()}").StringJoin(", "),
                         parameters.ToArray());
                 }
                 else
@@ -3078,15 +3078,15 @@ INSERT IGNORE INTO access_privileges (`sid`, `groupId`) VALUES(@sid, @groupId)",
 
                         if (s.Count > 0)
                         {
-                            parameters.AddRange(s.Select(priv => new MySqlParameter($"@{priv.Privilege}", priv.Enabled)));
+                            parameters.AddRange(s.Select(priv => new MySqlParameter($"@{priv.Privilege.GetName()}", priv.Enabled)));
 
                             DBConnection.Instance.ExecuteInsert($@"
 SET {USER_VARNAME} := '{wi.Name.Replace("\\", "\\\\").Replace("'", "''")}';
 
 INSERT IGNORE INTO access_privileges
-    (`sid`, `groupId`, " + s.Select(priv => $"`{priv.Privilege}`").StringJoin(", ") + @")
-VALUES(@sid, @groupId, " + s.Select(priv => $"@{priv.Privilege}").StringJoin(", ") + @")
-ON DUPLICATE KEY UPDATE " + s.Select(priv => $"`{priv.Privilege}` = @{priv.Privilege}").StringJoin(", "),
+    (`sid`, `groupId`, " + s.Select(priv => $"`{priv.Privilege.GetName()}`").StringJoin(", ") + @")
+VALUES(@sid, @groupId, " + s.Select(priv => $"@{priv.Privilege.GetName()}").StringJoin(", ") + @")
+ON DUPLICATE KEY UPDATE " + s.Select(priv => $"`{priv.Privilege.GetName()}` = @{priv.Privilege.GetName()}").StringJoin(", "),
                                 parameters.ToArray());
                         }
                         else
@@ -3129,15 +3129,15 @@ DELETE FROM access_privileges WHERE `sid` = @sid AND `groupId` = @groupId", para
 
                 if (privileges is not null && privileges.Length > 0)
                 {
-                    parameters.AddRange(privileges.Select(priv => new MySqlParameter($"@{priv.Privilege}", priv.Enabled)));
+                    parameters.AddRange(privileges.Select(priv => new MySqlParameter($"@{priv.Privilege.GetName()}", priv.Enabled)));
 
                     DBConnection.Instance.ExecuteInsert($@"
 SET {USER_VARNAME} := '{wi.Name.Replace("\\", "\\\\").Replace("'", "''")}';
 
 INSERT IGNORE INTO access_privileges
-    (`sid`, " + privileges.Select(priv => $"`{priv.Privilege}`").StringJoin(", ") + @")
-VALUES(@sid, " + privileges.Select(priv => $"@{priv.Privilege}").StringJoin(", ") + @")
-ON DUPLICATE KEY UPDATE " + privileges.Select(priv => $"`{priv.Privilege}` = @{priv.Privilege}").StringJoin(", "),
+    (`sid`, " + privileges.Select(priv => $"`{priv.Privilege.GetName()}`").StringJoin(", ") + @")
+VALUES(@sid, " + privileges.Select(priv => $"@{priv.Privilege.GetName()}").StringJoin(", ") + @")
+ON DUPLICATE KEY UPDATE " + privileges.Select(priv => $"`{priv.Privilege.GetName()}` = @{priv.Privilege.GetName()}").StringJoin(", "),
                         parameters.ToArray());
                 }
                 else

@@ -1336,7 +1336,7 @@ namespace Brimelio.Manager.Server.Remoting
             var grp = MgrGroupConfig.GetGroup(grpid);
             if (grp == null)
                 return new UserGroup();
-            Enum.TryParse(grp.Type.ToString(), out GroupType type);
+            Enum.TryParse(grp.Type.GetName(), out GroupType type);
             return new UserGroup { Id = grp.Id, ParentId = grp.ParentId, Type = type, Label = grp.Label, Name = grp.Name, Domain = grp.Domain, Description = grp.Description };
         }
 
@@ -2251,8 +2251,8 @@ namespace Brimelio.Manager.Server.Remoting
                         // XPath clients must have a plugin supporting the PLATFORM
                         if (grp.Type == ConfigGroupType.XmlGroup || grp.Platform == ClientPlatform.Unknown)
                         {
-                            if (!plugin.GetPlatformName().Equals(grp.Platform.ToString(), StringComparison.OrdinalIgnoreCase)
-                                && !plugin.GetPlatformName().StartsWith(grp.Platform.ToString(), StringComparison.OrdinalIgnoreCase))
+                            if (!plugin.GetPlatformName().Equals(grp.Platform.GetName(), StringComparison.OrdinalIgnoreCase)
+                                && !plugin.GetPlatformName().StartsWith(grp.Platform.GetName(), StringComparison.OrdinalIgnoreCase))
                             {
                                 // This check prevents multiple listings of unsupported plugins 
                                 // (saves effort on the Admin-side for computation of the

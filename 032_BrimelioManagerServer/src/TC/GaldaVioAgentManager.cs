@@ -2109,10 +2109,10 @@ namespace Brimelio.Manager.Server.TC
                         // Run update
                         try
                         {
-                            // User level runs with the update's credentials, and an empty domain
+                            // A specified account runs with the update's credentials, and an empty domain
                             // becomes "." for a local account. Admin runs in the logged-in user's
                             // session. Any other level runs as System.
-                            if (update.ExecutionLevel == ExecutionLevel.AsLoggedOnUser)
+                            if (update.ExecutionLevel == ExecutionLevel.AsSpecifiedAccount)
                             {
                                 result = tzclient.RunProcessAsUserAsync(new ProcessStartWithLogonRequest
                                 {
@@ -2284,7 +2284,7 @@ namespace Brimelio.Manager.Server.TC
                         return false;
                     }
                 }
-                else if (update.ExecutionLevel == ExecutionLevel.AsLoggedOnUser)
+                else if (update.ExecutionLevel == ExecutionLevel.AsSpecifiedAccount)
                 {
                     var req = new ProcessStartWithLogonRequest
                     {

@@ -510,7 +510,7 @@ namespace Brimelio.Manager.Server.TC
                                 "Retrieving initial configuration from client '{0}'...", client.Name);
 
                             // The agent type picks the manager, as on the LTrax path.
-                            if (client.AgentType == AgentType.WinCE)
+                            if (client.AgentType == AgentType.WTC)
                             {
                                 result = WtcAgentManager.GetConfig(client.Id);
                             }
@@ -561,7 +561,7 @@ namespace Brimelio.Manager.Server.TC
                                     DAOThinClientOperation.UpdateStatus(opId, ThinClientOperationStatus.IN_PROGRESS,
                                         "Sending configuration to '{0}'...", client.Name);
 
-                                    if (client.AgentType == AgentType.WinCE)
+                                    if (client.AgentType == AgentType.WTC)
                                     {
                                         result = WtcAgentManager.SetConfig(client.Id);
                                     }

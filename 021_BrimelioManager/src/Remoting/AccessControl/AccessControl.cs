@@ -274,14 +274,14 @@ namespace Brimelio.Manager.Remoting.AccessControl
         [PrivilegeCategory(PrivilegeCategory.AdvancedOperations)]
         [EnumDisplay("Flash client BIOS", Description = "The ability to flash the BIOS on thin clients.")]
         FlashClientBios,
+        // No original privilege means these; each is a column of access_privileges and a row of the
+        // role admin tool.
         AccessApplications,
         AccessControlPanel,
         AccessDesktop,
-        AccessDrive,
         AccessPreferences,
         AccessRemoteComputers,
         AccessTaskbar,
-        AddDiscoveryTask,
         AddNewImage,
         AddTerminalRecoveryTask,
         AdministerTokens,
@@ -291,26 +291,18 @@ namespace Brimelio.Manager.Remoting.AccessControl
         AttachRecoveryTask,
         AttachTerminalTask,
         BITSbypass,
-        ChangeBrimelioManagerSettings,
         CreateAppliedPolicy,
         CreateRecoveryFTPServer,
-        CreateRecoveryImage,
         CreateRecoveryMedia,
         CreateRecoveryTask,
-        CreateReportEntries,
         CreateScanList,
-        CreateSmartGroups,
         CreateTerminalScanList,
-        CreateTerminalTask,
         DeleteAppliedPolicy,
-        DeleteComputer,
         DeleteImage,
         DeleteRecoveryFTPServer,
         DeleteRecoveryMedia,
-        DeleteTask,
         DeleteTerminalRecoveryTask,
         DeleteTerminalScanList,
-        DeleteTerminalTask,
         DisplayAuthentication,
         EditAppliedPolicy,
         EditImage,
@@ -319,26 +311,49 @@ namespace Brimelio.Manager.Remoting.AccessControl
         EditRecoveryTask,
         EditTerminalRecoveryTask,
         EditTerminalScanList,
-        EditTerminalTask,
         GlobalSuperUser,
-        GroupLevelForceEdit,
         ManageDaylightSaving,
         ManageNetworkPrinters,
-        ModifyManagerProperties,
-        NONE,
-        OpenRemoteConsole,
         PolicyEditorSuperUser,
-        PoweroffTerminal,
-        PurgeManagedComputers,
         RecoveryTaskSuperUser,
         RemoveAppliedPolicy,
-        RestartTerminal,
         SynchronizeTerminal,
-        TcRegister,
         ViewAppliedPolicy,
-        ViewManagerReports,
         ViewRecoveryMedia,
-        ViewRecoveryTask
+        ViewRecoveryTask,
+        // Other versions' names for the basic access every role is given.
+        NONE = GeneralAuthorization,
+        // Other versions' names for changing the manager server settings.
+        ChangeBrimelioManagerSettings = ManageServerSettings,
+        ModifyManagerProperties = ManageServerSettings,
+        // Other versions' names for refreshing or re-registering a group (ThinClientGroup_Refresh and _Reregister ask for them).
+        GroupLevelForceEdit = RefreshGroup,
+        TcRegister = RefreshGroup,
+        // Other versions' names for adding or editing a scheduled client task.
+        CreateTerminalTask = AddEditScheduledTasks,
+        EditTerminalTask = AddEditScheduledTasks,
+        // Other versions' names for deleting a scheduled client task.
+        DeleteTask = DeleteScheduledTasks,
+        DeleteTerminalTask = DeleteScheduledTasks,
+        // Other versions' names for deleting client entries.
+        DeleteComputer = DeleteThinClientEntry,
+        PurgeManagedComputers = DeleteThinClientEntry,
+        // Other versions' names for connecting to a client's drive.
+        AccessDrive = ConnectToSystemDrive,
+        // Other versions' names for opening a client's remote console.
+        OpenRemoteConsole = VncConnect,
+        // Other versions' names for rebooting or shutting down a client.
+        RestartTerminal = ShutdownClient,
+        PoweroffTerminal = ShutdownClient,
+        // Other versions' names for creating a group.
+        CreateSmartGroups = CreateNewGroup,
+        // Other versions' names for setting up client discovery.
+        AddDiscoveryTask = ManageDiscoverySettings,
+        // Other versions' names for client reports.
+        ViewManagerReports = GenerateReports,
+        CreateReportEntries = GenerateReports,
+        // Other versions' names for backing up a client's image through recovery mode.
+        CreateRecoveryImage = CloneSystemImage
     }
 
     /// <summary>

@@ -11,8 +11,9 @@ namespace Brimelio.Manager.Remoting.AccessControl
         Role = 1,
         [EnumTag("access_privileges")]
         Privileges = 2,
-        Privilege,
-        Unknown
+        // The names the audit log reader gives the privileges table and anything else.
+        Privilege = Privileges,
+        Unknown = None
     }
     public enum AclAuditAction
     {

@@ -49,7 +49,7 @@ namespace Brimelio.Manager.Remoting.AccessControl
                 // A value with no named field, such as an undefined number or a combination of
                 // flags, makes ToString yield digits or a comma list, so GetField returns null and
                 // the method returns an empty string.
-                var fi = value.GetType().GetField(value.ToString());
+                var fi = value.GetType().GetField(value.GetName());
                 if (fi != null)
                 {
                     var attribs = (EnumDisplayAttribute)Attribute.GetCustomAttribute(fi, typeof(EnumDisplayAttribute));
@@ -82,8 +82,8 @@ namespace Brimelio.Manager.Remoting.AccessControl
             try
             {
                 return
-                    Enum
-                        .GetValues(typeof(Privilege))
+                    EnumHelper
+                        .GetValues<Privilege>()
                         .Cast<Privilege>()
                         .Select(v => GetDisplayName(v))
                         .ToArray();
@@ -103,7 +103,7 @@ namespace Brimelio.Manager.Remoting.AccessControl
         {
             try
             {
-                var fi = value.GetType().GetField(value.ToString());
+                var fi = value.GetType().GetField(value.GetName());
                 if (fi != null)
                 {
                     var attribs = (EnumDisplayAttribute)Attribute.GetCustomAttribute(fi, typeof(EnumDisplayAttribute));
@@ -142,7 +142,7 @@ namespace Brimelio.Manager.Remoting.AccessControl
             try
             {
                 return
-                    Enum.GetValues(typeof(Privilege))
+                    EnumHelper.GetValues<Privilege>()
                     .Cast<Privilege>()
                     .Select(v => GetDescription(v))
                     .ToArray();
@@ -161,7 +161,7 @@ namespace Brimelio.Manager.Remoting.AccessControl
         {
             try
             {
-                var fi = value.GetType().GetField(value.ToString());
+                var fi = value.GetType().GetField(value.GetName());
                 if (fi != null)
                 {
                     var attribs = (PrivilegeAttribute)Attribute.GetCustomAttribute(fi, typeof(PrivilegeAttribute));
@@ -181,7 +181,7 @@ namespace Brimelio.Manager.Remoting.AccessControl
         {
             try
             {
-                var fi = value.GetType().GetField(value.ToString());
+                var fi = value.GetType().GetField(value.GetName());
                 if (fi != null)
                 {
                     PrivilegeCategoryAttribute attrib = 
@@ -231,7 +231,7 @@ namespace Brimelio.Manager.Remoting.AccessControl
             // filled.
             try
             {
-                foreach (Enum val in Enum.GetValues(typeof(Privilege)))
+                foreach (Enum val in EnumHelper.GetValues<Privilege>())
                 {
                     bl.Add(new EnumComboBoxItem(val, val.GetDisplayName()));
                 }

@@ -59,7 +59,7 @@ namespace Brimelio.Manager.Remoting.AccessControl
             FieldInfo fi;
             PrivilegeCategoryAttribute[] categoryAttributes = null;
 
-            if (null != (fi = priv.GetType().GetField(priv.ToString())))
+            if (null != (fi = priv.GetType().GetField(Brimelio.Manager.Toolkit.EnumHelper.GetName(priv))))
             {
                 var attributes = fi.GetCustomAttributes(typeof(PrivilegeCategoryAttribute), false) as PrivilegeCategoryAttribute[];
                 categoryAttributes = attributes;

@@ -359,7 +359,7 @@ namespace Brimelio.Manager.Remoting.AccessControl
         /// </summary>
         private void AddDefaultPrivileges()
         {
-            foreach (Privilege rolePriv in Enum.GetValues(typeof(Privilege)))
+            foreach (Privilege rolePriv in EnumHelper.GetValues<Privilege>())
             {
                 if ((int)rolePriv == 0)
                     Add(rolePriv, true);
@@ -373,7 +373,7 @@ namespace Brimelio.Manager.Remoting.AccessControl
         /// </summary>
         private void AddDefaultAdminPrivileges()
         {
-            foreach (Privilege rolePriv in Enum.GetValues(typeof(Privilege)))
+            foreach (Privilege rolePriv in EnumHelper.GetValues<Privilege>())
                 Add(rolePriv, true);
         }
         #endregion

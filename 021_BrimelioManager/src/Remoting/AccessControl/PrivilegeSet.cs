@@ -279,7 +279,7 @@ namespace Brimelio.Manager.Remoting.AccessControl
         private void AddDefaultPrivileges()
         {
             // Only the member with value 0 starts enabled.
-            foreach (Privilege rolePriv in Enum.GetValues(typeof(Privilege)))
+            foreach (Privilege rolePriv in EnumHelper.GetValues<Privilege>())
                 if ((int)rolePriv == 0)
                     this[rolePriv] = true;
                 else
@@ -291,7 +291,7 @@ namespace Brimelio.Manager.Remoting.AccessControl
         /// </summary>
         private void AddDefaultAdminPrivileges()
         {
-            foreach (Privilege rolePriv in Enum.GetValues(typeof(Privilege)))
+            foreach (Privilege rolePriv in EnumHelper.GetValues<Privilege>())
                 this[rolePriv] = true;
         }
 

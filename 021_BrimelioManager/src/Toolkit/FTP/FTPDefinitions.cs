@@ -56,6 +56,7 @@ namespace Brimelio.Manager.Toolkit.FTP
 		ASCII,
 		[EnumTag("I")]
 		Binary,
-		Image
+		// FTP's own name for the binary type (TYPE I).
+		Image = Binary
 	}
 }
