@@ -74,7 +74,7 @@ namespace Brimelio.Manager.Console.TaskWizard
             // leaves the control. Later steps read Task directly.
             taskNameTextBox.DataBindings.Add("Text", Task, "Name", true, DataSourceUpdateMode.OnPropertyChanged);
             BindingList<EnumComboBoxItem> taskActionComboBoxData = new BindingList<EnumComboBoxItem>();
-            foreach (TaskAction taskAction in Enum.GetValues(typeof(TaskAction)))
+            foreach (TaskAction taskAction in EnumHelper.GetValues<TaskAction>())
             {
                 // An action is listed only if it maps to a privilege the current user holds. BIOS
                 // actions are also hidden unless the console setting enables them.

@@ -277,7 +277,7 @@ namespace Brimelio.Manager.Console.TaskWizard
 
             // An action is offered only if it has an associated privilege the user holds; actions
             // with no privilege are never listed.
-            foreach (TaskAction taskAction in Enum.GetValues(typeof(TaskAction)))
+            foreach (TaskAction taskAction in EnumHelper.GetValues<TaskAction>())
             {
                 var priv = global::Brimelio.Manager.Remoting.AccessControl.AccessControlTool.GetAssociatedPrivilege(taskAction);
                 if (null != priv && rem.HasPrivilege(priv.Value))

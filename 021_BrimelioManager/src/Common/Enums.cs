@@ -541,12 +541,13 @@ namespace Brimelio.Manager.Common
         [EnumDisplay("Flash client BIOS", Description = "Excecute BIOS flash on remote Linux client(s).")]
         [Privilege(Privilege.FlashClientBios)]
         FlashClientBios = 12,
-        DownloadImage = 13,
-        WakeAndDeploy,
+        WakeAndDeploy = 13,
         RcDelete,
         RcInstall,
-        BlockingRemoteMessage,
-        CfgSavePlatformSettings,
-        BiosGetSetting
+        BiosGetSetting,
+        // The names the task list and the add-task wizard give the actions above.
+        DownloadImage = DeployImage,
+        BlockingRemoteMessage = DisplayRemoteMessage,
+        CfgSavePlatformSettings = ApplyTemplateConfig
 	}
 }

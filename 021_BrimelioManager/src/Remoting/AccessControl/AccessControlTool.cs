@@ -207,7 +207,7 @@ namespace Brimelio.Manager.Remoting.AccessControl
         {
             try
             {
-                var fi = obj.GetType().GetField(obj.ToString());
+                var fi = obj.GetType().GetField((obj as Enum)?.GetName() ?? obj.ToString());
                 if (fi != null)
                 {
                     PrivilegeAttribute attrib = 
