@@ -28,7 +28,7 @@ namespace MgrWebConsole.Tests
                 Assert.Empty((await s.Json("BrimelioMgr/WindowsGetUpdateList"))["WinUpdateList"]);
 
                 await d.Adopt(site, s);
-                Assert.False((bool)(await s.Json("BrimelioMgr/WindowsGetAutoLoginInfo", ("tcId", d.Id)))["bResult"]);
+                Assert.False((bool)(await s.Json("BrimelioMgr/WindowsGetAutoLoginInfo", ("tcId", d.Id)))["bFastAutologon"]);
                 Assert.Equal("OK", (string)(await s.Json("BrimelioMgr/WindowsSetAutoLoginInfo", ("tcId", d.Id), ("args", "True"), ("args", "False"), ("args", "WORKGROUP"), ("args", "kiosk"), ("args", "pw")))["result"]);
                 Assert.Equal("Succeeded", (string)(await d.WaitForJob(s, "SET_AUTO_LOGON_INFO"))["StatusText"]);
                 Assert.Equal("kiosk", d.Get(@"HKEY_LOCAL_MACHINE\SOFTWARE\Microsoft\Windows NT\CurrentVersion\Winlogon", "DefaultUserName"));

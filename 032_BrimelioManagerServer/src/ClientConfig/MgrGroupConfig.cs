@@ -183,7 +183,9 @@ namespace Brimelio.Manager.Server.ClientConfig
                 ConfigGroupType gType = DAOConfigGroup.GetType(grpid);
                 ConfigGroupType nType = DAOConfigGroup.GetType(npid);
 
-                if (gType == ConfigGroupType.Domain)
+                // A local user moves only under a thin client (this code named it Domain, which is
+                // the console's name for a domain group).
+                if (gType == ConfigGroupType.LocalUser)
                 {
                     if (nType == ConfigGroupType.TC)
                     {
