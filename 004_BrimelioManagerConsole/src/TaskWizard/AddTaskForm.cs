@@ -74,7 +74,7 @@ namespace Brimelio.Manager.Console.TaskWizard
             // leaves the control. Later steps read Task directly.
             taskNameTextBox.DataBindings.Add("Text", Task, "Name", true, DataSourceUpdateMode.OnPropertyChanged);
             BindingList<EnumComboBoxItem> taskActionComboBoxData = new BindingList<EnumComboBoxItem>();
-            foreach (TaskAction taskAction in Enum.GetValues(typeof(TaskAction)))
+            foreach (TaskAction taskAction in EnumHelper.GetValues<TaskAction>())
             {
                 // An action is listed only if it maps to a privilege the current user holds. BIOS
                 // actions are also hidden unless the console setting enables them.
@@ -87,7 +87,7 @@ namespace Brimelio.Manager.Console.TaskWizard
                     // Each action's enum tag is a string naming the platforms it supports. An
                     // Unknown platform, such as a missing group or client, shows every permitted
                     // action. A null tag here would throw.
-                    if (platform == ClientPlatform.Unknown || ((EnumTag.GetTag(taskAction) as string).Contains(platform.ToString())))
+                    if (platform == ClientPlatform.Unknown || ((EnumTag.GetTag(taskAction) as string).Contains(platform.GetName())))
                         taskActionComboBoxData.Add(new EnumComboBoxItem(taskAction, EnumHelper.GetDisplayName(taskAction)));
                 }
             }

@@ -277,7 +277,7 @@ namespace Brimelio.Manager.Console.TaskWizard
 
             // An action is offered only if it has an associated privilege the user holds; actions
             // with no privilege are never listed.
-            foreach (TaskAction taskAction in Enum.GetValues(typeof(TaskAction)))
+            foreach (TaskAction taskAction in EnumHelper.GetValues<TaskAction>())
             {
                 var priv = global::Brimelio.Manager.Remoting.AccessControl.AccessControlTool.GetAssociatedPrivilege(taskAction);
                 if (null != priv && rem.HasPrivilege(priv.Value))
@@ -290,7 +290,7 @@ namespace Brimelio.Manager.Console.TaskWizard
                     // With a known platform, an action is listed only when its enum tag string
                     // contains the platform name; with N_A every permitted action is listed.
                     if (ClientPlatform.Unknown == platform
-                        || (EnumTag.GetTag(taskAction) as string).Contains(platform.ToString()))
+                        || (EnumTag.GetTag(taskAction) as string).Contains(platform.GetName()))
                     {
                         taskActionBindingList.Add(new EnumComboBoxItem(taskAction, EnumHelper.GetDisplayName<TaskAction>(taskAction)));
                     }
