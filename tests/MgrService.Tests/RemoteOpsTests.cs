@@ -74,6 +74,8 @@ namespace MgrService.Tests
             using (var device = new LoopbackDevice("02AB34CD5702", "tc-ops2", "127.0.0.3"))
             {
                 device.Adopt(server, client);
+                // Power on goes to the broadcast address of the client's range: a /32 range keeps it on loopback.
+                client.IPRange_Insert(new IpRange("127.0.0.3", "127.0.0.3", "255.255.255.255", true));
                 // Push and pull work on the client's configuration group.
                 int gid = client.ConfigGroup_Insert(client.ConfigGroup_GetRootId(ConfigGroupType.ThinClientsRoot), ClientPlatform.Windows, ConfigGroupType.ThinClient, "tc-ops2", device.Id, "", "");
                 foreach (var call in new (ThinClientOperationType type, string[] args)[] {
@@ -91,6 +93,7 @@ namespace MgrService.Tests
                 Assert.Equal("1", device.Get(XtcRemoting.AGENT_KEY, "PxeRelay"));
                 Assert.Equal("1", device.Get(XtcRemoting.AGENT_KEY, "VncPrompt"));
                 client.ConfigGroup_DeleteGroup(gid);
+                client.IPRange_Delete(client.IPRange_GetList().Single(r => r.Start == "127.0.0.3"));
                 client.ThinClient_Delete(device.Id);
             }
         }

@@ -44,7 +44,10 @@ namespace MgrWebConsole.Tests
                 await Run("StartVNCShadowing", "START_SHADOWING", ("args", "True"));
                 await Run("PushConfig", "PUSH_CFG");
                 await Run("PullConfig", "PULL_CFG");
+                // The magic packet goes to the broadcast address of the client's range, on loopback.
+                Assert.Equal("OK", (string)(await s.Json("BrimelioMgr/InsertIpRange", ("newRangeString", d.Range)))["AlertMessage"]);
                 await Run("Wake", "WAKE_ON_LAN");
+                Assert.Equal("OK", (string)(await s.Json("BrimelioMgr/DeleteIpRange", ("ipRangeString", d.Range)))["AlertMessage"]);
                 await Run("Reboot", "SYSTEM_SHUTDOWN", ("args", "0"));
 
                 Assert.Equal("ops-renamed", d.Get(XtcRemoting.COMPUTER_NAME_KEY, "ComputerName"));
