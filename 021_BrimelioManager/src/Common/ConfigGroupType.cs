@@ -83,8 +83,6 @@ namespace Brimelio.Manager.Common
         WinCETemplate = Template,
         GROUP_CFG_TEMPLATE = Template,
         TempCloneConfig = Template,
-        // Other names of the first XmlConfig kind (the console compares kinds from it on).
-        Department = XmlConfigClient,
         // Other names of an XmlConfig group.
         XmlGroup = XmlConfigGroup,
         // No original kind means these.
@@ -94,6 +92,7 @@ namespace Brimelio.Manager.Common
         ConfigurationLinuxDebian,
         ConfigurationLinuxWinCE,
         Policy,
+        Department,
         CfgDefault,
         CfgGroup,
         ClientConfig,
