@@ -99,6 +99,9 @@ namespace Brimelio.Manager.PelteVel
 
         public string MAC => GetRegValue(AGENT_KEY, "MAC");
 
+        /// <summary>
+        /// The agent's OS version record, as WinClientVersion writes it ("PlatformId"=Win32NT;"WinVer"=6.1.7601;...).
+        /// </summary>
         public string OSVersion => GetRegValue(AGENT_KEY, "OSVersion");
 
         /// <summary>
@@ -334,10 +337,10 @@ namespace Brimelio.Manager.PelteVel
             AppendLog((reboot ? "REBOOT" : "SHUTDOWN") + " timeout=" + timeout);
             bool done = SetRegValue(AGENT_KEY, "LastShutdown", (reboot ? "reboot " : "shutdown ") + DateTime.UtcNow.ToString("o"));
             // Going down, the agent tells the manager (on this machine) with the discovery notice
-            // "OF"; it is gone a moment later.
+            // "OF", sent as XtcDiscoveryResponder answers; it is gone a moment later.
             var offline = System.Text.Encoding.ASCII.GetBytes("XTCR\u0001AOF");
-            using (var udp = new System.Net.Sockets.UdpClient(new System.Net.IPEndPoint(IPEndPoint.Address, 0)))
-                udp.Send(offline, offline.Length, new System.Net.IPEndPoint(System.Net.IPAddress.Loopback, Settings.MgrSettings.Instance.BroadcastDiscoveryPort));
+            using (var udp = new System.Net.Sockets.UdpClient(new System.Net.IPEndPoint(IPEndPoint.Address, 0)) { EnableBroadcast = true })
+                udp.Send(offline, offline.Length, new System.Net.IPEndPoint(XtcDiscoveryResponder.LoopbackBroadcast, Settings.MgrSettings.Instance.BroadcastDiscoveryPort));
             System.Threading.Thread.Sleep(200);
             return done;
         }

@@ -184,8 +184,9 @@ namespace Brimelio.Manager.Server.TC
                     DAOThinClient.UpdatePlatform(id, ClientPlatform.Windows, AgentType.XTC);
 
                 DAOThinClient.UpdateLastIP(id, host.ToString());
-                DAOThinClient.UpdateGeneralInfo(id, xtc.Name, xtc.Model, xtc.OSVersion);
-                // ThinClient.WindowsVersion is read from the info's OSVersion value.
+                // The agent reports its version record (WinClientVersion's text form): `vers` takes its
+                // version number, and ThinClient.WindowsVersion is read from the info's OSVersion value.
+                DAOThinClient.UpdateGeneralInfo(id, xtc.Name, xtc.Model, WinClientVersion.Parse(xtc.OSVersion)?.Version.ToString() ?? "");
                 var info = existing?.Info ?? new ClientInfo();
                 info[ThinClient.OSVERSION_VALUENAME] = xtc.OSVersion;
                 DAOThinClient.UpdateInfo(id, info.ToString(), false);
