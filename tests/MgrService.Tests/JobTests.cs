@@ -43,7 +43,8 @@ namespace MgrService.Tests
 
             Assert.False(client.AccessControl_PrivilegeSetExists(sid));
 
-            Assert.Contains(client.AccessControl_GetAuditLog(), e => e.RoleSid == sid);
+            // The audit names the signed-in user who made the change.
+            Assert.Contains(client.AccessControl_GetAuditLog(), e => e.RoleSid == sid && e.Actor.EndsWith("\\" + ServerFixture.AdminUser));
 
             Assert.True(client.AccessControl_DeleteRole(new AccessRole(sid, "", "operator1", "test operator", false)));
             Assert.False(client.AccessControl_RoleExists(sid));

@@ -16,6 +16,7 @@ using Brimelio.Manager.Logging;
 using Brimelio.Manager.Remoting.AccessControl;
 using Brimelio.Manager.Settings;
 using Brimelio.Manager.Server.AccessControl;
+using Brimelio.Manager.Server.Remoting;
 using Brimelio.Manager.Toolkit;
 
 namespace Brimelio.Manager.Server.Data
@@ -1579,9 +1580,10 @@ LIMIT 1",
         {
             if (DBConnection.Instance.Connected && rolePrincipals is not null && rolePrincipals.Length > 0)
             {
-                // Prefers the WCF caller's Windows identity and falls back to the service process
-                // identity. This name is what the audit triggers record.
-                var wi = ServiceSecurityContext.Current?.WindowsIdentity ?? WindowsIdentity.GetCurrent();
+                // Prefers the WCF caller (WcfCallerCheck's user in WcfSecurityMode None, else its Windows
+                // identity) and falls back to the service process identity. This name is what the
+                // audit triggers record.
+                var wi = WcfCallerCheck.Caller ?? ServiceSecurityContext.Current?.WindowsIdentity ?? WindowsIdentity.GetCurrent();
 
                 foreach (var p in rolePrincipals.Where(p => p is not null && p.Sid is not null))
                 {
@@ -1607,7 +1609,7 @@ ON DUPLICATE KEY UPDATE `domain` = @domain, `name` = @name, `description` = @des
         {
             if (DBConnection.Instance.Connected && roles is not null && roles.Length > 0)
             {
-                var wi = ServiceSecurityContext.Current?.WindowsIdentity ?? WindowsIdentity.GetCurrent();
+                var wi = WcfCallerCheck.Caller ?? ServiceSecurityContext.Current?.WindowsIdentity ?? WindowsIdentity.GetCurrent();
 
                 foreach (var r in roles)
                 {
@@ -1671,7 +1673,7 @@ ON DUPLICATE KEY UPDATE `domain` = @domain, `name` = @name, `description` = @des
         {
             if (DBConnection.Instance.Connected && roleNames is not null && roleNames.Length > 0)
             {
-                var wi = ServiceSecurityContext.Current?.WindowsIdentity ?? WindowsIdentity.GetCurrent();
+                var wi = WcfCallerCheck.Caller ?? ServiceSecurityContext.Current?.WindowsIdentity ?? WindowsIdentity.GetCurrent();
 
                 DBConnection.Instance.ExecuteCommand($@"
 SET {USER_VARNAME} := '{wi.Name.Replace("\\", "\\\\").Replace("'", "''")}';
@@ -1691,7 +1693,7 @@ WHERE ro.`name` IN (" + roleNames.Where(s => !s.IsEmpty()).Select(s => $"'{s.Rep
         {
             if (DBConnection.Instance.Connected && sids is not null && sids.Length > 0)
             {
-                var wi = ServiceSecurityContext.Current?.WindowsIdentity ?? WindowsIdentity.GetCurrent();
+                var wi = WcfCallerCheck.Caller ?? ServiceSecurityContext.Current?.WindowsIdentity ?? WindowsIdentity.GetCurrent();
 
                 DBConnection.Instance.ExecuteCommand($@"
 SET {USER_VARNAME} := '{wi.Name.Replace("\\", "\\\\").Replace("'", "''")}';
@@ -2459,7 +2461,7 @@ JOIN access_roles AS ro ON pr.`sid` = ro.`sid`"))
         {
             if (DBConnection.Instance.Connected && sids is not null && sids.Length > 0)
             {
-                var wi = ServiceSecurityContext.Current?.WindowsIdentity ?? WindowsIdentity.GetCurrent();
+                var wi = WcfCallerCheck.Caller ?? ServiceSecurityContext.Current?.WindowsIdentity ?? WindowsIdentity.GetCurrent();
 
                 DBConnection.Instance.ExecuteCommand($@"
 SET {USER_VARNAME} := '{wi.Name.Replace("\\", "\\\\").Replace("'", "''")}';
@@ -2493,7 +2495,7 @@ WHERE `sid` IN (" + sids.Where(s => s is not null).Select(s => $"'{s.UID}'").Str
         {
             if (DBConnection.Instance.Connected)
             {
-                var wi = ServiceSecurityContext.Current?.WindowsIdentity ?? WindowsIdentity.GetCurrent();
+                var wi = WcfCallerCheck.Caller ?? ServiceSecurityContext.Current?.WindowsIdentity ?? WindowsIdentity.GetCurrent();
 
                 var groupParam = new MySqlParameter("@groupId", groupId);
 
@@ -2542,7 +2544,7 @@ DELETE FROM access_privileges WHERE `groupId` = @groupId",
         {
             if (DBConnection.Instance.Connected && privSets is not null && privSets.Length > 0)
             {
-                var wi = ServiceSecurityContext.Current?.WindowsIdentity ?? WindowsIdentity.GetCurrent();
+                var wi = WcfCallerCheck.Caller ?? ServiceSecurityContext.Current?.WindowsIdentity ?? WindowsIdentity.GetCurrent();
 
                 var parameters = new List<MySqlParameter>();
                 var sb = new StringBuilder();
@@ -2585,7 +2587,7 @@ DELETE FROM access_privileges WHERE {sb.ToString()}", parameters.ToArray());
         {
             if (DBConnection.Instance.Connected && privSets is not null && privSets.Length > 0)
             {
-                var wi = ServiceSecurityContext.Current?.WindowsIdentity ?? WindowsIdentity.GetCurrent();
+                var wi = WcfCallerCheck.Caller ?? ServiceSecurityContext.Current?.WindowsIdentity ?? WindowsIdentity.GetCurrent();
 
                 var parameters = new List<MySqlParameter>();
                 var sb = new StringBuilder();
@@ -2909,7 +2911,7 @@ LIMIT 1)"));
         {
             if (DBConnection.Instance.Connected && privSets is not null && privSets.Length > 0)
             {
-                var wi = ServiceSecurityContext.Current?.WindowsIdentity ?? WindowsIdentity.GetCurrent();
+                var wi = WcfCallerCheck.Caller ?? ServiceSecurityContext.Current?.WindowsIdentity ?? WindowsIdentity.GetCurrent();
 
                 foreach (var s in privSets)
                 {
@@ -2962,7 +2964,7 @@ INSERT IGNORE INTO access_privileges (`sid`, `groupId`) VALUES(@sid, @groupId)",
         {
             if (DBConnection.Instance.Connected && privSets is not null && privSets.Length > 0)
             {
-                var wi = ServiceSecurityContext.Current?.WindowsIdentity ?? WindowsIdentity.GetCurrent();
+                var wi = WcfCallerCheck.Caller ?? ServiceSecurityContext.Current?.WindowsIdentity ?? WindowsIdentity.GetCurrent();
 
                 foreach (var s in privSets)
                 {
@@ -3009,7 +3011,7 @@ INSERT IGNORE INTO access_privileges (`sid`, `groupId`) VALUES(@sid, @groupId)",
         {
             if (DBConnection.Instance.Connected && sid is not null)
             {
-                var wi = ServiceSecurityContext.Current?.WindowsIdentity ?? WindowsIdentity.GetCurrent();
+                var wi = WcfCallerCheck.Caller ?? ServiceSecurityContext.Current?.WindowsIdentity ?? WindowsIdentity.GetCurrent();
 
                 var sidParam = new MySqlParameter("@sid", sid.UID);
                 var groupParam = new MySqlParameter("@groupId", groupId);
@@ -3058,7 +3060,7 @@ INSERT IGNORE INTO access_privileges (`sid`, `groupId`) VALUES(@sid, @groupId)",
         {
             if (DBConnection.Instance.Connected && privGroups is not null && privGroups.Length > 0)
             {
-                var wi = ServiceSecurityContext.Current?.WindowsIdentity ?? WindowsIdentity.GetCurrent();
+                var wi = WcfCallerCheck.Caller ?? ServiceSecurityContext.Current?.WindowsIdentity ?? WindowsIdentity.GetCurrent();
 
                 foreach (var s in privGroups)
                 {
@@ -3110,7 +3112,7 @@ INSERT IGNORE INTO access_privileges (`sid`) VALUES(@sid)",
         {
             if (DBConnection.Instance.Connected && sid is not null)
             {
-                var wi = ServiceSecurityContext.Current?.WindowsIdentity ?? WindowsIdentity.GetCurrent();
+                var wi = WcfCallerCheck.Caller ?? ServiceSecurityContext.Current?.WindowsIdentity ?? WindowsIdentity.GetCurrent();
 
                 var sidParam = new MySqlParameter("@sid", sid.UID);
                 var groupParam = new MySqlParameter("@groupId", groupId);
@@ -3168,7 +3170,7 @@ INSERT IGNORE INTO access_privileges (`sid`) VALUES(@sid)",
         {
             if (DBConnection.Instance.Connected && sids is not null && sids.Length > 0)
             {
-                var wi = ServiceSecurityContext.Current?.WindowsIdentity ?? WindowsIdentity.GetCurrent();
+                var wi = WcfCallerCheck.Caller ?? ServiceSecurityContext.Current?.WindowsIdentity ?? WindowsIdentity.GetCurrent();
 
                 DBConnection.Instance.ExecuteCommand($@"
 SET {USER_VARNAME} := '{wi.Name.Replace("\\", "\\\\").Replace("'", "''")}';

@@ -1771,7 +1771,7 @@ namespace Brimelio.Manager.Server.Remoting
 
         public string XMLConfig_CreateTemplate(XmlConfigObject template, params XmlConfigRegKey[] regKeys)
         {
-            return XmlConfigTemplate.CreateTemplate(ServiceSecurityContext.Current?.WindowsIdentity, template, regKeys);
+            return XmlConfigTemplate.CreateTemplate(WcfCallerCheck.Caller ?? ServiceSecurityContext.Current?.WindowsIdentity, template, regKeys);
         }
 
         public bool XMLConfig_TemplateNameExists(string templateName)
@@ -1786,12 +1786,12 @@ namespace Brimelio.Manager.Server.Remoting
 
         public bool XMLConfig_ImportTemplate(string importFileName, string newTemplateName = null, string newTemplateDescription = null)
         {
-            return XmlConfigTemplate.Import(ServiceSecurityContext.Current?.WindowsIdentity, importFileName, newTemplateName, newTemplateDescription);
+            return XmlConfigTemplate.Import(WcfCallerCheck.Caller ?? ServiceSecurityContext.Current?.WindowsIdentity, importFileName, newTemplateName, newTemplateDescription);
         }
 
         public bool XMLConfig_CopyTemplate(string uid, string newTemplateName, string newDescription = null)
         {
-            return XmlConfigTemplate.Copy(ServiceSecurityContext.Current?.WindowsIdentity, uid, newTemplateName, newDescription);
+            return XmlConfigTemplate.Copy(WcfCallerCheck.Caller ?? ServiceSecurityContext.Current?.WindowsIdentity, uid, newTemplateName, newDescription);
         }
         
         public bool XMLConfig_RenameTemplate(string uid, string newTemplateName, string newDescription = null)

@@ -27,11 +27,25 @@ namespace Brimelio.Manager.Server.Remoting
     /// account check and hold the operation through TzServiceAuthPolicy's roles and privileges; a
     /// caller that sent none is the local process at the other end of the loopback connection, let in
     /// only when it runs as the system account (as LocalSystem is on Windows). The operation then runs
-    /// under the service's own identity, as TzPermissionsPrincipalStore does without a caller context.
+    /// under the service's own identity, as TzPermissionsPrincipalStore does without a caller context;
+    /// the checked user is handed on as Caller, which the server reads where it names the caller.
     /// </summary>
     public class WcfCallerCheck : IServiceBehavior
     {
         private const string ACTION_PREFIX = "http://vendor.example/Brimelio.Manager.Remoting/";
+
+        /// <summary>
+        /// The user the check let in for the current operation (kept with its OperationContext, which
+        /// the server's jobs take along); null outside a checked call and for the system account.
+        /// </summary>
+        public static IIdentity Caller => OperationContext.Current?.Extensions.Find<CheckedCaller>()?.Identity;
+
+        private class CheckedCaller : IExtension<OperationContext>
+        {
+            public IIdentity Identity;
+            public void Attach(OperationContext owner) { }
+            public void Detach(OperationContext owner) { }
+        }
 
         public void ApplyDispatchBehavior(ServiceDescription serviceDescription, ServiceHostBase serviceHostBase)
         {
@@ -90,6 +104,7 @@ namespace Brimelio.Manager.Server.Remoting
 
                     // Signing in makes the next call read the privileges afresh, as RemoteServer.Authorize does.
                     if (action.EndsWith("/Authorize")) TzServiceAuthPolicy.RemoveAuthorizedOpCache(user.Sid);
+                    context.Extensions.Add(new CheckedCaller { Identity = new GenericIdentity(Environment.MachineName + "\\" + user.SamAccountName) });
                     return null;
                 }
             }

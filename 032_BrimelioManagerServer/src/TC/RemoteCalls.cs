@@ -3,6 +3,7 @@ using Brimelio.Manager.Common;
 using Brimelio.Manager.Server.ClientConfig;
 using Brimelio.Manager.Logging;
 using Brimelio.Manager.Server.Data;
+using Brimelio.Manager.Server.Remoting;
 using Brimelio.Manager.Toolkit;
 using System.ServiceModel;
 
@@ -267,10 +268,11 @@ namespace Brimelio.Manager.Server.TC
         public static bool StartShadowing(MgrRPCOperation op, ThinClient tc)
         {
             bool bRes = true;
-            // ServiceSecurityContext.Current is null outside a WCF operation that carries a
-            // security context, so this method must run inside such a call or this line throws. It
-            // is read before the status update, so that failure leaves the record untouched.
-            string strUsername = ServiceSecurityContext.Current.WindowsIdentity.Name;
+            // The caller is WcfCallerCheck's user in WcfSecurityMode None, else the Windows identity of
+            // the call's security context, which is null outside such a call, so this method must run
+            // inside one or this line throws. It is read before the status update, so that failure
+            // leaves the record untouched.
+            string strUsername = (WcfCallerCheck.Caller ?? ServiceSecurityContext.Current.WindowsIdentity).Name;
 
             // Update status
             DAOThinClientOperation.UpdateStatus(op.OperationId, ThinClientOperationStatus.IN_PROGRESS,

@@ -29,7 +29,7 @@ namespace Brimelio.Manager.CfgCloning
         /// Inserts a new template row and writes the given keys under its Id. Returns the new UID,
         /// or null if the insert produced no Id.
         /// </summary>
-        public static string CreateTemplate(WindowsIdentity user, XmlConfigObject template, params XmlConfigRegKey[] regKeys)
+        public static string CreateTemplate(IIdentity user, XmlConfigObject template, params XmlConfigRegKey[] regKeys)
         {
             if (template == null)
             {
@@ -38,7 +38,7 @@ namespace Brimelio.Manager.CfgCloning
 
             // Creator and modifier are set to the same identity. A null user leaves all four
             // fields null.
-            template.UserModifiedSid = template.UserCreatedSid = user?.User?.Value;
+            template.UserModifiedSid = template.UserCreatedSid = (user as WindowsIdentity)?.User?.Value;
             template.UserModified = template.UserCreated = user != null ? user.Name : null;
 
             // Set reserved template type
@@ -387,7 +387,7 @@ namespace Brimelio.Manager.CfgCloning
         /// <param name="uid"></param>
         /// <param name="newTemplateName"></param>
         /// <returns></returns>
-        public static bool Copy(WindowsIdentity user, string uid, string newTemplateName, string newDescription = null)
+        public static bool Copy(IIdentity user, string uid, string newTemplateName, string newDescription = null)
         {
             // Same exclusion rules as GenerateFrom and ApplyTo.
             var regExclusionList = new List<string>() { "user/system/systeminfo/config.xml" };
@@ -426,10 +426,10 @@ namespace Brimelio.Manager.CfgCloning
                     srcTmplInstance.Description = newDescription;
                 }
 
-                srcTmplInstance.UserCreatedSid = user?.User?.Value;
+                srcTmplInstance.UserCreatedSid = (user as WindowsIdentity)?.User?.Value;
 
                 srcTmplInstance.UserCreated = user != null ? user.Name : null;
-                srcTmplInstance.UserModifiedSid = user?.User?.Value;
+                srcTmplInstance.UserModifiedSid = (user as WindowsIdentity)?.User?.Value;
                 srcTmplInstance.UserModified = user != null ? user.Name : null;
                 srcTmplInstance.Type = XmlConfigObjectType.RESERVED_TEMPLATE;
 
@@ -761,7 +761,7 @@ namespace Brimelio.Manager.CfgCloning
         /// Imports a template from an already unpacked folder. The same template name replaces any
         /// existing template.
         /// </summary>
-        public static bool ImportFromDir(WindowsIdentity user, string importDir)
+        public static bool ImportFromDir(IIdentity user, string importDir)
         {
             bool exportOk = true;
 
@@ -850,7 +850,7 @@ namespace Brimelio.Manager.CfgCloning
                 if (nextID > 0)
                 {
                     // The creator stored in the JSON is replaced by the importing user.
-                    DAOXmlConfigObject.SetCreated(nextID, user?.User?.Value, user != null ? user.Name : null);
+                    DAOXmlConfigObject.SetCreated(nextID, (user as WindowsIdentity)?.User?.Value, user != null ? user.Name : null);
 
                     // Remove any existing values becasue we might be overwriting
                     DAOXmlRegistry.DeleteValues(nextID);
@@ -874,7 +874,7 @@ namespace Brimelio.Manager.CfgCloning
         /// Copies an archive from the share into a temporary folder, unpacks it, and imports it as
         /// in ImportFromDir. The temporary folder is always removed in the finally block.
         /// </summary>
-        public static bool Import(WindowsIdentity user, string importFileName, string newTemplateName = null, string newTemplateDescription = null)
+        public static bool Import(IIdentity user, string importFileName, string newTemplateName = null, string newTemplateDescription = null)
         {
             bool b = true;
 
@@ -1059,7 +1059,7 @@ namespace Brimelio.Manager.CfgCloning
 
                     if (nextID > 0)
                     {
-                        DAOXmlConfigObject.SetCreated(nextID, user?.User?.Value, user != null ? user.Name : null);
+                        DAOXmlConfigObject.SetCreated(nextID, (user as WindowsIdentity)?.User?.Value, user != null ? user.Name : null);
 
                         // Remove any existing values becasue we might be overwriting
                         DAOXmlRegistry.DeleteValues(nextID);
