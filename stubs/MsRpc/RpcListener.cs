@@ -8,6 +8,7 @@ using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
+using System.Threading;
 using Brimelio.Manager.Logging;
 
 namespace Brimelio.Manager.XtcServer
@@ -23,7 +24,8 @@ namespace Brimelio.Manager.XtcServer
         }
 
         /// <summary>
-        /// Blocks, answering calls one at a time, until Rpcrt4.RpcMgmtStopServerListening.
+        /// Blocks, serving each connection on a thread of its own (as the RPC runtime serves calls
+        /// at once), until Rpcrt4.RpcMgmtStopServerListening.
         /// </summary>
         public void Listen()
         {
@@ -36,17 +38,8 @@ namespace Brimelio.Manager.XtcServer
 
                 while (true)
                 {
-                    using (TcpClient client = _listener.AcceptTcpClient())
-                    using (StreamReader reader = new StreamReader(client.GetStream(), Encoding.ASCII))
-                    using (StreamWriter writer = new StreamWriter(client.GetStream(), Encoding.ASCII) { AutoFlush = true, NewLine = "\n" })
-                    {
-                        client.ReceiveTimeout = MgrRpcServer.g_iRpcTimeout;
-                        string line;
-                        while ((line = reader.ReadLine()) != null)
-                        {
-                            writer.WriteLine(Call(line.Trim()));
-                        }
-                    }
+                    TcpClient accepted = _listener.AcceptTcpClient();
+                    new Thread(() => Serve(accepted)) { IsBackground = true }.Start();
                 }
             }
             catch (Exception ex)
@@ -58,6 +51,28 @@ namespace Brimelio.Manager.XtcServer
             finally
             {
                 if (Rpcrt4.Listening == this) Rpcrt4.Listening = null;
+            }
+        }
+
+        private static void Serve(TcpClient accepted)
+        {
+            try
+            {
+                using (TcpClient client = accepted)
+                using (StreamReader reader = new StreamReader(client.GetStream(), Encoding.ASCII))
+                using (StreamWriter writer = new StreamWriter(client.GetStream(), Encoding.ASCII) { AutoFlush = true, NewLine = "\n" })
+                {
+                    client.ReceiveTimeout = MgrRpcServer.g_iRpcTimeout;
+                    string line;
+                    while ((line = reader.ReadLine()) != null)
+                    {
+                        writer.WriteLine(Call(line.Trim()));
+                    }
+                }
+            }
+            catch (IOException)
+            {
+                // The caller went away or stayed silent past the timeout.
             }
         }
 

@@ -3,9 +3,9 @@
 // is a folder <devices>/<loopback address>_<port>). Request: "XTCR", version 1, type 'M' (manager), "DC";
 // answer: "XTCR", version 1, type 'A' (XTC agent), "RR" (register request), sent to the
 // discovery port of the address the request came from.
-// The manager listens on the same port of this machine (on all addresses), so the device holds
-// the port on its own loopback address only while it waits for a request and lets it go while it
-// answers.
+// The manager listens on the same port of this machine (on all addresses), and the device holds
+// the port on its own loopback address for its life: it answers to the loopback broadcast address,
+// which reaches the manager's socket but no socket bound to one address (as the device's are).
 using System;
 using System.Net;
 using System.Net.Sockets;
@@ -18,6 +18,7 @@ namespace Brimelio.Manager.PelteVel
     {
         private static readonly byte[] Request = Encoding.ASCII.GetBytes("XTCR\u0001MDC");
         private static readonly byte[] Answer = Encoding.ASCII.GetBytes("XTCR\u0001ARR");
+        internal static readonly IPAddress LoopbackBroadcast = IPAddress.Parse("127.255.255.255");
         private readonly int _port;
         private readonly IPAddress _address;
         private readonly Thread _thread;
@@ -42,15 +43,16 @@ namespace Brimelio.Manager.PelteVel
 
         private void Run()
         {
-            while (_run)
+            using (var listener = new UdpClient(AddressFamily.InterNetwork))
             {
-                IPEndPoint from = null;
-                byte[] data;
-                using (var listener = new UdpClient(AddressFamily.InterNetwork))
+                listener.Client.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReuseAddress, true);
+                listener.Client.Bind(new IPEndPoint(_address, _port));
+                listener.Client.ReceiveTimeout = 300;
+                listener.EnableBroadcast = true;
+                while (_run)
                 {
-                    listener.Client.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReuseAddress, true);
-                    listener.Client.Bind(new IPEndPoint(_address, _port));
-                    listener.Client.ReceiveTimeout = 300;
+                    IPEndPoint from = null;
+                    byte[] data;
                     try
                     {
                         data = listener.Receive(ref from);
@@ -59,13 +61,12 @@ namespace Brimelio.Manager.PelteVel
                     {
                         continue;
                     }
+                    if (!IsRequest(data) || !System.IO.Directory.Exists(XtcRemoting.DevicesRoot)
+                        || System.IO.Directory.GetDirectories(XtcRemoting.DevicesRoot, _address + "_*").Length == 0)
+                        continue;
+                    listener.Send(Answer, Answer.Length, new IPEndPoint(LoopbackBroadcast, _port));
+                    Answered++;
                 }
-                if (!IsRequest(data) || !System.IO.Directory.Exists(XtcRemoting.DevicesRoot)
-                    || System.IO.Directory.GetDirectories(XtcRemoting.DevicesRoot, _address + "_*").Length == 0)
-                    continue;
-                using (var sender = new UdpClient(new IPEndPoint(_address, 0)))
-                    sender.Send(Answer, Answer.Length, new IPEndPoint(from.Address, _port));
-                Answered++;
             }
         }
 
