@@ -32,6 +32,7 @@ namespace MgrService.Tests
             ShareSettings.Instance.SharePath = Store;
             ShareSettings.Instance.FullUsername = "mgrshare";
             ShareSettings.Instance.Save();
+            NetShare.Delete(ShareSettings.DEFAULT_SHARE_NAME);
             NetShare.Add(Store, ShareSettings.DEFAULT_SHARE_NAME, "");
             // Mono writes registry changes to disk later; the server process reads them from there.
             foreach (string path in new[] { ShareSettings.REG_SHARE_KEY, @"SYSTEM\CurrentControlSet\Services\LanmanServer\Shares" })

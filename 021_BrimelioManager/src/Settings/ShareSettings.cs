@@ -254,9 +254,10 @@ namespace Brimelio.Manager.Settings
                         // If local share is not unc then open from this host...
                         userSharePath = String.Format(@"\\{0}\{1}", System.Net.Dns.GetHostName(), DEFAULT_SHARE_NAME);
 
-                    // The check runs under the stored share credentials, so the result reflects
-                    // that account's access rather than the process's.
-                    using (WinImpersonation imp = new WinImpersonation(username, password))
+                    // The check runs under the stored share credentials, read afresh (the share tool
+                    // may have set them since), so the result reflects that account's access rather
+                    // than the process's.
+                    using (WinImpersonation imp = new WinImpersonation(FullUsername, Password))
                     {
                         imp.NetImpersonate();
                         return (shareAccessible = NetPath.IsReachable(userSharePath) && Directory.Exists(NetPath.GetLocalPath(userSharePath)));
