@@ -7,13 +7,13 @@ using Xunit;
 
 namespace MgrService.Tests
 {
-    /// <summary>The running server serves agent events side by side.</summary>
+    /// <summary>The running server sees a share made after its start and serves agent events side by side.</summary>
     [Collection("server")]
-    public class AgentEventTests
+    public class ShareAndAgentEventTests
     {
         private readonly ServerFixture server;
 
-        public AgentEventTests(ServerFixture server) => this.server = server;
+        public ShareAndAgentEventTests(ServerFixture server) => this.server = server;
 
         [Fact]
         public void AnAgentEventIsAnsweredWhileAnotherIsStillComing()
@@ -27,21 +27,6 @@ namespace MgrService.Tests
                 Assert.Equal("OK", Call(first, ".0.19\n"));
             }
         }
-
-        private static string Call(TcpClient agent, string text)
-        {
-            agent.GetStream().Write(Encoding.ASCII.GetBytes(text), 0, text.Length);
-            return new StreamReader(agent.GetStream(), Encoding.ASCII).ReadLine();
-        }
-    }
-
-    /// <summary>A server of its own, for a start without the image store share.</summary>
-    [Collection("share")]
-    public class ShareMadeLaterTests
-    {
-        private readonly ServerFixture server;
-
-        public ShareMadeLaterTests(ServerFixture server) => this.server = server;
 
         [Fact]
         public void AShareMadeWhileTheServerRunsIsSeen()
@@ -67,8 +52,11 @@ namespace MgrService.Tests
             Assert.True(client.Share_Exists());
             client.Close();
         }
-    }
 
-    [CollectionDefinition("share")]
-    public class ShareCollection : ICollectionFixture<ServerFixture> { }
+        private static string Call(TcpClient agent, string text)
+        {
+            agent.GetStream().Write(Encoding.ASCII.GetBytes(text), 0, text.Length);
+            return new StreamReader(agent.GetStream(), Encoding.ASCII).ReadLine();
+        }
+    }
 }
