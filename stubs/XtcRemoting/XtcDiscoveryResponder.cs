@@ -2,7 +2,7 @@
 // manager's discovery request on UDP for the devices of this machine (see XtcRemoting.cs; a device
 // is a folder <devices>/<loopback address>_<port>). Request: "XTCR", version 1, type 'M' (manager), "DC";
 // answer: "XTCR", version 1, type 'A' (XTC agent), "RR" (register request), sent to the
-// discovery port of the address the request came from.
+// manager's discovery port.
 // The manager listens on the same port of this machine (on all addresses), and the device holds
 // the port on its own loopback address for its life: it answers to the loopback broadcast address,
 // which reaches the manager's socket but no socket bound to one address (as the device's are).
