@@ -105,6 +105,11 @@ namespace Brimelio.Manager.PelteVel
         public string OSVersion => GetRegValue(AGENT_KEY, "OSVersion");
 
         /// <summary>
+        /// The agent's own version (e.g. 2.0.1.2), its AgentVersion value.
+        /// </summary>
+        public string AgentVersion => GetRegValue(AGENT_KEY, "AgentVersion");
+
+        /// <summary>
         /// The manager id an agent records as its owner.
         /// </summary>
         public static string ManagerName => Settings.MgrSettings.Instance.Id.ToString();

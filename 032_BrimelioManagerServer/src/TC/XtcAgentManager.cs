@@ -184,9 +184,10 @@ namespace Brimelio.Manager.Server.TC
                     DAOThinClient.UpdatePlatform(id, ClientPlatform.Windows, AgentType.XTC);
 
                 DAOThinClient.UpdateLastIP(id, host.ToString());
-                // The agent reports its version record (WinClientVersion's text form): `vers` takes its
-                // version number, and ThinClient.WindowsVersion is read from the info's OSVersion value.
-                DAOThinClient.UpdateGeneralInfo(id, xtc.Name, xtc.Model, WinClientVersion.Parse(xtc.OSVersion)?.Version.ToString() ?? "");
+                // `vers` holds the agent's own version, which the callers compare with agent versions;
+                // ThinClient.WindowsVersion is read from the info's OSVersion value, the agent's whole
+                // OS version record (WinClientVersion's text form).
+                DAOThinClient.UpdateGeneralInfo(id, xtc.Name, xtc.Model, xtc.AgentVersion ?? "");
                 var info = existing?.Info ?? new ClientInfo();
                 info[ThinClient.OSVERSION_VALUENAME] = xtc.OSVersion;
                 DAOThinClient.UpdateInfo(id, info.ToString(), false);
