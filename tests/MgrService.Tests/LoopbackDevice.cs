@@ -33,8 +33,9 @@ namespace MgrService.Tests
             Directory.CreateDirectory(Dir);
             Set(XtcRemoting.AGENT_KEY, "Id", id);
             Set(XtcRemoting.AGENT_KEY, "Model", "TX-1");
-            // As an agent reports them: its NIC's address and its OS version record (a WES7 SP1 here).
+            // As an agent reports them: its NIC's address, its own version and its OS version record (a WES7 SP1 here).
             Set(XtcRemoting.AGENT_KEY, "MAC", id);
+            Set(XtcRemoting.AGENT_KEY, "AgentVersion", "2.0.1.2");
             Set(XtcRemoting.AGENT_KEY, "OSVersion", new WinClientVersion(PlatformID.Win32NT, 6, 1, 7601, "Service Pack 1",
                 ProductSuite.EmbeddedNT, ProductType.NT_Workstation, 1, 0, Architecture.x86, false).ToString());
             Set(XtcRemoting.COMPUTER_NAME_KEY, "ComputerName", name);

@@ -31,9 +31,9 @@ namespace MgrService.Tests
             {
                 device.Set(XtcRemoting.AGENT_KEY, "ActiveUser", "bob");
                 device.Set(XtcRemoting.AGENT_KEY, "EwfState", "1");
-                // Registered with the agent's whole OS version record, which reads as WES7.
+                // Registered with the agent's version and its whole OS version record, which reads as WES7.
                 var tc = device.Adopt(server, client);
-                Assert.Equal("tc-ops", tc.Name);
+                Assert.Equal("2.0.1.2", tc.VersionString);
                 Assert.Equal("WES7", tc.PlatformName);
 
                 var rename = LoopbackDevice.WaitForOp(client, client.RPC_BeginCall(device.Id, ThinClientOperationType.SET_COMPUTER_NAME, "tc-renamed", bool.FalseString));
