@@ -2,10 +2,10 @@
 // manager's discovery request on UDP for the devices of this machine (see XtcRemoting.cs; a device
 // is a folder <devices>/<loopback address>_<port>). Request: "XTCR", version 1, type 'M' (manager), "DC";
 // answer: "XTCR", version 1, type 'A' (XTC agent), "RR" (register request), sent to the
-// discovery port of the address the request came from.
-// The manager listens on the same port of this machine (on all addresses), so the device holds
-// the port on its own loopback address only while it waits for a request and lets it go while it
-// answers.
+// manager's discovery port.
+// The manager listens on the same port of this machine (on all addresses), and the device holds
+// the port on its own loopback address from its constructor for its life: it answers to the loopback broadcast address,
+// which reaches the manager's socket but no socket bound to one address (as the device's are).
 using System;
 using System.Net;
 using System.Net.Sockets;
@@ -18,11 +18,12 @@ namespace Brimelio.Manager.PelteVel
     {
         private static readonly byte[] Request = Encoding.ASCII.GetBytes("XTCR\u0001MDC");
         private static readonly byte[] Answer = Encoding.ASCII.GetBytes("XTCR\u0001ARR");
+        internal static readonly IPAddress LoopbackBroadcast = IPAddress.Parse("127.255.255.255");
         private readonly int _port;
         private readonly IPAddress _address;
         private readonly Thread _thread;
         private volatile bool _run = true;
-        private UdpClient _listener;
+        private readonly UdpClient _listener = new UdpClient(AddressFamily.InterNetwork);
 
         /// <summary>
         /// Answers on port, the manager's discovery port (its BroadcastDiscoveryPort setting), for the
@@ -33,7 +34,10 @@ namespace Brimelio.Manager.PelteVel
             _port = port;
             _address = address ?? IPAddress.Loopback;
             // The port is held before the constructor returns, so a request sent after it is not missed.
-            _listener = Listen();
+            _listener.Client.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReuseAddress, true);
+            _listener.Client.Bind(new IPEndPoint(_address, _port));
+            _listener.Client.ReceiveTimeout = 300;
+            _listener.EnableBroadcast = true;
             _thread = new Thread(Run) { IsBackground = true };
             _thread.Start();
         }
@@ -45,37 +49,27 @@ namespace Brimelio.Manager.PelteVel
 
         private void Run()
         {
-            while (_run)
+            using (var listener = _listener)
             {
-                IPEndPoint from = null;
-                byte[] data;
-                try
+                while (_run)
                 {
-                    data = _listener.Receive(ref from);
+                    IPEndPoint from = null;
+                    byte[] data;
+                    try
+                    {
+                        data = listener.Receive(ref from);
+                    }
+                    catch (SocketException)
+                    {
+                        continue;
+                    }
+                    if (!IsRequest(data) || !System.IO.Directory.Exists(XtcRemoting.DevicesRoot)
+                        || System.IO.Directory.GetDirectories(XtcRemoting.DevicesRoot, _address + "_*").Length == 0)
+                        continue;
+                    listener.Send(Answer, Answer.Length, new IPEndPoint(LoopbackBroadcast, _port));
+                    Answered++;
                 }
-                catch (SocketException)
-                {
-                    continue;
-                }
-                if (!IsRequest(data) || !System.IO.Directory.Exists(XtcRemoting.DevicesRoot)
-                    || System.IO.Directory.GetDirectories(XtcRemoting.DevicesRoot, _address + "_*").Length == 0)
-                    continue;
-                _listener.Close();
-                using (var sender = new UdpClient(new IPEndPoint(_address, 0)))
-                    sender.Send(Answer, Answer.Length, new IPEndPoint(from.Address, _port));
-                Answered++;
-                _listener = Listen();
             }
-            _listener.Close();
-        }
-
-        private UdpClient Listen()
-        {
-            var listener = new UdpClient(AddressFamily.InterNetwork);
-            listener.Client.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReuseAddress, true);
-            listener.Client.Bind(new IPEndPoint(_address, _port));
-            listener.Client.ReceiveTimeout = 300;
-            return listener;
         }
 
         private static bool IsRequest(byte[] data)
