@@ -53,6 +53,7 @@ namespace Brimelio.Manager.Data.Backup
                         outputPath.Text = dlg.SelectedPath;
             };
             backup.Click += (s, e) => StartBackup();
+            close.Click += (s, e) => Close();
             worker.DoWork += (s, e) =>
             {
                 var o = (BackupOptions)e.Argument;

@@ -900,6 +900,7 @@ namespace Brimelio.Manager.Plugins.BlueZonePlugin
             this.tcpPortTextBox.Size = new System.Drawing.Size(60, 20);
             this.tcpPortTextBox.TabIndex = 8;
             this.toolTip.SetToolTip(this.tcpPortTextBox, "The TCP port to which to connect. (Default: 23)");
+            this.tcpPortTextBox.Enter += new System.EventHandler(this.TextBox_Enter);
             // 
             // connTimerTextBox
             // 
@@ -910,6 +911,7 @@ namespace Brimelio.Manager.Plugins.BlueZonePlugin
             this.connTimerTextBox.Size = new System.Drawing.Size(60, 20);
             this.connTimerTextBox.TabIndex = 14;
             this.toolTip.SetToolTip(this.connTimerTextBox, "The maximum amount of time (in seconds) to for the connection to complete/timeout.");
+            this.connTimerTextBox.Enter += new System.EventHandler(this.TextBox_Enter);
             // 
             // label4
             // 

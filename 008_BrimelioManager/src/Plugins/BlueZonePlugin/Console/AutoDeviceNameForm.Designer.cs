@@ -60,6 +60,7 @@ namespace Brimelio.Manager.Plugins.BlueZonePlugin.Console {
             this.okButton.TabIndex = 4;
             this.okButton.Text = "&OK";
             this.okButton.UseVisualStyleBackColor = true;
+            this.okButton.Click += new System.EventHandler(this.okButton_Click);
             // 
             // compBaseCheckBox
             // 

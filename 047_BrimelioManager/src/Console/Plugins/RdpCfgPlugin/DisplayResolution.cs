@@ -1,0 +1,33 @@
+using System;
+
+namespace Brimelio.Manager.Console.Plugins.RdpCfgPlugin
+{    
+    public class DisplayResolution
+    {
+        public int width;
+        public int height;
+
+        public DisplayResolution(int width, int height)
+        {
+            this.width = width;
+            this.height = height;
+        }
+
+        /// <summary>
+        /// Equality compares width and height only. The cast throws for any object that is not a
+        /// DisplayResolution.
+        /// </summary>
+        public override bool Equals(object obj)
+        {
+            return (width == ((DisplayResolution)obj).width && height == ((DisplayResolution)obj).height) ? true : false;
+        }
+
+        /// <summary>
+        /// The hash is reference-based and does not match Equals.
+        /// </summary>
+        public override int GetHashCode()
+        {
+            return base.GetHashCode();
+        }
+    }
+}
