@@ -129,7 +129,7 @@ namespace Tools.Tests
         }
 
         [Fact]
-        public void FormRunsTheBackupItWasGiven()
+        public void FormRunsTheBackupItWasGivenAndCloseClosesIt()
         {
             string cwd = Environment.CurrentDirectory, home = Environment.GetEnvironmentVariable("HOME");
             Environment.CurrentDirectory = fx.Run;
@@ -142,9 +142,12 @@ namespace Tools.Tests
                     using (var form = (System.Windows.Forms.Form)Activator.CreateInstance(type, Out("form"), false, false, true, false))
                     {
                         form.Show();
-                        Ui.Call(form, "StartBackup");
+                        Ui.Get<System.Windows.Forms.Button>(form, "backup").PerformClick();
                         Assert.True(Ui.PumpUntil(() => !(bool)type.GetProperty("Busy").GetValue(form), 60000));
                         Assert.Equal("Backup completed.", type.GetProperty("StatusText").GetValue(form));
+                        // Run modeless (Application.Run), the form ends on Close.
+                        Ui.Get<System.Windows.Forms.Button>(form, "close").PerformClick();
+                        Assert.True(form.IsDisposed);
                     }
                 });
                 Assert.Single(Directory.GetFiles(Directory.GetDirectories(Out("form"), "tenzigmgr_????").Single(), "MgrDatabase_*.sql"));

@@ -77,7 +77,7 @@ namespace Tools.Tests
                 using (var f = Open(path))
                 {
                     var data = new DataObject(DataFormats.FileDrop, new[] { other });
-                    Ui.Call(f, "LogViewerForm_DragDrop", f, new DragEventArgs(data, 0, 0, 0, DragDropEffects.Copy, DragDropEffects.Copy));
+                    Ui.Raise(f, "DragDrop", new DragEventArgs(data, 0, 0, 0, DragDropEffects.Copy, DragDropEffects.Copy));
                     Assert.True(Ui.PumpUntil(() => Idle(f) && View(f).LineCount == 1));
                     Assert.Equal(other, f.LogPath);
                 }
@@ -94,7 +94,7 @@ namespace Tools.Tests
                 using (var f = Open(path))
                 {
                     Ui.Get<OpenFileDialog>(f, "openFileDialog").FileName = other;
-                    Ui.Call(f, "openToolStripButton_Click", null, EventArgs.Empty);
+                    Ui.Get<ToolStripButton>(f, "openToolStripButton").PerformClick();
                     Assert.True(Ui.PumpUntil(() => Idle(f) && View(f).LineCount == 1));
                     Assert.Equal(other, f.LogPath);
                 }
@@ -141,7 +141,7 @@ namespace Tools.Tests
                 {
                     var combo = Ui.Get<ToolStripComboBox>(f, "filterToolStripComboBox");
                     combo.Text = "boom";
-                    Ui.Call(f, "filterApplyToolStripButton_Click", null, EventArgs.Empty);
+                    Ui.Get<ToolStripButton>(f, "filterApplyToolStripButton").PerformClick();
                     Assert.True(Ui.PumpUntil(() => Idle(f) && View(f).LineCount == 2));
                     Assert.Contains("at Sync.Run()", View(f).Lines[1]);
                     f.Close();
@@ -150,7 +150,7 @@ namespace Tools.Tests
                 using (var f = Open(path))
                 {
                     Assert.Contains("boom", Ui.Get<ToolStripComboBox>(f, "filterToolStripComboBox").Items.Cast<object>());
-                    Ui.Call(f, "filterClearHistoryToolStripButton_Click", null, EventArgs.Empty);
+                    Ui.Get<ToolStripButton>(f, "filterClearHistoryToolStripButton").PerformClick();
                     f.Close();
                 }
             });
@@ -166,11 +166,11 @@ namespace Tools.Tests
                     var view = View(f);
                     Ui.Get<FindData>(f, "findData").Text = "MgrServer";
                     view.Select(0, 0);
-                    Ui.Call(f, "findNextToolStripMenuItem_Click", null, EventArgs.Empty);
+                    Ui.Raise(f, "KeyDown", new KeyEventArgs(Keys.F3));
                     Assert.Equal(1, view.GetLineFromCharIndex(view.SelectionStart));
-                    Ui.Call(f, "findNextToolStripMenuItem_Click", null, EventArgs.Empty);
+                    Ui.Raise(f, "KeyDown", new KeyEventArgs(Keys.F3));
                     Assert.Equal(3, view.GetLineFromCharIndex(view.SelectionStart));
-                    Ui.Call(f, "findPreviousToolStripMenuItem_Click", null, EventArgs.Empty);
+                    Ui.Raise(f, "KeyDown", new KeyEventArgs(Keys.Control | Keys.F3));
                     Assert.Equal(1, view.GetLineFromCharIndex(view.SelectionStart));
                     Assert.Equal("MgrServer", view.SelectedText);
                 }
@@ -185,7 +185,7 @@ namespace Tools.Tests
             {
                 using (var f = Open(path))
                 {
-                    Ui.Call(f, "goToLineToolStripMenuItem_Click", null, EventArgs.Empty);
+                    Ui.Raise(f, "KeyDown", new KeyEventArgs(Keys.Control | Keys.G));
                     Assert.InRange(View(f).CenterVisibleLine, 298, 300);
                 }
             }, d =>
@@ -205,7 +205,7 @@ namespace Tools.Tests
                 {
                     var view = View(f);
                     view.Select(view.GetFirstCharIndexFromLine(1), 10);
-                    Ui.Call(f, "copyToolStripButton_Click", null, EventArgs.Empty);
+                    Ui.Get<ToolStripButton>(f, "copyToolStripButton").PerformClick();
                     Assert.Equal("12-13-2026", Clipboard.GetText());
                 }
             });
@@ -218,7 +218,11 @@ namespace Tools.Tests
             {
                 using (var f = Open(path))
                 {
-                    Ui.Call(f, "clearToolStripMenuItem_Click", null, EventArgs.Empty);
+                    // The menu's Opening enables Clear for a log with lines.
+                    var menu = Ui.Get<ContextMenuStrip>(f, "contextMenuStrip");
+                    menu.Show(View(f), Point.Empty);
+                    Ui.Get<ToolStripMenuItem>(f, "clearToolStripMenuItem").PerformClick();
+                    menu.Close();
                     Assert.True(Ui.PumpUntil(() => Idle(f) && View(f).LineCount == 0));
                     Assert.Equal(0, new FileInfo(path).Length);
                 }
@@ -233,16 +237,16 @@ namespace Tools.Tests
                 using (var p = new PreferencesForm())
                 {
                     p.Show();
-                    Ui.Call(p, "darkThemeButton_Click", null, EventArgs.Empty);
-                    Ui.Call(p, "okButton_Click", null, EventArgs.Empty);
+                    Ui.Get<Button>(p, "darkThemeButton").PerformClick();
+                    Ui.Get<Button>(p, "okButton").PerformClick();
                 }
                 Settings.Reload();
                 Assert.Equal(((Color)Settings["DarkThemeBackgroundColor"]).ToArgb(), ((Color)Settings["LogViewBackgroundColor"]).ToArgb());
                 using (var p = new PreferencesForm())
                 {
                     p.Show();
-                    Ui.Call(p, "defaultsButton_Click", null, EventArgs.Empty);
-                    Ui.Call(p, "okButton_Click", null, EventArgs.Empty);
+                    Ui.Get<Button>(p, "defaultsButton").PerformClick();
+                    Ui.Get<Button>(p, "okButton").PerformClick();
                 }
             });
         }

@@ -114,6 +114,13 @@ namespace Tools.Tests
             return true;
         }
 
+        /// <summary>
+        /// Raises the control's event as Windows Forms does on the user's input that has no
+        /// PerformClick (a key, a drop, a mouse click at a point, a timer's tick), through its
+        /// On&lt;event&gt; method, so the handlers attached to the event run.
+        /// </summary>
+        public static void Raise(object control, string evt, EventArgs e) => Call(control, "On" + evt, e);
+
         /// <summary>A field of the object's class or of one of its base classes.</summary>
         public static T Get<T>(object o, string field)
         {

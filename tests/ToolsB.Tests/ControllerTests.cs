@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.ServiceProcess;
 using System.Windows.Forms;
+using Timer = System.Windows.Forms.Timer;
 using Brimelio.Controls;
 using Brimelio.Manager.Controller;
 using Brimelio.Manager.Settings;
@@ -113,7 +114,7 @@ namespace ToolsB.Tests
                 using (var tray = new AboutDialog())
                 {
                     var exec = Ui.Get<ToolStripMenuItem>(tray, "miExec");
-                    Ui.Call(tray, "tWatch_Tick", null, EventArgs.Empty);
+                    Ui.Raise(Ui.Get<Timer>(tray, "tWatch"), "Tick", EventArgs.Empty);
                     Assert.Equal("Start", exec.Text);
 
                     using (var service = new ServiceControllerEx(MGR_SERVICE))
@@ -121,7 +122,7 @@ namespace ToolsB.Tests
                         service.Start();
                         service.WaitForStatus(ServiceControllerStatus.Running, TimeSpan.FromSeconds(20));
                     }
-                    Ui.Call(tray, "tWatch_Tick", null, EventArgs.Empty);
+                    Ui.Raise(Ui.Get<Timer>(tray, "tWatch"), "Tick", EventArgs.Empty);
                     Assert.Equal("Stop", exec.Text);
                 }
             });
@@ -135,11 +136,11 @@ namespace ToolsB.Tests
             {
                 using (var tray = new AboutDialog())
                 {
-                    Ui.Call(tray, "miExec_Click", null, EventArgs.Empty);
+                    Ui.Get<ToolStripMenuItem>(tray, "miExec").PerformClick();
                     using (var service = new ServiceControllerEx(MGR_SERVICE))
                         service.WaitForStatus(ServiceControllerStatus.Running, TimeSpan.FromSeconds(20));
-                    Ui.Call(tray, "tWatch_Tick", null, EventArgs.Empty);
-                    Ui.Call(tray, "miExec_Click", null, EventArgs.Empty);
+                    Ui.Raise(Ui.Get<Timer>(tray, "tWatch"), "Tick", EventArgs.Empty);
+                    Ui.Get<ToolStripMenuItem>(tray, "miExec").PerformClick();
                     using (var service = new ServiceControllerEx(MGR_SERVICE))
                         service.WaitForStatus(ServiceControllerStatus.Stopped, TimeSpan.FromSeconds(20));
                 }
@@ -164,7 +165,7 @@ namespace ToolsB.Tests
                 Ui.Run(() =>
                 {
                     using (var tray = new AboutDialog())
-                        Ui.Call(tray, "niMgr_MouseDoubleClick", null, new MouseEventArgs(MouseButtons.Left, 2, 0, 0, 0));
+                        Ui.Raise(Ui.Get<NotifyIcon>(tray, "niMgr"), "MouseDoubleClick", new MouseEventArgs(MouseButtons.Left, 2, 0, 0, 0));
                 });
                 Assert.True(Ui.PumpUntil(() => File.Exists(Path.Combine(dir, "mmc.args")) && File.ReadAllText(Path.Combine(dir, "mmc.args")).Length > 0));
                 // A Windows path (folder\MgrConsole.msc), which MONO_IOMAP resolves.
@@ -204,7 +205,7 @@ namespace ToolsB.Tests
                     dialog.Show();
                     Ui.Get<FilteredTextBox>(dialog, "remotingPortTextBox").Text = "11150";
                     Ui.Get<TextBox>(dialog, "tftpRootTextBox").Text = tftpRoot;
-                    Ui.Call(dialog, "okButton_Click", null, EventArgs.Empty);
+                    Ui.Get<Button>(dialog, "okButton").PerformClick();
                     Assert.Equal(DialogResult.OK, dialog.DialogResult);
                     dialog.Dispose();
                 });

@@ -47,7 +47,7 @@ namespace ToolsB.Tests
                         Ui.Get<TextBox>(form, "usernameTextBox").Text = @".\imageuser";
                         Ui.Get<TextBox>(form, "passwordTextBox").Text = "Img-pass1";
                         Ui.Get<TextBox>(form, "confirmTextBox").Text = "Img-pass1";
-                        Ui.Call(form, "applyButton_Click", null, EventArgs.Empty);
+                        Ui.Get<Button>(form, "applyButton").PerformClick();
                         Assert.True(Ui.PumpUntil(() => new ShareSettings().SharePath == folder));
                     }
                 });
