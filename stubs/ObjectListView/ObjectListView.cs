@@ -703,7 +703,8 @@ namespace Brimelio.Controls
 
         public OlvListViewHitTestInfo OlvHitTest(int x, int y)
         {
-            ListViewHitTestInfo h = HitTest(x, y);
+            // Mono's HitTest refuses a point left of or above the list; the real control answers no hit there.
+            ListViewHitTestInfo h = x < 0 || y < 0 ? new ListViewHitTestInfo(null, null, ListViewHitTestLocations.None) : HitTest(x, y);
             OlvListViewHitTestInfo info = new OlvListViewHitTestInfo { Item = h.Item as OLVListItem, SubItem = h.SubItem, Location = h.Location };
             if (h.Item != null && h.SubItem != null)
             {

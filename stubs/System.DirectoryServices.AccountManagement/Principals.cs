@@ -17,7 +17,7 @@ namespace System.DirectoryServices.AccountManagement
         public PrincipalContext(ContextType contextType, string name)
         {
             ContextType = contextType;
-            Name = contextType == ContextType.Machine ? (name ?? LocalAccountStore.MachineName) : name;
+            Name = name;
             // No directory server can be reached from this machine.
             if (contextType != ContextType.Machine)
                 throw new PrincipalServerDownException($"The server could not be contacted: {name}");

@@ -30,14 +30,12 @@ namespace MgrRoleAdminTool.Tests
                     list.SetObjects(new[] { update, broken });
 
                     list.SelectObject(update);
-                    Ui.Call(form, "auditEntryTreeListView_SelectedIndexChanged", list, EventArgs.Empty);
                     Assert.Equal("Updated Data:", Ui.Get<Label>(form, "changedDataLabel").Text);
                     Assert.Equal(new[] { "Role Name: Operators", "Is Role Group: True", "note: x", "ManageServerSettings: True" },
                         Ui.Get<TextBox>(form, "changedDataTextBox").Text.Split(new[] { '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries));
 
                     // A group id that is not a number empties the detail.
                     list.SelectObject(broken);
-                    Ui.Call(form, "auditEntryTreeListView_SelectedIndexChanged", list, EventArgs.Empty);
                     Assert.Equal("Inserted Data:", Ui.Get<Label>(form, "changedDataLabel").Text);
                     Assert.Equal("", Ui.Get<TextBox>(form, "changedDataTextBox").Text);
                 }

@@ -35,7 +35,8 @@ namespace MgrRoleAdminTool.Tests
             {
                 using (var login = new LoginDialog(false) { Username = ServerFixture.AdminUser, Password = password })
                 {
-                    Ui.Call(login, "SignIn");
+                    login.Show();
+                    Ui.Click(login, "OK");
                     client = login.RemotingClient;
                 }
             });
@@ -66,7 +67,9 @@ namespace MgrRoleAdminTool.Tests
 
         static RemotingClient Client(RoleAdminForm form) => Ui.Get<RemotingClient>(form, "_rem");
 
-        static void Reload(RoleAdminForm form) => Ui.Call(form, "reloadToolStripButton_Click", null, EventArgs.Empty);
+        static void Reload(RoleAdminForm form) => Click(form, "reloadToolStripButton");
+
+        static void Click(Form form, string button) => Ui.Get<ToolStripButton>(form, button).PerformClick();
 
         static void Select(TreeListView list, string name)
         {
@@ -118,7 +121,7 @@ namespace MgrRoleAdminTool.Tests
             {
                 // Adding and deleting reach the server at once; Reload (confirmed) lists its roles again.
                 var client = Client(form);
-                Ui.Call(form, "addRolesToolStripButton_Click", null, EventArgs.Empty);
+                Click(form, "addRolesToolStripButton");
                 var added = client.AccessControl_GetPrivilegeGroups(0).Single(g => g.Name == "Role Test Operators");
                 Assert.False(added[Privilege.ManageServerSettings]);
                 Reload(form);
@@ -128,20 +131,20 @@ namespace MgrRoleAdminTool.Tests
                 var item = Ui.Get<TreeListView>(form, "privilegeTreeListView").Objects.Cast<PrivilegeGroup>().SelectMany(c => c).First(p => p.Privilege == Privilege.ManageServerSettings);
                 Ui.Get<OLVColumn>(form, "olvColumnEnabled").PutValue(item, true);
                 Assert.True(form.DataChanged);
-                Ui.Call(form, "saveToolStripButton_Click", null, EventArgs.Empty);
+                Click(form, "saveToolStripButton");
                 Assert.False(form.DataChanged);
                 Assert.True(client.AccessControl_GetPrivilegeGroup(added.SidString)[Privilege.ManageServerSettings]);
 
                 // Deleting the privileges keeps the role, listed without privileges.
                 Select(roles, "Role Test Operators");
-                Ui.Call(form, "deleteToolStripButton_Click", null, EventArgs.Empty);
+                Click(form, "deleteToolStripButton");
                 Assert.DoesNotContain(client.AccessControl_GetPrivilegeGroups(0), g => g.SidString == added.SidString);
                 Reload(form);
                 Assert.IsType<AccessRole>(roles.Objects.Cast<IAccessRole>().Single(r => r.SidString == added.SidString));
 
                 // Removing the role (confirmed).
                 Select(roles, "Role Test Operators");
-                Ui.Call(form, "removeRolesToolStripButton_Click", null, EventArgs.Empty);
+                Click(form, "removeRolesToolStripButton");
                 Assert.False(client.AccessControl_RoleExists(added.SidString));
                 Assert.DoesNotContain(roles.Objects.Cast<IAccessRole>(), r => r.SidString == added.SidString);
             }, PickAndConfirm("Role Test Operators"));
@@ -154,19 +157,40 @@ namespace MgrRoleAdminTool.Tests
             Assert.True(LocalAccountHelper.CreateLocalUser("roletestuser", "Us3r-pass"));
             WithForm((form, roles) =>
             {
-                Ui.Call(form, "addRolesToolStripButton_Click", null, EventArgs.Empty);
+                Click(form, "addRolesToolStripButton");
                 Reload(form);
                 Select(roles, "Role Test Members");
-                Ui.Call(form, "addMembersToolStripButton_Click", null, EventArgs.Empty);
+                Click(form, "addMembersToolStripButton");
                 Assert.Equal(new[] { "roletestuser" }, LocalAccountHelper.EnumerateGroupMembers("Role Test Members").Select(m => m.SamAccountName));
 
                 // The member is listed under its group; removing it (confirmed) takes it out of the group.
                 var group = roles.Objects.OfType<PrivilegeGroup>().Single(g => g.Name == "Role Test Members");
                 roles.Expand(group);
                 roles.SelectObject(roles.GetChildren(group).Cast<Principal>().Single(m => m.SamAccountName == "roletestuser"));
-                Ui.Call(form, "removeMembersToolStripButton_Click", null, EventArgs.Empty);
+                Click(form, "removeMembersToolStripButton");
                 Assert.Empty(LocalAccountHelper.EnumerateGroupMembers("Role Test Members"));
             }, f => PickAndConfirm(f is AddRoleForm && Ui.Get<bool>(f, "usersOnly") ? "roletestuser" : "Role Test Members")(f));
+        }
+
+        [Fact]
+        public void AClickInThePrivilegeListOutsideItsItemsLeavesTheToolRunning()
+        {
+            // Mono's list hands its mouse-down the pointer's place, which may lie above and left of the list.
+            WithForm((form, roles) => Ui.Raise(Ui.Get<TreeListView>(form, "privilegeTreeListView"), "MouseDown", new MouseEventArgs(MouseButtons.Left, 1, -5, -5, 0)));
+        }
+
+        [Fact]
+        public void ARoleForALocalGroupStaysLocalAfterTheToolRestarts()
+        {
+            Assert.True(LocalAccountHelper.CreateLocalGroup("Role Test Keepers"));
+            WithForm((form, roles) => Click(form, "addRolesToolStripButton"), PickAndConfirm("Role Test Keepers"));
+            WithForm((form, roles) =>
+            {
+                // Listed as the local group it is (its members are looked up for local groups only).
+                var role = roles.Objects.Cast<IAccessRole>().Single(r => r.Name == "Role Test Keepers");
+                Assert.Equal(ContextType.Machine, role.ContextType);
+                Assert.Equal("Role Test Keepers (Local)", Ui.Get<OLVColumn>(form, "roleNameOlvColumn").GetStringValue(role));
+            });
         }
 
         [Fact]
@@ -181,13 +205,13 @@ namespace MgrRoleAdminTool.Tests
                 Reload(form);
 
                 Select(roles, "Administrators");
-                Ui.Call(form, "copyToolStripButton_Click", null, EventArgs.Empty);
+                Click(form, "copyToolStripButton");
                 Select(roles, "telveNia Manager Technicians");
-                Ui.Call(form, "pasteToolStripButton_Click", null, EventArgs.Empty);
-                Ui.Call(form, "saveToolStripButton_Click", null, EventArgs.Empty);
+                Click(form, "pasteToolStripButton");
+                Click(form, "saveToolStripButton");
                 Assert.True(client.AccessControl_GetPrivilegeGroup(technicians)[Privilege.ManageAccessPrivileges]);
 
-                Ui.Call(form, "rolesTreeListView_KeyUp", roles, new KeyEventArgs(Keys.Escape));
+                Ui.Raise(roles, "KeyUp", new KeyEventArgs(Keys.Escape));
                 Assert.Null(Ui.Get<PrivilegeGroup>(form, "clipboard"));
             });
         }
@@ -198,9 +222,9 @@ namespace MgrRoleAdminTool.Tests
             WithForm((form, roles) =>
             {
                 Select(roles, "Administrators");
-                Ui.Call(form, "copyToolStripButton_Click", null, EventArgs.Empty);
+                Click(form, "copyToolStripButton");
                 Select(roles, "telveNia Manager Technicians");
-                Ui.Call(form, "pasteToolStripButton_Click", null, EventArgs.Empty);
+                Click(form, "pasteToolStripButton");
 
                 // Unticking a pasted privilege of the target changes neither the clipboard nor the next paste.
                 var item = Ui.Get<TreeListView>(form, "privilegeTreeListView").Objects.Cast<PrivilegeGroup>().SelectMany(c => c).First(p => p.Privilege == Privilege.ManageAccessPrivileges);
@@ -216,9 +240,9 @@ namespace MgrRoleAdminTool.Tests
             {
                 var before = Client(form).AccessControl_GetRoles().Count;
                 var reset = Ui.Get<ToolStripButton>(form, "resetToDefaultToolStripButton");
-                Ui.Call(form, "RoleAdminForm_KeyUp", form, new KeyEventArgs(Keys.Control | Keys.Alt | Keys.R));
+                Ui.Raise(form, "KeyUp", new KeyEventArgs(Keys.Control | Keys.Alt | Keys.R));
                 Assert.True(reset.Enabled);
-                Ui.Call(form, "resetToDefaultToolStripButton_Click", null, EventArgs.Empty);
+                Click(form, "resetToDefaultToolStripButton");
                 Assert.Equal(before, Client(form).AccessControl_GetRoles().Count);
             });
         }
@@ -230,7 +254,7 @@ namespace MgrRoleAdminTool.Tests
             {
                 var client = Client(form);
                 Assert.False(client.AccessControl_GetSettings().ExplicitAccessOnly);
-                Ui.Call(form, "settingsToolStripButton_Click", null, EventArgs.Empty);
+                Click(form, "settingsToolStripButton");
                 Assert.True(client.AccessControl_GetSettings().ExplicitAccessOnly);
                 client.AccessControl_SaveSettings(new AccessControlSettings { ExplicitAccessOnly = false });
             }, f =>
@@ -251,7 +275,7 @@ namespace MgrRoleAdminTool.Tests
                 var technicians = client.AccessControl_GetPrivilegeGroups(0).Single(g => g.Name == "telveNia Manager Technicians");
                 technicians[Privilege.FlashClientBios] = !technicians[Privilege.FlashClientBios];
                 client.AccessControl_InsertOrUpdatePrivileges(technicians);
-                Ui.Call(form, "auditLogToolStripButton_Click", null, EventArgs.Empty);
+                Click(form, "auditLogToolStripButton");
                 using (var log = Application.OpenForms.OfType<AuditLogForm>().Single())
                 {
                     var list = Ui.Get<TreeListView>(log, "auditEntryTreeListView");
@@ -259,11 +283,11 @@ namespace MgrRoleAdminTool.Tests
                     Assert.Equal(client.AccessControl_GetAuditLog().Count, all);
 
                     Ui.Get<ToolStripTextBox>(log, "searchToolStripTextBox").Text = technicians.SidString;
-                    Ui.Call(log, "searchToolStripButton_Click", null, EventArgs.Empty);
+                    Click(log, "searchToolStripButton");
                     Assert.InRange(list.Items.Count, 1, all);
                     Assert.All(list.Items.Cast<OLVListItem>(), i => Assert.Equal(technicians.SidString, ((AclAuditLogEntry)i.RowObject).RoleSid));
 
-                    Ui.Call(log, "AuditLogForm_KeyUp", log, new KeyEventArgs(Keys.Escape));
+                    Ui.Raise(log, "KeyUp", new KeyEventArgs(Keys.Escape));
                     Assert.Equal(all, list.Items.Count);
                 }
             });
