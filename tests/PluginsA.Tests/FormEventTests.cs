@@ -5,7 +5,8 @@ using Xunit;
 
 namespace PluginsA.Tests
 {
-    /// <summary>Plug-in dialogs' own reactions to the user's input.</summary>
+    /// <summary>Plug-in dialogs' own reactions to the user's input (on the thread of the console's forms).</summary>
+    [Collection("server")]
     public class FormEventTests
     {
         [Fact]
