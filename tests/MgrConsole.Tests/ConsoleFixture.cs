@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -64,6 +65,8 @@ namespace MgrConsole.Tests
             ConsoleSettings.Instance.Port = Server.Port;
             ConsoleSettings.Instance.AlwaysPromptForCreds = true;
             ConsoleSettings.Instance.ShowConfigView = true;
+            // BIOS jobs show only with this console setting.
+            ConsoleSettings.Instance.ShowBiosOperations = true;
             // The settings dialog takes 60..1200 s; the code's default (10 s) is out of its range.
             ConsoleSettings.Instance.RefreshInterval = 60000;
             Client = Server.SignIn();
@@ -109,11 +112,19 @@ namespace MgrConsole.Tests
         }
 
         /// <summary>Starts an action that opens modal dialogs on the UI thread; Wait(result) waits for its end.</summary>
-        public IAsyncResult Begin(Action action) => Window.BeginInvoke(action);
-
-        public void Wait(IAsyncResult r)
+        public IAsyncResult Begin(Action action) => Window.BeginInvoke((Action)(() =>
         {
-            if (!r.AsyncWaitHandle.WaitOne(Timeout)) throw new TimeoutException("UI action did not end; open: " + OpenForms());
+            try { action(); }
+            catch (Exception e) { began = e; throw; }
+        }));
+
+        /// <summary>The failure of the last action begun, which waits for its dialogs report.</summary>
+        private static Exception began;
+
+        public void Wait(IAsyncResult r, double seconds = 30)
+        {
+            if (!r.AsyncWaitHandle.WaitOne(TimeSpan.FromSeconds(seconds))) throw new TimeoutException("UI action did not end; open: " + OpenForms());
+            began = null;
             Window.EndInvoke(r);
         }
 
@@ -156,16 +167,90 @@ namespace MgrConsole.Tests
             });
         }
 
-        /// <summary>Calls the console's (or a form's) own event handler.</summary>
-        public static object Call(object target, string method, params object[] args)
+        /// <summary>Clicks the console's tool-bar button or menu item as the user does (see Press(ToolStripItem)).</summary>
+        public void Press(string item) => Ui(() => Press(Field<ToolStripItem>(item)));
+
+        /// <summary>Clicks a tool-bar button, or an item of an open context menu (its sub-menus opened first), as the user does: a greyed-out or hidden item cannot be clicked, and the menu closes as the click closes it.</summary>
+        public static void Press(ToolStripItem item)
         {
-            MethodInfo m = target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public)
-                .First(i => i.Name == method && i.GetParameters().Length == args.Length);
-            try { return m.Invoke(target, args); }
-            catch (TargetInvocationException e) { throw e.InnerException; }
+            List<ToolStripItem> path = new List<ToolStripItem>();
+            for (ToolStripItem i = item; i != null; i = i.OwnerItem) path.Insert(0, i);
+            ToolStrip top = path[0].Owner;
+            ShowTab(top);
+            if (path[0].IsOnOverflow) top.OverflowButton.ShowDropDown();
+            Assert.True(top.Visible, item.Name + ": its tool strip or menu is not shown");
+            foreach (ToolStripItem i in path)
+            {
+                Assert.True(i.Enabled && i.Available, $"{i.Name} cannot be clicked (enabled {i.Enabled}, shown {i.Available})");
+                if (i != item) ((ToolStripDropDownItem)i).ShowDropDown();
+            }
+            (top as ToolStripDropDown)?.Close(ToolStripDropDownCloseReason.ItemClicked);
+            if (path[0].IsOnOverflow) top.OverflowButton.HideDropDown();
+            item.PerformClick();
         }
 
-        public void Click(string handler) => Ui(() => Call(Console, handler, null, EventArgs.Empty));
+        /// <summary>Clicks a button of a form (by field name) as the user does: a greyed-out one cannot be clicked.</summary>
+        public static void Press(Control form, string button) => Press(Find<Button>(form, button));
+
+        /// <summary>Clicks the form's OK (accept) button.</summary>
+        public static void Ok(Form form) => Press((Button)form.AcceptButton);
+
+        /// <summary>Clicks the form's button that shows the text.</summary>
+        public static void PressText(Control form, string text) => Press(All(form).OfType<Button>().Single(b => b.Text == text));
+
+        public static void Press(Button button)
+        {
+            ShowTab(button);
+            Assert.True(button.Enabled && button.Visible, button.Name + " cannot be clicked");
+            button.PerformClick();
+        }
+
+        private static IEnumerable<Control> All(Control parent) => parent.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(All(c)));
+
+        /// <summary>A click of the mouse on the control at the point, raised as the window system raises it (no public call clicks a row or a node).</summary>
+        public static void Mouse(Control control, Point at, MouseButtons button = MouseButtons.Left)
+        {
+            var e = new MouseEventArgs(button, 1, at.X, at.Y, 0);
+            foreach (string on in new[] { "OnMouseDown", "OnMouseClick", "OnMouseUp" })
+                typeof(Control).GetMethod(on, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(control, new object[] { e });
+        }
+
+        private static Point Inside(Rectangle r) => new Point(r.Left + Math.Min(5, r.Width / 2), r.Top + r.Height / 2);
+
+        /// <summary>Shows the tab page of the console (its tool strip with it).</summary>
+        public void Tab(string page) => Ui(() => { TabPage p = Field<TabPage>(page); ((TabControl)p.Parent).SelectedTab = p; });
+
+        private static void ShowTab(Control control)
+        {
+            for (Control p = control.Parent; p != null; p = p.Parent)
+                if (p is TabPage page && page.Parent is TabControl tabs && tabs.SelectedTab != page) tabs.SelectedTab = page;
+        }
+
+        /// <summary>The node of the console's tree whose object matches, once the tree shows it.</summary>
+        public TreeNode Node(string tree, Func<object, bool> tag)
+        {
+            TreeNode node = null;
+            try { Until(() => (node = Ui(() => All(Field<TreeView>(tree).Nodes).FirstOrDefault(n => tag(n.Tag)))) != null, "the node in " + tree); }
+            catch (TimeoutException e) { throw new TimeoutException("DEBUG tree: " + string.Join(", ", Ui(() => All(Field<TreeView>(tree).Nodes).Select(n => n.Text + "/" + (n.Tag as ConfigGroup)?.Id + "/" + (n.Tag as ConfigGroup)?.Type).ToList())), e); }
+            return node;
+        }
+
+        private static IEnumerable<TreeNode> All(TreeNodeCollection nodes) => nodes.Cast<TreeNode>().SelectMany(n => new[] { n }.Concat(All(n.Nodes)));
+
+        /// <summary>Clicks the tree node, scrolled into view (the right button opens the tree's context menu).</summary>
+        public void Click(TreeNode node, MouseButtons button = MouseButtons.Left) => Ui(() =>
+        {
+            ShowTab(node.TreeView);
+            node.EnsureVisible();
+            Mouse(node.TreeView, Inside(node.Bounds), button);
+        });
+
+        /// <summary>Selects the row of the model and clicks it (the right button opens the list's context menu).</summary>
+        public void Click(ObjectListView list, object model, MouseButtons button = MouseButtons.Left)
+        {
+            Ui(() => { ShowTab(list); list.Focus(); list.SelectObject(model); });
+            Ui(() => Mouse(list, Inside(list.ModelToItem(model).Bounds), button));
+        }
 
         public static T Field<T>(object target, string name)
         {
@@ -189,6 +274,8 @@ namespace MgrConsole.Tests
             DateTime end = DateTime.UtcNow.AddSeconds(seconds);
             while (!condition())
             {
+                Exception e = Interlocked.Exchange(ref began, null);
+                if (e != null) throw new InvalidOperationException("the action begun failed while waiting for " + what, e);
                 if (DateTime.UtcNow > end)
                     throw new TimeoutException("waited for " + what + "; open: " + OpenForms());
                 Thread.Sleep(100);
@@ -198,11 +285,26 @@ namespace MgrConsole.Tests
         /// <summary>Whether the server lists a succeeded job of this type for the client.</summary>
         public bool Succeeded(string id, ThinClientOperationType type) => Client.RPC_GetOpList().Any(o => o.ThinClientId == id && o.Type == type && o.Status == ThinClientOperationStatus.SUCCEEDED);
 
-        /// <summary>Lists the client alone in the thin-client list and selects it as a click on its row does (which also makes it the clicked client).</summary>
-        public void ClickClient(ThinClient tc)
+        /// <summary>Opens the context menu the control holds, as a right click on it does.</summary>
+        public static void OpenMenu(Control control)
+        {
+            ShowTab(control);
+            control.ContextMenuStrip.Show(control, new Point(5, 5));
+        }
+
+        /// <summary>Lists the client alone in the thin-client list and clicks its row (the right button opens its context menu).</summary>
+        public void ClickClient(ThinClient tc, MouseButtons button = MouseButtons.Left)
         {
             ObjectListView list = Field<ObjectListView>("tcObjectListView");
-            Ui(() => { list.SetObjects(new[] { tc }); list.SelectObject(tc); typeof(SnapinControl).GetField("olvTcClicked", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(Console, tc); });
+            Ui(() => list.SetObjects(new[] { tc }));
+            Click(list, tc, button);
+        }
+
+        /// <summary>Right-clicks the client's row and clicks the item of its context menu.</summary>
+        public void Menu(ThinClient tc, string item)
+        {
+            ClickClient(tc, MouseButtons.Right);
+            Press(item);
         }
 
         /// <summary>A thin client of the device stand-in (stubs/XtcRemoting) at a loopback address, registered with the server (by register, or re-registration); reset starts it afresh.</summary>

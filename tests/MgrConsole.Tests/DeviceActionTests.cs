@@ -41,27 +41,27 @@ namespace MgrConsole.Tests
                 }
                 c.Client.ThinClient_Reregister(new List<string> { ip });
             });
-            ObjectListView list = c.Field<ObjectListView>("tcObjectListView");
-            c.Ui(() => { list.SetObjects(new[] { tc }); list.SelectObject(tc); });
-            c.Click("tcTakeOwnershipToolStripMenuItem_Click");
+            c.Menu(tc, "tcTakeOwnershipToolStripMenuItem");
             Until(() => c.Succeeded(id, ThinClientOperationType.TAKE_OWNERSHIP), "the ownership job");
             tc = c.Device(id, "tc-actions", ip, reset: false);
             Assert.True(tc.Authorized);
-            c.Ui(() => { list.SetObjects(new[] { tc }); list.SelectObject(tc); });
+            c.ClickClient(tc);
 
-            IAsyncResult logoff = c.Begin(() => c.Click("tcLogOffToolStripButton_Click"));
+            IAsyncResult logoff = c.Begin(() => c.Press("tcLogOffToolStripButton"));
             Assert.Contains("log off the current user from", c.Answer(DialogResult.OK));
             c.Wait(logoff);
             Until(() => device("ActiveUser") == null, "the logged-off user");
 
             // With write protection on, a rename first asks to switch it off; cancelling drops the rename.
             tc.EWFState = EWFState.Enabled;
-            c.Modal<EWFDisableForm>(() => c.Click("tcRenameToolStripMenuItem_Click"), f => Find<Button>(f, "bAbort").PerformClick());
+            c.ClickClient(tc, MouseButtons.Right);
+            c.Modal<EWFDisableForm>(() => c.Press("tcRenameToolStripMenuItem"), f => Press(f, "bAbort"));
             tc.EWFState = EWFState.NotAvailable;
-            c.Modal<WinComputerNameForm>(() => c.Click("tcRenameToolStripMenuItem_Click"), f =>
+            c.ClickClient(tc, MouseButtons.Right);
+            c.Modal<WinComputerNameForm>(() => c.Press("tcRenameToolStripMenuItem"), f =>
             {
                 Field<TextBox>(f, "nameTextBox").Text = "tc-renamed2";
-                Call(f, "okButton_Click", null, EventArgs.Empty);
+                Press(f, "okButton");
             });
             Until(() => device("ComputerName") == "tc-renamed2", "the renamed device");
 
@@ -72,7 +72,8 @@ namespace MgrConsole.Tests
             {
                 wol.Client.ReceiveTimeout = 10000;
                 tc.Alive = false;
-                IAsyncResult on = c.Begin(() => c.Click("tcPowerOnToolStripButton_Click"));
+                c.ClickClient(tc);
+                IAsyncResult on = c.Begin(() => c.Press("tcPowerOnToolStripButton"));
                 Assert.Contains("power on", c.Answer(DialogResult.OK));
                 c.Wait(on);
                 IPEndPoint from = null;

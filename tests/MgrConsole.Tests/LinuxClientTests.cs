@@ -34,9 +34,7 @@ namespace MgrConsole.Tests
             using (var archive = new TarGzArchive(Path.Combine(device.Dir, "files.tar.gz")))
                 Assert.True(archive.CreateFrom(Path.Combine(device.Dir, "tmp")));
             Directory.Delete(Path.Combine(device.Dir, "tmp"), true);
-            ThinClient tc = device.Register(c.Client);
-            c.ClickClient(tc);
-            return tc;
+            return device.Register(c.Client);
         }
 
         private RegistryValue Color(int group) => c.Client.Reg_GetValue(c.Client.ClientCfg_FindExistingRegKey(group, DisplayKey), "Color");
@@ -46,8 +44,9 @@ namespace MgrConsole.Tests
         {
             using (var device = new LinuxLoopbackDevice(c.Server, "0002AB34CD5A4200", "ltc-config", "127.0.0.42"))
             {
-                Start(device, "ltc-config", "green", out int gid);
-                c.Click("tcRetrieveCfgToolStripButton_Click");
+                ThinClient tc = Start(device, "ltc-config", "green", out int gid);
+                c.ClickClient(tc);
+                c.Press("tcRetrieveCfgToolStripButton");
                 Until(() => c.Succeeded(device.Id, ThinClientOperationType.PULL_CFG), "the retrieved configuration");
                 Assert.Equal("green", Color(gid).Value);
 
@@ -56,7 +55,8 @@ namespace MgrConsole.Tests
                 Directory.CreateDirectory(Path.Combine(c.Store, "wallpapers"));
                 File.WriteAllText(Path.Combine(c.Store, "wallpapers", "ltc.jpg"), "jpeg");
                 c.Client.Reg_SetValue(c.Client.Reg_CreateKey(c.Client.ClientCfg_FindExistingRegKey(gid, "properties"), "display"), RegistryValueKind.String, "wallpaper", "ltc.jpg");
-                c.Modal<RebootOpForm>(() => c.Click("tcSendCfgToolStripButton_Click"), f => Find<Button>(f, "bProceed").PerformClick());
+                c.ClickClient(tc);
+                c.Modal<RebootOpForm>(() => c.Press("tcSendCfgToolStripButton"), f => Press(f, "bProceed"));
                 Until(() => c.Succeeded(device.Id, ThinClientOperationType.PUSH_CFG), "the sent configuration");
                 Assert.Contains("Color=1yellow", device.Read("sessions.conf"));
                 using (var archive = new TarGzArchive(Path.Combine(device.Dir, "files.tar.gz")))
@@ -74,12 +74,13 @@ namespace MgrConsole.Tests
             settings.GetType().GetProperty("ShowTemplateInfoMessage").SetValue(settings, false);
             using (var device = new LinuxLoopbackDevice(c.Server, "0002AB34CD5A4300", "ltc-template", "127.0.0.43"))
             {
-                Start(device, "ltc-template", "red", out int gid);
+                ThinClient tc = Start(device, "ltc-template", "red", out int gid);
 
                 // Generate (clone): the template's name typed in the dialog; the client's configuration retrieved first.
-                IAsyncResult generate = c.Begin(() => c.Click("tcGenCfgTemplateToolStripMenuItem_Click"));
+                c.ClickClient(tc, MouseButtons.Right);
+                IAsyncResult generate = c.Begin(() => c.Press("tcGenCfgTemplateToolStripMenuItem"));
                 CfgTemplateDlg dlg = c.WaitFor<CfgTemplateDlg>();
-                c.Ui(() => { Find<TextBox>(dlg, "nameTextBox").Text = "ltpl"; Call(dlg, "okButton_Click", null, EventArgs.Empty); });
+                c.Ui(() => { Find<TextBox>(dlg, "nameTextBox").Text = "ltpl"; Press(dlg, "okButton"); });
                 Assert.Contains("retrieve the client's configuration now", c.Answer(DialogResult.Yes));
                 c.Wait(generate);
                 Until(() => c.Succeeded(device.Id, ThinClientOperationType.GENERATE_CFG_TEMPLATE), "the generated template");
@@ -88,13 +89,14 @@ namespace MgrConsole.Tests
                 c.Client.Reg_SetValue(c.Client.ClientCfg_FindExistingRegKey(tpl, DisplayKey), RegistryValueKind.String, "Color", "purple");
 
                 // Apply to the client's stored configuration (sending it is the send job's part).
-                IAsyncResult apply = c.Begin(() => c.Click("tcApplyCfgTemplateToolStripMenuItem_Click"));
+                c.ClickClient(tc, MouseButtons.Right);
+                IAsyncResult apply = c.Begin(() => c.Press("tcApplyCfgTemplateToolStripMenuItem"));
                 CfgTemplateDlg pick = c.WaitFor<CfgTemplateDlg>(f => Field<ObjectListView>(f, "templatesObjectListView").Objects?.Cast<IConfigObject>().Any(t => t.Name == "ltpl") == true);
                 c.Ui(() =>
                 {
                     ObjectListView list = Field<ObjectListView>(pick, "templatesObjectListView");
                     list.SelectObject(list.Objects.Cast<IConfigObject>().Single(t => t.Name == "ltpl"));
-                    Call(pick, "okButton_Click", null, EventArgs.Empty);
+                    Press(pick, "okButton");
                 });
                 CloneTargetDlg target = c.WaitFor<CloneTargetDlg>();
                 c.Ui(() => { target.PushImmediately = false; target.DialogResult = DialogResult.OK; });

@@ -6,6 +6,7 @@ using System.Windows.Forms;
 using Brimelio.Manager.Common;
 using Brimelio.Manager.Common.WinClientUpdate;
 using Brimelio.Manager.Console;
+using Brimelio.Manager.Console.TaskWizard;
 using Brimelio.Manager.Console.WinClientUpdate;
 using Brimelio.Manager.Console.XtaUpdate;
 using Xunit;
@@ -27,41 +28,56 @@ namespace MgrConsole.Tests
             string store = c.Store;
             Assert.True(c.Client.Share_Exists());
             File.Copy(typeof(object).Assembly.Location, Path.Combine(store, "XtaPackages", "XtaSetup.exe"));
-            c.Modal<XtaPackagesForm>(() => c.Click("tcXtaPackagesToolStripButton_Click"), f => f.Close(),
+            c.Tab("tcTabPage");
+            c.Modal<XtaPackagesForm>(() => c.Press("tcXtaPackagesToolStripButton"), f => f.Close(),
                 f => Field<Brimelio.Controls.ObjectListView>(f, "xtcPkgObjectListView").Objects?.Cast<XtcPackageInfo>().Any(p => p.FileName == "XtaSetup.exe") == true);
 
             Directory.CreateDirectory(Path.Combine(store, "fw"));
             File.WriteAllText(Path.Combine(store, "fw", "rootfs.img"), "image");
             Process.Start("tar", $"-czf \"{Path.Combine(store, "TZX_9.0.2.tar")}\" -C \"{Path.Combine(store, "fw")}\" rootfs.img").WaitForExit();
             Assert.True(c.Client.Firmware_Install("TZX_9.0.2.tar"));
-            c.Modal<FirmwareDialog>(() => c.Console.ShowDialog(new FirmwareDialog()), f => f.Close(),
-                f => Field<Brimelio.Controls.ObjectListView>(f, "fwObjectListView").Objects?.Cast<FirmwareInfo>().Any(p => p.Name == "TZX_9.0.2") == true);
-            Assert.True(c.Client.Firmware_Remove("TZX_9.0.2"));
-
             c.Client.Bios_EnumInstalled(); // the first listing makes the BIOS repository
             File.WriteAllText(Path.Combine(store, "tz5001.bin"), "BIOS $V:1.2.3.5$TZ-5001$ end\n");
             Assert.True(c.Client.Bios_Install("tz5001.bin"));
-            c.Modal<BiosPackageDialog>(() => c.Console.ShowDialog(new BiosPackageDialog()), f => f.Close(),
+
+            // A task for all clients picks its firmware, then its BIOS package, from the dialogs that list them.
+            c.Click(c.Node("tcTreeView", t => (t as ThinClientGroup)?.Id == 0), MouseButtons.Right);
+            IAsyncResult task = c.Begin(() => c.Press("tcGroupNewTaskToolStripMenuItem"));
+            c.Answer(DialogResult.OK);
+            AddTaskForm wizard = c.WaitFor<AddTaskForm>();
+            c.Ui(() => Field<ComboBox>(wizard, "taskActionComboBox").SelectedValue = TaskAction.UpdateFirmware);
+            c.Modal<FirmwareDialog>(() => Press(wizard, "nextButton"), f => f.Close(),
+                f => Field<Brimelio.Controls.ObjectListView>(f, "fwObjectListView").Objects?.Cast<FirmwareInfo>().Any(p => p.Name == "TZX_9.0.2") == true);
+            c.Ui(() => Field<ComboBox>(wizard, "taskActionComboBox").SelectedValue = TaskAction.FlashClientBios);
+            c.Modal<BiosPackageDialog>(() => Press(wizard, "nextButton"), f => f.Close(),
                 f => Field<Brimelio.Controls.ObjectListView>(f, "biosPackageObjectListView").Objects?.Cast<BiosInfo>().Any(p => p.Name == "tz5001.bin") == true);
+            c.Ui(() => wizard.Close());
+            c.Wait(task);
+            Assert.True(c.Client.Firmware_Remove("TZX_9.0.2"));
             Assert.True(c.Client.Bios_Remove("tz5001.bin"));
 
             // A Windows update through the add wizard, then changed in the edit form.
-            c.Modal<AddUpdateForm>(() => c.Console.ShowDialog(new AddUpdateForm()), f =>
+            IAsyncResult manage = c.Begin(() => c.Press("tcWinUpdateManageToolStripButton"));
+            UpdateListForm updates = c.WaitFor<UpdateListForm>();
+            c.Modal<AddUpdateForm>(() => PressText(updates, "Add..."), f =>
             {
-                Call(f, "nextButton_Click", null, EventArgs.Empty);
+                Press(f, "nextButton");
                 Field<TextBox>(f, "nameFilteredTextBox").Text = "Patch2";
-                Call(f, "nextButton_Click", null, EventArgs.Empty);
+                Press(f, "nextButton");
                 Field<TextBox>(f, "commandLineTextBox").Text = "wusa patch2.msu /quiet";
-                for (int i = 0; i < 4; i++) Call(f, "nextButton_Click", null, EventArgs.Empty);
+                for (int i = 0; i < 4; i++) Press(f, "nextButton");
             });
             WinUpdate update = c.Client.WinClientUpdate_Get("Patch2");
             Assert.Equal("wusa patch2.msu /quiet", update.CommandLine);
-            c.Modal<EditUpdateForm>(() => c.Console.ShowDialog(new EditUpdateForm(update)), f =>
+            c.Ui(() => Field<ListView>(updates, "updateListView").Items.Cast<ListViewItem>().Single(i => i.Text == "Patch2").Selected = true);
+            c.Modal<EditUpdateForm>(() => PressText(updates, "Edit..."), f =>
             {
                 f.Settings.CommandLine = "wusa patch2.msu /quiet /norestart";
-                Call(f, "okButton_Click", null, EventArgs.Empty);
+                Press(f, "okButton");
             });
             Assert.Equal("wusa patch2.msu /quiet /norestart", c.Client.WinClientUpdate_Get("Patch2").CommandLine);
+            c.Ui(() => updates.Close());
+            c.Wait(manage);
             Assert.True(c.Client.WinClientUpdate_Remove("Patch2"));
         }
     }

@@ -34,17 +34,19 @@ namespace MgrConsole.Tests
             c.Client.IPRange_Insert(new IpRange(ip, ip, "255.255.255.255", true));
             IpRange range = c.Client.IPRange_GetList().Single(r => r.Start == ip);
 
-            c.Modal<AddMACForm>(() => c.Click("rcvAddToolStripButton_Click"), f => { f.Controls.OfType<ComboBox>().Single().Text = "02:ab:34:cd:57:13"; f.DialogResult = DialogResult.OK; });
+            c.Tab("rcvTabPage");
+            c.Modal<AddMACForm>(() => c.Press("rcvAddToolStripButton"), f => { f.Controls.OfType<ComboBox>().Single().Text = "02:ab:34:cd:57:13"; Ok(f); });
             Assert.Contains(mac, c.Client.Recovery_GetAddressList());
             ObjectListView list = c.Field<ObjectListView>("rcvObjectListView");
-            RecoveryClient rcv = c.Ui(() => list.Objects.Cast<RecoveryClient>().Single(r => r.MAC == mac));
-            c.Ui(() => list.SelectObject(rcv));
+            Func<RecoveryClient> rcv = () => c.Ui(() => list.Objects.Cast<RecoveryClient>().Single(r => r.MAC == mac));
+            c.Click(list, rcv());
 
-            IAsyncResult r1 = c.Begin(() => c.Click("rcvDisablePXEToolStripButton_Click"));
+            IAsyncResult r1 = c.Begin(() => c.Press("rcvDisablePXEToolStripButton"));
             Assert.Contains("recovery mode PXE", c.Answer(DialogResult.OK));
             c.Wait(r1);
             Until(() => !c.Client.Recovery_Get(mac).PXE, "PXE off");
-            IAsyncResult r2 = c.Begin(() => c.Click("rcvEnablePXEToolStripButton_Click"));
+            c.Click(list, rcv());
+            IAsyncResult r2 = c.Begin(() => c.Press("rcvEnablePXEToolStripButton"));
             c.Answer(DialogResult.OK);
             c.Wait(r2);
             Until(() => c.Client.Recovery_Get(mac).PXE, "PXE on");
@@ -52,16 +54,16 @@ namespace MgrConsole.Tests
             using (var wol = new UdpClient(new IPEndPoint(IPAddress.Parse(ip), 9)))
             {
                 wol.Client.ReceiveTimeout = 5000;
-                c.Ui(() => list.SelectObject(c.Ui(() => list.Objects.Cast<RecoveryClient>().Single(r => r.MAC == mac))));
-                IAsyncResult r3 = c.Begin(() => c.Click("rcvWOLToolStripButton_Click"));
+                c.Click(list, rcv());
+                IAsyncResult r3 = c.Begin(() => c.Press("rcvWOLToolStripButton"));
                 c.Answer(DialogResult.OK);
                 c.Wait(r3);
                 IPEndPoint from = null;
                 Assert.Equal(new byte[] { 0xFF, 0xFF, 0xFF, 0xFF, 0xFF, 0xFF, 0x02, 0xAB, 0x34, 0xCD, 0x57, 0x13 }, wol.Receive(ref from).Take(12).ToArray());
             }
 
-            c.Ui(() => typeof(Brimelio.Manager.Console.SnapinControl).GetField("olvRcvClicked", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(c.Console, rcv));
-            c.Modal<RcvInfoForm>(() => c.Click("rcvPropertiesToolStripMenuItem_Click"), f => f.Close());
+            c.Click(list, rcv(), MouseButtons.Right);
+            c.Modal<RcvInfoForm>(() => c.Press("rcvPropertiesToolStripMenuItem"), f => f.Close());
 
             c.Client.Recovery_Remove(mac);
             c.Client.IPRange_Delete(range);

@@ -21,18 +21,18 @@ namespace MgrConsole.Tests
         {
             ThinClient tc = c.Device("02AB34CD5712", "tc-console-scan", "127.0.0.7", () =>
             {
-                IAsyncResult shown = c.Begin(() => c.Click("settingsToolStripButton_Click"));
+                IAsyncResult shown = c.Begin(() => c.Press("settingsToolStripButton"));
                 SettingsForm f = c.WaitFor<SettingsForm>();
                 c.Ui(() =>
                 {
-                    Call(f, "addToolStripButton_Click", null, EventArgs.Empty);
+                    Press(Field<ToolStripItem>(f, "addToolStripButton"));
                     Field<Control>(f, "startRangeTextBox").Text = "127.0.0.7";
                     Field<Control>(f, "endRangeTextBox").Text = "127.0.0.7";
                     Field<Control>(f, "netMaskTextBox").Text = "255.0.0.0";
                 });
-                c.Wait(c.Begin(() => Call(f, "saveButton_Click", null, EventArgs.Empty)));
-                c.Wait(c.Begin(() => Call(f, "scanAllToolStripButton_Click", null, EventArgs.Empty)));
-                c.Ui(() => Call(f, "okButton_Click", null, EventArgs.Empty));
+                c.Wait(c.Begin(() => Press(f, "saveButton")));
+                c.Wait(c.Begin(() => Press(Field<ToolStripItem>(f, "scanAllToolStripButton"))));
+                c.Ui(() => Press(f, "okButton"));
                 // The changed settings reload the console, which signs in again.
                 c.SignIn(c.RemotingConnectionDialog(), MgrService.Tests.ServerFixture.AdminPassword);
                 c.Wait(shown);
@@ -42,7 +42,7 @@ namespace MgrConsole.Tests
             c.Client.IPRange_Delete(range);
             c.Client.ThinClient_Delete(tc.Id);
 
-            c.Modal<MgrAboutDlg>(() => c.Click("aboutToolStripButton_Click"), f => f.Close());
+            c.Modal<MgrAboutDlg>(() => c.Press("aboutToolStripButton"), f => f.Close());
         }
     }
 }

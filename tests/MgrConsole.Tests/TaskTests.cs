@@ -22,27 +22,26 @@ namespace MgrConsole.Tests
         public void AddTaskWizardStoresTask_EditFormChangesIt()
         {
             ThinClient tc = c.Device("02AB34CD5714", "tc-task", "127.0.0.9");
-            ObjectListView list = c.Field<ObjectListView>("tcObjectListView");
-            c.Ui(() => { list.SetObjects(new[] { tc }); list.SelectObject(tc); });
-            c.Modal<AddTaskForm>(() => c.Click("tcAddTaskToolStripButton_Click"), f =>
+            c.ClickClient(tc);
+            c.Modal<AddTaskForm>(() => c.Press("tcAddTaskToolStripButton"), f =>
             {
                 Field<TextBox>(f, "taskNameTextBox").Text = "Wake lab";
                 Field<ComboBox>(f, "taskActionComboBox").SelectedValue = TaskAction.Wake;
                 // A start still ahead when the schedule page is checked, however slow the run.
                 Field<DateTimePicker>(f, "startTimePicker").Value = DateTime.Now.AddMinutes(30);
-                for (int i = 0; i < 5 && f.Visible; i++) Call(f, "nextButton_Click", null, EventArgs.Empty);
+                for (int i = 0; i < 5 && f.Visible; i++) Press(f, "nextButton");
             });
             ScheduledTask task = c.Client.Task_GetList().Single(t => t.Name == "Wake lab");
             Assert.Equal(TaskAction.Wake, task.Action);
             Assert.Equal(tc.Id, task.ClientId);
 
-            c.Click("tcEditTasksToolStripButton_Click");
+            c.Press("tcEditTasksToolStripButton");
             TaskListForm tasks = c.WaitFor<TaskListForm>();
             c.Ui(() => Field<ObjectListView>(tasks, "tasksObjectListView").SelectObject(Field<ObjectListView>(tasks, "tasksObjectListView").Objects.Cast<ScheduledTask>().Single(t => t.Id == task.Id)));
-            c.Modal<EditTaskForm>(() => Call(tasks, "editTaskButton_Click", null, EventArgs.Empty), f =>
+            c.Modal<EditTaskForm>(() => Press(tasks, "editTaskButton"), f =>
             {
                 Field<TextBox>(f, "nameTextBox").Text = "Wake lab 2";
-                Call(f, "okButton_Click", null, EventArgs.Empty);
+                Press(f, "okButton");
             });
             Assert.Equal("Wake lab 2", c.Client.Task_GetList().Single(t => t.Id == task.Id).Name);
             c.Ui(() => tasks.Close());

@@ -5,13 +5,14 @@ using Brimelio.Controls;
 using Brimelio.Manager.Common;
 using Brimelio.Manager.Console;
 using Brimelio.Manager.Console.ClientConfiguration;
+using Brimelio.Manager.Console.ThinClientGroups;
 using Microsoft.Win32;
 using Xunit;
 using static MgrConsole.Tests.ConsoleFixture;
 
 namespace MgrConsole.Tests
 {
-    /// <summary>Configuration templates (job 5): the templates dialog copies a template from its configuration group and deletes it; apply and auto-template pick from the server's list.</summary>
+    /// <summary>Configuration templates (job 5): the templates dialog copies a template from its configuration group and deletes it; a group's auto-template picks from the server's list (applying one to a client: LinuxClientTests).</summary>
     [Collection("console")]
     public class TemplateTests
     {
@@ -28,7 +29,7 @@ namespace MgrConsole.Tests
         }
 
         [Fact]
-        public void TemplateCopiedFromItsGroupListedAppliedAndAutoApplied()
+        public void TemplateCopiedFromItsGroupListedAndAutoApplied()
         {
             // No template notice before the dialogs (a user setting of the console).
             object settings = typeof(SnapinControl).Assembly.GetType("Brimelio.Manager.Console.Properties.Settings").GetProperty("Default").GetValue(null);
@@ -38,10 +39,12 @@ namespace MgrConsole.Tests
             c.Client.Reg_SetValue(c.Client.Reg_CreateKey(c.Client.Reg_OpenRoot(src, true), "Display"), RegistryValueKind.String, "Color", "blue");
 
             // Copy: the new name is typed over the copy's row; the server generates the template from the source's group.
-            c.Modal<CfgTemplateDlg>(() => c.Click("tcManageCfgTemplatesToolStripButton_Click"), f =>
+            c.Tab("tcTabPage");
+            c.Modal<CfgTemplateDlg>(() => c.Press("tcManageCfgTemplatesToolStripButton"), f =>
             {
                 Select(f, "tpl-src");
-                Call(f, "copyToolStripMenuItem_Click", null, EventArgs.Empty);
+                OpenMenu(Field<ObjectListView>(f, "templatesObjectListView"));
+                Press(Field<ToolStripItem>(f, "copyToolStripMenuItem"));
                 ObjectListView list = Field<ObjectListView>(f, "templatesObjectListView");
                 list.Controls.OfType<TextBox>().Single().Text = "tpl-copy";
                 list.FinishCellEdit(true);
@@ -51,49 +54,42 @@ namespace MgrConsole.Tests
             int copy = c.Client.ConfigGroup_FindTemplateId("tpl-copy");
             Assert.Equal("blue", c.Client.Reg_GetValue(c.Client.ClientCfg_FindExistingRegKey(copy, "Display"), "Color").Value);
 
-            // Apply to a client: the console queues the job with the picked template.
-            const string id = "02AB34CD5731", ip = "127.0.0.31";
-            ThinClient tc = c.Device(id, "tc-template", ip);
-            tc.Platform = ClientPlatform.Linux;
-            c.ClickClient(tc);
-            IAsyncResult apply = c.Begin(() => c.Click("tcApplyCfgTemplateToolStripMenuItem_Click"));
-            CfgTemplateDlg pick = c.WaitFor<CfgTemplateDlg>(f => Lists(f, "tpl-copy"));
-            c.Ui(() =>
-            {
-                Select(pick, "tpl-copy");
-                Call(pick, "okButton_Click", null, EventArgs.Empty);
-            });
-            CloneTargetDlg target = c.WaitFor<CloneTargetDlg>();
-            c.Ui(() => { target.PushImmediately = false; target.DialogResult = DialogResult.OK; });
-            c.Wait(apply);
-            Until(() => c.Client.RPC_GetOpList().Any(o => o.ThinClientId == id && o.Type == ThinClientOperationType.APPLY_CFG_TEMPLATE
-                && o.Parameters.Take(3).SequenceEqual(new[] { "tpl-copy", "False", "False" })), "the apply job");
-
-            // Auto-template of a Linux group: the add dialog lists the server's templates.
-            var group = new ThinClientGroup(0, "auto-grp") { Platform = ClientPlatform.Linux };
-            IAsyncResult auto = c.Begin(() => c.Console.ShowDialog(new AutoCfgTemplateDlg(group)));
+            // Auto-template of a new Linux 16.4 group (its form's Edit configuration): the add dialog lists the server's templates of that platform.
+            int t164 = c.Client.ConfigGroup_Insert(c.Client.ConfigGroup_GetRootId(ConfigGroupType.TemplateRoot), ClientPlatform.Linux_164, ConfigGroupType.Template, "tpl-164", "tpl-164", "", "");
+            c.Click(c.Node("tcTreeView", t => (t as ThinClientGroup)?.Id == 0), MouseButtons.Right);
+            IAsyncResult newGroup = c.Begin(() => c.Press("tcGroupNewGroupToolStripMenuItem"));
+            ThinClientGroupForm g = c.WaitFor<ThinClientGroupForm>();
+            // Automatic configuration turns the platform filter on, saying so; the platform is picked there.
+            IAsyncResult check = c.Begin(() => Field<CheckBox>(g, "autoConfigCheckBox").Checked = true);
+            Assert.Contains("Platform filter will be enabled", c.Answer(DialogResult.OK));
+            c.Wait(check);
+            c.Ui(() => Field<RadioButton>(g, "linux_16_4_RadioButton").Checked = true);
+            IAsyncResult auto = c.Begin(() => Press(g, "editConfigurationButton"));
             AutoCfgTemplateDlg dlg = c.WaitFor<AutoCfgTemplateDlg>();
-            c.Modal<AddCfgTemplateDlg>(() => Call(dlg, "addToolStripButton_Click", null, EventArgs.Empty), f =>
+            c.Modal<AddCfgTemplateDlg>(() => Press(Field<ToolStripItem>(dlg, "addToolStripButton")), f =>
             {
-                Select(f, "tpl-copy");
-                f.DialogResult = DialogResult.OK;
-            }, f => Lists(f, "tpl-copy"));
-            Assert.True(c.Ui(() => Lists(dlg, "tpl-copy")));
-            c.Ui(() => dlg.DialogResult = DialogResult.OK);
+                Select(f, "tpl-164");
+                Ok(f);
+            }, f => Lists(f, "tpl-164"));
+            Assert.True(c.Ui(() => Lists(dlg, "tpl-164")));
+            c.Ui(() => Ok(dlg));
             c.Wait(auto);
-            Assert.Equal(new[] { copy }, dlg.Group.ConfigGroupIds);
+            Assert.Equal(new[] { t164 }, dlg.Group.ConfigGroupIds);
+            c.Ui(() => g.Close());
+            c.Wait(newGroup);
 
             // Delete from the templates dialog.
-            IAsyncResult manage = c.Begin(() => c.Click("tcManageCfgTemplatesToolStripButton_Click"));
+            c.Tab("tcTabPage");
+            IAsyncResult manage = c.Begin(() => c.Press("tcManageCfgTemplatesToolStripButton"));
             CfgTemplateDlg templates = c.WaitFor<CfgTemplateDlg>(f => Lists(f, "tpl-copy"));
-            c.Ui(() => Select(templates, "tpl-copy"));
-            c.Begin(() => Call(templates, "deleteToolStripMenuItem_Click", null, EventArgs.Empty));
+            c.Ui(() => { Select(templates, "tpl-copy"); OpenMenu(Field<ObjectListView>(templates, "templatesObjectListView")); });
+            c.Begin(() => Press(Field<ToolStripItem>(templates, "deleteToolStripMenuItem")));
             Assert.Contains("delete the template configuration", c.Answer(DialogResult.OK));
             Until(() => c.Client.ConfigGroup_FindTemplateId("tpl-copy") < 0, "the deleted template");
             c.Ui(() => templates.Close());
             c.Wait(manage);
             c.Client.ConfigGroup_DeleteGroup(src);
-            c.Client.ThinClient_Delete(id);
+            c.Client.ConfigGroup_DeleteGroup(t164);
         }
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
 using Brimelio.Controls;
@@ -18,61 +19,87 @@ namespace MgrConsole.Tests
 
         public ThinClientTabTests(ConsoleFixture c) => this.c = c;
 
-        private TzTreeView Tree => c.Field<TzTreeView>("tcTreeView");
+        private TreeNode Group(string name) => c.Node("tcTreeView", t => (t as ThinClientGroup)?.Name == name);
 
-        private void OkGroupForm(ThinClientGroupForm f, string field, string text)
+        private void OkGroupForm(ThinClientGroupForm f, string name, string description)
         {
-            Field<TextBox>(f, field).Text = text;
-            Call(f, "okButton_Click", null, EventArgs.Empty);
+            Field<TextBox>(f, "nameTextBox").Text = name;
+            Field<TextBox>(f, "descriptionTextBox").Text = description;
+            Press(f, "okButton");
         }
 
         [Fact]
-        public void GroupTree_NewRenamePropertiesCopyPaste_AndSearch()
+        public void GroupTree_NewPropertiesCopyCutPaste()
         {
-            TreeNode root = c.Ui(() => Tree.FindNode(0));
-            c.Ui(() => Tree.RightClickedNode = root);
-            c.Modal<ThinClientGroupForm>(() => c.Click("tcGroupNewGroupToolStripMenuItem_Click"), f => OkGroupForm(f, "nameTextBox", "Lab"));
-            TreeNode lab = null;
-            Until(() => (lab = c.Ui(() => root.Nodes.Cast<TreeNode>().FirstOrDefault(n => (n.Tag as ThinClientGroup)?.Name == "Lab"))) != null, "the new group");
+            TreeNode root = c.Node("tcTreeView", t => (t as ThinClientGroup)?.Id == 0);
+            c.Click(root, MouseButtons.Right);
+            c.Modal<ThinClientGroupForm>(() => c.Press("tcGroupNewGroupToolStripMenuItem"), f => OkGroupForm(f, "Lab", ""));
+            TreeNode lab = Group("Lab");
             int id = ((ThinClientGroup)lab.Tag).Id;
 
-            c.Ui(() => Tree.RightClickedNode = lab);
-            c.Click("tcGroupRenameToolStripMenuItem_Click");
-            c.Ui(() => Call(c.Console, "tcTreeView_AfterLabelEdit", Tree, new NodeLabelEditEventArgs(lab, "Lab B")));
+            // Properties: the group's name (the tree renames a group only here) and description.
+            c.Click(lab, MouseButtons.Right);
+            c.Modal<ThinClientGroupForm>(() => c.Press("tcGroupPropertiesToolStripMenuItem"), f => OkGroupForm(f, "Lab B", "second floor"));
             Assert.Equal("Lab B", c.Client.ThinClientGroup_Get(id).Name);
-
-            c.Ui(() => Tree.RightClickedNode = lab);
-            c.Modal<ThinClientGroupForm>(() => c.Click("tcGroupPropertiesToolStripMenuItem_Click"), f => OkGroupForm(f, "descriptionTextBox", "second floor"));
             Assert.Equal("second floor", c.Client.ThinClientGroup_Get(id).Description);
 
-            c.Ui(() => Tree.RightClickedNode = lab);
-            c.Click("tcGroupCopyToolStripMenuItem_Click");
-            c.Ui(() => Tree.RightClickedNode = root);
-            IAsyncResult paste = c.Begin(() => c.Click("tcGroupPasteToolStripMenuItem_Click"));
-            c.Wait(paste);
-            Until(() => c.Ui(() => root.Nodes.Cast<TreeNode>().Any(n => (n.Tag as ThinClientGroup)?.Name == "Copy of Lab B")), "the pasted copy");
+            // A copy pasted into another group; cut and paste moves the copy into the first.
+            c.Click(root, MouseButtons.Right);
+            c.Modal<ThinClientGroupForm>(() => c.Press("tcGroupNewGroupToolStripMenuItem"), f => OkGroupForm(f, "Shelf", ""));
+            c.Click(Group("Lab B"), MouseButtons.Right);
+            c.Press("tcGroupCopyToolStripMenuItem");
+            c.Click(Group("Shelf"), MouseButtons.Right);
+            c.Wait(c.Begin(() => c.Press("tcGroupPasteToolStripMenuItem")));
+            int copy = ((ThinClientGroup)Group("Copy of Lab B").Tag).Id;
+            Assert.Equal(((ThinClientGroup)Group("Shelf").Tag).Id, c.Client.ThinClientGroup_Get(copy).ParentId);
 
+            c.Click(Group("Copy of Lab B"), MouseButtons.Right);
+            c.Press("tcGroupCutToolStripMenuItem");
+            c.Click(Group("Lab B"), MouseButtons.Right);
+            c.Wait(c.Begin(() => c.Press("tcGroupPasteToolStripMenuItem")));
+            Until(() => c.Client.ThinClientGroup_Get(copy).ParentId == id, "the moved group");
+        }
+
+        [Fact]
+        public void Search_ListShowsOnlyTheFoundDevice()
+        {
             ThinClient tc = c.Device("02AB34CD5710", "tc-search", "127.0.0.5");
+            ThinClient other = c.Device("02AB34CD5716", "tc-other", "127.0.0.11");
+            ObjectListView list = c.Field<ObjectListView>("tcObjectListView");
+            Func<List<string>> listed = () => c.Ui(() => list.Objects.Cast<ThinClient>().Select(t => t.Id).OrderBy(i => i).ToList());
+            c.Click(c.Node("tcTreeView", t => (t as ThinClientGroup)?.Id == 0));
+            Until(() => listed().Contains(other.Id) && listed().Contains(tc.Id), "both devices listed");
+
             c.Ui(() => c.Field<ToolStripComboBox>("tcKeywordToolStripComboBox").Text = "Id = " + tc.Id);
-            c.Wait(c.Begin(() => c.Click("tcSearchToolStripButton_Click")));
-            Assert.Contains(c.Ui(() => c.Field<ObjectListView>("tcObjectListView").Objects.Cast<ThinClient>().Select(t => t.Id).ToList()), i => i == tc.Id);
+            c.Wait(c.Begin(() => c.Press("tcSearchToolStripButton")));
+            Assert.Equal(new[] { tc.Id }, listed());
             c.Client.ThinClient_Delete(tc.Id);
+            c.Client.ThinClient_Delete(other.Id);
         }
 
         [Fact]
         public void DeviceActions_QueueJobsOnTheDevice_JobsPaneListsAndClears()
         {
             ThinClient tc = c.Device("02AB34CD5711", "tc-console-ops", "127.0.0.6");
-            ObjectListView list = c.Field<ObjectListView>("tcObjectListView");
-            c.Ui(() => { list.SetObjects(new[] { tc }); list.SelectObject(tc); });
-            c.Click("tcTakeOwnershipToolStripMenuItem_Click");
-            GlacialList jobs = c.Field<GlacialList>("jobsListView");
+            c.Menu(tc, "tcTakeOwnershipToolStripMenuItem");
             Until(() => c.Succeeded(tc.Id, ThinClientOperationType.TAKE_OWNERSHIP), "the ownership job");
             Assert.Contains(" REBOOT ", c.ExecLog("127.0.0.6"));
-            c.Ui(() => Call(c.Console, "PopulateJobsListView"));
-            Until(() => c.Ui(() => jobs.Items.Count) > 0, "the jobs pane");
 
-            c.Wait(c.Begin(() => c.Click("jobsClearToolStripMenuItem_Click")));
+            // The jobs pane, refreshed from its context menu, shows the job's row in its columns.
+            GlacialList jobs = c.Field<GlacialList>("jobsListView");
+            ThinClientOperation op = c.Client.RPC_GetOpList().First(o => o.ThinClientId == tc.Id);
+            c.Ui(() => Mouse(jobs, new System.Drawing.Point(5, 5), MouseButtons.Right));
+            c.Wait(c.Begin(() => c.Press("jobsRefreshToolStripMenuItem")));
+            Until(() => c.Ui(() => jobs.Items[op.Id.ToString()]) != null, "the job's row");
+            c.Ui(() =>
+            {
+                GLItem row = jobs.Items[op.Id.ToString()];
+                Assert.True(((ListView)jobs).Columns.Count >= row.SubItems.Count);
+                Assert.Equal(tc.Name, row.SubItems[1].Text);
+            });
+
+            c.Ui(() => Mouse(jobs, new System.Drawing.Point(5, 5), MouseButtons.Right));
+            c.Wait(c.Begin(() => c.Press("jobsClearToolStripMenuItem")));
             Until(() => !c.Client.RPC_GetOpList().Any(o => o.ThinClientId == tc.Id), "the cleared list");
             c.Client.ThinClient_Delete(tc.Id);
         }

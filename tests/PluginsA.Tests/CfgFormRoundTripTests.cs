@@ -287,8 +287,10 @@ namespace PluginsA.Tests
                 var node = top.Nodes.Cast<System.Windows.Forms.TreeNode>().Single(n => (n.Tag as ConfigGroup)?.Id == a);
                 tv.SelectedNode = node;
                 Assert.Equal("PlgA GroupDebug", ((ConfigGroup)ConsoleDriver.Field<System.Windows.Forms.PropertyGrid>(explorer, "pg").SelectedObject).Name);
-                explorer.GetType().GetMethod("tv_NodeMouseDoubleClick", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
-                    .Invoke(explorer, new object[] { tv, new System.Windows.Forms.TreeNodeMouseClickEventArgs(node, System.Windows.Forms.MouseButtons.Left, 2, 0, 0) });
+                // a double click on the node, raised as the window system raises it
+                var dbl = new System.Windows.Forms.MouseEventArgs(System.Windows.Forms.MouseButtons.Left, 2, node.Bounds.X + 3, node.Bounds.Y + node.Bounds.Height / 2, 0);
+                foreach (var on in new[] { "OnMouseDown", "OnMouseDoubleClick", "OnMouseUp" })
+                    typeof(System.Windows.Forms.Control).GetMethod(on, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(tv, new object[] { dbl });
                 Assert.Single(System.Windows.Forms.Application.OpenForms.OfType<Brimelio.Manager.Console.Debug.RegExplorer>());
                 explorer.Close();
                 Assert.True(console.Unexpected.Count == 0, string.Join(" | ", console.Unexpected));

@@ -104,10 +104,12 @@ namespace PluginsA.Tests
             return (ClientConnection)item.Tag;
         }
 
-        /// <summary>Opens the connection's editor as a double click on it does.</summary>
+        /// <summary>Opens the connection's editor: a double click on its row, raised as the window system raises it (no public call clicks a row).</summary>
         public void Edit(ClientConnection conn, params Action<Form>[] dialogs)
         {
-            Run(() => typeof(CfgForm).GetMethod("EditConn", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(Form, new object[] { conn }), dialogs);
+            var row = Get<ListView>("appsListView").Items.Cast<ListViewItem>().First(i => i.Tag == conn || ((ClientConnection)i.Tag).MemeberwiseEquals(conn)).Bounds;
+            var e = new MouseEventArgs(MouseButtons.Left, 2, row.X + 5, row.Y + row.Height / 2, 0);
+            Run(() => typeof(Control).GetMethod("OnMouseDoubleClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(Get<ListView>("appsListView"), new object[] { e }), dialogs);
         }
 
         private void Run(Action action, Action<Form>[] dialogs)

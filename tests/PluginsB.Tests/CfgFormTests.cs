@@ -104,6 +104,13 @@ namespace PluginsB.Tests
             return all.Where((i, n) => !all.Take(n).Any(p => ((ClientConnection)p.Tag).MemeberwiseEquals((ClientConnection)i.Tag))).ToArray();
         }
 
+        /// <summary>Opens the connection's editor: a double click on its row (as the list shows it now).</summary>
+        static void Edit(CfgForm form, ListViewItem item) =>
+            Ui.Click(Ui.Get<ListView>(form, "appsListView").Items.Cast<ListViewItem>().First(i => ((ClientConnection)i.Tag).MemeberwiseEquals((ClientConnection)item.Tag)), MouseButtons.Left, 2);
+
+        /// <summary>The files page's Add button.</summary>
+        static void AddFiles(Form f) => Ui.Press(All(f).OfType<Button>().Single(b => b.Text == "Add..."));
+
         static void Select(CfgForm form, ListViewItem item)
         {
             foreach (ListViewItem i in Ui.Get<ListView>(form, "appsListView").Items) i.Selected = i == item;
@@ -150,7 +157,7 @@ namespace PluginsB.Tests
                 Ui.Run(() => { form = Open(g1, dll); });
                 var loaded = ConsolePluginLoader.GetInstance(PluginDir, dll + "_plg.dll")[plugin];
                 Assert.True(loaded.CanDo(g1, MgrConsolePluginOperation.ADD));
-                Ui.Run(() => { Ui.Call(form, "AddConnection"); }, Pick(plugin),
+                Ui.Run(() => Ui.Press(form, "addToolStripButton"), Pick(plugin),
                     f => { if (nameField != null) Set(f, nameField, "Conn1"); Set(f, valueField, v1); Ui.Ok(f); });
                 ListViewItem item = null;
                 Ui.Run(() => item = Items(form, listed).Single());
@@ -158,21 +165,21 @@ namespace PluginsB.Tests
                 Assert.Equal(new object[] { nameField == null ? conn.Name : "Conn1", g1 }, new object[] { conn.Name, conn.UserId });
 
                 // Edit shows the stored value and stores the new one.
-                Ui.Run(() => Ui.Call(form, "EditConn", conn), f => { read = Read(f, valueField); Set(f, valueField, v2); Ui.Ok(f); });
+                Ui.Run(() => Edit(form, item), f => { read = Read(f, valueField); Set(f, valueField, v2); Ui.Ok(f); });
                 Assert.Equal(v1, read);
-                Ui.Run(() => Ui.Call(form, "EditConn", conn), f => { read = Read(f, valueField); Ui.Cancel(f); });
+                Ui.Run(() => Edit(form, Items(form, listed).Single()), f => { read = Read(f, valueField); Ui.Cancel(f); });
                 Assert.Equal(v2, read);
 
                 // Copy, then paste into the second group; the copy is that group's own.
                 Assert.True(loaded.CanDo(g1, MgrConsolePluginOperation.COPY));
-                Ui.Run(() => { Select(form, Items(form, listed).Single()); Ui.Call(form, "CopyConnection"); form2 = Open(g2, dll); Ui.Call(form2, "PasteConnection"); });
+                Ui.Run(() => { Select(form, Items(form, listed).Single()); Ui.Press(form, "copyToolStripButton"); form2 = Open(g2, dll); Ui.Press(form2, "pasteToolStripButton"); });
                 Assert.True(loaded.Exists(g2, conn.Name));
-                Ui.Run(() => Ui.Call(form2, "EditConn", Items(form2, listed).Single(i => ((ClientConnection)i.Tag).UserId == g2).Tag),
+                Ui.Run(() => Edit(form2, Items(form2, listed).Single(i => ((ClientConnection)i.Tag).UserId == g2)),
                     f => { read = Read(f, valueField); Ui.Cancel(f); });
                 Assert.Equal(v2, read);
 
                 // Delete asks first; the first group keeps its connection.
-                Ui.Run(() => { Select(form2, Items(form2, listed).Single()); Ui.Call(form2, "DeleteConnection"); }, f => f.DialogResult = DialogResult.OK);
+                Ui.Run(() => { Select(form2, Items(form2, listed).Single()); Ui.Press(form2, "deleteToolStripButton"); }, f => f.DialogResult = DialogResult.OK);
                 Ui.Run(() => Assert.Empty(Items(form2, listed)));
                 Assert.False(loaded.Exists(g2, conn.Name));
                 Assert.True(loaded.Exists(g1, conn.Name));
@@ -207,18 +214,18 @@ namespace PluginsB.Tests
                 Ui.Run(() =>
                 {
                     form = Open(g, "GRDebug");
-                    Ui.Call(form, "EditConn", Items(form, "GlobalRegDebug").Single().Tag);
+                    Edit(form, Items(form, "GlobalRegDebug").Single());
                     explorer = Application.OpenForms.OfType<RegExplorer>().Single();
                     var tv = Ui.Get<TreeView>(explorer, "tv");
                     tv.SelectedNode = tv.Nodes.Cast<TreeNode>().Single(n => n.Name == root.ToString());
                     tv.SelectedNode = tv.SelectedNode.Nodes.Cast<TreeNode>().Single(n => n.Text == "B-GRDebug");
-                    Ui.Get<ListView>(explorer, "lv").Items["V"].Selected = true;
-                    Ui.Call(explorer, "tsmiLvModify_Click", null, EventArgs.Empty);
+                    Ui.Click(Ui.Get<ListView>(explorer, "lv").Items["V"], MouseButtons.Right);
+                    Ui.Press(explorer, "tsmiLvModify");
                 }, f => { read = Ui.Get<TextBox>(f, "tbData").Text; Ui.Get<TextBox>(f, "tbData").Text = "2"; Ui.Ok(f); });
                 Assert.Equal("1", read);
                 Assert.Equal("2", rem.Reg_GetValue(key, "V").String);
 
-                Ui.Run(() => { Ui.Get<ListView>(explorer, "lv").Items["V"].Selected = true; Ui.Call(explorer, "tsmiLvDelete_Click", null, EventArgs.Empty); });
+                Ui.Run(() => { Ui.Click(Ui.Get<ListView>(explorer, "lv").Items["V"], MouseButtons.Right); Ui.Press(explorer, "tsmiLvDelete"); });
                 Assert.DoesNotContain("V", rem.Reg_EnumerateValues(key));
             }
             finally
@@ -245,8 +252,8 @@ namespace PluginsB.Tests
             try
             {
                 Ui.Run(() => form = Open(g, "Linux_v9"));
-                Ui.Run(() => Ui.Call(form, "AddConnection"), Pick("LicenseConfig_v9"),
-                    f => { Ui.Call(f, "AddFiles"); queued = Ui.Get<ListBox>(f, "filesListBox").Items.Count; Ui.Ok(f); },
+                Ui.Run(() => Ui.Press(form, "addToolStripButton"), Pick("LicenseConfig_v9"),
+                    f => { AddFiles(f); queued = Ui.Get<ListBox>(f, "filesListBox").Items.Count; Ui.Ok(f); },
                     OpenFiles(dir, "cert.pem", "key.pem"),
                     f => { message = Ui.Get<string>(f, "msgbox_text"); Ui.Ok(f); });
                 Assert.StartsWith("No licence found", message);
@@ -278,11 +285,11 @@ namespace PluginsB.Tests
             try
             {
                 ShareStore();
-                Ui.Run(() => { form = Open(g, "Linux_v9"); Ui.Call(form, "EditConn", Items(form, "ObderenCertConfig_v9").Single().Tag); },
-                    f => { Ui.Call(f, "AddFiles"); Ui.Ok(f); }, OpenFiles(dir, "ca.pem"));
+                Ui.Run(() => { form = Open(g, "Linux_v9"); Edit(form, Items(form, "ObderenCertConfig_v9").Single()); },
+                    f => { AddFiles(f); Ui.Ok(f); }, OpenFiles(dir, "ca.pem"));
                 Assert.Equal(new[] { "tmp/config/files/cacerts/ca.pem" }, archive().Select(p => p.Replace('\\', '/')));
 
-                Ui.Run(() => Ui.Call(form, "EditConn", Items(form, "ObderenCertConfig_v9").Single().Tag),
+                Ui.Run(() => Edit(form, Items(form, "ObderenCertConfig_v9").Single()),
                     f => { var list = Ui.Get<ListBox>(f, "filesListBox"); listed = list.Items.Cast<string>().ToArray(); list.SelectedIndex = 0; All(f).OfType<Button>().Single(b => b.Text == "Remove").PerformClick(); Ui.Ok(f); });
                 Assert.Single(listed);
                 Assert.Empty(archive());
@@ -313,8 +320,8 @@ namespace PluginsB.Tests
             try
             {
                 ShareStore();
-                Ui.Run(() => { form = Open(g, "Linux_v10"); Ui.Call(form, "EditConn", Items(form, "ObderenCertConfig_v10").Single().Tag); },
-                    f => { Ui.Call(f, "importButton_Click", null, EventArgs.Empty); Ui.Ok(f); }, OpenFiles(dir, "ca.pem"));
+                Ui.Run(() => { form = Open(g, "Linux_v10"); Edit(form, Items(form, "ObderenCertConfig_v10").Single()); },
+                    f => { Ui.Press(f, "importButton"); Ui.Ok(f); }, OpenFiles(dir, "ca.pem"));
                 Assert.Equal(new[] { "tmp/config/files/cacerts/ca.crt" }, archive().Select(p => p.Replace('\\', '/')));
 
                 // The form loads its list behind a progress dialog: the answer waits until the list is filled.
@@ -323,9 +330,9 @@ namespace PluginsB.Tests
                 {
                     var list = Ui.Get<ListView>(f, "filesObjectListView");
                     if (list.Items.Count == 0) { System.Threading.Tasks.Task.Delay(200).ContinueWith(_ => { if (!f.IsDisposed) f.BeginInvoke((Action)(() => remove(f))); }); return; }
-                    list.Items[0].Selected = true; Ui.Call(f, "deleteButton_Click", null, EventArgs.Empty); Ui.Ok(f);
+                    list.Items[0].Selected = true; Ui.Press(f, "deleteButton"); Ui.Ok(f);
                 };
-                Ui.Run(() => Ui.Call(form, "EditConn", Items(form, "ObderenCertConfig_v10").Single().Tag),
+                Ui.Run(() => Edit(form, Items(form, "ObderenCertConfig_v10").Single()),
                     remove, f => f.DialogResult = DialogResult.Yes);
                 Assert.Empty(archive());
             }
@@ -396,7 +403,7 @@ namespace PluginsB.Tests
             try
             {
                 Assert.True(rem.ClientCfg_UpdateConfigUuid(t));
-                Ui.Run(() => { form = Open(t, "Linux_v9"); Ui.Call(form, "EditConn", Items(form, "ObderenTemplateInfo_v9").Single().Tag); },
+                Ui.Run(() => { form = Open(t, "Linux_v9"); Edit(form, Items(form, "ObderenTemplateInfo_v9").Single()); },
                     f => { shown = new[] { "TemplateName", "TemplateUuid", "TemplateManagerVersion" }.Select(p => Ui.Get<string>(f, p)).ToArray(); Ui.Ok(f); });
                 Assert.Equal(new[] { "B-Tmpl", rem.Reg_GetValue(key, "template_uuid").String }, shown.Take(2));
                 Assert.NotEmpty(shown[2]);
@@ -421,16 +428,16 @@ namespace PluginsB.Tests
             try
             {
                 Ui.Run(() => form = Open(g, "Linux_v9"));
-                Ui.Run(() => Ui.Call(form, "AddConnection"), Pick("ObderenNetwork_v9"),
-                    f => { Ui.Call(f, "addButton_Click", null, EventArgs.Empty); Ui.Ok(f); },
-                    f => { Ui.Get<ComboBox>(f, "ssidComboBox").Text = "B-WLAN"; Ui.Call(f, "okButton_Click", null, EventArgs.Empty); },
+                Ui.Run(() => Ui.Press(form, "addToolStripButton"), Pick("ObderenNetwork_v9"),
+                    f => { Ui.Press(f, "addButton"); Ui.Ok(f); },
+                    f => { Ui.Get<ComboBox>(f, "ssidComboBox").Text = "B-WLAN"; Ui.Press(f, "okButton"); },
                     Ui.Ok);
                 Func<ListViewItem> item = () => Ui.Get<ListView>(form, "appsListView").Items.Cast<ListViewItem>().Single(i => ((ClientConnection)i.Tag).PluginName == "ObderenNetwork_v9");
-                Ui.Run(() => Ui.Call(form, "EditConn", item().Tag),
+                Ui.Run(() => Edit(form, item()),
                     f => { listed = Ui.Get<Brimelio.Manager.Plugins.Linux_v9_Plugin.NetworkConfig.NetworkConfig>(f, "settings").Connections.OfType<Brimelio.Manager.Plugins.Linux_v9_Plugin.NetworkConfig.WirelessConnection>().Select(c => c.Essid).ToArray(); Ui.Cancel(f); });
                 Assert.Equal(new[] { "B-WLAN" }, listed);
 
-                Ui.Run(() => { Select(form, item()); Ui.Call(form, "DeleteConnection"); }, f => f.DialogResult = DialogResult.OK);
+                Ui.Run(() => { Select(form, item()); Ui.Press(form, "deleteToolStripButton"); }, f => f.DialogResult = DialogResult.OK);
                 Assert.False(Brimelio.Manager.Plugins.Linux_v9_Plugin.NetworkConfig.NetworkConfig.Exists(g));
             }
             finally
@@ -462,7 +469,7 @@ namespace PluginsB.Tests
             try
             {
                 Ui.Run(() => form = Open(g, "NxcTelnet"));
-                Ui.Run(() => Ui.Call(form, "AddConnection"), Pick("NxcTelnet"));
+                Ui.Run(() => Ui.Press(form, "addToolStripButton"), Pick("NxcTelnet"));
                 // The applet runs on the plug-in's own thread, which then imports its sessions.
                 var loaded = ConsolePluginLoader.GetInstance(PluginDir, "NxcTelnet_plg.dll")["NxcTelnet"];
                 for (var until = DateTime.UtcNow.AddSeconds(30); !loaded.Exists(g, "Host2") && DateTime.UtcNow < until;) System.Threading.Thread.Sleep(200);
@@ -506,9 +513,9 @@ namespace PluginsB.Tests
                 var loaded = ConsolePluginLoader.GetInstance(PluginDir, dll + "_plg.dll")[plugin];
                 Ui.Run(() => Assert.Equal("Host1", ((ClientConnection)Items(form, plugin).Single().Tag).Name));
 
-                Ui.Run(() => { Select(form, Items(form, plugin).Single()); Ui.Call(form, "CopyConnection"); form2 = Open(g2, dll); Ui.Call(form2, "PasteConnection"); });
+                Ui.Run(() => { Select(form, Items(form, plugin).Single()); Ui.Press(form, "copyToolStripButton"); form2 = Open(g2, dll); Ui.Press(form2, "pasteToolStripButton"); });
                 Assert.True(loaded.Exists(g2, "Host1"));
-                Ui.Run(() => { Select(form2, Items(form2, plugin).Single()); Ui.Call(form2, "DeleteConnection"); }, f => f.DialogResult = DialogResult.OK);
+                Ui.Run(() => { Select(form2, Items(form2, plugin).Single()); Ui.Press(form2, "deleteToolStripButton"); }, f => f.DialogResult = DialogResult.OK);
                 Assert.Empty(loaded.EnumerateConnections(g2));
                 Assert.Equal("Host1", loaded.EnumerateConnections(g1).Single().Name);
             }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.Linq;
 using System.Reflection;
 using System.Threading;
@@ -154,9 +155,32 @@ namespace PluginsB.Tests
             throw new MissingMemberException(o.GetType().Name, member);
         }
 
-        public static object Call(object o, string method, params object[] args)
+        /// <summary>Clicks the form's button or tool-bar button or open menu's item (by field name) as the user does: a greyed-out or hidden one cannot be clicked.</summary>
+        public static void Press(object form, string member) => Press(Get<Component>(form, member));
+
+        public static void Press(Component control)
         {
-            return o.GetType().GetMethod(method, Any).Invoke(o, args);
+            if (control is ToolStripItem item)
+            {
+                Assert.True(item.Enabled && item.Available && item.Owner.Visible, item.Name + " cannot be clicked");
+                (item.Owner as ToolStripDropDown)?.Close(ToolStripDropDownCloseReason.ItemClicked);
+                item.PerformClick();
+            }
+            else
+            {
+                var button = (Button)control;
+                Assert.True(button.Enabled && button.Visible, button.Name + " cannot be clicked");
+                button.PerformClick();
+            }
+        }
+
+        /// <summary>Clicks the list's row (clicks 2: double-clicks it), raised as the window system raises it (no public call clicks a row).</summary>
+        public static void Click(ListViewItem row, MouseButtons button = MouseButtons.Left, int clicks = 1)
+        {
+            var r = row.Bounds;
+            var e = new MouseEventArgs(button, clicks, r.X + 5, r.Y + r.Height / 2, 0);
+            foreach (var on in new[] { "OnMouseDown", clicks == 2 ? "OnMouseDoubleClick" : "OnMouseClick", "OnMouseUp" })
+                typeof(Control).GetMethod(on, Any).Invoke(row.ListView, new object[] { e });
         }
 
         /// <summary>Presses the dialog's OK (its accept button, else the button that answers OK).</summary>
