@@ -230,8 +230,7 @@ namespace MgrConsole.Tests
         public TreeNode Node(string tree, Func<object, bool> tag)
         {
             TreeNode node = null;
-            try { Until(() => (node = Ui(() => All(Field<TreeView>(tree).Nodes).FirstOrDefault(n => tag(n.Tag)))) != null, "the node in " + tree); }
-            catch (TimeoutException e) { throw new TimeoutException("DEBUG tree: " + string.Join(", ", Ui(() => All(Field<TreeView>(tree).Nodes).Select(n => n.Text + "/" + (n.Tag as ConfigGroup)?.Id + "/" + (n.Tag as ConfigGroup)?.Type).ToList())), e); }
+            Until(() => (node = Ui(() => All(Field<TreeView>(tree).Nodes).FirstOrDefault(n => tag(n.Tag)))) != null, "the node in " + tree);
             return node;
         }
 

@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
 using Brimelio.Controls;
@@ -66,13 +65,11 @@ namespace MgrConsole.Tests
             ThinClient tc = c.Device("02AB34CD5710", "tc-search", "127.0.0.5");
             ThinClient other = c.Device("02AB34CD5716", "tc-other", "127.0.0.11");
             ObjectListView list = c.Field<ObjectListView>("tcObjectListView");
-            Func<List<string>> listed = () => c.Ui(() => list.Objects.Cast<ThinClient>().Select(t => t.Id).OrderBy(i => i).ToList());
-            c.Click(c.Node("tcTreeView", t => (t as ThinClientGroup)?.Id == 0));
-            Until(() => listed().Contains(other.Id) && listed().Contains(tc.Id), "both devices listed");
+            c.ClickClient(other);
 
             c.Ui(() => c.Field<ToolStripComboBox>("tcKeywordToolStripComboBox").Text = "Id = " + tc.Id);
             c.Wait(c.Begin(() => c.Press("tcSearchToolStripButton")));
-            Assert.Equal(new[] { tc.Id }, listed());
+            Assert.Equal(new[] { tc.Id }, c.Ui(() => list.Objects.Cast<ThinClient>().Select(t => t.Id).ToList()));
             c.Client.ThinClient_Delete(tc.Id);
             c.Client.ThinClient_Delete(other.Id);
         }
