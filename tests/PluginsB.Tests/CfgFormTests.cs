@@ -105,8 +105,11 @@ namespace PluginsB.Tests
         }
 
         /// <summary>Opens the connection's editor: a double click on its row (as the list shows it now).</summary>
-        static void Edit(CfgForm form, ListViewItem item) =>
-            Ui.Click(Ui.Get<ListView>(form, "appsListView").Items.Cast<ListViewItem>().First(i => ((ClientConnection)i.Tag).MemeberwiseEquals((ClientConnection)item.Tag)), MouseButtons.Left, 2);
+        static void Edit(CfgForm form, ListViewItem item)
+        {
+            var list = Ui.Get<ListView>(form, "appsListView");
+            Ui.Click(list, list.Items.Cast<ListViewItem>().First(i => ((ClientConnection)i.Tag).MemeberwiseEquals((ClientConnection)item.Tag)), MouseButtons.Left, 2);
+        }
 
         /// <summary>The files page's Add button.</summary>
         static void AddFiles(Form f) => Ui.Press(All(f).OfType<Button>().Single(b => b.Text == "Add..."));
@@ -219,13 +222,13 @@ namespace PluginsB.Tests
                     var tv = Ui.Get<TreeView>(explorer, "tv");
                     tv.SelectedNode = tv.Nodes.Cast<TreeNode>().Single(n => n.Name == root.ToString());
                     tv.SelectedNode = tv.SelectedNode.Nodes.Cast<TreeNode>().Single(n => n.Text == "B-GRDebug");
-                    Ui.Click(Ui.Get<ListView>(explorer, "lv").Items["V"], MouseButtons.Right);
+                    Ui.Click(Ui.Get<ListView>(explorer, "lv"), Ui.Get<ListView>(explorer, "lv").Items["V"], MouseButtons.Right);
                     Ui.Press(explorer, "tsmiLvModify");
                 }, f => { read = Ui.Get<TextBox>(f, "tbData").Text; Ui.Get<TextBox>(f, "tbData").Text = "2"; Ui.Ok(f); });
                 Assert.Equal("1", read);
                 Assert.Equal("2", rem.Reg_GetValue(key, "V").String);
 
-                Ui.Run(() => { Ui.Click(Ui.Get<ListView>(explorer, "lv").Items["V"], MouseButtons.Right); Ui.Press(explorer, "tsmiLvDelete"); });
+                Ui.Run(() => { Ui.Click(Ui.Get<ListView>(explorer, "lv"), Ui.Get<ListView>(explorer, "lv").Items["V"], MouseButtons.Right); Ui.Press(explorer, "tsmiLvDelete"); });
                 Assert.DoesNotContain("V", rem.Reg_EnumerateValues(key));
             }
             finally

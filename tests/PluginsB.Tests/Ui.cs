@@ -175,12 +175,12 @@ namespace PluginsB.Tests
         }
 
         /// <summary>Clicks the list's row (clicks 2: double-clicks it), raised as the window system raises it (no public call clicks a row).</summary>
-        public static void Click(ListViewItem row, MouseButtons button = MouseButtons.Left, int clicks = 1)
+        public static void Click(ListView list, ListViewItem row, MouseButtons button = MouseButtons.Left, int clicks = 1)
         {
             var r = row.Bounds;
             var e = new MouseEventArgs(button, clicks, r.X + 5, r.Y + r.Height / 2, 0);
             foreach (var on in new[] { "OnMouseDown", clicks == 2 ? "OnMouseDoubleClick" : "OnMouseClick", "OnMouseUp" })
-                typeof(Control).GetMethod(on, Any).Invoke(row.ListView, new object[] { e });
+                typeof(Control).GetMethod(on, Any).Invoke(list, new object[] { e });
         }
 
         /// <summary>Presses the dialog's OK (its accept button, else the button that answers OK).</summary>
