@@ -37,6 +37,8 @@ namespace Brimelio.Manager.Common
         OBDEREN = Linux,
         WyseX = Linux,
         Android = Linux,
+        // The console's name for the Linux thin client (its template, firmware and log menus).
+        ARMV7 = Linux,
         // Other names of the WinCE platform (WtcAgentManager registers its WinCE devices under XpeArm).
         XpeArm = WinCE,
         Cpm21 = WinCE,
@@ -49,8 +51,7 @@ namespace Brimelio.Manager.Common
         XLC,
         X86,
         ARM,
-        ARMV7,
-        Select,
+        Select = 16,
         Advantage,
         Standard,
         Ceres,

@@ -1223,17 +1223,18 @@ namespace Brimelio.Manager.Server.TC
         /// </summary>
         public void Refresh(List<string> ipList, bool onlyRefresh = true)
         {
+            Task task = null;
             try
             {
                 if (_refreshDiscoveryTask != null && !_refreshDiscoveryTask.IsCompleted && _refreshDiscoveryCancellation != null)
                     _refreshDiscoveryCancellation.Cancel();
 
                 _refreshDiscoveryCancellation = new CancellationTokenSource();
-                _refreshDiscoveryTask = Task.Factory.StartNew(
+                _refreshDiscoveryTask = task = Task.Factory.StartNew(
                                             () => RefreshTask(ipList, onlyRefresh, _refreshDiscoveryCancellation.Token),
                                             _refreshDiscoveryCancellation.Token);
-                _refreshDiscoveryTask.ContinueWith(prev => MgrThinClient.Instance.RefreshConsoleClientsView());
-                _refreshDiscoveryTask.Wait();
+                task.ContinueWith(prev => MgrThinClient.Instance.RefreshConsoleClientsView());
+                task.Wait();
             }
             catch (TaskCanceledException)
             {
@@ -1245,10 +1246,12 @@ namespace Brimelio.Manager.Server.TC
             }
             finally
             {
-                if (_refreshDiscoveryTask != null)
+                // Its own task: a newer refresh's task may still run in the field.
+                if (task != null)
                 {
-                    _refreshDiscoveryTask.Dispose();
-                    _refreshDiscoveryTask = null;
+                    task.Dispose();
+                    if (_refreshDiscoveryTask == task)
+                        _refreshDiscoveryTask = null;
                 }
             }
         }
@@ -1258,17 +1261,18 @@ namespace Brimelio.Manager.Server.TC
         /// </summary>
         public void RefreshClients(List<string> idList, bool onlyRefresh = true)
         {
+            Task task = null;
             try
             {
                 if (_refreshDiscoveryTask != null && !_refreshDiscoveryTask.IsCompleted && _refreshDiscoveryCancellation != null)
                     _refreshDiscoveryCancellation.Cancel();
 
                 _refreshDiscoveryCancellation = new CancellationTokenSource();
-                _refreshDiscoveryTask = Task.Factory.StartNew(
+                _refreshDiscoveryTask = task = Task.Factory.StartNew(
                                             () => RefreshClientsTask(idList, onlyRefresh, _refreshDiscoveryCancellation.Token),
                                             _refreshDiscoveryCancellation.Token);
-                _refreshDiscoveryTask.ContinueWith(prev => MgrThinClient.Instance.RefreshConsoleClientsView());
-                _refreshDiscoveryTask.Wait();
+                task.ContinueWith(prev => MgrThinClient.Instance.RefreshConsoleClientsView());
+                task.Wait();
             }
             catch (TaskCanceledException)
             {
@@ -1280,10 +1284,12 @@ namespace Brimelio.Manager.Server.TC
             }
             finally
             {
-                if (_refreshDiscoveryTask != null)
+                // Its own task: a newer refresh's task may still run in the field.
+                if (task != null)
                 {
-                    _refreshDiscoveryTask.Dispose();
-                    _refreshDiscoveryTask = null;
+                    task.Dispose();
+                    if (_refreshDiscoveryTask == task)
+                        _refreshDiscoveryTask = null;
                 }
             }
         }
