@@ -1,16 +1,22 @@
 using System;
+using System.Diagnostics;
+using System.Drawing;
+using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.Windows.Forms;
 using Brimelio.Controls;
 using Brimelio.Manager.Common;
 using Brimelio.Manager.Console;
 using Brimelio.Manager.Console.ThinClientGroups;
+using MgrService.Tests;
 using Xunit;
 using static MgrConsole.Tests.ConsoleFixture;
 
 namespace MgrConsole.Tests
 {
-    /// <summary>The thin-client tab: the group tree and device list (job 2), device actions and the jobs pane (job 3).</summary>
+    /// <summary>The thin-client tab: the group tree and device list (job 2), device actions and the jobs pane: listing, cancelling, clearing (job 3).</summary>
     [Collection("console")]
     public class ThinClientTabTests
     {
@@ -75,27 +81,57 @@ namespace MgrConsole.Tests
         }
 
         [Fact]
-        public void DeviceActions_QueueJobsOnTheDevice_JobsPaneListsAndClears()
+        public void DeviceActions_QueueJobsOnTheDevice_JobsPaneListsCancelsAndClears()
         {
             ThinClient tc = c.Device("02AB34CD5711", "tc-console-ops", "127.0.0.6");
             c.Menu(tc, "tcTakeOwnershipToolStripMenuItem");
             Until(() => c.Succeeded(tc.Id, ThinClientOperationType.TAKE_OWNERSHIP), "the ownership job");
             Assert.Contains(" REBOOT ", c.ExecLog("127.0.0.6"));
-
-            // The jobs pane, refreshed from its context menu, shows the job's row in its columns.
             GlacialList jobs = c.Field<GlacialList>("jobsListView");
             ThinClientOperation op = c.Client.RPC_GetOpList().First(o => o.ThinClientId == tc.Id);
-            c.Ui(() => Mouse(jobs, new System.Drawing.Point(5, 5), MouseButtons.Right));
-            c.Wait(c.Begin(() => c.Press("jobsRefreshToolStripMenuItem")));
-            Until(() => c.Ui(() => jobs.Items[op.Id.ToString()]) != null, "the job's row");
-            c.Ui(() =>
-            {
-                GLItem row = jobs.Items[op.Id.ToString()];
-                Assert.True(((ListView)jobs).Columns.Count >= row.SubItems.Count);
-                Assert.Equal(tc.Name, row.SubItems[1].Text);
-            });
 
-            c.Ui(() => Mouse(jobs, new System.Drawing.Point(5, 5), MouseButtons.Right));
+            // A deferrable firmware upgrade of a Linux client for its model, whose agent (port 80) has taken the request and not yet answered: the job stays pending.
+            Directory.CreateDirectory(Path.Combine(c.Store, "fw-tbt"));
+            File.WriteAllText(Path.Combine(c.Store, "fw-tbt", "TBT-4810"), "image");
+            Process.Start("tar", $"-czf \"{Path.Combine(c.Store, "TZX_9.0.4.tar")}\" -C \"{Path.Combine(c.Store, "fw-tbt")}\" TBT-4810").WaitForExit();
+            Assert.True(c.Client.Firmware_Install("TZX_9.0.4.tar"));
+            TcpListener agent = new TcpListener(IPAddress.Parse("127.0.0.44"), 80);
+            agent.Start();
+            using (var device = new LinuxLoopbackDevice(c.Server, "0002AB34CD5A4400", "ltc-fw", "127.0.0.44"))
+            {
+                int gid = c.Client.ConfigGroup_Insert(c.Client.ConfigGroup_GetRootId(ConfigGroupType.ThinClientsRoot), ClientPlatform.Linux, ConfigGroupType.ThinClient, "ltc-fw", device.Id, "", "");
+                device.Register(c.Client);
+                int fw = c.Client.RPC_BeginCall(device.Id, ThinClientOperationType.FW_UPGRADE_DEFERRABLE, new[] { "TZX_9.0.4", "False", "False", "", "True", "0", "0", "False", "0" });
+                Func<ThinClientOperation> fwJob = () => c.Client.RPC_GetOpList().Single(o => o.Id == fw);
+                Until(() => fwJob().Message.Contains("Upgrading from Manager repository"), "the upgrade request");
+
+                // The jobs pane, refreshed from its context menu, shows the jobs' rows in its columns.
+                c.Ui(() => Mouse(jobs, new Point(5, 5), MouseButtons.Right));
+                c.Wait(c.Begin(() => c.Press("jobsRefreshToolStripMenuItem")));
+                Until(() => c.Ui(() => jobs.Items[op.Id.ToString()] != null && jobs.Items[fw.ToString()] != null), "the jobs' rows");
+                c.Ui(() =>
+                {
+                    GLItem row = jobs.Items[op.Id.ToString()];
+                    Assert.True(((ListView)jobs).Columns.Count >= row.SubItems.Count);
+                    Assert.Equal(tc.Name, row.SubItems[1].Text);
+                });
+
+                // The firmware job's row selected and right-clicked: Cancel in its menu cancels the job on the server.
+                c.Ui(() =>
+                {
+                    ListViewItem row = ((ListView)jobs).Items[fw.ToString()];
+                    row.Selected = true;
+                    Mouse(jobs, new Point(row.Bounds.Left + 5, row.Bounds.Top + row.Bounds.Height / 2), MouseButtons.Right);
+                });
+                c.Wait(c.Begin(() => c.Press("jobsCancelToolStripMenuItem")));
+                Until(() => fwJob().Status == ThinClientOperationStatus.CANCELLED, "the cancelled firmware job");
+                c.Client.ConfigGroup_DeleteGroup(gid);
+                agent.Stop();
+                c.Client.ThinClient_Delete(device.Id);
+            }
+            Assert.True(c.Client.Firmware_Remove("TZX_9.0.4"));
+
+            c.Ui(() => Mouse(jobs, new Point(5, 5), MouseButtons.Right));
             c.Wait(c.Begin(() => c.Press("jobsClearToolStripMenuItem")));
             Until(() => !c.Client.RPC_GetOpList().Any(o => o.ThinClientId == tc.Id), "the cleared list");
             c.Client.ThinClient_Delete(tc.Id);
