@@ -260,6 +260,13 @@ namespace Brimelio.Manager.Console.ClientConfiguration
         /// </summary>
         public void RefreshConnectionList()
         {
+            // A plug-in's own thread calls this too (NxcWebConnect, after its tool ends): the list is refreshed on
+            // the form's thread, so two refreshes never fill it at once.
+            if ( InvokeRequired )
+            {
+                Invoke( new Action( RefreshConnectionList ) );
+                return;
+            }
             backToolStripButton.Enabled = false;
             grpUpToolStripButton.Enabled = false;
             addToolStripButton.Enabled = false;

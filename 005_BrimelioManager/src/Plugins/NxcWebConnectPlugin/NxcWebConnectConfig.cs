@@ -99,7 +99,7 @@ namespace Brimelio.Manager.Plugins.NxcWebConnectPlugin
 
         /// <summary>
         /// Runs on a worker thread, so RefreshConnectionList is called off the thread that started
-        /// New or Edit; the console must tolerate that.
+        /// New or Edit; the console's form refreshes on its own thread.
         /// </summary>
         void show_DoWork(System.Object obj)
         {
