@@ -125,12 +125,22 @@ namespace System.DirectoryServices.AccountManagement
                 return Convert.ToBase64String(salt) + ":" + Convert.ToBase64String(kdf.GetBytes(32));
         }
 
+        // The password last found to match each stored hash: the server checks the caller on every
+        // call, and one derivation takes some 50 ms here (a new password has a new salt and hash).
+        private static readonly Dictionary<string, string> verified = new Dictionary<string, string>();
+
         public static bool CheckPassword(LocalAccount user, string password)
         {
             if (user == null || user.IsGroup || string.IsNullOrEmpty(user.Secret) || !user.Secret.Contains(":")) return false;
+            lock (verified)
+                if (verified.TryGetValue(user.Secret, out string known) && known == (password ?? "")) return true;
             string[] p = user.Secret.Split(':');
             using (var kdf = new Rfc2898DeriveBytes(password ?? "", Convert.FromBase64String(p[0]), 10000))
-                return Convert.ToBase64String(kdf.GetBytes(32)) == p[1];
+            {
+                if (Convert.ToBase64String(kdf.GetBytes(32)) != p[1]) return false;
+                lock (verified) verified[user.Secret] = password ?? "";
+                return true;
+            }
         }
     }
 }

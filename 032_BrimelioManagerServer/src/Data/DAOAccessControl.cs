@@ -1457,7 +1457,7 @@ SELECT EXISTS (
     JOIN (" + GroupHierarchySubQuery(groupId) + @") AS hi ON pr.`groupId` = hi._id
     WHERE pr.`sid` IN (" + sids.Where(s => s is not null).Select(s => $"'{s.UID}'").StringJoin(",") + @")
     AND ro.`isGroup` = 1
-    AND NOT pr.`" + Privilege.GeneralAuthorization.ToString() + @"`
+    AND NOT pr.`" + Privilege.GeneralAuthorization.GetName() + @"`
     LIMIT 1)"));
 
                 if (genAuthDenied)
@@ -1732,7 +1732,7 @@ JOIN access_roles AS ro ON pr.`sid` = ro.`sid`
 WHERE pr.`groupId` = 0
 AND pr.`sid` IN (" + sids.Where(s => s is not null).Select(s => $"'{s.UID}'").StringJoin(",") + @")
 AND ro.`isGroup` = 1
-AND pr.`" + Privilege.GeneralAuthorization.ToString() + @"` = 1"))
+AND pr.`" + Privilege.GeneralAuthorization.GetName() + @"` = 1"))
                 {
                     if (reader is not null && reader.HasRows)
                     {
@@ -2644,7 +2644,7 @@ DELETE FROM access_privileges WHERE {sb.ToString()}", parameters.ToArray());
                 // entirely.
                 using (var reader = DBConnection.Instance.ExecuteReader(
                     $@"
-SELECT hi._id AS `groupId`, pr.`sid`, ro.`name`, pr.`{Privilege.GeneralAuthorization}`
+SELECT hi._id AS `groupId`, pr.`sid`, ro.`name`, pr.`{Privilege.GeneralAuthorization.GetName()}`
 FROM ({GroupHierarchySubQuery(groupId, settings.ExplicitAccessOnly && !isMgrAdmin)}) AS hi
 LEFT JOIN {PRIVILEGES_TABLE_NAME} AS pr ON hi._id = pr.groupId
 LEFT JOIN {ROLES_TABLE_NAME} AS ro ON pr.`sid` = ro.`sid`
@@ -2675,7 +2675,7 @@ ORDER BY _lvl {(settings.ExplicitAccessOnly ? "DESC" : "ASC")}"))
                                     break;
                                 }
 
-                                hasAccess = reader.GetBooleanOrDefault(Privilege.GeneralAuthorization.ToString(), false);
+                                hasAccess = reader.GetBooleanOrDefault(Privilege.GeneralAuthorization.GetName(), false);
 
                                 // "AND" privilege, so as soon as our sid has no privilege,
                                 // we short-circuit the return here...
@@ -3226,7 +3226,7 @@ FROM access_privileges AS pr
 JOIN access_roles AS ro ON pr.`sid` = ro.`sid`
 LEFT JOIN thinclient_group AS grp ON pr.`groupId` = grp.`id`
 WHERE pr.`sid` IN (" + sids.Where(s => s is not null).Select(s => $"'{s.UID}'").StringJoin(",") + $@")
-AND pr.`{Privilege.GeneralAuthorization}`
+AND pr.`{Privilege.GeneralAuthorization.GetName()}`
 AND (pr.`groupId` = 0 OR grp.`pid` = 0)
 LIMIT 1"))
                 {
@@ -3261,7 +3261,7 @@ FROM access_privileges AS pr
 JOIN access_roles AS ro ON pr.`sid` = ro.`sid`
 LEFT JOIN thinclient_group AS grp ON pr.`groupId` = grp.`id`
 WHERE pr.`sid` IN (" + sids.Where(s => s is not null).Select(s => $"'{s.UID}'").StringJoin(",") + $@")
-AND pr.`{Privilege.GeneralAuthorization}`
+AND pr.`{Privilege.GeneralAuthorization.GetName()}`
 AND (pr.`groupId` = 0 OR grp.`pid` = 0)
 LIMIT 1"))
                 {
@@ -3315,7 +3315,7 @@ FROM access_privileges AS pr
 JOIN access_roles AS ro ON pr.`sid` = ro.`sid`
 LEFT JOIN thinclient_group AS grp ON pr.`groupId` = grp.`id`
 WHERE pr.`sid` IN ({sidsJoined})
-AND pr.`{Privilege.GeneralAuthorization}`
+AND pr.`{Privilege.GeneralAuthorization.GetName()}`
 AND (pr.`groupId` = 0 OR grp.`pid` = 0)
 LIMIT 1"))
                 {
