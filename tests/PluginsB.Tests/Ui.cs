@@ -29,7 +29,7 @@ namespace PluginsB.Tests
         static readonly Queue<Action<Form>> answers = new Queue<Action<Form>>();
         static readonly Dictionary<Form, DateTime> seen = new Dictionary<Form, DateTime>();
         public static readonly List<string> Errors = new List<string>();
-        static bool stuck;
+        static string stuck;
 
         /// <summary>
         /// Runs before any other code of this assembly, so before the server starts: Mono keeps
@@ -63,8 +63,8 @@ namespace PluginsB.Tests
         /// </summary>
         public static void Run(Action action, params Action<Form>[] dialogAnswers)
         {
-            if (stuck)
-                throw new TimeoutException("The UI thread is still held by an earlier test");
+            if (stuck != null)
+                throw new TimeoutException("The UI thread is still held by an earlier step: " + stuck);
             Exception error = null;
             // Not disposed: a UI thread that outlives the timeout still sets it.
             var done = new ManualResetEventSlim();
@@ -81,9 +81,9 @@ namespace PluginsB.Tests
             });
             if (!done.Wait(120000))
             {
-                stuck = true;
-                throw new TimeoutException("The UI thread did not finish within 120 s; open: " +
-                    string.Join(", ", Application.OpenForms.Cast<Form>().Select(f => f.GetType().Name + " '" + f.Text + "'" + (f.Visible ? " shown" : "") + (f.Modal ? " modal" : ""))));
+                stuck = "The UI thread did not finish within 120 s; open: " +
+                    string.Join(", ", Application.OpenForms.Cast<Form>().Select(f => f.GetType().Name + " '" + f.Text + "'" + (f.Visible ? " shown" : "") + (f.Modal ? " modal" : "")));
+                throw new TimeoutException(stuck);
             }
             if (error != null)
                 throw new Exception("UI thread failed", error);
