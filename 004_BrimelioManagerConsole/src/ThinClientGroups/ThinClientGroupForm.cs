@@ -270,7 +270,7 @@ namespace Brimelio.Manager.Console.ThinClientGroups
                 // This prompt is shown only for a top-level group (ParentId below 1) whose only
                 // ticked filter is Platform, meaning every client of that platform would be pulled
                 // in. Subgroups skip the prompt.
-                string caption = string.Format("Filter All {0} Devices?", group.Platform);
+                string caption = string.Format("Filter All {0} Devices?", group.Platform.GetName());
                 string question = string.Empty;
 
                 // The question depends on the most drastic effect. Auto-configuration outranks the
@@ -278,15 +278,15 @@ namespace Brimelio.Manager.Console.ThinClientGroups
                 // asked.
                 if (group.GroupType == ThinClientGroupType.AutoConfig)
                 {
-                    question = string.Format("Are you certain you wish to automatically configure all {0} thin clients with this group?", group.Platform);
+                    question = string.Format("Are you certain you wish to automatically configure all {0} thin clients with this group?", group.Platform.GetName());
                 }
                 else if (group.AutoFwUpdate)
                 {
-                    question = string.Format("Are you certain you wish to automatically upgrade the firmware for all {0} thin clients with this group?", group.Platform);
+                    question = string.Format("Are you certain you wish to automatically upgrade the firmware for all {0} thin clients with this group?", group.Platform.GetName());
                 }
                 else
                 {
-                    question = string.Format("Are you certain you wish to populate this group with all {0} thin clients?", group.Platform);
+                    question = string.Format("Are you certain you wish to populate this group with all {0} thin clients?", group.Platform.GetName());
                 }
 
                 // Anything other than OK, including closing the box, keeps the dialog open with
