@@ -243,7 +243,7 @@ namespace Brimelio.Manager.Console.Web.Controllers
                         Session["VNCDestinationPort"] = port;
                         Session["VNCTcId"] = tc.Id;
                         Session["VNCIP"] = Host.GetIPAddress().ToString();
-                        Session["VNCTcAgentType"] = tc.AgentType;
+                        Session["VNCTcAgentType"] = tc.AgentType.GetName();
                         Session["VNCName"] = tc.Name;
 
                         return Json(new { Status = "OK", JsonRequestBehavior.AllowGet });
