@@ -3,6 +3,7 @@ using System.Windows.Forms;
 
 using Brimelio.Manager.Client;
 using Brimelio.Manager.Common;
+using Brimelio.Manager.Toolkit;
 using Brimelio.Manager.Console.Debug;
 
 namespace Brimelio.Manager.Plugins.Debug
@@ -55,7 +56,7 @@ namespace Brimelio.Manager.Plugins.Debug
         /// </summary>
         private TreeNode CreateNode(ConfigGroup grp)
         {
-            TreeNode node = new TreeNode(string.Format("{0} [{1}] ({2})", grp.DisplayName, grp.Id, grp.Type)) { Tag = grp };
+            TreeNode node = new TreeNode(string.Format("{0} [{1}] ({2})", grp.DisplayName, grp.Id, grp.Type.GetName())) { Tag = grp };
             if (_rem.ConfigGroup_HasChild(grp.Id))
                 node.Nodes.Add(new TreeNode());
             return node;
