@@ -338,7 +338,7 @@ WHERE " + criteria;
                         new MySqlParameter("@firmware_addons", tc.FirmwareAddons ?? String.Empty),
                         new MySqlParameter("@last_vdi_login", tc.LastVdiUserLogin),
                         new MySqlParameter("@image_version", tc.ImageVersionDb ?? String.Empty),
-                        new MySqlParameter("@license_type", tc.LicenseType.ToString()),
+                        new MySqlParameter("@license_type", tc.LicenseType.GetName()),
                         new MySqlParameter("@ewf_state_string", tc.EWFStateStringDb ?? String.Empty),
                         new MySqlParameter("@has_config", tc.HasConfig)
                     };

@@ -5,6 +5,7 @@ using System.Net;
 using System.Text.RegularExpressions;
 using Brimelio.Manager.Common;
 using Brimelio.Manager.Logging;
+using Brimelio.Manager.Toolkit;
 
 
 namespace Brimelio.Manager.Server.TC
@@ -468,7 +469,7 @@ namespace Brimelio.Manager.Server.TC
                     // A missing endpoint gets the same placeholder as a missing IP.
                     return tc.IpEndPoint?.ToString() ?? "zzzzzzzzzzzzzzzzzzzzzzzzzzzzzzzz";
                 case "platform":
-                    return tc.Platform.ToString();
+                    return tc.Platform.GetName();
                 case "platformname":
                     return tc.PlatformName ?? string.Empty;
                 case "platformfullname":
@@ -478,7 +479,7 @@ namespace Brimelio.Manager.Server.TC
                     return tc.Model ?? string.Empty;
                 case "agenttype":
                 case "agent":
-                    return tc.AgentType.ToString();
+                    return tc.AgentType.GetName();
                 case "version":
                 case "versionstring":
                     return tc.VersionString ?? string.Empty;
@@ -542,7 +543,7 @@ namespace Brimelio.Manager.Server.TC
                 case "ewfstatestring":
                     return tc.EWFStateString ?? string.Empty;
                 case "licensetype":
-                    return tc.LicenseType.ToString();
+                    return tc.LicenseType.GetName();
                 case "tag":
                     return tc.Tag ?? string.Empty;
                 case "registrationcode":
