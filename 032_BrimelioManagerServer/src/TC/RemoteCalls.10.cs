@@ -97,7 +97,7 @@ namespace Brimelio.Manager.Server.TC
                         }
                         else
                         {
-                            throw new ArgumentException(string.Format("({0}) No firmware name specified.", op.Type));
+                            throw new ArgumentException(string.Format("({0}) No firmware name specified.", op.Type.GetName()));
                         }
                         break;
 
@@ -150,7 +150,7 @@ namespace Brimelio.Manager.Server.TC
                         }
                         else
                         {
-                            throw new ArgumentException(string.Format("({0}) No target clients specified.", op.Type));
+                            throw new ArgumentException(string.Format("({0}) No target clients specified.", op.Type.GetName()));
                         }
                         break;
 
@@ -198,7 +198,7 @@ namespace Brimelio.Manager.Server.TC
                                 }
                                 else
                                 {
-                                    throw new ArgumentException(string.Format("({0}) Invalid template arguments specified.", op.Type));
+                                    throw new ArgumentException(string.Format("({0}) Invalid template arguments specified.", op.Type.GetName()));
                                 }
                                 break;
 
@@ -222,7 +222,7 @@ namespace Brimelio.Manager.Server.TC
                                 }
                                 else
                                 {
-                                    throw new ArgumentException(string.Format("({0}) Invalid template arguments specified.", op.Type));
+                                    throw new ArgumentException(string.Format("({0}) Invalid template arguments specified.", op.Type.GetName()));
                                 }
                                 break;
 
@@ -273,7 +273,7 @@ namespace Brimelio.Manager.Server.TC
                                         }
                                         else
                                         {
-                                            throw new ArgumentException(string.Format("({0}) Invalid reseal arguments specified.", op.Type));
+                                            throw new ArgumentException(string.Format("({0}) Invalid reseal arguments specified.", op.Type.GetName()));
                                         }
                                         break;
 
@@ -290,7 +290,7 @@ namespace Brimelio.Manager.Server.TC
                                         }
                                         else
                                         {
-                                            throw new ArgumentException(string.Format("({0}) Invalid do factory arguments specified.", op.Type));
+                                            throw new ArgumentException(string.Format("({0}) Invalid do factory arguments specified.", op.Type.GetName()));
                                         }
                                         break;
 
@@ -324,7 +324,7 @@ namespace Brimelio.Manager.Server.TC
                                         }
                                         else
                                         {
-                                            throw new ArgumentException(string.Format("({0}) Invalid shutdown arguments specified.", op.Type));
+                                            throw new ArgumentException(string.Format("({0}) Invalid shutdown arguments specified.", op.Type.GetName()));
                                         }
                                         break;
 
@@ -377,7 +377,7 @@ namespace Brimelio.Manager.Server.TC
                                         }
                                         else
                                         {
-                                            throw new ArgumentException(string.Format("({0}) Invalid write filter arguments specified.", op.Type));
+                                            throw new ArgumentException(string.Format("({0}) Invalid write filter arguments specified.", op.Type.GetName()));
                                         }
                                         break;
 
@@ -419,7 +419,7 @@ namespace Brimelio.Manager.Server.TC
                                         }
                                         else
                                         {
-                                            throw new ArgumentException(string.Format("({0}) Invalid firmware upgrade arguments specified.", op.Type));
+                                            throw new ArgumentException(string.Format("({0}) Invalid firmware upgrade arguments specified.", op.Type.GetName()));
                                         }
                                         break;
 
@@ -472,7 +472,7 @@ namespace Brimelio.Manager.Server.TC
                                         }
                                         else
                                         {
-                                            throw new ArgumentException(string.Format("({0}) Invalid BIOS password arguments specified.", op.Type));
+                                            throw new ArgumentException(string.Format("({0}) Invalid BIOS password arguments specified.", op.Type.GetName()));
                                         }
                                         break;
                                     #endregion
@@ -520,7 +520,7 @@ namespace Brimelio.Manager.Server.TC
                                         }
                                         else
                                         {
-                                            throw new ArgumentException(string.Format("({0}) Invalid PXE relay arguments specified.", op.Type));
+                                            throw new ArgumentException(string.Format("({0}) Invalid PXE relay arguments specified.", op.Type.GetName()));
                                         }
                                         break;
                                     #endregion
@@ -534,7 +534,7 @@ namespace Brimelio.Manager.Server.TC
                                         }
                                         else
                                         {
-                                            throw new ArgumentException(string.Format("({0}) Invalid VNC prompt arguments specified.", op.Type));
+                                            throw new ArgumentException(string.Format("({0}) Invalid VNC prompt arguments specified.", op.Type.GetName()));
                                         }
                                         break;
                                     #endregion
@@ -554,7 +554,7 @@ namespace Brimelio.Manager.Server.TC
                                         }
                                         else
                                         {
-                                            throw new ArgumentException(string.Format("({0}) Invalid sysprep arguments specified.", op.Type));
+                                            throw new ArgumentException(string.Format("({0}) Invalid sysprep arguments specified.", op.Type.GetName()));
                                         }
                                         break;
 
@@ -678,7 +678,7 @@ namespace Brimelio.Manager.Server.TC
                                         }
                                         else
                                         {
-                                            throw new ArgumentException(string.Format("({0}) Invalid Win update arguments specified.", op.Type));
+                                            throw new ArgumentException(string.Format("({0}) Invalid Win update arguments specified.", op.Type.GetName()));
                                         }
                                         break;
                                     #endregion
@@ -692,7 +692,7 @@ namespace Brimelio.Manager.Server.TC
                                         }
                                         else
                                         {
-                                            throw new ArgumentException(string.Format("({0}) Invalid BIOS flash arguments specified.", op.Type));
+                                            throw new ArgumentException(string.Format("({0}) Invalid BIOS flash arguments specified.", op.Type.GetName()));
                                         }
                                         break;
                                     #endregion

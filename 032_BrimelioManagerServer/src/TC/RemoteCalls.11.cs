@@ -66,7 +66,7 @@ namespace Brimelio.Manager.Server.TC
                         }
                         else
                         {
-                            throw new ArgumentException($"({op.Type}) No firmware name specified.");
+                            throw new ArgumentException($"({op.Type.GetName()}) No firmware name specified.");
                         }
                         break;
 
@@ -93,7 +93,7 @@ namespace Brimelio.Manager.Server.TC
                         }
                         else
                         {
-                            throw new ArgumentException($"({op.Type}) No target clients specified.");
+                            throw new ArgumentException($"({op.Type.GetName()}) No target clients specified.");
                         }
                         break;
 
@@ -162,7 +162,7 @@ namespace Brimelio.Manager.Server.TC
                                 }
                                 else
                                 {
-                                    throw new ArgumentException($"({op.Type}) Invalid template arguments specified.");
+                                    throw new ArgumentException($"({op.Type.GetName()}) Invalid template arguments specified.");
                                 }
                                 break;
 
@@ -185,7 +185,7 @@ namespace Brimelio.Manager.Server.TC
                                 }
                                 else
                                 {
-                                    throw new ArgumentException($"({op.Type}) Invalid template arguments specified.");
+                                    throw new ArgumentException($"({op.Type.GetName()}) Invalid template arguments specified.");
                                 }
                                 break;
 
@@ -219,7 +219,7 @@ namespace Brimelio.Manager.Server.TC
                                         }
                                         else
                                         {
-                                            throw new ArgumentException($"({op.Type}) Invalid reseal arguments specified.");
+                                            throw new ArgumentException($"({op.Type.GetName()}) Invalid reseal arguments specified.");
                                         }
                                         break;
 
@@ -233,7 +233,7 @@ namespace Brimelio.Manager.Server.TC
                                         }
                                         else
                                         {
-                                            throw new ArgumentException($"({op.Type}) Invalid do factory arguments specified.");
+                                            throw new ArgumentException($"({op.Type.GetName()}) Invalid do factory arguments specified.");
                                         }
                                         break;
 
@@ -256,7 +256,7 @@ namespace Brimelio.Manager.Server.TC
                                         }
                                         else
                                         {
-                                            throw new ArgumentException($"({op.Type}) Invalid shutdown arguments specified.");
+                                            throw new ArgumentException($"({op.Type.GetName()}) Invalid shutdown arguments specified.");
                                         }
                                         break;
 
@@ -291,7 +291,7 @@ namespace Brimelio.Manager.Server.TC
                                         }
                                         else
                                         {
-                                            throw new ArgumentException($"({op.Type}) Invalid write filter arguments specified.");
+                                            throw new ArgumentException($"({op.Type.GetName()}) Invalid write filter arguments specified.");
                                         }
                                         break;
 
@@ -324,7 +324,7 @@ namespace Brimelio.Manager.Server.TC
                                         }
                                         else
                                         {
-                                            throw new ArgumentException($"({op.Type}) Invalid firmware upgrade arguments specified.");
+                                            throw new ArgumentException($"({op.Type.GetName()}) Invalid firmware upgrade arguments specified.");
                                         }
                                         break;
 
@@ -366,7 +366,7 @@ namespace Brimelio.Manager.Server.TC
                                         }
                                         else
                                         {
-                                            throw new ArgumentException($"({op.Type}) Invalid BIOS password arguments specified.");
+                                            throw new ArgumentException($"({op.Type.GetName()}) Invalid BIOS password arguments specified.");
                                         }
                                         break;
 
@@ -410,7 +410,7 @@ namespace Brimelio.Manager.Server.TC
                                         }
                                         else
                                         {
-                                            throw new ArgumentException($"({op.Type}) Invalid PXE relay arguments specified.");
+                                            throw new ArgumentException($"({op.Type.GetName()}) Invalid PXE relay arguments specified.");
                                         }
                                         break;
 
@@ -423,7 +423,7 @@ namespace Brimelio.Manager.Server.TC
                                         }
                                         else
                                         {
-                                            throw new ArgumentException($"({op.Type}) Invalid VNC prompt arguments specified.");
+                                            throw new ArgumentException($"({op.Type.GetName()}) Invalid VNC prompt arguments specified.");
                                         }
                                         break;
 
@@ -439,7 +439,7 @@ namespace Brimelio.Manager.Server.TC
                                         }
                                         else
                                         {
-                                            throw new ArgumentException($"({op.Type}) Invalid sysprep arguments specified.");
+                                            throw new ArgumentException($"({op.Type.GetName()}) Invalid sysprep arguments specified.");
                                         }
                                         break;
 
@@ -533,7 +533,7 @@ namespace Brimelio.Manager.Server.TC
                                         }
                                         else
                                         {
-                                            throw new ArgumentException($"({op.Type}) Invalid Win update arguments specified.");
+                                            throw new ArgumentException($"({op.Type.GetName()}) Invalid Win update arguments specified.");
                                         }
                                         break;
                                 }
