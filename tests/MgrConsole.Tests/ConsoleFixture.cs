@@ -34,7 +34,10 @@ namespace MgrConsole.Tests
         private static readonly string RegistryDir = Path.Combine(Path.GetTempPath(), "mgrconsole-registry-" + Guid.NewGuid().ToString("N"));
         public Form Window { get; private set; }
         public SnapinControl Console { get; private set; }
-        public RemotingClient Client { get; private set; }
+        /// <summary>The console's own connection (the one it signed in last): the tests ask the server through it, since Mono's
+        /// Net.TCP listener encodes the messages of all its connections with one binary dictionary, so a second connection busy
+        /// at the same time garbles them (README).</summary>
+        public RemotingClient Client => (RemotingClient)typeof(RemotingClient).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
         private Thread ui;
 
         static ConsoleFixture()
@@ -69,8 +72,6 @@ namespace MgrConsole.Tests
             ConsoleSettings.Instance.ShowBiosOperations = true;
             // The settings dialog takes 60..1200 s; the code's default (10 s) is out of its range.
             ConsoleSettings.Instance.RefreshInterval = 60000;
-            Client = Server.SignIn();
-            Assert.True(Client.Start(false));
 
             MethodInfo main = Assembly.LoadFrom(Path.Combine(ServerFixture.ServerDir, "..", "MgrConsole", "MmcHost.exe"))
                 .GetType("MmcHost.Program").GetMethod("Main", BindingFlags.NonPublic | BindingFlags.Static);
@@ -339,7 +340,6 @@ namespace MgrConsole.Tests
         {
             try { Ui(() => Window.Close()); } catch { }
             ui?.Join(5000);
-            try { Client?.Close(); } catch { }
             Server?.Dispose();
             foreach (string dir in new[] { Store, RegistryDir })
                 try { Directory.Delete(dir, true); } catch { }
