@@ -5,6 +5,7 @@ using Brimelio.Controls;
 using Brimelio.Manager.Common;
 using Brimelio.Manager.Console;
 using Brimelio.Manager.Console.TaskWizard;
+using Brimelio.Manager.Toolkit;
 using Xunit;
 using static MgrConsole.Tests.ConsoleFixture;
 
@@ -23,16 +24,20 @@ namespace MgrConsole.Tests
         {
             ThinClient tc = c.Device("02AB34CD5714", "tc-task", "127.0.0.9");
             c.ClickClient(tc);
+            DateTime start = DateTime.Now.AddMinutes(30);
             c.Modal<AddTaskForm>(() => c.Press("tcAddTaskToolStripButton"), f =>
             {
                 Field<TextBox>(f, "taskNameTextBox").Text = "Wake lab";
                 Field<ComboBox>(f, "taskActionComboBox").SelectedValue = TaskAction.Wake;
-                // A start still ahead when the schedule page is checked, however slow the run.
-                Field<DateTimePicker>(f, "startTimePicker").Value = DateTime.Now.AddMinutes(30);
+                // The start is set on the schedule page, where the user sets it: a value given to the picker while its page
+                // is hidden gives way to the task's own start when the page is shown. One still ahead when the page is checked.
+                for (int i = 0; i < 5 && !Field<Control>(f, "schedulePanel").Visible; i++) Press(f, "nextButton");
+                Field<DateTimePicker>(f, "startTimePicker").Value = start;
                 for (int i = 0; i < 5 && f.Visible; i++) Press(f, "nextButton");
             });
             ScheduledTask task = c.Client.Task_GetList().Single(t => t.Name == "Wake lab");
             Assert.Equal(TaskAction.Wake, task.Action);
+            Assert.Equal(start.ZeroSeconds(), task.StartDateTime);
             Assert.Equal(tc.Id, task.ClientId);
 
             c.Press("tcEditTasksToolStripButton");
