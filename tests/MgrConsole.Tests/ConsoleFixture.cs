@@ -79,7 +79,7 @@ namespace MgrConsole.Tests
             ui = new Thread(() => { try { main.Invoke(null, new object[] { new[] { typeof(SnapinControl).Assembly.Location } }); } catch (Exception e) { failed = e; } }) { IsBackground = true };
             ui.SetApartmentState(ApartmentState.STA);
             ui.Start();
-            Until(() => failed != null || Application.OpenForms.Count > 0, "the host window");
+            Until(() => failed != null || Application.OpenForms.Count > 0 && Application.OpenForms[0].IsHandleCreated, "the host window");
             if (failed != null) throw failed;
             Window = Application.OpenForms[0];
             SignIn(RemotingConnectionDialog(), ServerFixture.AdminPassword);
