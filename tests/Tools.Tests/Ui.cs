@@ -76,6 +76,9 @@ namespace Tools.Tests
             if (!done.Wait(TimeSpan.FromSeconds(90)))
             {
                 stuck = true;
+                // Mono writes the stack of every thread to the log on SIGQUIT: where the UI thread waits.
+                System.Diagnostics.Process.Start("kill", "-QUIT " + System.Diagnostics.Process.GetCurrentProcess().Id).WaitForExit();
+                Thread.Sleep(2000);
                 throw new TimeoutException("The UI thread did not finish within 90 s; open: " +
                     string.Join(", ", Application.OpenForms.Cast<Form>().Select(f => f.GetType().Name + " '" + f.Text + "'")));
             }
