@@ -200,11 +200,21 @@ namespace Brimelio.Controls
             doneEvent.Set();
         }
 
-        public void UpdateMessage(string format, params object[] args)
+        /// <summary>
+        /// Runs a change of the box on the box's own thread. Workers report from theirs, and Mono's
+        /// Windows Forms is not thread-safe: a bar's style set there stops the marquee timer in the
+        /// timer list that the box's thread walks at the same moment ("Collection was modified").
+        /// </summary>
+        private void OnBoxThread(Action change)
+        {
+            if (InvokeRequired && IsHandleCreated) Invoke(change); else change();
+        }
+
+        public void UpdateMessage(string format, params object[] args) => OnBoxThread(() =>
         {
             StatusText = format == null || args == null || args.Length == 0 ? format : string.Format(format, args);
             Update();
-        }
+        });
 
         private void Continuous()
         {
@@ -212,27 +222,27 @@ namespace Brimelio.Controls
                 progressBar.Style = ProgressBarStyle.Continuous;
         }
 
-        public void PerformStep()
+        public void PerformStep() => OnBoxThread(() =>
         {
             Continuous();
             progressBar.PerformStep();
             Update();
-        }
+        });
 
-        public void PerformStep(string format, params object[] args)
+        public void PerformStep(string format, params object[] args) => OnBoxThread(() =>
         {
             Continuous();
             progressBar.PerformStep();
             UpdateMessage(format, args);
-        }
+        });
 
-        public void Increment(int value = 1)
+        public void Increment(int value = 1) => OnBoxThread(() =>
         {
             Continuous();
             if (progressBar.Value + value > Maximum) Maximum = progressBar.Value + value;
             progressBar.Increment(value);
             Update();
-        }
+        });
 
         /// <summary>A 0–100 percentage; a negative value switches to marquee.</summary>
         public void UpdatePercentage(int percentValue, string format, params object[] args)
@@ -241,7 +251,7 @@ namespace Brimelio.Controls
             UpdateMessage(format, args);
         }
 
-        public void UpdatePercentage(int percentValue)
+        public void UpdatePercentage(int percentValue) => OnBoxThread(() =>
         {
             Maximum = 100;
             if (percentValue < 0)
@@ -252,7 +262,7 @@ namespace Brimelio.Controls
                 Value = Math.Min(percentValue, 100);
             }
             Update();
-        }
+        });
 
         /// <summary>A maximum of 0 or less keeps the current one; a negative value switches to marquee.</summary>
         public void UpdateProgress(int value, string format, params object[] args)
@@ -261,7 +271,7 @@ namespace Brimelio.Controls
             UpdateMessage(format, args);
         }
 
-        public void UpdateProgress(int value, int maximum, string text = null)
+        public void UpdateProgress(int value, int maximum, string text = null) => OnBoxThread(() =>
         {
             if (maximum > 0) Maximum = maximum;
             if (value < 0)
@@ -272,7 +282,7 @@ namespace Brimelio.Controls
                 Value = Math.Min(value, Maximum);
             }
             UpdateMessage(text);
-        }
+        });
 
         public new void Show()
         {
