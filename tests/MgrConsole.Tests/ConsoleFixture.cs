@@ -148,10 +148,15 @@ namespace MgrConsole.Tests
             Wait(r);
         }
 
+        /// <summary>
+        /// Waits until a form of type T can be used. A form that loads behind a progress box is
+        /// disabled (Mono disables the other forms while a modal one is up) and still in its Load;
+        /// closed then, it stayed open.
+        /// </summary>
         public T WaitFor<T>(Func<T, bool> ready = null) where T : Form
         {
             T form = null;
-            Until(() => (form = Ui(() => Application.OpenForms.OfType<T>().LastOrDefault(f => f.Visible && (ready == null || ready(f))))) != null, typeof(T).Name);
+            Until(() => (form = Ui(() => Application.OpenForms.OfType<T>().LastOrDefault(f => f.Visible && f.Enabled && (ready == null || ready(f))))) != null, typeof(T).Name);
             return form;
         }
 
