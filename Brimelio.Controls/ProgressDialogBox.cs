@@ -55,7 +55,8 @@ namespace Brimelio.Controls
 
         static ProgressDialogBox()
         {
-            // Workers update the box from their own thread.
+            // Workers still use other controls from their own thread (lists, message boxes over a form);
+            // the box's own changes go through OnBoxThread.
             CheckForIllegalCrossThreadCalls = false;
         }
 
