@@ -30,7 +30,7 @@ namespace Tools.Tests
                 SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
                 foreach (var action in work.GetConsumingEnumerable())
                     action();
-            }) { IsBackground = true };
+            }) { IsBackground = true, Name = "UI thread" };
             thread.SetApartmentState(ApartmentState.STA);
             thread.Start();
         }
@@ -76,14 +76,34 @@ namespace Tools.Tests
             if (!done.Wait(TimeSpan.FromSeconds(90)))
             {
                 stuck = true;
-                // Mono writes the stack of every thread to the log on SIGQUIT: where the UI thread waits.
-                System.Diagnostics.Process.Start("kill", "-QUIT " + System.Diagnostics.Process.GetCurrentProcess().Id).WaitForExit();
-                Thread.Sleep(2000);
                 throw new TimeoutException("The UI thread did not finish within 90 s; open: " +
-                    string.Join(", ", Application.OpenForms.Cast<Form>().Select(f => f.GetType().Name + " '" + f.Text + "'")));
+                    string.Join(", ", Application.OpenForms.Cast<Form>().Select(f => f.GetType().Name + " '" + f.Text + "'")) + "\n" + Dump());
             }
             if (error != null)
                 throw new Exception("UI thread failed", error);
+        }
+
+        [System.Runtime.InteropServices.DllImport("libc")] static extern int dup(int fd);
+        [System.Runtime.InteropServices.DllImport("libc")] static extern int dup2(int fd, int to);
+        [System.Runtime.InteropServices.DllImport("libc")] static extern int open(string path, int flags, int mode);
+        [System.Runtime.InteropServices.DllImport("libc")] static extern int close(int fd);
+
+        /// <summary>
+        /// Where every thread waits, and the processes of the machine: Mono writes the stack of every
+        /// thread to stdout on SIGQUIT, which the test runner drops, so stdout goes to a file meanwhile.
+        /// </summary>
+        static string Dump()
+        {
+            string file = Path.GetTempFileName();
+            int saved = dup(1), fd = open(file, 0x241 /* O_WRONLY|O_CREAT|O_TRUNC */, 420);
+            dup2(fd, 1);
+            Process.Start("kill", "-QUIT " + Process.GetCurrentProcess().Id).WaitForExit();
+            Thread.Sleep(2000);
+            dup2(saved, 1);
+            close(fd);
+            close(saved);
+            using (var ps = Process.Start(new ProcessStartInfo("ps", "-eo pid,ppid,etime,stat,args") { UseShellExecute = false, RedirectStandardOutput = true }))
+                return File.ReadAllText(file) + ps.StandardOutput.ReadToEnd();
         }
 
         /// <summary>Clicks the dialog's button with this text (without its mnemonic); false if it has none.</summary>
