@@ -87,10 +87,11 @@ namespace Tools.Tests
         [System.Runtime.InteropServices.DllImport("libc")] static extern int dup2(int fd, int to);
         [System.Runtime.InteropServices.DllImport("libc")] static extern int open(string path, int flags, int mode);
         [System.Runtime.InteropServices.DllImport("libc")] static extern int close(int fd);
+        [System.Runtime.InteropServices.DllImport("libc")] static extern int fflush(IntPtr stream);
 
         /// <summary>
         /// Where every thread waits, and the processes of the machine: Mono writes the stack of every
-        /// thread to stdout on SIGQUIT, which the test runner drops, so stdout goes to a file meanwhile.
+        /// thread to stdout (buffered) on SIGQUIT, which the test runner drops, so stdout goes to a file meanwhile.
         /// </summary>
         static string Dump()
         {
@@ -99,6 +100,7 @@ namespace Tools.Tests
             dup2(fd, 1);
             Process.Start("kill", "-QUIT " + Process.GetCurrentProcess().Id).WaitForExit();
             Thread.Sleep(2000);
+            fflush(IntPtr.Zero);
             dup2(saved, 1);
             close(fd);
             close(saved);
