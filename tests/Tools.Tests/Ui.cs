@@ -21,18 +21,25 @@ namespace Tools.Tests
     {
         static readonly System.Collections.Concurrent.BlockingCollection<Action> work = new System.Collections.Concurrent.BlockingCollection<Action>();
         static bool stuck;
+        static Exception failed;
         const BindingFlags Any = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 
         static Ui()
         {
+            var ready = new ManualResetEventSlim();
             var thread = new Thread(() =>
             {
-                SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
+                // Windows Forms opens the X display here, before the test goes on: a child process
+                // of the test (openssl) that ended meanwhile made the display fail to open now and then.
+                try { SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext()); }
+                catch (Exception ex) { failed = ex; return; }
+                finally { ready.Set(); }
                 foreach (var action in work.GetConsumingEnumerable())
                     action();
             }) { IsBackground = true, Name = "UI thread" };
             thread.SetApartmentState(ApartmentState.STA);
             thread.Start();
+            ready.Wait();
         }
 
         /// <summary>
@@ -45,6 +52,8 @@ namespace Tools.Tests
         /// </summary>
         public static void Run(Action action, Func<Form, bool> answer = null)
         {
+            if (failed != null)
+                throw new Exception("The UI thread did not start", failed);
             if (stuck)
                 throw new TimeoutException("The UI thread is still held by an earlier test");
             Exception error = null;
