@@ -30,6 +30,7 @@ namespace PluginsB.Tests
         static readonly Dictionary<Form, DateTime> seen = new Dictionary<Form, DateTime>();
         public static readonly List<string> Errors = new List<string>();
         static string stuck;
+        static Exception failed;
 
         /// <summary>
         /// Runs before any other code of this assembly, so before the server starts: Mono keeps
@@ -46,14 +47,23 @@ namespace PluginsB.Tests
 
         static Ui()
         {
+            var ready = new ManualResetEventSlim();
+            Exception error = null;
             var thread = new Thread(() =>
             {
-                SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
+                // Windows Forms opens the X display here, before the test goes on; a UI thread
+                // that cannot open it fails the test at once. Not stored in a static field here:
+                // that waits for this constructor, which waits for the thread.
+                try { SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext()); }
+                catch (Exception ex) { error = ex; return; }
+                finally { ready.Set(); }
                 foreach (var action in work.GetConsumingEnumerable())
                     action();
             }) { IsBackground = true };
             thread.SetApartmentState(ApartmentState.STA);
             thread.Start();
+            ready.Wait();
+            failed = error;
         }
 
         /// <summary>
@@ -63,6 +73,8 @@ namespace PluginsB.Tests
         /// </summary>
         public static void Run(Action action, params Action<Form>[] dialogAnswers)
         {
+            if (failed != null)
+                throw new Exception("The UI thread did not start", failed);
             if (stuck != null)
                 throw new TimeoutException("The UI thread is still held by an earlier step: " + stuck);
             Exception error = null;

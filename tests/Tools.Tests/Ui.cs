@@ -27,12 +27,14 @@ namespace Tools.Tests
         static Ui()
         {
             var ready = new ManualResetEventSlim();
+            Exception error = null;
             var thread = new Thread(() =>
             {
                 // Windows Forms opens the X display here, before the test goes on: a child process
                 // of the test (openssl) that ended meanwhile made the display fail to open now and then.
                 try { SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext()); }
-                catch (Exception ex) { failed = ex; return; }
+                // Not stored in a static field here: that waits for this constructor, which waits for the thread.
+                catch (Exception ex) { error = ex; return; }
                 finally { ready.Set(); }
                 foreach (var action in work.GetConsumingEnumerable())
                     action();
@@ -40,6 +42,7 @@ namespace Tools.Tests
             thread.SetApartmentState(ApartmentState.STA);
             thread.Start();
             ready.Wait();
+            failed = error;
         }
 
         /// <summary>
