@@ -116,8 +116,10 @@ namespace Tools.Tests
             dup2(saved, 1);
             close(fd);
             close(saved);
+            string threads = File.ReadAllText(file);
+            File.Delete(file);
             using (var ps = Process.Start(new ProcessStartInfo("ps", "-eo pid,ppid,etime,stat,args") { UseShellExecute = false, RedirectStandardOutput = true }))
-                return File.ReadAllText(file) + ps.StandardOutput.ReadToEnd();
+                return threads + ps.StandardOutput.ReadToEnd();
         }
 
         /// <summary>Clicks the dialog's button with this text (without its mnemonic); false if it has none.</summary>
