@@ -30,10 +30,10 @@ namespace Tools.Tests
             Exception error = null;
             var thread = new Thread(() =>
             {
-                // Windows Forms opens the X display here, before the test goes on: a child process
-                // of the test (openssl) that ended meanwhile made the display fail to open now and then.
+                // Windows Forms opens the X display here, before the test goes on; a UI thread
+                // that cannot open it fails the test at once. Not stored in a static field here:
+                // that waits for this constructor, which waits for the thread.
                 try { SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext()); }
-                // Not stored in a static field here: that waits for this constructor, which waits for the thread.
                 catch (Exception ex) { error = ex; return; }
                 finally { ready.Set(); }
                 foreach (var action in work.GetConsumingEnumerable())
