@@ -1,7 +1,7 @@
 // Stand-in for the discovery side of the agent on a thin client (the device): it answers the
 // manager's discovery request on UDP for the devices of this machine (see XtcRemoting.cs; a device
 // is a folder <devices>/<loopback address>_<port>). Request: "XTCR", version 1, type 'M' (manager), "DC";
-// answer: "XTCR", version 1, type 'A' (XTC agent), "RR" (register request), sent to the
+// answer: "XTCR", version 1, type 'A' (XTC agent; or the type given, e.g. 'W' for a WTC agent), "RR" (register request), sent to the
 // manager's discovery port.
 // The manager listens on the same port of this machine (on all addresses), and the device holds
 // the port on its own loopback address from its constructor for its life: it answers to the loopback broadcast address,
@@ -17,7 +17,7 @@ namespace Brimelio.Manager.PelteVel
     public sealed class XtcDiscoveryResponder : IDisposable
     {
         private static readonly byte[] Request = Encoding.ASCII.GetBytes("XTCR\u0001MDC");
-        private static readonly byte[] Answer = Encoding.ASCII.GetBytes("XTCR\u0001ARR");
+        private readonly byte[] Answer;
         internal static readonly IPAddress LoopbackBroadcast = IPAddress.Parse("127.255.255.255");
         private readonly int _port;
         private readonly IPAddress _address;
@@ -27,10 +27,11 @@ namespace Brimelio.Manager.PelteVel
 
         /// <summary>
         /// Answers on port, the manager's discovery port (its BroadcastDiscoveryPort setting), for the
-        /// devices at address (a loopback address; 127.0.0.1 when not given).
+        /// devices at address (a loopback address; 127.0.0.1 when not given) as agents of type.
         /// </summary>
-        public XtcDiscoveryResponder(int port, IPAddress address = null)
+        public XtcDiscoveryResponder(int port, IPAddress address = null, char type = 'A')
         {
+            Answer = Encoding.ASCII.GetBytes("XTCR\u0001" + type + "RR");
             _port = port;
             _address = address ?? IPAddress.Loopback;
             // The port is held before the constructor returns, so a request sent after it is not missed.

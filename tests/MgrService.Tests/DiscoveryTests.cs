@@ -59,6 +59,26 @@ namespace MgrService.Tests
         }
 
         [Fact]
+        public void AWtcClientFoundByAScanRegistersAsWinCe()
+        {
+            var range = new IpRange("127.0.0.60", "127.0.0.60", "255.0.0.0");
+            client.IPRange_Insert(range);
+            using (new Brimelio.Manager.Devices.WtcDevice(IPAddress.Parse("127.0.0.60"), "0080641A2B60", "wtc-scan", "WT-3125", "7.1.04", "00:80:64:1a:2b:60", LoopbackDevice.DiscoveryPort(server)))
+            {
+                Assert.True(client.IPRange_Scan(range));
+                var tc = WtcDeviceTests.Online(client, "0080641A2B60");
+                Assert.Equal("wtc-scan", tc.Name);
+                Assert.Equal("WT-3125", tc.Model);
+                Assert.Equal("7.1.04", tc.VersionString);
+                Assert.Equal("0080641A2B60", tc.MAC);
+                Assert.Equal(ClientPlatform.WinCE, tc.Platform);
+                Assert.Equal(AgentType.WTC, tc.AgentType);
+                client.ThinClient_Delete(tc.Id);
+            }
+            client.IPRange_Delete(range);
+        }
+
+        [Fact]
         public void ALinuxClientAnsweringTheBrowsingRequestRegistersAsLinux()
         {
             using (var device = new LinuxLoopbackDevice(server, "0002AB34CD5A0100", "ltc-scan", "127.0.0.40"))

@@ -861,10 +861,10 @@ namespace Brimelio.Manager.Server.TC
                     DAOThinClientOperation.UpdateMessage(op.OperationId, "Failed to change computer name of '{0}' to '{1}'.", tc.Name, computerName);
                 }
             }
-            else if (tc.Platform == ClientPlatform.Web && tc.AgentType == AgentType.Omnissa)
+            else if (tc.Platform == ClientPlatform.WinCE && tc.AgentType == AgentType.WTC || tc.Platform == ClientPlatform.Web && tc.AgentType == AgentType.Omnissa)
             {
-                // Web clients are handled only with the Omnissa agent; other Web agents reach the
-                // exception below.
+                // WinCE clients with the WTC agent (WtcAgentManager's), and Web clients only with the
+                // Omnissa agent; other WinCE and Web agents reach the exception below.
                 DAOThinClientOperation.UpdateStatus(
                     op.OperationId,
                     ThinClientOperationStatus.IN_PROGRESS,
