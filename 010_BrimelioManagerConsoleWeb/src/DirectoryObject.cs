@@ -78,7 +78,7 @@ namespace Brimelio.Manager.Console.Web
 		{
 			try
 			{
-				return GetDirectoryObject(rmt, rmt.Share_GetImageStoreInfo(), filter);
+				return GetDirectoryObject(rmt, new DirectoryInfo(NetPath.GetLocalPath(rmt.Share_GetUncPath())), filter);
 			}
 			catch (Exception e)
 			{

@@ -2,6 +2,7 @@ using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using Brimelio.Manager.PelteVel;
+using Newtonsoft.Json.Linq;
 using Xunit;
 
 namespace MgrWebConsole.Tests
@@ -35,6 +36,26 @@ namespace MgrWebConsole.Tests
                 Assert.Equal("kiosk", d.Get(@"HKEY_LOCAL_MACHINE\SOFTWARE\Microsoft\Windows NT\CurrentVersion\Winlogon", "DefaultUserName"));
                 Assert.Equal("OK", (string)(await s.Json("BrimelioMgr/WindowsGetProcessList", ("tcId", d.Id)))["Result"]);
                 Assert.Equal("OK", (string)(await s.Json("BrimelioMgr/WindowsGetAutoLoginInfo", ("tcId", d.Id)))["Result"]);
+                await s.Json("BrimelioMgr/DeleteClient", ("tcIdList", d.Id));
+            }
+        }
+
+        [Fact]
+        public async Task SysprepSettingsAreListedAndSavedForAWindowsClient()
+        {
+            using (var s = site.SignIn())
+            using (var d = new Device("02AB34CD6702", "win-two", "127.0.0.27"))
+            {
+                await d.Register(site, s);
+                // The page shows the client's default settings, and saves them edited under a new name.
+                var setting = (JObject)(await s.Json("BrimelioMgr/WindowsSysprepGetAllSettings", ("tcId", d.Id)))["lstDisplaySettings"].Single();
+                Assert.Equal("Default", (string)setting["Name"]);
+                setting["Name"] = "Lab";
+                setting["Display_ColorDepth"] = 16;
+                // No zone to pick here: Mono's zones share display names, so SysprepSettings.TimeZones is empty.
+                setting["Timezone_AutoDaylightTime"] = true;
+                Assert.True((bool)(await s.Json("BrimelioMgr/WindowsSysprepAddSetting", ("tcId", d.Id), ("windowsSysprepSetting", setting.ToString())))["result"]);
+                await s.Json("BrimelioMgr/WindowsSysprepRemoveSetting", ("winSysprepName", "Lab"));
                 await s.Json("BrimelioMgr/DeleteClient", ("tcIdList", d.Id));
             }
         }

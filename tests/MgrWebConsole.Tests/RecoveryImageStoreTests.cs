@@ -35,10 +35,12 @@ namespace MgrWebConsole.Tests
         {
             using (var s = site.SignIn())
             {
-                Assert.Equal("OK", (string)(await s.Json("BrimelioMgr/GetImageStoreRootPath"))["status"]);
-                string folder = Path.Combine(site.Store, "web-tests");
+                // The site's paths start at the image store's root path; they land in the share's folder.
+                string folder = Path.Combine((string)(await s.Json("BrimelioMgr/GetImageStoreRootPath"))["path"], "web-tests");
                 Assert.Equal("OK", (string)(await s.Json("BrimelioMgr/CreateFolder", ("folderPath", folder)))["status"]);
                 Assert.True((bool)(await s.Json("BrimelioMgr/FolderExists", ("folderPath", folder)))["exists"]);
+                Assert.True(Directory.Exists(Path.Combine(site.Store, "web-tests")));
+                Assert.Contains((await s.Json("BrimelioMgr/GetImageStoreDir"))["directory"]["Children"], c => (string)c["Name"] == "web-tests");
 
                 string dest = Path.Combine(folder, "notes.txt");
                 var parts = new[] { "first part;", "second part" };
@@ -53,7 +55,7 @@ namespace MgrWebConsole.Tests
                     var answer = JToken.Parse(await (await s.Send(new HttpRequestMessage(HttpMethod.Post, "BrimelioMgr/UploadFileChunk") { Content = form })).Content.ReadAsStringAsync());
                     Assert.Equal("OK", (string)answer["Result"]);
                 }
-                Assert.Equal("first part;second part", File.ReadAllText(dest));
+                Assert.Equal("first part;second part", File.ReadAllText(Path.Combine(site.Store, "web-tests", "notes.txt")));
                 var dir = await s.Json("BrimelioMgr/GetDirectoryContents", ("path", folder), ("filter", "*.txt"));
                 Assert.Equal("notes.txt", (string)dir["directory"]["Children"].Single()["Name"]);
 

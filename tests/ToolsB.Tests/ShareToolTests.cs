@@ -1,8 +1,11 @@
 using System;
 using System.IO;
+using System.Reflection;
 using System.Windows.Forms;
 using Brimelio.Manager.Settings;
 using Brimelio.Manager.Toolkit;
+using Microsoft.Win32;
+using MgrService.Tests;
 using MgrShare;
 using Tools.Tests;
 using Xunit;
@@ -64,6 +67,48 @@ namespace ToolsB.Tests
             {
                 NetShare.Delete("ImageStore");
                 Directory.Delete(folder, true);
+            }
+        }
+
+        [Fact]
+        public void APasswordSavedFromTheServersFolderIsReadByTheServer()
+        {
+            string directory = Environment.CurrentDirectory;
+            using (var server = new ServerFixture())
+            {
+                try
+                {
+                    // The share tool as the README starts it: built into the server's folder and started
+                    // there (the fixture's working folder). A new start reads its settings afresh from
+                    // that folder's MgrSettings.json, whose seed keys the password: this process's are dropped.
+                    var tool = Assembly.LoadFrom(Path.Combine(server.WorkDir, "MgrShare.exe"));
+                    typeof(MgrSettings).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+                    NetShare.Delete("ImageStore");
+                    Ui.Run(() =>
+                    {
+                        using (var form = (Form)Activator.CreateInstance(tool.GetType("MgrShare.MgrShareForm")))
+                        {
+                            form.Show();
+                            Ui.Get<TextBox>(form, "sharePathTexBox").Text = server.Store;
+                            Ui.Get<TextBox>(form, "usernameTextBox").Text = @".\imageuser";
+                            Ui.Get<TextBox>(form, "passwordTextBox").Text = "Img-pass2";
+                            Ui.Get<TextBox>(form, "confirmTextBox").Text = "Img-pass2";
+                            Ui.Get<Button>(form, "applyButton").PerformClick();
+                            Assert.True(Ui.PumpUntil(() => new ShareSettings().FullUsername == "imageuser"));
+                        }
+                    });
+                    // Mono writes registry changes to disk later (at the tool's exit); the server reads them from there.
+                    using (var key = Registry.LocalMachine.OpenSubKey(ShareSettings.REG_SHARE_KEY)) key.Flush();
+
+                    var client = server.SignIn();
+                    Assert.Equal("Img-pass2", client.Share_GetPassword());
+                    client.Close();
+                }
+                finally
+                {
+                    NetShare.Delete("ImageStore");
+                    Environment.CurrentDirectory = directory;
+                }
             }
         }
     }

@@ -54,7 +54,7 @@ namespace Brimelio.Manager.Console.Web.Controllers
                         {
                             try
                             {
-                                String sourcePath = Path.Combine($"{client.Share_GetImageStoreInfo().FullName}\\WinUpdates", exportFileName);
+                                String sourcePath = Path.Combine($"{Manager.Toolkit.NetPath.GetLocalPath(client.Share_GetUncPath())}\\WinUpdates", exportFileName);
                                 String destinationPath = Path.Combine(g_tempFolderPath, packageName)+".tzu";
 
                                 TransferFile(client, sourcePath, destinationPath, "Exporting Template...");
@@ -560,7 +560,7 @@ namespace Brimelio.Manager.Console.Web.Controllers
                     {
                         try
                         {
-                            String sourcePath = Path.Combine(client.Share_GetImageStoreInfo().FullName, exportFileName);
+                            String sourcePath = Path.Combine(Manager.Toolkit.NetPath.GetLocalPath(client.Share_GetUncPath()), exportFileName);
                             String destinationPath = Path.Combine(g_tempFolderPath, templateName) + ".tar.gz";
 
                             TransferFile(client, sourcePath, destinationPath, "Exporting Template...");
@@ -606,7 +606,7 @@ namespace Brimelio.Manager.Console.Web.Controllers
                         Log.LogDebug($"Manager Server export OK: {exportSuccess}");
                         try
                         {
-                            String sourcePath = Path.Combine(client.Share_GetImageStoreInfo().FullName, exportFileName);
+                            String sourcePath = Path.Combine(Manager.Toolkit.NetPath.GetLocalPath(client.Share_GetUncPath()), exportFileName);
                             String destinationPath = Path.Combine(g_tempFolderPath, templateName) + ".tar.gz";
 
                             TransferFile(client, sourcePath, destinationPath, "Exporting Template...");

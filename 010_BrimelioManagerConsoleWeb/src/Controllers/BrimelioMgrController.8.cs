@@ -643,12 +643,10 @@ namespace Brimelio.Manager.Console.Web.Controllers
             {
                 using (RemotingPcClient rmt = GetRemotingClient(Session))
                 {
-                    DirectoryInfo imgRoot = rmt.Share_GetImageStoreInfo();
-
                     return Json(new
                     {
                         status = "OK",
-                        path = imgRoot.FullName
+                        path = Manager.Toolkit.NetPath.GetLocalPath(rmt.Share_GetUncPath())
                     });
                 }
             }

@@ -53,6 +53,7 @@ namespace Brimelio.Manager.Sysprep
 		protected const int    DEFAULT_HORIZ_RESOLUTION     = 1024;
 		protected const int    DEFAULT_VERT_RESOLUTION      = 768;
 		protected static readonly string DEFAULT_USER_GROUP = LocalAccount.LOCAL_GROUPS[2];
+		public static readonly int[] ColorDepths                        = new[] { 8, 16, 24, 32 };
 		protected static readonly int  DEFAULT_COLOR_DEPTH   = ColorDepths[3];
 		protected static readonly Size DEFAULT_RESOLUTION    = new Size( 1024, 768 );
 
@@ -99,7 +100,6 @@ namespace Brimelio.Manager.Sysprep
 		/// Built once, when the type initializes.
 		/// </summary>
 		public static SortedDictionary<string, TimeZoneInfo> TimeZones  = GetTimeZones();
-		public static readonly int[] ColorDepths                        = new[] { 8, 16, 24, 32 };
 
 		protected XmlDocument           xmlDoc;
 		protected XmlNamespaceManager   nsmgr;
