@@ -52,9 +52,12 @@ namespace MgrWebConsole.Tests
                 Assert.Equal("Default", (string)setting["Name"]);
                 setting["Name"] = "Lab";
                 setting["Display_ColorDepth"] = 16;
-                // No zone to pick here: Mono's zones share display names, so SysprepSettings.TimeZones is empty.
-                setting["Timezone_AutoDaylightTime"] = true;
+                // The depth is stored with a resolution only.
+                setting["Display_HorzResolution"] = 1024;
+                setting["Display_VertResolution"] = 768;
                 Assert.True((bool)(await s.Json("BrimelioMgr/WindowsSysprepAddSetting", ("tcId", d.Id), ("windowsSysprepSetting", setting.ToString())))["result"]);
+                var saved = (await s.Json("BrimelioMgr/WindowsSysprepGetAllSettings", ("tcId", d.Id)))["lstDisplaySettings"].Single(x => (string)x["Name"] == "Lab");
+                Assert.Equal(16, (int)saved["Display_ColorDepth"]);
                 await s.Json("BrimelioMgr/WindowsSysprepRemoveSetting", ("winSysprepName", "Lab"));
                 await s.Json("BrimelioMgr/DeleteClient", ("tcIdList", d.Id));
             }

@@ -498,16 +498,17 @@ namespace Brimelio.Manager.Sysprep
 
 		#region Common Methods
 		/// <summary>
-		/// Builds the display-name map used by SystemTimeZone, sorted with TimeZoneComparer. If
-		/// building fails, for example when two zones share a display name and ToDictionary throws,
-		/// the error is logged and an empty map is returned.
+		/// Builds the display-name map used by SystemTimeZone, sorted with TimeZoneComparer, one zone
+		/// for each display name (Mono's display names are abbreviations that zones share, and its list
+		/// can lack the local zone, the default, and UTC). If building fails, the error is logged and
+		/// an empty map is returned.
 		/// </summary>
 		public static SortedDictionary<string, TimeZoneInfo> GetTimeZones()
 		{
 			var zones			 = new SortedDictionary<string, TimeZoneInfo>();
 			try
 			{
-				zones			 = new SortedDictionary<string, TimeZoneInfo>(TimeZoneInfo.GetSystemTimeZones().ToDictionary((TimeZoneInfo tz) => tz.DisplayName),
+				zones			 = new SortedDictionary<string, TimeZoneInfo>(TimeZoneInfo.GetSystemTimeZones().Append(TimeZoneInfo.Local).Append(TimeZoneInfo.Utc).GroupBy((TimeZoneInfo tz) => tz.DisplayName).ToDictionary(g => g.Key, g => g.First()),
 					new TimeZoneComparer());
 			}
 			catch( Exception exc )
