@@ -267,20 +267,23 @@ namespace Brimelio.Controls
             foreach (object m in models) RefreshObject(m);
         }
 
-        /// <summary>Refreshes the rows of objects already shown (matched by Equals) and adds the others.</summary>
+        /// <summary>Refreshes the rows of objects already shown (matched by Equals) and adds the others; a row whose group key changed moves to its group.</summary>
         public virtual void UpdateObjects(ICollection models)
         {
             if (models == null) return;
             int old = objects.Count;
-            bool added = false;
+            bool added = false, regroup = false;
             foreach (object m in models)
             {
                 int i = objects.IndexOf(m);
                 if (i < 0) { objects.Add(m); added = true; continue; }
+                OLVGroup group = ModelToItem(objects[i])?.Group2;
+                regroup |= group != null && !Equals(group.Key, (AlwaysGroupByColumn ?? PrimarySortColumn)?.GetGroupKey(m));
                 objects[i] = m;
                 RefreshObject(m);
             }
-            if (added) { BuildList(true); OnItemsChanged(old); }
+            if (added || regroup) BuildList(true);
+            if (added) OnItemsChanged(old);
         }
 
         public virtual void UpdateObject(object model) => UpdateObjects(new[] { model });

@@ -221,6 +221,18 @@ namespace MgrConsole.Tests
                 typeof(Control).GetMethod(on, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(control, new object[] { e });
         }
 
+        /// <summary>Types the text into the control, each character as the window system delivers a key (key down, character, key up).</summary>
+        public static void Type(Control control, string text)
+        {
+            MethodInfo wndProc = typeof(Control).GetMethod("WndProc", BindingFlags.Instance | BindingFlags.NonPublic);
+            foreach (char ch in text)
+            {
+                int key = char.IsLetterOrDigit(ch) ? char.ToUpperInvariant(ch) : (int)Keys.OemSemicolon;
+                foreach (int[] m in new[] { new[] { 0x100, key }, new[] { 0x102, ch }, new[] { 0x101, key } })
+                    wndProc.Invoke(control, new object[] { Message.Create(control.Handle, m[0], (IntPtr)m[1], IntPtr.Zero) });
+            }
+        }
+
         private static Point Inside(Rectangle r) => new Point(r.Left + Math.Min(5, r.Width / 2), r.Top + r.Height / 2);
 
         /// <summary>Shows the tab page of the console (its tool strip with it).</summary>

@@ -62,7 +62,8 @@ namespace MgrConsole.Tests
             c.Modal<AddUpdateForm>(() => PressText(updates, "Add..."), f =>
             {
                 Press(f, "nextButton");
-                Field<TextBox>(f, "nameFilteredTextBox").Text = "Patch2";
+                Type(Field<TextBox>(f, "nameFilteredTextBox"), "Patch:2"); // the field refuses ':'
+                Assert.Equal("Patch2", Field<TextBox>(f, "nameFilteredTextBox").Text);
                 Press(f, "nextButton");
                 Field<TextBox>(f, "commandLineTextBox").Text = "wusa patch2.msu /quiet";
                 for (int i = 0; i < 4; i++) Press(f, "nextButton");

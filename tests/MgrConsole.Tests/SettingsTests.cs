@@ -25,6 +25,10 @@ namespace MgrConsole.Tests
                 SettingsForm f = c.WaitFor<SettingsForm>();
                 c.Ui(() =>
                 {
+                    TextBox port = Field<TextBox>(f, "portTextBox");
+                    port.SelectAll();
+                    Type(port, c.Server.Port.ToString());
+                    Assert.Equal(c.Server.Port.ToString(), port.Text);
                     Press(Field<ToolStripItem>(f, "addToolStripButton"));
                     Field<Control>(f, "startRangeTextBox").Text = "127.0.0.7";
                     Field<Control>(f, "endRangeTextBox").Text = "127.0.0.7";

@@ -81,6 +81,23 @@ namespace MgrConsole.Tests
         }
 
         [Fact]
+        public void Refresh_ListsASelectedClientThatCameBackUnderOnline()
+        {
+            ThinClient tc = c.Device("02AB34CD5717", "tc-back", "127.0.0.12");
+            ObjectListView list = c.Field<ObjectListView>("tcObjectListView");
+            c.Click(c.Node("tcTreeView", t => (t as ThinClientGroup)?.Id == tc.GroupId));
+            // The group's list as it stood while the client was offline; the client selected as Refresh is clicked.
+            ThinClient offline = (ThinClient)tc.Clone();
+            offline.Alive = false;
+            var shown = c.Client.ThinClientGroup_GetWithClientList(tc.GroupId).ThinClientList.Select(t => t.Equals(tc) ? offline : t).ToList();
+            c.Ui(() => list.SetObjects(shown));
+            c.Click(list, offline);
+            c.Press("refreshToolStripButton");
+            Until(() => c.Ui(() => list.ModelToItem(tc).Group.Header.StartsWith("Online")), "the client under Online");
+            c.Client.ThinClient_Delete(tc.Id);
+        }
+
+        [Fact]
         public void DeviceActions_QueueJobsOnTheDevice_JobsPaneListsCancelsAndClears()
         {
             ThinClient tc = c.Device("02AB34CD5711", "tc-console-ops", "127.0.0.6");
