@@ -14,7 +14,7 @@ namespace Brimelio.Manager.Console
     public partial class MgrAboutDlg : Form
     {
         private const string CONSOLE_NAME = "MgrConsole.dll";
-        private const string PLUGINS_SUBFOLDER = "Plugins";
+        private const string PLUGINS_SUBFOLDER = "plugins";
 
         public MgrAboutDlg()
         {
@@ -90,7 +90,7 @@ namespace Brimelio.Manager.Console
                 {
                     string pluginFilename = Path.GetFileName(pluginPath);
 
-                    // Every DLL in the Plugins folder is read as a managed assembly; there is no
+                    // Every DLL in the plugins folder is read as a managed assembly; there is no
                     // prefix filter and no unmanaged check here.
                     var pa = AssemblyName.GetAssemblyName(pluginPath).ProcessorArchitecture;
 

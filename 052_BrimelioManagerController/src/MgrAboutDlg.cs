@@ -18,7 +18,7 @@ namespace Brimelio.Manager.Controller
     public class MgrAboutDlg : Form
     {
         private const string CORE_NAME = "MgrCore.dll";
-        private const string PLUGINS_SUBFOLDER = "Plugins";
+        private const string PLUGINS_SUBFOLDER = "plugins";
         private const string WS_REALY_EXE = "MgrWsRelay.exe";
 
         /// <summary>
@@ -120,7 +120,7 @@ namespace Brimelio.Manager.Controller
                     }
 
                     // Unlike the loop above, plugin files are not filtered by prefix or guarded
-                    // per file: a non-managed DLL, a missing Plugins folder or a null FileVersion
+                    // per file: a non-managed DLL, a missing plugins folder or a null FileVersion
                     // throws into the outer catch and ends loading, leaving only the rows added so
                     // far.
                     foreach (var filePath in Directory.GetFiles(Path.Combine(assemblyPath, PLUGINS_SUBFOLDER), "*.dll")) {

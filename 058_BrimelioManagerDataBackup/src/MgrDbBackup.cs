@@ -616,7 +616,8 @@ namespace Brimelio.Manager.Data.Backup
 
 			var regPath = Path.Combine(backupDir.FullName, backupDir.Name + ".reg");
 
-			RegistryHelper.ExportRegistryKeys(keyPathsRootRegistry, regPath, new[] { Resources.REG_KEY, Resources.X64_REG_KEY });
+			// The excluded names are full key names.
+			RegistryHelper.ExportRegistryKeys(keyPathsRootRegistry, regPath, new[] { Registry.LocalMachine.Name + "\\" + Resources.REG_KEY, Registry.LocalMachine.Name + "\\" + Resources.X64_REG_KEY });
 
 			if (File.Exists(Path.Combine(MySqlBinPath, Resources.MYSQLDUMP_EXE)))
 			{

@@ -293,8 +293,8 @@ namespace Brimelio.Manager.Data.Backup
                     }
 
                     RegistryHelper.ExportRegistryKeys(regKeysToBackup, registryBackupPath,
-                                                           new[] { Resources.REG_KEY,
-                                                           Resources.X64_REG_KEY });
+                                                           new[] { Registry.LocalMachine.Name + "\\" + Resources.REG_KEY,
+                                                           Registry.LocalMachine.Name + "\\" + Resources.X64_REG_KEY });
 
                     if (zip)
                     {

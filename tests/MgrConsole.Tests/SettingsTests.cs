@@ -42,7 +42,12 @@ namespace MgrConsole.Tests
             c.Client.IPRange_Delete(range);
             c.Client.ThinClient_Delete(tc.Id);
 
-            c.Modal<MgrAboutDlg>(() => c.Press("aboutToolStripButton"), f => f.Close());
+            // It lists the plug-ins beside the console.
+            c.Modal<MgrAboutDlg>(() => c.Press("aboutToolStripButton"), f =>
+            {
+                Assert.Contains(Field<ListView>(f, "modulesListView").Items.Cast<ListViewItem>(), i => i.Text == "XmlConfigEditor_plg.dll");
+                f.Close();
+            });
         }
     }
 }

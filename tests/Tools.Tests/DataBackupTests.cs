@@ -15,7 +15,7 @@ namespace Tools.Tests
     /// </summary>
     public class BackupFixture : IDisposable
     {
-        public const string RegKey = @"HKEY_LOCAL_MACHINE\Software\Brimelio\BrimelioManager";
+        public const string RegKey = @"Software\Brimelio\BrimelioManager";
         public readonly string Root = Path.Combine(Path.GetTempPath(), "dbbk-" + Guid.NewGuid().ToString("N"));
         public string Run => Path.Combine(Root, "run");
         public string Home => Path.Combine(Root, "home");
@@ -68,7 +68,7 @@ namespace Tools.Tests
 
         public void Dispose()
         {
-            Registry.LocalMachine.DeleteSubKeyTree("HKEY_LOCAL_MACHINE", false);
+            Registry.LocalMachine.DeleteSubKeyTree(RegKey, false);
             if (!server.HasExited)
             {
                 server.Kill();

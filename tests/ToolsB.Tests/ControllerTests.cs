@@ -236,6 +236,10 @@ namespace ToolsB.Tests
         public void AboutDialogListsTheModuleVersions()
         {
             InstallManagerService();
+            // a plug-in in the plugins folder beside the controller, as the server's build puts them
+            string plugins = Path.Combine(Path.GetDirectoryName(typeof(MgrAboutDlg).Assembly.Location), "plugins");
+            Directory.CreateDirectory(plugins);
+            File.Copy(Path.Combine(plugins, "..", "BlueZone_plg.dll"), Path.Combine(plugins, "BlueZone_plg.dll"), true);
             string[] rows = null;
             Ui.Run(() =>
             {
@@ -248,6 +252,8 @@ namespace ToolsB.Tests
             });
             Assert.Contains(rows, r => r.StartsWith("MgrLib.dll v") && r.Length > "MgrLib.dll v".Length);
             Assert.Contains(rows, r => r.StartsWith("MgrCtrl.exe v"));
+            Assert.Contains(rows, r => r.StartsWith("BlueZone_plg.dll v"));
+            Directory.Delete(plugins, true);
         }
     }
 }

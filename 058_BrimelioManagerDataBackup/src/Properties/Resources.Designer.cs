@@ -177,7 +177,7 @@ namespace Brimelio.Manager.Data.Backup.Properties
         }
 
         /// <summary>
-        ///   Looks up a localized string similar to HKEY_LOCAL_MACHINE\Software\Brimelio\BrimelioManager.
+        ///   Looks up a localized string similar to Software\Brimelio\BrimelioManager.
         /// </summary>
         internal static string REG_KEY {
             get {
@@ -240,7 +240,7 @@ namespace Brimelio.Manager.Data.Backup.Properties
         }
 
         /// <summary>
-        ///   Looks up a localized string similar to HKEY_LOCAL_MACHINE\Software\Wow6432Node\Brimelio\BrimelioManager.
+        ///   Looks up a localized string similar to Software\Wow6432Node\Brimelio\BrimelioManager.
         /// </summary>
         internal static string X64_REG_KEY {
             get {
