@@ -48,11 +48,10 @@ namespace MgrConsole.Tests
             Until(() => c.Succeeded(id, ThinClientOperationType.TAKE_OWNERSHIP), "the ownership job");
             tc = c.Device(id, "tc-config", ip, reset: false);
 
-            // The client's node in the thin-client tree holds its stored configuration.
-            int gid = c.Client.ConfigGroup_Insert(c.Client.ConfigGroup_GetRootId(ConfigGroupType.ThinClientsRoot), ClientPlatform.Windows, ConfigGroupType.ThinClient, "tc-config", id, "", "");
-
             c.Menu(tc, "tcRetrieveCfgToolStripMenuItem");
             Until(() => c.Succeeded(id, ThinClientOperationType.PULL_CFG), "the retrieved configuration");
+            // The client's node in the thin-client tree holds its stored configuration.
+            int gid = c.Client.ConfigGroup_FindThinClientGroupId(id);
             int key = c.Client.ClientCfg_FindExistingRegKey(gid, XtcRemoting.COMPUTER_NAME_KEY);
             Assert.Equal("tc-config", c.Client.Reg_GetValue(key, "ComputerName").Value);
             c.Client.Reg_SetValue(key, RegistryValueKind.String, "ComputerName", "tc-sent");

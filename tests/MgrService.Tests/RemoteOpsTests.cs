@@ -1,9 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading;
 using Brimelio.Manager.Client;
 using Brimelio.Manager.Common;
 using Brimelio.Manager.PelteVel;
+using Brimelio.Manager.Toolkit;
 using Xunit;
 
 namespace MgrService.Tests
@@ -38,6 +40,8 @@ namespace MgrService.Tests
 
                 var rename = LoopbackDevice.WaitForOp(client, client.RPC_BeginCall(device.Id, ThinClientOperationType.SET_COMPUTER_NAME, "tc-renamed", bool.FalseString));
                 Assert.Equal(ThinClientOperationStatus.SUCCEEDED, rename.Status);
+                // The job is stored as run by the signed-in user.
+                Assert.Equal((Environment.MachineName + "\\" + ServerFixture.AdminUser, LocalAccountHelper.GetLocalUser(ServerFixture.AdminUser).Sid.Value), (rename.Username, rename.UserSidString));
                 Assert.Equal("tc-renamed", device.Get(XtcRemoting.COMPUTER_NAME_KEY, "ComputerName"));
                 Assert.Equal("tc-renamed", client.ThinClient_Get(device.Id).Name);
 
@@ -78,8 +82,11 @@ namespace MgrService.Tests
                 device.Adopt(server, client);
                 // Power on goes to the broadcast address of the client's range: a /32 range keeps it on loopback.
                 client.IPRange_Insert(new IpRange("127.0.0.3", "127.0.0.3", "255.255.255.255", true));
-                // Push and pull work on the client's configuration group.
-                int gid = client.ConfigGroup_Insert(client.ConfigGroup_GetRootId(ConfigGroupType.ThinClientsRoot), ClientPlatform.Windows, ConfigGroupType.ThinClient, "tc-ops2", device.Id, "", "");
+                // Registered, the new client holds its device's registry in its configuration; push and pull work on it.
+                var until = DateTime.UtcNow.AddSeconds(20);
+                while (!client.ThinClient_Get(device.Id).HasConfig) { Assert.True(DateTime.UtcNow < until, "no configuration"); Thread.Sleep(200); }
+                int gid = client.ConfigGroup_FindThinClientGroupId(device.Id);
+                Assert.Equal("tc-ops2", client.Reg_GetValue(client.ClientCfg_FindExistingRegKey(gid, XtcRemoting.COMPUTER_NAME_KEY), "ComputerName").Value);
                 foreach (var call in new (ThinClientOperationType type, string[] args)[] {
                     (ThinClientOperationType.RPC_CfgPull, new string[0]),
                     (ThinClientOperationType.RPC_CfgPush, new string[0]),

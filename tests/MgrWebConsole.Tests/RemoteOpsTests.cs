@@ -26,7 +26,7 @@ namespace MgrWebConsole.Tests
                 await d.Adopt(site, s);
                 var status = new Dictionary<string, string>();
                 int last = 0;
-                async Task Run(string action, string type, params (string, string)[] form)
+                async Task<string> Run(string action, string type, params (string, string)[] form)
                 {
                     var answer = await s.Json("BrimelioMgr/" + action, new[] { ("tcIdList", d.Id), ("tcId", d.Id) }.Concat(form).ToArray());
                     Assert.Equal("OK", (string)answer["result"]);
@@ -34,6 +34,7 @@ namespace MgrWebConsole.Tests
                     last = (int)op["Id"];
                     status[action] = (string)op["StatusText"];
                     output.WriteLine(action + ": " + op["StatusText"] + " " + op["Message"]);
+                    return (string)op["Message"];
                 }
                 await Run("SetCompName", "SET_COMPUTER_NAME", ("args", "ops-renamed"), ("args", "False"));
                 await Run("LogoffUser", "LOGOFF_ACTIVE_USER", ("args", "False"));
@@ -41,9 +42,11 @@ namespace MgrWebConsole.Tests
                 await Run("CommitEWF", "COMMIT_EWF", ("args", "False"));
                 await Run("EnablePXE", "ENABLE_PXE_RELAY", ("args", "True"));
                 await d.Register(site, s); // the relay switch restarts the client
-                await Run("StartVNCShadowing", "START_SHADOWING", ("args", "True"));
-                await Run("PushConfig", "PUSH_CFG");
+                // The server's answer for a Windows client, as the console gets it.
+                Assert.Contains("not supported on Windows client", await Run("StartVNCShadowing", "START_SHADOWING", ("args", "True")));
+                // The configuration stored at registration is read afresh before it is sent back.
                 await Run("PullConfig", "PULL_CFG");
+                await Run("PushConfig", "PUSH_CFG");
                 // The magic packet goes to the broadcast address of the client's range, on loopback.
                 Assert.Equal("OK", (string)(await s.Json("BrimelioMgr/InsertIpRange", ("newRangeString", d.Range)))["AlertMessage"]);
                 await Run("Wake", "WAKE_ON_LAN");

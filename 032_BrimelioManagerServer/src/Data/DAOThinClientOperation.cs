@@ -7,6 +7,7 @@ using MySqlConnector;
 using Brimelio.Manager.Common;
 using Brimelio.Manager.Logging;
 using Brimelio.Manager.Server.AccessControl;
+using Brimelio.Manager.Server.Remoting;
 using Brimelio.Manager.Server.TC;
 using Brimelio.Manager.Settings;
 using Brimelio.Manager.Toolkit;
@@ -130,8 +131,8 @@ DROP TEMPORARY TABLE IF EXISTS tmp;
             // value is safe to pass on.
             if (!DBConnection.Instance.Connected) return -1;
 
-            // The principal is read before locking. Without a current principal, `user_sid` and
-            // `username` are stored as NULL.
+            // The principal is read before locking. The caller that WcfCallerCheck let in (WcfSecurityMode
+            // None) comes first; without one or a current principal, `user_sid` and `username` are NULL.
             var principal = TzPermissionsPrincipalStore.Current;
             // All Insert overloads share this lock, so inserts and their notifications run one at
             // a time. INSERT IGNORE turns row errors into warnings instead of exceptions.
@@ -145,8 +146,8 @@ VALUES(@tcid, @tcname, @optype, @opstatus, @user_sid, @username, @params)",
                     new MySqlParameter("@tcname", tcname),
                     new MySqlParameter("@optype", (int)type),
                     new MySqlParameter("@opstatus", (int)Common.ThinClientOperationStatus.PENDING),
-                    new MySqlParameter("@user_sid", principal != null && principal.IsSystem ? TzPermissionsPrincipal.LocalSystemSid.UID : principal?.WindowsIdentity?.User?.Value),
-                    new MySqlParameter("@username", principal?.WindowsIdentity?.Name),
+                    new MySqlParameter("@user_sid", WcfCallerCheck.CallerSid ?? (principal != null && principal.IsSystem ? TzPermissionsPrincipal.LocalSystemSid.UID : principal?.WindowsIdentity?.User?.Value)),
+                    new MySqlParameter("@username", WcfCallerCheck.Caller?.Name ?? principal?.WindowsIdentity?.Name),
                     new MySqlParameter("@params", parameters.ToDelimitedString(";"))
                 );
 
@@ -159,9 +160,9 @@ VALUES(@tcid, @tcname, @optype, @opstatus, @user_sid, @username, @params)",
         {
             if (!DBConnection.Instance.Connected) return -1;
 
-            // A null principal falls back to the current one.
+            // A null principal falls back to the current caller, as the overload above takes it.
             if (principal == null)
-                principal = TzPermissionsPrincipalStore.Current;
+                return Insert(tcid, tcname, type, parameters);
 
             lock (_insertSync)
             {
@@ -198,8 +199,8 @@ VALUES(@tcid, @tcname, @optype, @opstatus, @user_sid, @username, @params)",
                     new MySqlParameter("@tcname", tcname),
                     new MySqlParameter("@optype", (int)type),
                     new MySqlParameter("@opstatus", (int)Common.ThinClientOperationStatus.PENDING),
-                    new MySqlParameter("@user_sid", principal != null && principal.IsSystem ? TzPermissionsPrincipal.LocalSystemSid.UID : principal?.WindowsIdentity?.User?.Value),
-                    new MySqlParameter("@username", principal?.WindowsIdentity?.Name),
+                    new MySqlParameter("@user_sid", WcfCallerCheck.CallerSid ?? (principal != null && principal.IsSystem ? TzPermissionsPrincipal.LocalSystemSid.UID : principal?.WindowsIdentity?.User?.Value)),
+                    new MySqlParameter("@username", WcfCallerCheck.Caller?.Name ?? principal?.WindowsIdentity?.Name),
                     new MySqlParameter("@params", parameters.ToDelimitedString(";"))
                 );
 

@@ -26,23 +26,28 @@ namespace Brimelio.Manager.Server.Remoting
     /// operation: a caller that sent a user name (WcfCallerCredentials header) must pass the machine's
     /// account check and hold the operation through TzServiceAuthPolicy's roles and privileges; a
     /// caller that sent none is the local process at the other end of the loopback connection, let in
-    /// only when it runs as the system account (as LocalSystem is on Windows). The operation then runs
-    /// under the service's own identity, as TzPermissionsPrincipalStore does without a caller context;
-    /// the checked user is handed on as Caller, which the server reads where it names the caller.
+    /// only when it runs as the system account, and carries the LocalSystem identity (as on Windows).
+    /// The operation then runs under the service's own identity, as TzPermissionsPrincipalStore does
+    /// without a caller context; the checked caller is handed on as Caller (and CallerSid), which the
+    /// server reads where it names the caller.
     /// </summary>
     public class WcfCallerCheck : IServiceBehavior
     {
         private const string ACTION_PREFIX = "http://vendor.example/Brimelio.Manager.Remoting/";
 
         /// <summary>
-        /// The user the check let in for the current operation (kept with its OperationContext, which
-        /// the server's jobs take along); null outside a checked call and for the system account.
+        /// The caller the check let in for the current operation (kept with its OperationContext, which
+        /// the server's jobs take along); null outside a checked call.
         /// </summary>
         public static IIdentity Caller => OperationContext.Current?.Extensions.Find<CheckedCaller>()?.Identity;
+
+        /// <summary>The SID of Caller.</summary>
+        public static string CallerSid => OperationContext.Current?.Extensions.Find<CheckedCaller>()?.Sid;
 
         private class CheckedCaller : IExtension<OperationContext>
         {
             public IIdentity Identity;
+            public string Sid;
             public void Attach(OperationContext owner) { }
             public void Detach(OperationContext owner) { }
         }
@@ -71,7 +76,10 @@ namespace Brimelio.Manager.Server.Remoting
             {
                 // No credentials: only the system account of this machine, seen across loopback.
                 int uid = PeerUid(context);
-                return uid == 0 ? null : $"Access denied. The caller (uid {uid}) sent no credentials.";
+                if (uid != 0)
+                    return $"Access denied. The caller (uid {uid}) sent no credentials.";
+                context.Extensions.Add(new CheckedCaller { Identity = new GenericIdentity(@"NT AUTHORITY\SYSTEM"), Sid = TzPermissionsPrincipal.LocalSystemSid.UID });
+                return null;
             }
 
             string[] creds = headers.GetHeader<string[]>(i);
@@ -104,7 +112,7 @@ namespace Brimelio.Manager.Server.Remoting
 
                     // Signing in makes the next call read the privileges afresh, as RemoteServer.Authorize does.
                     if (action.EndsWith("/Authorize")) TzServiceAuthPolicy.RemoveAuthorizedOpCache(user.Sid);
-                    context.Extensions.Add(new CheckedCaller { Identity = new GenericIdentity(Environment.MachineName + "\\" + user.SamAccountName) });
+                    context.Extensions.Add(new CheckedCaller { Identity = new GenericIdentity(Environment.MachineName + "\\" + user.SamAccountName), Sid = user.Sid.Value });
                     return null;
                 }
             }

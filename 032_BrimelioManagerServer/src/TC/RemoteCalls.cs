@@ -268,7 +268,7 @@ namespace Brimelio.Manager.Server.TC
         public static bool StartShadowing(MgrRPCOperation op, ThinClient tc)
         {
             bool bRes = true;
-            // The caller is WcfCallerCheck's user in WcfSecurityMode None, else the Windows identity of
+            // The caller is WcfCallerCheck's caller in WcfSecurityMode None, else the Windows identity of
             // the call's security context, which is null outside such a call, so this method must run
             // inside one or this line throws. It is read before the status update, so that failure
             // leaves the record untouched.

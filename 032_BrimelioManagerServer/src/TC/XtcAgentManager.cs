@@ -558,15 +558,17 @@ namespace Brimelio.Manager.Server.TC
         #region Configuration
 
         /// <summary>
-        /// Reads the client's registry into its stored client configuration.
+        /// Reads the client's registry into its stored client configuration, whose entry is made
+        /// under the thin clients root when the client has none.
         /// </summary>
         public static bool PullConfig(string id)
         {
-            int cfgId = MgrGroupConfig.FindTcConfigId(id);
-            if (cfgId <= 0)
-                return false;
             return Run(id, xtc =>
             {
+                int cfgId = MgrGroupConfig.FindTcConfigId(id);
+                if (cfgId <= 0)
+                    cfgId = MgrGroupConfig.InsertGroup(MgrGroupConfig.GetRootId(ConfigGroupType.ThinClientsRoot), ClientPlatform.Windows,
+                        ConfigGroupType.ThinClient, xtc.Name, id, "Local Machine", "Thin client " + xtc.Model);
                 int root = MgrRegistry.OpenOrCreateRoot(cfgId, true);
                 if (root <= 0)
                     return false;
