@@ -1,3 +1,4 @@
+// Stand-in for a Linux or WinCE thin client with the CM agent (a device), started by Program.cs or by the tests.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -7,39 +8,51 @@ using System.Net.Sockets;
 using System.Text;
 using System.Text.RegularExpressions;
 using System.Threading;
-using Brimelio.Manager.Client;
-using Brimelio.Manager.Common;
 
-namespace MgrService.Tests
+namespace CmDevice
 {
     /// <summary>
     /// Stands in for a Linux thin client (the Linux agent the manager reaches through MgrDiscovery's UDP
-    /// browsing and 021's NxcRemoting) at a loopback address: it answers the manager's discovery request on
-    /// its NxcUDPPort with the device's 88-byte product packet, and serves the device's configuration files
-    /// from a folder over FTP (user admin/admin) on port 21 of its address, the port FtpClient always uses
-    /// (the tests run as root). The agent's commands come as RETR of a command word (reboot, lockupdate,
-    /// update, message, ...): each is logged in Commands and acknowledged with 226. Only the commands
-    /// FtpClient sends are understood.
+    /// browsing and 021's NxcRemoting) at a loopback address, or a WinCE one with a WTC… model: it answers the
+    /// manager's discovery request on its NxcUDPPort with the device's 88-byte product packet, and serves the
+    /// device's files from its folder over FTP (user admin/admin) on port 21 of its address, the port FtpClient
+    /// always uses (so it runs as root), in passive or active mode, with PWD/CWD in its folder's tree. The agent's
+    /// commands come as RETR or SITE of a command word (reboot, lockupdate, update, message, ...): each is added
+    /// to the folder's commands.log and acknowledged with 226. A WinCE device's registry is windows/registry.reg,
+    /// which it exports as midreg.reg. On port 80 it answers the Linux agent's cgi calls that the manager makes:
+    /// info (its product), mem (its meminfo) and upgrade (fetches the firmware for its model from the manager).
     /// </summary>
     internal sealed class LinuxLoopbackDevice : IDisposable
     {
-        private static readonly Regex Command = new Regex("^(reboot|poweroff|lockupdate|update|message|defpar|startrfb|stoprfb|freeze|closeall|upgsvr_.*)$");
+        private static readonly Regex Command = new Regex("^(reboot|poweroff|lockupdate|update|message|defpar|startrfb|startvnc|stoprfb|freeze|closeall|upgsvr_.*)$");
         public readonly string Id;
+        public readonly string Name;
+        public readonly string Model;
         public readonly string Address;
-        public readonly string Dir = Path.Combine(Path.GetTempPath(), "linux-tc-" + Guid.NewGuid().ToString("N"));
-        public readonly List<string> Commands = new List<string>();
+        public readonly string Dir;
         private readonly byte[] product;
         private readonly UdpClient discovery;
-        private readonly TcpListener ftp;
+        private readonly TcpListener ftp, http;
         private volatile bool run = true;
 
         /// <param name="serial">16 hex digits: the device's id; digits 3..14 are its MAC.</param>
-        public LinuxLoopbackDevice(ServerFixture server, string serial, string name, string address, string model = "TBT-4810")
+        /// <param name="nxcUdpPort">The manager's NxcUDPPort.</param>
+        /// <param name="dir">The device's folder; a temp folder of its serial when not given.</param>
+        public LinuxLoopbackDevice(string address, string serial, string name, string model, int nxcUdpPort, string dir = null)
         {
             Id = serial;
+            Name = name;
+            Model = model;
             Address = address;
+            Dir = dir ?? Path.Combine(Path.GetTempPath(), "cm-device-" + serial);
             Directory.CreateDirectory(Dir);
-            File.WriteAllText(Path.Combine(Dir, "meminfo"), "MemTotal:        1024000 kB\nMemFree:          512000 kB\n");
+            if (!File.Exists(Path.Combine(Dir, "meminfo")))
+                File.WriteAllText(Path.Combine(Dir, "meminfo"), "MemTotal:        1024000 kB\nMemFree:          512000 kB\n");
+            if (model.StartsWith("WTC", StringComparison.OrdinalIgnoreCase) && !File.Exists(Path.Combine(Dir, "windows", "registry.reg")))
+            {
+                Directory.CreateDirectory(Path.Combine(Dir, "windows"));
+                File.WriteAllText(Path.Combine(Dir, "windows", "registry.reg"), "[HKEY_LOCAL_MACHINE\\Ident]\r\n\"Name\"=\"" + name + "\"\r\n");
+            }
             product = new byte[88];
             Encoding.ASCII.GetBytes(model).CopyTo(product, 0);
             Encoding.ASCII.GetBytes(name).CopyTo(product, 20);
@@ -48,39 +61,29 @@ namespace MgrService.Tests
             BitConverter.GetBytes(0x01020300u).CopyTo(product, 60); // version 1.2.3
             BitConverter.GetBytes(0x0400u).CopyTo(product, 64);     // 4 (x1024) of flash
 
-            int port = int.Parse(Regex.Match(File.ReadAllText(Path.Combine(server.WorkDir, "MgrSettings.json")), "\"NxcUDPPort\"\\s*:\\s*(\\d+)").Groups[1].Value);
             discovery = new UdpClient(AddressFamily.InterNetwork);
             discovery.Client.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReuseAddress, true);
-            discovery.Client.Bind(new IPEndPoint(IPAddress.Parse(address), port));
+            discovery.Client.Bind(new IPEndPoint(IPAddress.Parse(address), nxcUdpPort));
             discovery.Client.ReceiveTimeout = 300;
             ftp = new TcpListener(IPAddress.Parse(address), 21);
             ftp.Start();
+            http = new TcpListener(IPAddress.Parse(address), 80);
+            http.Start();
             new Thread(Discovery) { IsBackground = true }.Start();
-            new Thread(Accept) { IsBackground = true }.Start();
+            new Thread(() => Accept(ftp, Session)) { IsBackground = true }.Start();
+            new Thread(() => Accept(http, Cgi)) { IsBackground = true }.Start();
         }
+
+        /// <summary>The commands the device was given, in order (its commands.log).</summary>
+        public string[] Commands { get { lock (product) return File.Exists(LogFile) ? File.ReadAllLines(LogFile) : new string[0]; } }
+
+        private string LogFile => Path.Combine(Dir, "commands.log");
+
+        private void Log(string command) { lock (product) File.AppendAllText(LogFile, command + "\n"); }
 
         public string Read(string file) => File.ReadAllText(Path.Combine(Dir, file));
 
         public void Write(string file, string text) => File.WriteAllText(Path.Combine(Dir, file), text);
-
-        /// <summary>Re-registers the device's address as the console does (again every 5 s while it is not listed); returns the client once the server has it online.</summary>
-        public ThinClient Register(RemotingClient client)
-        {
-            var until = DateTime.UtcNow.AddSeconds(30);
-            var again = DateTime.MinValue;
-            ThinClient tc;
-            while ((tc = client.ThinClient_Get(Id)) == null || !tc.Alive)
-            {
-                if (DateTime.UtcNow > until) throw new TimeoutException("the Linux client did not register");
-                if (DateTime.UtcNow > again)
-                {
-                    client.ThinClient_Reregister(new List<string> { Address });
-                    again = DateTime.UtcNow.AddSeconds(5);
-                }
-                Thread.Sleep(200);
-            }
-            return tc;
-        }
 
         private void Discovery()
         {
@@ -97,16 +100,30 @@ namespace MgrService.Tests
             }
         }
 
-        private void Accept()
+        private void Accept(TcpListener listener, Action<TcpClient> serve)
         {
             while (run)
             {
                 TcpClient c;
-                try { c = ftp.AcceptTcpClient(); }
+                try { c = listener.AcceptTcpClient(); }
                 catch (SocketException) { return; }
                 catch (ObjectDisposedException) { return; }
-                new Thread(() => { using (c) try { Session(c); } catch (IOException) { } catch (SocketException) { } }) { IsBackground = true }.Start();
+                new Thread(() => { using (c) try { serve(c); } catch (IOException) { } catch (SocketException) { } }) { IsBackground = true }.Start();
             }
+        }
+
+        /// <summary>The file or folder of an FTP path (absolute, or relative to cwd) in the device's folder; names match in any case.</summary>
+        private string Local(string cwd, string path, out string virtualPath)
+        {
+            var parts = new List<string>();
+            foreach (string part in ((path.StartsWith("/") || path.StartsWith("\\") ? "" : cwd) + "/" + path).Split('/', '\\'))
+                if (part == "..") { if (parts.Count > 0) parts.RemoveAt(parts.Count - 1); }
+                else if (part != "" && part != ".") parts.Add(part);
+            string local = Dir;
+            foreach (string part in parts)
+                local = (Directory.Exists(local) ? Directory.GetFileSystemEntries(local).FirstOrDefault(e => string.Equals(Path.GetFileName(e), part, StringComparison.OrdinalIgnoreCase)) : null) ?? Path.Combine(local, part);
+            virtualPath = "/" + string.Join("/", parts);
+            return local;
         }
 
         private void Session(TcpClient control)
@@ -114,9 +131,10 @@ namespace MgrService.Tests
             var reader = new StreamReader(control.GetStream(), Encoding.ASCII);
             var writer = new StreamWriter(control.GetStream(), Encoding.ASCII) { NewLine = "\r\n", AutoFlush = true };
             TcpListener pasv = null;
-            string user = null, line;
+            IPEndPoint active = null;
+            string user = null, line, cwd = "/";
             bool loggedIn = false;
-            writer.WriteLine("220 Linux thin client ready");
+            writer.WriteLine("220 {0} thin client ready", Model);
             try
             {
                 while (run && (line = reader.ReadLine()) != null)
@@ -127,34 +145,61 @@ namespace MgrService.Tests
                     else if (verb == "QUIT") { writer.WriteLine("221 Bye"); return; }
                     else if (!loggedIn) writer.WriteLine("530 Not logged in");
                     else if (verb == "TYPE") writer.WriteLine("200 Type set");
+                    else if (verb == "PWD") writer.WriteLine("257 \"{0}\" is the current directory", cwd);
+                    else if (verb == "CWD")
+                    {
+                        if (Directory.Exists(Local(cwd, arg, out string to))) { cwd = to; writer.WriteLine("250 CWD command successful"); }
+                        else writer.WriteLine("550 No such directory");
+                    }
+                    else if (verb == "SITE")
+                    {
+                        Log(arg);
+                        writer.WriteLine("226 OK, " + arg);
+                    }
                     else if (verb == "PASV")
                     {
                         pasv?.Stop();
+                        active = null;
                         pasv = new TcpListener(IPAddress.Parse(Address), 0);
                         pasv.Start();
                         int p = ((IPEndPoint)pasv.LocalEndpoint).Port;
                         writer.WriteLine("227 Entering Passive Mode ({0},{1},{2})", Address.Replace('.', ','), p / 256, p % 256);
                     }
-                    else if ((verb == "RETR" || verb == "STOR") && pasv != null)
+                    else if (verb == "PORT")
                     {
-                        string file = Path.Combine(Dir, Path.GetFileName(arg));
-                        if (verb == "RETR" && !File.Exists(file) && !Command.IsMatch(arg)) { writer.WriteLine("550 No such file"); continue; }
-                        var accept = pasv.AcceptTcpClientAsync();
-                        if (!accept.Wait(10000)) { writer.WriteLine("425 No data connection"); continue; }
+                        int[] n = arg.Split(',').Select(int.Parse).ToArray();
+                        active = new IPEndPoint(IPAddress.Parse(string.Join(".", n.Take(4))), n[4] * 256 + n[5]);
+                        writer.WriteLine("200 PORT command successful");
+                    }
+                    else if ((verb == "RETR" || verb == "STOR") && (pasv != null || active != null))
+                    {
+                        // A WinCE device exports its registry (windows/registry.reg) as midreg.reg.
+                        string file = Local(cwd, Model.StartsWith("WTC", StringComparison.OrdinalIgnoreCase) && arg.Equals("midreg.reg", StringComparison.OrdinalIgnoreCase) ? "/windows/registry.reg" : arg, out _);
+                        bool command = verb == "RETR" && !File.Exists(file) && Command.IsMatch(arg);
+                        if (verb == "RETR" ? !File.Exists(file) && !command : !Directory.Exists(Path.GetDirectoryName(file))) { writer.WriteLine("550 No such file"); continue; }
                         writer.WriteLine("150 Opening data connection");
-                        using (TcpClient data = accept.Result)
+                        TcpClient data;
+                        if (active != null) { data = new TcpClient(new IPEndPoint(IPAddress.Parse(Address), 0)); data.Connect(active); }
+                        else
+                        {
+                            var accept = pasv.AcceptTcpClientAsync();
+                            if (!accept.Wait(10000)) { writer.WriteLine("425 No data connection"); continue; }
+                            data = accept.Result;
+                        }
+                        using (data)
                         using (NetworkStream stream = data.GetStream())
                         {
                             if (verb == "STOR")
                                 using (var f = File.Create(file)) stream.CopyTo(f);
-                            else if (File.Exists(file))
+                            else if (!command)
                                 using (var f = File.OpenRead(file)) f.CopyTo(stream);
                         }
-                        pasv.Stop();
+                        pasv?.Stop();
                         pasv = null;
-                        if (verb == "RETR" && !File.Exists(file))
+                        active = null;
+                        if (command)
                         {
-                            lock (Commands) Commands.Add(arg);
+                            Log(arg);
                             writer.WriteLine(arg == "message" ? "226 No Message" : "226 OK, " + arg);
                         }
                         else writer.WriteLine("226 Transfer complete");
@@ -165,14 +210,64 @@ namespace MgrService.Tests
             finally { pasv?.Stop(); }
         }
 
+        /// <summary>One request of the agent's web server: GET /cgi-bin/&lt;name&gt;.cgi?&lt;query&gt;.</summary>
+        private void Cgi(TcpClient client)
+        {
+            NetworkStream stream = client.GetStream();
+            var reader = new StreamReader(stream, Encoding.ASCII);
+            var writer = new StreamWriter(stream, Encoding.ASCII) { NewLine = "\n", AutoFlush = true };
+            Match request = Regex.Match(reader.ReadLine() ?? "", @"^GET /cgi-bin/(\w+)\.cgi\??(\S*)");
+            while (!string.IsNullOrEmpty(reader.ReadLine())) { }
+            string name = request.Groups[1].Value;
+            if (name != "info" && name != "mem" && name != "upgrade") { writer.Write("HTTP/1.0 404 Not Found\r\n\r\n"); return; }
+            var q = request.Groups[2].Value.Split('&').Select(p => p.Split(new[] { '=' }, 2)).Where(p => p.Length == 2)
+                .ToDictionary(p => p[0], p => Uri.UnescapeDataString(p[1]));
+            writer.Write("HTTP/1.0 200 OK\r\nContent-Type: text/plain\r\n\r\n");
+            if (name == "info")
+                writer.Write("thinclient-id:{0}\nthinclient-name:{1}\nthinclient-model:{2}\nthinclient-version:1.2.3\nnet-mac:{3}\nnet-ip:{4}\n", Id, Name, Model, Id.Substring(2, 12), Address);
+            else if (name == "mem")
+                writer.Write(Read("meminfo"));
+            else
+                Upgrade(q, writer, stream);
+        }
+
+        /// <summary>
+        /// Fetches the firmware for its model (a file of the model's name, or that name with .tar.gz) from
+        /// http://host:port/path/ into its firmware folder, reports the outcome as ObderenAgentManager._DfwUpgrade
+        /// reads it (&lt;0&gt; success, &lt;1&gt; error) and restarts. A deferrable upgrade waits for the device's
+        /// user, whom there is none: it goes ahead after autoaccept seconds, or else waits until the request ends.
+        /// </summary>
+        private void Upgrade(Dictionary<string, string> q, StreamWriter writer, NetworkStream stream)
+        {
+            Log("upgrade " + q["path"]);
+            if (q.ContainsKey("candefer") && !q.ContainsKey("autoaccept"))
+            {
+                try { while (run && stream.Read(new byte[1], 0, 1) > 0) { } } catch (IOException) { }
+                return;
+            }
+            if (q.ContainsKey("autoaccept")) Thread.Sleep(int.Parse(q["autoaccept"]) * 1000);
+            string folder = Path.Combine(Dir, "firmware", q["path"]);
+            Directory.CreateDirectory(folder);
+            using (var web = new WebClient())
+                foreach (string file in new[] { Model, Model + ".tar.gz" })
+                    try
+                    {
+                        web.DownloadFile(string.Format("http://{0}:{1}/{2}/{3}", q["host"], q["port"], q["path"], file), Path.Combine(folder, file));
+                        writer.WriteLine("<0>Firmware upgrade to {0} completed", q["path"]);
+                        Log("reboot");
+                        return;
+                    }
+                    catch (WebException e) when (file == Model) { File.Delete(Path.Combine(folder, file)); }
+                    catch (WebException e) { writer.WriteLine("<1>ERROR: firmware for {0} not found ({1})", Model, e.Message); }
+        }
+
         public void Dispose()
         {
             run = false;
             discovery.Close();
             ftp.Stop();
-            // The server keeps the client's configuration files beside itself (its repository).
-            foreach (string dir in new[] { Dir, Path.Combine(ServerFixture.ServerDir, "repository", Id) })
-                try { Directory.Delete(dir, true); } catch { }
+            http.Stop();
+            try { Directory.Delete(Dir, true); } catch { }
         }
     }
 }

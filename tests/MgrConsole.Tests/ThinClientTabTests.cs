@@ -3,13 +3,12 @@ using System.Diagnostics;
 using System.Drawing;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Windows.Forms;
 using Brimelio.Controls;
 using Brimelio.Manager.Common;
 using Brimelio.Manager.Console;
 using Brimelio.Manager.Console.ThinClientGroups;
+using CmDevice;
 using MgrService.Tests;
 using Xunit;
 using static MgrConsole.Tests.ConsoleFixture;
@@ -90,14 +89,12 @@ namespace MgrConsole.Tests
             GlacialList jobs = c.Field<GlacialList>("jobsListView");
             ThinClientOperation op = c.Client.RPC_GetOpList().First(o => o.ThinClientId == tc.Id);
 
-            // A deferrable firmware upgrade of a Linux client for its model, whose agent (port 80) has taken the request and not yet answered: the job stays pending.
+            // A deferrable firmware upgrade of a Linux client for its model, whose agent (port 80) waits for the device's user to accept it: the job stays pending.
             Directory.CreateDirectory(Path.Combine(c.Store, "fw-tbt"));
             File.WriteAllText(Path.Combine(c.Store, "fw-tbt", "TBT-4810"), "image");
             Process.Start("tar", $"-czf \"{Path.Combine(c.Store, "TZX_9.0.4.tar")}\" -C \"{Path.Combine(c.Store, "fw-tbt")}\" TBT-4810").WaitForExit();
             Assert.True(c.Client.Firmware_Install("TZX_9.0.4.tar"));
-            TcpListener agent = new TcpListener(IPAddress.Parse("127.0.0.44"), 80);
-            agent.Start();
-            using (var device = new LinuxLoopbackDevice(c.Server, "0002AB34CD5A4400", "ltc-fw", "127.0.0.44"))
+            using (var device = CmDevices.Start(c.Server, "0002AB34CD5A4400", "ltc-fw", "127.0.0.44"))
             {
                 int gid = c.Client.ConfigGroup_Insert(c.Client.ConfigGroup_GetRootId(ConfigGroupType.ThinClientsRoot), ClientPlatform.Linux, ConfigGroupType.ThinClient, "ltc-fw", device.Id, "", "");
                 device.Register(c.Client);
@@ -126,7 +123,6 @@ namespace MgrConsole.Tests
                 c.Wait(c.Begin(() => c.Press("jobsCancelToolStripMenuItem")));
                 Until(() => fwJob().Status == ThinClientOperationStatus.CANCELLED, "the cancelled firmware job");
                 c.Client.ConfigGroup_DeleteGroup(gid);
-                agent.Stop();
                 c.Client.ThinClient_Delete(device.Id);
             }
             Assert.True(c.Client.Firmware_Remove("TZX_9.0.4"));

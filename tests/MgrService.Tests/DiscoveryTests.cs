@@ -8,6 +8,7 @@ using System.Threading;
 using Brimelio.Manager.Client;
 using Brimelio.Manager.Common;
 using Brimelio.Manager.PelteVel;
+using CmDevice;
 using Xunit;
 
 namespace MgrService.Tests
@@ -61,7 +62,7 @@ namespace MgrService.Tests
         [Fact]
         public void ALinuxClientAnsweringTheBrowsingRequestRegistersAsLinux()
         {
-            using (var device = new LinuxLoopbackDevice(server, "0002AB34CD5A0100", "ltc-scan", "127.0.0.40"))
+            using (var device = CmDevices.Start(server, "0002AB34CD5A0100", "ltc-scan", "127.0.0.40"))
             {
                 var tc = device.Register(client);
                 Assert.Equal("ltc-scan", tc.Name);

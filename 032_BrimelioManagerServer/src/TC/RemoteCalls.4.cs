@@ -825,7 +825,7 @@ namespace Brimelio.Manager.Server.TC
 
                 DAOThinClientOperation.UpdateMessage(op.OperationId, "Successfully changed computer name of '{0}' to '{1}'.", tc.Name, computerName);
             }
-            else if (tc.Platform == ClientPlatform.Linux)
+            else if (tc.Platform == ClientPlatform.Linux || tc.Platform == ClientPlatform.WinCE)
             {
                 if (computerName.Length > 64)
                 {
