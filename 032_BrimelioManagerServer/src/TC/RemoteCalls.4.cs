@@ -825,7 +825,7 @@ namespace Brimelio.Manager.Server.TC
 
                 DAOThinClientOperation.UpdateMessage(op.OperationId, "Successfully changed computer name of '{0}' to '{1}'.", tc.Name, computerName);
             }
-            else if (tc.Platform == ClientPlatform.Linux)
+            else if (tc.Platform == ClientPlatform.Linux || tc.Platform == ClientPlatform.WinCE && tc.AgentType != AgentType.WTC)
             {
                 if (computerName.Length > 64)
                 {
@@ -863,8 +863,8 @@ namespace Brimelio.Manager.Server.TC
             }
             else if (tc.Platform == ClientPlatform.WinCE && tc.AgentType == AgentType.WTC || tc.Platform == ClientPlatform.Web && tc.AgentType == AgentType.Omnissa)
             {
-                // WinCE clients with the WTC agent (WtcAgentManager's), and Web clients only with the
-                // Omnissa agent; other WinCE and Web agents reach the exception below.
+                // WinCE clients with the WTC agent (WtcAgentManager's; the CM agent's take the branch above),
+                // and Web clients only with the Omnissa agent; other Web agents reach the exception below.
                 DAOThinClientOperation.UpdateStatus(
                     op.OperationId,
                     ThinClientOperationStatus.IN_PROGRESS,
