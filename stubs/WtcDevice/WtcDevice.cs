@@ -17,7 +17,6 @@ using System.Collections.Specialized;
 using System.IO;
 using System.Linq;
 using System.Net;
-using System.Net.Sockets;
 using System.Text;
 using System.Text.RegularExpressions;
 using System.Threading;
@@ -216,14 +215,8 @@ namespace Brimelio.Manager.Devices
             return null;
         }
 
-        /// <summary>Tells the manager (on this machine) that the device goes offline, as XtcDiscoveryResponder answers.</summary>
-        private void GoOffline()
-        {
-            byte[] offline = Encoding.ASCII.GetBytes("XTCR\u0001WOF");
-            using (var udp = new UdpClient(new IPEndPoint(address, 0)) { EnableBroadcast = true })
-                udp.Send(offline, offline.Length, new IPEndPoint(IPAddress.Parse("127.255.255.255"), discoveryPort));
-            Thread.Sleep(200);
-        }
+        /// <summary>Tells the manager that the device goes down, as a WTC agent.</summary>
+        private void GoOffline() => XtcDiscoveryResponder.SendOffline(address, discoveryPort, 'W');
 
         private static string Name(Dictionary<string, Dictionary<string, string>> reg)
         {

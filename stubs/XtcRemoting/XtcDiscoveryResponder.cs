@@ -73,6 +73,18 @@ namespace Brimelio.Manager.PelteVel
             }
         }
 
+        /// <summary>
+        /// Tells the manager (on this machine, at its discovery port) that the device at address goes down:
+        /// the discovery notice "OF" of an agent of type, sent as the answers are; the device is gone a moment later.
+        /// </summary>
+        public static void SendOffline(IPAddress address, int port, char type = 'A')
+        {
+            byte[] offline = Encoding.ASCII.GetBytes("XTCR\u0001" + type + "OF");
+            using (var udp = new UdpClient(new IPEndPoint(address, 0)) { EnableBroadcast = true })
+                udp.Send(offline, offline.Length, new IPEndPoint(LoopbackBroadcast, port));
+            Thread.Sleep(200);
+        }
+
         private static bool IsRequest(byte[] data)
         {
             if (data == null || data.Length != Request.Length)

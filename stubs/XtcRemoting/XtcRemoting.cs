@@ -341,12 +341,8 @@ namespace Brimelio.Manager.PelteVel
             }
             AppendLog((reboot ? "REBOOT" : "SHUTDOWN") + " timeout=" + timeout);
             bool done = SetRegValue(AGENT_KEY, "LastShutdown", (reboot ? "reboot " : "shutdown ") + DateTime.UtcNow.ToString("o"));
-            // Going down, the agent tells the manager (on this machine) with the discovery notice
-            // "OF", sent as XtcDiscoveryResponder answers; it is gone a moment later.
-            var offline = System.Text.Encoding.ASCII.GetBytes("XTCR\u0001AOF");
-            using (var udp = new System.Net.Sockets.UdpClient(new System.Net.IPEndPoint(IPEndPoint.Address, 0)) { EnableBroadcast = true })
-                udp.Send(offline, offline.Length, new System.Net.IPEndPoint(XtcDiscoveryResponder.LoopbackBroadcast, Settings.MgrSettings.Instance.BroadcastDiscoveryPort));
-            System.Threading.Thread.Sleep(200);
+            // Going down, the agent tells the manager with the discovery notice "OF".
+            XtcDiscoveryResponder.SendOffline(IPEndPoint.Address, Settings.MgrSettings.Instance.BroadcastDiscoveryPort);
             return done;
         }
 
