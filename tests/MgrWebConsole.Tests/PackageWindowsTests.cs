@@ -55,9 +55,14 @@ namespace MgrWebConsole.Tests
                 // The depth is stored with a resolution only.
                 setting["Display_HorzResolution"] = 1024;
                 setting["Display_VertResolution"] = 768;
+                // A zone with daylight saving time, saved with the automatic change off.
+                setting["Timezone_TimeZone"] = "CET";
+                setting["Timezone_AutoDaylightTime"] = false;
                 Assert.True((bool)(await s.Json("BrimelioMgr/WindowsSysprepAddSetting", ("tcId", d.Id), ("windowsSysprepSetting", setting.ToString())))["result"]);
                 var saved = (await s.Json("BrimelioMgr/WindowsSysprepGetAllSettings", ("tcId", d.Id)))["lstDisplaySettings"].Single(x => (string)x["Name"] == "Lab");
                 Assert.Equal(16, (int)saved["Display_ColorDepth"]);
+                Assert.Equal("CET", (string)saved["Timezone_TimeZone"]);
+                Assert.False((bool)saved["Timezone_AutoDaylightTime"]);
                 await s.Json("BrimelioMgr/WindowsSysprepRemoveSetting", ("winSysprepName", "Lab"));
                 await s.Json("BrimelioMgr/DeleteClient", ("tcIdList", d.Id));
             }
@@ -74,6 +79,9 @@ namespace MgrWebConsole.Tests
                 File.WriteAllText(text, "no version");
                 Assert.Equal("OK", (string)(await s.Json("BrimelioMgr/InstallXTAPackage", ("uncPath", package)))["Msg"]);
                 Assert.Contains((await s.Json("BrimelioMgr/GetXTAList"))["XTAList"], p => Path.GetFileName((string)p["FileName"]) == "XtaSetup.exe");
+                Assert.True((bool)(await s.Json("BrimelioMgr/WindowsRemoveXTAPackage", ("packageName", "XtaSetup.exe")))["PackageFolderDeleted"]);
+                Assert.False(File.Exists(Path.Combine(site.Store, "XtaPackages", "XtaSetup.exe")));
+                Assert.DoesNotContain((await s.Json("BrimelioMgr/GetXTAList"))["XTAList"], p => Path.GetFileName((string)p["FileName"]) == "XtaSetup.exe");
                 var refused = await s.Json("BrimelioMgr/InstallXTAPackage", ("uncPath", text));
                 Assert.Equal("ERROR", (string)refused["Msg"]);
                 Assert.Contains("notes.txt", (string)refused["Error"]);

@@ -64,6 +64,14 @@ namespace MgrWebConsole.Tests
                 Assert.Equal("application/x-gzip", bundle.Content.Headers.ContentType.MediaType);
                 Assert.Equal("bundle", await bundle.Content.ReadAsStringAsync());
 
+                // Paths of the share: checked at its IP path, deleted by their path under the share.
+                Assert.True((bool)(await s.Json("BrimelioMgr/FileExists", ("filePath", "/web-tests/logs.tar.gz"), ("root", "true")))["exists"]);
+                Assert.Equal("OK", (string)(await s.Json("BrimelioMgr/DeleteFileFromImageStore", ("filePath", "web-tests/logs.tar.gz")))["Result"]);
+                Assert.False(File.Exists(Path.Combine(folder, "logs.tar.gz")));
+                Assert.False((bool)(await s.Json("BrimelioMgr/FileExists", ("filePath", "/web-tests/logs.tar.gz"), ("root", "true")))["exists"]);
+                Directory.CreateDirectory(Path.Combine(folder, "sub", "deeper"));
+                Assert.Equal("OK", (string)(await s.Json("BrimelioMgr/DeleteFileFromImageStore", ("filePath", "web-tests/sub")))["Result"]);
+                Assert.False(Directory.Exists(Path.Combine(folder, "sub")));
                 Assert.Equal("OK", (string)(await s.Json("BrimelioMgr/DeleteFileFolder", ("path", dest), ("folder", "false")))["status"]);
                 Assert.False(File.Exists(dest));
                 Assert.Equal("OK", (string)(await s.Json("BrimelioMgr/DeleteFileFolder", ("path", folder), ("folder", "true")))["status"]);

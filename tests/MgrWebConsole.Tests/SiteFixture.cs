@@ -50,6 +50,12 @@ namespace MgrWebConsole.Tests
                 using (var key = Registry.LocalMachine.OpenSubKey(path)) key.Flush();
 
             Server = new ServerFixture();
+            // The server names the share by its adapter's address (Share_GetIpUncPath): the loopback one, as the README says.
+            string settingsFile = Path.Combine(Server.WorkDir, "MgrSettings.json");
+            File.WriteAllText(settingsFile, File.ReadAllText(settingsFile).Replace("\"DBC\"", "\"SelectedNetworkAdapter\": \"lo\", \"DBC\""));
+            Server.Server.Stop();
+            File.Delete(Path.Combine(Server.WorkDir, "svc.lock")); // left behind by the signal
+            Server.Server.Start();
             SiteWorkDir = Path.Combine(Server.WorkDir, "web");
             Directory.CreateDirectory(SiteWorkDir);
             File.WriteAllText(Path.Combine(SiteWorkDir, "WebConsoleSettings.json"),

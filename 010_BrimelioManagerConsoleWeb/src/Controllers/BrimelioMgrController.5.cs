@@ -143,11 +143,11 @@ namespace Brimelio.Manager.Console.Web.Controllers
                         }
                         else
                         {
-                            sysprepSettings.AutoDaylightSavingsTime = false;
                             // The time zone is written only when automatic daylight saving is off.
                             // When it is on, the value already stored in the file is left as it
                             // was.
                             sysprepSettings.SystemTimeZone = windowsSysprepSettingParams.Timezone_TimeZone;
+                            sysprepSettings.AutoDaylightSavingsTime = false;
                         }
 
                         // Configure the local user account settings data

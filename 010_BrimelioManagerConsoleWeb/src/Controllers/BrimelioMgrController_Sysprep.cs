@@ -87,8 +87,8 @@ namespace Brimelio.Manager.Console.Web.Controllers
                         }
                         else
                         {
-                            sysprepSettings.AutoDaylightSavingsTime = false;
                             sysprepSettings.SystemTimeZone = obj.Timezone_TimeZone;
+                            sysprepSettings.AutoDaylightSavingsTime = false;
                         }
 
                         sysprepSettings.EnableLocalAdmin = Convert.ToBoolean(Convert.ToBoolean(obj.UserAccount_EnableLocalAdmin));

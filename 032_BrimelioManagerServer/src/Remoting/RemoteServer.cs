@@ -274,7 +274,7 @@ namespace Brimelio.Manager.Server.Remoting
             using (var impersonationSession = new WinImpersonation(Share_GetUsername(), Share_GetPassword()))
             {
                 impersonationSession.NetImpersonate();
-                return File.Exists(fullPath);
+                return File.Exists(NetPath.GetLocalPath(fullPath));
             }
         }
 
@@ -350,9 +350,9 @@ namespace Brimelio.Manager.Server.Remoting
                         remoteConnection.Connect();
                     }
 
-                    //clean up and convert path
-                    string path = Path.Combine(shareUncPath, subPath.Trim(' ', '/', '\\').Replace('/', '\\'));
-                    if (!IsWithinFolder(shareUncPath, path))
+                    //clean up and convert path; a share of this machine is its folder
+                    string path = NetPath.GetLocalPath(Path.Combine(shareUncPath, subPath.Trim(' ', '/', '\\').Replace('/', '\\')));
+                    if (!IsWithinFolder(NetPath.GetLocalPath(shareUncPath), path))
                     {
                         return false;
                     }
