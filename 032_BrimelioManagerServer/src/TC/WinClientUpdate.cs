@@ -364,7 +364,7 @@ namespace Brimelio.Manager.Server.TC
 
                     // Test for if a user is logged in, and if GUI automation is intended
                     // For GUI automation, we need the ClientName for LogonUser API
-                    if (xtc.IsUserLoggedOn() && (update.ExecutionLevel == ExecutionLevel.AsLocalSystem) && !string.IsNullOrWhiteSpace(xtc.GetActiveUserName()) && update.DomainName.IsEmpty())
+                    if (xtc.IsUserLoggedOn() && (update.ExecutionLevel == ExecutionLevel.AsSpecifiedAccount) && !string.IsNullOrWhiteSpace(xtc.GetActiveUserName()) && update.DomainName.IsEmpty())
                     {
                         // If currently logged on as user, automation "can be" supposed to be GUI automation
                         // If client was TRULY joined to a domain, it would be domain .... but good chance
@@ -534,7 +534,7 @@ namespace Brimelio.Manager.Server.TC
                     }
 
                     ServerLog.LogDebug("({0}, {1}) '{2}' Command Line: {3}", tc.Name, tc.LastIP, update.Name, commandLine);
-                    if (update.ExecutionLevel == ExecutionLevel.AsLocalSystem)
+                    if (update.ExecutionLevel == ExecutionLevel.AsSpecifiedAccount)
                     {
                         success = xtc.ExecProcWithLogon(update.DomainName.IsEmpty() ? "." : update.DomainName, update.Username,
                             update.Password, update.WaitForExit, ref exitCode, tempFolder, commandLine);
@@ -852,7 +852,7 @@ namespace Brimelio.Manager.Server.TC
                 TSA.Entities.ProcessInfo processInfo = null;
                 try
                 {
-                    if (update.ExecutionLevel == ExecutionLevel.AsLocalSystem)
+                    if (update.ExecutionLevel == ExecutionLevel.AsSpecifiedAccount)
                     {
                         processInfo = tc2.RunProcessAsUserAsync(new TSA.Entities.ProcessStartWithLogonRequest
                         {
