@@ -14,7 +14,7 @@ using static MgrConsole.Tests.ConsoleFixture;
 
 namespace MgrConsole.Tests
 {
-    /// <summary>Software and firmware (job 4): the package dialogs list what the server holds in its image store; Windows updates are added and edited.</summary>
+    /// <summary>Software and firmware (job 4): the package dialogs list what the server holds in its image store; Windows updates are added, edited and run on a Windows device as the account they name.</summary>
     [Collection("console")]
     public class PackageTests
     {
@@ -23,7 +23,7 @@ namespace MgrConsole.Tests
         public PackageTests(ConsoleFixture c) => this.c = c;
 
         [Fact]
-        public void PackageDialogsListTheStore_UpdatesAreAddedAndEdited()
+        public void PackageDialogsListTheStore_UpdatesAreAddedEditedAndRun()
         {
             string store = c.Store;
             Assert.True(c.Client.Share_Exists());
@@ -70,15 +70,47 @@ namespace MgrConsole.Tests
             });
             WinUpdate update = c.Client.WinClientUpdate_Get("Patch2");
             Assert.Equal("wusa patch2.msu /quiet", update.CommandLine);
+            c.Ui(() => updates.Close());
+            c.Wait(manage);
+
+            // Run on an owned Windows device from its context menu: as local system (the default) the device runs it as SYSTEM.
+            const string id = "02AB34CD5718", ip = "127.0.0.13";
+            ThinClient tc = c.Device(id, "tc-update", ip);
+            c.Menu(tc, "tcTakeOwnershipToolStripMenuItem");
+            Until(() => c.Succeeded(id, ThinClientOperationType.TAKE_OWNERSHIP), "the ownership job");
+            tc = c.Device(id, "tc-update", ip, reset: false);
+            Func<int, string> run = n =>
+            {
+                c.ClickClient(tc, MouseButtons.Right);
+                IAsyncResult r = c.Begin(() => c.Press("tcWinUpdateExecuteToolStripMenuItem"));
+                UpdateListForm select = c.WaitFor<UpdateListForm>();
+                c.Ui(() => { Field<ListView>(select, "updateListView").Items.Cast<ListViewItem>().Single(i => i.Text == "Patch2").Selected = true; Ok(select); });
+                Assert.Contains("run the update 'Patch2'", c.Answer(DialogResult.OK));
+                c.Wait(r);
+                Until(() => c.Client.RPC_GetOpList().Count(o => o.ThinClientId == id && o.Type == ThinClientOperationType.EXECUTE_WIN_UPDATE
+                    && (o.Status == ThinClientOperationStatus.SUCCEEDED || o.Status == ThinClientOperationStatus.FAILED)) == n, "the update job");
+                return c.ExecLog(ip).Split('\n').LastOrDefault(l => l.Contains(" RUN "));
+            };
+            Assert.Contains("account=SYSTEM dir=. wait=True: wusa patch2.msu /quiet", run(1));
+
+            // Changed in the edit form, to run as a specified account: the device runs it as that account.
+            manage = c.Begin(() => c.Press("tcWinUpdateManageToolStripButton"));
+            updates = c.WaitFor<UpdateListForm>();
             c.Ui(() => Field<ListView>(updates, "updateListView").Items.Cast<ListViewItem>().Single(i => i.Text == "Patch2").Selected = true);
             c.Modal<EditUpdateForm>(() => PressText(updates, "Edit..."), f =>
             {
                 f.Settings.CommandLine = "wusa patch2.msu /quiet /norestart";
+                f.Settings.ExecutionLevel = ExecutionLevel.AsSpecifiedAccount;
+                f.Settings.DomainName = "LAB";
+                f.Settings.Username = "updater";
+                f.Settings.Password = "secret";
                 Press(f, "okButton");
             });
             Assert.Equal("wusa patch2.msu /quiet /norestart", c.Client.WinClientUpdate_Get("Patch2").CommandLine);
             c.Ui(() => updates.Close());
             c.Wait(manage);
+            Assert.Contains(@"account=LAB\updater dir=. wait=True: wusa patch2.msu /quiet /norestart", run(2));
+            c.Client.ThinClient_Delete(id);
             Assert.True(c.Client.WinClientUpdate_Remove("Patch2"));
         }
     }
