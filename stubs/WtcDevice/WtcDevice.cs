@@ -7,7 +7,7 @@
 // uploads; the registry files travel through Registry/). It answers the manager's discovery for its
 // address as a WTC agent (type 'W'), and the agent's requests /WtcAdmin/<request> (also in HttpAgent's
 // form /cgi-bin/WtcAdmin/<request>.cgi): Info (the lines WtcProduct parses), SetHostname?name=,
-// Reboot, Shutdown, Factory, ExportReg, ImportReg?file=, FwUpdate?host=&port=&path=; each answers
+// Reboot, Shutdown, Factory, ExportReg, ImportReg?file=, FwUpdate?host=&port=&path= (fetches <path>/<model>); each answers
 // SUCCESS or FAILED. Going down (reboot, shutdown, factory reset, firmware) it tells the manager with
 // the discovery notice "OF", as the device stand-in does; a scan finds it again.
 // Usage: WtcDevice <loopback address> <id> <name> <model> <build> <MAC> [<discovery port>]
@@ -203,11 +203,11 @@ namespace Brimelio.Manager.Devices
                     GoOffline();
                     return "SUCCESS";
                 case "FwUpdate":
-                    // The image is fetched from the server named, kept in firmware/, and the device restarts with it.
-                    string url = "http://" + query["host"] + ":" + query["port"] + "/" + (query["path"] ?? "").TrimStart('/');
+                    // The package's image for its model is fetched from the server named, kept in firmware/, and the device restarts with it.
+                    string url = "http://" + query["host"] + ":" + query["port"] + "/" + (query["path"] ?? "").Trim('/') + "/" + model;
                     Directory.CreateDirectory(Path.Combine(Dir, "firmware"));
                     using (var web = new WebClient())
-                        web.DownloadFile(url, Path.Combine(Dir, "firmware", Path.GetFileName(query["path"])));
+                        web.DownloadFile(url, Path.Combine(Dir, "firmware", model));
                     Log("FWUPDATE " + url);
                     GoOffline();
                     return "Downloaded " + url + "\r\nSUCCESS";

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Net;
 using System.Text;
@@ -140,6 +141,28 @@ namespace MgrService.Tests
                 Assert.Contains(" FACTORY", Log(device));
                 End("0080641A2B66", gid);
             }
+        }
+
+        [Fact]
+        public void FirmwareReachesTheClient()
+        {
+            // A WTC package holds an image for each model; the device fetches the one of its own model from the server's address.
+            string images = Directory.CreateDirectory(Path.Combine(server.Store, "wtc-705")).FullName;
+            foreach (string model in new[] { "WT-3125", "WT-3100" })
+                File.WriteAllText(Path.Combine(images, model), "image " + model);
+            Process.Start("zip", $"-jq \"{Path.Combine(server.Store, "WTC_7.1.05.zip")}\" \"{images}/WT-3125\" \"{images}/WT-3100\"").WaitForExit();
+            Assert.True(client.Firmware_Install("WTC_7.1.05.zip"));
+            string settingsFile = Path.Combine(server.WorkDir, "MgrSettings.json"), settings = File.ReadAllText(settingsFile);
+            File.WriteAllText(settingsFile, settings.Replace("{", "{ \"SelectedNetworkAdapter\": \"lo\","));
+            using (var device = Start("0080641A2B67", "wtc-fw", "127.0.0.67", out int gid))
+            {
+                Assert.True(client.Firmware_Upgrade("0080641A2B67", "WTC_7.1.05"));
+                Assert.Equal(new[] { "WT-3125" }, Array.ConvertAll(Directory.GetFiles(Path.Combine(device.Dir, "firmware")), Path.GetFileName));
+                Assert.Equal("image WT-3125", File.ReadAllText(Path.Combine(device.Dir, "firmware", "WT-3125")));
+                End("0080641A2B67", gid);
+            }
+            File.WriteAllText(settingsFile, settings);
+            Assert.True(client.Firmware_Remove("WTC_7.1.05"));
         }
     }
 }
