@@ -21,6 +21,10 @@ namespace CmDevice
     /// to the folder's commands.log and acknowledged with 226. A WinCE device's registry is windows/registry.reg,
     /// which it exports as midreg.reg. On port 80 it answers the Linux agent's cgi calls that the manager makes:
     /// info (its product), mem (its meminfo) and upgrade (fetches the firmware for its model from the manager).
+    /// Its product and info carry its name as its configuration holds it now (HOSTNAME in sessions.conf, or
+    /// "Name" under HKEY_LOCAL_MACHINE\Ident in a WinCE device's registry), and its version in the byte order
+    /// the manager reads for its kind. A factory reset (defpar) puts back the configuration it started with:
+    /// only its name from the arguments, none of the files the manager sent.
     /// </summary>
     internal sealed class LinuxLoopbackDevice : IDisposable
     {
@@ -30,6 +34,7 @@ namespace CmDevice
         public readonly string Model;
         public readonly string Address;
         public readonly string Dir;
+        public readonly string Version;
         private readonly byte[] product;
         private readonly UdpClient discovery;
         private readonly TcpListener ftp, http;
@@ -38,27 +43,28 @@ namespace CmDevice
         /// <param name="serial">16 hex digits: the device's id; digits 3..14 are its MAC.</param>
         /// <param name="nxcUdpPort">The manager's NxcUDPPort.</param>
         /// <param name="dir">The device's folder; a temp folder of its serial when not given.</param>
-        public LinuxLoopbackDevice(string address, string serial, string name, string model, int nxcUdpPort, string dir = null)
+        /// <param name="version">Its firmware version, major.minor.build.</param>
+        public LinuxLoopbackDevice(string address, string serial, string name, string model, int nxcUdpPort, string dir = null, string version = "1.2.3")
         {
             Id = serial;
             Name = name;
             Model = model;
             Address = address;
+            Version = version;
             Dir = dir ?? Path.Combine(Path.GetTempPath(), "cm-device-" + serial);
             Directory.CreateDirectory(Dir);
             if (!File.Exists(Path.Combine(Dir, "meminfo")))
                 File.WriteAllText(Path.Combine(Dir, "meminfo"), "MemTotal:        1024000 kB\nMemFree:          512000 kB\n");
-            if (model.StartsWith("WTC", StringComparison.OrdinalIgnoreCase) && !File.Exists(Path.Combine(Dir, "windows", "registry.reg")))
-            {
-                Directory.CreateDirectory(Path.Combine(Dir, "windows"));
-                File.WriteAllText(Path.Combine(Dir, "windows", "registry.reg"), "[HKEY_LOCAL_MACHINE\\Ident]\r\n\"Name\"=\"" + name + "\"\r\n");
-            }
+            if (!File.Exists(Path.Combine(Dir, ConfigFile)))
+                Reset();
             product = new byte[88];
             Encoding.ASCII.GetBytes(model).CopyTo(product, 0);
-            Encoding.ASCII.GetBytes(name).CopyTo(product, 20);
             Enumerable.Range(0, 8).Select(i => Convert.ToByte(serial.Substring(i * 2, 2), 16)).ToArray().CopyTo(product, 40);
             IPAddress.Parse(address).GetAddressBytes().CopyTo(product, 52);
-            BitConverter.GetBytes(0x01020300u).CopyTo(product, 60); // version 1.2.3
+            // The version's bytes: major first from the top (Linux), or from the bottom (WinCE, its CE5 order).
+            var v = System.Version.Parse(version);
+            int build = Math.Max(v.Build, 0);
+            BitConverter.GetBytes(WinCE ? v.Major | v.Minor << 8 | build << 16 : v.Major << 24 | v.Minor << 16 | build << 8).CopyTo(product, 60);
             BitConverter.GetBytes(0x0400u).CopyTo(product, 64);     // 4 (x1024) of flash
 
             discovery = new UdpClient(AddressFamily.InterNetwork);
@@ -79,7 +85,41 @@ namespace CmDevice
 
         private string LogFile => Path.Combine(Dir, "commands.log");
 
-        private void Log(string command) { lock (product) File.AppendAllText(LogFile, command + "\n"); }
+        private void Log(string command)
+        {
+            lock (product)
+            {
+                File.AppendAllText(LogFile, command + "\n");
+                if (command == "defpar")
+                    Reset();
+            }
+        }
+
+        private bool WinCE => Model.StartsWith("WTC", StringComparison.OrdinalIgnoreCase);
+
+        /// <summary>The file of its configuration that holds its name: sessions.conf, or a WinCE device's registry.</summary>
+        private string ConfigFile => WinCE ? Path.Combine("windows", "registry.reg") : "sessions.conf";
+
+        /// <summary>The configuration it started with: the files the manager sends gone, its name from the arguments.</summary>
+        private void Reset()
+        {
+            foreach (string file in new[] { "sessions.conf", "appsrv.ini", "wfclient.ini", "files.tar.gz", "mozillacfg.tar.gz" })
+                File.Delete(Path.Combine(Dir, file));
+            Directory.CreateDirectory(Path.GetDirectoryName(Path.Combine(Dir, ConfigFile)));
+            Write(ConfigFile, WinCE ? "[HKEY_LOCAL_MACHINE\\Ident]\r\n\"Name\"=\"" + Name + "\"\r\n" : "[HKEY_LOCAL_MACHINE\\Software\\CompuMaster\\Network]\nHOSTNAME=1" + Name + "\n");
+        }
+
+        /// <summary>Its name as its configuration holds it now (a rename job changes it there).</summary>
+        private string CurrentName
+        {
+            get
+            {
+                string file = Path.Combine(Dir, ConfigFile);
+                Match name = Regex.Match(File.Exists(file) ? File.ReadAllText(file) : "", WinCE ? @"^\[HKEY_LOCAL_MACHINE\\Ident\][^\[]*?^""Name""=""([^""]*)""" : @"^\[HKEY_LOCAL_MACHINE\\Software\\CompuMaster\\Network\][^\[]*?^HOSTNAME=\d?([^\r\n]*)",
+                    RegexOptions.Multiline | RegexOptions.IgnoreCase);
+                return name.Success ? name.Groups[1].Value : Name;
+            }
+        }
 
         public string Read(string file) => File.ReadAllText(Path.Combine(Dir, file));
 
@@ -96,7 +136,11 @@ namespace CmDevice
                 catch (ObjectDisposedException) { return; }
                 // A request carries "Remote Admin" where a reply carries the model.
                 if (data.Length >= 88 && Encoding.ASCII.GetString(data, 0, 12) == "Remote Admin")
-                    discovery.Send(product, product.Length, from);
+                {
+                    var reply = (byte[])product.Clone();
+                    Encoding.ASCII.GetBytes(CurrentName).CopyTo(reply, 20);
+                    discovery.Send(reply, reply.Length, from);
+                }
             }
         }
 
@@ -174,7 +218,7 @@ namespace CmDevice
                     else if ((verb == "RETR" || verb == "STOR") && (pasv != null || active != null))
                     {
                         // A WinCE device exports its registry (windows/registry.reg) as midreg.reg.
-                        string file = Local(cwd, Model.StartsWith("WTC", StringComparison.OrdinalIgnoreCase) && arg.Equals("midreg.reg", StringComparison.OrdinalIgnoreCase) ? "/windows/registry.reg" : arg, out _);
+                        string file = Local(cwd, WinCE && arg.Equals("midreg.reg", StringComparison.OrdinalIgnoreCase) ? "/windows/registry.reg" : arg, out _);
                         bool command = verb == "RETR" && !File.Exists(file) && Command.IsMatch(arg);
                         if (verb == "RETR" ? !File.Exists(file) && !command : !Directory.Exists(Path.GetDirectoryName(file))) { writer.WriteLine("550 No such file"); continue; }
                         writer.WriteLine("150 Opening data connection");
@@ -224,7 +268,7 @@ namespace CmDevice
                 .ToDictionary(p => p[0], p => Uri.UnescapeDataString(p[1]));
             writer.Write("HTTP/1.0 200 OK\r\nContent-Type: text/plain\r\n\r\n");
             if (name == "info")
-                writer.Write("thinclient-id:{0}\nthinclient-name:{1}\nthinclient-model:{2}\nthinclient-version:1.2.3\nnet-mac:{3}\nnet-ip:{4}\n", Id, Name, Model, Id.Substring(2, 12), Address);
+                writer.Write("thinclient-id:{0}\nthinclient-name:{1}\nthinclient-model:{2}\nthinclient-version:{5}\nnet-mac:{3}\nnet-ip:{4}\n", Id, CurrentName, Model, Id.Substring(2, 12), Address, Version);
             else if (name == "mem")
                 writer.Write(Read("meminfo"));
             else
