@@ -156,7 +156,7 @@ namespace MgrService.Tests
             File.WriteAllText(settingsFile, settings.Replace("{", "{ \"SelectedNetworkAdapter\": \"lo\","));
             using (var device = Start("0080641A2B67", "wtc-fw", "127.0.0.67", out int gid))
             {
-                Assert.True(client.Firmware_Upgrade("0080641A2B67", "WTC_7.1.05"));
+                Assert.Equal(ThinClientOperationStatus.SUCCEEDED, Run("0080641A2B67", ThinClientOperationType.FW_UPGRADE, "WTC_7.1.05", bool.FalseString).Status);
                 Assert.Equal(new[] { "WT-3125" }, Array.ConvertAll(Directory.GetFiles(Path.Combine(device.Dir, "firmware")), Path.GetFileName));
                 Assert.Equal("image WT-3125", File.ReadAllText(Path.Combine(device.Dir, "firmware", "WT-3125")));
                 End("0080641A2B67", gid);

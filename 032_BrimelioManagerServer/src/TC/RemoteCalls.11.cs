@@ -308,7 +308,13 @@ namespace Brimelio.Manager.Server.TC
                                         {
                                             // This is the only dispatch that receives ct, so a
                                             // cancellation after start reaches firmware upgrades
-                                            // only. Indexes 1 to 8 are optional.
+                                            // only. Indexes 1 to 8 are optional. WinCE clients take
+                                            // their own upgrade, direct or from a peer.
+                                            if (tcObj.Platform == ClientPlatform.WinCE && op.Type != ThinClientOperationType.FW_UPGRADE_DEFERRABLE)
+                                                op.Success = op.Type == ThinClientOperationType.FW_UPGRADE_USE_PEER
+                                                    ? FirmwareUpgradeUsePeer(op, tcObj, srvParams[0], srvParams.Length > 1 && bool.Parse(srvParams[1]), srvParams.Length > 3 ? srvParams[3] : null)
+                                                    : FirmwareUpgrade(op, tcObj, srvParams[0], srvParams.Length > 1 && bool.Parse(srvParams[1]));
+                                            else
                                             op.Success = _FirmwareUpgrade(op,
                                                                           tcObj,
                                                                           srvParams[0],
