@@ -85,14 +85,14 @@ namespace CmDevice
 
         private string LogFile => Path.Combine(Dir, "commands.log");
 
-        private void Log(string command)
+        private void Log(string command) { lock (product) File.AppendAllText(LogFile, command + "\n"); }
+
+        /// <summary>A command word of the agent's (a download or SITE): logged, and a factory reset (defpar) carried out.</summary>
+        private void RunCommand(string word)
         {
-            lock (product)
-            {
-                File.AppendAllText(LogFile, command + "\n");
-                if (command == "defpar")
-                    Reset();
-            }
+            Log(word);
+            if (word == "defpar")
+                lock (product) Reset();
         }
 
         private bool WinCE => Model.StartsWith("WTC", StringComparison.OrdinalIgnoreCase);
@@ -197,7 +197,7 @@ namespace CmDevice
                     }
                     else if (verb == "SITE")
                     {
-                        Log(arg);
+                        RunCommand(arg);
                         writer.WriteLine("226 OK, " + arg);
                     }
                     else if (verb == "PASV")
@@ -243,7 +243,7 @@ namespace CmDevice
                         active = null;
                         if (command)
                         {
-                            Log(arg);
+                            RunCommand(arg);
                             writer.WriteLine(arg == "message" ? "226 No Message" : "226 OK, " + arg);
                         }
                         else writer.WriteLine("226 Transfer complete");

@@ -169,6 +169,8 @@ namespace MgrService.Tests
             Process.Start("kill", "-TERM " + process.Id).WaitForExit();
             bool exited = process.WaitForExit(30000);
             if (!exited) process.Kill();
+            // mono-service leaves its lock file behind when stopped by a signal, and refuses to start on it.
+            File.Delete(Path.Combine(dir, "svc.lock"));
             return exited;
         }
 

@@ -36,8 +36,6 @@ namespace MgrService.Tests
             ShareSettings.Instance.Save();
             NetShare.Delete(ShareSettings.DEFAULT_SHARE_NAME);
             server.Server.Stop();
-            // mono-service leaves its lock file behind when stopped by a signal, and refuses to start on it.
-            File.Delete(Path.Combine(server.WorkDir, "svc.lock"));
             server.Server.Start();
             var client = server.SignIn();
             Assert.True(client.Start(false));

@@ -54,7 +54,6 @@ namespace MgrWebConsole.Tests
             string settingsFile = Path.Combine(Server.WorkDir, "MgrSettings.json");
             File.WriteAllText(settingsFile, File.ReadAllText(settingsFile).Replace("\"DBC\"", "\"SelectedNetworkAdapter\": \"lo\", \"DBC\""));
             Server.Server.Stop();
-            File.Delete(Path.Combine(Server.WorkDir, "svc.lock")); // left behind by the signal
             Server.Server.Start();
             SiteWorkDir = Path.Combine(Server.WorkDir, "web");
             Directory.CreateDirectory(SiteWorkDir);
