@@ -29,6 +29,7 @@ namespace Brimelio.Manager.Data.Backup
                        "  -f, --overwrite   Overwrite a backup of the same name.\r\n" +
                        "  -h, --help        Show this help."
             });
+            ok.Click += (s, e) => Close();
             Controls.Add(ok);
             AcceptButton = CancelButton = ok;
         }

@@ -8,6 +8,8 @@ using System.Net.Sockets;
 using System.Text;
 using System.Text.RegularExpressions;
 using System.Threading;
+using ICSharpCode.SharpZipLib.GZip;
+using ICSharpCode.SharpZipLib.Tar;
 
 namespace CmDevice
 {
@@ -24,7 +26,7 @@ namespace CmDevice
     /// Its product and info carry its name as its configuration holds it now (HOSTNAME in sessions.conf, or
     /// "Name" under HKEY_LOCAL_MACHINE\Ident in a WinCE device's registry), and its version in the byte order
     /// the manager reads for its kind. A factory reset (defpar) puts back the configuration it started with:
-    /// only its name from the arguments, none of the files the manager sent.
+    /// only its name from the arguments and, on Linux, an empty files archive; none of the files the manager sent.
     /// </summary>
     internal sealed class LinuxLoopbackDevice : IDisposable
     {
@@ -103,8 +105,12 @@ namespace CmDevice
         /// <summary>The configuration it started with: the files the manager sends gone, its name from the arguments.</summary>
         private void Reset()
         {
-            foreach (string file in new[] { "sessions.conf", "appsrv.ini", "wfclient.ini", "files.tar.gz", "mozillacfg.tar.gz" })
+            foreach (string file in new[] { "sessions.conf", "appsrv.ini", "wfclient.ini", "files.tar.gz", "mozillaCfg.tar.gz" })
                 File.Delete(Path.Combine(Dir, file));
+            // A Linux device holds its files folder (empty at first) as files.tar.gz.
+            if (!WinCE)
+                using (var tar = new TarOutputStream(new GZipOutputStream(File.Create(Path.Combine(Dir, "files.tar.gz"))), Encoding.UTF8))
+                    tar.PutNextEntry(TarEntry.CreateTarEntry("tmp/config/files/"));
             Directory.CreateDirectory(Path.GetDirectoryName(Path.Combine(Dir, ConfigFile)));
             Write(ConfigFile, WinCE ? "[HKEY_LOCAL_MACHINE\\Ident]\r\n\"Name\"=\"" + Name + "\"\r\n" : "[HKEY_LOCAL_MACHINE\\Software\\CompuMaster\\Network]\nHOSTNAME=1" + Name + "\n");
         }

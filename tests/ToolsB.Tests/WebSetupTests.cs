@@ -55,6 +55,11 @@ namespace ToolsB.Tests
                     Assert.Equal(32999, form.WebPort);
                     Assert.Equal("127.0.0.1", form.ManagerHost);
                     Assert.Equal(11140, form.ManagerPort);
+                    // Cancel ends the setup with ERROR_CANCELLED.
+                    form.Show();
+                    Assert.True(Ui.Click(form, "Cancel"));
+                    Assert.True(form.IsDisposed);
+                    Assert.Equal(1223, MgrWebConfig.g_ExitCode);
                 }
             });
         }

@@ -63,7 +63,7 @@ namespace Brimelio.Manager.WebSetup
             okButton.SetBounds(280, 165, 80, 25);
             cancelButton.SetBounds(370, 165, 80, 25);
             okButton.Click += okButton_Click;
-            cancelButton.Click += (s, e) => MgrWebConfig.g_ExitCode = 1223;
+            cancelButton.Click += (s, e) => { MgrWebConfig.g_ExitCode = 1223; Close(); };
             Controls.AddRange(new Control[] { okButton, cancelButton });
 
             LoadSettings();
