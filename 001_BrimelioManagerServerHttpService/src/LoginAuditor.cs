@@ -50,13 +50,15 @@ public class LoginAuditor
     private static readonly TimeSpan _resetPeriod = new ( 0, 30, 0 );
     private static Dictionary< IPAddress, FailedLoginState > _failedLogins = new ();
     private static Dictionary< IPAddress, Timer > _lockoutMap = new ();
+    private static readonly object _lock = new ();
 
     /// <summary>
     /// Logs a warning on every check, whether the address is blocked or not.
     /// </summary>
     public bool IsLockedOut( IPAddress ipAddress )
     {
-        bool lockedOut = _lockoutMap.ContainsKey( ipAddress );
+        bool lockedOut;
+        lock ( _lock ) lockedOut = _lockoutMap.ContainsKey( ipAddress );
         ServerLog.LogWarning( "IP address ({0}) is {1}locked out.", ipAddress, lockedOut ? "" : "not " );
         return lockedOut;
     }
@@ -69,6 +71,7 @@ public class LoginAuditor
     {
         DateTime now = DateTime.Now;
 
+        lock ( _lock )
         if ( _failedLogins.TryGetValue( ipAddress, out FailedLoginState? failedState ) && failedState != null )
         {
             ServerLog.LogDebug( "found: {0}, {1}, {2}", failedState.ip, failedState.lastAttempt, failedState.count );
@@ -105,6 +108,7 @@ public class LoginAuditor
 
     public void LoginSucceeded( IPAddress ipAddress )
     {
+        lock ( _lock )
         if ( _failedLogins.ContainsKey( ipAddress ) )
         {
             _failedLogins.Remove( ipAddress );
@@ -143,6 +147,7 @@ public class LoginAuditor
     private void OnLockoutExpired( object? state )
     {
         IPAddress? ipAddress = state as IPAddress;
+        lock ( _lock )
         if ( ipAddress != null && _lockoutMap.ContainsKey( ipAddress ) )
         {
             ServerLog.LogDebug( "Expiring lockout for ({0})...", ipAddress );
