@@ -738,10 +738,12 @@ namespace Brimelio.Manager.Plugins.HorizonViewPlugin
 
                     if (!valName.IsEmpty())
                     {
-                        // The lookup uses the property name with the dash removed, ignoring case.
-                        // "-serverURL" therefore finds ServerURL, and an unknown option is
-                        // skipped.
-                        PropertyDescriptor pd = pdc.Find(valName.TrimStart(new char[] { '-' }), true);
+                        // The lookup uses the property name with the dash removed, ignoring case,
+                        // then the declared option name. "-serverURL" therefore finds ServerURL,
+                        // "-appName" finds ApplicationName, and an unknown option is skipped.
+                        PropertyDescriptor pd = pdc.Find(valName.TrimStart(new char[] { '-' }), true)
+                            ?? pdc.Cast<PropertyDescriptor>().FirstOrDefault(p => p.Attributes.OfType<RegistryValueInfoAttribute>()
+                                .Any(a => String.Equals(a.ValueName, valName, StringComparison.OrdinalIgnoreCase)));
 
                         if (pd != null)
                         {

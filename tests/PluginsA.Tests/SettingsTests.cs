@@ -36,6 +36,14 @@ namespace PluginsA.Tests
         }
 
         [Fact]
+        public void HorizonConfigFileReadsBackTheApplicationName()
+        {
+            var lines = new HorizonConnectionSettings { ConnectionName = "App A", ServerURL = "127.0.0.1", ApplicationName = "Calc" }.GenerateConfigFileLines(new System.Version(5, 0));
+
+            Assert.Equal("Calc", HorizonConnectionSettings.Parse("App A", lines).ApplicationName);
+        }
+
+        [Fact]
         public void HorizonPoliciesCloneIsDeep()
         {
             var policies = new HorizonClientPolicies { HelpURL = "http://127.0.0.1/help" };
