@@ -592,7 +592,7 @@ namespace Brimelio.Manager.Plugins.HorizonViewPlugin
                                     {
                                         if ( DesktopComposition.Equals( other.DesktopComposition ) )
                                         {
-                                            if ( AudioRedirectionMode.Equals( other.AudioRedirectionMode ) )
+                                            if ( AudioRedirectionEnable.Equals( other.AudioRedirectionEnable ) && AudioRedirectionMode.Equals( other.AudioRedirectionMode ) )
                                             {
                                                 if ( RedirectDrives.Equals( other.RedirectDrives ) )
                                                 {

@@ -36,6 +36,17 @@ namespace PluginsA.Tests
         }
 
         [Fact]
+        public void HorizonRdpCopyTracksTheAudioSwitch()
+        {
+            var rdp = new HorizonRdpSettings();
+            var copy = (HorizonRdpSettings)rdp.Clone();
+
+            Assert.Equal(rdp, copy);
+            copy.AudioRedirectionEnable = !rdp.AudioRedirectionEnable;
+            Assert.NotEqual(rdp, copy);
+        }
+
+        [Fact]
         public void HorizonConfigFileReadsBackTheApplicationName()
         {
             var lines = new HorizonConnectionSettings { ConnectionName = "App A", ServerURL = "127.0.0.1", ApplicationName = "Calc" }.GenerateConfigFileLines(new System.Version(5, 0));
