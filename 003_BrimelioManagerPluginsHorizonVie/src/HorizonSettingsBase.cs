@@ -1014,7 +1014,14 @@ namespace Brimelio.Manager.Plugins.HorizonViewPlugin
                                 // falls back to the default when loaded.
                                 if (this.IsDefaultValue(pd.Name, true))
                                 {
-                                    DBRegHelper.DeleteRegValue(subkeyId, atts.ValueName);
+                                    if (pd.PropertyType == typeof(List<string>) && !atts.KeyPath.IsEmpty())
+                                    {
+                                        DBRegHelper.DeleteRegKey(subkeyId); // list entries live in their own subkey
+                                    }
+                                    else
+                                    {
+                                        DBRegHelper.DeleteRegValue(subkeyId, atts.ValueName);
+                                    }
                                 }
                                 else if (pd.PropertyType == typeof(Boolean))
                                 {
@@ -1083,13 +1090,14 @@ namespace Brimelio.Manager.Plugins.HorizonViewPlugin
                                             // every value of that subkey back in enumeration
                                             // order, so entry order survives only as far as the
                                             // server enumerates in that order.
+                                            foreach (string oldName in RemotingClient.Instance.Reg_EnumerateValues(subkeyId).ToList())
+                                            {
+                                                DBRegHelper.DeleteRegValue(subkeyId, oldName);
+                                            }
                                             for (int i = 0; list != null && i < list.Count; i++)
                                             {
-                                                // Only the values for the current entries are set;
-                                                // if the list has shrunk since the last save, the
-                                                // higher-numbered values already in the subkey are
-                                                // not removed here and Load will read them back as
-                                                // entries.
+                                                // The subkey's earlier values are removed above, so
+                                                // only the current entries are read back by Load.
                                                 DBRegHelper.SetRegValue(subkeyId, RegistryValueKind.String, (i + 1).ToString(), list[i]);
                                             }
                                         }
