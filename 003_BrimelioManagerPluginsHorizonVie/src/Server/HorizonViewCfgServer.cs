@@ -162,9 +162,9 @@ namespace Brimelio.Manager.Plugins.HorizonViewPlugin.Server
         }
         catch (Exception ex)
         {
-          // If FileInfo construction itself throws, heatConfigFileInfo is still null here and this
-          // line throws in turn; the finally block still deletes the temp folder.
-          ServerLog.LogException(ex, true, "{0} Failed to build config file '{1}'.", desc, heatConfigFileInfo.FullName);
+          // If FileInfo construction itself throws, heatConfigFileInfo is still null here and the
+          // connection name is logged instead; the finally block still deletes the temp folder.
+          ServerLog.LogException(ex, true, "{0} Failed to build config file '{1}'.", desc, (null != heatConfigFileInfo) ? heatConfigFileInfo.FullName : settings.ConnectionName);
           return false;
         }
 
