@@ -139,10 +139,10 @@ namespace Brimelio.Manager.Console
             worker.RunWorkerCompleted += (o, e) =>
             {
                 try {
-                    // A failed, null or empty enumeration returns early, but the finally block
+                    // A failed or null enumeration returns early, but the finally block
                     // still ends the update and hides the progress panel, so the list view keeps
                     // whatever objects it showed before.
-                    if (e.Error != null || this.biosPackageList == null || this.biosPackageList.Count <= 0) { return; }
+                    if (e.Error != null || this.biosPackageList == null) { return; }
 
                     // filter out incompatible BIOS packages...
                     if (this.applying && this.client != null) {
@@ -227,10 +227,10 @@ namespace Brimelio.Manager.Console
                     if (!isLocalHost || (isLocalHost && !source.DirectoryName.EqualsIgnoreCase(localRoot))) {
                         FileInfo dest = new FileInfo(Path.Combine(localRoot, source.Name));
                         try {
-                            // An existing destination is overwritten only when both creation time
-                            // and length differ; a file matching on either one is treated as
+                            // An existing destination is overwritten when either creation time
+                            // or length differs; a file matching on both is treated as
                             // already present and left alone.
-                            if (!dest.Exists || (dest.Exists && (source.CreationTime != dest.CreationTime && source.Length != dest.Length))) {
+                            if (!dest.Exists || (dest.Exists && (source.CreationTime != dest.CreationTime || source.Length != dest.Length))) {
                                 // AllDialogs shows the shell's copy progress and overwrite
                                 // prompts; ThrowException turns a user cancel into
                                 // OperationCanceledException, which the install worker turns into
@@ -281,7 +281,7 @@ namespace Brimelio.Manager.Console
                         if (!isLocalHost || (isLocalHost && !source.DirectoryName.EqualsIgnoreCase(localRoot))) {
                             FileInfo dest = new FileInfo(Path.Combine(localRoot, source.Name));
                             try {
-                                if (!dest.Exists || (dest.Exists && (source.CreationTime != dest.CreationTime && source.Length != dest.Length))) {
+                                if (!dest.Exists || (dest.Exists && (source.CreationTime != dest.CreationTime || source.Length != dest.Length))) {
                                     MVBFileSystem.CopyFile(source.FullName, dest.FullName, MVBUIOption.AllDialogs, MVBUICancelOption.ThrowException);
                                 }
                             } catch (System.OperationCanceledException ex) {
@@ -594,20 +594,21 @@ namespace Brimelio.Manager.Console
             if (DialogResult.OK == MessageBox.Show(this, "Are you certain you wish to remove the selected BIOS package" + ((this.biosPackageObjectListView.SelectedObjects.Count > 1) ? "s?" : "?"), "Remove BIOS Package" + ((this.biosPackageObjectListView.SelectedObjects.Count > 1) ? "s" : string.Empty), MessageBoxButtons.OKCancel, MessageBoxIcon.Warning)) {
                 this.Cursor = Cursors.WaitCursor;
                 string lastBiosName = null;
+                List<BiosInfo> selected = this.biosPackageObjectListView.SelectedObjects.Cast<BiosInfo>().ToList();
                 BackgroundWorker worker = new BackgroundWorker();
                 worker.DoWork += (o, a) =>
                 {
                     BackgroundWorker wrkr = o as BackgroundWorker;
                     try {
                         this.SetProgressTitle("BIOS Package Removal");
-                        this.UpdateProgressMessage((this.biosPackageObjectListView.SelectedObjects.Count > 1) ? "Removing BIOS packages..." : "Removing BIOS package...");
+                        this.UpdateProgressMessage((selected.Count > 1) ? "Removing BIOS packages..." : "Removing BIOS package...");
                         this.SetProgressVisibility(true, ProgressBarStyle.Marquee);
 
-                        // The selection count is read again on every pass and from the worker
-                        // thread; changing the selection while removal runs changes which items
+                        // The selection is captured on the UI thread before the worker starts, so
+                        // changing the selection while removal runs does not change which items
                         // the loop reaches. With one item i is 100.
-                        for (int f = 0, p = 0, i = (100/this.biosPackageObjectListView.SelectedObjects.Count); f < this.biosPackageObjectListView.SelectedObjects.Count; f++) {
-                            BiosInfo info = this.biosPackageObjectListView.SelectedObjects[f] as BiosInfo;
+                        for (int f = 0, p = 0, i = (100/selected.Count); f < selected.Count; f++) {
+                            BiosInfo info = selected[f];
                             // Storing the name before removing lets the error message name the
                             // package that failed.
                             a.Result = lastBiosName = info.Name;
