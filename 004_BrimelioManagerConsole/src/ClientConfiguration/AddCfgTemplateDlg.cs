@@ -120,7 +120,7 @@ namespace Brimelio.Manager.Console.ClientConfiguration {
       tmplNameOlvColumn.GroupKeyToTitleConverter = delegate (object groupKey) {
         // A null group key is treated as ClientConfig, which has no case below and so gets the
         // "Unknown" title.
-        ConfigGroupType value = (ConfigGroupType)(groupKey == null ? ConfigGroupType.ClientConfig : groupKey); 
+        ConfigGroupType value = (groupKey == null ? ConfigGroupType.ClientConfig : (ConfigGroupType)(20 - (int)(ConfigGroupType)groupKey)); 
 
         switch (value) {
         case ConfigGroupType.XmlConfig:
@@ -302,6 +302,9 @@ namespace Brimelio.Manager.Console.ClientConfiguration {
                 // list never shows a name the server rejected.
                 config.Name = newTempName;
                 templatesObjectListView.RefreshObject(config);
+              } else {
+                e.Cancel = true;
+                MessageBox.Show("The template \"" + config.Name + "\" could not be renamed.", "Rename Template Configuration", MessageBoxButtons.OK, MessageBoxIcon.Warning);
               }
             } else {
               e.Cancel = true;

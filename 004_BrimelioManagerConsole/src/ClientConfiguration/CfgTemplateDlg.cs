@@ -231,8 +231,8 @@ namespace Brimelio.Manager.Console.ClientConfiguration
             tmplNameOlvColumn.GroupKeyToTitleConverter = groupKey =>
             {
                 // A null group key falls back to ConfigGroupType.CfgDefault. Since that case is
-                // not listed in the switch, it is titled "Unknown".
-                var groupType = (ConfigGroupType)(groupKey ?? ConfigGroupType.CfgDefault);
+                // not listed in the switch, it is titled "Unknown". Other keys are reversed back.
+                var groupType = groupKey == null ? ConfigGroupType.CfgDefault : (ConfigGroupType)(20 - (int)(ConfigGroupType)groupKey);
                 switch (groupType)
                 {
                     case ConfigGroupType.CfgGroup: return string.Empty;  // Don't show label for ConfigGroupType.CfgGroup
@@ -497,6 +497,12 @@ namespace Brimelio.Manager.Console.ClientConfiguration
                                     // rename succeeded. On failure the old name stays in the list.
                                     iConfig.Name = newName;
                                     templatesObjectListView.RefreshObject(iConfig);
+                                }
+                                else
+                                {
+                                    e.Cancel = true;
+                                    MessageBox.Show($"The template \"{iConfig.Name}\" could not be renamed.",
+                                        "Rename Template Configuration", MessageBoxButtons.OK, MessageBoxIcon.Warning);
                                 }
                             }
                             else
