@@ -581,11 +581,11 @@ namespace Brimelio.Manager.Console.ClientConfiguration
                                     {
                                         String srcFile = Path.Combine(this.uncPath, tmp);
 
-                                        // If the destination already exists, the move is skipped
-                                        // and the server's file stays on the share, yet the result
-                                        // is still true. The earlier save dialog normally asks
-                                        // before overwriting.
-                                        if (!File.Exists(this.saveFileDlg.FileName))
+                                        // If the destination already exists, it is overwritten.
+                                        // The earlier save dialog normally asks before
+                                        // overwriting. The move is skipped when the target is the
+                                        // share file itself.
+                                        if (!srcFile.Equals(this.saveFileDlg.FileName, StringComparison.OrdinalIgnoreCase))
                                         {
                                             Microsoft.VisualBasic.FileIO.FileSystem.MoveFile(srcFile,
                                                                                              this.saveFileDlg.FileName,
@@ -652,7 +652,7 @@ namespace Brimelio.Manager.Console.ClientConfiguration
                                         String srcFile = Path.Combine(this.uncPath, tmp);
                                         String dstFile = Path.Combine(this.folderBrowserDlg.SelectedPath, tmp);
 
-                                        if (!File.Exists(dstFile))
+                                        if (!srcFile.Equals(dstFile, StringComparison.OrdinalIgnoreCase))
                                         {
                                             Microsoft.VisualBasic.FileIO.FileSystem.MoveFile(srcFile,
                                                                                              dstFile,
