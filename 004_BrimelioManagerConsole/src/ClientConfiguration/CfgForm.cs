@@ -819,8 +819,8 @@ namespace Brimelio.Manager.Console.ClientConfiguration
 
         /// <summary>
         /// Copies each selected connection into the current group so the group gets its own
-        /// version. It calls the plugin without asking CanDo and without a try block, so a plugin
-        /// exception is not handled here.
+        /// version. It calls the plugin without asking CanDo; a plugin exception is reported and
+        /// the next item is tried.
         /// </summary>
         private void customizeToolStripMenuItem_Click( object sender, EventArgs e )
         {
@@ -833,7 +833,18 @@ namespace Brimelio.Manager.Console.ClientConfiguration
                 ClientConnection conn;
                 if ( ( conn = itm.Tag as ClientConnection ) != null )
                 {
-                    loader[ conn.PluginName ].Copy( conn.UserId, conn.Name, grpId );
+                    IMgrConsolePlugin plugin = loader[ conn.PluginName ];
+                    if ( plugin != null )
+                    {
+                        try
+                        {
+                            plugin.Copy( conn.UserId, conn.Name, grpId );
+                        }
+                        catch ( Exception ex )
+                        {
+                            MessageDialog.ShowPluginError( plugin.GetPluginName(), ex.Message );
+                        }
+                    }
                 }
             }
             // Only the list is rebuilt; toolbar state is kept.
