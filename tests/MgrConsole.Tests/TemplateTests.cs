@@ -91,5 +91,37 @@ namespace MgrConsole.Tests
             c.Client.ConfigGroup_DeleteGroup(src);
             c.Client.ConfigGroup_DeleteGroup(t164);
         }
+
+        [Fact]
+        public void RenameAfterACancelledCopyRenames()
+        {
+            object settings = typeof(SnapinControl).Assembly.GetType("Brimelio.Manager.Console.Properties.Settings").GetProperty("Default").GetValue(null);
+            settings.GetType().GetProperty("ShowTemplateInfoMessage").SetValue(settings, false);
+            int tpl = c.Client.ConfigGroup_Insert(c.Client.ConfigGroup_GetRootId(ConfigGroupType.TemplateRoot), ClientPlatform.Windows, ConfigGroupType.Template, "tpl-ren", "tpl-ren", "", "");
+            c.Tab("tcTabPage");
+            IAsyncResult manage = c.Begin(() => c.Press("tcManageCfgTemplatesToolStripButton"));
+            CfgTemplateDlg f = c.WaitFor<CfgTemplateDlg>(d => Lists(d, "tpl-ren"));
+            ObjectListView list = Field<ObjectListView>(f, "templatesObjectListView");
+            // A copy whose name edit is cancelled (Escape), then a rename of the template.
+            c.Ui(() =>
+            {
+                Select(f, "tpl-ren");
+                OpenMenu(list);
+                Press(Field<ToolStripItem>(f, "copyToolStripMenuItem"));
+                list.FinishCellEdit(false);
+                Select(f, "tpl-ren");
+                OpenMenu(list);
+                Press(Field<ToolStripItem>(f, "renameToolStripMenuItem"));
+                list.Controls.OfType<TextBox>().Single().Text = "tpl-renamed";
+            });
+            IAsyncResult rename = c.Begin(() => list.FinishCellEdit(true));
+            Assert.Contains("rename the template configuration", c.Answer(DialogResult.OK));
+            c.Wait(rename);
+            Assert.Equal(tpl, c.Client.ConfigGroup_FindTemplateId("tpl-renamed"));
+            Assert.True(c.Client.ConfigGroup_FindTemplateId("tpl-ren") < 0);
+            c.Ui(() => f.Close());
+            c.Wait(manage);
+            c.Client.ConfigGroup_DeleteGroup(tpl);
+        }
     }
 }

@@ -388,6 +388,8 @@ namespace Brimelio.Manager.Console.ClientConfiguration
             // the list from the server drops that row.
             if (e.Cancel)
             {
+                copying = false;
+                copiedTemplateName = string.Empty;
                 PopulateListView();
                 return;
             }
@@ -798,6 +800,7 @@ namespace Brimelio.Manager.Console.ClientConfiguration
                         statusDlg.DoWork += (workSender, workArgs) =>
                         {
                             var bgw = workSender as BackgroundWorker;
+                            workArgs.Result = false;
                             // Progress is reported as the percentage of files started. For
                             // example, with 4 files the values are 0, 25, 50 and 75.
                             for (int fileIndex = 0; fileIndex < openFileDlg.FileNames.Length; ++fileIndex)
@@ -806,10 +809,10 @@ namespace Brimelio.Manager.Console.ClientConfiguration
                                 bgw.ReportProgress(fileIndex * 100 / openFileDlg.FileNames.Length, $"Importing {(config != null ? "XML Config template " : "")}'{openFileDlg.SafeFileNames[fileIndex]}'...");
 
                                 var sharePath = Path.Combine(uncPath, openFileDlg.SafeFileNames[fileIndex]);
-                                // An existing file of the same name in the share is reused rather
-                                // than overwritten. The file is picked from the share itself when
-                                // the share is the folder it was chosen from.
-                                if (!File.Exists(sharePath))
+                                // An existing file of the same name in the share is overwritten.
+                                // The file is picked from the share itself when the share is the
+                                // folder it was chosen from.
+                                if (!sharePath.Equals(openFileDlg.FileNames[fileIndex], StringComparison.OrdinalIgnoreCase))
                                 {
                                     File.Copy(openFileDlg.FileNames[fileIndex], sharePath, true);
                                 }
@@ -961,11 +964,9 @@ namespace Brimelio.Manager.Console.ClientConfiguration
                                         if (rem.XMLConfig_ExportTemplate(template.Name, exportFileName))
                                         {
                                             var sharePath = Path.Combine(uncPath, exportFileName);
-                                            // If the target file already exists it is not
-                                            // replaced, even though the save dialog may have
-                                            // confirmed an overwrite, and the exported file stays
-                                            // in the share.
-                                            if (!File.Exists(saveFileDlg.FileName))
+                                            // An existing target file is replaced. The move is
+                                            // skipped when the target is the share file itself.
+                                            if (!sharePath.Equals(saveFileDlg.FileName, StringComparison.OrdinalIgnoreCase))
                                             {
                                                 FileSystem.MoveFile(sharePath, saveFileDlg.FileName, true);
                                             }
@@ -1023,7 +1024,7 @@ namespace Brimelio.Manager.Console.ClientConfiguration
                                         if (rem.ClientCfg_ExportTemplate(template.Name, exportFileName))
                                         {
                                             var sharePath = Path.Combine(uncPath, exportFileName);
-                                            if (!File.Exists(saveFileDlg.FileName))
+                                            if (!sharePath.Equals(saveFileDlg.FileName, StringComparison.OrdinalIgnoreCase))
                                             {
                                                 FileSystem.MoveFile(sharePath, saveFileDlg.FileName, true);
                                             }
@@ -1088,7 +1089,7 @@ namespace Brimelio.Manager.Console.ClientConfiguration
                                         {
                                             var sharePath = Path.Combine(uncPath, exportFileName);
                                             var selectedPath = Path.Combine(folderBrowserDlg.SelectedPath, exportFileName);
-                                            if (!File.Exists(selectedPath))
+                                            if (!sharePath.Equals(selectedPath, StringComparison.OrdinalIgnoreCase))
                                             {
                                                 FileSystem.MoveFile(sharePath, selectedPath, true);
                                             }
@@ -1098,10 +1099,10 @@ namespace Brimelio.Manager.Console.ClientConfiguration
                                             success = false;
                                         }
                                         // success stays false once any export fails, so one
-                                        // failure marks the whole batch as failed. Result is never
-                                        // set when no ConfigGroup is selected.
+                                        // failure marks the whole batch as failed.
                                         workArgs.Result = success;
                                     }
+                                    workArgs.Result = success;
                                 };
                                 statusDlg.RunWorkerCompleted += (doneSender, doneArgs) =>
                                 {
