@@ -207,7 +207,7 @@ namespace Brimelio.Manager.Console
 				Thread.Sleep(1500);
 				DialogResult = DialogResult.Abort;
 			}
-			else if (!(bool)e.Result)
+			else if (e.Error != null || !(bool)e.Result)
 			{
 				this.Invoke(new SetStatusTextDelegate(SetStatusText), new Object[] { "Failed to disable EWF.", false });
 				Thread.Sleep(1500);
@@ -305,6 +305,7 @@ namespace Brimelio.Manager.Console
 					UWFOpForm uwfForm = new UWFOpForm(UWFOpForm.Mode.Disable);
 					if (DialogResult.OK == uwfForm.ShowDialog(this))
 					{
+						bRebooting = uwfForm.Reboot;
 						opId = rem.RPC_BeginCall(
 							tc.Id,
 							ThinClientOperationType.SET_EWF_STATE,
@@ -317,6 +318,7 @@ namespace Brimelio.Manager.Console
 					EWFOpForm ewfForm = new EWFOpForm(EWFOpForm.Mode.Disable);
 					if (DialogResult.OK == ewfForm.ShowDialog(this))
 					{
+						bRebooting = ewfForm.Reboot;
 						opId = rem.RPC_BeginCall(
 							tc.Id,
 							ThinClientOperationType.SET_EWF_STATE,
@@ -334,6 +336,7 @@ namespace Brimelio.Manager.Console
 					UWFOpForm uwfForm = new UWFOpForm(UWFOpForm.Mode.Disable);
 					if (DialogResult.OK == uwfForm.ShowDialog(this))
 					{
+						bRebooting = uwfForm.Reboot;
 						// Do update
 						foreach (ThinClient client in tcList)
 						{
@@ -350,6 +353,7 @@ namespace Brimelio.Manager.Console
 					EWFOpForm ewfForm = new EWFOpForm(EWFOpForm.Mode.Disable);
 					if (DialogResult.OK == ewfForm.ShowDialog(this))
 					{
+						bRebooting = ewfForm.Reboot;
 						// Do update
 						foreach (ThinClient client in tcList)
 						{
