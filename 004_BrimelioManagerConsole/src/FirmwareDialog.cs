@@ -410,11 +410,11 @@ namespace Brimelio.Manager.Console
                         FileInfo dstInfo = new FileInfo(Path.Combine(serverRepPath, srcInfo.Name));
                         try
                         {
-                            // A copy is made when the destination is missing, or when both its
-                            // creation time and its length differ from the source. For example, a
-                            // file with the same length but a different creation time is not
-                            // copied again.
-                            if (!dstInfo.Exists || (dstInfo.Exists && srcInfo.CreationTime != dstInfo.CreationTime && srcInfo.Length != dstInfo.Length))
+                            // A copy is made when the destination is missing, or when either its
+                            // creation time or its length differs from the source. For example, a
+                            // file with the same length but a different creation time is copied
+                            // again.
+                            if (!dstInfo.Exists || (dstInfo.Exists && (srcInfo.CreationTime != dstInfo.CreationTime || srcInfo.Length != dstInfo.Length)))
                             {
                                 Microsoft.VisualBasic.FileIO.FileSystem.CopyFile(srcInfo.FullName, dstInfo.FullName, Microsoft.VisualBasic.FileIO.UIOption.AllDialogs, Microsoft.VisualBasic.FileIO.UICancelOption.ThrowException);
                             }
@@ -477,7 +477,7 @@ namespace Brimelio.Manager.Console
                                 FileInfo dstInfo = new FileInfo(Path.Combine(serverRepPath, srcInfo.Name));
                                 try
                                 {
-                                    if (!dstInfo.Exists || (dstInfo.Exists && srcInfo.CreationTime != dstInfo.CreationTime && srcInfo.Length != dstInfo.Length))
+                                    if (!dstInfo.Exists || (dstInfo.Exists && (srcInfo.CreationTime != dstInfo.CreationTime || srcInfo.Length != dstInfo.Length)))
                                     {
                                         Microsoft.VisualBasic.FileIO.FileSystem.CopyFile(srcInfo.FullName, dstInfo.FullName, Microsoft.VisualBasic.FileIO.UIOption.AllDialogs, Microsoft.VisualBasic.FileIO.UICancelOption.ThrowException);
                                     }
@@ -1004,7 +1004,7 @@ namespace Brimelio.Manager.Console
                     {
                         if (doneArgs.Error != null)
                         {
-                            string firmwareName = doneArgs.Result as string;
+                            string firmwareName = string.Join("', '", dialog.SafeFileNames);
                             MmcMessageBox.Show($"Failed to install the firmware package '{firmwareName}'.\r\n\r\n({doneArgs.Error})", "Cannot Install Firmware Package", MessageBoxButtons.OK, MessageBoxIcon.Warning);
                         }
                         else if (doneArgs.Result != null)
