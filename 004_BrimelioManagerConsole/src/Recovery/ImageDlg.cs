@@ -211,9 +211,9 @@ namespace Brimelio.Manager.Console.Recovery
                         if (FileName.StartsWith(imageStoreUnc, StringComparison.OrdinalIgnoreCase) || FileName.StartsWith(imageStoreIpUnc, StringComparison.OrdinalIgnoreCase))
                         {
                             IsImageStorePath = true;
-                            // Unlike the local branch and ShowSave, no separator trim is applied
+                            // As in the local branch and ShowSave, the leading separator is trimmed
                             // here.
-                            RelativePath = NetPath.RemovePathRoot(FileName);
+                            RelativePath = NetPath.RemovePathRoot(FileName).TrimStart(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar);
                             return true;
                         }
                         else
@@ -270,11 +270,12 @@ namespace Brimelio.Manager.Console.Recovery
                                     // Only the file name is used, since the copies land at the
                                     // store root.
                                     RelativePath = safe;
+                                    return true;
                                 }
                             }
                             // Reached when the user declines the copy, or cancels the credentials
-                            // dialog in the network branch; IsImageStorePath then stays false.
-                            return true;
+                            // dialog in the network branch; the pick is then refused.
+                            return false;
                         }
                     }
                 }
