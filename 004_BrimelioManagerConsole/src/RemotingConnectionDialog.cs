@@ -149,12 +149,15 @@ namespace Brimelio.Manager.Console
             }
             else if(e.KeyCode == Keys.Return)
             {
-                // Shift+Return starts a Windows-login attempt from any panel. useWinAuth is never
-                // reset here, so later attempts also use Windows login.
+                // Shift+Return starts a Windows-login attempt from any panel. useWinAuth is
+                // cleared again when Login is clicked.
                 if (e.Shift)
                 {
-                    useWinAuth = true;
-                    connectionBackgroundWorker.RunWorkerAsync();
+                    if (!connectionBackgroundWorker.IsBusy)
+                    {
+                        useWinAuth = true;
+                        connectionBackgroundWorker.RunWorkerAsync();
+                    }
                 }
                 else if (panelManager.SelectedPanel == loginPanel && (usernameTextBox.Focused || passwordTextBox.Focused))
                 {
@@ -209,6 +212,7 @@ namespace Brimelio.Manager.Console
                 }
             }
 
+            useWinAuth = false;
             connectionBackgroundWorker.RunWorkerAsync();
 
             // The username is saved as soon as the attempt starts, before the server has accepted
@@ -262,7 +266,21 @@ namespace Brimelio.Manager.Console
             }
             else
             {
-                RemotingClient = RemotingClient.CreateInstance(RemoteConsole, ConsoleSettings.Instance.Host, ConsoleSettings.Instance.Port, Username, Password, false);
+                string username = null, password = null;
+                MethodInvoker readCredentials = () =>
+                {
+                    username = Username;
+                    password = Password;
+                };
+                if (InvokeRequired)
+                {
+                    Invoke(readCredentials);
+                }
+                else
+                {
+                    readCredentials();
+                }
+                RemotingClient = RemotingClient.CreateInstance(RemoteConsole, ConsoleSettings.Instance.Host, ConsoleSettings.Instance.Port, username, password, false);
             }
         }
 
