@@ -754,9 +754,10 @@ namespace Brimelio.Manager.Console
             {
                 // The message uses the plural form when more than one range is selected.
                 var p = new ProgressDialogBox(null, ("Scanning selected IP range" + (ipRangeObjectListView.SelectedObjects.Count > 1 ? "s..." : "...")));
+                var selectedRanges = ipRangeObjectListView.SelectedObjects.OfType<IpRange>().ToArray();
                 p.DoWork += (workSender, workArgs) =>
                 {
-                    rem.IPRange_Scan(ipRangeObjectListView.SelectedObjects.OfType<IpRange>().ToArray());
+                    rem.IPRange_Scan(selectedRanges);
                 };
 
                 p.ShowDialog(null);
