@@ -200,12 +200,15 @@ namespace Brimelio.Manager.Console
 										rem.ThinClientGroup_ChangeParent(dragGroup.Id, destGroup.Id);
 										ConsoleLog.LogMessage("Changing parent for group ({0}) to ({1})...", dragGroup.Id, destGroup.Id);
 
-										// Force Tree Refresh
-										tcTreeView.UpdateTreeView();
+										this.Invoke(new MethodInvoker(delegate
+										{
+											// Force Tree Refresh
+											tcTreeView.UpdateTreeView();
 
-										// Expand Target Node & Reselect Previous Node
-										targetNode.Expand();
-										if (tcTreeView.PreviouslySelectedNode != null) tcTreeView.SelectedNode = tcTreeView.PreviouslySelectedNode;
+											// Expand Target Node & Reselect Previous Node
+											targetNode.Expand();
+											if (tcTreeView.PreviouslySelectedNode != null) tcTreeView.SelectedNode = tcTreeView.PreviouslySelectedNode;
+										}));
 									};
 									dlg.ShowDialog();
 
