@@ -498,9 +498,12 @@ namespace Brimelio.Manager.Console
                         progDialog.DoWork += (workSender, workArgs) =>
                         {
                             rem.ConfigGroup_DeleteGroup(group.Id);
-                            cfgObjectListView.RemoveObject(group);
-                            RemoveCfgGroupNode(group.Id);
-                            UpdateCfgView();
+                            Invoke(new MethodInvoker(() =>
+                            {
+                                cfgObjectListView.RemoveObject(group);
+                                RemoveCfgGroupNode(group.Id);
+                                UpdateCfgView();
+                            }));
                         };
                         progDialog.ShowDialog();
                     }
@@ -519,21 +522,25 @@ namespace Brimelio.Manager.Console
                             CancelManualRefresh();
                         }
 
+                        var selected = cfgObjectListView.SelectedObjects;
                         ProgressDialogBox progDialog = new ProgressDialogBox("Deleting client configurations...");
                         progDialog.DoWork += (workSender, workArgs) =>
                         {
-                            // SelectedObjects is read from the worker thread while the loop runs.
+                            // The selection is read on the UI thread before the worker starts.
                             // If one server delete throws, the rest of the selection is not
                             // deleted.
-                            foreach (ConfigGroup group in cfgObjectListView.SelectedObjects)
+                            foreach (ConfigGroup group in selected)
                             {
                                 progDialog.UpdateMessage("Deleting client configuration '" + group.QName + "'...");
                                 rem.ConfigGroup_DeleteGroup(group.Id);
                                 RemoveCfgGroupNode(group.Id);
                             }
                             // List rows are removed only after every server delete has succeeded.
-                            cfgObjectListView.RemoveObjects(cfgObjectListView.SelectedObjects);
-                            UpdateCfgView();
+                            Invoke(new MethodInvoker(() =>
+                            {
+                                cfgObjectListView.RemoveObjects(selected);
+                                UpdateCfgView();
+                            }));
                         };
                         progDialog.ShowDialog();
                     }
@@ -780,33 +787,42 @@ namespace Brimelio.Manager.Console
                                 // UI thread, would throw, and that exception is swallowed.
                                 if (cfgViewMutex.WaitOne())
                                 {
-                                    ConfigGroup cfg = dragNode.Tag as ConfigGroup;
-
-                                    rem.ConfigGroup_MoveGroup(dragGrpId, destGrpId);
-                                    MoveCfgGroupNode(dragGrpId, destGrpId);
-
-                                    lock (configGroupMap)
-                                    {
-                                        // The group is removed from its old parent's cached list,
-                                        // and the destination list is fetched again. This indexer
-                                        // throws if the old parent has no cache entry.
-                                        configGroupMap[cfg.ParentId].Remove(cfg);
-                                        configGroupMap[destGrpId] = rem.ConfigGroup_GetList(destGrpId);
-                                    }
-
                                     try
                                     {
-                                        cfgViewMutex.ReleaseMutex();
+                                        ConfigGroup cfg = dragNode.Tag as ConfigGroup;
+
+                                        rem.ConfigGroup_MoveGroup(dragGrpId, destGrpId);
+                                        MoveCfgGroupNode(dragGrpId, destGrpId);
+
+                                        lock (configGroupMap)
+                                        {
+                                            // The group is removed from its old parent's cached list
+                                            // when one is cached, and the destination list is fetched
+                                            // again.
+                                            List<ConfigGroup> oldList;
+                                            if (configGroupMap.TryGetValue(cfg.ParentId, out oldList) && oldList != null)
+                                            {
+                                                oldList.Remove(cfg);
+                                            }
+                                            configGroupMap[destGrpId] = rem.ConfigGroup_GetList(destGrpId);
+                                        }
                                     }
-                                    catch { }
+                                    finally
+                                    {
+                                        try
+                                        {
+                                            cfgViewMutex.ReleaseMutex();
+                                        }
+                                        catch { }
+                                    }
                                 }
                             };
                             progDialog.RunWorkerCompleted += (doneSender, doneArgs) =>
                             {
-                                // A worker error is rethrown in the completion handler rather than
-                                // inside this method's try block.
+                                // A worker error is logged in the completion handler, since it is
+                                // raised outside this method's try block.
                                 if (doneArgs.Error != null)
-                                    throw doneArgs.Error;
+                                    ConsoleLog.LogException(doneArgs.Error, true);
                             };
                             progDialog.ShowDialog();
                             UpdateCfgView();
@@ -833,36 +849,44 @@ namespace Brimelio.Manager.Console
 
                             if (cfgViewMutex.WaitOne())
                             {
-                                foreach (ConfigGroup cfg in dragList)
-                                {
-                                    if (rem.ConfigGroup_CanMoveGroup(cfg.Id, destGrpId))
-                                    {
-                                        rem.ConfigGroup_MoveGroup(cfg.Id, destGrpId);
-                                        if (CfgGroupNodeExists(cfg.Id))
-                                        {
-                                            MoveCfgGroupNode(cfg.Id, destGrpId);
-                                        }
-                                        cfgObjectListView.RemoveObject(cfg);
-                                        wrk.ReportProgress(0, new ProgressState(1, true));
-                                    }
-                                }
-
-                                // Unlike the single-node branch, this write is not under
-                                // lock(configGroupMap). Old-parent cache entries are also left
-                                // unchanged.
-                                configGroupMap[destGrpId] = rem.ConfigGroup_GetList(destGrpId);
-
                                 try
                                 {
-                                    cfgViewMutex.ReleaseMutex();
+                                    foreach (ConfigGroup cfg in dragList)
+                                    {
+                                        if (rem.ConfigGroup_CanMoveGroup(cfg.Id, destGrpId))
+                                        {
+                                            rem.ConfigGroup_MoveGroup(cfg.Id, destGrpId);
+                                            Invoke(new MethodInvoker(() =>
+                                            {
+                                                if (CfgGroupNodeExists(cfg.Id))
+                                                {
+                                                    MoveCfgGroupNode(cfg.Id, destGrpId);
+                                                }
+                                                cfgObjectListView.RemoveObject(cfg);
+                                            }));
+                                            wrk.ReportProgress(0, new ProgressState(1, true));
+                                        }
+                                    }
+
+                                    // Unlike the single-node branch, this write is not under
+                                    // lock(configGroupMap). Old-parent cache entries are also left
+                                    // unchanged.
+                                    configGroupMap[destGrpId] = rem.ConfigGroup_GetList(destGrpId);
                                 }
-                                catch { }
+                                finally
+                                {
+                                    try
+                                    {
+                                        cfgViewMutex.ReleaseMutex();
+                                    }
+                                    catch { }
+                                }
                             }
                         };
                         progDialog.RunWorkerCompleted += (doneSender, doneArgs) =>
                         {
                             if (doneArgs.Error != null)
-                                throw doneArgs.Error;
+                                ConsoleLog.LogException(doneArgs.Error, true);
                         };
                         progDialog.ShowDialog();
                         UpdateCfgView();

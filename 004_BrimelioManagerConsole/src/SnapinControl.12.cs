@@ -169,46 +169,50 @@ namespace Brimelio.Manager.Console
                                         // it.
                                         if (cfgViewMutex.WaitOne())
                                         {
-                                            // The server move comes first; the tree node is moved
-                                            // and the cache updated only after it returns without
-                                            // an exception.
-                                            rem.ConfigGroup_MoveGroup(dragConfigGroup.Id, destinationConfigGroup.Id);
-
-                                            // The tree node may not exist if that branch was never
-                                            // loaded, and then the move in the tree is skipped.
-                                            if (CfgGroupNodeExists(dragConfigGroup.Id))
-                                            {
-                                                MoveCfgGroupNode(dragConfigGroup.Id, destinationConfigGroup.Id);
-                                            }
-
-                                            lock (configGroupMap)
-                                            {
-                                                // The group is removed from the cached children of
-                                                // its old parent by reference. The cache for the
-                                                // target is then fetched fresh instead of being
-                                                // patched, so it includes the moved group with its
-                                                // new state.
-                                                configGroupMap[dragConfigGroup.ParentId].Remove(dragConfigGroup);
-                                                configGroupMap[destinationConfigGroup.Id] = rem.ConfigGroup_GetList(destinationConfigGroup.Id);
-                                            }
-
-                                            // ReleaseMutex throws if the calling thread does not
-                                            // own the mutex; that exception is ignored.
                                             try
                                             {
-                                                cfgViewMutex.ReleaseMutex();
+                                                // The server move comes first; the tree node is moved
+                                                // and the cache updated only after it returns without
+                                                // an exception.
+                                                rem.ConfigGroup_MoveGroup(dragConfigGroup.Id, destinationConfigGroup.Id);
+
+                                                // The tree node may not exist if that branch was never
+                                                // loaded, and then the move in the tree is skipped.
+                                                if (CfgGroupNodeExists(dragConfigGroup.Id))
+                                                {
+                                                    MoveCfgGroupNode(dragConfigGroup.Id, destinationConfigGroup.Id);
+                                                }
+
+                                                lock (configGroupMap)
+                                                {
+                                                    // The group is removed from the cached children of
+                                                    // its old parent by reference. The cache for the
+                                                    // target is then fetched fresh instead of being
+                                                    // patched, so it includes the moved group with its
+                                                    // new state.
+                                                    if (configGroupMap.TryGetValue(dragConfigGroup.ParentId, out var oldList)) oldList?.Remove(dragConfigGroup);
+                                                    configGroupMap[destinationConfigGroup.Id] = rem.ConfigGroup_GetList(destinationConfigGroup.Id);
+                                                }
                                             }
-                                            catch { }
+                                            finally
+                                            {
+                                                // ReleaseMutex throws if the calling thread does not
+                                                // own the mutex; that exception is ignored.
+                                                try
+                                                {
+                                                    cfgViewMutex.ReleaseMutex();
+                                                }
+                                                catch { }
+                                            }
                                         }
                                     };
 
                                     pdf.RunWorkerCompleted += delegate (object doneSender, RunWorkerCompletedEventArgs doneArgs)
                                     {
-                                        // Rethrowing a worker error here raises it on the
-                                        // completion callback and not inside this method's try, so
-                                        // the catch below does not log it.
+                                        // A worker error is logged here, since it is raised on the
+                                        // completion callback and not inside this method's try.
                                         if (doneArgs.Error != null)
-                                            throw doneArgs.Error;
+                                            ConsoleLog.LogException(doneArgs.Error, true);
                                     };
 
                                     pdf.ShowDialog();
@@ -238,31 +242,36 @@ namespace Brimelio.Manager.Console
                                     {
                                         if (cfgViewMutex.WaitOne())
                                         {
-                                            rem.ConfigGroup_MoveGroup(dragConfigGroup.Id, lvConfigGroupId);
-
-                                            if (CfgGroupNodeExists(dragConfigGroup.Id))
-                                            {
-                                                MoveCfgGroupNode(dragConfigGroup.Id, lvConfigGroupId);
-                                            }
-
-                                            lock (configGroupMap)
-                                            {
-                                                configGroupMap[dragConfigGroup.ParentId].Remove(dragConfigGroup);
-                                                configGroupMap[this.lvConfigGroupId] = rem.ConfigGroup_GetList(lvConfigGroupId);
-                                            }
-
                                             try
                                             {
-                                                cfgViewMutex.ReleaseMutex();
+                                                rem.ConfigGroup_MoveGroup(dragConfigGroup.Id, lvConfigGroupId);
+
+                                                if (CfgGroupNodeExists(dragConfigGroup.Id))
+                                                {
+                                                    MoveCfgGroupNode(dragConfigGroup.Id, lvConfigGroupId);
+                                                }
+
+                                                lock (configGroupMap)
+                                                {
+                                                    if (configGroupMap.TryGetValue(dragConfigGroup.ParentId, out var oldList)) oldList?.Remove(dragConfigGroup);
+                                                    configGroupMap[this.lvConfigGroupId] = rem.ConfigGroup_GetList(lvConfigGroupId);
+                                                }
                                             }
-                                            catch { }
+                                            finally
+                                            {
+                                                try
+                                                {
+                                                    cfgViewMutex.ReleaseMutex();
+                                                }
+                                                catch { }
+                                            }
                                         }
                                     };
 
                                     pdf.RunWorkerCompleted += delegate (object doneSender, RunWorkerCompletedEventArgs doneArgs)
                                     {
                                         if (doneArgs.Error != null)
-                                            throw doneArgs.Error;
+                                            ConsoleLog.LogException(doneArgs.Error, true);
                                     };
 
                                     pdf.ShowDialog();
@@ -299,47 +308,54 @@ namespace Brimelio.Manager.Console
                                 // the moves of individual items.
                                 if (cfgViewMutex.WaitOne())
                                 {
-                                    foreach (var dragItem in dragList)
-                                    {
-                                        if (rem.ConfigGroup_CanMoveGroup(dragItem.Id, destinationConfigGroup.Id))
-                                        {
-                                            rem.ConfigGroup_MoveGroup(dragItem.Id, destinationConfigGroup.Id);
-
-                                            if (CfgGroupNodeExists(dragItem.Id))
-                                            {
-                                                MoveCfgGroupNode(dragItem.Id, destinationConfigGroup.Id);
-                                            }
-
-                                            // Each moved item is removed from the list view right
-                                            // away. This call runs on the worker thread, not the
-                                            // UI thread.
-                                            this.cfgObjectListView.RemoveObject(dragItem);
-                                            // Each report carries a ProgressState of 1; a report
-                                            // with 0 percent has no meaning here.
-                                            workerRef.ReportProgress(0, new Controls.ProgressState(1));
-                                        }
-                                    }
-
-                                    // Unlike the single-group paths, the old parent's cached
-                                    // children are not edited; only the target's list is fetched
-                                    // again, after all moves.
-                                    lock (configGroupMap)
-                                    {
-                                        configGroupMap[destinationConfigGroup.Id] = rem.ConfigGroup_GetList(destinationConfigGroup.Id);
-                                    }
-
                                     try
                                     {
-                                        cfgViewMutex.ReleaseMutex();
+                                        foreach (var dragItem in dragList)
+                                        {
+                                            if (rem.ConfigGroup_CanMoveGroup(dragItem.Id, destinationConfigGroup.Id))
+                                            {
+                                                rem.ConfigGroup_MoveGroup(dragItem.Id, destinationConfigGroup.Id);
+
+                                                // Each moved item is removed from the list view right
+                                                // away, on the UI thread.
+                                                Invoke(new MethodInvoker(() =>
+                                                {
+                                                    if (CfgGroupNodeExists(dragItem.Id))
+                                                    {
+                                                        MoveCfgGroupNode(dragItem.Id, destinationConfigGroup.Id);
+                                                    }
+
+                                                    this.cfgObjectListView.RemoveObject(dragItem);
+                                                }));
+                                                // Each report carries a ProgressState of 1; a report
+                                                // with 0 percent has no meaning here.
+                                                workerRef.ReportProgress(0, new Controls.ProgressState(1));
+                                            }
+                                        }
+
+                                        // Unlike the single-group paths, the old parent's cached
+                                        // children are not edited; only the target's list is fetched
+                                        // again, after all moves.
+                                        lock (configGroupMap)
+                                        {
+                                            configGroupMap[destinationConfigGroup.Id] = rem.ConfigGroup_GetList(destinationConfigGroup.Id);
+                                        }
                                     }
-                                    catch { }
+                                    finally
+                                    {
+                                        try
+                                        {
+                                            cfgViewMutex.ReleaseMutex();
+                                        }
+                                        catch { }
+                                    }
                                 }
                             };
 
                             pdf.RunWorkerCompleted += delegate (object doneSender, RunWorkerCompletedEventArgs doneArgs)
                             {
                                 if (doneArgs.Error != null)
-                                    throw doneArgs.Error;
+                                    ConsoleLog.LogException(doneArgs.Error, true);
                             };
 
                             pdf.ShowDialog();
