@@ -215,8 +215,14 @@ namespace Brimelio.Manager.Console
         {
             if (rcvViewMutex.WaitOne())
             {
-                UpdateRcvLV(false);
-                try { rcvViewMutex.ReleaseMutex(); } catch { }
+                try
+                {
+                    UpdateRcvLV(false);
+                }
+                finally
+                {
+                    try { rcvViewMutex.ReleaseMutex(); } catch { }
+                }
             }
         }
 
@@ -299,9 +305,16 @@ namespace Brimelio.Manager.Console
                                                     // The copy runs in the completion handler, after the
                                                     // probe, and shows the standard copy dialogs.
                                                     // Cancelling throws instead of returning quietly.
-                                                    FileSystem.CopyFile(dlg.FileName, Path.Combine(dstPath, "NK.bin"), UIOption.AllDialogs, UICancelOption.ThrowException);
-                                                    Thread.Sleep(1500);
-                                                    MmcMessageBox.Show("Successfully copied '" + dlg.FileName + "' to '" + dstPath + "'.", "Copy NK.bin to Device", MessageBoxButtons.OK, MessageBoxIcon.Information);
+                                                    try
+                                                    {
+                                                        FileSystem.CopyFile(dlg.FileName, Path.Combine(dstPath, "NK.bin"), UIOption.AllDialogs, UICancelOption.ThrowException);
+                                                        Thread.Sleep(1500);
+                                                        MmcMessageBox.Show("Successfully copied '" + dlg.FileName + "' to '" + dstPath + "'.", "Copy NK.bin to Device", MessageBoxButtons.OK, MessageBoxIcon.Information);
+                                                    }
+                                                    catch (Exception ex)
+                                                    {
+                                                        ConsoleLog.LogException(ex);
+                                                    }
                                                 }
                                             };
                                             // Shown without blocking, so each selected device gets
@@ -448,6 +461,8 @@ namespace Brimelio.Manager.Console
                 // The search starts just after the selected row and wraps around. With 5 rows and
                 // row 3 selected, it checks 4, 0, 1, 2, 3 and stops. If nothing or the last row is
                 // selected, it checks 0 to 4 once.
+                Invoke((MethodInvoker)(() =>
+                {
                 int endIndex = rcvObjectListView.SelectedIndex >= 0 && rcvObjectListView.SelectedIndex < rcvObjectListView.Items.Count - 1 ? rcvObjectListView.SelectedIndex + 1 : 0;
                 for (int x = endIndex; x < rcvObjectListView.Items.Count; x++)
                 {
@@ -475,6 +490,7 @@ namespace Brimelio.Manager.Console
                         }
                     }
                 }
+                }));
             };
             bw.RunWorkerCompleted += (doneSender, doneArgs) =>
             {
@@ -678,13 +694,16 @@ namespace Brimelio.Manager.Console
 
                             // The item is removed locally as well, so it disappears even before
                             // the reload.
-                            rcvObjectListView.RemoveObject(rcvObjectListView.SelectedObject);
+                            Invoke((MethodInvoker)(() =>
+                            {
+                                rcvObjectListView.RemoveObject(rcvObjectListView.SelectedObject);
 
-                            UpdateRcvLV();
+                                UpdateRcvLV();
+                            }));
                         }
                         finally
                         {
-                            Cursor = Cursors.Default;
+                            Invoke((MethodInvoker)(() => Cursor = Cursors.Default));
                         }
                     };
                     progDialog.ShowDialog(null, null);
@@ -696,6 +715,7 @@ namespace Brimelio.Manager.Console
                 {
                     Cursor = Cursors.WaitCursor;
 
+                    var selectedRcvs = rcvObjectListView.SelectedObjects;
                     ProgressDialogBox progDialog = new ProgressDialogBox(null, "Removing {0} MAC addresses from recovery list...", rcvObjectListView.SelectedObjects.Count);
                     progDialog.DoWork += (workSender, workArgs) =>
                     {
@@ -703,7 +723,7 @@ namespace Brimelio.Manager.Console
                         {
                             // Every device is processed on the server first, and then all of them
                             // are removed from the view in one call.
-                            foreach (RecoveryClient rcv in rcvObjectListView.SelectedObjects)
+                            foreach (RecoveryClient rcv in selectedRcvs)
                             {
                                 progDialog.UpdateMessage("Removing '{0}'...", rcv.MAC.ToUpper());
 
@@ -713,13 +733,16 @@ namespace Brimelio.Manager.Console
                                 rem.Recovery_Remove(rcv.MAC);
                             }
 
-                            rcvObjectListView.RemoveObjects(rcvObjectListView.SelectedObjects);
+                            Invoke((MethodInvoker)(() =>
+                            {
+                                rcvObjectListView.RemoveObjects(selectedRcvs);
 
-                            UpdateRcvLV();
+                                UpdateRcvLV();
+                            }));
                         }
                         finally
                         {
-                            Cursor = Cursors.Default;
+                            Invoke((MethodInvoker)(() => Cursor = Cursors.Default));
                         }
                     };
                     progDialog.ShowDialog(null, null);
