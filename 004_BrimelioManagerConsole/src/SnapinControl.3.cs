@@ -326,21 +326,6 @@ namespace Brimelio.Manager.Console
             }
             finally
             {
-                if (!cfgTreeView.Disposing && !cfgTreeView.IsDisposed)
-                {
-                    cfgTreeView.EndUpdate();
-                }
-
-                if (!cfgObjectListView.Disposing && !cfgObjectListView.IsDisposed)
-                {
-                    cfgObjectListView.EndUpdate();
-                }
-
-                if (!rcvObjectListView.Disposing && !rcvObjectListView.IsDisposed)
-                {
-                    rcvObjectListView.EndUpdate();
-                }
-
                 refreshCancelSource?.Dispose();
                 refreshCancelSource = null;
 
@@ -375,8 +360,7 @@ namespace Brimelio.Manager.Console
 
         /// <summary>
         /// Starts both view timers on the UI thread and starts a new pipeline loop. A pipeline
-        /// source that DisableAutoRefreshTask cancelled but the loop has not yet disposed is still
-        /// reused here.
+        /// source that DisableAutoRefreshTask cancelled is replaced with a new one here.
         /// </summary>
         public void EnableAutoRefreshTask()
         {
@@ -411,7 +395,7 @@ namespace Brimelio.Manager.Console
                 }
             }
 
-            if (_refreshPipelineCts == null)
+            if (_refreshPipelineCts == null || _refreshPipelineCts.IsCancellationRequested)
             {
                 _refreshPipelineCts = new CancellationTokenSource();
             }
@@ -492,7 +476,7 @@ namespace Brimelio.Manager.Console
         /// </summary>
         public void ManualRefresh(bool doReregister = false)
         {
-            ManualRefreshTask = Task.Factory.StartNew(() =>
+            ManualRefreshTask = Task.Factory.StartNew(() => Invoke(new MethodInvoker(() =>
             {
                 ProgressDialogBox pdlg = null;
 
@@ -502,7 +486,7 @@ namespace Brimelio.Manager.Console
 
                     if (mainTabControl.SelectedTab == tcTabPage)
                     {
-                        ThinClientGroup group = tcTreeView.SelectedNode.Tag as ThinClientGroup;
+                        ThinClientGroup group = tcTreeView.SelectedNode?.Tag as ThinClientGroup;
 
                         // Selected rows take priority over the selected group. The group path is
                         // used only when the list has no selection, or focus is not on the list.
@@ -511,34 +495,34 @@ namespace Brimelio.Manager.Console
                         {
                             pdlg = new ProgressDialogBox(null, "{0} selected client{1}...", doReregister ? "Reregistering" : "Refreshing",
                                 tcObjectListView.SelectedObjects.Count > 1 ? "s" : string.Empty);
+                            // Distinct makes each client id go to the server once, even if
+                            // the same client appears more than once in the selection.
+                            var ids = tcObjectListView.SelectedObjects.Cast<ThinClient>().Select(tc => tc.Id).Distinct().ToList();
 
                             pdlg.DoWork += new DoWorkEventHandler((workSender, workArgs) => {
                                 if (doReregister)
                                 {
-                                    // Distinct makes each client id go to the server once, even if
-                                    // the same client appears more than once in the selection.
-                                    rem?.ThinClient_ReregisterClients(tcObjectListView.SelectedObjects.Cast<ThinClient>()
-                                        .Select(tc => tc.Id).Distinct().ToList());
+                                    rem?.ThinClient_ReregisterClients(ids);
 
                                 }
                                 else
                                 {
-                                    rem?.ThinClient_RefreshClients(tcObjectListView.SelectedObjects.Cast<ThinClient>()
-                                        .Select(tc => tc.Id).Distinct().ToList());
+                                    rem?.ThinClient_RefreshClients(ids);
                                 }
                             });
                         }
                         else if (tcTreeView.SelectedNodeId > -1 && group != null)
                         {
                             pdlg = new ProgressDialogBox(null, "{0} '{1}'...", doReregister ? "Reregistering clients in" : "Refreshing", group.Name);
+                            int groupId = tcTreeView.SelectedNodeId;
                             pdlg.DoWork += new DoWorkEventHandler((workSender, workArgs) => {
                                 if (doReregister)
                                 {
-                                    rem?.ThinClientGroup_Reregister(tcTreeView.SelectedNodeId);
+                                    rem?.ThinClientGroup_Reregister(groupId);
                                 }
                                 else
                                 {
-                                    rem?.ThinClientGroup_Refresh(tcTreeView.SelectedNodeId);
+                                    rem?.ThinClientGroup_Refresh(groupId);
                                 }
                             });
                         }
@@ -582,7 +566,7 @@ namespace Brimelio.Manager.Console
                 {
                     SetManualRefreshIconVisible(false);
                 }
-            });
+            })));
         }
 
         public bool IsManuallyRefreshing()
