@@ -38,7 +38,7 @@ namespace Brimelio.Manager.Console
 				if (tcWhere.Count == 1)
 				{
 					// Drop into the notification dialog if only one is selected from the group of clients specified
-					CheckEWFState(clients.First(), allowIgnore);
+					return CheckEWFState(tcWhere.First(), allowIgnore);
 				}
 				else if (tcWhere.Count > 1)
 				{
@@ -205,9 +205,9 @@ namespace Brimelio.Manager.Console
 						dstFi = new FileInfo(Path.Combine(destFolder, srcFi.Name));
 						try
 						{
-							// An existing destination is overwritten only when both the creation
-							// time and the length differ.
-							if (!dstFi.Exists || (dstFi.Exists && srcFi.CreationTime != dstFi.CreationTime && srcFi.Length != dstFi.Length))
+							// An existing destination is overwritten when either the creation
+							// time or the length differs.
+							if (!dstFi.Exists || (dstFi.Exists && (srcFi.CreationTime != dstFi.CreationTime || srcFi.Length != dstFi.Length)))
 								VBIO.FileSystem.CopyFile(srcFi.FullName, dstFi.FullName, VBIO.UIOption.AllDialogs, VBIO.UICancelOption.ThrowException);
 						}
 						catch (OperationCanceledException ex)
