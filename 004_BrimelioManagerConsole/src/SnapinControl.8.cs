@@ -639,9 +639,9 @@ namespace Brimelio.Manager.Console
                             if (tcCfgId > 0)
                             {
                                 rem.ConfigGroup_DeleteGroup(tcCfgId);
-                                // UpdateCfgView is called from the worker thread. It runs only
-                                // when a group config was deleted.
-                                this.UpdateCfgView();
+                                // The view is refreshed on the UI thread. It runs only when a
+                                // group config was deleted.
+                                this.Invoke(new MethodInvoker(this.UpdateCfgView));
                             }
 
                             if (tcXmlCfgId > 0)
@@ -676,11 +676,13 @@ namespace Brimelio.Manager.Console
                         Step = 1
                     };
 
+                    List<ThinClient> selectedTcs = tcObjectListView.SelectedObjects.Cast<ThinClient>().ToList();
+
                     progDialog.DoWork += (workSender, workArgs) =>
                     {
-                        // The loop reads SelectedObjects from the worker thread. The progress step
+                        // The loop reads a copy of the selection taken on the UI thread. The progress step
                         // runs once per device, with or without a config, so it reaches Maximum.
-                        foreach (ThinClient tc in tcObjectListView.SelectedObjects)
+                        foreach (ThinClient tc in selectedTcs)
                         {
                             int tcCfgId = rem.ConfigGroup_FindThinClientGroupId(tc.Id);
                             int tcXmlCfgId = rem.XMLConfig_GetConfigObjectId(tc.Id);
@@ -704,6 +706,10 @@ namespace Brimelio.Manager.Console
                             }
                         }
 
+                    };
+
+                    progDialog.RunWorkerCompleted += (doneSender, doneArgs) =>
+                    {
                         // The view is refreshed once, after every device has been handled.
                         this.UpdateCfgView();
                     };
