@@ -684,11 +684,10 @@ namespace Brimelio.Manager.Console
                         }
 
                         // Produce our interactive configuration control interface for Linux clients
-                        else if (tcg.Platform == COMM.ClientPlatform.Linux)
+                        else if (tcg.Platform == COMM.ClientPlatform.Linux && tcg.ConfigGroupIds.Count > 0)
                         {
-                            // A Linux group edits only its first configuration group; the outer
-                            // check passes when only XML objects exist, so ConfigGroupIds can be
-                            // empty here.
+                            // A Linux group edits only its first configuration group; this branch
+                            // is taken only when at least one configuration group exists.
                             result = EditConfiguration(tcg.ConfigGroupIds[0], true);
                         }
                     }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.Drawing;
 using System.IO;
@@ -62,6 +63,25 @@ namespace MgrConsole.Tests
             c.Click(Group("Lab B"), MouseButtons.Right);
             c.Wait(c.Begin(() => c.Press("tcGroupPasteToolStripMenuItem")));
             Until(() => c.Client.ThinClientGroup_Get(copy).ParentId == id, "the moved group");
+        }
+
+        [Fact]
+        public void EditConfiguration_LinuxGroupWithOnlyXmlConfiguration()
+        {
+            string uid = c.Client.XMLConfig_CreateTemplate(new XmlConfigObject { Name = "lx-kiosk", Description = "xml", Platform = XmlConfigPlatform.NOS_C },
+                new XmlConfigRegKey("Software\\Kiosk", "Mode", "locked"));
+            int id = c.Client.ThinClientGroup_InsertGroupObject(new ThinClientGroup
+            {
+                ParentId = 0, GroupType = ThinClientGroupType.AutoConfig, Name = "Linux kiosks", Platform = ClientPlatform.Linux,
+                XmlConfigObjectIds = new List<string> { uid }
+            });
+            c.Click(c.Node("tcTreeView", t => (t as ThinClientGroup)?.Id == 0));
+            c.Press("refreshToolStripButton");
+            c.Click(Group("Linux kiosks"), MouseButtons.Right);
+            c.Press("tcGroupEditConfigToolStripMenuItem");
+            Assert.Equal(new[] { uid }, c.Client.ThinClientGroup_Get(id).XmlConfigObjectIds);
+            c.Client.ThinClientGroup_Delete(id);
+            c.Client.XMLConfig_DeleteConfig(uid);
         }
 
         [Fact]
