@@ -159,8 +159,8 @@ namespace Brimelio.Manager.Console
                         tcPowerOnToolStripMenuItem.Enabled = IsAuthorizedControl(tcPowerOnToolStripMenuItem.Name) && (!olvTcClicked.Alive);
 
                         tcTakeOwnershipToolStripMenuItem.Visible = olvTcClicked.AgentType == AgentType.SmodTC;
-                        tcTakeOwnershipToolStripMenuItem.Enabled = ModifierKeys == Keys.Shift ||
-                                                                   (IsAuthorizedControl(tcTakeOwnershipToolStripMenuItem.Name) && olvTcClicked.Alive && (!olvTcClicked.Authorized));
+                        tcTakeOwnershipToolStripMenuItem.Enabled = IsAuthorizedControl(tcTakeOwnershipToolStripMenuItem.Name) &&
+                                                                   (ModifierKeys == Keys.Shift || (olvTcClicked.Alive && (!olvTcClicked.Authorized)));
 
                         tcAddTaskToolStripMenuItem.Enabled = IsAuthorizedControl(tcAddTaskToolStripMenuItem.Name) && olvTcClicked.Authorized;
                         tcEditTaskToolStripMenuItem.Enabled = IsAuthorizedControl(tcEditTaskToolStripMenuItem.Name) && olvTcClicked.Authorized;
@@ -437,7 +437,7 @@ namespace Brimelio.Manager.Console
                         tcPowerOnToolStripMenuItem.Enabled = IsAuthorizedControl(tcPowerOnToolStripMenuItem.Name) && anyUnauthorized;
 
                         tcTakeOwnershipToolStripMenuItem.Visible = multipleDevicesType;
-                        tcTakeOwnershipToolStripMenuItem.Enabled = ModifierKeys == Keys.Shift || (IsAuthorizedControl(tcTakeOwnershipToolStripMenuItem.Name) && enableTakeOwnership && anyAlive);
+                        tcTakeOwnershipToolStripMenuItem.Enabled = IsAuthorizedControl(tcTakeOwnershipToolStripMenuItem.Name) && (ModifierKeys == Keys.Shift || (enableTakeOwnership && anyAlive));
                         tcAddTaskToolStripMenuItem.Enabled = IsAuthorizedControl(tcAddTaskToolStripMenuItem.Name) && allowed;
 
                         tcEWFToolStripMenuItem.Visible = multipleDevicesType;
