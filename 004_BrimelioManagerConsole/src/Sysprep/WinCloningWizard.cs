@@ -682,7 +682,8 @@ namespace Brimelio.Manager.Console.Sysprep
                         // first entry was deleted. For example, deleting the item at index 3
                         // selects index 2, and index 0 is always the new-settings item.
                         index = (selectSettingsComboBox.SelectedIndex - 1) >= 0 ? (selectSettingsComboBox.SelectedIndex - 1) : 0;
-                        settingsList.Remove((string)selectSettingsComboBox.SelectedItem);
+                        string deletedName = (string)selectSettingsComboBox.SelectedItem;
+                        settingsList.Remove(deletedName);
                         PopulateSelectSettingsList();
 
                         // Unload if need be
@@ -690,7 +691,7 @@ namespace Brimelio.Manager.Console.Sysprep
                         {
                             // The loaded settings are dropped if they were the deleted set, so the
                             // wizard does not go on with a removed entry.
-                            if (settings.Name.Equals(selectSettingsComboBox.SelectedItem))
+                            if (settings.Name.Equals(deletedName))
                             {
                                 settings = null;
                             }
