@@ -38,9 +38,9 @@ namespace Brimelio.Manager.Console
         {
             InitializeComponent();
             this.rem = rem;
-            // A null or empty list is stored as null, which IsAuthorizedControl treats as no
-            // restriction, so passing an empty list enables every control.
-            if (authorizedUiElements != null && authorizedUiElements.Count > 0)
+            // A null list is stored as null, which IsAuthorizedControl treats as no
+            // restriction; an empty list enables no permission-dependent control.
+            if (authorizedUiElements != null)
             {
                 this.authorizedUiElements = authorizedUiElements;
             }
