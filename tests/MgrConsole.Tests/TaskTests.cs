@@ -4,6 +4,7 @@ using System.Windows.Forms;
 using Brimelio.Controls;
 using Brimelio.Manager.Common;
 using Brimelio.Manager.Console;
+using Brimelio.Manager.Console.ClientConfiguration;
 using Brimelio.Manager.Console.TaskWizard;
 using Brimelio.Manager.Toolkit;
 using Xunit;
@@ -52,6 +53,33 @@ namespace MgrConsole.Tests
             c.Ui(() => tasks.Close());
             c.Client.Task_Delete(task.Id);
             c.Client.ThinClient_Delete(tc.Id);
+        }
+
+        [Fact]
+        public void EditFormSwitchedToATemplateAsksForTheTemplate()
+        {
+            object settings = typeof(SnapinControl).Assembly.GetType("Brimelio.Manager.Console.Properties.Settings").GetProperty("Default").GetValue(null);
+            settings.GetType().GetProperty("ShowTemplateInfoMessage").SetValue(settings, false);
+            int id = c.Client.Task_Insert(new ScheduledTask(DateTime.Now.AddMinutes(30)) { Name = "Patch all", Action = TaskAction.ExecuteUpdate, UpdateName = "Patch9", IsGroup = true, GroupId = 0 });
+            c.Tab("tcTabPage");
+            c.Press("tcEditTasksToolStripButton");
+            TaskListForm tasks = c.WaitFor<TaskListForm>();
+            ObjectListView list = Field<ObjectListView>(tasks, "tasksObjectListView");
+            c.Ui(() => list.SelectObject(list.Objects.Cast<ScheduledTask>().Single(t => t.Id == id)));
+            IAsyncResult edit = c.Begin(() => Press(tasks, "editTaskButton"));
+            EditTaskForm f = c.WaitFor<EditTaskForm>();
+            // Switched from the update to a template action with no template picked: OK asks for one.
+            c.Ui(() => Field<ComboBox>(f, "taskActionComboBox").SelectedValue = TaskAction.ApplyTemplateConfig);
+            IAsyncResult ok = c.Begin(() => Press(f, "okButton"));
+            Assert.Contains("no template has been specified", c.Answer(DialogResult.OK));
+            CfgTemplateDlg pick = c.WaitFor<CfgTemplateDlg>();
+            c.Ui(() => pick.Close());
+            c.Wait(ok);
+            c.Ui(() => f.Close());
+            c.Wait(edit);
+            Assert.Equal(TaskAction.ExecuteUpdate, c.Client.Task_GetList().Single(t => t.Id == id).Action);
+            c.Ui(() => tasks.Close());
+            c.Client.Task_Delete(id);
         }
     }
 }

@@ -154,8 +154,8 @@ namespace Brimelio.Manager.Console.TaskWizard
 
                 case TaskAction.ApplyTemplateConfig:
                     // Templates and BIOS packages are stored in UpdateName, the same field Windows
-                    // updates use, so switching between these actions can leave a value behind
-                    // that passes this check.
+                    // updates use; a user change of action clears it so no other action's value
+                    // passes this check.
                     if (!Task.UpdateName.IsEmpty()) goto case TaskAction.RcDelete;
                     MessageBox.Show("You have chosen to schedule application of a template configuration, but no template has been specified.\r\nPlease select a template before proceeding.",
                                                 "No Template Specified", MessageBoxButtons.OK, MessageBoxIcon.Warning);
@@ -367,10 +367,16 @@ namespace Brimelio.Manager.Console.TaskWizard
 
         /// <summary>
         /// Rebuilds the description from the action's base text plus whatever settings the task
-        /// already holds, so switching actions shows that action's saved choice.
+        /// already holds. A user change of action first clears the shared UpdateName so one
+        /// action's choice is not carried over to another.
         /// </summary>
         void taskActionComboBox_SelectedIndexChanged(object sender, EventArgs e)
         {
+            if (null != sender)
+            {
+                Task.UpdateName = String.Empty;
+                biosPackage = null;
+            }
             StringBuilder description = new StringBuilder(EnumHelper.GetDescription<TaskAction>((TaskAction)taskActionComboBox.SelectedValue));
             switch ((TaskAction)taskActionComboBox.SelectedValue)
             {
