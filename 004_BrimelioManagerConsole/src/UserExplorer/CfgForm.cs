@@ -163,7 +163,7 @@ namespace Brimelio.Manager.Console.UserExplorer
 					_tc = null;
 
 				#region set title
-				if (_bIsTC)
+				if (_bIsTC && _tc != null)
 				{
 					if (_grp.Platform == ThinClientPlatform.Linux)
 						Text = "Linux Client Configuration - " + _tc.Name;
