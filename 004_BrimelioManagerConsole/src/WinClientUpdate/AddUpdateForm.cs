@@ -135,7 +135,7 @@ namespace Brimelio.Manager.Console.WinClientUpdate
                 repPath = Path.Combine(this.uncPath, "WinUpdates", this.settings.Name);
 
                 // Copy the update file if it specified.
-                if (!this.settings.UpdateFile.IsEmpty())
+                if (!this.settings.UpdateFile.IsEmpty() && Path.IsPathRooted(this.settings.UpdateFile))
                 {
                     // Create the directory if it doesn't exist.
                     if (!Directory.Exists(repPath))
@@ -152,13 +152,12 @@ namespace Brimelio.Manager.Console.WinClientUpdate
                     // Copy the file only if the file doesn't already exist or is different.
                     try
                     {
-                        // The copy runs when the destination is missing, or when creation time and
-                        // length both differ. If only one of them differs, the existing file is
-                        // kept.
+                        // The copy runs when the destination is missing, or when creation time or
+                        // length differs.
                         if (!destFile.Exists 
                             || (destFile.Exists 
-                            && (srcFile.CreationTime != destFile.CreationTime)
-                            && (srcFile.Length != destFile.Length)))
+                            && ((srcFile.CreationTime != destFile.CreationTime)
+                            || (srcFile.Length != destFile.Length))))
                         {
                             // AllDialogs shows the shell progress and overwrite prompts. With
                             // ThrowException, a user cancel surfaces as the
@@ -185,11 +184,11 @@ namespace Brimelio.Manager.Console.WinClientUpdate
                 }
 
                 // An index loop is used because SourcePath is rewritten in place after each copy.
-                // Only Copy operations with a non-blank source are touched.
+                // Only Copy operations with a non-blank source path not yet copied are touched.
                 for (int i = 0; i < this.settings.FileOperations.Count; i++)
                 {
                     var fo = this.settings.FileOperations[i];
-                    if ((fo.Operation == FileOperation.Copy) && (!string.IsNullOrWhiteSpace(fo.SourcePath)))
+                    if ((fo.Operation == FileOperation.Copy) && (!string.IsNullOrWhiteSpace(fo.SourcePath)) && Path.IsPathRooted(fo.SourcePath))
                     {
                         // Get the file names and size
                         srcFile = new FileInfo(this.settings.FileOperations[i].SourcePath);
@@ -200,8 +199,8 @@ namespace Brimelio.Manager.Console.WinClientUpdate
                         {
                             if (!destFile.Exists 
                                 || (destFile.Exists
-                                && (srcFile.CreationTime != destFile.CreationTime)
-                                && (srcFile.Length != destFile.Length)))
+                                && ((srcFile.CreationTime != destFile.CreationTime)
+                                || (srcFile.Length != destFile.Length))))
                             {
                                 FileSystem.CopyFile(srcFile.FullName, destFile.FullName,
                                 UIOption.AllDialogs, UICancelOption.ThrowException);
@@ -427,7 +426,10 @@ namespace Brimelio.Manager.Console.WinClientUpdate
             else if((this.panelManager.SelectedIndex == this.panelManager.LastIndex) && this.ValidateData())
             {
                 // Copy update files
-                this.CopyUpdateFilesToRep();
+                if (!this.CopyUpdateFilesToRep())
+                {
+                    return;
+                }
 
                 // Add the update config to the db
                 this.rem.WinClientUpdate_Save(this.settings);
