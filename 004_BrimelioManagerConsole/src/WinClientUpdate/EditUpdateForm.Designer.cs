@@ -166,7 +166,7 @@ namespace Brimelio.Manager.Console.WinClientUpdate
                         try
                         {
                             if (!destFile.Exists || (destFile.Exists &&
-                                (updateFile.CreationTime != destFile.CreationTime) && (updateFile.Length != destFile.Length)))
+                                (updateFile.CreationTime != destFile.CreationTime) || (updateFile.Length != destFile.Length)))
                             {
                                 // Copy update file to repository
                                 Microsoft.VisualBasic.FileIO.FileSystem.CopyFile(updateFile.FullName, destFile.FullName,
@@ -197,7 +197,8 @@ namespace Brimelio.Manager.Console.WinClientUpdate
                     if (this.settings.FileOperations[i].Operation == Common.WinClientUpdate.FileOperation.Copy)
                     {
                         // Check whether source path has been set?
-                        if (!String.IsNullOrWhiteSpace(this.settings.FileOperations[i].SourcePath))
+                        if (!String.IsNullOrWhiteSpace(this.settings.FileOperations[i].SourcePath) &&
+                            System.IO.Path.IsPathRooted(this.settings.FileOperations[i].SourcePath))
                         {
                             // Yes, get source file name
                             System.IO.FileInfo sourceFile = new System.IO.FileInfo(this.settings.FileOperations[i].SourcePath);
@@ -206,7 +207,7 @@ namespace Brimelio.Manager.Console.WinClientUpdate
                             try
                             {
                                 if (!destFile.Exists || (destFile.Exists &&
-                                    (sourceFile.CreationTime != destFile.CreationTime) && (sourceFile.Length != destFile.Length)))
+                                    ((sourceFile.CreationTime != destFile.CreationTime) || (sourceFile.Length != destFile.Length))))
                                 {
                                     // Copy file to repository
                                     Microsoft.VisualBasic.FileIO.FileSystem.CopyFile(sourceFile.FullName, destFile.FullName,
@@ -311,7 +312,10 @@ namespace Brimelio.Manager.Console.WinClientUpdate
                 if (this.HasChanged)
                 {
                     // Only copy update files if the configuration has changed
-                    this.CopyUpdateFilesToRep();
+                    if (!this.CopyUpdateFilesToRep())
+                    {
+                        return;
+                    }
 
                     if (!this.original.Name.EqualsIgnoreCase(this.settings.Name))
                     {
