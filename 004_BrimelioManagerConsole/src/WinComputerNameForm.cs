@@ -411,11 +411,12 @@ namespace Brimelio.Manager.Console
                     }
                     opId = rem.RPC_BeginCall(tc.Id, ThinClientOperationType.SET_COMPUTER_NAME,
                         new string[] { NewName, bool.FalseString });
+                    DateTime deadline = DateTime.UtcNow.AddMinutes(5);
                     // The rename is started without a reboot and polled once a second until it
                     // completes, because the join or workgroup call that follows must run after
-                    // the new name is in place. A missing operation or a Failed status ends the
-                    // dialog's action with false, so the form stays open and no membership call is
-                    // sent.
+                    // the new name is in place. A missing operation, a Failed status or a wait past
+                    // the deadline ends the dialog's action with false, so the form stays open and
+                    // no membership call is sent.
                     do
                     {
                         // wait for response
@@ -429,6 +430,10 @@ namespace Brimelio.Manager.Console
                             break;
                         }
                         if (op.Status == ThinClientOperationStatus.FAILED)
+                        {
+                            return false;
+                        }
+                        if (DateTime.UtcNow > deadline)
                         {
                             return false;
                         }
