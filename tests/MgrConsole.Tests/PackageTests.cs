@@ -113,5 +113,24 @@ namespace MgrConsole.Tests
             c.Client.ThinClient_Delete(id);
             Assert.True(c.Client.WinClientUpdate_Remove("Patch2"));
         }
+
+        [Fact]
+        public void DeletingTheLastXtaPackageEmptiesTheList()
+        {
+            string dir = Path.Combine(c.Store, "XtaPackages");
+            foreach (string file in Directory.GetFiles(dir)) File.Delete(file);
+            File.Copy(typeof(object).Assembly.Location, Path.Combine(dir, "XtaLast.exe"));
+            c.Tab("tcTabPage");
+            IAsyncResult open = c.Begin(() => c.Press("tcXtaPackagesToolStripButton"));
+            XtaPackagesForm form = c.WaitFor<XtaPackagesForm>(f => Field<Brimelio.Controls.ObjectListView>(f, "xtcPkgObjectListView").Objects?.Cast<XtcPackageInfo>().Any() == true);
+            Brimelio.Controls.ObjectListView list = Field<Brimelio.Controls.ObjectListView>(form, "xtcPkgObjectListView");
+            c.Ui(() => list.SelectObject(list.Objects.Cast<XtcPackageInfo>().Single()));
+            IAsyncResult delete = c.Begin(() => Press(form, "deleteButton"));
+            Assert.Contains("delete 'XtaLast.exe'", c.Answer(DialogResult.OK));
+            c.Wait(delete);
+            Assert.Empty(c.Ui(() => list.Objects.Cast<XtcPackageInfo>().ToList()));
+            c.Ui(() => form.Close());
+            c.Wait(open);
+        }
     }
 }

@@ -193,8 +193,9 @@ namespace Brimelio.Manager.Console.XtaUpdate
                     // version read from its file version resource.
                     this.rem.Xta_EnumeratePackages();
                     String[] fileNames = Directory.GetFiles(this.repositoryPath);
-                    // With no files the previous list is kept and shown again, so after deleting
-                    // the last package the old entries remain in the view.
+                    // With no files the list is emptied, so after deleting the last package the
+                    // view shows no entries.
+                    this.packageList = new List<XtcPackageInfo>();
                     if ((fileNames != null) && (fileNames.Length > 0))
                     {
                         this.packageList = (from s
