@@ -53,8 +53,9 @@ namespace Brimelio.Manager.WebSetup
                 {
                     var pathMatch = args.Select(s => pathArgRegex.Match(s)).FirstOrDefault(m => m.Success);
                     // The first argument carrying a path switch wins; otherwise the first argument
-                    // is taken whole as the path.
-                    webSitePath = (pathMatch != null) ? pathMatch.Groups["path"].Value : args[0];
+                    // is taken whole as the path, unless it is a local-component switch.
+                    webSitePath = (pathMatch != null) ? pathMatch.Groups["path"].Value
+                        : (Regex.IsMatch(args[0], @"(?:-{1,2}|/)local(?:mgr|wsr)") ? "" : args[0]);
                     // Switches count anywhere inside an argument and are matched case-sensitively.
                     localMgr = args.Any(s => Regex.IsMatch(s, @"(?:-{1,2}|/)localmgr"));
                     localWsRelay = args.Any(s => Regex.IsMatch(s, @"(?:-{1,2}|/)localwsr"));
