@@ -119,11 +119,11 @@ namespace Brimelio.Manager.XtcServer.Plugins.VworkspacePlugin.Server
             switch (type)
             {
                 case RegistryValueKind.Binary:
-                    type_string = "REG_BIN";
+                    type_string = "REG_BINARY";
                     if ((value is List<Byte>) || (value is Byte[]))
                     {
                         foreach (Byte b in (IEnumerable<Byte>)value)
-                            valueBuilder.Append(b.ToString("x"));
+                            valueBuilder.Append(b.ToString("x2"));
                         formatted = true;
                     }
                     break;
@@ -159,8 +159,7 @@ namespace Brimelio.Manager.XtcServer.Plugins.VworkspacePlugin.Server
                     type_string = "REG_QWORD";
                     if (value is Int64)
                     {
-                        foreach (Byte b in BitConverter.GetBytes((Int64)value))
-                            valueBuilder.Append(b.ToString("x"));
+                        valueBuilder.Append((Int64)value);
                         formatted = true;
                     }
                     break;
@@ -177,7 +176,7 @@ namespace Brimelio.Manager.XtcServer.Plugins.VworkspacePlugin.Server
             {
                 valueBuilder.Append(value);
             }
-            return string.Format(REG + @" ADD ""{0}"" /v ""{1}"" /d {2} /t ""{3}"" /f 2>&1", Path.Combine(hive, keyPath), valueName, valueBuilder, type_string);
+            return string.Format(REG + @" ADD ""{0}"" /v ""{1}"" /d ""{2}"" /t ""{3}"" /f 2>&1", Path.Combine(hive, keyPath), valueName, valueBuilder, type_string);
         }
 
         /// <summary>
@@ -210,7 +209,9 @@ namespace Brimelio.Manager.XtcServer.Plugins.VworkspacePlugin.Server
                             // the loop to end the multi-string list.
                             buff.AddUnicodeBytes(s);
                             ((List<Byte>)buff).Add(0);
+                            ((List<Byte>)buff).Add(0);
                         }
+                        ((List<Byte>)buff).Add(0);
                         ((List<Byte>)buff).Add(0);
                         return buff.ToArray(false);
                     }
