@@ -437,14 +437,16 @@ namespace Brimelio.Manager.Plugins.BlueZonePlugin
       _settings.AutoConnect = autoConnectCheckBox.Checked;
       _settings.AutoReconnect = autoReconnectCheckBox.Checked;
       // The selected index is turned back into seconds through the same table that Load searched.
-      _settings.ReconnectWait = (int)ReconnectWaits[reconnectWaitComboBox.SelectedIndex];
+      if (reconnectWaitComboBox.SelectedIndex >= 0)
+        _settings.ReconnectWait = (int)ReconnectWaits[reconnectWaitComboBox.SelectedIndex];
 
       _settings.PromptDisconnect = promptDisconnectCheckBox.Checked;
       _settings.AutoClose = autoCloseCheckBox.Checked;
 
       _settings.ConnectRetry = connectRetryCheckBox.Checked;
       _settings.MaxRetries = (short)maxRetriesComboBox.SelectedIndex;
-      _settings.RetryInterval = (int)RetryIntervals[retryIntervalComboBox.SelectedIndex];
+      if (retryIntervalComboBox.SelectedIndex >= 0)
+        _settings.RetryInterval = (int)RetryIntervals[retryIntervalComboBox.SelectedIndex];
 
       _settings.DefaultModelType = (byte)modelTypeComboBox.SelectedIndex;
       _settings.CustomTerminal = customTerminalCheckBox.Checked;
