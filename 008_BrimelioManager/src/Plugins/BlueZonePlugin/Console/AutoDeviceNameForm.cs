@@ -38,15 +38,16 @@ namespace Brimelio.Manager.Plugins.BlueZonePlugin.Console {
                 if( s.Contains( "%3" ) ) {
                     s = s.Replace( "%3", string.Empty );
                 }
-                // Setting Checked raises the CheckedChanged handlers, and those handlers rebuild
-                // typePart and basePart. The setter depends on them instead of assigning the parts
-                // itself.
+                // Setting Checked raises the CheckedChanged handlers only when the state changes,
+                // so the setter also assigns the parts itself.
                 appendTypeCheckBox.Checked = s.Contains( "%2" );
+                typePart = (appendTypeCheckBox.Checked) ? "%2" : "";
                 if( s.Contains( "%2" ) ) {
                     s = s.Replace( "%2", string.Empty );
                 }
                 if( s.Contains( "%1" ) ) {
                     compBaseCheckBox.Checked = s.Contains( "%1" );
+                    basePart = "%1";
                     s = s.Replace("%1", string.Empty);
                 } else {
                     if (!string.IsNullOrWhiteSpace(s)) {
@@ -54,6 +55,7 @@ namespace Brimelio.Manager.Plugins.BlueZonePlugin.Console {
                         // customBaseCheckBox_CheckedChanged copies it into basePart.
                         customBaseTextBox.Text = s;
                         customBaseCheckBox.Checked = true;
+                        basePart = customBaseTextBox.Text;
                     }
                 }
             }
