@@ -122,6 +122,23 @@ namespace PluginsA.Tests
         }
 
         /// <summary>
+        /// A device whose profile mode an earlier push already switched off still takes the
+        /// group's sessions.
+        /// </summary>
+        [Fact]
+        public void BlueZonePushWithProfileModeAlreadyOffSendsTheSessions()
+        {
+            Device(BlueZone.Replace("hex:01", "hex:00"), @"C:\BlueZone\bzad.exe", @"C:\BlueZone\bzap.exe");
+            Assert.True(new Brimelio.Manager.Plugins.BlueZonePlugin.BzIDisplaySettings(client, client.Reg_OpenRoot(group, true))
+            {
+                SessionName = "iSeriesDisplay1", ConnectionName = "Display A", HostAddress = "127.0.0.1",
+            }.SaveSettings());
+
+            Assert.True(Plugin("BlueZoneCfgServer").PushConfig(Host));
+            Assert.Contains("iSeriesDisplay1", File.ReadAllText(Path.Combine(device, "fs", "C", "Windows", "Temp", "BzISeries.cfg")));
+        }
+
+        /// <summary>
         /// SolriZa's push sends the TCP/IP settings the console stored for the group (under the
         /// user key) into the logged-on user's temp folder.
         /// </summary>

@@ -104,8 +104,7 @@ namespace Brimelio.Manager.Plugins.BlueZonePlugin.Server
 
         /// <summary>
         /// Turns off profile mode so the registry import is the configuration that is used. Returns
-        /// true only when the value was set and the write succeeded; a value that is already off
-        /// also yields false.
+        /// true when the value is already off, or when it was set and the write succeeded.
         /// </summary>
         private bool SetRegistryConfigMode(XtcRemoting agent)
         {
@@ -133,6 +132,8 @@ namespace Brimelio.Manager.Plugins.BlueZonePlugin.Server
                                 return true;
                             }
                         }
+                        else
+                            return true;
                     }
                 }
                 catch (Exception Ex)
