@@ -379,7 +379,7 @@ namespace Brimelio.Manager.Plugins.BlueZonePlugin.Server
                 if (!shortcutFilename.EndsWith(".lnk"))
                     shortcutFilename = WshShortcut.FormatFileName(shortcutFilename);
 
-                string fileName = Path.Combine(Path.GetTempPath(), shortcutFilename);
+                string fileName = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + "_" + shortcutFilename);
 
                 WshShortcut myShortcut = new WshShortcut(fileName, target);
                 myShortcut.Arguments = args;

@@ -473,9 +473,9 @@ namespace Brimelio.Manager.XtcServer.Plugins.BlueZonePlugin
                     shortcutFilename += ".lnk";
                 }
 
-                // The file is built in the server temp folder under the same name it will have on
-                // the desktop, so sessions with the same name overwrite each other's local file.
-                sLocalShortcut = System.IO.Path.Combine(System.IO.Path.GetTempPath(), shortcutFilename);
+                // The file is built in the server temp folder under a unique name, so each push
+                // sends its own local file.
+                sLocalShortcut = System.IO.Path.Combine(System.IO.Path.GetTempPath(), Guid.NewGuid().ToString("N") + "_" + shortcutFilename);
                 shortcut = new MgrShortcut(sLocalShortcut, targetFile);
                 shortcut.Arguments = args;
                 shortcut.IconLocation = targetFile;
