@@ -24,7 +24,7 @@ namespace Brimelio.Manager.Console.Web
 
         public string RemotePath { get; private set; } = "";
 
-        private readonly object opLock = new object();  //lock for long operations (FileOps & HTTP requests)
+        private static readonly object opLock = new object();  //lock for long operations (FileOps & HTTP requests)
 
         /// <summary>
         /// The root path, repository address and credentials are taken from the first instance
