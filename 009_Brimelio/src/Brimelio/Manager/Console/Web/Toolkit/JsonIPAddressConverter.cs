@@ -27,6 +27,7 @@ namespace Brimelio.Manager.Console.Web.Toolkit
         public override object ReadJson(JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer)
         {
             // IPAddress.Parse throws on text that is not an address.
+            if (reader.TokenType == JsonToken.Null) return null;
             return IPAddress.Parse(JToken.Load(reader).Value<string>());
         }
 
