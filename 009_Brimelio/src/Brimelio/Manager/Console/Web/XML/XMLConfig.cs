@@ -190,6 +190,7 @@ namespace Brimelio.Manager.Console.Web.XML
             catch (Exception e)
             {
                 Log.LogError("RecodeContent: " + e.Message);
+                throw;
             }
             // Throws if no content was ever parsed, because xmlDoc is then null.
             return xmlDoc.ToString(SaveOptions.None);
