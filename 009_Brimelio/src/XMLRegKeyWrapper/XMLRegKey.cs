@@ -110,7 +110,7 @@ namespace XMLRegKeyWrapper
             }
         }
 
-        public string RegKeyPath { get { return Location + "/" + RegKeyName; } }
+        public string RegKeyPath { get { return RegKeyLocation + "/" + RegKeyName; } }
 
         public string LastErrorMsg
         {
@@ -458,22 +458,6 @@ namespace XMLRegKeyWrapper
                                             selectedValue = SafeConvertBooleanString(selectedValue);
                                             break;
                                     }
-                                }
-                            }
-
-                            // add to the correct method JOject
-                            if (dataAttr.GetValuesAsObjectArray)
-                            {
-                                JObject tmpJobj = new JObject();
-                                tmpJobj.Add(valueName, selectedValue);
-                                jObjArr.Add(tmpJobj);
-                            }
-                            else
-                            {
-                                // check to see if the key is already in the object
-                                if (jObj[valueName] == null)
-                                {
-                                    jObj.Add(valueName, selectedValue);
                                 }
                             }
 
@@ -1792,7 +1776,8 @@ namespace XMLRegKeyWrapper
                 }
 
                 // With formatXml, the result is the text accumulated by the Set* calls. Otherwise
-                // it is the InnerXml of 'doc' as loaded at the start.
+                // it is that same text reloaded into 'doc' and returned unformatted.
+                doc.LoadXml(ConfigXmlString);
                 returnXmlString = (formatXml ? ConfigXmlString : doc.InnerXml);
             }
             catch (Exception ex)
@@ -1931,6 +1916,7 @@ namespace XMLRegKeyWrapper
                     valTypeElem = node["valueType"];
 
                     // iterate through the node to find the desire value type node
+                    if (valTypeElem != null)
                     foreach (XmlNode cNode in node["valueType"].ChildNodes)
                     {
                         if (cNode.Attributes["value"].Value == valueTypeName)
@@ -2025,6 +2011,7 @@ namespace XMLRegKeyWrapper
 
             // convert string to lower if it is a boolean value
             bool isBool = false;
+            bool isFound = false;
             // Boolean text is lowercased once, before the search.
             if (Boolean.TryParse(newValue, out isBool))
             {
@@ -2037,10 +2024,29 @@ namespace XMLRegKeyWrapper
                 // set the value of the found node
                 if (node[NODE_NAME].InnerText == keyName)
                 {
-                    // Only the first matching value is updated. With no match the XML is rewritten
-                    // unchanged, even though createIfDoesntExist is set.
+                    // Only the first matching value is updated. With no match a new value is
+                    // created when createIfDoesntExist is set.
                     node["selectedValue"].InnerText = newValue;
+                    isFound = true;
                     break;
+                }
+            }
+
+            // create the node if specified and the node doesn't exist
+            if (createIfDoesntExist && !isFound)
+            {
+                var valueNodeParent = doc.GetElementsByTagName("values").Item(0);
+
+                if (valueNodeParent != null)
+                {
+                    XmlElement newValueNode = doc.CreateElement("value");
+                    XmlElement newNameNode = doc.CreateElement(NODE_NAME);
+                    newNameNode.InnerText = keyName;
+                    XmlElement newSelValNode = doc.CreateElement("selectedValue");
+                    newSelValNode.InnerText = newValue;
+                    newValueNode.AppendChild(newNameNode);
+                    newValueNode.AppendChild(newSelValNode);
+                    valueNodeParent.AppendChild(newValueNode);
                 }
             }
 
