@@ -14,6 +14,16 @@ namespace MgrWebConsole.Tests
         public NamingRangeTaskTests(SiteFixture site) { this.site = site; }
 
         [Fact]
+        public async Task TaskListIsAnsweredToAGetRequest()
+        {
+            using (var s = site.SignIn())
+            {
+                var answer = JToken.Parse(await (await s.Get("BrimelioMgr/GetTaskList")).Content.ReadAsStringAsync());
+                Assert.Equal("OK", (string)answer["result"]);
+            }
+        }
+
+        [Fact]
         public async Task AutoNamingRangesTasksAndJobLog()
         {
             using (var s = site.SignIn())

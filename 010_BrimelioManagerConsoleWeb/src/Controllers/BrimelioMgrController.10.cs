@@ -70,7 +70,7 @@ namespace Brimelio.Manager.Console.Web.Controllers
                 {
                     List<ScheduledTask> taskList = new List<ScheduledTask>();
                     taskList = rmt.Task_GetList();
-                    return Json(new { result = "OK", taskList, JsonRequestBehavior.AllowGet });
+                    return Json(new { result = "OK", taskList }, JsonRequestBehavior.AllowGet);
                 }
             }
             catch (Exception ex)

@@ -459,7 +459,7 @@ namespace Brimelio.Manager.Console.Web.Controllers
                 Log.LogException(ex, Log.DebugLogging);
 
                 // Critical error - just return a JSON response
-                return Json(new { Data = new { status = true, message = (ex).ToString(), data = new { } }, JsonRequestBehavior.AllowGet });
+                return Json(new { Data = new { status = true, message = (ex).ToString(), data = new { } } }, JsonRequestBehavior.AllowGet);
             }
         }
 
