@@ -503,12 +503,13 @@ namespace Brimelio.Manager.Console.Web.Controllers
         public ActionResult WebRecovery_EnablePXE(List<string> macList, bool enable = true)
         {
             string clientId = Session["SignalRId"] as string;
+            var session = Session;
 
             Task.Run(() =>
             {
                 try
                 {
-                    using (var rpcc = GetRemotingClient(Session))
+                    using (var rpcc = GetRemotingClient(session))
                     {
                         // The first address that fails stops the loop. Addresses before it keep
                         // their new PXE state.
