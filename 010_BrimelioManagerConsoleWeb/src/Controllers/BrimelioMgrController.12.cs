@@ -448,6 +448,7 @@ namespace Brimelio.Manager.Console.Web.Controllers
                     {
                         GlobalHost.ConnectionManager.GetHubContext<BrimelioWebHub>().Clients.Client(connectionId).uploadComplete(new { isError = true, message = ex });
                     }
+                    throw;
                 }
             }
         }
