@@ -73,8 +73,7 @@ namespace Brimelio.Manager.Console.Web.Controllers
                 string uncPath;
                 string fullPath;
 
-                // Impersonation covers only the existence check and folder creation. The listing
-                // below runs after the impersonation scope is disposed.
+                // Impersonation covers the existence check, folder creation and the listing.
                 using (var rmt = GetRemotingClient(Session))
                 {
                     uncPath = rmt.Share_GetUncPath();
@@ -97,11 +96,11 @@ namespace Brimelio.Manager.Console.Web.Controllers
                         fullPath = Path.Combine(uncPath, "wallpapers");
                         if (!Directory.Exists(fullPath))
                             Directory.CreateDirectory(fullPath);
+
+                        var html = GetDirectoryContents(fullPath, "");
+
+                        return Json(new { Status = "OK", Html = html }); //---
                     }
-
-                    var html = GetDirectoryContents(fullPath, "");
-
-                    return Json(new { Status = "OK", Html = html }); //---
                 }
             }
             catch (Exception ex)
@@ -148,7 +147,7 @@ namespace Brimelio.Manager.Console.Web.Controllers
 
                 Session["VNCActiveSessions"] = noVNCSessions;
 
-                return Json(new { Status = "OK", JsonRequestBehavior.AllowGet });
+                return Json(new { Status = "OK" }, JsonRequestBehavior.AllowGet);
             }
             catch (Exception ex)
             {
@@ -246,7 +245,7 @@ namespace Brimelio.Manager.Console.Web.Controllers
                         Session["VNCTcAgentType"] = tc.AgentType.GetName();
                         Session["VNCName"] = tc.Name;
 
-                        return Json(new { Status = "OK", JsonRequestBehavior.AllowGet });
+                        return Json(new { Status = "OK" }, JsonRequestBehavior.AllowGet);
                     }
                 }
                 else
