@@ -23,7 +23,7 @@ namespace Brimelio.Manager.Console.Web.Controllers
         {
             try
             {
-                if (!String.IsNullOrWhiteSpace(packageName))
+                if (IsPlainFileName(packageName))
                     return File($"{g_tempFolderPath}\\{packageName}.tzu", "application/x-tar, application/x-gzip", $"{packageName}.tzu");
 
                 return Json(new { Result = "ERROR", Message = "Template Id not valid" });
@@ -43,7 +43,7 @@ namespace Brimelio.Manager.Console.Web.Controllers
                 using (RemotingPcClient client = GetRemotingClient(Session))
                 {
                     Log.LogDebug($"Exporting Windows Package: {packageName}...");
-                    if (!String.IsNullOrWhiteSpace(packageName))
+                    if (IsPlainFileName(packageName))
                     {
                         CreateTempDir();
                         String exportFileName = $"{Toolkit.Utils.ShortGuid()}_{packageName}.tzu";
@@ -102,6 +102,8 @@ namespace Brimelio.Manager.Console.Web.Controllers
                     // If we have update file (s) and the updatefile is changed
                     if (!String.IsNullOrWhiteSpace(winUpdatePackage.UpdateFile) && !String.IsNullOrWhiteSpace(updateFileLocation))
                     {
+                        if (!IsPlainFileName(winUpdatePackage.Name) || !IsPlainFileName(winUpdatePackage.UpdateFile))
+                            throw new Exception("Invalid Windows update package or file name");
                         String uncPath = $"{client.Share_GetIpUncPath()}\\{"WinUpdates"}\\{winUpdatePackage.Name}";
                         String destinationPath = $"{uncPath}\\{winUpdatePackage.UpdateFile}";
 
@@ -201,6 +203,8 @@ namespace Brimelio.Manager.Console.Web.Controllers
                     // If we have update file (s)
                     if (!String.IsNullOrWhiteSpace(winUpdatePackage.UpdateFile) && !String.IsNullOrWhiteSpace(updateFileLocation))
                     {
+                        if (!IsPlainFileName(winUpdatePackage.Name) || !IsPlainFileName(winUpdatePackage.UpdateFile))
+                            throw new Exception("Invalid Windows update package or file name");
                         String uncPath = $"{client.Share_GetIpUncPath()}\\{"WinUpdates"}\\{winUpdatePackage.Name}";
                         String destinationPath = $"{uncPath}\\{winUpdatePackage.UpdateFile}";
 
@@ -259,7 +263,7 @@ namespace Brimelio.Manager.Console.Web.Controllers
         {
             try
             {
-                if(String.IsNullOrWhiteSpace(packageName))
+                if(!IsPlainFileName(packageName))
                     return Json(new { Result = "ERROR", Message = "XTC Agent package name not specified" });
 
                 using (RemotingPcClient client = GetRemotingClient(Session))
@@ -474,7 +478,7 @@ namespace Brimelio.Manager.Console.Web.Controllers
         {
             try
             {
-                if (String.IsNullOrWhiteSpace(templateName))
+                if (!IsPlainFileName(templateName))
                     return Json(new { Result = "ERROR", Message = "Template name not valid" });
 
                 String tarFilePath = Path.Combine(g_tempFolderPath, templateName + ".tar.gz");
@@ -497,7 +501,7 @@ namespace Brimelio.Manager.Console.Web.Controllers
         {
             try
             {
-                if (!String.IsNullOrWhiteSpace(templateName))
+                if (IsPlainFileName(templateName))
                     return File($"{g_tempFolderPath}\\{templateName}.tar.gz", "application/x-tar, application/x-gzip", $"{templateName}.tar.gz");
 
                 return Json(new { Result = "ERROR", Message = "Template Id not valid" });
@@ -546,7 +550,7 @@ namespace Brimelio.Manager.Console.Web.Controllers
             {
                 Log.LogDebug($"Exporting Template: {templateName}...");
 
-                if (String.IsNullOrWhiteSpace(templateName))
+                if (!IsPlainFileName(templateName))
                     return Json(new { Result = "ERROR", Message = "Template name not specified" });
 
                 using (RemotingPcClient client = GetRemotingClient(Session))
@@ -591,7 +595,7 @@ namespace Brimelio.Manager.Console.Web.Controllers
             try
             {
                 Log.LogDebug($"Exporting Template: {templateName}...");
-                if (String.IsNullOrWhiteSpace(templateId) || String.IsNullOrWhiteSpace(templateName))
+                if (String.IsNullOrWhiteSpace(templateId) || !IsPlainFileName(templateName))
                     return Json(new { Result = "ERROR", Message = "Template Id not specified" });
 
                 using (RemotingPcClient client = GetRemotingClient(Session))
@@ -687,6 +691,11 @@ namespace Brimelio.Manager.Console.Web.Controllers
 
                 await Task.Delay(IntervalMilliseconds);
             }
+        }
+
+        private static Boolean IsPlainFileName(String name)
+        {
+            return !String.IsNullOrWhiteSpace(name) && name == Path.GetFileName(name) && name.Trim('.').Length > 0;
         }
         //
         // Methods
