@@ -569,13 +569,24 @@ namespace Brimelio.Manager.Console.Web.Controllers
         {
             try
             {
+                string fullPath = Path.GetFullPath(path);
+                using (RemotingPcClient rmt = GetRemotingClient(Session))
+                {
+                    string root = Path.GetFullPath(Manager.Toolkit.NetPath.GetLocalPath(rmt.Share_GetUncPath())).TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar) + Path.DirectorySeparatorChar;
+                    string target = fullPath.TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar) + Path.DirectorySeparatorChar;
+                    if (!target.StartsWith(root, StringComparison.OrdinalIgnoreCase))
+                    {
+                        return Json(new { status = "ERROR", errorMessage = "The specified path is outside the image store." });
+                    }
+                }
+
                 if (folder)
                 {
-                    Toolkit.Utils.EmptyFolder(new DirectoryInfo(path), path);
+                    Toolkit.Utils.EmptyFolder(new DirectoryInfo(fullPath), fullPath);
                 }
                 else
                 {
-                    System.IO.File.Delete(path);
+                    System.IO.File.Delete(fullPath);
                 }
 
                 return Json(new
