@@ -69,6 +69,29 @@ namespace MgrWebConsole.Tests
         }
 
         [Fact]
+        public async Task SysprepTimeZoneIsSavedWithAutomaticDaylightTime()
+        {
+            using (var s = site.SignIn())
+            using (var d = new Device("02AB34CD6703", "win-three", "127.0.0.28"))
+            {
+                await d.Register(site, s);
+                async Task<JToken> Saved() => (await s.Json("BrimelioMgr/WindowsSysprepGetAllSettings", ("tcId", d.Id)))["lstDisplaySettings"].Single(x => (string)x["Name"] == "Auto");
+                var setting = (JObject)(await s.Json("BrimelioMgr/WindowsSysprepGetAllSettings", ("tcId", d.Id)))["lstDisplaySettings"].Single();
+                setting["Name"] = "Auto";
+                setting["Timezone_TimeZone"] = "CET";
+                setting["Timezone_AutoDaylightTime"] = true;
+                Assert.True((bool)(await s.Json("BrimelioMgr/WindowsSysprepAddSetting", ("tcId", d.Id), ("windowsSysprepSetting", setting.ToString())))["result"]);
+                Assert.Equal("CET", (string)(await Saved())["Timezone_TimeZone"]);
+                setting["Timezone_TimeZone"] = "EET";
+                Assert.True((bool)(await s.Json("BrimelioMgr/WindowsSysprepUpdateSetting", ("tcId", d.Id), ("windowsSysprepSetting", setting.ToString())))["SettingsExists"]);
+                Assert.Equal("EET", (string)(await Saved())["Timezone_TimeZone"]);
+                Assert.True((bool)(await Saved())["Timezone_AutoDaylightTime"]);
+                await s.Json("BrimelioMgr/WindowsSysprepRemoveSetting", ("winSysprepName", "Auto"));
+                await s.Json("BrimelioMgr/DeleteClient", ("tcIdList", d.Id));
+            }
+        }
+
+        [Fact]
         public async Task AgentPackageIsInstalledIntoTheRepositoryOrRefused()
         {
             using (var s = site.SignIn())

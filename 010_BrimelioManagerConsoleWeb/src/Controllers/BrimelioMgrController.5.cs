@@ -139,13 +139,11 @@ namespace Brimelio.Manager.Console.Web.Controllers
                         // Configure the time zone settings data
                         if (Convert.ToBoolean(windowsSysprepSettingParams.Timezone_AutoDaylightTime))
                         {
+                            sysprepSettings.SystemTimeZone = windowsSysprepSettingParams.Timezone_TimeZone;
                             sysprepSettings.AutoDaylightSavingsTime = true;
                         }
                         else
                         {
-                            // The time zone is written only when automatic daylight saving is off.
-                            // When it is on, the value already stored in the file is left as it
-                            // was.
                             sysprepSettings.SystemTimeZone = windowsSysprepSettingParams.Timezone_TimeZone;
                             sysprepSettings.AutoDaylightSavingsTime = false;
                         }

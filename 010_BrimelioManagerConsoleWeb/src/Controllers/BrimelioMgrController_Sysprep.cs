@@ -79,10 +79,11 @@ namespace Brimelio.Manager.Console.Web.Controllers
                         sysprepSettings.ColorDepth = Convert.ToInt32(Convert.ToInt32(obj.Display_ColorDepth));
                         sysprepSettings.Resolution = new Brimelio.Manager.Sysprep.DisplayResolution(Convert.ToInt32(obj.Display_HorzResolution), Convert.ToInt32(obj.Display_VertResolution));
 
-                        // With automatic daylight time on, SystemTimeZone is never assigned here,
-                        // so the submitted time zone is ignored.
+                        // The submitted time zone is stored whether or not automatic daylight
+                        // time is on.
                         if (Convert.ToBoolean(obj.Timezone_AutoDaylightTime))
                         {
+                            sysprepSettings.SystemTimeZone = obj.Timezone_TimeZone;
                             sysprepSettings.AutoDaylightSavingsTime = true;
                         }
                         else
