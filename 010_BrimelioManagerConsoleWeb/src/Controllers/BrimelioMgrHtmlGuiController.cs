@@ -316,8 +316,8 @@ namespace Brimelio.Manager.Console.Web.Controllers
                                     }
                                 }
 
-                                var result = this.SetValues(queryParams.ToString(), nested);
-                                break;
+                                var result = this.SetValues(item.Value, nested);
+                                return result;
                             case "cert_validate":
                                 string password = "";
                                 string base64 = "";
@@ -1084,8 +1084,7 @@ namespace Brimelio.Manager.Console.Web.Controllers
                 
                 var coll = new X509Certificate2Collection();
 
-                var cert = new X509Certificate2(data, decodedPassword, X509KeyStorageFlags.Exportable);
-                coll.Add(cert);
+                coll.Import(data, decodedPassword, X509KeyStorageFlags.Exportable);
 
                 X509Certificate2 priv = null;
 
@@ -1120,6 +1119,7 @@ namespace Brimelio.Manager.Console.Web.Controllers
                     if (!priv.Equals(c))
                     {
                         var bc2 = DotNetUtilities.FromX509Certificate(c);
+                        sw.GetStringBuilder().Clear();
                         pw.WriteObject(bc2);
                         pw.Writer.Flush();
                         sb.AppendLine(sw.ToString().Trim());
