@@ -218,13 +218,19 @@ namespace Brimelio.Manager.Console.Web.Controllers
 
                     //Determine if all the selected thinclients are from the same/unique group
                     bool bAllSameGrp = true;
+                    long firstGrpId = 0;
 
                     foreach (var id in tcIdList)
                     {
                         thinclientList.Add(client.ThinClient_Get(id));
-                        if (client.ConfigGroup_FindThinClientGroupId(id) <= 0)
+                        long grpId = client.ConfigGroup_FindThinClientGroupId(id);
+                        if (grpId <= 0 || (firstGrpId > 0 && grpId != firstGrpId))
                         {
                             bAllSameGrp = false;
+                        }
+                        else if (firstGrpId == 0)
+                        {
+                            firstGrpId = grpId;
                         }
                     }
                     var result = new { Result = "OK", ThinClientList = thinclientList, bAllSameGrp, JsonRequestBehavior.AllowGet };
