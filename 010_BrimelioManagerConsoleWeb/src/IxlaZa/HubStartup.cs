@@ -25,7 +25,7 @@ namespace IxlaZa
             {
                 EnableDetailedErrors = true,
                 EnableJavaScriptProxies = true,
-                EnableJSONP = true
+                EnableJSONP = false
             };
 
             // This maps SignalR to /signalr
