@@ -17,6 +17,7 @@ namespace Brimelio.Manager.Plugins.XmlConfigEditPlugin
 
         protected RemotingClient rem;
         protected XmlConfigObject xmlConfigObject;
+        private int? xmlConfigUid;
 
         public const string PLUGIN_NAME = "XmlConfigEditor";
         public const string TITLE = "XML Config Registry";
@@ -54,11 +55,12 @@ namespace Brimelio.Manager.Plugins.XmlConfigEditPlugin
         
         public void Edit(IMgrConsole console, int uid, string name)
         {
-            // xmlConfigObject is cached per plugin instance, so once set, later Edit calls open
-            // the same object whatever uid is passed; HasClient overwrites the cache on each call.
-            if (xmlConfigObject == null)
+            // xmlConfigObject is cached per plugin instance together with its uid, and is looked up
+            // again when a different uid is passed; HasClient overwrites the cache on each call.
+            if (xmlConfigObject == null || xmlConfigUid != uid)
             {
                 xmlConfigObject = rem.XMLConfig_FindConfigObject(uid);
+                xmlConfigUid = uid;
             }
 
             // If no config object is found for the uid, Edit does nothing and no window opens.
@@ -112,6 +114,7 @@ namespace Brimelio.Manager.Plugins.XmlConfigEditPlugin
         {
             // The lookup result is stored in xmlConfigObject as a side effect, so a successful
             // HasClient lets a following Edit skip the remote lookup.
+            xmlConfigUid = uid;
             return (xmlConfigObject = rem.XMLConfig_FindConfigObject(uid)) != null;
         }
 
