@@ -49,7 +49,7 @@ namespace Brimelio.LogViewer
 		{
 			foreach (string line in this)
 			{
-				charCount += line.Length;
+				charCount += line == null ? 0 : line.Length;
 			}
 		}
 
@@ -104,7 +104,7 @@ namespace Brimelio.LogViewer
 			base.AddRange(collection);
 			while (e.MoveNext())
 			{
-				charCount += e.Current.Length;
+				charCount += e.Current == null ? 0 : e.Current.Length;
 			}
 		}
 
