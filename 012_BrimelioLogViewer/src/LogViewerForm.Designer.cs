@@ -473,7 +473,7 @@ namespace Brimelio.LogViewer
             // autoRefreshToolStripButton
             // 
             this.autoRefreshToolStripButton.Checked = global::Brimelio.LogViewer.Properties.Settings.Default.AutoRefresh;
-            this.autoRefreshToolStripButton.CheckState = System.Windows.Forms.CheckState.Checked;
+            this.autoRefreshToolStripButton.CheckState = global::Brimelio.LogViewer.Properties.Settings.Default.AutoRefresh ? System.Windows.Forms.CheckState.Checked : System.Windows.Forms.CheckState.Unchecked;
             this.autoRefreshToolStripButton.Image = ((System.Drawing.Image)(resources.GetObject("autoRefreshToolStripButton.Image")));
             this.autoRefreshToolStripButton.ImageTransparentColor = System.Drawing.Color.Magenta;
             this.autoRefreshToolStripButton.Name = "autoRefreshToolStripButton";
