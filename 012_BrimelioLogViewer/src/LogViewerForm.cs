@@ -316,13 +316,14 @@ namespace Brimelio.LogViewer
                         subItems = new List<string>() { logEntry };
                     }
 
-                    // Peek below zero means the stream is exhausted, so the last group is flushed
-                    // here; no later entry line will do it.
-                    if (logReader.Peek() < 0)
-                    {
-                        parser.AddEntry(subItems);
-                        break;
-                    }
+                }
+
+                // Peek below zero means the stream is exhausted, so the last group is flushed
+                // here; no later entry line will do it.
+                if (logReader.Peek() < 0)
+                {
+                    parser.AddEntry(subItems);
+                    break;
                 }
             }
 
@@ -487,12 +488,12 @@ namespace Brimelio.LogViewer
                         {
                             subItems = new List<string>() { logEntry };
                         }
+                    }
 
-                        if (logReader.Peek() < 0)
-                        {
-                            parser.AddEntry(subItems);
-                            break;
-                        }
+                    if (logReader.Peek() < 0)
+                    {
+                        parser.AddEntry(subItems);
+                        break;
                     }
                 }
 
@@ -622,7 +623,8 @@ namespace Brimelio.LogViewer
                         break;
 
                     case Keys.W:
-                        CloseLogFile();
+                        if (!loadLogBackgroundWorker.IsBusy)
+                            CloseLogFile();
                         break;
                 }
             }
@@ -793,6 +795,9 @@ namespace Brimelio.LogViewer
 
         private void emailToolStripButton_Click(object sender, EventArgs e)
         {
+            if (fileInfo == null)
+                return;
+
             var mapi = new MAPI();
             mapi.AddAttachment(fileInfo.FullName);
             mapi.SendMailPopup("Emailing: " + fileInfo.Name, "Attached: Northwind Manager log file.\r\n\r\n" + fileInfo.FullName);
@@ -916,7 +921,7 @@ namespace Brimelio.LogViewer
                     if (formats.Length >= 1)
                     {
                         string pathName = formats.GetValue(0) as string;
-                        if (!string.IsNullOrWhiteSpace(pathName))
+                        if (!string.IsNullOrWhiteSpace(pathName) && !loadLogBackgroundWorker.IsBusy)
                         {
                             CloseLogFile();
                             LogPath = pathName;

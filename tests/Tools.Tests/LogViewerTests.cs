@@ -116,6 +116,22 @@ namespace Tools.Tests
         }
 
         [Fact]
+        public void ShowsTheLastEntryOfALogEndingWithABlankLine()
+        {
+            File.AppendAllText(path, "\r\n");
+            Ui.Run(() =>
+            {
+                using (var f = Open(path))
+                {
+                    Assert.Equal(5, View(f).LineCount);
+                    File.AppendAllText(path, "12-13-26 10:00:04:000 <14>appended\r\n\r\n");
+                    Assert.True(Ui.PumpUntil(() => View(f).LineCount == 6));
+                    Assert.Contains("appended", View(f).Lines[5]);
+                }
+            });
+        }
+
+        [Fact]
         public void ColoursLinesByTheLevelOfTheirEntry()
         {
             Ui.Run(() =>
@@ -193,6 +209,20 @@ namespace Tools.Tests
                 if (d.Text != "Go To Line") return false;
                 d.Controls.OfType<NumericUpDown>().Single().Value = 300;
                 return Ui.Click(d, "Go To");
+            });
+        }
+
+        [Fact]
+        public void MailKeyBeforeAnyLogIsOpenedLeavesTheWindowOpen()
+        {
+            Ui.Run(() =>
+            {
+                using (var f = new LogViewerForm())
+                {
+                    f.Show();
+                    Ui.Raise(f, "KeyDown", new KeyEventArgs(Keys.Control | Keys.M));
+                    Assert.True(f.Visible);
+                }
             });
         }
 
