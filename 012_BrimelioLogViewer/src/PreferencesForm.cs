@@ -4,6 +4,8 @@ using System.Windows.Forms;
 
 namespace Brimelio.LogViewer {
     public partial class PreferencesForm: Form {
+        private Font savedDisplayFont;
+        private Color savedBackgroundColor, savedNormalColor, savedDebugColor, savedWarningColor, savedErrorColor;
         public PreferencesForm() 
             {
             InitializeComponent();
@@ -15,6 +17,14 @@ namespace Brimelio.LogViewer {
         /// </summary>
         private void PreferencesForm_Load(object sender, EventArgs e)
         {
+            // remember the values in use when the dialog opened
+            savedDisplayFont = Properties.Settings.Default.DisplayFont;
+            savedBackgroundColor = Properties.Settings.Default.LogViewBackgroundColor;
+            savedNormalColor = Properties.Settings.Default.NormalColor;
+            savedDebugColor = Properties.Settings.Default.DebugColor;
+            savedWarningColor = Properties.Settings.Default.WarningColor;
+            savedErrorColor = Properties.Settings.Default.ErrorColor;
+
             // setup control's data bindings
             bgColorRichTextBox.DataBindings.Add("BackColor", Properties.Settings.Default, "LogViewBackgroundColor");
             bgColorRichTextBox.DataBindings.Add("ForeColor", Properties.Settings.Default, "NormalColor");
@@ -207,6 +217,12 @@ namespace Brimelio.LogViewer {
         {
             // Save is not called here, so nothing is written to the configuration file. The
             // designer gives this button DialogResult.Cancel.
+            Properties.Settings.Default.DisplayFont = savedDisplayFont;
+            Properties.Settings.Default.LogViewBackgroundColor = savedBackgroundColor;
+            Properties.Settings.Default.NormalColor = savedNormalColor;
+            Properties.Settings.Default.DebugColor = savedDebugColor;
+            Properties.Settings.Default.WarningColor = savedWarningColor;
+            Properties.Settings.Default.ErrorColor = savedErrorColor;
             this.Close();
         }
 

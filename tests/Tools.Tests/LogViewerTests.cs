@@ -260,6 +260,22 @@ namespace Tools.Tests
         }
 
         [Fact]
+        public void CancelledPreferencesAreNotKept()
+        {
+            Ui.Run(() =>
+            {
+                int before = ((Color)Settings["LogViewBackgroundColor"]).ToArgb();
+                using (var p = new PreferencesForm())
+                {
+                    p.Show();
+                    Ui.Get<Button>(p, "darkThemeButton").PerformClick();
+                    Ui.Get<Button>(p, "cancelButton").PerformClick();
+                }
+                Assert.Equal(before, ((Color)Settings["LogViewBackgroundColor"]).ToArgb());
+            });
+        }
+
+        [Fact]
         public void DarkThemeIsKeptBetweenRuns()
         {
             Ui.Run(() =>
