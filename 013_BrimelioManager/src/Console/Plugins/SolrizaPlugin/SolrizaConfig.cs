@@ -124,7 +124,7 @@ namespace Brimelio.Manager.Console.Plugins.SolrizaPlugin
     {
       int regRootNode=-1;
       ArrayList connections=new ArrayList();
-      if (_remoting == null || (regRootNode = _remoting.Reg_OpenRoot(uid)) >0)
+      if (_remoting != null && (regRootNode = _remoting.Reg_OpenRoot(uid)) >0)
       {
         if (_remoting.Reg_OpenKey(regRootNode,Properties.Resources.SolrizaKey, false) > 0)
         {
