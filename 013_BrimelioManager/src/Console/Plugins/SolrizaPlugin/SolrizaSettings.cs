@@ -930,6 +930,24 @@ namespace Brimelio.Manager.Console.Plugins.SolrizaPlugin
 				_remoting.Reg_SetValue(hostsKeyId, (int)RegType.REG_DWORD, Resources.DoSSO, regValue.Value);
 				regValue.DWord = _defaultUseWinCred ? 1 : 0;
 				_remoting.Reg_SetValue(hostsKeyId, (int)RegType.REG_DWORD, Resources.UseWindCred, regValue.Value);
+				// remove host subkeys that are no longer in the host list
+				foreach (string subKeyName in _remoting.Reg_EnumerateSubKeys(hostsKeyId))
+				{
+					bool found = false;
+					foreach (HostConfig config in _hostConfigList)
+					{
+						if (config.ID.ToString() == subKeyName)
+						{
+							found = true;
+							break;
+						}
+					}
+					int oldKeyId;
+					if (!found && -1 != (oldKeyId = _remoting.Reg_OpenKey(hostsKeyId, subKeyName, false)))
+					{
+						_remoting.Reg_DeleteKey(oldKeyId);
+					}
+				}
 				for (int i = 0; i < _hostConfigList.Count; i++)
 				{
 					if (!SaveHostConfig(hostsKeyId, (HostConfig)_hostConfigList[i]))
