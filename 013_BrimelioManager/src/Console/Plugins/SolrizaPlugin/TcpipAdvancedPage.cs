@@ -312,6 +312,7 @@ namespace Brimelio.Manager.Console.Plugins.SolrizaPlugin
 
             // Keep-Alive Mode
             _settings.KeepAliveMode = kaModeComboBox.SelectedIndex;
+            _settings.KeepAlivePeriod = Convert.ToInt32(kaIntervalNumUpDown.Value);
 
             return true;
         }
