@@ -562,9 +562,11 @@ namespace Brimelio.Manager.Plugins.SolrizaPlugin.Console {
                     settings.getEmulSettingsThread.Join();
 
                     if (settings.EmulSettingsLoaded) {
-                        launchButton.Text = "SolriZa Emulation &Configurator";
-                        launchButton.Enabled = true;
-                        this.Cursor = Cursors.Default;
+                        this.BeginInvoke((MethodInvoker)delegate {
+                            launchButton.Text = "SolriZa Emulation &Configurator";
+                            launchButton.Enabled = true;
+                            this.Cursor = Cursors.Default;
+                        });
                     }
                 };
                 loadDialog.RunWorkerCompleted += delegate (object doneSender, RunWorkerCompletedEventArgs doneArgs) {
@@ -650,6 +652,7 @@ namespace Brimelio.Manager.Plugins.SolrizaPlugin.Console {
             string[] namingParts = settings.SessionNameFormat.Split(new char[] { '+' }, StringSplitOptions.RemoveEmptyEntries);
             Match part = null;
             string partType = string.Empty;
+            int savedIndexType = settings.SessionNameIndexType;
             namingOptionsGroupBox.Visible = settings.SessionNameFactory > SessionNaming.Fixed;
 
             p1ComboBox.Items.AddRange(NamePartDropList);
@@ -736,7 +739,7 @@ namespace Brimelio.Manager.Plugins.SolrizaPlugin.Console {
                             }
                         }
                     }
-                    indexComboBox.SelectedIndex = settings.SessionNameIndexType;
+                    indexComboBox.SelectedIndex = savedIndexType;
                     break;
             }
 
@@ -865,7 +868,7 @@ namespace Brimelio.Manager.Plugins.SolrizaPlugin.Console {
                     }
                 }
                 if (namePart2.Length > 0 && namePart2.CompareTo("0") != 0) {
-                    if (Char.IsNumber(namePart2[0])) {
+                    if (p2ComboBox.SelectedIndex != 2 && Char.IsNumber(namePart2[0])) {
                         if (namePart2[1] == 'u') {
                             sampleTextBox.Text += USERNAME.Substring(0, int.Parse(namePart2.Substring(0, 1)));
                         } else if (namePart2[1] == 'c') {
