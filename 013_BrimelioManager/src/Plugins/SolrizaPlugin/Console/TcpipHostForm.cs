@@ -279,10 +279,13 @@ namespace Brimelio.Manager.Plugins.SolrizaPlugin.Console
             config.SvrMapPort = int.Parse(svrMapPortTextBox.Text);
 
             config.UseSSL = useSslCheckBox.Checked;
-            // Parsed even when SSL is off, and ValidateFields only checks this box when SSL is
-            // checked. Non-numeric text here throws a FormatException after the other fields are
-            // already written to config.
-            config.TelnetSslPort = int.Parse(telnetSslPortTextBox.Text);
+            // Read even when SSL is off, and ValidateFields only checks this box when SSL is
+            // checked. Text that does not parse leaves the stored SSL port as it was.
+            int sslPort;
+            if (int.TryParse(telnetSslPortTextBox.Text, out sslPort))
+            {
+                config.TelnetSslPort = sslPort;
+            }
 
             config.DoSSO = doSSOCheckBox.Checked;
             config.UseWindCred = useWindCredCheckBox.Checked;
