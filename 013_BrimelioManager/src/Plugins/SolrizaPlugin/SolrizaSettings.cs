@@ -403,7 +403,8 @@ namespace Brimelio.Manager.Plugins.SolrizaPlugin
 			if (clientKeyId > 0)
 			{
 				if (0 >= (kid = rem.Reg_OpenKey(clientKeyId, Resources.SolrizaKey, false)) &&
-					!VerifyTemplateInstallation(rem))
+					(!VerifyTemplateInstallation(rem) ||
+					0 >= (kid = rem.Reg_OpenKey(rem.Reg_OpenRootWithName(Resources.SolrizaTemplate, false), Resources.SolrizaKey, false))))
 				{
 					return false;
 				}
