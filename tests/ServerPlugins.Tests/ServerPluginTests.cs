@@ -46,6 +46,28 @@ namespace ServerPlugins.Tests
         }
 
         [Fact]
+        public void DisposingAServerThatNeverStartedLeavesTheListenerRunning()
+        {
+            var running = new MgrRpcServer();
+            Assert.True(running.Start());
+            try
+            {
+                Func<bool> answers = () =>
+                {
+                    try { using (new System.Net.Sockets.TcpClient(Host, MgrRpcServer.g_iRpcServerPort)) return true; }
+                    catch (System.Net.Sockets.SocketException) { return false; }
+                };
+                for (int i = 0; i < 50 && !answers(); i++) System.Threading.Thread.Sleep(100);
+                Assert.True(answers());
+
+                new MgrRpcServer().Dispose();
+
+                Assert.True(answers());
+            }
+            finally { running.Stop(); }
+        }
+
+        [Fact]
         public void VworkspacePushWritesFarmsAndDropsRemovedOnes()
         {
             var plugin = (VworkspaceCfgServer)Plugin("vWorkspaceConfigServer");

@@ -93,7 +93,7 @@ namespace Brimelio.Manager.XtcServer
             {
             // Listening state is asked of the RPC runtime for the whole process, not of this
             // object, so a listener started elsewhere in the process also counts as running.
-            if (RPC_S_ALREADY_LISTENING == RpcMgmtIsServerListening(IntPtr.Zero))
+            if (0 == RpcMgmtIsServerListening(IntPtr.Zero))  // RPC_S_OK means listening
                 {
                 ServerLog.LogWarning("MgrRpcServer is already running.");
                 return true;
@@ -114,9 +114,9 @@ namespace Brimelio.Manager.XtcServer
         /// and the thread abort invoked and thread eventually died. False if any failures occurred.</returns>
         public bool Stop()
             {
-            // Returns true without touching _rpcThread, which is still null if Start was never
-            // called.
-            if (RPC_S_NOT_LISTENING == RpcMgmtIsServerListening(IntPtr.Zero))
+            // Returns true without touching the listener if this instance never started a thread
+            // (_rpcThread is still null), or if nothing is listening.
+            if (null == _rpcThread || RPC_S_NOT_LISTENING == RpcMgmtIsServerListening(IntPtr.Zero))
                 {
                 return true;
                 }
