@@ -101,7 +101,8 @@ namespace Brimelio.Manager.Plugins.Linux_v10_Plugin.CertificateConfig
             string uncRepPath = "";
             try
             {
-                // With nothing pending, no server call is made and result stays false.
+                // With nothing pending, no server call is made and result is true.
+                result = (addFileList.Count == 0 && removeFileList.Count == 0);
                 if (addFileList.Count > 0 || removeFileList.Count > 0)
                 {
                     ProgressDialogBox dlg = new ProgressDialogBox("Updating files in client configuration...");
@@ -341,7 +342,7 @@ namespace Brimelio.Manager.Plugins.Linux_v10_Plugin.CertificateConfig
                         // All pending imports are merged into the displayed list on every import,
                         // not only the files just converted.
                         settings.FileList.AddRange(addFileList);
-                        filesObjectListView.Objects = settings.FileList;
+                        filesObjectListView.Invoke((MethodInvoker)(() => filesObjectListView.Objects = settings.FileList));
                     };
 
                     dlg.RunWorkerCompleted += (doneSender, doneArgs) =>
@@ -479,7 +480,7 @@ namespace Brimelio.Manager.Plugins.Linux_v10_Plugin.CertificateConfig
                         }
 
                         settings.FileList.AddRange(addFileList);
-                        filesObjectListView.Objects = settings.FileList;
+                        filesObjectListView.Invoke((MethodInvoker)(() => filesObjectListView.Objects = settings.FileList));
                     };
 
                     dlg.ShowDialog(null);
@@ -527,11 +528,12 @@ namespace Brimelio.Manager.Plugins.Linux_v10_Plugin.CertificateConfig
                 foreach (FileInfo fileInfo in filesObjectListView.SelectedObjects)
                 {
                     settings.FileList.Remove(fileInfo);
+                    addFileList.Remove(fileInfo);
                     #region Certificate file
 
                     // Entries read from the server archive carry relative paths under
                     // tmp\config\files. Only those are queued for removal on the server. Locally
-                    // imported temp files are only dropped from the displayed list. The archive's
+                    // imported temp files are dropped from the displayed list and the pending imports. The archive's
                     // paths keep '/' where that is the directory separator (Mono).
                     if (fileInfo.ToString().Replace('/', '\\').StartsWith(@"tmp\config\files"))
                     {
