@@ -210,10 +210,9 @@ namespace Brimelio.Manager.Plugins.Linux_v10_Plugin.DisplayConfig
             {
                 if( 0 < ( hRoot = rc.Reg_OpenRoot( uid, true ) ) )
                 {
-                    // This key combines the hardware path with REG_KEY, which already starts with
-                    // that path, so it is a different key from the display key created further
-                    // down.
-                    if( 0 < ( hKey = rc.Reg_CreateKey( hRoot, Path.Combine( Resources.HardwareRegKey, REG_KEY ) ) ) )
+                    // This key is the hardware key itself, the parent of the display key created
+                    // further down.
+                    if( 0 < ( hKey = rc.Reg_CreateKey( hRoot, Resources.HardwareRegKey ) ) )
                     {
                         // Entries take the form "display/display_N.cfg" and are separated by
                         // newlines. The Contains test matches substrings, so an existing longer
