@@ -231,9 +231,10 @@ namespace Brimelio.Manager.Plugins.Linux_v10_Plugin.DisplayConfig
 
                                 foreach( OutputStatus output in status.ActiveOutputs )
                                 {
-                                    // Indexing by output.Index throws when that index is not below
-                                    // the saved OutputsCount. The exception drops the whole
-                                    // status, and the method returns null.
+                                    // Outputs whose index has no saved entry keep the values the
+                                    // client reported.
+                                    if( output.Index < 0 || output.Index >= settings.Outputs.Count ) continue;
+
                                     output.Resolution = settings.Outputs[output.Index].Resolution;
                                     output.RefreshRate = settings.Outputs[output.Index].RefreshRate;
                                     output.Position = settings.Outputs[output.Index].Position;
