@@ -116,7 +116,7 @@ namespace Brimelio.Manager.Plugins.Linux_v10_Plugin.DisplayConfig
 			{
 				// Opens the client root for writing, which the read-only paths do not request.
 				if (0 < (rootKey = client.Reg_OpenRoot(uid, true))) //open client root
-					if (0 < (keyId = client.Reg_CreateKey(rootKey, Path.Combine(Resources.HardwareRegKey, REG_KEY))))
+					if (0 < (keyId = client.Reg_CreateKey(rootKey, Resources.HardwareRegKey)))
 					{
 						// Entry recorded in the key's default value, a newline-separated list, so
 						// the display config file is listed once.
@@ -245,10 +245,10 @@ namespace Brimelio.Manager.Plugins.Linux_v10_Plugin.DisplayConfig
 				}
 
 				// we have to clear out the old keys on the destination client, if they exist
-				if (0 < (keyId2 = client.Reg_OpenKey(keyId1, $"{DISPLAY_PREFIX}{srcIndex}{CONFIG_FILE_EXTENSION}")))
+				if (0 < (keyId2 = client.Reg_OpenKey(keyId1, $"{DISPLAY_PREFIX}{dstIndex}{CONFIG_FILE_EXTENSION}")))
 					client.Reg_DeleteKey(keyId2);
 
-				if (0 >= (keyId1 = client.Reg_CreateKey(keyId1, $"{DISPLAY_PREFIX}{srcIndex}{CONFIG_FILE_EXTENSION}")))
+				if (0 >= (keyId1 = client.Reg_CreateKey(keyId1, $"{DISPLAY_PREFIX}{dstIndex}{CONFIG_FILE_EXTENSION}")))
 				{
 					ConsoleLog.LogError("Failed to create destination client display settings key.");
 					return;
