@@ -1,5 +1,6 @@
 using System;
 using System.Drawing;
+using System.Globalization;
 using Brimelio.Manager.Common;
 using Brimelio.Manager.Toolkit;
 
@@ -92,9 +93,9 @@ namespace Brimelio.Manager.Plugins.Linux_v10_Plugin.DisplayConfig {
                     return;
                 }
                 float rrate;
-                // float.TryParse uses the current culture, so "59.94" may not parse under a
-                // comma-decimal locale.
-                if (float.TryParse(value, out rrate)) {
+                // The invariant culture is tried first, then the current culture, so both "59.94"
+                // and text written by the getter parse.
+                if (float.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out rrate) || float.TryParse(value, out rrate)) {
                     rate = rrate;
                 }
             }

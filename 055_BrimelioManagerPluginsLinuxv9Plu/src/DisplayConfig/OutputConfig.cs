@@ -90,7 +90,7 @@ namespace Brimelio.Manager.Plugins.Linux_v9_Plugin.DisplayConfig
                 } else
                 {
                     float newRate;
-                    if (float.TryParse(value, out newRate))
+                    if (float.TryParse(value, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out newRate) || float.TryParse(value, out newRate))
                         this.rate = newRate;
                 }
             }
