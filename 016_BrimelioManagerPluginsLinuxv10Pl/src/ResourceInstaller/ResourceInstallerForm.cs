@@ -249,6 +249,11 @@ namespace Brimelio.Manager.Plugins.Linux_v10_Plugin.ResourceInstaller
 
         private void treeView_AfterSelect(object sender, TreeViewEventArgs e)
         {
+            if (InvokeRequired)
+            {
+                Invoke((MethodInvoker)(() => this.treeView_AfterSelect(sender, e)));
+                return;
+            }
             ResourceCategory resCat;
             if (null != this.treeView.SelectedNode)
             {
