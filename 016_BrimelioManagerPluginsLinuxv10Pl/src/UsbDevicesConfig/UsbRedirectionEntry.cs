@@ -78,6 +78,7 @@ namespace Brimelio.Manager.Plugins.Linux_v10_Plugin.UsbDevicesConfig
             {
                 // Any input that contains one to four asterisks becomes "****"; setting an ID also
                 // rebuilds Value.
+                pid = ProductId;
                 vid = (!value.IsEmpty() ? (rxWildCardId.IsMatch(value) ? WILDCARD_USB_ID : value) : "");
                 UpdateValue();
             }
@@ -117,6 +118,7 @@ namespace Brimelio.Manager.Plugins.Linux_v10_Plugin.UsbDevicesConfig
             {
                 // Same rule as VendorId; an empty product ID leaves Value holding only the vendor
                 // ID.
+                vid = VendorId;
                 pid = (!value.IsEmpty() ? (rxWildCardId.IsMatch(value) ? WILDCARD_USB_ID : value) : "");
                 UpdateValue();
             }
