@@ -522,8 +522,8 @@ namespace Brimelio.Manager.Logging
             }
             else
             {
-                // write out the win32 error code
-                message.Append(errorCode.ToString().Replace("\n", "\r\n"));
+                // write out the exception details and the call stack
+                message.Append((ex.ToString() + Environment.NewLine + new StackTrace(1, true).ToString()).Replace("\n", "\r\n"));
             }
 
             // Passed as finished text with no args, so no further formatting happens.

@@ -328,7 +328,7 @@ namespace Brimelio.Manager.Logging
             if (!showCallStack)
                 builder.AppendFormat("{0}: {1}", ex.GetType(), ex.Message);
             else
-                builder.Append(errorCode.ToString().Replace("\n", "\r\n"));
+                builder.Append((ex.ToString() + Environment.NewLine + new StackTrace(1, true).ToString()).Replace("\n", "\r\n"));
 
             Base.SyslogMsg(level, GetCallingMethodName(), builder.ToString());
         }

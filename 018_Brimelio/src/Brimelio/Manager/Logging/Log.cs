@@ -179,7 +179,7 @@ namespace Brimelio.Manager.Logging
             if (!showCallStack)
                 logInfo.AppendFormat(@"{0}: {1}", win32Ex.GetType(), win32Ex.Message);
             else
-                logInfo.Append(errorCode.ToString().Replace("\n", "\r\n"));
+                logInfo.Append((win32Ex.ToString() + Environment.NewLine + new StackTrace(1, true).ToString()).Replace("\n", "\r\n"));
 
             Base.SyslogMsg(level, GetCallingMethodName(), logInfo.ToString());
         }
