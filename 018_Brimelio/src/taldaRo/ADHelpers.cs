@@ -162,8 +162,8 @@ namespace taldaRo
         /// <returns>Dotted domain name</returns>
         public static String ParseLdapDomainName(String ldapPath)
         {
-            // \w+ stops at characters such as '-', so "DC=my-corp" contributes only "my".
-            Regex reg = new Regex(@"DC=(?<dc_value>\w+)", RegexOptions.IgnoreCase | RegexOptions.Singleline);
+            // Word characters and '-' are taken, so "DC=my-corp" contributes "my-corp".
+            Regex reg = new Regex(@"DC=(?<dc_value>[\w-]+)", RegexOptions.IgnoreCase | RegexOptions.Singleline);
 
             if (!String.IsNullOrWhiteSpace(ldapPath))
             {
@@ -199,8 +199,9 @@ namespace taldaRo
                         directorySearcher.PropertiesToLoad.Add(@"samaccountname");
                         directorySearcher.PropertiesToLoad.Add(@"displayname");
 
-                        // Only the first 1000 results come back unless the searcher's page size is
-                        // set.
+                        // The page size is set so that results beyond the first 1000 come back in
+                        // pages.
+                        directorySearcher.PageSize = 1000;
                         SearchResultCollection  directorySearchResults        = directorySearcher.FindAll();
 
                         // The returned sequence is lazy: it is enumerated only after the using
@@ -237,6 +238,7 @@ namespace taldaRo
                         directorySearcher.PropertiesToLoad.Add(@"samaccountname");
                         directorySearcher.PropertiesToLoad.Add(@"displayname");
 
+                        directorySearcher.PageSize = 1000;
                         SearchResultCollection  directorySearchResults        = directorySearcher.FindAll();
 
                         // As above, enumeration is deferred until after disposal, so exceptions
@@ -368,10 +370,8 @@ namespace taldaRo
                 // MoveComputerToOU take explicit ones.
                 DirectoryContext        adContext   = new DirectoryContext(DirectoryContextType.Domain, domainName);
 
-                // The filter is just "CN=<name>", so any object class with that common name
-                // matches, not only computers.
                 using (DirectoryEntry   domainRoot      = Domain.GetDomain(adContext).GetDirectoryEntry())
-                using (DirectorySearcher searcher       = new DirectorySearcher(domainRoot, CN_PREFIX + computerName))
+                using (DirectorySearcher searcher       = new DirectorySearcher(domainRoot, "(&(objectCategory=computer)(" + CN_PREFIX + computerName + "))"))
                 {
 
                     // FindOne returns only the first match when several objects share the CN.
@@ -430,11 +430,11 @@ namespace taldaRo
                 DirectoryContext adContext = new DirectoryContext(DirectoryContextType.Domain, domain, username, password);
 
                 using (DirectoryEntry   domainRoot      = Domain.GetDomain(adContext).GetDirectoryEntry())
-                using (DirectorySearcher searcher       = new DirectorySearcher(domainRoot, CN_PREFIX + computerName))
+                using (DirectorySearcher searcher       = new DirectorySearcher(domainRoot, "(&(objectCategory=computer)(" + CN_PREFIX + computerName + "))"))
                 {
 
-                    // Matches any object whose CN equals the name; the first match found is the
-                    // one deleted.
+                    // Matches any computer object whose CN equals the name; the first match found
+                    // is the one deleted.
                     SearchResult account = searcher.FindOne();
 
                     // Confirm account exists
