@@ -231,14 +231,14 @@ namespace taldaRo
         {
             try
             {
-                // group.Name is read after Delete for the log message. A missing group is logged
-                // as an error and returns false.
+                // The name passed in is used for the log message after Delete. A missing group is
+                // logged as an error and returns false.
                 using (GroupPrincipal group = GroupPrincipal.FindByIdentity(new PrincipalContext(ContextType.Machine), name))
                 {
                     if (group != null)
                     {
                         group.Delete();
-                        Log.LogMessage("Successfully deleted local group '{0}'.", group.Name);
+                        Log.LogMessage("Successfully deleted local group '{0}'.", name);
                         return true;
                     }
                     Log.LogError("The '{0}' group does not seem to exist on the local machine.", name);
@@ -589,7 +589,7 @@ namespace taldaRo
                     if (user != null)
                     {
                         user.Delete();
-                        Log.LogMessage("Successfully deleted the user '{0}'.", user.Name);
+                        Log.LogMessage("Successfully deleted the user '{0}'.", username);
                         return true;
                     }
                     else
