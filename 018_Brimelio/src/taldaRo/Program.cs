@@ -106,9 +106,8 @@ namespace taldaRo
                                     ro.CurrentUser.Domain = domainName;
                                     ro.CurrentUser.SamAccountName = userName;
                                     ro.CurrentUser.Name = wi.Name;
-                                    // Sid is filled from the token's Owner, not from the user's
-                                    // own SID.
-                                    ro.CurrentUser.Sid = wi.Owner.ToString();
+                                    // Sid is filled from the token's User, the user's own SID.
+                                    ro.CurrentUser.Sid = wi.User.ToString();
 
                                     if (argParams.RoleAdmin != null)
                                     {
