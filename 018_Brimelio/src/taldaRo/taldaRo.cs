@@ -363,7 +363,7 @@ namespace taldaRo
             IntPtr token = IntPtr.Zero;
             try
             {
-                using (PrincipalContext pc = new PrincipalContext(ContextType.Domain, dName, uPass))
+                using (PrincipalContext pc = new PrincipalContext(ContextType.Domain, dName))
                 {
                     retVal = pc.ValidateCredentials(uName, uPass);
                 }
