@@ -129,7 +129,7 @@ namespace NxcTimePlugin
 	        AddTZ("GMT -03:00: Buenos Aires, Georgetown",  "America/Buenos_Aires", "AR");
 	        AddTZ("GMT -03:00: Brasilia",		"America/Sao_Paulo", "BR");
 	        AddTZ("GMT -02:00: Mid Atlantic",  "America/Glace_Bay", "CA");
-	        AddTZ("GMT -01:00: Azores, Cape Verde Is.","Atlantic/Azore", "PT");
+	        AddTZ("GMT -01:00: Azores, Cape Verde Is.","Atlantic/Azores", "PT");
 	        AddTZ("GMT +00:00: GMT - Dublin, London",  "Europe/Dublin", "IE");
 	        AddTZ("GMT +00:00: GMT - Casablanca, Monrovia",  "Africa/Casablanca", "MA");
 	        AddTZ("GMT +01:00: Rome",		"Europe/Rome", "IT");
