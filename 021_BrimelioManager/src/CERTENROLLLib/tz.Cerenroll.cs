@@ -12,6 +12,8 @@ namespace CERTENROLLLib
     [ComImport]
     public interface IX500DistinguishedName
     {
+        void _VtblGap1_1();
+
         [DispId(1610743809), MethodImpl(MethodImplOptions.InternalCall)]
         void Encode([In, MarshalAs(UnmanagedType.BStr)] string strName, [In] X500NameFlags NameFlags = X500NameFlags.XCN_CERT_NAME_STR_NONE);
     }
