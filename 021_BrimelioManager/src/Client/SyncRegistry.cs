@@ -64,6 +64,11 @@ namespace Brimelio.Manager.Client
 		//-------------------------------------------------------
 		public static void SyncToDB(RemotingClient rem, RegistryKey key, int keyid, string subkey)
 		{
+			using (RegistryKey localKey = key.OpenSubKey(subkey))
+			{
+				if (localKey == null)
+					return;
+			}
 			int sourceid = -1;
 			// The remote key is deleted and then recreated, so remote values that are absent
 			// locally do not survive the sync.
