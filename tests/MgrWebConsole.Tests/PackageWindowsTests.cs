@@ -69,6 +69,20 @@ namespace MgrWebConsole.Tests
         }
 
         [Fact]
+        public async Task InstalledBiosReadsAsInstalled()
+        {
+            using (var s = site.SignIn())
+            {
+                // The first listing makes the BIOS repository; a BIOS file in the share is installed into it.
+                await s.Json("BrimelioMgr/BiosGetInsalled");
+                File.WriteAllText(Path.Combine(site.Store, "tz5001.bin"), "BIOS $V:1.2.3.4$TZ-5000$ end\n");
+                Assert.True((bool)(await s.Json("BrimelioMgr/BiosInstall", ("biosPackageName", "tz5001.bin")))["installed"]);
+                Assert.True((bool)(await s.Json("BrimelioMgr/BiosIsInstalled", ("biosName", "tz5001.bin")))["isInstalled"]);
+                Assert.True((bool)(await s.Json("BrimelioMgr/BiosRemove", ("biosName", "tz5001.bin")))["removed"]);
+            }
+        }
+
+        [Fact]
         public async Task SysprepTimeZoneIsSavedWithAutomaticDaylightTime()
         {
             using (var s = site.SignIn())

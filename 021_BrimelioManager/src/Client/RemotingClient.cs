@@ -5379,7 +5379,7 @@ namespace Brimelio.Manager.Client
             {
                 try
                 {
-                    return Channel.Firmware_InstallFromUnc(biosUncPath, fullUsername, password);
+                    return Channel.Bios_InstallFromUnc(biosUncPath, fullUsername, password);
                 }
                 catch (Exception ex) { HandleException("Bios_InstallFromUnc", ex); }
             }

@@ -2894,7 +2894,7 @@ namespace Brimelio.Manager.Client
         public bool Bios_IsInstalled(string biosName)
         {
             if (Running)
-                try { return Channel.Firmware_IsInstalled(biosName); }
+                try { return Channel.Bios_IsInstalled(biosName); }
                 catch (Exception ex) { HandleException("Bios_IsInstalled", ex); }
             return false;
         }
@@ -2910,7 +2910,7 @@ namespace Brimelio.Manager.Client
         public bool Bios_InstallFromUnc(string biosUncPath, string fullUsername, string password)
         {
             if (Running)
-                try { return Channel.Firmware_InstallFromUnc(biosUncPath, fullUsername, password); }
+                try { return Channel.Bios_InstallFromUnc(biosUncPath, fullUsername, password); }
                 catch (Exception ex) { HandleException("Bios_InstallFromUnc", ex); }
             return false;
         }
