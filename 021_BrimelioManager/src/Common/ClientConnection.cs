@@ -160,7 +160,14 @@ namespace Brimelio.Manager.Common
         /// <returns>A hashcode for the calling object.</returns>
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            unchecked
+            {
+                int hash = 17;
+                hash = hash * 31 + (PluginName == null ? 0 : StringComparer.OrdinalIgnoreCase.GetHashCode(PluginName));
+                hash = hash * 31 + (DisplayName == null ? 0 : StringComparer.OrdinalIgnoreCase.GetHashCode(DisplayName));
+                hash = hash * 31 + (Name == null ? 0 : StringComparer.OrdinalIgnoreCase.GetHashCode(Name));
+                return hash;
+            }
         }
     }
 }
