@@ -311,7 +311,7 @@ namespace Brimelio.Manager.Common
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return Id.GetHashCode();
         }
         #endregion
 
