@@ -218,7 +218,17 @@ namespace Brimelio.Manager.Common
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            unchecked
+            {
+                int hash = 17;
+                hash = hash * 31 + GroupId.GetHashCode();
+                hash = hash * 31 + CanDefer.GetHashCode();
+                hash = hash * 31 + AcceptTimeout.GetHashCode();
+                hash = hash * 31 + IdlePeriod.GetHashCode();
+                hash = hash * 31 + OnReboot.GetHashCode();
+                hash = hash * 31 + MaxDeferralTime.GetHashCode();
+                return hash;
+            }
         }
 
         /// <summary>
