@@ -222,7 +222,7 @@ namespace Brimelio.Manager.Common
 
         public bool IsCompatibleWith(string model, Version version)
         {
-            FileInfo[] fia = (fileInfo != null ? fileInfo.Directory : dirInfo)?.GetFiles();
+            FileInfo[] fia = (fileInfo != null ? fileInfo.Directory : dirInfo)?.GetFiles() ?? new FileInfo[0];
             // The replacement is case-sensitive: a final "o" after "48" or "48q" becomes "v", so
             // "X48o" gives "X48v". Other names ending in "o" come back unchanged, and altModel is
             // null when the model does not end in "o".
