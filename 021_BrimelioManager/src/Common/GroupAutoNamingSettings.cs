@@ -621,13 +621,15 @@ namespace Brimelio.Manager.Common
                         {
                             // Example: "ABCDEF-{0}" with a 12-character MAC is 19 long, so the
                             // excess is 4 and MAC.Substring(4) leaves 8 characters, for 15 in
-                            // total. An excess of 12 or more is simply truncated.
+                            // total. An excess as long as the MAC part, or an index name, is
+                            // simply truncated.
                             int excessLength = NewName.Length - 15;
-                            if (excessLength > 0 && excessLength < MAX_DIGIT_COUNT)
+                            int macLength = digitCount > 0 ? digitCount : tc.MAC.Length;
+                            if (UsingMac && excessLength > 0 && excessLength < macLength)
                             {
                                 // If we're only a little too long, then we can use fewer digits
                                 // Grab fewer chars from the MAC
-                                NewName = string.Format(namingFormatString, tc.MAC.Substring(excessLength));
+                                NewName = string.Format(namingFormatString, tc.MAC.Substring(tc.MAC.Length - macLength + excessLength));
                             }
                             else
                             {
@@ -642,11 +644,12 @@ namespace Brimelio.Manager.Common
                             // Same shortening rule as the Windows branch, against a 64-character
                             // limit.
                             int excessLength = NewName.Length - 64;
-                            if (excessLength > 0 && excessLength < MAX_DIGIT_COUNT)
+                            int macLength = digitCount > 0 ? digitCount : tc.MAC.Length;
+                            if (UsingMac && excessLength > 0 && excessLength < macLength)
                             {
                                 // If we're only a little too long, then we can use fewer digits
                                 // Grab fewer chars from the MAC
-                                NewName = string.Format(namingFormatString, tc.MAC.Substring(excessLength));
+                                NewName = string.Format(namingFormatString, tc.MAC.Substring(tc.MAC.Length - macLength + excessLength));
                             }
                             else
                             {
@@ -829,13 +832,18 @@ namespace Brimelio.Manager.Common
                             {
                                 settings.DomainName = split[4];
                             }
-                            if (split.Length > 5)
+                            int offset = split.Length > 7 ? 1 : 0;
+                            if (offset > 0)
                             {
-                                settings.Username = split[5];
+                                settings.DomainOu = split[5];
                             }
-                            if (split.Length > 6)
+                            if (split.Length > 5 + offset)
                             {
-                                settings.EncryptedPass = split[6];
+                                settings.Username = split[5 + offset];
+                            }
+                            if (split.Length > 6 + offset)
+                            {
+                                settings.EncryptedPass = split[6 + offset];
                             }
 
                             return true;
