@@ -1026,7 +1026,8 @@ namespace Brimelio.Manager.Common
                 DfwOptionsString = DfwOptionsString,
                 DeferralOptions = (DeferralOptions != null) ? (DeferralOptions)DeferralOptions.Clone() : null,
                 ConfigGroupIds = ConfigGroupIds.ToList(),
-                XmlConfigObjectIds = XmlConfigObjectIds.ToList()
+                XmlConfigObjectIds = XmlConfigObjectIds.ToList(),
+                ConfiguredClientIds = ConfiguredClientIds?.ToList()
             };
         }
 
@@ -1091,7 +1092,7 @@ namespace Brimelio.Manager.Common
                                                                         // enumerate them in the same order.
                                                                         if (DfwOptionsString.EqualsIgnoreCase(other.DfwOptionsString))
                                                                         {
-                                                                            if (DeferralOptions.Equals(other.DeferralOptions))
+                                                                            if ((DeferralOptions != null) ? DeferralOptions.Equals(other.DeferralOptions) : (other.DeferralOptions == null))
                                                                             {
                                                                                 // These two ID lists are compared exactly, case and
                                                                                 // order included, unlike the filter lists above.
