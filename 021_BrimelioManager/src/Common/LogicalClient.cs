@@ -97,7 +97,7 @@ namespace Brimelio.Manager.Common
 
 		public override int GetHashCode()
 		{
-			return base.GetHashCode();
+			return (grpid * 397) ^ dynamic.GetHashCode();
 		}
 
 		public override string ToString()
