@@ -145,7 +145,7 @@ namespace Brimelio.Manager.Common
 		}
 
 		public override int GetHashCode() {
-			return base.GetHashCode();
+			return this._id.GetHashCode();
 		}
 
 		public override string ToString() {
