@@ -86,7 +86,7 @@ namespace Brimelio.Manager.Common
 				cap /= 2048m;
 
 				dec = 0;
-				while ((div = cap/1024m) >= 1)
+				while (dec < 1 && (div = cap/1024m) >= 1)
 				{
 					cap = div;
 					dec++;
@@ -227,7 +227,7 @@ namespace Brimelio.Manager.Common
 
 		public override int GetHashCode()
         {
-            return this.MAC.GetHashCode() ^ this.Status.GetHashCode();
+            return StringComparer.OrdinalIgnoreCase.GetHashCode(this.MAC);
 		}
 
 		public override string ToString()
