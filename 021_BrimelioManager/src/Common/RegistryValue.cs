@@ -232,7 +232,7 @@ namespace Brimelio.Manager.Common
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return (Value ?? "").GetHashCode();
         }
 
         public override string ToString()
