@@ -116,7 +116,7 @@ namespace Brimelio.Manager.Common
         /// <summary>
         /// Days of the week to execute the task. 0 translates to Sunday.
         /// </summary>
-        private List<DayOfWeek> daysOfWeek = NoDays;
+        private List<DayOfWeek> daysOfWeek = new List<DayOfWeek>();
         /// <summary>
         /// At every this interval in minutes.
         /// </summary>
@@ -401,8 +401,8 @@ namespace Brimelio.Manager.Common
             {
                 if (value.IsEmpty())
                 {
-                    // Empty input selects the shared NoDays list, not a new list.
-                    daysOfWeek = NoDays;
+                    // Empty input selects a new empty list, not the shared NoDays list.
+                    daysOfWeek = new List<DayOfWeek>();
                     return;
                 }
                 // Empty entries from doubled commas are skipped, so "0,2,,4" gives Sunday,
@@ -425,7 +425,7 @@ namespace Brimelio.Manager.Common
             {
                 if (value.IsEmpty())
                 {
-                    daysOfWeek = NoDays;
+                    daysOfWeek = new List<DayOfWeek>();
                     return;
                 }
                 // Entries are parsed by name and then sorted by numeric value, so "Friday,Monday"
@@ -1280,7 +1280,7 @@ namespace Brimelio.Manager.Common
         /// <returns>A hash code for the current <see cref="ScheduledTask"/>.</returns>
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return Id.GetHashCode();
         }
 
         #endregion Inherited
