@@ -157,7 +157,7 @@ namespace Brimelio.Manager.Common
 		}
 
 		public override int GetHashCode() {
-			return base.GetHashCode();
+			return StringComparer.OrdinalIgnoreCase.GetHashCode(this.CriteriaString);
 		}
 
 		public override string ToString() {
