@@ -176,7 +176,7 @@ namespace Brimelio.Manager.Common
             ["creation_tm"] = AppliedTime
         };
 
-        public override string ToString() => $"{Name} ({DateTimeOffset.FromUnixTimeSeconds(AppliedTime).LocalDateTime})";
+        public override string ToString() => $"{Name} ({AppliedDateTime})";
 
         #region IEquatable Implementation
         /// <summary>
@@ -311,7 +311,7 @@ namespace Brimelio.Manager.Common
         /// <returns>A hash code for the specified object.</returns>
         public int GetHashCode(TemplateInfo obj)
         {
-            var hashSoFar = obj.Name == null ? 0 : obj.Name.GetHashCode();
+            var hashSoFar = obj.Name == null ? 0 : StringComparer.OrdinalIgnoreCase.GetHashCode(obj.Name);
             var hash = obj.ModifiedTime.GetHashCode();
             return hashSoFar ^ hash;
         }
@@ -367,7 +367,7 @@ namespace Brimelio.Manager.Common
         /// <returns>A hash code for the specified object according the Name.</returns>
         public int GetHashCode(TemplateInfo obj)
         {
-            return obj?.Name.GetHashCode() ?? 0;
+            return obj?.Name == null ? 0 : StringComparer.OrdinalIgnoreCase.GetHashCode(obj.Name);
         }
     }
     #endregion

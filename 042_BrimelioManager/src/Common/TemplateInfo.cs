@@ -85,10 +85,7 @@ namespace Brimelio.Manager.Common
             return new JObject {["name"] = Name + (ModifiedTime > 0 ? $"~{ModifiedTime}" : ""), ["creation_tm"] = AppliedTime};
         }
 
-        /// <summary>
-        /// AppliedTime is read here as Unix seconds, unlike the file time read by AppliedDateTime.
-        /// </summary>
-        public override string ToString() => $"{Name} ({DateTimeOffset.FromUnixTimeSeconds(AppliedTime).LocalDateTime})";
+        public override string ToString() => $"{Name} ({AppliedDateTime})";
 
         /// <summary>
         /// Equality uses Name and modified time, while the hash uses Name and AppliedTime.
