@@ -981,7 +981,7 @@ namespace Brimelio.Manager.Common
             // ignoring case, while an unquoted one need only be contained in it. The name may be a
             // prefix of a property name or display name, and the first property that satisfies the
             // test returns true.
-            var rx = new Regex(@"(?<name>\w+)\s*(?<op>=|==|!=|<>+)\s*(?<value>['""]*\w*['""]*)");
+            var rx = new Regex(@"(?<name>\w+)\s*(?<op>==|=|!=|<>+)\s*(?<value>['""]*\w*['""]*)");
             var match = rx.Match(criteria);
             if (match.Success)
             {
@@ -1162,7 +1162,7 @@ namespace Brimelio.Manager.Common
         /// </summary>
         public override int GetHashCode()
         {
-            return this.Id.GetHashCode();
+            return StringComparer.OrdinalIgnoreCase.GetHashCode(this.Id);
         }
 
         public override string ToString()

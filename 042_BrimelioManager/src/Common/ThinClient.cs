@@ -1228,7 +1228,7 @@ namespace Brimelio.Manager.Common
         /// </summary>
         public bool Match(string criteria)
         {
-            Regex rxCriteria1 = new Regex(@"(?<name>\w+)\s*(?<op>=|==|!=|<>+)\s*(?<value>['""]*\w*['""]*)");
+            Regex rxCriteria1 = new Regex(@"(?<name>\w+)\s*(?<op>==|=|!=|<>+)\s*(?<value>['""]*\w*['""]*)");
             Match m = rxCriteria1.Match(criteria);
             if (m.Success)
             {
