@@ -173,7 +173,7 @@ namespace Brimelio.Manager.Common
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return Id.GetHashCode();
         }
     }
 }
