@@ -127,9 +127,9 @@ namespace Brimelio.Manager.Common
             {
                 return 0;
             }
-            if (other == null)
+            if (Value.IsEmpty() || other.Value.IsEmpty())
             {
-                return 1;
+                return other.Value.IsEmpty().CompareTo(Value.IsEmpty());
             }
             
             int result = 0;
@@ -165,8 +165,13 @@ namespace Brimelio.Manager.Common
                 
             }
 
+            if (Version == null && other.Version != null)
+            {
+                return -1;
+            }
+
             // Reaching this line with no parsed Version gives 0, so such a value compares equal to
-            // anything.
+            // another value with no parsed Version.
             return result;
         }
 
