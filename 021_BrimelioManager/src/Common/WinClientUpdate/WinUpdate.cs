@@ -229,6 +229,7 @@ namespace Brimelio.Manager.Common.WinClientUpdate
                     this.CommandLine.EqualsIgnoreCase(other.CommandLine) && this.FlushReboot == other.FlushReboot &&
                     this.DisableEWF == other.DisableEWF && this.CommitEWF == other.CommitEWF && this.CopyToTemp == other.CopyToTemp &&
                     waitForExit == other.WaitForExit && this.ExecutionLevel == other.ExecutionLevel &&
+                    this.RebootAfter == other.RebootAfter && this.EnableEWFAfter == other.EnableEWFAfter &&
                     this.DomainName.EqualsIgnoreCase(other.DomainName) && this.Username.EqualsIgnoreCase(other.Username) &&
                     this.Password.Equals(other.Password) && CollectionComparer<WinUpdateFileOperation>.AreEqual(this.FileOperations, other.FileOperations));
         }
