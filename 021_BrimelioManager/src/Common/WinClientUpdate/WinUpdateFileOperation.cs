@@ -137,7 +137,14 @@ namespace Brimelio.Manager.Common.WinClientUpdate
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            unchecked
+            {
+                int hash = 17;
+                hash = hash * 31 + Id;
+                hash = hash * 31 + UpdateId;
+                hash = hash * 31 + Operation.GetHashCode();
+                return hash;
+            }
         }
 
         #region ICustomTypeDescriptor Implementation
