@@ -99,7 +99,7 @@ namespace Brimelio.Manager.Common
 
         public string VersionString
         {
-            get { return this.ToString(); }
+            get { return this.version.ToString(); }
             set
             {
                 try
@@ -794,7 +794,7 @@ namespace Brimelio.Manager.Common
                                 this.productName += " Server";
                             }
                         }
-                        else
+                        else if (this.Major <= 4)
                         {
                             if (this.SuiteMask.HasFlag(ProductSuite.Enterprise))
                             {
@@ -826,12 +826,12 @@ namespace Brimelio.Manager.Common
                     break;
 
                 case System.PlatformID.Win32Windows:
-                    // CSDVersion must hold at least two characters here, because its second
-                    // character is the letter tested.
+                    // The second character of CSDVersion is the letter tested. Shorter text adds
+                    // no suffix.
                     if (this.Major == 4 && this.Minor == 0)
                     {
                         this.productName = "Windows 95";
-                        if (this.CSDVersion[1] == 'C' || this.CSDVersion[1] == 'B')
+                        if (this.CSDVersion.Length > 1 && (this.CSDVersion[1] == 'C' || this.CSDVersion[1] == 'B'))
                         {
                             this.productName += " OSR2";
                         }
@@ -840,7 +840,7 @@ namespace Brimelio.Manager.Common
                     if (this.Major == 4 && this.Minor == 10)
                     {
                         this.productName = "Windows 98";
-                        if (this.CSDVersion[1] == 'A' || this.CSDVersion[1] == 'B')
+                        if (this.CSDVersion.Length > 1 && (this.CSDVersion[1] == 'A' || this.CSDVersion[1] == 'B'))
                         {
                             this.productName += " SE";
                         }
@@ -1066,7 +1066,16 @@ namespace Brimelio.Manager.Common
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            unchecked
+            {
+                int hash = this.PlatformId.GetHashCode();
+                hash = hash * 31 + (this.Version != null ? this.Version.GetHashCode() : 0);
+                hash = hash * 31 + this.SuiteMask.GetHashCode();
+                hash = hash * 31 + this.Type.GetHashCode();
+                hash = hash * 31 + this.ReleaseId;
+                hash = hash * 31 + this.IsWow64.GetHashCode();
+                return hash;
+            }
         }
 
         public static bool operator ==(WinClientVersion left, WinClientVersion right)
