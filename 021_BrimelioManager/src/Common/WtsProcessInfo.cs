@@ -133,7 +133,7 @@ namespace Brimelio.Manager.Common
         /// </returns>
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return SessionId.GetHashCode() ^ (ProcessId.GetHashCode() * 397);
         }
         /// <summary>
         /// Returns a String that represents this WtsProcessInfo instance.
