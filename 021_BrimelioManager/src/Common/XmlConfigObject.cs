@@ -258,7 +258,7 @@ namespace Brimelio.Manager.Common {
 		}
 
         // override object.GetHashCode
-        public override int GetHashCode() { return base.GetHashCode(); }
+        public override int GetHashCode() { return Id.GetHashCode(); }
 
 
         /// <summary>
