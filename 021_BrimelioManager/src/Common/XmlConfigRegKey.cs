@@ -133,7 +133,7 @@ namespace Brimelio.Manager.Common {
 			this.ValueName = valueName;
 			this.Value = value;
 			// Without a supplied hash, it is computed from the normalized Value.
-			this.Md5Hash = ( !md5Hash.IsEmpty() ? md5Hash : MD5Helper.CalcMD5Hash( value ) );
+			this.Md5Hash = ( !md5Hash.IsEmpty() ? md5Hash : MD5Helper.CalcMD5Hash( this.Value ) );
 		}
 		public XmlConfigRegKey(
 			string keyPath,
@@ -182,11 +182,15 @@ namespace Brimelio.Manager.Common {
 
 		// override object.GetHashCode
 		public override int GetHashCode() {
-			return ( this.Md5Hash.IsEmpty() ? base.GetHashCode() : this.Md5Hash.GetHashCode() );
+			return ( this.Md5Hash.IsEmpty() ? 0 : StringComparer.OrdinalIgnoreCase.GetHashCode( this.Md5Hash ) );
 		}
 
 		public object Clone() {
-			return new XmlConfigRegKey( this.KeyId, this.KeyPath, this.ValueName, this.Value, this.Md5Hash );
+			return new XmlConfigRegKey( this.KeyId, this.KeyPath, this.ValueName, this.Value, this.Md5Hash ) {
+				ParentUid = this.ParentUid,
+				ParentName = this.ParentName,
+				ParentType = this.ParentType
+			};
 		}
 
 		public override string ToString() {
