@@ -400,7 +400,7 @@ namespace Brimelio.Manager.Logging
 			if (!showCallStack)
 				sb.AppendFormat("{0}: {1}", ex.GetType(), ex.Message);
 			else
-				sb.Append(errorCode.ToString().Replace("\n", "\r\n"));
+				sb.Append(ex.ToString().Replace("\n", "\r\n"));
 
 			Base.SyslogMsg(level, GetCallingMethodName(), sb.ToString());
 		}
