@@ -43,10 +43,10 @@ namespace Brimelio.Manager.Logging
         }
 
         /// <summary>
-        /// Only the parameterless constructor reads LogNotFoundWarnings from settings. Here it
-        /// stays false, so LogSysError drops Warning and every level ordered after it.
+        /// Reads LogNotFoundWarnings from settings through the parameterless constructor, then
+        /// sets the header.
         /// </summary>
-        public XtcRemotingLog(string header)
+        public XtcRemotingLog(string header) : this()
         {
             Header = header;
         }
