@@ -876,6 +876,7 @@ namespace Brimelio.Manager.NxcApi
         public static bool LinuxUpgrade(string host, string model, string server, int port) {
             FtpResponse response = null;
             int loopCount = 0;
+            bool upgradeStarted = false;
 
             // Example: server "srv1", port 8080, model "m10" gives "upgsvr_srv1_8080_m10".
             string upgradeParam = "upgsvr_" + server + "_" + port.ToString() + "_" + model;
@@ -906,6 +907,7 @@ namespace Brimelio.Manager.NxcApi
                         Log.LogError("({0}) Failed to set update server parameter.{1}", host, response != null ? " (" + response.Message + ")" : "");
                         return false;
                     }
+                    upgradeStarted = true;
                     response = client.SendCommand(FtpCommand.RETR, "update");
                     if (response != null && StatusCode.ClosingData == response.Code) {
                         Log.LogMessage("({0}) {1}", host, response.Message);
@@ -960,7 +962,7 @@ namespace Brimelio.Manager.NxcApi
             catch (SocketException e) {
                 // A reset connection or an unreachable host after the upgrade started counts as
                 // the reboot that ends a successful upgrade.
-                if (SocketError.ConnectionReset == e.SocketErrorCode || !NxcRemoting.PingAddress(host)) {
+                if (upgradeStarted && (SocketError.ConnectionReset == e.SocketErrorCode || !NxcRemoting.PingAddress(host))) {
                     Log.LogMessage("({0}) Firmware upgrade finished, client restarting...", host);
                     return true;
                 }
