@@ -59,5 +59,15 @@ namespace MgrLib.Tests
             // Wrong version: not an XProp definition.
             Assert.Null(XPropDocument.Parse(Definition.Replace("version=\"0.1\"", "version=\"0.2\"")));
         }
+
+        [Fact]
+        public void AuxValueGivenAsChildElementReachesTheServerCollection()
+        {
+            XPropDocument doc = XPropDocument.Parse("demo_sig", Definition.Replace(
+                @"<enum_value name=""blue"" value=""2""/>",
+                @"<enum_value name=""blue"" value=""2""><aux_value>0000ff</aux_value></enum_value>"));
+
+            Assert.Equal("0000ff", doc.Configuration.XmlConfigProperties.Enums["Color"]["blue"].AuxValue);
+        }
     }
 }

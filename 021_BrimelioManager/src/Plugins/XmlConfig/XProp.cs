@@ -648,7 +648,7 @@ namespace Brimelio.Manager.Plugins.XmlConfig
 				XPropElement auxElement = SelectSingleElement(XPropElementType.AuxValue);
 				if (null != auxElement)
 				{
-					XPropEnumValue xpEnum = auxElement as XPropEnumValue;
+					XPropEnumValue xpEnum = new XPropEnumValue(auxElement.Element, Document);
 					if (null != xpEnum)
 					{
 						return xpEnum.Value;
