@@ -478,7 +478,9 @@ namespace Brimelio.Manager.Plugins.XmlConfig
                                 // own key is tried as the single entry.
                                 if (!connectionList.Any() && !Key.IsEmpty())
                                 {
-                                    XPropConfiguration config = Load(uid, registryRoot, Key);
+                                    string templateKey = Key.Replace('/', '\\');
+                                    string templateName = templateKey.StartsWith(RootKey + "\\", StringComparison.OrdinalIgnoreCase) ? templateKey.Substring(RootKey.Length + 1) : Key;
+                                    XPropConfiguration config = Load(uid, registryRoot, templateName);
                                     if (config != null)
                                     {
                                         connectionList.Add(new ClientConnection(config.Signature, Key, config.ConnectionName, uid));
