@@ -75,7 +75,6 @@ namespace Brimelio.Manager.Plugins.XmlConfig
         {
             return
                 other != null &&
-                base.Equals(other) &&
                 Name.EqualsIgnoreCase(other.Name) &&
                 MD5.EqualsIgnoreCase(other.MD5)
                 ;
@@ -106,7 +105,7 @@ namespace Brimelio.Manager.Plugins.XmlConfig
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return Name.ToUpperInvariant().GetHashCode() ^ MD5.ToUpperInvariant().GetHashCode();
         }
 
         #endregion
