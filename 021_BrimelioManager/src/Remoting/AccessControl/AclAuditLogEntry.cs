@@ -72,7 +72,7 @@ namespace Brimelio.Manager.Remoting.AccessControl
 
         public override int GetHashCode()
         {
-            return TimeStamp.GetHashCode() ^ ObjectType.GetHashCode() ^ Action.GetHashCode() ^ RoleSid.GetHashCode();
+            return TimeStamp.GetHashCode() ^ ObjectType.GetHashCode() ^ Action.GetHashCode() ^ StringComparer.OrdinalIgnoreCase.GetHashCode(RoleSid);
         }
 
         public override string ToString()

@@ -113,16 +113,12 @@ namespace Brimelio.Manager.Remoting.AccessControl
                         && this.Actor.Equals(other.Actor, StringComparison.OrdinalIgnoreCase)
                         && this.DataDiffJsonString.Equals(other.DataDiffJsonString);
         }
-        /// <summary>
-        /// Hashes only fields whose equality is case-exact or non-string, so entries equal under
-        /// the case-insensitive RoleSid check can hash differently when only Sid case differs.
-        /// </summary>
         public override int GetHashCode()
         {
             return (this.TimeStamp.GetHashCode()
                         ^ this.ObjectType.GetHashCode()
                         ^ this.Action.GetHashCode()
-                        ^ this.RoleSid.GetHashCode()
+                        ^ StringComparer.OrdinalIgnoreCase.GetHashCode(this.RoleSid)
                         );
         }
         /// <summary>
