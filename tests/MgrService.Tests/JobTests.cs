@@ -51,6 +51,41 @@ namespace MgrService.Tests
         }
 
         [Fact]
+        public void BiosFlashNeedsTheFlashPrivilegeNotThePackageOne()
+        {
+            // Each user's role holds sign-in and one BIOS privilege.
+            foreach (var (user, privilege) in new[] { ("flasher1", Privilege.FlashClientBios), ("biospkg1", Privilege.ManageBiosPackages) })
+            {
+                Assert.True(LocalAccountHelper.CreateLocalUser(user, "Bios-pass-1"));
+                string sid = LocalAccountHelper.GetLocalUser(user).Sid.Value;
+                Assert.True(client.AccessControl_AddOrUpdateRole(new AccessRole(sid, "", user, "bios", false)));
+                Assert.True(client.AccessControl_AddOrUpdatePrivilegeSet(new PrivilegeList(sid) { Privilege.GeneralAuthorization, privilege }));
+            }
+
+            // A refused call reaches the client's error handler, as the consoles show it.
+            Exception refused = null;
+            var handler = RemotingClient.ExceptionHandlerCallback;
+            RemotingClient.ExceptionHandlerCallback = ex => refused = ex;
+            try
+            {
+                foreach (string user in new[] { "flasher1", "biospkg1" })
+                {
+                    var caller = server.SignIn(user, "Bios-pass-1");
+                    try
+                    {
+                        Assert.True(caller.Start(false));
+                        refused = null;
+                        caller.Bios_Flash("0A1B2C3D4E5F", "tz5000.bin");
+                        if (user == "flasher1") Assert.Null(refused);
+                        else Assert.Contains("Access denied", refused?.Message ?? "");
+                    }
+                    finally { caller.Close(); }
+                }
+            }
+            finally { RemotingClient.ExceptionHandlerCallback = handler; }
+        }
+
+        [Fact]
         public void ThinClientsAndGroups()
         {
             int root = client.ThinClientGroup_GetRootGroupId();

@@ -1305,7 +1305,8 @@ namespace Brimelio.Manager.Remoting.AccessControl
         #region Bios
         /// <summary>
         /// The Bios_ queries list ManageBiosPackages and FlashClientBios. Bios_Install,
-        /// Bios_InstallFromUnc, Bios_Remove and Bios_Flash list ManageBiosPackages alone.
+        /// Bios_InstallFromUnc and Bios_Remove list ManageBiosPackages alone, and Bios_Flash lists
+        /// only FlashClientBios.
         /// </summary>
         [Privilege(Privilege.ManageBiosPackages, Privilege.FlashClientBios)]
         Bios_EnumInstalled,
@@ -1325,7 +1326,7 @@ namespace Brimelio.Manager.Remoting.AccessControl
         [Privilege(Privilege.ManageBiosPackages)]
         Bios_Remove,
 
-        [Privilege(Privilege.ManageBiosPackages)]
+        [Privilege(Privilege.FlashClientBios)]
         Bios_Flash,
         #endregion
 

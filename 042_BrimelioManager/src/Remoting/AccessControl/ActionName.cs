@@ -1038,7 +1038,7 @@ namespace Brimelio.Manager.Remoting.AccessControl
 		Bios_InstallFromUnc,
 		[Privilege(Privilege.ManageBiosPackages)]
 		Bios_Remove,
-		[Privilege(Privilege.ManageBiosPackages)]
+		[Privilege(Privilege.FlashClientBios)]
 		Bios_Flash,
 		[Privilege(Privilege.ManageBiosPackages)]
 		BIOS_INSTALL,
