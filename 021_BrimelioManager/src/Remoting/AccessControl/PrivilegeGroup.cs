@@ -486,7 +486,10 @@ namespace Brimelio.Manager.Remoting.AccessControl
                     {
                         if(PropertyChanged != null)
                             foreach (var item in privItems)
+                            {
+                                item.PropertyChanged -= PropertyChanged;
                                 item.PropertyChanged += PropertyChanged;
+                            }
                         var temp = new PrivilegeGroup(RolePrincipal, category, privItems.ToArray());
                         if (PropertyChanged != null)
                             temp.PropertyChanged += PropertyChanged;
