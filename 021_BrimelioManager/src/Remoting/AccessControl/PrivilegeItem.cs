@@ -130,7 +130,10 @@ namespace Brimelio.Manager.Remoting.AccessControl
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            unchecked
+            {
+                return (privilegeEnum.GetHashCode() * 397) ^ enabled.GetHashCode();
+            }
         }
 
         public override string ToString()

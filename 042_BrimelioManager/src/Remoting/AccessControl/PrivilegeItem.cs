@@ -191,13 +191,12 @@ namespace Brimelio.Manager.Remoting.AccessControl
         {
             return !(a == b);
         }
-        /// <summary>
-        /// Uses the reference hash while Equals is value-based, so equal items can hash differently
-        /// and may be missed in hash-based collections.
-        /// </summary>
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            unchecked
+            {
+                return (this.privilegeEnum.GetHashCode() * 397) ^ this.enabled.GetHashCode();
+            }
         }
         public override string ToString()
         {
