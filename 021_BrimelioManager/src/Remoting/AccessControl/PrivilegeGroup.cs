@@ -394,11 +394,11 @@ namespace Brimelio.Manager.Remoting.AccessControl
             if (other == null)
                 return false;
 
-            // Requires a principal on this group, so two groups without one are never equal.
+            // A null principal matches only another null principal.
             // SequenceEqual depends on order, so the same items in a different order compare
             // unequal.
             return this.Category.Equals(other.Category) &&
-                   this.RolePrincipal != null && this.RolePrincipal.Equals(other.RolePrincipal) &&
+                   object.Equals(this.RolePrincipal, other.RolePrincipal) &&
                    this.SequenceEqual(other);
         }
 

@@ -378,10 +378,10 @@ namespace Brimelio.Manager.Remoting.AccessControl
                 return false;
             try
             {
-                // A null principal throws here, and the exception is logged below as not equal.
+                // A null principal matches only another null principal.
                 // Category and IsNew are ignored. SequenceEqual follows dictionary enumeration
                 // order, so equal entries added in a different order may compare unequal.
-                return RolePrincipal.Equals(other.RolePrincipal) &&
+                return object.Equals(RolePrincipal, other.RolePrincipal) &&
                         GroupId.Equals(other.GroupId) &&
                         this.SequenceEqual(other);
             }
