@@ -409,7 +409,7 @@ namespace Brimelio.Manager.Remoting.AccessControl
 		DeployImage,			                 // = 164
 		[PrivilegeAttribute(Privilege.ExecuteUpdatePackage)]
 		ExecuteUpdate,			             // = 165
-		[PrivilegeAttribute(Privilege.ExecuteUpdatePackage)]
+		[PrivilegeAttribute(Privilege.ApplyTemplateConfiguration)]
 		ApplyTemplateConfig,		           // = 166
 		[PrivilegeAttribute(Privilege.ResetToFactory)]
 		FactoryDefault,			             // = 167

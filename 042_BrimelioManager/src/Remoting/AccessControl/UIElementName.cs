@@ -426,7 +426,7 @@ namespace Brimelio.Manager.Remoting.AccessControl
 		DeployImage,
 		[Privilege(Privilege.ExecuteUpdatePackage)]
 		ExecuteUpdate,
-		[Privilege(Privilege.ExecuteUpdatePackage)]
+		[Privilege(Privilege.ApplyTemplateConfiguration)]
 		ApplyTemplateConfig,
 		[Privilege(Privilege.ResetToFactory)]
 		FactoryDefault,
