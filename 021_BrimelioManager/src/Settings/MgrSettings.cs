@@ -1080,10 +1080,9 @@ namespace Brimelio.Manager.Settings
                         Id = (int)srvKey.GetValue(REG_ID_VALUE, 0);
                         if(Id <= 0)
                         {
-                            // This keeps the low 32 bits of the tick count, and the int cast turns
-                            // anything at or above 2^31 negative. For example, low bits 0x90000000
-                            // give -1879048192.
-                            Id = (int)(now.Ticks & 0xffffffff);
+                            // This keeps the low 31 bits of the tick count, so the int cast never
+                            // gives a negative ID.
+                            Id = (int)(now.Ticks & 0x7fffffff);
                             srvKey.SetValue(REG_ID_VALUE, Id, RegistryValueKind.DWord);
                         }
 
@@ -2305,10 +2304,11 @@ namespace Brimelio.Manager.Settings
                         using (RegistryKey instKey = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry32).OpenSubKey(REG_INSTALLATION_KEY))
                         {
                             // When the installation key is missing, instKey is null and
-                            // InstallationPath becomes null. The next line then throws into the
-                            // empty catch, which leaves MgrInstalled and WsRelayInstalled false. A
-                            // missing Path value keeps the path taken from the assembly.
-                            InstallationPath = (string)instKey?.GetValue(REG_INSTALL_PATH_VALUE, InstallationPath);
+                            // InstallationPath keeps the path taken from the assembly. The next line
+                            // then throws into the empty catch, which leaves MgrInstalled and
+                            // WsRelayInstalled false. A missing Path value keeps the path taken from
+                            // the assembly.
+                            InstallationPath = (string)instKey?.GetValue(REG_INSTALL_PATH_VALUE, InstallationPath) ?? InstallationPath;
                             using (RegistryKey cmpKey = instKey.OpenSubKey(REG_COMPONENTS_SUBKEY))
                             {
                                 // A missing Components subkey means neither component counts as

@@ -1120,10 +1120,8 @@ namespace Brimelio.Manager.Settings
                         // A missing, zero or negative stored Id is replaced.
                         if (0 >= (Id = (int)keySettings.GetValue(REG_ID_VALUE, 0)))
                         {
-                            // Keeps the low 32 bits of the current tick count, read as an int.
-                            // Example: ticks 0x08DC123456789ABC give 0x56789ABC, which is
-                            // 1450744508.
-                            Id = (int)(now.Ticks & 0x00000000FFFFFFFF);
+                            // Keeps the low 31 bits of the current tick count, so the int is never negative.
+                            Id = (int)(now.Ticks & 0x000000007FFFFFFF);
                             keySettings.SetValue(REG_ID_VALUE, Id, RegistryValueKind.DWord);
                         }
                         return true;
