@@ -94,7 +94,7 @@ namespace Brimelio.Manager.Sysprep
 				// Formatted with the current culture.
 				return ToDateTime().ToString();
 			}
-			catch (XmlException ex)
+			catch (ArgumentOutOfRangeException ex)
 			{
 				Log.LogException(ex, true);
 			}
