@@ -139,7 +139,7 @@ namespace Brimelio.Manager.Toolkit {
     /// FQDN = 'corp.example'
     /// </summary>
     public static string ParseLdapDomainName(string ldapPath) {
-      Regex regex = new Regex(@"DC=(?<dc_value>\w+)",
+      Regex regex = new Regex(@"DC=(?<dc_value>[^,]+)",
         RegexOptions.IgnoreCase | RegexOptions.Singleline);
       if (!ldapPath.IsEmpty()) {
         MatchCollection matches = regex.Matches(ldapPath);
@@ -158,6 +158,7 @@ namespace Brimelio.Manager.Toolkit {
             searcher.Filter = "(&(objectClass=user)(objectCategory=person))";
             searcher.PropertiesToLoad.Add("samaccountname");
             searcher.PropertiesToLoad.Add("displayname");
+            searcher.PageSize = 1000;
 
             var results = searcher.FindAll();
             if (results != null) {
@@ -180,6 +181,7 @@ namespace Brimelio.Manager.Toolkit {
             searcher.Filter = "(&(objectClass=user)(objectCategory=person))";
             searcher.PropertiesToLoad.Add("samaccountname");
             searcher.PropertiesToLoad.Add("displayname");
+            searcher.PageSize = 1000;
 
             var results = searcher.FindAll();
             if (results != null) {
@@ -331,7 +333,7 @@ namespace Brimelio.Manager.Toolkit {
       try {
         using (DirectoryEntry configEntry
             = Domain.GetDomain(new DirectoryContext(DirectoryContextType.Domain, domainName)).GetDirectoryEntry()) {
-          using (DirectorySearcher adSearcher = new DirectorySearcher(configEntry, CN_PREFIX + computerName)) {
+          using (DirectorySearcher adSearcher = new DirectorySearcher(configEntry, "(&(objectClass=computer)(" + CN_PREFIX + computerName + "))")) {
             SearchResult result = adSearcher.FindOne();
             if (result != null) {
               using (DirectoryEntry entry = result.GetDirectoryEntry()) {
@@ -362,7 +364,7 @@ namespace Brimelio.Manager.Toolkit {
       try {
         using (DirectoryEntry configEntry =
             Domain.GetDomain(new DirectoryContext(DirectoryContextType.Domain, domain, username, password)).GetDirectoryEntry()) {
-          using (DirectorySearcher adSearcher = new DirectorySearcher(configEntry, CN_PREFIX + computerName)) {
+          using (DirectorySearcher adSearcher = new DirectorySearcher(configEntry, "(&(objectClass=computer)(" + CN_PREFIX + computerName + "))")) {
             SearchResult result = adSearcher.FindOne();
             if (result != null) {
               using (DirectoryEntry entry = result.GetDirectoryEntry()) {
@@ -437,8 +439,8 @@ namespace Brimelio.Manager.Toolkit {
 
             using (DirectorySearcher adSearcher = new DirectorySearcher(configEntry)) {
               computerName = computerName.Trim(new [] { ' ', '(', ')' });
-              adSearcher.Filter = (!computerName.StartsWith(CN_PREFIX)) ?
-                  computerName.Insert(0, CN_PREFIX) : computerName;
+              adSearcher.Filter = "(&(objectClass=computer)(" + ((!computerName.StartsWith(CN_PREFIX)) ?
+                  computerName.Insert(0, CN_PREFIX) : computerName) + "))";
 
               SearchResult result = adSearcher.FindOne();
               if (result == null) {
