@@ -92,7 +92,7 @@ namespace Brimelio.Manager.Toolkit
             Type baseType = null;
             IEnumerable<byte> tempBytes = null;
 
-            if( thisType == typeof(Enum) ) { baseType = Enum.GetUnderlyingType( thisType ); }
+            if( thisType.IsEnum ) { baseType = Enum.GetUnderlyingType( thisType ); }
 
             if( thisType == typeof(byte) || baseType == typeof(byte) || baseType == typeof(sbyte) )
             {
@@ -142,10 +142,10 @@ namespace Brimelio.Manager.Toolkit
         //public byte[] retrieval members
         public byte[] ToArray(Boolean reverseEndian = false)
         {
-            // The ICollection cast reaches the extension method, because a plain ToArray() call
+            // The IEnumerable<byte> cast reaches the extension method, because a plain ToArray() call
             // here would bind back to this overload and recurse. Reversing flips the whole buffer,
             // so 01 02 03 becomes 03 02 01.
-            return reverseEndian ? this.Reverse<byte>( ).ToArray( ) : ((ICollection)this).ToArray<byte>( );
+            return reverseEndian ? this.Reverse<byte>( ).ToArray( ) : ((IEnumerable<byte>)this).ToArray( );
         }
 
         //start index
@@ -179,9 +179,9 @@ namespace Brimelio.Manager.Toolkit
         {
             ByteBuffer tempBuffer = new ByteBuffer( this );
 
-            Int32 index = IndexOf( 0 );
+            Int32 index = tempBuffer.IndexOf( 0 );
 
-            if( index >= 0 ) { RemoveRange( index + 1, (Count - (index + 1)) ); }
+            if( index >= 0 ) { tempBuffer.RemoveRange( index + 1, (tempBuffer.Count - (index + 1)) ); }
 
             return Encoding.Unicode.GetString( tempBuffer.ToArray( ) );
         }
