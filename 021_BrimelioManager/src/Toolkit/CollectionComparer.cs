@@ -30,9 +30,9 @@ namespace Brimelio.Manager.Toolkit
             List<T> keys = new List<T>(diff.Keys);
             foreach (var item in y)
             {
-                var match = keys.Find(listKey => listKey.Equals(item));
-                if (match != null && diff.ContainsKey(match))
-                    --diff[match];
+                var index = keys.FindIndex(listKey => listKey.Equals(item));
+                if (index >= 0 && diff.ContainsKey(keys[index]))
+                    --diff[keys[index]];
                 else
                     return false;
             }
@@ -53,7 +53,10 @@ namespace Brimelio.Manager.Toolkit
         }
         public int GetHashCode(ICollection<T> obj)
         {
-            return obj.GetHashCode();
+            int hash = 0;
+            foreach (T item in obj)
+                hash = unchecked(hash + (item == null ? 0 : EqualityComparer<T>.Default.GetHashCode(item)));
+            return hash;
         }
     }
 }
