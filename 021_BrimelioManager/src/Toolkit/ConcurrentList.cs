@@ -203,11 +203,12 @@ namespace Brimelio.Manager.Toolkit
             using (_sync.Read())
                 return _list.BinarySearch(index, count, item, comparer);
         }
-        /// <summary>
-        /// Count is read under its own scope, before BinarySearch takes the read scope.
-        /// </summary>
-        public int BinarySearch(T item) => BinarySearch(0, Count, item, null);
-        public int BinarySearch(T item, IComparer<T> comparer) => BinarySearch(0, Count, item, comparer);
+        public int BinarySearch(T item) => BinarySearch(item, null);
+        public int BinarySearch(T item, IComparer<T> comparer)
+        {
+            using (_sync.Read())
+                return _list.BinarySearch(item, comparer);
+        }
         public void Clear()
         {
             using (_sync.Write())
@@ -262,11 +263,19 @@ namespace Brimelio.Manager.Toolkit
             using (_sync.Read())
                 return _list.FindAll(match);
         }
-        public int FindIndex(Predicate<T> match) => FindIndex(0, Count, match);
+        public int FindIndex(Predicate<T> match)
+        {
+            using (_sync.Read())
+                return _list.FindIndex(match);
+        }
         /// <summary>
         /// Searches the rest of the list; e.g. Count 10 and startIndex 3 search 7 items.
         /// </summary>
-        public int FindIndex(int startIndex, Predicate<T> match) => FindIndex(startIndex, Count - startIndex, match);
+        public int FindIndex(int startIndex, Predicate<T> match)
+        {
+            using (_sync.Read())
+                return _list.FindIndex(startIndex, match);
+        }
         public int FindIndex(int startIndex, int count, Predicate<T> match)
         {
             using (_sync.Read())
@@ -277,7 +286,11 @@ namespace Brimelio.Manager.Toolkit
             using (_sync.Read())
                 return _list.FindLast(match);
         }
-        public int FindLastIndex(Predicate<T> match) => FindLastIndex(0, Count, match);
+        public int FindLastIndex(Predicate<T> match)
+        {
+            using (_sync.Read())
+                return _list.FindLastIndex(match);
+        }
         public int FindLastIndex(int startIndex, Predicate<T> match) => FindLastIndex(startIndex, Count - startIndex, match);
         public int FindLastIndex(int startIndex, int count, Predicate<T> match)
         {
@@ -304,9 +317,17 @@ namespace Brimelio.Manager.Toolkit
             using (_sync.Read())
                 return _list.GetRange(index, count);
         }
-        public int IndexOf(T item) => IndexOf(item, 0, Count);
+        public int IndexOf(T item)
+        {
+            using (_sync.Read())
+                return _list.IndexOf(item);
+        }
         int System.Collections.IList.IndexOf(object item) => IsCompatibleObject(item) ? IndexOf((T)item) : -1;
-        public int IndexOf(T item, int index) => IndexOf(item, index, Count - index);
+        public int IndexOf(T item, int index)
+        {
+            using (_sync.Read())
+                return _list.IndexOf(item, index);
+        }
         public int IndexOf(T item, int index, int count)
         {
             using (_sync.Read())
@@ -389,7 +410,14 @@ namespace Brimelio.Manager.Toolkit
                 ++_version;
             }
         }
-        public void Reverse() => Reverse(0, Count);
+        public void Reverse()
+        {
+            using (_sync.Write())
+            {
+                _list.Reverse();
+                ++_version;
+            }
+        }
         public void Reverse(int index, int count)
         {
             using (_sync.Write())
@@ -398,8 +426,15 @@ namespace Brimelio.Manager.Toolkit
                 ++_version;
             }
         }
-        public void Sort() => Sort(0, Count, null);
-        public void Sort(IComparer<T> comparer) => Sort(0, Count, comparer);
+        public void Sort() => Sort((IComparer<T>)null);
+        public void Sort(IComparer<T> comparer)
+        {
+            using (_sync.Write())
+            {
+                _list.Sort(comparer);
+                ++_version;
+            }
+        }
         public void Sort(int index, int count, IComparer<T> comparer)
         {
             using (_sync.Write())
