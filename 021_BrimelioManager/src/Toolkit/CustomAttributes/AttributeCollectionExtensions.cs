@@ -174,6 +174,10 @@ namespace Brimelio.Manager.Toolkit.CustomAttributes
                         return attrs;
                     }
                 }
+                else if (array != null)
+                {
+                    return array;
+                }
             }
             catch
             { }
