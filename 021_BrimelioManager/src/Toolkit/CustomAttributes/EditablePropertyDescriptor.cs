@@ -151,7 +151,7 @@ namespace Brimelio.Manager.Toolkit.CustomAttributes
         public override bool CanResetValue(object component)
         {
             // Reset is offered only when a default exists and the current value differs from it.
-            return (DefaultValue != null && !GetValue(component).Equals(DefaultValue));
+            return (DefaultValue != null && !object.Equals(GetValue(component), DefaultValue));
         }
 
         public override object GetValue(object component)
