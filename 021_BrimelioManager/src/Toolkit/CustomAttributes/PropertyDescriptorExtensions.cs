@@ -170,7 +170,7 @@ namespace Brimelio.Manager.Toolkit.CustomAttributes
             if (descriptor != null)
             {
                 ReadOnlyAttribute attribute = descriptor.GetAttribute<ReadOnlyAttribute>();
-                if (attribute != null)
+                if (attribute != null && !ReferenceEquals(attribute, ReadOnlyAttribute.Default))
                 {
                     // Relies on the private field name "isReadOnly" inside the framework's
                     // ReadOnlyAttribute.
@@ -194,7 +194,7 @@ namespace Brimelio.Manager.Toolkit.CustomAttributes
             if (descriptor != null)
             {
                 BrowsableAttribute attribute = descriptor.GetAttribute<BrowsableAttribute>();
-                if (attribute != null)
+                if (attribute != null && !ReferenceEquals(attribute, BrowsableAttribute.Default))
                 {
                     // Relies on the private field name "browsable" inside the framework's
                     // BrowsableAttribute.
