@@ -137,7 +137,7 @@ namespace Brimelio.Manager.Toolkit.CustomAttributes
         /// <param name="value">A rich enumeration value</param>
         public static implicit operator TDerived(RichEnum<TValue, TDerived> value)
         {
-			return value;
+			return (TDerived)(object)value;
         }
 
         /// <summary>
