@@ -257,7 +257,7 @@ namespace Brimelio.Manager.Toolkit
 		{
 			if (this._dictionary.ContainsKey(item.Key))
 			{
-				return this._dictionary[item.Key].Equals(item.Value);
+				return System.Collections.Generic.EqualityComparer<TValue>.Default.Equals(this._dictionary[item.Key], item.Value);
 			}
 			else
 			{
@@ -335,7 +335,7 @@ namespace Brimelio.Manager.Toolkit
 		{
 			if (this._dictionary.ContainsKey(item.Key))
 			{
-				if (this._dictionary[item.Key].Equals(item.Value))
+				if (System.Collections.Generic.EqualityComparer<TValue>.Default.Equals(this._dictionary[item.Key], item.Value))
 				{
 					if (this._subkeyToKey.ContainsKey(item.SubKey))
 					{
@@ -511,6 +511,12 @@ namespace Brimelio.Manager.Toolkit
 				{
 					this.outer._subkeyToKey.Remove(this.outer._keyToSubkey[primaryKey]);
 					this.outer._keyToSubkey.Remove(primaryKey);
+				}
+
+				TKey oldPrimaryKey;
+				if (this.outer._subkeyToKey.TryGetValue(subKey, out oldPrimaryKey))
+				{
+					this.outer._keyToSubkey.Remove(oldPrimaryKey);
 				}
 
 				// Indexer assignment overwrites any existing mapping for this subkey.
