@@ -36,7 +36,7 @@ namespace Brimelio.Manager.Toolkit.FTP
             get 
             {
                 // Lines are joined with CRLF, and empty lines after the first are left out.
-                return this.Aggregate((m, n) => m + (!n.IsEmpty() ? (FtpResponse.NewLine + n) : string.Empty));
+                return Count == 0 ? string.Empty : this.Aggregate((m, n) => m + (!n.IsEmpty() ? (FtpResponse.NewLine + n) : string.Empty));
             }
         }
 
@@ -90,7 +90,7 @@ namespace Brimelio.Manager.Toolkit.FTP
             // Splits on CRLF only, so a lone LF stays inside a line. Example: "220-Welcome\r\n220
             // Ready\r\n" gives "220-Welcome" and "220 Ready" with code 220.
             AddRange(response.Split(new string[] { FtpResponse.NewLine }, System.StringSplitOptions.RemoveEmptyEntries).Select(s => s.Trim()));
-            code = GetReturnCode(this[0]);
+            code = Count > 0 ? GetReturnCode(this[0]) : StatusCode.Undefined;
         }
 
         /// <summary>
