@@ -19,7 +19,7 @@ namespace Brimelio.Manager.Toolkit
 			if (uuidBytes != null && uuidBytes.Length >= 16)
 			{
 				var guidBytes = new byte[16];
-				uuidBytes.CopyTo(guidBytes, 0);
+				Array.Copy(uuidBytes, guidBytes, 16);
 				// The Guid byte constructor reads its first three fields little-endian. Reversing
 				// them turns big-endian UUID order into Guid order, so bytes 00 11 22 33 become a
 				// Guid starting 00112233.
@@ -91,7 +91,7 @@ namespace Brimelio.Manager.Toolkit
 			if (uuidBytes != null && uuidBytes.Length >= 16)
 			{
 				var guidBytes = new byte[16];
-				uuidBytes.CopyTo(guidBytes, 0);
+				Array.Copy(uuidBytes, guidBytes, 16);
 				// The swap is its own inverse, so this converts in either direction.
 				Array.Reverse(guidBytes, 0, 4);
 				Array.Reverse(guidBytes, 4, 2);
