@@ -506,9 +506,9 @@ namespace Brimelio.Manager.Toolkit
 						return null;
 					}
 
-					// The "x" format does not pad, so bytes below 0x10 give one digit. For
-					// example, { 0x0A, 0xFF } becomes "aff", not "0aff".
-					return sslHash.Select(b => b.ToString("x")).Aggregate((r, n) => r + n);
+					// The "x2" format pads to two digits, so bytes below 0x10 keep a leading
+					// zero. For example, { 0x0A, 0xFF } becomes "0aff".
+					return sslHash.Select(b => b.ToString("x2")).Aggregate((r, n) => r + n);
 				}
 			}
 
