@@ -40,6 +40,8 @@ namespace Brimelio.Manager.Toolkit
 			if (objectType == typeof(IPAddress))
 			{
 				JToken token = JToken.Load(reader);
+				if (token.Type == JTokenType.Null)
+					return null;
 				// IPAddress.Parse throws on text that is not an address.
 				return IPAddress.Parse(token.ToString());
 			}
