@@ -89,6 +89,8 @@ namespace Brimelio.Manager.Toolkit
                             Log.LogMessage("Successfully enumerated all the members of the '{0}' group.", group.Name);
                         else
                             Log.LogWarning("The '{0}' group does not seem to have any local user members.", group.Name);
+
+                        return userPrincipal != null && userPrincipal.IsMemberOf(group);
                     }
                     else
                         Log.LogWarning("The '{0}' group does not seem to exist on the local machine.", groupName);
@@ -225,7 +227,7 @@ namespace Brimelio.Manager.Toolkit
                         // Delete removes the account from the machine at once; no separate Save is
                         // needed.
                         user.Delete();
-                        Log.LogMessage("Successfully deleted the user '{0}'.", user.Name);
+                        Log.LogMessage("Successfully deleted the user '{0}'.", username);
                         return true;
                     }
                     else
@@ -636,7 +638,7 @@ namespace Brimelio.Manager.Toolkit
                     if (group != null)
                     {
                         group.Delete();
-                        Log.LogMessage("Successfully deleted local group '{0}'.", group.Name);
+                        Log.LogMessage("Successfully deleted local group '{0}'.", name);
                         return true;
                     }
                     else
