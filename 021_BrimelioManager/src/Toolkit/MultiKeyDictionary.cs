@@ -107,6 +107,11 @@ namespace Brimelio.Manager.Toolkit
                                     _primaryToSubKeyMap.Remove(primaryKey);
                                 }
 
+                                if (_subDictionary.TryGetValue(subKey, out var previousKey))
+                                {
+                                    _primaryToSubKeyMap.Remove(previousKey);
+                                }
+
                                 _subDictionary[subKey] = primaryKey;
                                 _primaryToSubKeyMap[primaryKey] = subKey;
                             }
@@ -140,6 +145,11 @@ namespace Brimelio.Manager.Toolkit
 
                         if (!Equals(subKey, default(S)))
                         {
+                            if (_subDictionary.TryGetValue(subKey, out var previousKey))
+                            {
+                                _primaryToSubKeyMap.Remove(previousKey);
+                            }
+
                             _subDictionary[subKey] = primaryKey;
                             _primaryToSubKeyMap[primaryKey] = subKey;
                         }
@@ -199,7 +209,7 @@ namespace Brimelio.Manager.Toolkit
         {
             _dictionary = new Dictionary<K, V>(primaryKeyComparer);
             _subDictionary = new Dictionary<S, K>(subKeyComparer);
-            _primaryToSubKeyMap = new Dictionary<K, S>();
+            _primaryToSubKeyMap = new Dictionary<K, S>(primaryKeyComparer);
         }
 
         /// <summary>
@@ -210,7 +220,7 @@ namespace Brimelio.Manager.Toolkit
         {
             _dictionary = new Dictionary<K, V>(dictionary, primaryKeyComparer);
             _subDictionary = new Dictionary<S, K>(subKeyComparer);
-            _primaryToSubKeyMap = new Dictionary<K, S>();
+            _primaryToSubKeyMap = new Dictionary<K, S>(primaryKeyComparer);
         }
 
         /// <summary>
@@ -221,6 +231,7 @@ namespace Brimelio.Manager.Toolkit
         {
             _dictionary = new Dictionary<K, V>(primaryKeyComparer);
             _subDictionary = new Dictionary<S, K>(subKeyComparer);
+            _primaryToSubKeyMap = new Dictionary<K, S>(primaryKeyComparer);
 
             if (elements != null)
             {
@@ -1042,17 +1053,7 @@ namespace Brimelio.Manager.Toolkit
                         }
                         else
                         {
-                            outer._readWriteLock.EnterWriteLock();
-                            try
-                            {
-                                outer._dictionary[primaryKey] = value;
-                            }
-                            finally
-                            {
-                                outer._readWriteLock.ExitWriteLock();
-                            }
-
-                            outer.OnCollectionChanged(NotifyCollectionChangedAction.Add, new Tuple<K, S, V>(primaryKey, subKey, value));
+                            throw new KeyNotFoundException(string.Format("The sub key dictionary does not contain the key '{0}'", subKey));
                         }
                     }
                     finally
