@@ -62,8 +62,23 @@ namespace Brimelio.Manager.Toolkit
             // A null property value hashes to 0.
             if (propertyValue == null)
                 return 0;
+            else if (UseStringComparison && _PropertyInfo.PropertyType == typeof(string))
+                return GetStringComparer().GetHashCode((string)propertyValue);
             else
                 return propertyValue.GetHashCode();
+        }
+
+        private StringComparer GetStringComparer()
+        {
+            switch (StringComparison)
+            {
+                case StringComparison.CurrentCulture: return StringComparer.CurrentCulture;
+                case StringComparison.CurrentCultureIgnoreCase: return StringComparer.CurrentCultureIgnoreCase;
+                case StringComparison.InvariantCulture: return StringComparer.InvariantCulture;
+                case StringComparison.InvariantCultureIgnoreCase: return StringComparer.InvariantCultureIgnoreCase;
+                case StringComparison.OrdinalIgnoreCase: return StringComparer.OrdinalIgnoreCase;
+                default: return StringComparer.Ordinal;
+            }
         }
 
         #endregion
