@@ -245,8 +245,9 @@ namespace Brimelio.Manager.Toolkit
 					WindowStyle				= ProcessWindowStyle.Hidden,
 				} );
 
+			var errTask	= process.StandardError.ReadToEndAsync();
 			stdOut		= process.StandardOutput.ReadToEnd().Trim();
-			stdErr		= process.StandardError.ReadToEnd().Trim();
+			stdErr		= errTask.Result.Trim();
 
 			process.WaitForExit();
 
@@ -502,6 +503,11 @@ namespace Brimelio.Manager.Toolkit
 				}
 			}
 			StringBuilder args = new StringBuilder("a -r");
+
+			if (type != ArchiveType.Unspecified)
+			{
+				args.Append(" -t" + type.GetDescription());
+			}
 
 			args.AppendFormat(" \"{0}\"", archivePath);
 
