@@ -36,7 +36,7 @@ namespace Brimelio.Manager.Toolkit
 		public static void CopyTo(this Stream srcStream, Stream dstStream)
 		{
 			// For a seekable source, the buffer is capped at the bytes remaining and at most 8192.
-			var bufferSize = (srcStream.CanSeek ? (Math.Min((int)(srcStream.Length - srcStream.Position), 8192)) : 8192);
+			var bufferSize = (srcStream.CanSeek ? ((int)Math.Min(srcStream.Length - srcStream.Position, 8192L)) : 8192);
 			var buffer = new byte[bufferSize];
 			var read = 0;
 			while ((read = srcStream.Read(buffer, 0, buffer.Length)) > 0)
@@ -50,9 +50,19 @@ namespace Brimelio.Manager.Toolkit
 		/// <param name="dstStream">The destination stream.</param>
 		public static void CopyTo(this MemoryStream srcStream, Stream dstStream)
 		{
-			// GetBuffer exposes the backing array without a copy. Writes the bytes from Position
-			// up to Length and does not advance srcStream.Position.
-			dstStream.Write(srcStream.GetBuffer(), (int)srcStream.Position, (int)(srcStream.Length - srcStream.Position));
+			// GetBuffer exposes the backing array without a copy; when it is not exposed, ToArray
+			// supplies a copy. Writes the bytes from Position up to Length and does not advance
+			// srcStream.Position.
+			byte[] data;
+			try
+			{
+				data = srcStream.GetBuffer();
+			}
+			catch (UnauthorizedAccessException)
+			{
+				data = srcStream.ToArray();
+			}
+			dstStream.Write(data, (int)srcStream.Position, (int)(srcStream.Length - srcStream.Position));
 		}
 
 		/// <summary>
