@@ -33,6 +33,12 @@ namespace MgrShare
         /// after saving; Apply leaves it false and the dialog stays open.
         /// </summary>
         private bool bOkClicked = false;
+        /// <summary>
+        /// Settings held before a local setup replaced them in memory; put back when the check
+        /// does not end in a save.
+        /// </summary>
+        private bool bRestoreSettings = false;
+        private string savedSharePath, savedFullUsername, savedPassword;
         private AbortableBackgroundWorker verifyPathWorker;
         private System.ComponentModel.IContainer components;
 
@@ -435,6 +441,7 @@ namespace MgrShare
                     ShareSettings.Instance.FullUsername  = username;
                     ShareSettings.Instance.Password = password;
                     ShareSettings.Instance.Save();
+                    bRestoreSettings = false;
 
                     if( bOkClicked )
                     {
@@ -445,6 +452,14 @@ namespace MgrShare
             }
             finally
             {
+                if( bRestoreSettings )
+                {
+                    ShareSettings.Instance.SharePath = savedSharePath;
+                    ShareSettings.Instance.FullUsername = savedFullUsername;
+                    ShareSettings.Instance.Password = savedPassword;
+                    bRestoreSettings = false;
+                }
+
                 // We're no longer busy...
                 networkShareGroupBox.Visible = true;
                 EnableControls( true );
@@ -554,6 +569,10 @@ namespace MgrShare
 
                     // These values are kept in memory here; they are written to storage only by
                     // Save() in the completion handler after reachability succeeds.
+                    savedSharePath = ShareSettings.Instance.SharePath;
+                    savedFullUsername = ShareSettings.Instance.FullUsername;
+                    savedPassword = ShareSettings.Instance.Password;
+                    bRestoreSettings = true;
                     ShareSettings.Instance.SharePath = shareLocalPath;
                     ShareSettings.Instance.FullUsername = username;
                     ShareSettings.Instance.Password = password;
@@ -630,6 +649,7 @@ namespace MgrShare
             {
                 verifyPathWorker.Abort();
                 verifyPathWorker.Dispose();
+                this.DialogResult = DialogResult.None;
                 return;
             }
 
@@ -642,7 +662,7 @@ namespace MgrShare
         }
 
         /// <summary>
-        /// OK's DialogResult is set in the designer, but closing actually happens here or in the
+        /// OK's DialogResult is left as None in the designer; closing actually happens here or in the
         /// completion handler, once saving has succeeded.
         /// </summary>
         private void okButton_Click(object sender, EventArgs e)
@@ -888,7 +908,7 @@ namespace MgrShare
             // okButton
             // 
             this.okButton.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right)));
-            this.okButton.DialogResult = System.Windows.Forms.DialogResult.OK;
+            this.okButton.DialogResult = System.Windows.Forms.DialogResult.None;
             this.okButton.Location = new System.Drawing.Point(155, 278);
             this.okButton.Name = "okButton";
             this.okButton.Size = new System.Drawing.Size(75, 23);
