@@ -116,8 +116,9 @@ namespace Brimelio.Manager.Plugins.NxcVMwarePlugin
         /// </summary>
         public void Copy(int srcid, string name, int dstid)
         {
-            // Unlike New, Edit and Delete, this does not bump the destination's config UUID.
+            // Like New, Edit and Delete, this bumps the destination's config UUID.
             VMwareConnection.Copy(srcid, name, dstid);
+            RemotingClient.Instance.ClientCfg_UpdateConfigUuid(dstid);
         }
 
         /// <summary>
