@@ -352,11 +352,9 @@ namespace Brimelio.Manager.Plugins.NxcVMwarePlugin
             {
                 controller.Reg_SetValue(handle, RegistryValueKind.String, CONNECTION_VALUE_NAME, ConnectionName);
                 // Auto Connect. False/0 if not present.
-                if (AutoConnect)
-                    controller.Reg_SetValue(handle, RegistryValueKind.DWord, AUTO_CONNECT_VALUE_NAME, ConfigBool.ToIntString(AutoConnect));
+                controller.Reg_SetValue(handle, RegistryValueKind.DWord, AUTO_CONNECT_VALUE_NAME, ConfigBool.ToIntString(AutoConnect));
                 // AutoReconnect
-                if (AutoReconnect)
-                    controller.Reg_SetValue(handle, RegistryValueKind.DWord, AUTO_RECONNECT_VALUE_NAME, ConfigBool.ToIntString(AutoReconnect));
+                controller.Reg_SetValue(handle, RegistryValueKind.DWord, AUTO_RECONNECT_VALUE_NAME, ConfigBool.ToIntString(AutoReconnect));
                 // Server, always set since it may be cleared.
                 controller.Reg_SetValue(handle, RegistryValueKind.String, SERVER_VALUE_NAME, ServerUrl);
                 // Desktop, always set since it may be cleared.
