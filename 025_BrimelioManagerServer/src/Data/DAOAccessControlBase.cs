@@ -2126,9 +2126,9 @@ ORDER BY _lvl {(settings.ExplicitAccessOnly ? "DESC" : "ASC")}", sidParams))
                     {
                         while (reader.Read())
                         {
-                            // Rows whose first column, the hierarchy group ID, is NULL are
+                            // Rows whose second column, the privilege SID, is NULL are
                             // skipped.
-                            if (!reader.IsDBNull(0))
+                            if (!reader.IsDBNull(1))
                             {
                                 // A row with an unparseable SID or an empty role name ends the
                                 // walk and denies access. Such a row is not skipped.

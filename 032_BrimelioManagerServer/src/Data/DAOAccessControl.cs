@@ -2655,12 +2655,10 @@ ORDER BY _lvl {(settings.ExplicitAccessOnly ? "DESC" : "ASC")}"))
                     {
                         while (reader.Read())
                         {
-                            // No GID from query means "ExplicitAccessOnly" is on and the
-                            // role has insufficient privilege...
-                            if (!reader.IsDBNull(0))
+                            // A kept level with no privilege row arrives here with a NULL
+                            // `sid` and is skipped.
+                            if (!reader.IsDBNull(1))
                             {
-                                // A kept level with no privilege row arrives here with a NULL
-                                // `sid`, so it ends the loop with no access.
                                 if (!TzSecurityId.TryParse(reader.GetStringOrDefault("sid", ""), out var outSid))
                                 {
                                     Log.LogDebug(Level.Info, $"Unable to parse SID from database.");
