@@ -101,6 +101,7 @@ CREATE TABLE IF NOT EXISTS `config_group` (
             int key = -1;
             int grpid = -1;
             int id = -1;
+            bool skipped = false;
 
             try
             {
@@ -118,6 +119,7 @@ CREATE TABLE IF NOT EXISTS `config_group` (
                         if (id <= 0)
                         {
                             ServerLog.LogError($"Failed tor create group entry for '{name}'.");
+                            skipped = true;
                             continue;
                         }
 
@@ -126,14 +128,16 @@ CREATE TABLE IF NOT EXISTS `config_group` (
                         if (key > 0)
                         {
                             // Registry content of each template key is moved under a new root
-                            // keyed by the group id, then the whole ConfigTemplates root is
-                            // deleted after the loop, including keys whose group insert failed.
+                            // keyed by the group id and the template key is removed; the
+                            // ConfigTemplates root is deleted only when no key was skipped.
                             grpid = DAORegKeys.OpenOrCreateRoot(id, true);
                             DAORegKeys.MoveSubKeys(key, grpid);
+                            DAORegKeys.DeleteKey(key);
                         }
                     }
 
-                    DAORegKeys.DeleteKey(root);
+                    if (!skipped)
+                        DAORegKeys.DeleteKey(root);
                 }
             }
             catch (Exception ex)
@@ -196,7 +200,7 @@ CREATE TABLE IF NOT EXISTS `config_group` (
                         // `name` and its name into `domain`, so TC rows end up with the client id
                         // in `name`, which is what Get and GetList join against client.id and what
                         // FindThinClient matches on.
-                        DBConnection.Instance.ExecuteCommand($"UPDATE `{DAOConfigGroup.TABLE_NAME}` SET `label` = @label, `name` = @domain, `domain` = @name WHERE `id` = @id",
+                        DBConnection.Instance.ExecuteCommand($"UPDATE `{DAOConfigGroup.OLD_TABLE_NAME}` SET `label` = @label, `name` = @domain, `domain` = @name WHERE `id` = @id",
                             new MySqlParameter("@id", group.Id),
                             new MySqlParameter("@label", group.Label),
                             new MySqlParameter("@domain", group.Domain),
@@ -205,9 +209,8 @@ CREATE TABLE IF NOT EXISTS `config_group` (
                 }
 
                 // Drop then rename: any existing config_group is discarded and replaced wholesale
-                // by the old table, so the UPDATEs above must target rows that exist after the
-                // rename; they run against the table being dropped here, so their effect is lost
-                // unless config_group and the old table share rows.
+                // by the old table, so the UPDATEs above target the old table, whose rows
+                // survive the rename.
                 DBConnection.Instance.DropTable(DAOConfigGroup.TABLE_NAME, "BrimelioMgr");
                 DBConnection.Instance.RenameTable(DAOConfigGroup.OLD_TABLE_NAME, DAOConfigGroup.TABLE_NAME, "BrimelioMgr");
 

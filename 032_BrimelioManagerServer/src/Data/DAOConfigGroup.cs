@@ -110,6 +110,7 @@ CREATE TABLE IF NOT EXISTS `config_group` (
 			int newRootKey = -1;
 			int subKey = -1;
 			int id = -1;
+			bool skipped = false;
 			try
 			{
 				if ( -1 != ( oldRootKey = DAORegKeys.OpenOrCreateRoot( "ConfigTemplates" ) ) )
@@ -121,6 +122,7 @@ CREATE TABLE IF NOT EXISTS `config_group` (
 						if ( 0 >= ( id = Insert( GetRootId( ConfigGroupType.TemplateRoot ), ConfigGroupType.ConfigTemplate, name, name, string.Empty, CONFIG_TEMPLATE_DESC, ClientPlatform.Windows ) ) )
 						{
 							ServerLog.LogError( "Failed tor create group entry for '" + name + "'." );
+							skipped = true;
 							continue;
 						}
 
@@ -130,12 +132,14 @@ CREATE TABLE IF NOT EXISTS `config_group` (
 						{
 							newRootKey = DAORegKeys.OpenOrCreateRoot( id, true );
 							DAORegKeys.MoveSubKeys( subKey, newRootKey );
+							DAORegKeys.DeleteKey( subKey );
 						}
 					}
 
-					// The old root is removed once every name has been visited, whether or not its
-					// group insert succeeded.
-					DAORegKeys.DeleteKey( oldRootKey );
+					// The old root is removed only when every name got its group, so a skipped
+					// template keeps its settings for the next start.
+					if ( !skipped )
+						DAORegKeys.DeleteKey( oldRootKey );
 				}
 			}
 			catch ( System.Exception e )
@@ -202,7 +206,7 @@ CREATE TABLE IF NOT EXISTS `config_group` (
 							// move the name to the label
 							grp.Label = DAOThinClient.GetName(grp.Domain);
 							// rename fields for consistency
-							DBConnection.Instance.ExecuteCommand("UPDATE `config_group` SET `label` = @label, `name` = @domain, `domain` = @name WHERE `id` = @id", new MySqlParameter("@id", grp.Id), new MySqlParameter( "@label", grp.Label ), new MySqlParameter("@domain", grp.Domain), new MySqlParameter("@name", grp.Name));
+							DBConnection.Instance.ExecuteCommand("UPDATE `group` SET `label` = @label, `name` = @domain, `domain` = @name WHERE `id` = @id", new MySqlParameter("@id", grp.Id), new MySqlParameter( "@label", grp.Label ), new MySqlParameter("@domain", grp.Domain), new MySqlParameter("@name", grp.Name));
 						}
 					}
 
