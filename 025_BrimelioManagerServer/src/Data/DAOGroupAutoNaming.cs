@@ -51,14 +51,14 @@ CREATE TABLE `group_autonaming` (
 					DBConnection.Instance.ChangeColumn(TABLE_NAME, "name_pattern", "naming_pattern", "TEXT", false, "group_id");
 				}
 				// Each column is checked after the one before it to keep the column order.
-				// next_index is not verified here, so a table that lacks it is not given the
-				// column.
+				// next_index is verified last, so a table that lacks it is given the column.
 				DBConnection.Instance.VerifyColumn(TABLE_NAME, "naming_pattern", "TEXT", false, "group_id");
 				DBConnection.Instance.VerifyColumn(TABLE_NAME, "join_domain", "TINYINT(1)", false, "naming_pattern");
 				DBConnection.Instance.VerifyColumn(TABLE_NAME, "domain_name", "VARCHAR(256)", false, "join_domain");
 				DBConnection.Instance.VerifyColumn(TABLE_NAME, "username", "VARCHAR(256)", false, "domain_name");
 				DBConnection.Instance.VerifyColumn(TABLE_NAME, "password", "VARCHAR(256)", false, "username");
 				DBConnection.Instance.VerifyColumn(TABLE_NAME, "domain_ou", "TEXT", false, "password");
+				DBConnection.Instance.VerifyColumn(TABLE_NAME, "next_index", "INT(11)", false, "domain_ou");
 
 				// Unlike the deferral options class, no TableExists flag is kept.
 				return true;
@@ -179,7 +179,7 @@ WHERE t1.`group_id` = {groupId}")
 			if (DBConnection.Instance.Connected)
 			{
 				using (var reader = DBConnection.Instance.ExecuteReader(@"
-SELECT t3.* FROM logical_client AS t1
+SELECT t3.*, t2.`name` FROM logical_client AS t1
 LEFT JOIN thinclient_group AS t2 ON t1.`grpid` = t2.`id`
 LEFT JOIN group_autonaming AS t3 ON t1.`grpid` = t3.`group_id`
 WHERE t1.`id` = @tcid AND t2.`autoNameClients` = @autoNameClients

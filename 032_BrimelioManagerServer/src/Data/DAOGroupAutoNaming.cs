@@ -60,6 +60,7 @@ CREATE TABLE `group_autonaming` (
                     DBConnection.Instance.VerifyColumn(TABLE_NAME, "username", "VARCHAR(256)", false, "domain_name");
                     DBConnection.Instance.VerifyColumn(TABLE_NAME, "password", "VARCHAR(256)", false, "username");
                     DBConnection.Instance.VerifyColumn(TABLE_NAME, "domain_ou", "TEXT", false, "password");
+                    DBConnection.Instance.VerifyColumnAndDefaultValue(TABLE_NAME, "next_index", "INT(11)", false, "1", "domain_ou");
                     if (DBConnection.Instance.IndexExists(TABLE_NAME, "group_id", "BrimelioMgr"))
                         DBConnection.Instance.DropIndex(TABLE_NAME, "group_id", "BrimelioMgr");
                     DBConnection.Instance.VerifyPrimaryKey(TABLE_NAME, new string[] { "group_id" });
@@ -172,7 +173,7 @@ WHERE t1.`group_id` = " + groupId))
             if (DBConnection.Instance.Connected)
             {
                 using (var dr = DBConnection.Instance.ExecuteReader(@"
-SELECT t3.* FROM logical_client AS t1
+SELECT t3.*, t2.`name` FROM logical_client AS t1
 LEFT JOIN thinclient_group AS t2 ON t1.`grpid` = t2.`id`
 LEFT JOIN group_autonaming AS t3 ON t1.`grpid` = t3.`group_id`
 WHERE t1.`id` = @tcid AND t2.`autoNameClients` = @autoNameClients
