@@ -45,17 +45,18 @@ CREATE TABLE IF NOT EXISTS `ip_range` (
 
                     // Rows are collected first and updated after the reader is disposed, since the
                     // update runs on the same connection.
-                    var rowsToUpdate = new List<IpRange>();
+                    var rowsToUpdate = new List<KeyValuePair<string, IpRange>>();
                     using (MySqlDataReader rdr = DBConnection.Instance.ExecuteReader("SELECT `range` FROM ip_range"))
                     {
                         while (rdr.HasRows && rdr.Read())
                         {
                             // Rows that IpRange.Parse rejects return null, are skipped, and keep
                             // their old text.
-                            var range = IpRange.Parse(rdr.GetString(0));
+                            string oldText = rdr.GetString(0);
+                            var range = IpRange.Parse(oldText);
                             if (range != null)
                             {
-                                rowsToUpdate.Add(range);
+                                rowsToUpdate.Add(new KeyValuePair<string, IpRange>(oldText, range));
                             }
                         }
                     }
@@ -63,11 +64,10 @@ CREATE TABLE IF NOT EXISTS `ip_range` (
                     // Update the rows to the newer format
                     foreach(var oldRange in rowsToUpdate)
                     {
-                        // LIKE with AddressRange plus a trailing wildcard matches the stored text
-                        // by prefix, so every old row beginning with that address is rewritten to
+                        // Each old row is matched by its exact stored text and is rewritten to
                         // the parsed string and enabled.
-                        DBConnection.Instance.ExecuteCommand("UPDATE ip_range SET `range` = @range, `enabled` = 1 WHERE `range` LIKE @pattern",
-                            new MySqlParameter("@range", oldRange.RangeString), new MySqlParameter("@pattern", oldRange.AddressRange + "%"));
+                        DBConnection.Instance.ExecuteCommand("UPDATE ip_range SET `range` = @range, `enabled` = 1 WHERE `range` = @oldRange",
+                            new MySqlParameter("@range", oldRange.Value.RangeString), new MySqlParameter("@oldRange", oldRange.Key));
                     }
                 }
                 return true;

@@ -43,26 +43,26 @@ CREATE TABLE IF NOT EXISTS `{TABLE_NAME}` (
 						DBConnection.Instance.AddUniqueKey(TABLE_NAME, "range", "range");
 
 						// Update range definitions
-						List<IpRange> ranges = new List<IpRange>();
+						Dictionary<string, IpRange> ranges = new Dictionary<string, IpRange>();
 						// All rows are collected and the reader is closed before any UPDATE runs.
 						using (var reader = DBConnection.Instance.ExecuteReader("SELECT `range` FROM ip_range"))
 						{
 							while (reader?.HasRows == true && reader.Read())
 							{
-								IpRange r = IpRange.Parse(reader.GetString(0));
+								string old = reader.GetString(0);
+								IpRange r = IpRange.Parse(old);
 								if (r != null)
-									ranges.Add(r);
+									ranges[old] = r;
 							}
 						}
-						foreach (IpRange range in ranges)
+						foreach (var range in ranges)
 						{
-							// Old rows are matched by prefix: AddressRange plus '%'. Any stored
-							// value starting with that text is rewritten to the canonical
-							// RangeString and enabled. Values that fail to parse are left as they
-							// are.
-							DBConnection.Instance.ExecuteCommand("UPDATE ip_range SET `range` = @range, `enabled` = 1 WHERE `range` LIKE @pattern",
-								new MySqlParameter("@range", range.RangeString),
-								new MySqlParameter("@pattern", range.AddressRange + "%"));
+							// Each old row is matched by its stored text and rewritten to the
+							// canonical RangeString and enabled. Values that fail to parse are
+							// left as they are.
+							DBConnection.Instance.ExecuteCommand("UPDATE ip_range SET `range` = @range, `enabled` = 1 WHERE `range` = @old",
+								new MySqlParameter("@range", range.Value.RangeString),
+								new MySqlParameter("@old", range.Key));
 						}
 					}
 				}
