@@ -115,15 +115,15 @@ ON DUPLICATE KEY UPDATE `ref` = `ref` + 1",
                         // Rows at ref 1 are not decremented; the DELETE removes them instead, so
                         // ref never reaches 0 in the table.
                         DBConnection.Instance.ExecuteCommand(@"
-UPDATE locks SET `ref` = (`ref` - 1) WHERE `name` = @name AND `tag` = '' AND (`ref` - 1) >= 1;
-DELETE FROM locks WHERE `name` = @name AND `tag` = '' AND (`ref` - 1) < 1;",
+DELETE FROM locks WHERE `name` = @name AND `tag` = '' AND (`ref` - 1) < 1;
+UPDATE locks SET `ref` = (`ref` - 1) WHERE `name` = @name AND `tag` = '' AND (`ref` - 1) >= 1;",
                             new MySqlParameter("@name", name));
                     }
                     else
                     {
                         DBConnection.Instance.ExecuteCommand(@"
-UPDATE locks SET `ref` = (`ref` - 1) WHERE `name` = @name AND (`ref` - 1) >= 1;
-DELETE FROM locks WHERE `name` = @name AND (`ref` - 1) < 1;",
+DELETE FROM locks WHERE `name` = @name AND (`ref` - 1) < 1;
+UPDATE locks SET `ref` = (`ref` - 1) WHERE `name` = @name AND (`ref` - 1) >= 1;",
                             new MySqlParameter("@name", name));
                     }
                 }
@@ -131,14 +131,14 @@ DELETE FROM locks WHERE `name` = @name AND (`ref` - 1) < 1;",
                 {
                     DBConnection.Instance.ExecuteCommand(
 @"
+DELETE FROM locks WHERE `name` = @name AND `tag` = @tag AND (`ref` - 1) < 1;
 UPDATE locks SET `ref` = (`ref` - 1) WHERE `name` = @name AND `tag` = @tag AND (`ref` - 1) >= 1;",
                         new MySqlParameter("@name", name), new MySqlParameter("@tag", tag));
                 }
-                // Runs on every path and removes any row under this name still at ref 1, including
-                // other tags, so a tagged Unset can clear untagged or other-tagged locks at count
-                // 1.
+                // Runs on every path and removes any row under this name whose count has fallen
+                // below 1; rows still at ref 1 are kept.
                 DBConnection.Instance.ExecuteCommand(
-                    "DELETE FROM locks WHERE `name` = @name AND (`ref` - 1) < 1;", new MySqlParameter("@name", name));
+                    "DELETE FROM locks WHERE `name` = @name AND `ref` < 1;", new MySqlParameter("@name", name));
             }
         }
 

@@ -99,16 +99,16 @@ ON DUPLICATE KEY UPDATE `ref` = `ref` + 1",
 					{
 						DBConnection.Instance.ExecuteCommand(
 						@"
-UPDATE locks SET `ref` = (`ref` - 1) WHERE `name` = @name AND `tag` = '' AND (`ref` - 1) >= 1;
-DELETE FROM locks WHERE `name` = @name AND `tag` = '' AND (`ref` - 1) < 1;",
+DELETE FROM locks WHERE `name` = @name AND `tag` = '' AND (`ref` - 1) < 1;
+UPDATE locks SET `ref` = (`ref` - 1) WHERE `name` = @name AND `tag` = '' AND (`ref` - 1) >= 1;",
 						new MySqlParameter("@name", name));
 					}
 					else
 					{
 						DBConnection.Instance.ExecuteCommand(
 						@"
-UPDATE locks SET `ref` = (`ref` - 1) WHERE `name` = @name AND (`ref` - 1) >= 1;
-DELETE FROM locks WHERE `name` = @name AND (`ref` - 1) < 1;",
+DELETE FROM locks WHERE `name` = @name AND (`ref` - 1) < 1;
+UPDATE locks SET `ref` = (`ref` - 1) WHERE `name` = @name AND (`ref` - 1) >= 1;",
 						new MySqlParameter("@name", name));
 					}
 				}
@@ -116,14 +116,15 @@ DELETE FROM locks WHERE `name` = @name AND (`ref` - 1) < 1;",
 				{
 					DBConnection.Instance.ExecuteCommand(
 					@"
+DELETE FROM locks WHERE `name` = @name AND `tag` = @tag AND (`ref` - 1) < 1;
 UPDATE locks SET `ref` = (`ref` - 1) WHERE `name` = @name AND `tag` = @tag AND (`ref` - 1) >= 1;",
 					new MySqlParameter("@name", name),
 					new MySqlParameter("@tag", tag));
 				}
 
-				// This runs on every branch and removes any row of this name with `ref` 1 or less,
-				// whatever its tag.
-				DBConnection.Instance.ExecuteCommand("DELETE FROM locks WHERE `name` = @name AND (`ref` - 1) < 1;", new MySqlParameter("@name", name));
+				// This runs on every branch and removes any row of this name whose `ref` has fallen
+				// below 1; rows still at 1 are kept.
+				DBConnection.Instance.ExecuteCommand("DELETE FROM locks WHERE `name` = @name AND `ref` < 1;", new MySqlParameter("@name", name));
 			}
 		}
 
