@@ -112,7 +112,7 @@ UPDATE logical_group SET `pid` = @pid, `type` = @type, `useFilter` = @useFilter,
         {
             // Copying a group into its own subtree would recurse forever, so such a destination is
             // refused.
-            if (DBConnection.Instance.Connected && !IsChild(dstParentId, groupId))
+            if (DBConnection.Instance.Connected && dstParentId != groupId && !IsChild(dstParentId, groupId))
             {
                 var oldGroup = Get(groupId);
                 oldGroup.ParentId = dstParentId;

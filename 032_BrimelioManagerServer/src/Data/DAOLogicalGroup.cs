@@ -126,9 +126,9 @@ UPDATE logical_group SET `pid` = @pid, `type` = @type, `useFilter` = @useFilter,
 
 		public static int Duplicate(int groupId, int dstParentId, bool root)
 		{
-			// Stops a group being copied beneath itself. IsChild(dstParentId, groupId) is true
-			// when groupId is an ancestor of dstParentId.
-			if (DBConnection.Instance.Connected && !IsChild(dstParentId, groupId))
+			// Stops a group being copied beneath itself or its own subtree. IsChild(dstParentId,
+			// groupId) is true when groupId is an ancestor of dstParentId.
+			if (DBConnection.Instance.Connected && dstParentId != groupId && !IsChild(dstParentId, groupId))
 			{
 				// retrieve the source group
 				LogicalGroup source = Get(groupId);
