@@ -157,5 +157,20 @@ namespace MgrService.Tests
             client.ConfigGroup_DeleteGroup(grp);
             Assert.DoesNotContain(grp, client.ConfigGroup_GetIdList(tcRoot));
         }
+
+        [Fact]
+        public void GroupIpListKeepsAddressesBesideAClientNotYetKnown()
+        {
+            int grp = client.ThinClientGroup_Insert(client.ThinClientGroup_GetRootGroupId(), ThinClientGroupType.Logical, "Ip list", "");
+            client.ThinClient_UpdateEntry(new ThinClient("0A1B2C3D4E60") { Name = "tc-ip-1", Platform = ClientPlatform.Linux, LastIP = "10.1.2.3" });
+            client.ThinClient_AddLogicalClient("0A1B2C3D4E60", grp);
+            // A client put in the group before it ever registered has no client row yet.
+            client.ThinClient_AddLogicalClient("0A1B2C3D4E61", grp);
+
+            Assert.Equal(new[] { "10.1.2.3" }, client.ThinClient_GetIpList(grp));
+
+            client.ThinClient_Delete("0A1B2C3D4E60");
+            client.ThinClientGroup_Delete(grp);
+        }
     }
 }

@@ -131,12 +131,12 @@ namespace Brimelio.Manager.Server.Data
                 {
                     if (reader.HasRows)
                     {
-                        // MySQL sorts NULL first in ascending order, so a client with no lastip
-                        // (or no client row) ends the loop before any address is read, which can
-                        // give an empty list.
-                        while (reader.Read() && !reader.IsDBNull(0))
+                        // MySQL sorts NULL first in ascending order; a client with no lastip
+                        // (or no client row) gives a NULL row, which is skipped.
+                        while (reader.Read())
                         {
-                            list.Add(reader.GetString(0));
+                            if (!reader.IsDBNull(0))
+                                list.Add(reader.GetString(0));
                         }
                     }
                 }

@@ -3317,9 +3317,12 @@ ORDER BY t2.`lastip`
                 {
                     if (rdr != null && rdr.HasRows)
                     {
-                        while (rdr.Read() && !rdr.IsDBNull(0))
+                        // A client with no lastip (or no client row) sorts first as NULL and is
+                        // skipped.
+                        while (rdr.Read())
                         {
-                            ip_list.Add(rdr.GetString(0));
+                            if (!rdr.IsDBNull(0))
+                                ip_list.Add(rdr.GetString(0));
                         }
                     }
                 }
