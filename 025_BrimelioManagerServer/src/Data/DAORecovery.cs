@@ -39,7 +39,7 @@ namespace Brimelio.Manager.Server.Data
         {
             if (DBConnection.Instance.Connected)
             {
-                object obj = DBConnection.Instance.ExecuteScalar($"SELECT `pxe` FROM {TABLE_NAME} WHERE `mac` = @mac",
+                object obj = DBConnection.Instance.ExecuteScalar($"SELECT `pxe` FROM {TABLE_NAME} WHERE `mac` = @mac AND `active` = 1",
                     new MySqlParameter("@mac", mac));
                 // An unknown MAC gives a null or DBNull scalar and is reported as disabled.
                 if (!Convert.DBNull.Equals(obj))

@@ -41,13 +41,14 @@ namespace Brimelio.Manager.Server.Data
         }
 
         /// <summary>
-        /// Returns false when not connected or when the stored pxe column is NULL.
+        /// Returns false when not connected, when the MAC is not active, or when the stored pxe
+        /// column is NULL.
         /// </summary>
         public static bool IsEnabled(string mac)
         {
             if (DBConnection.Instance.Connected)
             {
-                var result = DBConnection.Instance.ExecuteScalar("SELECT `pxe` FROM mac_filter WHERE `mac` = @mac",
+                var result = DBConnection.Instance.ExecuteScalar("SELECT `pxe` FROM mac_filter WHERE `mac` = @mac AND `active` = 1",
                         new MySqlParameter("@mac", mac));
                 if (!Object.Equals(result, System.Convert.DBNull))
                     return Convert.ToBoolean(result);
