@@ -184,9 +184,8 @@ namespace Brimelio.Manager.Server.Data {
                 foreach (var key in _EnumerateSubKeys(pid)) {
                     path = !string.IsNullOrWhiteSpace(parentPath) ? $"{parentPath}\\{key.Item2}" : key.Item2;
                     
-                    // The exclusion list is only consulted when it holds more than one entry, so a
-                    // list with a single entry excludes nothing here.
-                    if (exclusions!= null && exclusions.Count > 1 &&
+                    // The exclusion list is only consulted when it holds at least one entry.
+                    if (exclusions!= null && exclusions.Count > 0 &&
                         exclusions.ShouldExcludeKey(path)) {
                         //this key had a path match against the exclusion list. skip it.
                         continue;

@@ -188,8 +188,8 @@ namespace Brimelio.Manager.Server.Data
         }
 
         /// <summary>
-        /// An excluded key is skipped together with its whole subtree. Exclusions are only
-        /// consulted when the collection holds more than one entry.
+        /// An excluded key is skipped together with its whole subtree. Exclusions are consulted
+        /// when the collection holds at least one entry.
         /// </summary>
         public static void GetSubKeyMap(string parentPath, Dictionary<int, string> map, int pid, RegistryExclusionCollection exclusions)
         {
@@ -199,7 +199,7 @@ namespace Brimelio.Manager.Server.Data
                 foreach (var subkey in _EnumerateSubKeys(pid))
                 {
                     subKeyPath = (string.IsNullOrWhiteSpace(parentPath) ? subkey.Item2 : (parentPath + "\\" + subkey.Item2));
-                    if ((exclusions == null) || (exclusions.Count <= 1) || !exclusions.ShouldExcludeKey(subKeyPath))
+                    if ((exclusions == null) || (exclusions.Count < 1) || !exclusions.ShouldExcludeKey(subKeyPath))
                     {
                         if (!map.ContainsValue(subKeyPath))
                             map.Add(subkey.Item1, subKeyPath);
