@@ -87,10 +87,13 @@ CREATE TABLE IF NOT EXISTS `scheduled_tasks` (
                     {
                         // Each record goes through Insert, which reads StartDateTime.Value, so an
                         // old record whose StartDateTime is unset throws here; the catch below
-                        // then skips the drop, leaving the old table to be tried again on the next
-                        // start.
+                        // then skips the drop, leaving the old table, with only the records not yet
+                        // moved, to be tried again on the next start.
                         foreach (var record in records.OrderBy(t => t.Id))
+                        {
                             Insert(record);
+                            DBConnection.Instance.ExecuteCommand($"DELETE FROM {OLD_TABLE_NAME} WHERE `id` = @id", new MySqlParameter("@id", record.Id));
+                        }
 
                         ServerLog.LogDebug(Level.MINIMAL, $"Successfully migrated {records.Count} records to new table.");
                     }

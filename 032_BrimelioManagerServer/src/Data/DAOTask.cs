@@ -68,7 +68,8 @@ CREATE TABLE IF NOT EXISTS `scheduled_tasks` (
         /// <summary>
         /// Copies every old row into scheduled_tasks, then drops the old table, even when it held
         /// no rows. Copied rows get fresh ids from AUTO_INCREMENT. If anything throws before the
-        /// drop, the old table stays and the next call copies its rows again.
+        /// drop, the old table stays with only the rows not yet copied, and the next call copies
+        /// those.
         /// </summary>
         public static void MigrateOldTable()
         {
@@ -85,6 +86,7 @@ CREATE TABLE IF NOT EXISTS `scheduled_tasks` (
                         foreach (ScheduledTask task in oldTasks.OrderBy(t => t.Id))
                         {
                             Insert(task);
+                            DBConnection.Instance.ExecuteCommand("DELETE FROM task WHERE `id` = @id", new MySqlParameter("@id", task.Id));
                         }
                         ServerLog.LogDebug(Level.Info, string.Format("Successfully migrated {0} records to new table.", oldTasks.Count));
                     }
