@@ -1431,7 +1431,9 @@ ON DUPLICATE KEY UPDATE `platform` = @platform, `domain_membership` = @domain_me
                 DBConnection.Instance.ExecuteCommand("UPDATE client SET `fwhost_enabled` = @fwhost_enabled WHERE `id` = @id", new MySqlParameter("@fwhost_enabled", enabled), new MySqlParameter("@id", id));
 
                 // Update Client info to reflect firmware host path if there is one
-                UpdateInfo(id, "FwHostPath=" + fwHostPath);
+                var clientInfo = new ClientInfo(GetInfo(id));
+                clientInfo["FwHostPath"] = fwHostPath;
+                UpdateInfo(id, clientInfo.ToString(), false);
             }
         }
 

@@ -570,7 +570,9 @@ ON DUPLICATE KEY UPDATE `platform` = @platform, `domain_membership` = @domain_me
                 string cmd = "UPDATE " + TABLE_NAME + " SET `fwhost_enabled` = @fwhost_enabled WHERE `id` = @id";
                 DBConnection.Instance.ExecuteCommand(cmd, new MySqlParameter("@fwhost_enabled", enabled), new MySqlParameter("@id", id));
 
-                UpdateInfo(id, "FwHostPath=" + fwHostPath);
+                ClientInfo clientInfo = new ClientInfo(GetInfo(id));
+                clientInfo["FwHostPath"] = fwHostPath;
+                UpdateInfo(id, clientInfo.ToString(), false);
             }
         }
 
