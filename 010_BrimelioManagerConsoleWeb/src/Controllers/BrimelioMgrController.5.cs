@@ -137,16 +137,9 @@ namespace Brimelio.Manager.Console.Web.Controllers
                         );
 
                         // Configure the time zone settings data
-                        if (Convert.ToBoolean(windowsSysprepSettingParams.Timezone_AutoDaylightTime))
-                        {
-                            sysprepSettings.SystemTimeZone = windowsSysprepSettingParams.Timezone_TimeZone;
-                            sysprepSettings.AutoDaylightSavingsTime = true;
-                        }
-                        else
-                        {
-                            sysprepSettings.SystemTimeZone = windowsSysprepSettingParams.Timezone_TimeZone;
-                            sysprepSettings.AutoDaylightSavingsTime = false;
-                        }
+                        // Setting SystemTimeZone resets AutoDaylightSavingsTime, so the zone goes first.
+                        sysprepSettings.SystemTimeZone = windowsSysprepSettingParams.Timezone_TimeZone;
+                        sysprepSettings.AutoDaylightSavingsTime = Convert.ToBoolean(windowsSysprepSettingParams.Timezone_AutoDaylightTime);
 
                         // Configure the local user account settings data
                         sysprepSettings.EnableLocalAdmin = Convert.ToBoolean(windowsSysprepSettingParams.UserAccount_EnableLocalAdmin);

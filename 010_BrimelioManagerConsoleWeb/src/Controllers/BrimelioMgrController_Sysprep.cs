@@ -79,18 +79,10 @@ namespace Brimelio.Manager.Console.Web.Controllers
                         sysprepSettings.ColorDepth = Convert.ToInt32(Convert.ToInt32(obj.Display_ColorDepth));
                         sysprepSettings.Resolution = new Brimelio.Manager.Sysprep.DisplayResolution(Convert.ToInt32(obj.Display_HorzResolution), Convert.ToInt32(obj.Display_VertResolution));
 
-                        // The submitted time zone is stored whether or not automatic daylight
-                        // time is on.
-                        if (Convert.ToBoolean(obj.Timezone_AutoDaylightTime))
-                        {
-                            sysprepSettings.SystemTimeZone = obj.Timezone_TimeZone;
-                            sysprepSettings.AutoDaylightSavingsTime = true;
-                        }
-                        else
-                        {
-                            sysprepSettings.SystemTimeZone = obj.Timezone_TimeZone;
-                            sysprepSettings.AutoDaylightSavingsTime = false;
-                        }
+                        // The submitted time zone is stored whether or not automatic daylight time is on.
+                        // Setting SystemTimeZone resets AutoDaylightSavingsTime, so the zone goes first.
+                        sysprepSettings.SystemTimeZone = obj.Timezone_TimeZone;
+                        sysprepSettings.AutoDaylightSavingsTime = Convert.ToBoolean(obj.Timezone_AutoDaylightTime);
 
                         sysprepSettings.EnableLocalAdmin = Convert.ToBoolean(Convert.ToBoolean(obj.UserAccount_EnableLocalAdmin));
                         sysprepSettings.CopyProfile = Convert.ToBoolean(Convert.ToBoolean(obj.UserAccount_CopyUserProfile));

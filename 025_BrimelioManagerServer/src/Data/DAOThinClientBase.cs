@@ -536,17 +536,9 @@ ON DUPLICATE KEY UPDATE `platform` = @platform, `domain_membership` = @domain_me
             {
                 DBConnection.Instance.ExecuteCommand("UPDATE client SET `fwhost_enabled` = @fwhost_enabled WHERE `id` = @id", new MySqlParameter("@fwhost_enabled", enabled), new MySqlParameter("@id", id));
 
-                var currentInfo = GetInfo(id);
-                if (string.IsNullOrWhiteSpace(currentInfo))
-                {
-                    UpdateInfo(id, "FwHostPath=" + fwHostPath);
-                }
-                else
-                {
-                    var clientInfo = new ClientInfo(currentInfo);
-                    clientInfo["FwHostPath"] = fwHostPath;
-                    UpdateInfo(id, clientInfo.ToString(), false);
-                }
+                var clientInfo = new ClientInfo(GetInfo(id));
+                clientInfo["FwHostPath"] = fwHostPath;
+                UpdateInfo(id, clientInfo.ToString(), false);
             }
         }
 
