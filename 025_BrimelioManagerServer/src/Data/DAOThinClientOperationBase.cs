@@ -422,7 +422,7 @@ ORDER BY `optime` DESC");
                 var sb = new StringBuilder($@"
 SELECT EXISTS (
     SELECT 1 FROM {TABLE_NAME}
-    WHERE optype IN ({(int)ThinClientOperationType.Software | (int)ThinClientOperationType.FirmwareCachedUpdate}, {(int)ThinClientOperationType.FirmwareUpdate}, {(int)ThinClientOperationType.FirmwareWipeUpdate})
+    WHERE optype IN ({(int)ThinClientOperationType.Software}, {(int)ThinClientOperationType.FirmwareCachedUpdate}, {(int)ThinClientOperationType.FirmwareUpdate}, {(int)ThinClientOperationType.FirmwareWipeUpdate})
     AND opstatus IN ({(int)ThinClientOperationStatus.Ready}, {(int)ThinClientOperationStatus.InProgress})");
 
                 // Without a tcid the check covers every client. The @tcid parameter is always
