@@ -1,4 +1,5 @@
 using Brimelio.Manager.Client;
+using System.Collections.Generic;
 using System.Threading;
 using Brimelio.Manager.Common;
 using Brimelio.Manager.Console.Remoting;
@@ -72,6 +73,17 @@ namespace MgrService.Tests
             client.RPC_ClearList(false);
             Assert.True(refreshed.Wait(30000));
             Assert.True(client.Console_Unregister(null));
+            client.Close();
+        }
+
+        [Fact]
+        public void TemplateKeepsTheBindingsItIsCreatedWith()
+        {
+            var client = server.SignIn();
+            Assert.True(client.Start(false));
+            string uid = client.XMLConfig_CreateTemplate(new XmlConfigObject { Name = "bound", Platform = XmlConfigPlatform.NOS_C, UidBindingList = new List<string> { "tmpl-a", "tmpl-b" } });
+            Assert.Equal(new[] { "tmpl-a", "tmpl-b" }, client.XMLConfig_GetConfigObject(uid).UidBindingList);
+            client.XMLConfig_DeleteConfig(uid);
             client.Close();
         }
     }

@@ -390,14 +390,14 @@ namespace Brimelio.Manager.Server.Data
                     "    `uid`, `pid`, `platform`, `type`, `name`, `desc`,\n" +
                     "    `from_scratch`, `model`, `fw_version`, `xmlconfig_version`, `htmlgui_version`,\n" +
                     "    `user_created_sid`, `user_created`, `date_created`,\n" +
-                    "    `user_modified_sid`, `user_modified`, `date_modified`)\n" +
+                    "    `user_modified_sid`, `user_modified`, `date_modified`, `binding_list`)\n" +
 
                     "VALUES(\n" +
 
                     "   ", (obj.Type == XmlConfigObjectType.Client ? "@uid" : "UUID()"), ", @pid, @platform, @type, @name, @desc,\n" +
                     "    @from_scratch, @model, @fw_version, @xmlconfig_version, @htmlgui_version,\n" +
                     "    @user_created_sid, @user_created, @date_created,\n" +
-                    "    @user_created_sid, @user_created, @date_created)\n"),
+                    "    @user_created_sid, @user_created, @date_created, @binding_list)\n"),
 
                     (obj.ParentId >= 0 ? new MySqlParameter("@pid", obj.ParentId) : new MySqlParameter("@pid", null)),
                     new MySqlParameter("@platform", (int)obj.Platform),
@@ -1294,7 +1294,7 @@ namespace Brimelio.Manager.Server.Data
                     "    `binding_list`)\n" +
                     "SELECT\n" +
                     "    UUID(), `pid`, `platform`, `type`, @name, @desc,\n" +
-                    "    `from_scratch`, `model`, `fw_version`, `xmlconfig_version`, @htmlgui_version,\n" +
+                    "    `from_scratch`, `model`, `fw_version`, `xmlconfig_version`, `htmlgui_version`,\n" +
                     "    `user_created_sid`, `user_created`, @date_created,\n" +
                     "    `user_modified_sid`, `user_modified`, @date_created,\n" +
                     "    `binding_list`\n" +
@@ -1338,7 +1338,7 @@ namespace Brimelio.Manager.Server.Data
                     "    `binding_list`)\n" +
                     "SELECT\n" +
                     "    UUID(), `pid`, `platform`, `type`, @name, @desc,\n" +
-                    "    `from_scratch`, `model`, `fw_version`, `xmlconfig_version`, @htmlgui_version,\n" +
+                    "    `from_scratch`, `model`, `fw_version`, `xmlconfig_version`, `htmlgui_version`,\n" +
                     "    `user_created_sid`, `user_created`, @date_created,\n" +
                     "    `user_modified_sid`, `user_modified`, @date_created,\n" +
                     "    `binding_list`\n" +
@@ -1553,7 +1553,7 @@ namespace Brimelio.Manager.Server.Data
                     if (reader.HasRows &&
                         reader.Read())
                     {
-                        return reader.GetInt32(0);
+                        return reader.IsDBNull(0) ? -1 : reader.GetInt32(0);
                     }
                 }
             }

@@ -439,12 +439,12 @@ INSERT IGNORE INTO xmlconfigobject (
     `uid`, `pid`, `platform`, `type`, `name`, `desc`,
     `from_scratch`, `model`, `fw_version`, `xmlconfig_version`, `htmlgui_version`,
     `user_created_sid`, `user_created`, `date_created`,
-    `user_modified_sid`, `user_modified`, `date_modified`)
+    `user_modified_sid`, `user_modified`, `date_modified`, `binding_list`)
 VALUES(
     " + (obj.Type == XmlConfigObjectType.Client ? "@uid" : "UUID()") + @", @pid, @platform, @type, @name, @desc,
     @from_scratch, @model, @fw_version, @xmlconfig_version, @htmlgui_version,
     @user_created_sid, @user_created, @date_created,
-    @user_created_sid, @user_created, @date_created)",
+    @user_created_sid, @user_created, @date_created, @binding_list)",
                 obj.ParentId >= 0 ? new MySqlParameter("@pid", obj.ParentId) : new MySqlParameter("@pid", null),
                 new MySqlParameter("@platform", (int)obj.Platform),
                 new MySqlParameter("@type", (int)obj.Type),
@@ -1409,7 +1409,7 @@ AND `uid` IN ({uidString}) ORDER BY FIELD(`uid`, {uidString})");
                 {
                     if (reader != null && reader.HasRows && reader.Read())
                     {
-                        return reader.GetInt32(0);
+                        return reader.IsDBNull(0) ? -1 : reader.GetInt32(0);
                     }
                 }
             }
