@@ -305,9 +305,10 @@ WHERE `path` IS NULL OR `path` = ''");
         {
             if (DBConnection.Instance.TableExists(REG_VALUE_TABLE_NAME))
             {
-                // Rows whose path already ends in ".xml" count as migrated. For example, a path
+                // Rows whose path already ends in ".xml", or in "/" followed by the name, count as
+                // migrated. For example, a path
                 // "a/b" with the name "config.xml" becomes "a/b/config.xml".
-                var existsScalar = DBConnection.Instance.ExecuteScalar(@"SELECT EXISTS (SELECT 1 FROM xmlregdata WHERE `path` NOT LIKE '%.xml' LIMIT 1)");
+                var existsScalar = DBConnection.Instance.ExecuteScalar(@"SELECT EXISTS (SELECT 1 FROM xmlregdata WHERE `path` NOT LIKE '%.xml' AND RIGHT(`path`, CHAR_LENGTH(`name`) + 1) <> CONCAT('/', `name`) LIMIT 1)");
                 if (!Convert.DBNull.Equals(existsScalar) && Convert.ToBoolean(existsScalar))
                 {
                     // The join goes through a temporary copy of the rows, because MySQL does not
@@ -317,7 +318,7 @@ DROP TEMPORARY TABLE IF EXISTS tmp;
 CREATE TEMPORARY TABLE tmp
 	SELECT `keyid`, `name`, `path`, CONCAT(`path`,'/',`name`) AS fullpath
 	FROM xmlregdata
-	WHERE `path` IS NOT NULL && `path` NOT LIKE '%.xml';
+	WHERE `path` IS NOT NULL && `path` NOT LIKE '%.xml' && RIGHT(`path`, CHAR_LENGTH(`name`) + 1) <> CONCAT('/', `name`);
 
 UPDATE xmlregdata AS og
 JOIN tmp ON og.`keyid` = tmp.`keyid` AND og.`name` = tmp.`name` AND og.`path` = tmp.`path`
