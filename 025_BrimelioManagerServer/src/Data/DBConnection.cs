@@ -271,24 +271,21 @@ namespace Brimelio.Manager.Server.Data
                     if (this.Connected == true)
                     {
                         ServerLog.LogMessage("Successfully connected to database" + (this.connection.Database != "null" ? " \'" + this.connection.Database + "\'" : "") + " on " + this.connection.DataSource);
+                        this.ConnectionEstablished.Set();
                         return true;
                     }
                 }
-                catch (OdbcException ex)
+                catch (MySqlException ex)
                 {
                     ServerLog.LogException(ex, true);
 
                     // Deal with non-existent database by simply redirecting to the system db. (may not be "mysql")
-                    foreach (object error in ex.Errors)
+                    // MySQL error 1049 means an unknown database. Removing the database key
+                    // lets the next attempt connect with no default schema, so the server can
+                    // still be reached and the schema created.
+                    if (ex.Number == 1049 && csBuilder.ContainsKey("database") == true)
                     {
-                        // MySQL error 1049 means an unknown database. Removing the database key
-                        // lets the next attempt connect with no default schema, so the server can
-                        // still be reached and the schema created.
-                        if (((OdbcError)error).NativeError == 1049 && csBuilder.ContainsKey("database") == true)
-                        {
-                            this.csBuilder.Remove("database");
-                            break;
-                        }
+                        this.csBuilder.Remove("database");
                     }
 
                     // Check to see if the MySQL service is not running and was stopped/shutdown if we should attempt to restart it.
@@ -577,10 +574,10 @@ namespace Brimelio.Manager.Server.Data
                 }
                 catch (MySqlException xcp)
                 {
-                    // Only this ErrorCode value is treated as a lost connection: the call waits
+                    // Only a failure to reach the host is treated as a lost connection: the call waits
                     // for the shared connection to come back and then retries. Any other
                     // MySqlException is logged, and the method returns 0.
-                    if (xcp.ErrorCode == -2147467259)
+                    if (xcp.Number == (int)MySqlErrorCode.UnableToConnectToHost)
                     {
                         ServerLog.LogWarning("[Caller: " + callerInfo + "] Command: '" + cmdText + "' Failed : " + xcp.Message);
                         if (WaitForConnection() == true)
@@ -763,7 +760,7 @@ namespace Brimelio.Manager.Server.Data
                 }
                 catch (MySqlException xcp)
                 {
-                    if (xcp.ErrorCode == -2147467259)
+                    if (xcp.Number == (int)MySqlErrorCode.UnableToConnectToHost)
                     {
                         ServerLog.LogWarning("[Caller: " + callerInfo + "] Command: '" + cmdText + "' Failed : " + xcp.Message);
                         if (WaitForConnection() == true)
@@ -847,7 +844,7 @@ namespace Brimelio.Manager.Server.Data
                 }
                 catch (MySqlException xcp)
                 {
-                    if (xcp.ErrorCode == -2147467259)
+                    if (xcp.Number == (int)MySqlErrorCode.UnableToConnectToHost)
                     {
                         ServerLog.LogWarning("[Caller: " + callerInfo + "] Command: '" + cmdText + "' Failed : " + xcp.Message);
                         if (WaitForConnection() == true)
@@ -992,15 +989,15 @@ namespace Brimelio.Manager.Server.Data
                     // Tables without an auto-increment column are left unchanged.
                     if (!identityColumn.IsEmpty())
                     {
-                        if (!IsTableEmpty(tableName, DEFAULT_TABLE_SCHEMA))
+                        if (!IsTableEmpty(tableName, databaseName))
                         {
                             // Setting AUTO_INCREMENT to the current maximum is enough, because
                             // MySQL raises a value at or below the maximum to max + 1. For
                             // example, MAX = 42 gives a next id of 43, and an empty table gets 0,
                             // which starts again from the lowest value.
-                            nextIndex = Math.Max(0, (int)DBConnection.Instance.ExecuteScalar("SELECT MAX(`" + identityColumn + "`) FROM " + tableName));
+                            nextIndex = Math.Max(0, (int)DBConnection.Instance.ExecuteScalar("SELECT MAX(`" + identityColumn + "`) FROM `" + databaseName + "`.`" + tableName + "`"));
                         }
-                        reseedSql = String.Format("ALTER TABLE `{0}` AUTO_INCREMENT = {1}", tableName, nextIndex);
+                        reseedSql = String.Format("ALTER TABLE `{0}`.`{1}` AUTO_INCREMENT = {2}", databaseName, tableName, nextIndex);
                         MySqlHelper.ExecuteNonQuery(this.connection, reseedSql);
                     }
                 }
@@ -1180,7 +1177,7 @@ namespace Brimelio.Manager.Server.Data
                         colInfo.IsNullable = (DbR.GetString(2).Equals("YES", StringComparison.OrdinalIgnoreCase));
                         if (!DbR.IsDBNull(3))
                         {
-                            colInfo.CharMaxLength = DbR.GetInt32(3);
+                            colInfo.CharMaxLength = (int)Math.Min(DbR.GetInt64(3), int.MaxValue);
                         }
                         if (!DbR.IsDBNull(4))
                         {
@@ -1550,7 +1547,10 @@ namespace Brimelio.Manager.Server.Data
             {
                 cmdText.Append(" NOT NULL");
             }
-            cmdText.Append(" DEFAULT " + defaultValue);
+            if (defaultValue != null)
+            {
+                cmdText.Append(" DEFAULT " + defaultValue);
+            }
             try
             {
                 MySqlHelper.ExecuteNonQuery(this.connection, cmdText.ToString());
@@ -1682,7 +1682,10 @@ namespace Brimelio.Manager.Server.Data
             {
                 cmdText.Append(" NOT NULL");
             }
-            cmdText.Append(" DEFAULT " + defaultValue);
+            if (defaultValue != null)
+            {
+                cmdText.Append(" DEFAULT " + defaultValue);
+            }
             if (!precedingColumn.IsEmpty())
             {
                 cmdText.Append(" AFTER `" + precedingColumn + "`");
@@ -1706,7 +1709,10 @@ namespace Brimelio.Manager.Server.Data
             {
                 cmdText.Append(" NOT NULL");
             }
-            cmdText.Append(" DEFAULT " + defaultValue);
+            if (defaultValue != null)
+            {
+                cmdText.Append(" DEFAULT " + defaultValue);
+            }
             if (!precedingColumn.IsEmpty())
             {
                 cmdText.Append(" AFTER `" + precedingColumn + "`");

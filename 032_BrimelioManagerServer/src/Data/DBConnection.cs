@@ -1597,7 +1597,7 @@ namespace Brimelio.Manager.Server.Data
                         result.IsNullable = reader.GetString(2).Equals("YES", StringComparison.OrdinalIgnoreCase);
 
                         if (!reader.IsDBNull(3))
-                            result.CharMaxLength = reader.GetInt32(3);
+                            result.CharMaxLength = (int)Math.Min(reader.GetInt64(3), int.MaxValue);
                         // A NULL default is stored as the text "NULL", never as null. A caller
                         // comparing against a column whose default is NULL therefore has to pass
                         // "NULL".
@@ -1651,7 +1651,7 @@ namespace Brimelio.Manager.Server.Data
                         result.IsNullable = reader.GetString("IS_NULLABLE").Equals("YES", StringComparison.OrdinalIgnoreCase);
 
                         if (!reader.IsDBNull("CHARACTER_MAXIMUM_LENGTH"))
-                            result.CharMaxLength = reader.GetInt32("CHARACTER_MAXIMUM_LENGTH");
+                            result.CharMaxLength = (int)Math.Min(reader.GetInt64("CHARACTER_MAXIMUM_LENGTH"), int.MaxValue);
                         // Unlike GetColumnInfo, a NULL default here leaves DefaultValue at its
                         // initial value instead of "NULL".
                         if (!reader.IsDBNull("COLUMN_DEFAULT"))
@@ -2060,8 +2060,8 @@ namespace Brimelio.Manager.Server.Data
         /// <summary>
         /// MODIFY replaces the whole column definition. NOT NULL is written only when notNull is
         /// set, so otherwise the column becomes nullable. Attributes not restated here, such as
-        /// AUTO_INCREMENT or a comment, are removed. DEFAULT is always written with defaultValue as
-        /// raw SQL. Without precedingColumn, the column keeps its place.
+        /// AUTO_INCREMENT or a comment, are removed. DEFAULT is written with defaultValue as raw
+        /// SQL when defaultValue is not null. Without precedingColumn, the column keeps its place.
         /// </summary>
         public bool ModifyColumn(string databaseName, string tableName, string columnName, string columnType, bool notNull, string defaultValue, string precedingColumn = null)
         {
@@ -2069,7 +2069,8 @@ namespace Brimelio.Manager.Server.Data
             if (notNull)
                 commandText.Append(" NOT NULL");
 
-            commandText.Append(" DEFAULT " + defaultValue);
+            if (defaultValue != null)
+                commandText.Append(" DEFAULT " + defaultValue);
 
             if (!precedingColumn.IsEmpty())
                 commandText.Append(" AFTER `" + precedingColumn + "`");
