@@ -71,12 +71,15 @@ namespace Brimelio.Manager.Server.Data
                 var val = this["EXTRA"];
                 return (val != null && val.Contains("auto_increment", StringComparison.OrdinalIgnoreCase));
             }
-            // Appends the flag and ignores the value passed. Setting it twice gives
-            // "auto_increment auto_increment", and setting false still adds the flag.
+            // Appends the flag when true and not yet present; removes it when false.
             set
             {
                 var val = this["EXTRA"];
-                if (val.IsEmpty())
+                if (value == IsAutoIncrement)
+                    return;
+                if (!value)
+                    this["EXTRA"] = System.Text.RegularExpressions.Regex.Replace(val, "auto_increment", "", System.Text.RegularExpressions.RegexOptions.IgnoreCase).Trim();
+                else if (val.IsEmpty())
                     this["EXTRA"] = "auto_increment";
                 else
                     this["EXTRA"] = val + " auto_increment";
