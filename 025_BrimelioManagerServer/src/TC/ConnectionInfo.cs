@@ -163,11 +163,13 @@ namespace Brimelio.Manager.Server.TC {
 		#region Overrides
 
 		/// <summary>
-		/// Hashes by reference, so two instances that Equals reports as equal usually hash
-		/// differently and do not find each other as dictionary or set keys.
+		/// Hashes Host, AgentType, ShouldRefresh and UsingWsRelay, so instances that Equals
+		/// reports as equal hash alike and find each other as dictionary or set keys.
 		/// </summary>
 		public override int GetHashCode() {
-			return base.GetHashCode();
+			int hash = Host != null ? Host.GetHashCode() : 0;
+			hash = hash * 31 + AgentType.GetHashCode();
+			return hash * 31 + ( ShouldRefresh ? 2 : 0 ) + ( UsingWsRelay ? 1 : 0 );
 		}
 
 		/// <summary>

@@ -910,9 +910,15 @@ namespace Brimelio.Manager.Server.TC
             return !(a == b);
         }
 
+        /// <summary>
+        /// Hashes Host, AgentType, ShouldRefresh and UsingWsRelay, so instances that Equals
+        /// reports as equal hash alike.
+        /// </summary>
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            int hash = Host != null ? Host.GetHashCode() : 0;
+            hash = hash * 31 + AgentType.GetHashCode();
+            return hash * 31 + (ShouldRefresh ? 2 : 0) + (UsingWsRelay ? 1 : 0);
         }
         #endregion
         #region ICloneable
