@@ -194,7 +194,7 @@ namespace Brimelio.SecureAgent.Entities
 					break;
 
 				case RegValueKind.Binary:
-					var byteArray = valueData as byte[];
+					var byteArray = valueData as byte[] ?? (valueData is string hexText && hexText.TryParseToByteArray(out var parsedBytes) ? parsedBytes : null);
 					// BitConverter writes pairs like "0A-1B"; replacing the dashes gives "0A 1B",
 					// which TryParseToByteArray reads back because it strips whitespace.
 					Value = byteArray != null ? BitConverter.ToString(byteArray).Replace("-", " ") : string.Empty;
@@ -207,7 +207,7 @@ namespace Brimelio.SecureAgent.Entities
 					break;
 
 				case RegValueKind.MultiString:
-					var stringArray = valueData as string[] ?? new string[] { };
+					var stringArray = valueData as string[] ?? (valueData is string multiText ? multiText.Split(new string[] { "/r/n" }, StringSplitOptions.None) : new string[] { });
 					// The delimiter is the literal four-character text "/r/n", not a line break;
 					// GetValueData and RegKeyValue.DataString split on the same text, so all of
 					// them must change together. Example: {"a","b"} becomes "a/r/nb".
