@@ -524,10 +524,18 @@ namespace MgrRoleAdminTool
                     // With no roles at all, the tree keeps whatever it showed before.
                     if (roleCollection != null && roleCollection.Count > 0)
                     {
-                        rolesTreeListView.BeginUpdate();
-                        rolesTreeListView.ClearObjects();
-                        rolesTreeListView.SetObjects(roleCollection, true);
-                        rolesTreeListView.EndUpdate();
+                        MethodInvoker refreshTree = () =>
+                        {
+                            rolesTreeListView.BeginUpdate();
+                            rolesTreeListView.ClearObjects();
+                            rolesTreeListView.SetObjects(roleCollection, true);
+                            rolesTreeListView.EndUpdate();
+                        };
+
+                        if (InvokeRequired)
+                            Invoke(refreshTree);
+                        else
+                            refreshTree();
                     }
 
                     return true; // success
@@ -732,10 +740,8 @@ namespace MgrRoleAdminTool
                     }
 
                 }
-                else
-                {
-                    impersonation = new Impersonation(domain, username1 ?? username, loginDialog.Password);
-                }
+
+                impersonation = new Impersonation(domain, username1 ?? username, loginDialog.Password);
             }
 
             // Loading happens inside a modal progress dialog. LoadRoles runs off the UI thread,
@@ -1473,7 +1479,7 @@ namespace MgrRoleAdminTool
                         progDialog.UpdateMessage("Removing privileges for \"{0}\"...", privGroup.Name);
 
                         roleCollection.Remove(privGroup);
-                        roleCollection.Remove(privGroup);
+                        updatedRoles.Remove(privGroup.SidString);
 
                         if (Connected)
                             _rem.AccessControl_DeletePrivilegeGroup(groupId, new[] { privGroup.SidString });
@@ -1510,7 +1516,7 @@ namespace MgrRoleAdminTool
                             progDialog.UpdateMessage("Removing privileges for \"{0}\"...", privGroup.Name);
 
                             roleCollection.Remove(privGroup);
-                            roleCollection.Remove(privGroup);
+                            updatedRoles.Remove(privGroup.SidString);
 
                             if (Connected)
                                 _rem.AccessControl_DeletePrivilegeGroup(groupId, new[] { privGroup.SidString });

@@ -217,6 +217,33 @@ namespace MgrRoleAdminTool.Tests
         }
 
         [Fact]
+        public void EditedPrivileges_DeletedThenSaved_StayDeletedOnTheServer()
+        {
+            WithForm((form, roles) =>
+            {
+                var client = Client(form);
+                var technicians = client.AccessControl_GetRoles().Single(r => r.Name == "telveNia Manager Technicians").SidString;
+                var kept = client.AccessControl_GetPrivilegeGroup(technicians);
+                client.AccessControl_DeletePrivilegeGroup(0, technicians);
+                Reload(form);
+
+                Select(roles, "Administrators");
+                Click(form, "copyToolStripButton");
+                Select(roles, "telveNia Manager Technicians");
+                Click(form, "pasteToolStripButton");
+                Select(roles, "telveNia Manager Technicians");
+                Click(form, "deleteToolStripButton");
+                Click(form, "saveToolStripButton");
+                var saved = client.AccessControl_GetPrivilegeGroup(technicians);
+
+                // The other tests find the role's privileges as they were.
+                if (kept != null)
+                    client.AccessControl_InsertOrUpdatePrivileges(kept);
+                Assert.Null(saved);
+            });
+        }
+
+        [Fact]
         public void Paste_GivesTheTargetItsOwnCopy_LaterEditsLeaveTheClipboard()
         {
             WithForm((form, roles) =>
