@@ -627,7 +627,7 @@ namespace MgrRoleAdminTool
 				System.Threading.Tasks.Task.Factory.StartNew(() =>
 				{
 					if (this.InvokeRequired)
-						this.Invoke(new OwnerShowDelegate(this.ShowDialog));
+						this.Invoke(new ShowDelegate(this.ShowDialog));
 					else
 						ShowDialog();
 				}, this.cancelSource.Token);
@@ -644,7 +644,7 @@ namespace MgrRoleAdminTool
 				System.Threading.Tasks.Task.Factory.StartNew(() =>
 				{
 					if (this.InvokeRequired)
-						this.Invoke(new OwnerShowDelegate(this.ShowDialog));
+						this.Invoke(new OwnerShowDelegate(this.ShowDialog), owner);
 					else
 						ShowDialog(owner);
 				}, this.cancelSource.Token);
@@ -663,7 +663,7 @@ namespace MgrRoleAdminTool
 		/// </summary>
 		public static SplashDialog Show(IWin32Window owner, string text, string caption, int progressValue, int progressMaximum, int progressStep, bool canCancel, CancelType actionOnCancel)
 		{
-			SplashDialog dialog = new SplashDialog(text, caption) { Value = progressValue, Maximum = progressMaximum, Step = progressStep, CanCancel = canCancel, ActionOnCancel = actionOnCancel };
+			SplashDialog dialog = new SplashDialog(caption, text) { Value = progressValue, Maximum = progressMaximum, Step = progressStep, CanCancel = canCancel, ActionOnCancel = actionOnCancel };
 			return (dialog.ShowDialogAsync(owner) ? dialog : null);
 		}
 
