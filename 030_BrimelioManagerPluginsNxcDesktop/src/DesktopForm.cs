@@ -346,6 +346,10 @@ namespace Brimelio.Manager.Plugins.NxcDesktopPlugin
 		/// </summary>
 		void lbBg_SelectedIndexChanged(object sender, EventArgs e)
 		{
+			if (lbBg.SelectedItem == null)
+			{
+				return;
+			}
 			_selectedBg = (string)lbBg.SelectedItem;
 			try
 			{

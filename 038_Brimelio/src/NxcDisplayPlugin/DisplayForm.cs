@@ -272,6 +272,10 @@ namespace NxcDisplayPlugin
 
         private void lbBg_SelectedIndexChanged(object sender, EventArgs e)
         {
+            if (lbBg.SelectedItem == null)
+            {
+                return;
+            }
             _selectedBg = (string)lbBg.SelectedItem;
             try
             {
