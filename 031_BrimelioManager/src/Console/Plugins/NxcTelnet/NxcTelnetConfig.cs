@@ -46,9 +46,9 @@ namespace Brimelio.Manager.Console.Plugins.NxcTelnet
 
 		public void Edit(IMgrConsole console,int uid, string name)
 		{
-			// The saved connection name is inserted unquoted after "-s", so a name containing
-			// spaces reaches the applet as more than one argument.
-			ShowTermApplet(console,uid,String.Format("-c telnet -s {0}", name));
+			// The saved connection name is quoted after "-s", so a name containing
+			// spaces reaches the applet as one argument.
+			ShowTermApplet(console,uid,String.Format("-c telnet -s \"{0}\"", name));
 		}
 
 		// These all just call the linux console equivalents.
