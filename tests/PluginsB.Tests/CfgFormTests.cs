@@ -490,6 +490,39 @@ namespace PluginsB.Tests
             }
         }
 
+        /// <summary>Edit of a session whose name has a space hands the applet that name as one argument after -s.</summary>
+        [Fact]
+        public void TerminalEditPassesANameWithASpaceAsOneArgument()
+        {
+            int g = Group("B-TelnetEdit");
+            var rem = RemotingClient.Instance;
+            string serial = "B-TelnetEdit", fltk = Path.Combine(Brimelio.Manager.NxcApi.NxcConsolePlugin.FLTK_UTILS_PATH, Brimelio.Manager.NxcApi.NxcConsolePlugin.DEF_FLTK);
+            string tool = Path.Combine(fltk, "term.exe"), record = Path.Combine(fltk, "args.txt");
+            rem.Reg_SetValue(rem.Reg_CreateKey(rem.Reg_OpenRoot(g, true), "properties"), Microsoft.Win32.RegistryValueKind.String, "Serial", serial);
+            Directory.CreateDirectory(fltk);
+            File.WriteAllText(tool, "#!/bin/sh\nprintf '%s\\n' \"$@\" > \"$(dirname \"$0\")/args.tmp\"; mv \"$(dirname \"$0\")/args.tmp\" \"$(dirname \"$0\")/args.txt\"\n");
+            System.Diagnostics.Process.Start("chmod", "+x " + tool).WaitForExit();
+            string cwd = Environment.CurrentDirectory;
+            CfgForm form = null;
+            try
+            {
+                File.WriteAllText(Path.Combine(Brimelio.Manager.NxcApi.NxcConsolePlugin.GetConfigPath(serial), "sessions.conf"), "[HKEY_LOCAL_MACHINE\\Software\\Microsoft\\WBT\\Clients\\Registration\\Telnet\\Connections\\Host 1]\r\nDescription=1Host 1\r\n");
+                Brimelio.Manager.NxcApi.NxcLinuxConsolePlugin.ImportSessions(rem, serial, g);
+                Ui.Run(() => form = Open(g, "NxcTelnet"));
+                Ui.Run(() => Edit(form, Items(form, "NxcTelnet").Single()));
+                for (var until = DateTime.UtcNow.AddSeconds(30); !File.Exists(record) && DateTime.UtcNow < until;) System.Threading.Thread.Sleep(200);
+                Assert.Equal(new[] { "-c", "telnet", "-s", "Host 1" }, File.ReadAllLines(record));
+            }
+            finally
+            {
+                Environment.CurrentDirectory = cwd;
+                Ui.Run(() => form?.Dispose());
+                rem.ConfigGroup_DeleteGroup(g);
+                Directory.Delete(Brimelio.Manager.NxcApi.NxcConsolePlugin.UTILS_PATH, true);
+                Directory.Delete(Brimelio.Manager.NxcApi.NxcConsolePlugin.GetConfigPath(serial), true);
+            }
+        }
+
         /// <summary>
         /// The terminal plug-ins edit sessions in the device's own terminal applet (term.exe), which
         /// this machine lacks; a session comes in as the plug-ins import the applet's sessions.conf.

@@ -64,9 +64,9 @@ namespace Brimelio.Manager.Plugins.NxcTelnetPlugin
 
         public void Edit(Console.IMgrConsole console, int uid, string name)
         {
-            // The name is appended unquoted, so a name containing spaces reaches the terminal
-            // applet as several arguments.
-            ShowTermApplet(console, uid, "-c telnet -s " + name);
+            // The name is quoted, so a name containing spaces reaches the terminal applet as
+            // a single argument.
+            ShowTermApplet(console, uid, "-c telnet -s \"" + name + "\"");
         }
 
 

@@ -59,9 +59,9 @@ namespace Brimelio.Manager.Plugins.NxcICAPlugin
 
         public void Edit(IMgrConsole console, int uid, string name)
         {
-            // The name is appended unquoted, so an entry name containing spaces reaches the applet
-            // as several arguments.
-            ShowTermApplet(console, uid, "-c ica -s " + name);
+            // The name is appended quoted, so an entry name containing spaces reaches the applet
+            // as one argument.
+            ShowTermApplet(console, uid, "-c ica -s \"" + name + "\"");
         }
 
 

@@ -54,9 +54,9 @@ namespace Brimelio.Manager.Plugins.NxcFirefox
 		
 		public void Edit(IMgrConsole console, int uid, string name)
 		{
-			// The name is appended unquoted, so a name containing spaces reaches the applet as
-			// several arguments after "-s".
-			ShowTermApplet(console, uid, "-c browser -s " + name);
+			// The name is appended quoted, so a name containing spaces reaches the applet as
+			// one argument after "-s".
+			ShowTermApplet(console, uid, "-c browser -s \"" + name + "\"");
 		}
 	}
 }

@@ -50,8 +50,8 @@ namespace Brimelio.Manager.Plugins.NxcRdpPlugin {
 	
 		public void Edit(IMgrConsole console, int uid, string name) {
 			// The same as New plus " -s " and the connection name, for example "-c rdp -s office".
-			// The name is joined in unquoted, so a name with spaces is split.
-			ShowTermApplet(console, uid,  "-c " + NXC_TYPE.ToLower() + " -s " + name );
+			// The name is joined in quoted, so a name with spaces stays one argument.
+			ShowTermApplet(console, uid,  "-c " + NXC_TYPE.ToLower() + " -s \"" + name + "\"" );
 		}
 	
 		// Explicitly implement base interface methods on derived type.

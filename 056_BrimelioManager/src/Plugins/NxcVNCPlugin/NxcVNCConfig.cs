@@ -72,9 +72,9 @@ namespace Brimelio.Manager.Plugins.NxcVNCPlugin
 
         public void Edit(IMgrConsole console, int uid, string name)
         {
-            // The name is appended unquoted to the applet arguments, so a name containing spaces
-            // reaches the applet as several words.
-            base.ShowTermApplet(console, uid, "-c vncviewer -s " + name);
+            // The name is appended quoted to the applet arguments, so a name containing spaces
+            // reaches the applet as one word.
+            base.ShowTermApplet(console, uid, "-c vncviewer -s \"" + name + "\"");
         }
 
         void IMgrConsolePlugin.Delete(int uid, string name)

@@ -54,10 +54,9 @@ namespace Brimelio.Manager.Console.Plugins.NxcFirefox
 
         public void Edit(IMgrConsole console, int uid, string name)
         {
-            // The name is appended unquoted after "-s", so a name containing spaces or leading
-            // dashes reaches the applet as separate arguments; a null name yields a trailing "-s "
-            // with nothing after it.
-            base.ShowTermApplet(console, uid, "-c browser -s " + name);
+            // The name is appended quoted after "-s", so a name containing spaces reaches the
+            // applet as one argument.
+            base.ShowTermApplet(console, uid, "-c browser -s \"" + name + "\"");
         }
     }
 }
