@@ -71,18 +71,21 @@ namespace Brimelio.Manager.Server.AccessControl
             {
                 try
                 {
-                    // A null WindowsIdentity in the operation context makes Get throw; the catch
-                    // below turns that into the fallback to the process identity.
+                    // A sessionful call without a WindowsIdentity in the operation context is denied
+                    // rather than given the process identity.
                     if (OperationContext.Current != null && OperationContext.Current.SessionId != null)
                     {
-                        return Get(OperationContext.Current?.ServiceSecurityContext?.WindowsIdentity);
+                        WindowsIdentity callerIdentity = OperationContext.Current.ServiceSecurityContext?.WindowsIdentity;
+                        if (callerIdentity == null)
+                            throw new UnauthorizedAccessException("No Windows identity in the operation context.");
+                        return Get(callerIdentity);
                     }
                     else if (ServiceSecurityContext.Current != null && ServiceSecurityContext.Current.WindowsIdentity != null)
                     {
                         return Get(ServiceSecurityContext.Current.WindowsIdentity);
                     }
                 }
-                catch
+                catch (Exception ex) when (!(ex is UnauthorizedAccessException))
                 {
                 }
 
