@@ -393,9 +393,10 @@ namespace Brimelio.Manager.Server
                         FileInfo[] biosPackageFiles = tmp.GetFiles();
                         foreach (FileInfo bpFile in biosPackageFiles)
                         {
-                            biosInfo = BiosInfo.ReadBiosInfo(bpFile.FullName);
-                            if (biosInfo != null)
+                            BiosInfo bpInfo = BiosInfo.ReadBiosInfo(bpFile.FullName);
+                            if (bpInfo != null)
                             {
+                                biosInfo = bpInfo;
                                 foundBlob = true;
                                 // With overwriteExisting false, an existing target makes CopyTo
                                 // throw. The install then returns false, files copied before it
@@ -570,9 +571,10 @@ namespace Brimelio.Manager.Server
                         FileInfo[] biosPackageFiles = tmp.GetFiles();
                         foreach (FileInfo bpFile in biosPackageFiles)
                         {
-                            biosInfo = BiosInfo.ReadBiosInfo(bpFile.FullName);
-                            if (biosInfo != null)
+                            BiosInfo bpInfo = BiosInfo.ReadBiosInfo(bpFile.FullName);
+                            if (bpInfo != null)
                             {
+                                biosInfo = bpInfo;
                                 foundBlob = true;
                                 bpFile.CopyTo(Path.Combine(binRepoPath, bpFile.Name), overwriteExisting);
                             }
