@@ -82,7 +82,7 @@ namespace Brimelio.Manager.CfgCloning
 		/// </summary>
 		private static readonly RegistryExclusion TEMPLATE_INFO_EXCLUSION =
 			new RegistryExclusion(@"HKEY_LOCAL_MACHINE\Software\telveNia\template",
-				new [] { TEMPLATE_NAME_VALUE, TEMPLATE_MANAGER_VERSION_VALUE });
+				new [] { TEMPLATE_NAME_VALUE, TEMPLATE_UUID_VALUE, TEMPLATE_MANAGER_VERSION_VALUE });
 
 		private static string[] CONFIG_FILES = new string[] {
 			"files.tar", "files.tar.gz", "mozillaCfg.tar.gz"
@@ -823,7 +823,7 @@ namespace Brimelio.Manager.CfgCloning
 
 					// Only the last extension is checked, so "a.tar.gz" is accepted as ".gz". On
 					// the share, only the file name is used and any folder part is dropped.
-					var importTarFileInfo = new FileInfo(Path.Combine(tempDir, importFileName));
+					var importTarFileInfo = new FileInfo(Path.Combine(tempDir, Path.GetFileName(importFileName)));
 					if (!importTarFileInfo.Extension.Equals(@".gz", StringComparison.OrdinalIgnoreCase) &&
 						!importTarFileInfo.Extension.Equals(@".tar", StringComparison.OrdinalIgnoreCase) &&
 						!importTarFileInfo.Extension.Equals(@".zip", StringComparison.OrdinalIgnoreCase))
