@@ -346,15 +346,15 @@ namespace Brimelio.Manager.CfgCloning
 
 				// The archive is extracted over the template folder itself, so the files extracted
 				// from it are rewritten and then re-packed below.
-				SevenZip.ExtractArchiveTo(srcFile, dstPath, true, true);
+				if (!SevenZip.ExtractArchiveTo(srcFile, dstPath, true, true))
+				{
+					ServerLog.LogWarning("Failed to expand template '{0}'.", tmplName);
+					return false;
+				}
 
 				string pDesired = Path.Combine(dstPath, PharosCfgTemplate.TEMPLATE_DESIRED);
 				string pDefault = Path.Combine(dstPath, PharosCfgTemplate.TEMPLATE_DEFAULT);
 				string pInfo = Path.Combine(dstPath, PharosCfgTemplate.TEMPLATE_INFO);
-
-				// The old archive is deleted before the new zip is renamed, because File.Move does
-				// not overwrite an existing file.
-				File.Delete(srcFile);
 
 				/* save the received configuration in a single file */
 				File.WriteAllText(Path.Combine(dstPath, type == "desired" ? PharosCfgTemplate.TEMPLATE_DESIRED : PharosCfgTemplate.TEMPLATE_DEFAULT), jConfig.ToString());
@@ -364,6 +364,10 @@ namespace Brimelio.Manager.CfgCloning
 
 				string[] opts = new string[] { pDesired, pDefault, pInfo };
 				sevenZip.AddOrUpdate(opts);
+
+				// The old archive is deleted before the new zip is renamed, because File.Move does
+				// not overwrite an existing file.
+				File.Delete(srcFile);
 
 				/* Rename to TTMP */
 				File.Move(Path.Combine(dstPath, tmplName) + ".zip", Path.Combine(dstPath, tmplName) + ".ttmp");
