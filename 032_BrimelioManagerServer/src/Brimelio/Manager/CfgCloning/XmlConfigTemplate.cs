@@ -194,6 +194,7 @@ namespace Brimelio.Manager.CfgCloning
                                 else
                                 {
                                     ServerLog.LogError($"Failed to duplicate XML config data from ({srcTmpl.Id})'{srcTmpl.Name}' to ({tmpl.Id})'{tmpl.Name}'.");                                    
+                                    return false;
                                 }
 
                                 ServerLog.LogMessage($"Successfully generated XML config template ({tmpl.Id})'{tmpl.Name}' from ({srcTmpl.Id})'{srcTmpl.Name}'.");
@@ -306,7 +307,11 @@ namespace Brimelio.Manager.CfgCloning
                                     }
 
                                     // Duplicate from old instance to new template instance...
-                                    DAOXmlRegistry.DuplicateValues(srcTmpl.Id, dstTmpl.Id, regExclusionList.ToArray());
+                                    if (!DAOXmlRegistry.DuplicateValues(srcTmpl.Id, dstTmpl.Id, regExclusionList.ToArray()))
+                                    {
+                                        ServerLog.LogError($"Failed to apply XML Config template ({srcTmpl.Id})'{srcTmpl.Name}' to ({dstTmpl.Id})'{dstTmpl.Name}'.");
+                                        return false;
+                                    }
 
                                     // Records who applied the template on the destination object.
                                     DAOXmlConfigObject.SetModified(dstTmpl.Id, userSidString, username);
@@ -857,6 +862,11 @@ namespace Brimelio.Manager.CfgCloning
 
                     Server.TC.ObderenAgentManager.ImportXmlConfigDir(nextID, outMd5Map, importDir, importFiles.First());
                 }
+                else
+                {
+                    ServerLog.LogError("Failed to insert XML Config template object from \"{0}\".", importDir);
+                    return false;
+                }
 
                 ServerLog.LogMessage("Successfully imported XML Config template from \"{0}\".", importDir);
             }
@@ -1045,6 +1055,16 @@ namespace Brimelio.Manager.CfgCloning
                         return false;
                     }
 
+                    if (!newTemplateName.IsEmpty())
+                    {
+                        tmplObj.Name = newTemplateName;
+                    }
+
+                    if (newTemplateDescription != null)
+                    {
+                        tmplObj.Description = newTemplateDescription;
+                    }
+
                     // Delete existing template object + keys
                     var existObj = DAOXmlConfigObject.Get(tmplObj.Name);
 
@@ -1066,6 +1086,11 @@ namespace Brimelio.Manager.CfgCloning
 
                         // Load config data
                         Server.TC.ObderenAgentManager.ImportXmlConfigDir(nextID, outMd5Map, tempRandDir, importFiles.First());
+                    }
+                    else
+                    {
+                        ServerLog.LogError("Failed to insert XML Config template object from \"{0}\".", importFileName);
+                        return false;
                     }
 
                     ServerLog.LogMessage("Successfully imported XML Config template \"{0}\".", importFileName);
