@@ -24,7 +24,7 @@ namespace Brimelio.SecureAgent
     /// </summary>
     public class GaldaVioApiClient : IDisposable
     {
-        private static readonly Regex _baseUrlRegex = new Regex("^(?<scheme>https?)?(?:://)?(?<host>[^/:]+):?(?<port>\\d+)?/?.*$", RegexOptions.IgnoreCase | RegexOptions.Compiled);
+        private static readonly Regex _baseUrlRegex = new Regex("^(?<scheme>https?)?(?:://)?(?<host>\\[[^\\]/]+\\]|[0-9a-f]*:[0-9a-f]*:[0-9a-f:.]*|[^/:]+):?(?<port>\\d+)?/?.*$", RegexOptions.IgnoreCase | RegexOptions.Compiled);
         /// <summary>
         /// Every route starts with '/', so it resolves from the host root and any path on
         /// BaseAddress is ignored. The setter builds BaseAddress without a path anyway.
