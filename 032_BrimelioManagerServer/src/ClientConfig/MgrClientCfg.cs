@@ -133,7 +133,8 @@ namespace Brimelio.Manager.Server.ClientConfig
                 }
                 ObderenAgentManager.ExtractConfigFiles(cfgdir);
                 
-                DirectoryInfo di = new DirectoryInfo(Path.Combine(cfgdir, !archiveSubpath.IsEmpty() ? archiveSubpath.TrimStart(new char[] { '\\', '/' }).Replace('/', '\\') : ""));
+                String subpath = !archiveSubpath.IsEmpty() ? archiveSubpath.TrimStart(new char[] { '\\', '/' }).Replace('/', '\\') : "";
+                DirectoryInfo di = new DirectoryInfo(subpath.IsEmpty() ? cfgdir : CombineWithinDirectory(cfgdir, subpath));
                 if (!di.Exists)
                 {
                     di.Create();
@@ -143,9 +144,10 @@ namespace Brimelio.Manager.Server.ClientConfig
                 {
                     foreach (var filename in filesToRemove)
                     {
-                        if (File.Exists(filename))
+                        String removePath = CombineWithinDirectory(di.FullName, filename);
+                        if (File.Exists(removePath))
                         {
-                            File.Delete(filename);
+                            File.Delete(removePath);
                         }
                     }
                 }
@@ -164,14 +166,6 @@ namespace Brimelio.Manager.Server.ClientConfig
                                 conn.Connect();
                             }
                         }
-                        if (Directory.Exists(srcpath))
-                        {
-                            Microsoft.VisualBasic.FileIO.FileSystem.MoveDirectory(new DirectoryInfo(srcpath).FullName, di.FullName, true);
-                        }
-                        else if (File.Exists(srcpath))
-                        {
-                            Microsoft.VisualBasic.FileIO.FileSystem.MoveFile(Path.GetFullPath(srcpath), Path.Combine(di.FullName, Path.GetFileName(srcpath)), true);
-                        }
                     }
                     else
                     {
@@ -180,7 +174,23 @@ namespace Brimelio.Manager.Server.ClientConfig
                         {
                             srcpath = Path.Combine(NetPath.GetLocalPath(ss.ShareUncPath), srcpath);
                         }
-
+                        else
+                        {
+                            srcpath = Path.Combine(ss.ShareUncPath, srcpath);
+                            if (!Toolkit.WNetConnection.Exists(Path.GetPathRoot(srcpath)))
+                            {
+                                conn = new Toolkit.WNetConnection(Path.GetPathRoot(srcpath), ss.Username, ss.Password);
+                                conn.Connect();
+                            }
+                        }
+                    }
+                    if (Directory.Exists(srcpath))
+                    {
+                        Microsoft.VisualBasic.FileIO.FileSystem.MoveDirectory(new DirectoryInfo(srcpath).FullName, di.FullName, true);
+                    }
+                    else if (File.Exists(srcpath))
+                    {
+                        Microsoft.VisualBasic.FileIO.FileSystem.MoveFile(Path.GetFullPath(srcpath), Path.Combine(di.FullName, Path.GetFileName(srcpath)), true);
                     }
                     
                 }
