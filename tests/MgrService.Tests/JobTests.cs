@@ -124,6 +124,20 @@ namespace MgrService.Tests
         }
 
         [Fact]
+        public void GroupCannotMoveIntoItsGrandchild()
+        {
+            int tcRoot = client.ConfigGroup_GetRootId(ConfigGroupType.ThinClientsRoot);
+            int a = client.ConfigGroup_Insert(tcRoot, ClientPlatform.Linux, ConfigGroupType.ThinClientGroup, "Move A", "Move A", "", "");
+            int b = client.ConfigGroup_Insert(a, ClientPlatform.Linux, ConfigGroupType.ThinClientGroup, "Move B", "Move B", "", "");
+            int c = client.ConfigGroup_Insert(b, ClientPlatform.Linux, ConfigGroupType.ThinClientGroup, "Move C", "Move C", "", "");
+            Assert.True(client.ConfigGroup_CanMoveGroup(c, a));
+            Assert.False(client.ConfigGroup_CanMoveGroup(a, c));
+            client.ConfigGroup_DeleteGroup(c);
+            client.ConfigGroup_DeleteGroup(b);
+            client.ConfigGroup_DeleteGroup(a);
+        }
+
+        [Fact]
         public void ConfigGroupsRegistryTemplatesAndXmlConfig()
         {
             int tcRoot = client.ConfigGroup_GetRootId(ConfigGroupType.ThinClientsRoot);

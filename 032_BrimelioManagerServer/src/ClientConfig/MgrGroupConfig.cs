@@ -178,7 +178,7 @@ namespace Brimelio.Manager.Server.ClientConfig
             }
             /* Can the group be moved to the destination group? */
             if (grpid != npid && !IsChild(grpid, npid)
-                && !IsChild(npid, grpid))
+                && !IsDescendant(npid, grpid))
             {
                 ConfigGroupType gType = DAOConfigGroup.GetType(grpid);
                 ConfigGroupType nType = DAOConfigGroup.GetType(npid);
