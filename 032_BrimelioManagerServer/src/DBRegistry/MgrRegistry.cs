@@ -234,7 +234,7 @@ namespace Brimelio.Manager.Server.DBRegistry
                 }
                 else if (rv.Type == RegistryValueKind.String)
                 {
-                    bLine.Append("\"" + rv.Value + "\"");
+                    bLine.Append("\"" + rv.Value.Replace("\\", "\\\\").Replace("\"", "\\\"") + "\"");
                 }
                 else
                 {
