@@ -86,5 +86,13 @@ namespace MgrService.Tests
             Assert.Equal(new[] { "XtaSetup.exe" }, client.Xta_EnumeratePackages());
             Assert.Equal(FileVersionInfo.GetVersionInfo(versioned).FileVersion, client.Xta_GetLatestVersion());
         }
+
+        [Fact]
+        public void AutoNamingKeepsAColonDelimitedMac()
+        {
+            Assert.True(client.AutoNaming_AddSettings(new AutoNamingSettings { Mac = "0A:1B:2C:3D:4E:62", NewName = "lab-pc-2" }));
+            Assert.Equal("lab-pc-2", client.AutoNaming_Get("0A:1B:2C:3D:4E:62")?.NewName);
+            Assert.True(client.AutoNaming_Remove("0A:1B:2C:3D:4E:62"));
+        }
     }
 }

@@ -35,7 +35,7 @@ namespace Brimelio.Manager.Server.Data
                 {
                     DBConnection.Instance.ExecSQL(@"
 CREATE TABLE IF NOT EXISTS `autonaming_settings` (
-    `mac` VARCHAR(16) NOT NULL PRIMARY KEY,
+    `mac` VARCHAR(17) NOT NULL PRIMARY KEY,
     `new_name` VARCHAR(64) NOT NULL,
     `join_domain` TINYINT(1) NOT NULL,
     `domain_name` VARCHAR(256) NOT NULL,

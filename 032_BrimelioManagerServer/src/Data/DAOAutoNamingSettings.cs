@@ -23,12 +23,12 @@ namespace Brimelio.Manager.Server.Data
 				// rows are not carried over.
 				DBConnection.Instance.DropTable(OLD_TABLE_NAME, "BrimelioMgr");
 				// Only a missing table is created. An existing table is only checked for its
-				// engine, so column changes here never reach existing databases.
+				// engine and its mac width.
 				if (!DBConnection.Instance.TableExists(TABLE_NAME, "BrimelioMgr"))
 				{
 					DBConnection.Instance.ExecSQL(@"
 CREATE TABLE IF NOT EXISTS `autonaming_settings` (
-	`mac` VARCHAR(16) NOT NULL PRIMARY KEY,
+	`mac` VARCHAR(17) NOT NULL PRIMARY KEY,
 	`new_name` VARCHAR(64) NOT NULL,
 	`join_domain` TINYINT(1) NOT NULL,
 	`domain_name` VARCHAR(256) NOT NULL,
@@ -40,6 +40,7 @@ CREATE TABLE IF NOT EXISTS `autonaming_settings` (
 				else
 				{
 					DBConnection.Instance.VerifyTableEngine(TABLE_NAME, "InnoDB", "BrimelioMgr");
+					DBConnection.Instance.VerifyColumn(TABLE_NAME, "mac", "VARCHAR(17)");
 				}
 
 				return true;
