@@ -186,5 +186,34 @@ namespace MgrService.Tests
             client.ThinClient_Delete("0A1B2C3D4E60");
             client.ThinClientGroup_Delete(grp);
         }
+
+        [Fact]
+        public void RootListingCountsAndSortsAClientWithoutALogicalRow()
+        {
+            string id = "0A1B2C3D4E70";
+            client.ThinClient_UpdateEntry(new ThinClient(id) { Name = "tc-root-1", Platform = ClientPlatform.Linux });
+            // Sorted by the lock column in the database, and by name in memory with a platform filter.
+            foreach (var (platform, sortBy) in new[] { ((int?)null, "locked"), ((int?)ClientPlatform.Linux, "name") })
+            {
+                var page = client.ThinClient_GetGroupClientListPaginated(0, 1, 100, platform, null, sortBy, "asc");
+                Assert.Contains(page.items, c => c.Id == id);
+                Assert.Equal(page.items.Count, page.totalCount);
+            }
+            client.ThinClient_Delete(id);
+        }
+
+        [Fact]
+        public void SearchSortsByNameAndByPublicAddress()
+        {
+            foreach (var (id, name) in new[] { ("0A1B2C3D4E71", "srch-b"), ("0A1B2C3D4E72", "srch-a") })
+            {
+                client.ThinClient_UpdateEntry(new ThinClient(id) { Name = name, Platform = ClientPlatform.Linux });
+                client.ThinClient_AddLogicalClient(id, 0);
+            }
+            Assert.Equal(new[] { "srch-a", "srch-b" }, client.ThinClient_GetGroupClientListPaginated(0, 1, 10, null, null, "name", "asc", "srch-").items.Select(c => c.Name));
+            Assert.Equal(2, client.ThinClient_GetGroupClientListPaginated(0, 1, 10, null, null, "publicip", "asc", "srch-").items.Count);
+            client.ThinClient_Delete("0A1B2C3D4E71");
+            client.ThinClient_Delete("0A1B2C3D4E72");
+        }
     }
 }

@@ -128,6 +128,7 @@ CREATE TABLE IF NOT EXISTS `{TABLE_NAME}` (
                     DBConnection.Instance.VerifyIndex(TABLE_NAME, "ix_grpid_dynamic", new string[] { "grpid", "dynamic" });
                     DBConnection.Instance.VerifyIndex(TABLE_NAME, "idx_logical_client_grpid_alive_id", new string[] { "grpid", "id" });
                     DBConnection.Instance.VerifyIndex(TABLE_NAME, "idx_logical_client_dynamic_grpid", new string[] { "dynamic", "grpid", "id" });
+                }
 
                     // Create exception logging infrastructure first
                     if (ServerLog.DebugLogging)
@@ -180,7 +181,6 @@ CREATE TABLE IF NOT EXISTS `{TABLE_NAME}` (
                     // Remove old lineage refresh SP from the logical client hot path
                     if (DBConnection.Instance.StoredProcedureExists(SP_REPOPULATE_GROUP_LINEAGE_NAME, "BrimelioMgr"))
                         DBConnection.Instance.DropStoredProcedure(SP_REPOPULATE_GROUP_LINEAGE_NAME, "BrimelioMgr");
-                }
 
                 // Need to populate client entries that are currently missing...
                 ResolveClientEntries();
@@ -398,11 +398,10 @@ SELECT EXISTS (
                 }
                 else if (grpid > 0)
                 {
-                    // dynamic is passed as includingDynamic: a dynamic insert matches any existing
-                    // row in the group, a static insert only a static one. On a match the existing
-                    // row's flag is overwritten instead of adding a second row, which the (id,
-                    // grpid) key would refuse.
-                    if (!Exists(id, grpid, dynamic))
+                    // Any existing row in the group, static or dynamic, counts as a match. On a
+                    // match the existing row's flag is overwritten instead of adding a second row,
+                    // which the (id, grpid) key would refuse.
+                    if (!Exists(id, grpid, true))
                     {
                         sql = $"INSERT IGNORE INTO {TABLE_NAME} (`id`, `grpid`, `dynamic`) VALUES(@id, @grpid, @dynamic)";
                         DBConnection.Instance.ExecuteInsert(sql, new MySqlParameter("@id", id), new MySqlParameter("@grpid", grpid), new MySqlParameter("@dynamic", dynamic));
@@ -471,8 +470,11 @@ SELECT EXISTS (
             {
 
                 // Check if the entry already exists...
-                if (Exists(id, ngrpid) && Exists(id, grpid))
+                if (Exists(id, ngrpid, true) && Exists(id, grpid, true))
                 {
+                    // A static row moved onto a dynamic one leaves the client static there.
+                    if (Exists(id, grpid))
+                        Insert(id, ngrpid);
                     // Delete the grpid entry...
                     Delete(id, grpid);
                 }
@@ -1592,13 +1594,13 @@ AND tc.`agent` = {(int)agentType}");
                 {
                     // For name ascending sorting, ensure empty names go last
                     var timestamp = DateTime.Now.AddMinutes(-3).ToFileTime();
-                    // Name ascending orders by the liveness bucket and then by id; the name column
-                    // is not part of this clause. The bucket is 1 for alive clients, and also for
+                    // Name ascending orders by the liveness bucket, then by name with empty names
+                    // last, then by id. The bucket is 1 for alive clients, and also for
                     // clients not marked alive whose time_stamp falls within the last three
                     // minutes. The cutoff comes from DateTime.ToFileTime, which counts
                     // 100-nanosecond ticks, so time_stamp has to hold values in that unit. Three
                     // minutes is 1,800,000,000 ticks.
-                    return $"ORDER BY CASE WHEN tc.`alive` = 1 OR (tc.`alive` = 0 AND tc.`time_stamp` > {timestamp}) THEN 1 ELSE 0 END DESC, tc.`id` ASC";
+                    return $"ORDER BY CASE WHEN tc.`alive` = 1 OR (tc.`alive` = 0 AND tc.`time_stamp` > {timestamp}) THEN 1 ELSE 0 END DESC, CASE WHEN tc.`name` IS NULL OR tc.`name` = '' THEN 1 ELSE 0 END, tc.`name` ASC, tc.`id` ASC";
                 }
                 else
                 {
@@ -2549,14 +2551,14 @@ LIMIT {pageSize} OFFSET {(page - 1) * pageSize}");
                 // First get the total count for the group
                 var countSql = new StringBuilder($@"
 SELECT COUNT(DISTINCT tc.`id`) AS total
-FROM logical_client AS lc
-INNER JOIN {DAOThinClient.TABLE_NAME} AS tc ON lc.`id` = tc.`id`
+FROM {DAOThinClient.TABLE_NAME} AS tc
+LEFT JOIN logical_client AS lc ON lc.`id` = tc.`id` AND lc.`grpid` = {groupId}
 ");
 
                 bool hasWhereClause = false;
 
                 countSql.Append($@"
-WHERE lc.`grpid` = {groupId}");
+WHERE ({groupId} = 0 OR lc.`grpid` = {groupId})");
                 hasWhereClause = true;
                 
                 // Exclude root entries (grpid = 0) when requested
@@ -2594,10 +2596,9 @@ WHERE tc.`agent` = {(int)agentType}");
 
                 // STREAMING OFFSET/LIMIT: Build SQL query with conditional filtering to handle both cases
                 var rowSql = new StringBuilder();
-                // The group 0 query reads every row of the client table, with lockId fixed to
-                // NULL, grpId to 0 and grpName to 'Thin Clients'. Clients missing from
-                // logical_client still show, and locks are not joined. That query starts without a
-                // WHERE, while the subgroup query already has one.
+                // The group 0 query reads every row of the client table, with grpId fixed to 0
+                // and grpName to 'Thin Clients'. Clients missing from logical_client still show.
+                // That query starts without a WHERE, while the subgroup query already has one.
                 hasWhereClause = false;
                 
                 // Always include timestamp columns needed for alive calculations, populate lockId, grpId and grpName columns
@@ -2607,9 +2608,10 @@ WHERE tc.`agent` = {(int)agentType}");
                     // to ensure all clients are included, even those without entries in logical_client table
                     rowSql = new StringBuilder(@"
 SELECT DISTINCT tc.*, ws.`wsrelay_ip`, ws.`wsrelay_port`, ws.`public_ip`, ws.`private_ip`, ws.`version`, ws.`reg_code`,
-    NULL AS `lockId`, 0 AS `grpId`, 'Thin Clients' AS `grpName`
+    lk.`name` AS `lockId`, 0 AS `grpId`, 'Thin Clients' AS `grpName`
 FROM client AS tc
-LEFT JOIN " + DAOWsClient.TABLE_NAME + " AS ws ON tc.`id` = ws.`id`");
+LEFT JOIN " + DAOWsClient.TABLE_NAME + @" AS ws ON tc.`id` = ws.`id`
+LEFT JOIN " + DAOLocks.TABLE_NAME + " AS lk ON tc.`id` = lk.`name`");
                 }
                 else
                 {
@@ -2680,7 +2682,7 @@ AND tc.`agent` = {(int)agentType}");
                     if (groupId == 0)
                     {
                         // When fetching from master group, count from client table
-                        totalCountSql.Append("\r\nSELECT COUNT(DISTINCT tc.`id`) AS total\r\nFROM client AS tc");
+                        totalCountSql.Append("\r\nSELECT COUNT(DISTINCT tc.`id`) AS total\r\nFROM client AS tc\r\nWHERE 1 = 1");
                     }
                     else
                     {
@@ -2698,7 +2700,7 @@ WHERE lc.`grpid` = {groupId}");
                         {
                             // For Thin Clients group, exclude clients that belong to any other group
                             totalCountSql.Append($@"
-WHERE tc.`id` NOT IN (SELECT DISTINCT lc2.`id` FROM logical_client AS lc2 WHERE lc2.`grpid` != 0)");
+AND tc.`id` NOT IN (SELECT DISTINCT lc2.`id` FROM logical_client AS lc2 WHERE lc2.`grpid` != 0)");
                         }
                         else
                         {
@@ -2885,9 +2887,11 @@ AND tc.`agent` = {(int)agentType}");
                 if (total > 0)
                 {
                     var rowSql = new System.Text.StringBuilder($@"
-SELECT DISTINCT tc.*, lk.`name` AS `lockId`, lc.`grpid` AS `grpId`, grp.`name` AS `grpName`
+SELECT DISTINCT tc.*, ws.`wsrelay_ip`, ws.`wsrelay_port`, ws.`public_ip`, ws.`private_ip`, ws.`version`, ws.`reg_code`,
+    lk.`name` AS `lockId`, lc.`grpid` AS `grpId`, grp.`name` AS `grpName`
 FROM {TABLE_NAME} AS lc
 INNER JOIN {DAOThinClient.TABLE_NAME} AS tc ON lc.`id` = tc.`id`
+LEFT JOIN {DAOWsClient.TABLE_NAME} AS ws ON lc.`id` = ws.`id`
 LEFT JOIN locks AS lk ON lc.`id` = lk.`name`
 LEFT JOIN {DAOThinClientGroup.TABLE_NAME} AS grp ON lc.`grpid` = grp.`id`
 WHERE (lc.`id` IN (SELECT `id` FROM {TABLE_NAME} GROUP BY `id` HAVING COUNT(`id`) = 1)
@@ -3019,9 +3023,11 @@ WHERE tc.`agent` = {(int)agentType}");
                     var lastTcid = navTokens?.ContainsKey("LastId") == true ? navTokens["LastId"]?.ToString() : null;
 
                     var rowSql = new System.Text.StringBuilder($@"
-SELECT DISTINCT tc.*, lk.`name` AS `lockId`, lc.`grpid` AS `grpId`, grp.`name` AS `grpName`
+SELECT DISTINCT tc.*, ws.`wsrelay_ip`, ws.`wsrelay_port`, ws.`public_ip`, ws.`private_ip`, ws.`version`, ws.`reg_code`,
+    lk.`name` AS `lockId`, lc.`grpid` AS `grpId`, grp.`name` AS `grpName`
 FROM {TABLE_NAME} AS lc
 INNER JOIN {DAOThinClient.TABLE_NAME} AS tc ON lc.`id` = tc.`id`
+LEFT JOIN {DAOWsClient.TABLE_NAME} AS ws ON lc.`id` = ws.`id`
 LEFT JOIN locks AS lk ON lc.`id` = lk.`name`
 LEFT JOIN {DAOThinClientGroup.TABLE_NAME} AS grp ON lc.`grpid` = grp.`id`
 ");
