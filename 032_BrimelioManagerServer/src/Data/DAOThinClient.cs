@@ -2148,7 +2148,7 @@ WHERE lc.`grpid` = @groupId");
                 if (!string.IsNullOrEmpty(lastId))
                 {
                     // When no group is specified, use INNER JOIN, otherwise use LEFT JOIN
-                    var pagingCondition = CursorPaginationHelper.BuildCursorPaginationCondition(lastId, groupId == 0, "t1");
+                    var pagingCondition = CursorPaginationHelper.BuildCursorPaginationCondition(lastId, groupId == 0, "tc");
                     sqlBuilder.Append(pagingCondition);
                 }
 
