@@ -42,6 +42,17 @@ namespace MgrService.Tests
             client.Close();
         }
 
+        [Fact]
+        public void GroupReadBackKeepsItsMaximumDeferralTime()
+        {
+            var client = server.SignIn();
+            Assert.True(client.Start(false));
+            int id = client.ThinClientGroup_InsertGroupObject(new ThinClientGroup { ParentId = 0, Name = "deferring", DeferralOptions = new DeferralOptions(0, true, 60, 0, false, 30) });
+            Assert.Equal(30, client.ThinClientGroup_Get(id).DeferralOptions.MaxDeferralTime);
+            client.ThinClientGroup_Delete(id);
+            client.Close();
+        }
+
         [Fact(Skip = "open: with MgrHost/MgrPort in the server's ConsoleSettings.json (its own client, which server plug-ins need), Mono's Net.TCP listener now and then leaves a connection the server makes to itself accepted but unread (its preamble stays in the socket), so the call inside the server and its caller wait forever")]
         public void PluginConnectionsAnswerThroughTheServerAndSignInStillWorks()
         {

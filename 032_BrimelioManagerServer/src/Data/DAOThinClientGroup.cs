@@ -355,7 +355,7 @@ END
                                             EndIP = oldGroup.EndIP
                                         });
 
-                                        foreach (string tcid in DAOLogicalThinClient.GetClientIdList(grpId))
+                                        foreach (string tcid in DAOLogicalThinClient.GetClientIdList(oldGroup.Id))
                                         {
                                             DAOLogicalThinClient.Move(tcid, oldGroup.Id, grpId);
                                         }
@@ -805,7 +805,7 @@ WHERE `id` = @id",
             {
                 // Refuses a destination inside the group's own subtree; IsChild is true when
                 // groupId is an ancestor of dstpid. -1 is returned in that case.
-                if (!IsChild(dstpid, groupId))
+                if (dstpid != groupId && !IsChild(dstpid, groupId))
                 {
                     ThinClientGroup origGroup = Get(groupId, true, false);
                     origGroup.ParentId = dstpid;
@@ -995,7 +995,7 @@ SELECT grp.*, an.group_id AS autoNamingGroupId, an.naming_pattern, an.join_domai
                     if (DAODeferralOptions.TableExists)
                     {
                         query.Append($@",
-    df.groupId AS deferralOptionsGroupId, df.canDefer, df.acceptTimeout, df.idlePeriod, df.onReboot");
+    df.groupId AS deferralOptionsGroupId, df.canDefer, df.acceptTimeout, df.idlePeriod, df.onReboot, df.maxDeferralTime");
                     }
 
                     // Client counts are grouped in a subquery so the join adds at most one row per
@@ -1438,7 +1438,7 @@ SELECT grp.*, an.group_id AS autoNamingGroupId, an.naming_pattern, an.join_domai
                 if (DAODeferralOptions.TableExists)
                 {
                     query.Append($@",
-    df.groupId AS deferralOptionsGroupId, df.canDefer, df.acceptTimeout, df.idlePeriod, df.onReboot");
+    df.groupId AS deferralOptionsGroupId, df.canDefer, df.acceptTimeout, df.idlePeriod, df.onReboot, df.maxDeferralTime");
                 }
 
                 query.Append($@",
@@ -1606,7 +1606,7 @@ SELECT grp.*, an.group_id AS autoNamingGroupId, an.naming_pattern, an.join_domai
                 if (DAODeferralOptions.TableExists)
                 {
                     query.Append($@",
-    df.groupId AS deferralOptionsGroupId, df.canDefer, df.acceptTimeout, df.idlePeriod, df.onReboot");
+    df.groupId AS deferralOptionsGroupId, df.canDefer, df.acceptTimeout, df.idlePeriod, df.onReboot, df.maxDeferralTime");
                 }
 
                 query.Append($@",
@@ -1784,7 +1784,7 @@ SELECT grp.*, an.group_id AS autoNamingGroupId, an.naming_pattern, an.join_domai
                 if (DAODeferralOptions.TableExists)
                 {
                     query.Append($@",
-    df.groupId AS deferralOptionsGroupId, df.canDefer, df.acceptTimeout, df.idlePeriod, df.onReboot");
+    df.groupId AS deferralOptionsGroupId, df.canDefer, df.acceptTimeout, df.idlePeriod, df.onReboot, df.maxDeferralTime");
                 }
 
                 query.Append($@",
