@@ -193,8 +193,9 @@ VALUES(@tcid, @tcname, @optype, @opstatus, @user_sid, @username, @params)",
             {
                 int id = DBConnection.Instance.ExecuteInsert(
                     $@"
-INSERT IGNORE INTO client_op (`tcid`, `tcname`, `optype`, `opstatus`, `user_sid`, `username`, `params`)
-VALUES(@tcid, @tcname, @optype, @opstatus, @user_sid, @username, @params)",
+INSERT IGNORE INTO client_op (`ruid`, `tcid`, `tcname`, `optype`, `opstatus`, `user_sid`, `username`, `params`)
+VALUES(@ruid, @tcid, @tcname, @optype, @opstatus, @user_sid, @username, @params)",
+                    new MySqlParameter("@ruid", rootGroupUuid?.ToString()),
                     new MySqlParameter("@tcid", tcid),
                     new MySqlParameter("@tcname", tcname),
                     new MySqlParameter("@optype", (int)type),
@@ -337,7 +338,7 @@ WHERE v.`id` = @valId",
                 return;
 
             DBConnection.Instance.ExecuteCommand(
-                $"UPDATE client_op SET `opstatus` = @opstatus WHERE `id` = @id",
+                $"UPDATE client_op SET `err` = @opstatus WHERE `id` = @id",
                 new MySqlParameter("@id", id),
                 new MySqlParameter("@opstatus", error)
             );
