@@ -22,6 +22,7 @@ namespace Brimelio.Manager.Server.Data {
       int r;
       int grpid;
       int kid, pid;
+      bool allMoved = true;
 
       // This order must match the GroupType values, because casts and IndexOf convert between the
       // two.
@@ -37,6 +38,7 @@ namespace Brimelio.Manager.Server.Data {
           foreach (string tname in sklist) {
             if ((grpid = Insert(GetRootId(GroupType.TmpRoot), ThinClientPlatform.NxdRnd, GroupType.Template, tname, tname, "", "Configuration Template")) == -1) {
               ServerLog.LogError("Failed tor create group entry for '" + tname + "'");
+              allMoved = false;
             } else {
               kid = DAORegKeys.OpenKey(r, tname);
               pid = DAORegKeys.OpenRoot(grpid);
@@ -45,7 +47,9 @@ namespace Brimelio.Manager.Server.Data {
           }
         }
 
-        DAORegKeys.DeleteKey(r);
+        if (allMoved) {
+          DAORegKeys.DeleteKey(r);
+        }
       }
     }
 
