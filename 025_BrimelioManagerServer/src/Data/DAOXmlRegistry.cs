@@ -530,6 +530,7 @@ AND (`path` = @path OR (`path` = @keyPath AND `name` = @valueName))",
                     MAX_VALUE_LENGTH = DBConnection.Instance.GetColumnMaxLength(REG_VALUE_TABLE_NAME, "value");
                 }
 
+                value = value ?? string.Empty;
                 var byteCount = Encoding.Unicode.GetByteCount(value);
                 if (MAX_VALUE_LENGTH > 0 && byteCount >= MAX_VALUE_LENGTH)
                 {

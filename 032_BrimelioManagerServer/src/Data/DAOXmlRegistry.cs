@@ -610,6 +610,7 @@ AND (`path` = @path OR (`path` = @keyPath AND `name` = @valueName))",
                 if (MAX_VALUE_LENGTH <= 0)
                     MAX_VALUE_LENGTH = DBConnection.Instance.GetColumnMaxLength(REG_VALUE_TABLE_NAME, "value");
 
+                value = value ?? String.Empty;
                 int count = Encoding.Unicode.GetByteCount(value);
 
                 if (MAX_VALUE_LENGTH > 0 && count >= MAX_VALUE_LENGTH)
