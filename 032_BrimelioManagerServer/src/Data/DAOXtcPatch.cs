@@ -133,8 +133,8 @@ namespace Brimelio.Manager.Server.Data
 			OdbcDataReader reader;
 			ArrayList list = new ArrayList();
 
-			// Reads ids from client_op, not from xtc_patch.
-			if ((reader = DBConnection.GetInstance().ExecuteReader("SELECT id FROM `client_op`")) != null)
+			// Reads ids from xtc_patch.
+			if ((reader = DBConnection.GetInstance().ExecuteReader("SELECT id FROM `xtc_patch`")) != null)
 			{
 				while (reader.Read())
 				{
