@@ -343,8 +343,8 @@ namespace Brimelio.Manager.Server.Data
                 return false;
             }
 
-            // Up to MAX_CONNECT_ATTEMPTS tries. Only an OdbcException leads to another try; any
-            // other exception closes and returns false at once. A try that opens without error but
+            // Up to MAX_CONNECT_ATTEMPTS tries. Only an OdbcException or MySqlException leads to
+            // another try; any other exception closes and returns false at once. A try that opens without error but
             // is not Open afterwards moves straight to the next one with no pause. With the 30
             // second connect timeout, three failing tries take about 3 × (30 s + 1 s) ≈ 93
             // seconds, all while holding the instance lock.
@@ -376,15 +376,17 @@ namespace Brimelio.Manager.Server.Data
 
                     if (Connected)
                     {
+                        ConnectionEstablished.Set();
                         ServerLog.LogMessage("Successfully connected to database" + (connection.Database != "null" ? $" '{connection.Database}'" : "") + " on " + connection.DataSource);
                         return true;
                     }
                 }
-                catch (OdbcException ex)
+                catch (Exception ex) when (ex is OdbcException || ex is MySqlException)
                 {
                     ServerLog.LogException(ex);
 
-                    foreach (OdbcError odbcErr in ex.Errors)
+                    if (ex is OdbcException odbcEx)
+                    foreach (OdbcError odbcErr in odbcEx.Errors)
                     {
                         if (odbcErr.NativeError == 1049)
                         {
@@ -1340,7 +1342,7 @@ namespace Brimelio.Manager.Server.Data
 
         public bool IsTableEmpty(string tableName, string databaseName = DEFAULT_TABLE_SCHEMA)
         {
-            if (TableExists(tableName, DBConnection.DEFAULT_TABLE_SCHEMA))
+            if (TableExists(tableName, databaseName))
             {
                 // A missing table counts as empty. ExecuteScalar returns null on failure and
                 // Convert.ToBoolean(null) is false, so a failed query also reports empty.
@@ -1370,13 +1372,13 @@ namespace Brimelio.Manager.Server.Data
 
                 if (!incColumnName.IsEmpty())
                 {
-                    if (!IsTableEmpty(tableName, DEFAULT_TABLE_SCHEMA))
-                        resetIndex = Math.Max(0, (int)ExecuteScalar("SELECT MAX(`" + incColumnName + "`) FROM " + tableName));
+                    if (!IsTableEmpty(tableName, databaseName))
+                        resetIndex = Math.Max(0, (int)ExecuteScalar("SELECT MAX(`" + incColumnName + "`) FROM `" + databaseName + "`.`" + tableName + "`"));
 
                     // The counter is set to the current MAX. MySQL never sets it at or below the
                     // highest value in use and moves it to that value plus one, so a MAX of 41
                     // leaves the next id at 42. An empty table sends 0.
-                    commandText = string.Format("ALTER TABLE `{0}` AUTO_INCREMENT = {1}", tableName, resetIndex);
+                    commandText = string.Format("ALTER TABLE `{2}`.`{0}` AUTO_INCREMENT = {1}", tableName, resetIndex, databaseName);
 
                     MySqlConnectorHelper.ExecuteNonQuery(this.ConnectionString, commandText);
                 }
@@ -1408,7 +1410,7 @@ namespace Brimelio.Manager.Server.Data
         /// </summary>
         public bool DropTable(string tableName, string databaseName = DEFAULT_TABLE_SCHEMA)
         {
-            if (TableExists(tableName, DBConnection.DEFAULT_TABLE_SCHEMA))
+            if (TableExists(tableName, databaseName))
             {
                 string commandText = "DROP TABLE IF EXISTS `" + databaseName + "`.`" + tableName + "`";
 
@@ -1598,9 +1600,8 @@ namespace Brimelio.Manager.Server.Data
 
                         if (!reader.IsDBNull(3))
                             result.CharMaxLength = (int)Math.Min(reader.GetInt64(3), int.MaxValue);
-                        // A NULL default is stored as the text "NULL", never as null. A caller
-                        // comparing against a column whose default is NULL therefore has to pass
-                        // "NULL".
+                        // A NULL default is stored as the text "NULL", never as null. The verify
+                        // methods match it against an expected default of "NULL" or null.
                         if (reader.IsDBNull(4))
                             result.DefaultValue = "NULL";
                         else
@@ -1699,7 +1700,7 @@ namespace Brimelio.Manager.Server.Data
                             bMatch = false;
                     }
                     else
-                        bMatch = bMatch && columnInfo.DefaultValue == null;
+                        bMatch = bMatch && (columnInfo.DefaultValue == null || columnInfo.DefaultValue == "NULL");
 
                     // The column before this one sits at Position - 1. For example, a column at
                     // position 3 matches when position 2 holds precedingColumn. A column at
@@ -1754,7 +1755,7 @@ namespace Brimelio.Manager.Server.Data
                             bMatch = false;
                     }
                     else
-                        bMatch = bMatch && columnInfo.DefaultValue == null;
+                        bMatch = bMatch && (columnInfo.DefaultValue == null || columnInfo.DefaultValue == "NULL");
 
                     if (!precedingColumn.IsEmpty())
                         bMatch = bMatch && precedingColumn.Equals(GetColumnAtPosition(tableName, (columnInfo.Position - 1), DBConnection.DEFAULT_TABLE_SCHEMA), StringComparison.OrdinalIgnoreCase);
@@ -1885,7 +1886,7 @@ namespace Brimelio.Manager.Server.Data
                             bMatch = false;
                     }
                     else
-                        bMatch = bMatch && columnInfo.DefaultValue == null;
+                        bMatch = bMatch && (columnInfo.DefaultValue == null || columnInfo.DefaultValue == "NULL");
 
                     if (!precedingColumn.IsEmpty())
                         bMatch = bMatch && precedingColumn.Equals(GetColumnAtPosition(tableName, (columnInfo.Position - 1), DBConnection.DEFAULT_TABLE_SCHEMA), StringComparison.OrdinalIgnoreCase);
@@ -1940,15 +1941,16 @@ namespace Brimelio.Manager.Server.Data
 
         /// <summary>
         /// The table is not schema-qualified, so it resolves in the connection's default database,
-        /// which ConnectionString always sets to DEFAULT_TABLE_SCHEMA. DEFAULT is written
-        /// unconditionally here, so defaultValue must be a SQL literal or expression.
+        /// which ConnectionString always sets to DEFAULT_TABLE_SCHEMA. DEFAULT is written only
+        /// when defaultValue is not null, and then it must be a SQL literal or expression.
         /// </summary>
         public bool AddColumn(string tableName, string newColumnName, string newColumnType, bool notNull, string defaultValue)
         {
             var commandText = new StringBuilder("ALTER TABLE `" + tableName + "` ADD COLUMN `" + newColumnName + "` " + newColumnType);
             if (notNull)
                 commandText.Append(" NOT NULL");
-            commandText.Append(" DEFAULT " + defaultValue);
+            if (defaultValue != null)
+                commandText.Append(" DEFAULT " + defaultValue);
 
             try
             {
@@ -2093,7 +2095,8 @@ namespace Brimelio.Manager.Server.Data
             if (notNull)
                 commandText.Append(" NOT NULL");
 
-            commandText.Append(" DEFAULT " + defaultValue);
+            if (defaultValue != null)
+                commandText.Append(" DEFAULT " + defaultValue);
 
             if (!precedingColumn.IsEmpty())
                 commandText.Append(" AFTER `" + precedingColumn + "`");
@@ -3056,11 +3059,10 @@ CREATE FUNCTION `" + databaseName + "`.`" + funcName + "`(" + (parameters != nul
                             {
                                 if (!line.StartsWith("--"))
                                 {
-                                    // Lines are joined with no separator, so where one line's last
-                                    // token meets the next line's first, the whitespace must
-                                    // already be in the text. Unlike ExecSQL, a failing statement
-                                    // is logged and skipped, and the script goes on.
-                                    sb.Append(line);
+                                    // Lines are joined with line breaks, so one line's last token
+                                    // never fuses with the next line's first. Unlike ExecSQL, a
+                                    // failing statement is logged and skipped, and the script goes on.
+                                    sb.AppendLine(line);
 
                                     if (line.EndsWith(";"))
                                     {
