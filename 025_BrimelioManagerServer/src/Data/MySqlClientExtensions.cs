@@ -211,12 +211,9 @@ namespace Brimelio.Manager.Server.Data {
       return null;
     }
 
-    /// <summary>
-    /// Despite the name, this overload returns the column as a string, not a DateTime.
-    /// </summary>
-    public static string GetDateTimeOrDefault(this MySql.Data.MySqlClient.MySqlDataReader reader, int columnIndex) {
+    public static DateTime? GetDateTimeOrDefault(this MySql.Data.MySqlClient.MySqlDataReader reader, int columnIndex) {
       if (columnIndex >= 0 && !reader.IsDBNull(columnIndex)) {
-        return reader.GetString(columnIndex);
+        return reader.GetDateTime(columnIndex);
       }
 
       return null;

@@ -175,11 +175,11 @@ namespace Brimelio.Manager.Server.Data
             }
             return null;
         }
-        public static string GetDateTimeOrDefault(this MySqlDataReader reader, int columnIndex)
+        public static DateTime? GetDateTimeOrDefault(this MySqlDataReader reader, int columnIndex)
         {
             if (columnIndex >= 0 && !reader.IsDBNull(columnIndex))
             {
-                return reader.GetString(columnIndex);
+                return reader.GetDateTime(columnIndex);
             }
             return null;
         }
