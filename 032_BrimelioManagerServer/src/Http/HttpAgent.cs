@@ -187,7 +187,9 @@ namespace Brimelio.Manager.Server.Http
             sReq.Proxy = null;
           if (timeout > 0)
             sReq.Timeout = timeout;
-          sReq.GetResponse();
+          using (sReq.GetResponse())
+          {
+          }
         });
         return true;
       }
@@ -260,7 +262,7 @@ namespace Brimelio.Manager.Server.Http
           {
             using (var sr = new StreamReader(wResponse.GetResponseStream()))
             {
-              responseString = sr.ReadLine().Trim();
+              responseString = (sr.ReadLine() ?? "").Trim();
               return true;
             }
           }
