@@ -410,6 +410,10 @@ namespace Brimelio.Manager.Server.Recovery
             {
                 ServerLog.LogException(ex, true);
             }
+            catch (Exception ex)
+            {
+                ServerLog.LogException(ex, true);
+            }
 
             return -1;
         }
@@ -1115,7 +1119,8 @@ namespace Brimelio.Manager.Server.Recovery
 
             if (client != null)
             {
-                string[] parts = username.Split(new[] { '\\', '/' });
+                string[] parts = username.IndexOfAny(new[] { '\\', '/' }) >= 0
+                    ? username.Split(new[] { '\\', '/' }) : new[] { "", username };
 
                 //cgi-bin/backup.cgi
                 if (bCloning)
