@@ -5,6 +5,8 @@ namespace Brimelio.Manager.Server.SessionNaming
 {
     public class MgrSessionNaming
     {
+        private static readonly object LeaseLock = new object();
+
         /// <summary>
         /// Returns the lowest free index for the rule and records it as taken, or -1 if the digit
         /// count is unsupported or every index is in use.
@@ -26,6 +28,7 @@ namespace Brimelio.Manager.Server.SessionNaming
             }
             // The bound is exclusive, so one digit gives indexes 1 to 8 and two digits give 1 to
             // 31; index 0 is never handed out.
+            lock (LeaseLock)
             for (int i=1; i<maxIndex; i++)
             {
                 if (DAOSession.Exists(rule, i))
