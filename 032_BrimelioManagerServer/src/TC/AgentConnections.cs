@@ -509,6 +509,8 @@ namespace Brimelio.Manager.Server.TC
         public static bool DisconnectEndPoint(string id, string reason, IPEndPoint cc = null)
         {
             ConnectionInfo cInfo = GetInfo(id);
+            if (cc == null && cInfo == null)
+                return false;
             IPAddress addr = cc != null ? cc.Address : cInfo.Host.Address;
             Dictionary<string, object> param = new Dictionary<string, object>();
             param.Add("tcid", id);
@@ -613,6 +615,8 @@ namespace Brimelio.Manager.Server.TC
         {
             int port = -1;
             ConnectionInfo cInfo = GetInfo(id);
+            if (cc == null && cInfo == null)
+                throw new Exception(String.Format("GetOnDemandPort - Unknown client {0}", id));
             IPAddress remoteAddr = cc != null ? cc.Address : cInfo.Host.Address;
 
             ServerLog.LogDebug(Level.Debug, "{0} EKT ip: {1}, id: {2}, ...", "GetOnDemandPort", remoteAddr.ToString(), id);
@@ -664,16 +668,16 @@ namespace Brimelio.Manager.Server.TC
                 }
 
                 // Check port
-                if( port != 0 )  break;  // loop breaker
+                if( port > 0 )  break;  // loop breaker
                 Thread.Sleep(5000);
             }
 
 
             // Check there is any port availabe!
-            if (port == 0)
+            if (port <= 0)
             {
                 // isRpcTimeout is only true when the last attempt got an answer of port 0. Any
-                // other path that reaches here with port 0 is reported as a JSON-RPC error
+                // other path that reaches here without a port is reported as a JSON-RPC error
                 // instead.
                 if(isRpcTimeout)
                 {
@@ -721,8 +725,8 @@ namespace Brimelio.Manager.Server.TC
             {
                 if (!string.IsNullOrEmpty(clientId))
                 {
-                    ConnectionInfo connInfo = GetInfo(clientId);
-                    if (connInfo != null)
+                    ConnectionInfo connInfo = null;
+                    if ((_hostMap.TryGetValue(clientId, out connInfo) || _hostMap.TryGetValueBySubKey(clientId, out connInfo)) && connInfo != null)
                     {
                         connInfo.Alive = alive;
                         UpdateDatabaseAliveStatus(clientId, alive);
