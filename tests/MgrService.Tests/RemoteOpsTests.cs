@@ -122,5 +122,21 @@ namespace MgrService.Tests
                 client.ThinClient_Delete(device.Id);
             }
         }
+
+        [Fact]
+        public void ALinuxClientWhoseLastSectionHasNoHostnameIsRenamed()
+        {
+            using (var device = CmDevices.Start(server, "0002AB34CD5A0200", "ltc-noname", "127.0.0.41"))
+            {
+                int gid = client.ConfigGroup_Insert(client.ConfigGroup_GetRootId(ConfigGroupType.ThinClientsRoot), ClientPlatform.Linux, ConfigGroupType.ThinClient, "ltc-noname", device.Id, "", "");
+                device.Write("sessions.conf", "[HKEY_LOCAL_MACHINE\\Software\\CompuMaster\\Network]\n");
+                device.Register(client);
+                var rename = LoopbackDevice.WaitForOp(client, client.RPC_BeginCall(device.Id, ThinClientOperationType.SET_COMPUTER_NAME, "ltc-renamed", bool.FalseString));
+                Assert.Equal(ThinClientOperationStatus.SUCCEEDED, rename.Status);
+                Assert.Contains("HOSTNAME=1ltc-renamed", device.Read("sessions.conf"));
+                client.ConfigGroup_DeleteGroup(gid);
+                client.ThinClient_Delete(device.Id);
+            }
+        }
     }
 }

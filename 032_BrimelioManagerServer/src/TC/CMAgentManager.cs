@@ -966,13 +966,13 @@ namespace Brimelio.Manager.Server.TC
 							if(lines.Count > 0)
 							{
 								// The scan starts after the section header. Reaching the next
-								// header first inserts a new entry right below the header, and
-								// finding a HOSTNAME line replaces it.
+								// header or the end of the file first inserts a new entry right
+								// below the header, and finding a HOSTNAME line replaces it.
 								if((idx = lines.FindIndex(x=> x.Equals("[HKEY_LOCAL_MACHINE\\Software\\CompuMaster\\Network]", StringComparison.OrdinalIgnoreCase))) != -1)
 								{
-									for(int i = idx + 1; (idx >= 0 && i < lines.Count); i++)
+									for(int i = idx + 1; (idx >= 0 && i <= lines.Count); i++)
 									{
-										if(lines[i].StartsWith("[") && lines[i].EndsWith("]"))
+										if(i == lines.Count || (lines[i].StartsWith("[") && lines[i].EndsWith("]")))
 										{
 											// The value is written with a leading "1", e.g. "TC01"
 											// becomes "HOSTNAME=1TC01".
@@ -1049,9 +1049,9 @@ namespace Brimelio.Manager.Server.TC
 							{
 								if((idx = lines.FindIndex(x => x.Equals("[HKEY_LOCAL_MACHINE\\Ident]", StringComparison.OrdinalIgnoreCase))) != -1)
 								{
-									for(int i = idx + 1; (idx >= 0 && i < lines.Count); i++)
+									for(int i = idx + 1; (idx >= 0 && i <= lines.Count); i++)
 									{
-										if(lines[i].StartsWith("[") && lines[i].EndsWith("]"))
+										if(i == lines.Count || (lines[i].StartsWith("[") && lines[i].EndsWith("]")))
 										{
 											// The name is written as a quoted registry string,
 											// e.g. "TC01" becomes "Name"="TC01".
