@@ -235,7 +235,14 @@ namespace Brimelio.Manager.Server.TC
                             foreach (var value in values)
                             {
                                 var reg = MgrRegistry.GetValue(keyId, value);
-                                fileWriter.WriteLine("{0}={1}", value, reg.Value);
+                                if (rxXpropDoc.IsMatch(value))
+                                {
+                                    fileWriter.WriteLine(reg.Value);
+                                }
+                                else
+                                {
+                                    fileWriter.WriteLine("{0}={1}", value, reg.Value);
+                                }
                             }
 
                             var subkeys = MgrRegistry.GetSubKeyMap(keyId);
