@@ -24,7 +24,7 @@ namespace Brimelio.Manager.Server.TC
         private const int POOL_SIZE = 6;
         private static ConfigSyncQueue _instance;
         public static ConfigSyncQueue Instance => _instance ?? (_instance = new ConfigSyncQueue());
-        private readonly BlockingCollection<string> _queue = new BlockingCollection<string>(new ConcurrentQueue<string>());
+        private BlockingCollection<string> _queue = new BlockingCollection<string>(new ConcurrentQueue<string>());
         private readonly ConcurrentDictionary<string, byte> _enqueued = new ConcurrentDictionary<string, byte>(StringComparer.OrdinalIgnoreCase);
         private readonly ConcurrentDictionary<string, byte> _processing = new ConcurrentDictionary<string, byte>(StringComparer.OrdinalIgnoreCase);
         private readonly List<Task> _workers = new List<Task>();
@@ -93,6 +93,8 @@ namespace Brimelio.Manager.Server.TC
                 _processing.Clear();
                 // Drain remaining items
                 while (_queue.TryTake(out _)) ;
+                // A completed collection cannot accept items again, so a fresh one is used by the next Start.
+                _queue = new BlockingCollection<string>(new ConcurrentQueue<string>());
             }
         }
         /// <summary>
