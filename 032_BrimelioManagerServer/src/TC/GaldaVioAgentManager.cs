@@ -637,6 +637,7 @@ namespace Brimelio.Manager.Server.TC
             IPAddress addr;
             Version agentVersion, wsAgentVersion;
             ThinClient tcsaved;
+            bool addedRegistering = false;
             #endregion
 
             if (sysinfo == null || wsinfo == null)
@@ -683,7 +684,7 @@ namespace Brimelio.Manager.Server.TC
             }
 
             connInfo = new ConnectionInfo(sysinfo.Id, new IPEndPoint(host.Address, wsinfo.HttpWsPort),
-                AgentType.WsAgent, true, new IPEndPoint(addr, 52520), addr, true)
+                AgentType.WsAgent, true, addr != null ? new IPEndPoint(addr, 52520) : null, addr, true)
             {
                 HttpWsPort = wsinfo.HttpWsPort > 0 ? wsinfo.HttpWsPort : 0,
                 MsRpcWsPort = wsinfo.HttpWsPort > 0 ? wsinfo.HttpWsPort : 0,
@@ -732,6 +733,7 @@ namespace Brimelio.Manager.Server.TC
 				}
 
 				ArrayList.Synchronized(g_registering).Add(sysinfo.Id);
+				addedRegistering = true;
 
                 using (var agent = OpenHostConnection(connInfo.HostString, DISCOVERY_TIMEOUT, sysinfo.Id))
                 {
@@ -925,7 +927,7 @@ namespace Brimelio.Manager.Server.TC
 			}
 			finally
 			{
-                if (!string.IsNullOrWhiteSpace(sysinfo.Id))
+                if (addedRegistering && !string.IsNullOrWhiteSpace(sysinfo.Id))
                 {
 				    ArrayList.Synchronized(g_registering).Remove(sysinfo.Id);
                 }
@@ -1483,9 +1485,8 @@ namespace Brimelio.Manager.Server.TC
                 {
                     try
                     {
-                        // Any call that returns without an exception reports success.
-                        tzclient.UploadFileAsync(localFilePath, targetPath).ConfigureAwait(false).GetAwaiter().GetResult(); // Ignore result
-                        return true;
+                        // The agent's reply decides the result.
+                        return tzclient.UploadFileAsync(localFilePath, targetPath).ConfigureAwait(false).GetAwaiter().GetResult();
                     }
                     catch (Exception exptn)
                     {
@@ -1697,10 +1698,10 @@ namespace Brimelio.Manager.Server.TC
                 {
                     string data = agent.GetRegStringAsync(WINLOGON_REG_PATH, AUTO_LOGON_VALUE).ConfigureAwait(false).GetAwaiter().GetResult();
                     // Only the exact string "1" counts as enabled.
-                    bEnabled = data.Equals("1");
+                    bEnabled = "1".Equals(data);
 
                     data = agent.GetRegStringAsync(WINLOGON_REG_PATH, FORCE_AUTO_LOGON_VALUE).ConfigureAwait(false).GetAwaiter().GetResult();
-                    bForceAuto = data.Equals("1");
+                    bForceAuto = "1".Equals(data);
 
                     domain = agent.GetRegStringAsync(WINLOGON_REG_PATH, AUTO_DOMAIN_VALUE).ConfigureAwait(false).GetAwaiter().GetResult() ?? "";
                     username = agent.GetRegStringAsync(WINLOGON_REG_PATH, AUTO_USERNAME_VALUE).ConfigureAwait(false).GetAwaiter().GetResult() ?? "";
@@ -1931,6 +1932,7 @@ namespace Brimelio.Manager.Server.TC
 
             string targetDir = ShareSettings.Instance.SharePath;
             ThinClient tc = null;
+            bool lockedId = false;
             bool success = false;
 
             ServerLog.LogDebug("ExecuteWinUpdate called for id: " + id + ", update: " + update.Name);
@@ -1956,6 +1958,7 @@ namespace Brimelio.Manager.Server.TC
 
                 // The lock is taken only after the share, lock and entry checks have passed.
                 MgrThinClient.Instance.LockId(tc.Id);
+                lockedId = true;
 
                 using (var tzclient = OpenConnection(id))
                 {
@@ -2220,7 +2223,10 @@ namespace Brimelio.Manager.Server.TC
             }
             finally
             {
-                MgrThinClient.Instance.UnlockId(id);
+                if (lockedId)
+                {
+                    MgrThinClient.Instance.UnlockId(id);
+                }
             }
         }
 
