@@ -125,13 +125,15 @@ namespace Brimelio.Manager.Server.TC
 				Id = op.OperationId,
 				ThinClientId = op.TcId,
 				Type = op.Type,
-				Parameters = op.Parameters.ToList()
+				Parameters = (op.Parameters ?? new string[0]).ToList()
 			};
 		}
 
 		public override int GetHashCode()
 		{
-			return base.GetHashCode();
+			unchecked {
+				return (OperationId * 397) ^ Type.GetHashCode();
+			}
 		}
 	}
 }
