@@ -66,7 +66,7 @@ namespace Brimelio.Manager.Server.TC
             public bool Equals(WaitKeyObject other)
             {
                 if (other is null) { return false; }
-                return ClientId.EqualsIgnoreCase(other.ClientId);
+                return MemeberwiseEquals(other);
             }
 
             public static bool operator ==(WaitKeyObject a, WaitKeyObject b)
@@ -82,8 +82,8 @@ namespace Brimelio.Manager.Server.TC
             }
 
             /// <summary>
-            /// This must stay consistent with Equals(WaitKeyObject). Both use ClientId only and
-            /// ignore case, so "ABC" and "abc" hash alike. A null ClientId hashes like an empty
+            /// This must stay consistent with Equals(WaitKeyObject). It uses ClientId only and
+            /// ignores case, so "ABC" and "abc" hash alike. A null ClientId hashes like an empty
             /// string.
             /// </summary>
             public override int GetHashCode()
@@ -681,6 +681,7 @@ namespace Brimelio.Manager.Server.TC
                                 }
 
                                 ServerLog.LogDebug("Notifying {0} consoles, {1} job status updates...", _consoles.Count, _opUpdates.Count);
+                                var sentOps = _opUpdates.ToArray();
 
                                 foreach (var uri in _consoles.Keys)
                                 {
@@ -736,9 +737,14 @@ namespace Brimelio.Manager.Server.TC
                                         }
                                     }
                                 }
-                                // Pending updates are cleared once remoting consoles are notified.
+                                // Updates sent to remoting consoles are removed from the pending list.
                                 // The callback pass below rebuilds its batch from opList.
-                                _opUpdates.Clear();
+                                foreach (var sent in sentOps)
+                                {
+                                    // Equals compares Ids only, so a newer status merged meanwhile is put back.
+                                    if (_opUpdates.TryRemove(sent.Key, out var current) && !ReferenceEquals(current, sent.Value))
+                                        _opUpdates.TryAdd(sent.Key, current);
+                                }
                             }
 
                             // notify all consoles connected through back-end callback objects
@@ -750,6 +756,7 @@ namespace Brimelio.Manager.Server.TC
                                 }
 
                                 ServerLog.LogDebug("Notifying {0} console callbacks, {1} job status updates...", _callbacks.Count, _opUpdates.Count);
+                                var sentOps = _opUpdates.ToArray();
 
                                 foreach (var id in _callbacks.Keys)
                                 {
@@ -783,7 +790,12 @@ namespace Brimelio.Manager.Server.TC
                                         }
                                     }
                                 }
-                                _opUpdates.Clear();
+                                foreach (var sent in sentOps)
+                                {
+                                    // Equals compares Ids only, so a newer status merged meanwhile is put back.
+                                    if (_opUpdates.TryRemove(sent.Key, out var current) && !ReferenceEquals(current, sent.Value))
+                                        _opUpdates.TryAdd(sent.Key, current);
+                                }
                             }
                         }
                         finally
@@ -1079,11 +1091,9 @@ namespace Brimelio.Manager.Server.TC
                 AutoResetEvent ev;
                 if (_unlockWaitEvents.TryRemove(key, out ev) && ev is not null)
                 {
-                    // Set is called before Close so a thread blocked in WaitForUnlock is released
-                    // before the handle is disposed. Being an AutoResetEvent, it releases one
-                    // waiter.
+                    // Set releases one waiter, and each released waiter passes the signal on. The
+                    // handle is left open so every waiter can still be released.
                     ev.Set();
-                    ev.Close();
                 }
             }
         }
@@ -1104,7 +1114,6 @@ namespace Brimelio.Manager.Server.TC
                 if (_unlockWaitEvents.TryRemove(key, out ev) && ev is not null)
                 {
                     ev.Set();
-                    ev.Close();
                 }
             }
         }
@@ -1128,14 +1137,16 @@ namespace Brimelio.Manager.Server.TC
         {
             var key = new WaitKeyObject(clientId, tag);
             AutoResetEvent ev;
-            // Returns false at once when no event exists, which is when the key was never locked
-            // through LockId or was already unlocked. A timeout of -1 waits with no limit.
-            if (_unlockWaitEvents.TryGetValue(key, out ev) && ev is not null)
+            // Without an event for this tag, the wait is on another lock the client holds through
+            // LockId; with none, it returns false at once. A timeout of -1 waits with no limit.
+            if (!_unlockWaitEvents.TryGetValue(key, out ev))
+                ev = _unlockWaitEvents.FirstOrDefault(k => k.Key.ClientId.EqualsIgnoreCase(clientId)).Value;
+            if (ev is not null)
             {
-                // The event is closed after a successful wait, so it serves one waiter.
+                // The signal is passed on after a successful wait, so every waiter is released.
                 if (ev.WaitOne(millisecondsTimeout))
                 {
-                    ev.Close();
+                    ev.Set();
                     return true;
                 }
             }
@@ -1166,7 +1177,7 @@ namespace Brimelio.Manager.Server.TC
 
                 // unlock client id
                 DAOLocks.Unset(clientId, FWHOST_LOCK_TAG);
-                // The wait event is signalled and disposed only once no FwHost lock remains for
+                // The wait event is signalled and removed only once no FwHost lock remains for
                 // the client. Waiters blocked in WaitForFwHostUnlock are released at that point,
                 // not when the delay starts.
                 if (!DAOLocks.IsSet(clientId, FWHOST_LOCK_TAG))
@@ -1177,7 +1188,6 @@ namespace Brimelio.Manager.Server.TC
                     if (_unlockWaitEvents.TryRemove(key, out ev) && ev is not null)
                     {
                         ev.Set();
-                        ev.Close();
                     }
                 }
             });
@@ -1198,7 +1208,7 @@ namespace Brimelio.Manager.Server.TC
             {
                 if (ev.WaitOne(millisecondsTimeout))
                 {
-                    ev.Close();
+                    ev.Set();
                     return true;
                 }
             }
@@ -1239,13 +1249,14 @@ namespace Brimelio.Manager.Server.TC
         {
             if (!IsLocked(clientId))
             {
+                bool isDynamic = DAO.DAOLogicalThinClient.IsDynamic(clientId, groupId);
                 DAO.DAOLogicalThinClient.Delete(clientId, groupId);
                 DAO.DAOThinClientGroup.RemoveConfiguredClient(groupId, clientId);
 
                 // A dynamic entry in an auto-populated group also exists in the group's
                 // auto-populated descendants, so it is removed from those as well. Otherwise the
                 // descendants would keep a client their parent no longer has.
-                if (DAO.DAOLogicalThinClient.IsDynamic(clientId, groupId) && DAO.DAOThinClientGroup.IsAutoPopulated(groupId))
+                if (isDynamic && DAO.DAOThinClientGroup.IsAutoPopulated(groupId))
                 {
                     foreach(var gid in DAO.DAOThinClientGroup.GetAutoPopDescendantsIdList(groupId, false))
                     {
@@ -1620,7 +1631,7 @@ namespace Brimelio.Manager.Server.TC
             }
 
             ServerLog.LogDebug(Logging.Level.Info, $"Rebuilding group tree from '{groupName}' ({groupId})...");
-            DAO.DAOLogicalThinClient.CallSpRepopulateGroupLineageAsync(groupId, MgrSettings.Instance.HideGroupedRootClientEntries);
+            DAO.DAOLogicalThinClient.CallSpRepopulateGroupLineageAsync(groupId, MgrSettings.Instance.HideGroupedRootClientEntries).GetAwaiter().GetResult();
             ServerLog.LogDebug(Logging.Level.Info, $"Rebuilding group tree from '{groupName}' ({groupId}) complete.");
             return GetGroupWithClientList(groupId);
         }
@@ -1768,6 +1779,10 @@ namespace Brimelio.Manager.Server.TC
         )
         {
             var tc = Get(clientId);
+            if (tc is null)
+            {
+                return new List<Common.ThinClientGroup>();
+            }
             var groups = GetGroupMembership(tc)
                 .Where(g => g.GroupType == Common.ThinClientGroupType.AutoConfig);
             if (groups is null)
@@ -1825,8 +1840,8 @@ namespace Brimelio.Manager.Server.TC
             {
                 // return the most complete filtered config group that the client is not already assigned
                 var group = settings.AutoConfigFilterBeyondPlatform
-                    ? groups.LastOrDefault(g => !g.ConfiguredClientIds.Contains(tc.Id) && g.ConfigGroupIds.Count > 0)
-                    : groups.LastOrDefault(g => !g.ConfiguredClientIds.Contains(tc.Id) && g.ConfigGroupIds.Count > 0 && g.FilteredBeyondPlatform);
+                    ? groups.LastOrDefault(g => !g.ConfiguredClientIds.Contains(tc.Id) && g.ConfigGroupIds.Count > 0 && g.FilteredBeyondPlatform)
+                    : groups.LastOrDefault(g => !g.ConfiguredClientIds.Contains(tc.Id) && g.ConfigGroupIds.Count > 0);
 
                 if (group is not null)
                 {
