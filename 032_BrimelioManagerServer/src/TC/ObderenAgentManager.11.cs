@@ -272,13 +272,13 @@ namespace Brimelio.Manager.Server.TC
 
                                     if (-1 < index)
                                     {
-                                        // The scan stops at the next section header or at the
-                                        // first name= line. If this section is last in the file
-                                        // and has no name= line, no line is added, and the
-                                        // unchanged file is still written and sent.
-                                        for (int i = index + 1; index >= 0 && i < content.Count; i++)
+                                        // The scan stops at the next section header, at the end
+                                        // of the file, or at the first name= line. If this
+                                        // section has no name= line, one is added directly
+                                        // after the section header.
+                                        for (int i = index + 1; index >= 0 && i <= content.Count; i++)
                                         {
-                                            if (content[i].StartsWith("[") && content[i].EndsWith("]"))
+                                            if (i == content.Count || (content[i].StartsWith("[") && content[i].EndsWith("]")))
                                             {
                                                 // Insert the value directly after the section header
                                                 content.Insert(index + 1, "name=1" + newName);
@@ -352,9 +352,9 @@ namespace Brimelio.Manager.Server.TC
 
                                     if (-1 < index)
                                     {
-                                        for (int i = index + 1; index >= 0 && i < content.Count; i++)
+                                        for (int i = index + 1; index >= 0 && i <= content.Count; i++)
                                         {
-                                            if (content[i].StartsWith("[") && content[i].EndsWith("]"))
+                                            if (i == content.Count || (content[i].StartsWith("[") && content[i].EndsWith("]")))
                                             {
                                                 // Insert the value directly after Hostname section
                                                 content.Insert(index + 1, "HOSTNAME=1" + newName);
