@@ -432,7 +432,8 @@ namespace Brimelio.Manager.Server.TC
                     {
                         if (deleteSourceFiles)
                         {
-                            diXmlCfg.Delete(true);
+                            foreach (string xmlcfgDir in xmlcfgDirs)
+                                Directory.Delete(PathExtensions.AppendPath(configDir, xmlcfgDir), true);
                         }
                     }
                 }
