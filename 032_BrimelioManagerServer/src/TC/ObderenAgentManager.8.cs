@@ -77,10 +77,11 @@ namespace Brimelio.Manager.Server.TC
             }
 
             // Maps each config object id to the group that lists it. If two groups list the same
-            // id, ToDictionary throws.
+            // id, the first group listing it is kept.
             uidMap = gList.Where(g => !g.XmlConfigObjectIds.IsNullOrEmpty())
                           .SelectMany(g => g.XmlConfigObjectIds, (g, id) => new KeyValuePair<string, ThinClientGroup>(id, g))
-                          .ToDictionary(kvp => kvp.Key, kvp => kvp.Value);
+                          .GroupBy(kvp => kvp.Key)
+                          .ToDictionary(grp => grp.Key, grp => grp.First().Value);
 
             // The client's manifest is downloaded into this local config directory.
             string destDir = GetConfigPath(tc.Id, true);
@@ -160,6 +161,7 @@ namespace Brimelio.Manager.Server.TC
             bool usingWsRelay = false;
             string destDir = string.Empty;
             bool success = true;
+            bool locked = false;
 
             if (tc == null)
             {
@@ -269,6 +271,7 @@ namespace Brimelio.Manager.Server.TC
                 // Locks the client and opens an operation record only once there is something to
                 // send.
                 MgrThinClient.Instance.LockId(tc.Id, nameof(ProcessXmlAutoConfig));
+                locked = true;
                 opId = DAOThinClientOperation.Insert(tc.Id, tc.Name, ThinClientOperationType.XmlConfig);
 
                 // Prepare local temp copy of client configuration
@@ -296,12 +299,8 @@ namespace Brimelio.Manager.Server.TC
                 if (!(success &= _PutXmlConfigFiles(host, packDir, usingWsRelay)))
                     return success;
 
-                // Template info is updated only after the files were uploaded, and before the
-                // commit.
+                // Template info is updated only after the files were uploaded and committed.
                 DAOThinClientOperation.UpdateMessage(opId, $"Sending configuration to '{tc.Name}' ...");
-
-                // Retrieve and update client templates/config info
-                _UpdateClientTemplatesInfo(tc, host, uidMap, shouldFactory);
 
                 // Commit config
                 success &= _CommitXmlConfig(host, clearConns);
@@ -313,6 +312,9 @@ namespace Brimelio.Manager.Server.TC
                     return success;
                 }
 
+                // Retrieve and update client templates/config info
+                _UpdateClientTemplatesInfo(tc, host, uidMap, shouldFactory);
+
                 // The pack directory is removed only after a successful commit. On failure it
                 // stays on disk.
                 TryDeleteDirectory(packDir);
@@ -322,7 +324,8 @@ namespace Brimelio.Manager.Server.TC
             }
             finally
             {
-                MgrThinClient.Instance.UnlockId(tc.Id, nameof(ProcessXmlAutoConfig));
+                if (locked)
+                    MgrThinClient.Instance.UnlockId(tc.Id, nameof(ProcessXmlAutoConfig));
                 if (opId > 0)
                 {
                     // The reboot runs in finally, so once an operation exists it happens even when
