@@ -446,6 +446,11 @@ namespace Brimelio.Manager.Server.TC
                                     new XElement("desc", "Base URL to download screensaver images from Manager"),
                                     new XElement("type", "string")));
                             }
+
+                            // Serialized after the SS_IMAGES_URL change so the pushed text and
+                            // its checksum include it.
+                            value.Value = CollapseEmptyElements("<?xml version=\"1.0\"?>\n" + xmlConfig).TrimEnd() + "\n";
+                            value.UpdateMd5();
                         }
                     }
                 }
