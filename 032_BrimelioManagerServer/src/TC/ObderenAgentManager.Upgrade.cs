@@ -126,7 +126,7 @@ namespace Brimelio.Manager.Server.TC
 					// progress, so a 600000 ms timeout allows 20 such slices. Any other expiry
 					// returns success, which is still false at this point.
 					while (elapsedMs < req.Timeout) {
-						if (!tWeb.Wait(30000)) {
+						if (Task.WhenAny(tWeb, Task.Delay(30000)).Result != tWeb) {
 							// Either the call's return value or its out flag being true counts as
 							// "still in progress".
 							if (_UpgradeInProgress(tcId, out upgradeInProgress) || upgradeInProgress) {
@@ -147,12 +147,14 @@ namespace Brimelio.Manager.Server.TC
 						}
 						break;
 					}
-					using (var response = (HttpWebResponse)tWeb.Result) {
+					using (var response = (HttpWebResponse)tWeb.GetAwaiter().GetResult()) {
 						if (response != null) {
 							using (var sr = new StreamReader(response.GetResponseStream())) {
-								while (!sr.EndOfStream) {
-									Task<string> tReadLine = sr.ReadLineAsync();
-									if (!tReadLine.Wait(30000, token)) {
+								Task<string> tReadLine = null;
+								while (tReadLine != null || !sr.EndOfStream) {
+									if (tReadLine == null)
+										tReadLine = sr.ReadLineAsync();
+									if (Task.WhenAny(tReadLine, Task.Delay(30000, token)).Result != tReadLine) {
 										if (_UpgradeInProgress(tcId, out upgradeInProgress) || upgradeInProgress) {
 											ServerLog.LogDebug(Level.Custom, "({0}, {1}) Waiting for client response read...", tcId, client);
 											continue;
@@ -168,7 +170,8 @@ namespace Brimelio.Manager.Server.TC
 											return success;
 										}
 									} else {
-										string line = tReadLine.Result;
+										string line = tReadLine.GetAwaiter().GetResult();
+										tReadLine = null;
 										// Only lines matching rxUpgLogEntry carry a numeric code
 										// and message; other lines are just debug-logged. Shell
 										// redirection text "2>&1" is stripped before the message
