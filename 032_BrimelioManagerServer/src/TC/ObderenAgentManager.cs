@@ -592,12 +592,23 @@ namespace Brimelio.Manager.Server.TC
 
 			string response;
 			bool success = HttpAgent.GetCgiResponse(host, MethodName.soft_factory.Cgi(), out response, false);
-			JObject jret = JObject.Parse(response);
+			string message = null;
 
-			// Success needs all three: the call succeeded, HasError is false and Message is "OK",
-			// ignoring case.
-			success = success && !jret["Result"]["HasError"].Value<bool>()
-				&& jret["Result"]["Message"].Value<string>().Equals("OK", StringComparison.OrdinalIgnoreCase);
+			try
+			{
+				JObject jret = JObject.Parse(response);
+				message = jret["Result"]["Message"].Value<string>();
+
+				// Success needs all three: the call succeeded, HasError is false and Message is "OK",
+				// ignoring case.
+				success = success && !jret["Result"]["HasError"].Value<bool>()
+					&& message.Equals("OK", StringComparison.OrdinalIgnoreCase);
+			}
+			catch (Exception e)
+			{
+				ServerLog.LogException(e, true, "({0})", host);
+				success = false;
+			}
 
 			if (success)
 			{
@@ -606,7 +617,7 @@ namespace Brimelio.Manager.Server.TC
 			}
 			else
 			{
-				ServerLog.LogMessage("({0}, {1}, {2}) Failed to reset client to factory default. ({3})", tc.Name, tc.Id, host, jret["Result"]["Message"].Value<string>());
+				ServerLog.LogMessage("({0}, {1}, {2}) Failed to reset client to factory default. ({3})", tc.Name, tc.Id, host, message);
 				DAOThinClientOperation.UpdateStatus(opId, ThinClientOperationStatus.FAILED, "Failed to reset '{0}' to factory default.", tc.Name);
 			}
 
