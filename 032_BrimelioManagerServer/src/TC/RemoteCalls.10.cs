@@ -749,7 +749,7 @@ namespace Brimelio.Manager.Server.TC
                     }
                     else
                     {
-                        int _OpId = DAOThinClientOperation.Insert(_TC.Id, _TC.Name, op.Type, op.Parameters);
+                        int _OpId = DAOThinClientOperation.Insert(op.TcId, _TC != null ? _TC.Name : null, op.Type, op.Parameters);
                         DAOThinClientOperation.AppendMessage(_OpId, "{0}(ERROR: {1} - {2})",
                             !op.MessageInfo.IsEmpty() ? string.Format("({0}) ", op.MessageInfo) : string.Empty,
                             _Ex.GetType().Name, _Ex.Message);
@@ -768,7 +768,7 @@ namespace Brimelio.Manager.Server.TC
                     }
                     else
                     {
-                        int _OpId = DAOThinClientOperation.Insert(_TC.Id, _TC.Name, op.Type, op.Parameters);
+                        int _OpId = DAOThinClientOperation.Insert(op.TcId, _TC != null ? _TC.Name : null, op.Type, op.Parameters);
                         DAOThinClientOperation.UpdateMessage(_OpId, "Remote operation failed. {0}(ERROR: {1} - {2})",
                             !op.MessageInfo.IsEmpty() ? string.Format("({0}) ", op.MessageInfo) : string.Empty,
                             _Ex.GetType().Name, _Ex.Message);
