@@ -164,5 +164,17 @@ namespace MgrService.Tests
             File.WriteAllText(settingsFile, settings);
             Assert.True(client.Firmware_Remove("WTC_7.1.05"));
         }
+
+        [Fact]
+        public void PeerFirmwareUpgradeOfFirmwareNotInstalledFailsEachTime()
+        {
+            using (var device = Start("0080641A2B68", "wtc-nofw", "127.0.0.68", out int gid))
+            {
+                // The second job runs only if the first gave back the firmware upgrade slot.
+                for (int i = 0; i < 2; i++)
+                    Assert.Equal(ThinClientOperationStatus.FAILED, Run("0080641A2B68", ThinClientOperationType.FW_UPGRADE_USE_PEER, "WTC_7.1.09", bool.FalseString).Status);
+                End("0080641A2B68", gid);
+            }
+        }
     }
 }

@@ -414,6 +414,7 @@ namespace Brimelio.Manager.Server.TC
         {
             bool success = true;
             Mutex fwMutex = null;
+            bool fwSemHeld = false;
             ThinClient fwHostTc = null;
             string fwHostUrl = string.Empty;
             FirmwareInfo fwInfo = null;
@@ -423,8 +424,9 @@ namespace Brimelio.Manager.Server.TC
             
             try 
             {
-                // Held from here until one of the upgrade paths releases it.
+                // Held from here until one of the upgrade paths or the finally block releases it.
                 _fwUpdateSemaphore.Wait();
+                fwSemHeld = true;
                 
                 if (tc.Platform == ClientPlatform.Linux || tc.Platform == ClientPlatform.WinCE) 
                 {
@@ -503,11 +505,11 @@ namespace Brimelio.Manager.Server.TC
                                 fwHostTc = MgrThinClient.Instance.Get(fwHostTcId);
                             
                                 if (fwHostTc != null && 
-                                    fwHostTc.Alive && 
-                                    !ObderenAgentManager.EnableFwHosting(fwHostTc, out fwHostUrl, true)) 
+                                    (!fwHostTc.Alive || 
+                                    !ObderenAgentManager.EnableFwHosting(fwHostTc, out fwHostUrl, true))) 
                                 {
-                                    // Only a live chosen peer whose hosting could not be enabled
-                                    // is dropped here, so discovery below takes over.
+                                    // A chosen peer that is offline or whose hosting could not be
+                                    // enabled is dropped here, so discovery below takes over.
                                     ServerLog.LogWarning("({0}, {1}, {2}) Failed to enable firmware hosting on peer.", fwHostTc.Name, fwHostTc.Id, fwHostTc.LastIP);
                                     
                                     fwHostTc = null;
@@ -537,6 +539,7 @@ namespace Brimelio.Manager.Server.TC
                                 // before the long transfer, so other upgrades can proceed. An
                                 // exception from Release, for example when the count is already at
                                 // its maximum, is ignored.
+                                fwSemHeld = false;
                                 try {
                                     _fwUpdateSemaphore.Release();
                                 }
@@ -573,6 +576,7 @@ namespace Brimelio.Manager.Server.TC
                                         Firmware.RemoveFwClientReference(fwInfo.Name, ipRange.RangeString, op.TcId);
                                         
                                         fwHostTc = null;
+                                        success = false;
                                         continue;
                                     }
 
@@ -591,6 +595,7 @@ namespace Brimelio.Manager.Server.TC
                                 // named mutex created just above tells other clients in the same
                                 // range to wait rather than also downloading from the repository.
                                 Firmware.AddFwHostId(fwName, ipRange.RangeString, op.TcId);
+                                fwSemHeld = false;
 
                                 try {
                                     _fwUpdateSemaphore.Release();
@@ -626,6 +631,7 @@ namespace Brimelio.Manager.Server.TC
                     {
                         // With no known range there is no peer lookup and no mutex, and the
                         // repository is used directly.
+                        fwSemHeld = false;
                         try {
                             _fwUpdateSemaphore.Release();
                         }
@@ -700,6 +706,14 @@ namespace Brimelio.Manager.Server.TC
                 catch {
                 }
                 
+                if (fwSemHeld) {
+                    try {
+                        _fwUpdateSemaphore.Release();
+                    }
+                    catch {
+                    }
+                }
+
                 // Both are set only once the client reference may have been added.
                 if (fwInfo != null && ipRange != null) 
                 {
