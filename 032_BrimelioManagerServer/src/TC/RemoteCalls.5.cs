@@ -370,6 +370,12 @@ namespace Brimelio.Manager.Server.TC
                                                                         "Failed to generate configuration template '{0}' from '{1}'.", templateName, tc.Name);
                     }
                 }
+                else
+                {
+                    result = false;
+                    Data.DAOThinClientOperation.UpdateMessage(op.OperationId,
+                                                                "Failed to generate configuration template '{0}' from '{1}'.", templateName, tc.Name);
+                }
             }
             else
             {
