@@ -525,6 +525,7 @@ namespace Brimelio.Manager.Server.TC
                                     client.Name, client.LastIP, client.Id);
                                 DAOThinClientOperation.UpdateMessage(opId, "Successfully retrieved initial configuration from '{0}'.",
                                     client.Name);
+                                configId = MgrGroupConfig.FindTcConfigId(client.Id);
                             }
                             else
                             {
