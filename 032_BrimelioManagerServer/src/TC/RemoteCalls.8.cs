@@ -246,7 +246,7 @@ namespace Brimelio.Manager.Server.TC
             // stop auto disovery and client autonaming process
             TzDiscoveryServer.Instance.Pause();
             // Both discovery services are stopped before any task starts and restarted only after
-            // Task.WaitAll returns.
+            // Task.WaitAll ends, also when a task was cancelled or failed.
             MgrDiscovery.Instance.Stop();
             // The scheduler is created once. Its thread count is read from settings at that
             // moment, one thread when asynchronous application is off, so later settings changes
@@ -304,12 +304,17 @@ namespace Brimelio.Manager.Server.TC
 
             // This waits on a snapshot of the dictionary values taken at this point and blocks the
             // calling thread.
-            Task.WaitAll(_pendingConfigTasks.Values.ToArray());
-
-            // restart client autonaming process and remote discovery
-            MgrDiscovery.Instance.Start();
-            // Discovery is resumed in the reverse order from how it was paused.
-            TzDiscoveryServer.Instance.Resume();
+            try
+            {
+                Task.WaitAll(_pendingConfigTasks.Values.ToArray());
+            }
+            finally
+            {
+                // restart client autonaming process and remote discovery
+                MgrDiscovery.Instance.Start();
+                // Discovery is resumed in the reverse order from how it was paused.
+                TzDiscoveryServer.Instance.Resume();
+            }
         }
 
         /// <summary>
@@ -616,7 +621,12 @@ namespace Brimelio.Manager.Server.TC
                 {
                     DAOThinClientOperation.UpdateStatus(op.OperationId, ThinClientOperationStatus.IN_PROGRESS, "Rebooting '{0}'...", tc.Name);
 
-                    if (!(success = XtcAgentManager.SystemShutdownAndWait(op.TcId, true, 0, true)))
+                    if (tc.AgentType == AgentType.GaldaVio)
+                        success = GaldaVioAgentManager.SystemShutdownAndWait(op.TcId, true, 0, true);
+                    else
+                        success = XtcAgentManager.SystemShutdownAndWait(op.TcId, true, 0, true);
+
+                    if (!success)
                     {
                         DAOThinClientOperation.UpdateMessage(op.OperationId, "Timed out waiting for to '{0}' to reboot.", tc.Name);
                         return false;
