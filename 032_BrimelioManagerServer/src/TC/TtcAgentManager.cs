@@ -274,7 +274,7 @@ namespace Brimelio.Manager.Server.TC
                         int.TryParse(cbState.si.HDCapacity, out hdcap);
                         ret.HDCapacity = hdcap;
 
-                        connInfo.Alive = cbState.si.FwHostPath == "true";
+                        connInfo.Alive = true;
                         AgentConnections.UpdateConnectionAliveStatus(connInfo.Id, connInfo.Alive);
 
                         ret.FwHostPath = cbState.si.FwHostPath;
@@ -1326,8 +1326,8 @@ namespace Brimelio.Manager.Server.TC
 
         public static bool SetConfig(ThinClient tc, string json, string type, bool allowed)
         {
-            // Starts true, so a reply that never arrives within 10 seconds still returns true.
-            bool ret = true;
+            // Starts false, so a reply that never arrives within 10 seconds returns false.
+            bool ret = false;
 
             bool lockSet = false;
             bool comError = false;
@@ -2544,9 +2544,8 @@ namespace Brimelio.Manager.Server.TC
         public static bool DownloadFileInChunks(ConnectionInfo connInfo, string tccfilename, int size, string hash, string id, string destfilepath)
         {
             bool downloadSuccessful = false;
-            // The bundle is written to the destination path with ".tar.gz" added. Because each
-            // chunk is opened with FileMode.Append, anything already at this path stays in front
-            // of the new data, and the final length check then fails.
+            // The bundle is written to the destination path with ".tar.gz" added. The first
+            // chunk replaces anything already at this path, and later chunks are appended.
             string cleanFilepath = destfilepath + ".tar.gz";
             
             Action<AsyncJsonRequestContext> responseCb = dowloadFilesInChunkResponseHandler;
@@ -2582,7 +2581,7 @@ namespace Brimelio.Manager.Server.TC
                                 break;
 
                             // Append the chunk data to the file
-                            using (var fileStream = new FileStream(cleanFilepath, FileMode.Append))
+                            using (var fileStream = new FileStream(cleanFilepath, offset == 0 ? FileMode.Create : FileMode.Append))
                             {
                                 // The chunk arrives base64-encoded inside the JSON reply and is
                                 // decoded before being written.
