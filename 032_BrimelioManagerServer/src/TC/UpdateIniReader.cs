@@ -237,6 +237,11 @@ namespace Brimelio.Manager.Server.TC
         public UpdateIniSection(string text) : base()
         {
             this.text = text;
+            Match match = rxHeader.Match(text ?? string.Empty);
+            if (match.Success)
+            {
+                this.text = name = match.Groups["name"].Value;
+            }
         }
 
         public static bool IsMatch(string input)
