@@ -305,6 +305,7 @@ namespace Brimelio.Manager.Server.TC
             FileInfo updateFile = null;
             UpdateFileType fileType = UpdateFileType.Unknown;
             var exitCode = 0;
+            var locked = false;
 
             try
             {
@@ -356,6 +357,7 @@ namespace Brimelio.Manager.Server.TC
 
                     // Lock down this client so this connection goes perfectly.
                     MgrThinClient.Instance.LockId(tc.Id);
+                    locked = true;
                     xtc = XtcAgentManager.OpenConnection(tcid);
                     if ((null == xtc) || (!XtcAgentManager.IsAuthorized(xtc)))
                     {
@@ -652,7 +654,10 @@ namespace Brimelio.Manager.Server.TC
             }
             finally
             {
-                MgrThinClient.Instance.UnlockId(tcid);
+                if (locked)
+                {
+                    MgrThinClient.Instance.UnlockId(tcid);
+                }
 
                 // Clean up the remote connection in use...
                 if (xtc != null)
@@ -686,6 +691,7 @@ namespace Brimelio.Manager.Server.TC
             var sharePath = ShareSettings.Instance.SharePath;
             ThinClient tc = null;
             var success = false;
+            var locked = false;
 
             try
             {
@@ -712,6 +718,7 @@ namespace Brimelio.Manager.Server.TC
 
                 // Lock down this client so this connection goes perfectly.
                 MgrThinClient.Instance.LockId(tc.Id);
+                locked = true;
 
                 // This is the GaldaVioAgent
                 using (var tc2 = GaldaVioAgentManager.OpenConnection(tc.Id))
@@ -951,7 +958,10 @@ namespace Brimelio.Manager.Server.TC
             }
             finally
             {
-                MgrThinClient.Instance.UnlockId(tcid);
+                if (locked)
+                {
+                    MgrThinClient.Instance.UnlockId(tcid);
+                }
             }
         }
 
