@@ -53,6 +53,7 @@ namespace Brimelio.Manager.Server.Task
 			//Year
 			iYear = (_year.Equals("*") ? DateTime.Today.Year : Int32.Parse(_year));
 			//StartDateTime
+			if (_dom.Equals("*")) iDOM = Math.Min(iDOM, DateTime.DaysInMonth(iYear, iMonth));
 			DateTime dtStart = new DateTime(iYear, iMonth, iDOM, _hour, _min, 0);
 
 			// Compares only against the start date and time; no end of range is checked.
