@@ -28,6 +28,7 @@ namespace Brimelio.Manager.Server.Task
         private static Queue<TaskData> _taskQueue = new Queue<TaskData>();
         private static List<Thread> _activeThreads = null;
         private static AutoResetEvent _threadFreed = new AutoResetEvent(false);
+        private static readonly object _messageLock = new object();
 
         private bool _bRun;
         private System.Threading.Timer _timer;
@@ -89,6 +90,7 @@ namespace Brimelio.Manager.Server.Task
                     }
 
                     // Create main task thread
+                    _stopEvent.Reset();
                     _thread = new Thread(new ThreadStart(TaskQueueProcess));
                     _thread.Start();
                 }
@@ -393,8 +395,11 @@ namespace Brimelio.Manager.Server.Task
                             // every failing device; single-client jobs overwrite it.
                             if (data.Task.IsGroup)
                             {
-                                string msg = Data.DAOTask.GetMessage(data.Task.Id);
-                                Data.DAOTask.UpdateMessage(data.Task.Id, (string.IsNullOrEmpty(msg) ? "" : (msg + " | ")) + "'" + tc.Name + "' is locked by another process.");
+                                lock (_messageLock)
+                                {
+                                    string msg = Data.DAOTask.GetMessage(data.Task.Id);
+                                    Data.DAOTask.UpdateMessage(data.Task.Id, (string.IsNullOrEmpty(msg) ? "" : (msg + " | ")) + "'" + tc.Name + "' is locked by another process.");
+                                }
                             }
                             else
                             {
@@ -433,8 +438,11 @@ namespace Brimelio.Manager.Server.Task
                                     }
                                     else if (data.Task.IsGroup)
                                     {
-                                        string msg = Data.DAOTask.GetMessage(data.Task.Id);
-                                        Data.DAOTask.UpdateMessage(data.Task.Id, (string.IsNullOrEmpty(msg) ? "" : (msg + " | ")) + "Failed to log off active user on '" + tc.Name + "'.");
+                                        lock (_messageLock)
+                                        {
+                                            string msg = Data.DAOTask.GetMessage(data.Task.Id);
+                                            Data.DAOTask.UpdateMessage(data.Task.Id, (string.IsNullOrEmpty(msg) ? "" : (msg + " | ")) + "Failed to log off active user on '" + tc.Name + "'.");
+                                        }
                                     }
                                     else
                                     {
@@ -485,8 +493,11 @@ namespace Brimelio.Manager.Server.Task
                                     }
                                     else if (data.Task.IsGroup)
                                     {
-                                        string msg = Data.DAOTask.GetMessage(data.Task.Id);
-                                        Data.DAOTask.UpdateMessage(data.Task.Id, (string.IsNullOrEmpty(msg) ? "" : (msg + " | ")) + "Failed to reboot '" + tc.Name + "'.");
+                                        lock (_messageLock)
+                                        {
+                                            string msg = Data.DAOTask.GetMessage(data.Task.Id);
+                                            Data.DAOTask.UpdateMessage(data.Task.Id, (string.IsNullOrEmpty(msg) ? "" : (msg + " | ")) + "Failed to reboot '" + tc.Name + "'.");
+                                        }
                                     }
                                     else
                                     {
@@ -535,8 +546,11 @@ namespace Brimelio.Manager.Server.Task
                                         }
                                         else if (data.Task.IsGroup)
                                         {
-                                            string msg = Data.DAOTask.GetMessage(data.Task.Id);
-                                            Data.DAOTask.UpdateMessage(data.Task.Id, (string.IsNullOrEmpty(msg) ? "" : (msg + " | ")) + "Failed to shutdown '" + tc.Name + "'.");
+                                            lock (_messageLock)
+                                            {
+                                                string msg = Data.DAOTask.GetMessage(data.Task.Id);
+                                                Data.DAOTask.UpdateMessage(data.Task.Id, (string.IsNullOrEmpty(msg) ? "" : (msg + " | ")) + "Failed to shutdown '" + tc.Name + "'.");
+                                            }
                                         }
                                         else
                                         {
@@ -573,8 +587,11 @@ namespace Brimelio.Manager.Server.Task
                                                 }
                                                 else if (data.Task.IsGroup)
                                                 {
-                                                    string msg = Data.DAOTask.GetMessage(data.Task.Id);
-                                                    Data.DAOTask.UpdateMessage(data.Task.Id, (string.IsNullOrEmpty(msg) ? "" : (msg + " | ")) + "Failed to install latest XTC Agent package on '" + tc.Name + "'.");
+                                                    lock (_messageLock)
+                                                    {
+                                                        string msg = Data.DAOTask.GetMessage(data.Task.Id);
+                                                        Data.DAOTask.UpdateMessage(data.Task.Id, (string.IsNullOrEmpty(msg) ? "" : (msg + " | ")) + "Failed to install latest XTC Agent package on '" + tc.Name + "'.");
+                                                    }
                                                 }
                                                 else
                                                 {
@@ -615,8 +632,11 @@ namespace Brimelio.Manager.Server.Task
                                                         {
                                                             if (data.Task.IsGroup)
                                                             {
-                                                                string msg = Data.DAOTask.GetMessage(data.Task.Id);
-                                                                Data.DAOTask.UpdateMessage(data.Task.Id, (string.IsNullOrEmpty(msg) ? "" : (msg + " | ")) + "Failed to update firmware on '" + tc.Name + "' with '" + data.Task.FirmwareFile + "' because the selected firmware is incompatible with this model, '" + tc.Model + "'.");
+                                                                lock (_messageLock)
+                                                                {
+                                                                    string msg = Data.DAOTask.GetMessage(data.Task.Id);
+                                                                    Data.DAOTask.UpdateMessage(data.Task.Id, (string.IsNullOrEmpty(msg) ? "" : (msg + " | ")) + "Failed to update firmware on '" + tc.Name + "' with '" + data.Task.FirmwareFile + "' because the selected firmware is incompatible with this model, '" + tc.Model + "'.");
+                                                                }
                                                             }
                                                             else
                                                             {
@@ -631,8 +651,11 @@ namespace Brimelio.Manager.Server.Task
                                                         {
                                                             if (data.Task.IsGroup)
                                                             {
-                                                                string msg = Data.DAOTask.GetMessage(data.Task.Id);
-                                                                Data.DAOTask.UpdateMessage(data.Task.Id, (string.IsNullOrEmpty(msg) ? "" : (msg + " | ")) + "Failed to update firmware on '" + tc.Name + "' with '" + data.Task.FirmwareFile + "' because the selected firmware is incompatible with this model, '" + tc.Model + "'.");
+                                                                lock (_messageLock)
+                                                                {
+                                                                    string msg = Data.DAOTask.GetMessage(data.Task.Id);
+                                                                    Data.DAOTask.UpdateMessage(data.Task.Id, (string.IsNullOrEmpty(msg) ? "" : (msg + " | ")) + "Failed to update firmware on '" + tc.Name + "' with '" + data.Task.FirmwareFile + "' because the selected firmware is incompatible with this model, '" + tc.Model + "'.");
+                                                                }
                                                             }
                                                             else
                                                             {
@@ -658,8 +681,11 @@ namespace Brimelio.Manager.Server.Task
                                                             {
                                                                 if (data.Task.IsGroup)
                                                                 {
-                                                                    string msg = Data.DAOTask.GetMessage(data.Task.Id);
-                                                                    Data.DAOTask.UpdateMessage(data.Task.Id, (string.IsNullOrEmpty(msg) ? "" : (msg + " | ")) + "Failed to install firmware '" + data.Task.FirmwareFile + "' because other firmware update jobs are in progress.");
+                                                                    lock (_messageLock)
+                                                                    {
+                                                                        string msg = Data.DAOTask.GetMessage(data.Task.Id);
+                                                                        Data.DAOTask.UpdateMessage(data.Task.Id, (string.IsNullOrEmpty(msg) ? "" : (msg + " | ")) + "Failed to install firmware '" + data.Task.FirmwareFile + "' because other firmware update jobs are in progress.");
+                                                                    }
                                                                 }
                                                                 else
                                                                 {
@@ -679,8 +705,11 @@ namespace Brimelio.Manager.Server.Task
                                                         {
                                                             if (data.Task.IsGroup)
                                                             {
-                                                                string msg = Data.DAOTask.GetMessage(data.Task.Id);
-                                                                Data.DAOTask.UpdateMessage(data.Task.Id, (string.IsNullOrEmpty(msg) ? "" : (msg + " | ")) + "Failed to update firmware on '" + tc.Name + "' with '" + data.Task.FirmwareFile + "' because the selected firmware is incompatible with this model, '" + tc.Model + "'.");
+                                                                lock (_messageLock)
+                                                                {
+                                                                    string msg = Data.DAOTask.GetMessage(data.Task.Id);
+                                                                    Data.DAOTask.UpdateMessage(data.Task.Id, (string.IsNullOrEmpty(msg) ? "" : (msg + " | ")) + "Failed to update firmware on '" + tc.Name + "' with '" + data.Task.FirmwareFile + "' because the selected firmware is incompatible with this model, '" + tc.Model + "'.");
+                                                                }
                                                             }
                                                             else
                                                             {
@@ -694,8 +723,11 @@ namespace Brimelio.Manager.Server.Task
                                                     }
                                                     else
                                                     {
-                                                        string msg = Data.DAOTask.GetMessage(data.Task.Id);
-                                                        Data.DAOTask.UpdateMessage(data.Task.Id, (string.IsNullOrEmpty(msg) ? "" : (msg + " | ")) + "Failed to determine firmware version of '" + data.Task.FirmwareFile + "'.");
+                                                        lock (_messageLock)
+                                                        {
+                                                            string msg = Data.DAOTask.GetMessage(data.Task.Id);
+                                                            Data.DAOTask.UpdateMessage(data.Task.Id, (string.IsNullOrEmpty(msg) ? "" : (msg + " | ")) + "Failed to determine firmware version of '" + data.Task.FirmwareFile + "'.");
+                                                        }
 
                                                         bStatus = false;
                                                     }
@@ -724,8 +756,11 @@ namespace Brimelio.Manager.Server.Task
                                                         {
                                                             if (data.Task.IsGroup)
                                                             {
-                                                                string msg = Data.DAOTask.GetMessage(data.Task.Id);
-                                                                Data.DAOTask.UpdateMessage(data.Task.Id, (string.IsNullOrEmpty(msg) ? "" : (msg + " | ")) + "Failed to update firmware on '" + tc.Name + "' with '" + data.Task.FirmwareFile + "'.");
+                                                                lock (_messageLock)
+                                                                {
+                                                                    string msg = Data.DAOTask.GetMessage(data.Task.Id);
+                                                                    Data.DAOTask.UpdateMessage(data.Task.Id, (string.IsNullOrEmpty(msg) ? "" : (msg + " | ")) + "Failed to update firmware on '" + tc.Name + "' with '" + data.Task.FirmwareFile + "'.");
+                                                                }
                                                             }
                                                             else
                                                             {
@@ -746,9 +781,12 @@ namespace Brimelio.Manager.Server.Task
                 // Update status
                 //
 
-                if ((false == data.Task.IsGroup) || ((data.Task.IsGroup) && (Data.DAOTask.GetCurrentStatus(data.Task.Id) != ScheduledTaskStatus.RanWithErrors)))
+                lock (_messageLock)
                 {
-                    Data.DAOTask.UpdateStatus(data.Task.Id, (bStatus) ? ScheduledTaskStatus.Completed : ScheduledTaskStatus.RanWithErrors);
+                    if ((false == data.Task.IsGroup) || ((data.Task.IsGroup) && (Data.DAOTask.GetCurrentStatus(data.Task.Id) != ScheduledTaskStatus.RanWithErrors)))
+                    {
+                        Data.DAOTask.UpdateStatus(data.Task.Id, (bStatus) ? ScheduledTaskStatus.Completed : ScheduledTaskStatus.RanWithErrors);
+                    }
                 }
 
                 // This uses tc again, so it also relies on the client having been found.
