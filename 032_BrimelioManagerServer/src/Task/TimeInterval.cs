@@ -38,7 +38,7 @@ namespace Brimelio.Manager.Server.Task
 			_dom = (dom.Equals("*") ? DateTime.Today.Day : Int32.Parse(dom));
 			_month = (month.Equals("*") ? DateTime.Today.Month : Int32.Parse(month));
 			_year = (year.Equals("*") ? DateTime.Today.Year : Int32.Parse(year));
-			// Only the day-of-week list is kept; CheckNow never consults it.
+			// Only the day-of-week list is kept; CheckNow consults it on every check.
 			_dayOfWeek = Brimelio.Manager.Common.CronParser.Parse(dow, (int)DayOfWeek.Sunday, (int)DayOfWeek.Saturday);
 			// Throws ArgumentOutOfRangeException if the parsed fields do not form a real date, for
 			// example day 31 with month 2.
@@ -56,6 +56,9 @@ namespace Brimelio.Manager.Server.Task
 			//Check StartDateTime
 			//If the datetime is not past StartDateTime then do not execute task.
 			if (DateTime.Now < _dtStart) return false;
+
+			//Check Day of Week
+			if (!_dayOfWeek.Contains((int)DateTime.Now.DayOfWeek)) return false;
 
 			// Next due time is the last run plus the interval; for example a last run at 10:00
 			// with an interval of 15 gives 10:15.
