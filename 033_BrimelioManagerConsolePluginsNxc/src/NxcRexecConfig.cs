@@ -59,9 +59,9 @@ namespace Brimelio.Manager.Console.Plugins.NxcRexec
 
 		public void Edit( IMgrConsole console, int uid, string name )
 		{
-			// The name is appended unquoted, so a name containing spaces reaches the applet as
-			// several arguments.
-			ShowTermApplet( console, uid, "-c rexec -s " + name );
+			// The name is appended quoted, so a name containing spaces reaches the applet as
+			// one argument.
+			ShowTermApplet( console, uid, "-c rexec -s \"" + name + "\"" );
 		}
 
 		/// <summary>
