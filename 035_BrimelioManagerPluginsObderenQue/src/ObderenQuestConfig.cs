@@ -207,13 +207,13 @@ namespace Brimelio.Manager.Plugins.ObderenQuestPlugin
             if (0 < (conkey = base.OpenConnectionKey(uid, settings.ConnectionName, true)))
             {
                 // add shared information
-                base.SetRegValue(conkey, RegistryValueKind.String, "DeleteCmdLineArgs", "-d '" + settings.ConnectionName + "'");
-                // The name goes into the command line in single quotes, so a name that contains a
-                // quote changes the arguments.
+                base.SetRegValue(conkey, RegistryValueKind.String, "DeleteCmdLineArgs", "-d " + QuoteArg(settings.ConnectionName));
+                // The name goes into the command line in single quotes, with any quote inside it
+                // escaped so it stays one argument.
                 base.SetRegValue(conkey, RegistryValueKind.String, "DeleteExe", PNRDP_EXE_PATH);
-                base.SetRegValue(conkey, RegistryValueKind.String, "PropertiesCmdLineArgs", "-e '" + settings.ConnectionName + "'");
+                base.SetRegValue(conkey, RegistryValueKind.String, "PropertiesCmdLineArgs", "-e " + QuoteArg(settings.ConnectionName));
                 base.SetRegValue(conkey, RegistryValueKind.String, "PropertiesExe", PNRDP_EXE_PATH);
-                base.SetRegValue(conkey, RegistryValueKind.String, "StartCmdLineArgs", "-s '" + settings.ConnectionName + "'");
+                base.SetRegValue(conkey, RegistryValueKind.String, "StartCmdLineArgs", "-s " + QuoteArg(settings.ConnectionName));
                 base.SetRegValue(conkey, RegistryValueKind.String, "StartExe", PNRDP_EXE_PATH);
 
                 foreach (PropertyDescriptor desc in TypeDescriptor.GetProperties(settings))
@@ -280,6 +280,14 @@ namespace Brimelio.Manager.Plugins.ObderenQuestPlugin
                     }
                 }
             }
+        }
+
+        /// <summary>
+        /// Wraps a value in single quotes for the device command line.
+        /// </summary>
+        private static string QuoteArg(string s)
+        {
+            return "'" + (s ?? "").Replace("'", "'\\''") + "'";
         }
 
         public string GetPlatformName()
