@@ -247,6 +247,7 @@ namespace Brimelio.Manager.Console.Plugins.ObderenRdpPlugin
 			_settings.MapComPorts = serialPortsCheckBox.Checked;
 			_settings.MapLPTPorts = parallelPortsCheckBox.Checked;
 			_settings.MapDrives = drivesCheckBox.Checked;
+			_settings.MapSmartCards = smartCardsCheckBox.Checked;
 
 			// Programs
 			_settings.UseProgram = startProgramCheckBox.Checked;
