@@ -224,10 +224,16 @@ namespace Brimelio.Manager.Plugins.ObderenRdpPlugin {
             try {
                 // Uses the 32-bit registry view, so on 64-bit Windows the key is found under the
                 // WOW6432Node redirection. CreateSubKey under LocalMachine needs write access
-                // there. Without it, the outer catch shows the error and none of the controls
-                // below are filled in.
+                // there. Without it, regKey stays null, the MRU list is left empty and the
+                // controls below are still filled in.
                 var hklm = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry32);
-                regKey = hklm.CreateSubKey(Properties.Resources.REG_MAIN_KEY_PATH);
+                try {
+                    regKey = hklm.CreateSubKey(Properties.Resources.REG_MAIN_KEY_PATH);
+                } catch (UnauthorizedAccessException) {
+                    regKey = null;
+                } catch (System.Security.SecurityException) {
+                    regKey = null;
+                }
                 RegistryKey subKey = null;
                 string s = "";
                 // The parameterless constructor leaves settings null. Defaults are made here so
@@ -265,6 +271,7 @@ namespace Brimelio.Manager.Plugins.ObderenRdpPlugin {
 				serverComboBox.AutoCompleteSource = AutoCompleteSource.ListItems;
 				// Logon...
 				useCredsCheckBox.Checked = settings.UseCredentials;
+				forceNlaCheckBox.Checked = settings.ForceNla;
 				usernameLabel.Enabled = useCredsCheckBox.Checked;
 				usernameTextBox.Enabled = useCredsCheckBox.Checked;
 				usernameTextBox.Text = settings.Username;
