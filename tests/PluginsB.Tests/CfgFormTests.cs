@@ -197,6 +197,32 @@ namespace PluginsB.Tests
             }
         }
 
+        /// <summary>A connection copied into a Linux template gives the template a new uuid, so its clients take the change.</summary>
+        [Theory]
+        [InlineData("ObderenRdp", "ObderenRdpConfig", @"rdesktop\Connections")]
+        [InlineData("Nxc2x", "Nxc2xConfig", @"2X\Connections")]
+        [InlineData("ObderenKaviza", "ObderenKavizaConfig", @"kaviza\Connections")]
+        public void CopyIntoATemplateRenewsItsUuid(string dll, string plugin, string connections)
+        {
+            var rem = RemotingClient.Instance;
+            int g = Group("C1-" + plugin), t = rem.ConfigGroup_Insert(rem.ConfigGroup_GetRootId(ConfigGroupType.Hierarchical), ClientPlatform.Linux, ConfigGroupType.Template, "C2-" + plugin, "C2-" + plugin, "", "");
+            Func<string> uuid = () => { int k = rem.Reg_OpenKey(rem.Reg_OpenRoot(t, false), @"sessions.conf\HKEY_LOCAL_MACHINE\Software\telveNia\template", false); return k > 0 ? rem.Reg_GetValue(k, "template_uuid").String : null; };
+            try
+            {
+                rem.Reg_SetValue(rem.Reg_CreateKey(rem.Reg_OpenRoot(g, true), connections + @"\Conn1"), Microsoft.Win32.RegistryValueKind.String, "Server", "127.0.0.1");
+                string before = uuid();
+                var loaded = ConsolePluginLoader.GetInstance(PluginDir, dll + "_plg.dll")[plugin];
+                Ui.Run(() => loaded.Copy(g, "Conn1", t));
+                Assert.True(loaded.Exists(t, "Conn1"));
+                Assert.NotEqual(before, uuid() ?? before);
+            }
+            finally
+            {
+                rem.ConfigGroup_DeleteGroup(g);
+                rem.ConfigGroup_DeleteGroup(t);
+            }
+        }
+
         /// <summary>
         /// The global registry view (GRDebug) lists one entry; Edit opens the console's registry
         /// explorer on the server's registry roots, where a value under a group's root is edited

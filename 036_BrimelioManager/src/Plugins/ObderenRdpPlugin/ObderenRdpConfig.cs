@@ -91,9 +91,10 @@ namespace Brimelio.Manager.Plugins.ObderenRdpPlugin
                         // failed open never leaves a dialog waiting for Complete.
                         ProgressDialogBox pbox = ProgressDialogBox.Show("Copying RDP connection settings...");
 
-                        // Unlike Delete, Edit and New, no config uuid update follows for the
-                        // destination client, so its configuration is not marked as changed.
+                        // As in Delete, Edit and New, the config uuid of the destination client is
+                        // updated, so its configuration is marked as changed.
                         remoting.Reg_DuplicateSubKeys(srcKey, dstKey, true);
+                        remoting.ClientCfg_UpdateConfigUuid(dstId);
 
                         pbox.Complete();
                      }
