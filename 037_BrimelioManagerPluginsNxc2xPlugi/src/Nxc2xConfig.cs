@@ -59,6 +59,7 @@ namespace Brimelio.Manager.Plugins.Nxc2xPlugin
                                 // Subkeys and values are duplicated from the source connection key
                                 // into the freshly created destination key.
                                 _remoting.Reg_DuplicateSubKeys(iDstKeyId, iDstConnKeyId, true);
+                                _remoting.ClientCfg_UpdateConfigUuid(dstId);
                                 pd.Complete();
                             }
                         }
