@@ -142,9 +142,9 @@ namespace NxcDisplayPlugin
 
         public string Theme
         {
-            // Maps the shown label to the theme class name. A theme must be selected, because a
-            // null key cannot be looked up in the dictionary.
-            get { return _themeMap[(string)cbTheme.SelectedItem]; }
+            // Maps the shown label to the theme class name. With no theme selected it returns null,
+            // because a null key cannot be looked up in the dictionary.
+            get { return cbTheme.SelectedItem == null ? null : _themeMap[(string)cbTheme.SelectedItem]; }
             set 
             {
                 // Looks the theme up by class name rather than by label. A value with no match
