@@ -65,10 +65,9 @@ namespace Brimelio.Manager.Common
         public static bool operator !=(WtsProcessInfo a, WtsProcessInfo b) => !(a == b);
 
         /// <summary>
-        /// The hash is the per-object default, so equal instances can hash differently in
-        /// dictionaries and sets.
+        /// The hash combines the session and process ids, which equal instances always share.
         /// </summary>
-        public override int GetHashCode() => base.GetHashCode();
+        public override int GetHashCode() => unchecked((SessionId * 397) ^ ProcessId);
 
         public override string ToString() => "{" + SessionId + ", " + ProcessId + ", " + ProcessName + ", " + OwnerName + "}";
     }
