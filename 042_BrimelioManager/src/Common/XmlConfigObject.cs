@@ -431,12 +431,11 @@ namespace Brimelio.Manager.Common
         }
 
         /// <summary>
-        /// The hash comes from the object reference and not from Id, so objects that are equal by
-        /// Id can still hash differently.
+        /// The hash comes from Id, so objects that are equal by Id hash the same.
         /// </summary>
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return Id.GetHashCode();
         }
         #endregion        
 
