@@ -124,7 +124,7 @@ namespace Brimelio.Manager.Common {
         }
 
         // override object.GetHashCode
-        public override int GetHashCode() { return base.GetHashCode(); }
+        public override int GetHashCode() { return StringComparer.OrdinalIgnoreCase.GetHashCode( this.KeyPath ?? "" ) ^ StringComparer.OrdinalIgnoreCase.GetHashCode( this.Md5Hash ?? "" ); }
 
         public object Clone() {
             return new XmlConfigMd5( this.KeyPath, this.Md5Hash );

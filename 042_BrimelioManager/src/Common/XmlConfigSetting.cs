@@ -159,12 +159,13 @@ namespace Brimelio.Manager.Common
         }
 
         /// <summary>
-        /// The hash comes from the object reference although equality compares values, so equal
-        /// instances can hash differently.
+        /// The hash comes from the key path and hash values ignoring case, matching equality.
         /// </summary>
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            int h1 = (KeyPath == null) ? 0 : StringComparer.OrdinalIgnoreCase.GetHashCode(KeyPath);
+            int h2 = (Md5Hash == null) ? 0 : StringComparer.OrdinalIgnoreCase.GetHashCode(Md5Hash);
+            return unchecked((h1 * 397) ^ h2);
         }
 
         #endregion
