@@ -37,5 +37,20 @@ namespace MgrLib.Tests
                 Directory.Delete(dir, true);
             }
         }
+
+        [Fact]
+        public void ConsoleSettingsFileWithoutDynamicGroupPopulationKeepsItOn()
+        {
+            string path = Path.GetTempFileName();
+            try
+            {
+                File.WriteAllText(path, "{ \"MgrHost\": \"127.0.0.1\", \"MgrPort\": 11132 }");
+                Assert.True(ConsoleSettings.LoadJson(path).DynamicGroupPopulation);
+            }
+            finally
+            {
+                File.Delete(path);
+            }
+        }
     }
 }

@@ -212,7 +212,7 @@ namespace Brimelio.Manager.Settings
         /// dynamically.
         /// </summary>
         [JsonProperty("DynamicGroupPopulation", DefaultValueHandling = DefaultValueHandling.IgnoreAndPopulate)]
-        [DefaultValue(false)]
+        [DefaultValue(true)]
         public bool DynamicGroupPopulation { get; set; } = true;
 
         /// <summary>
@@ -636,8 +636,9 @@ namespace Brimelio.Manager.Settings
                 // Windows Registry
                 if (RuntimeInformation.IsOSPlatform(OSPlatform.Windows))
                 {
-                    // Writes only connection and timing values. The feature switches persist
-                    // through their own setters, and the thumbprint through SaveSslCertThumbprint.
+                    // Writes connection, timing and plain feature values. The registry-backed
+                    // switches persist through their own setters, and the thumbprint through
+                    // SaveSslCertThumbprint.
                     using (RegistryKey key = RegistryKey.OpenBaseKey(
                             RegistryHive.LocalMachine, RegistryView.Registry32).CreateSubKey(
                             REG_MGR_CONSOLE_KEY))
@@ -653,6 +654,14 @@ namespace Brimelio.Manager.Settings
                         key.SetValue(REG_REFRESH_INTERVAL_VALUE, RefreshInterval,
                             RegistryValueKind.DWord);
                         key.SetValue(REG_WEB_SESSION_TIMEOUT_VALUE, WebSessionTimeout,
+                            RegistryValueKind.DWord);
+                        key.SetValue(REG_ALLOW_SELF_SIGNED_CERT_VALUE, AllowSelfSignedCert.AsInt(),
+                            RegistryValueKind.DWord);
+                        key.SetValue(REG_SNAP_TO_EDGES_VALUE, SnapToEdges.AsInt(),
+                            RegistryValueKind.DWord);
+                        key.SetValue(REG_DYNAMIC_POPULATION_VALUE, DynamicGroupPopulation.AsInt(),
+                            RegistryValueKind.DWord);
+                        key.SetValue(REG_ENABLE_DFV_VALUE, EnableDfv.AsInt(),
                             RegistryValueKind.DWord);
                         // A null History makes SetValue throw. The exception is caught and logged,
                         // and because this is the last write, the values before it are already
