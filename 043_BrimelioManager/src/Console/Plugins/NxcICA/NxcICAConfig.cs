@@ -91,7 +91,7 @@ namespace Brimelio.Manager.Console.Plugins.NxcICA
         }
 
 
-        bool IMgrConsolePlugin.Exist(int uid, string name)
+        bool IMgrConsolePlugin.Exists(int uid, string name)
         {
             return base.Exist(uid, name);
         }
@@ -103,7 +103,7 @@ namespace Brimelio.Manager.Console.Plugins.NxcICA
         }
 
 
-        bool IMgrConsolePlugin.CanDo(MgrConsolePluginOperation operation)
+        bool IMgrConsolePlugin.CanDo(int uid, MgrConsolePluginOperation operation)
         {
             return base.CanDo(operation);
         }
