@@ -16,7 +16,7 @@ namespace Brimelio.Manager.Plugins.CitrixPlugin
         /// Initializes a new instance of the <see cref="LogonMethodConverter"/> class.
         /// </summary>
         public LogonMethodConverter()
-            : base(typeof(LogonMode))
+            : base(typeof(LogonMethod))
         {
         }
 
