@@ -56,6 +56,7 @@ namespace Brimelio.Manager.Plugins.ObderenKavizaPlugin
                                 // Duplicates every subkey and value under the source connection
                                 // into the destination key in one remote call.
                                 _remoting.Reg_DuplicateSubKeys(src, dst, true);
+                                _remoting.ClientCfg_UpdateConfigUuid(dstId);
                                 progBox.Complete();
                             }
                         }
