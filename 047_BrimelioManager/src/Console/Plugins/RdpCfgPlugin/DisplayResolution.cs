@@ -23,11 +23,11 @@ namespace Brimelio.Manager.Console.Plugins.RdpCfgPlugin
         }
 
         /// <summary>
-        /// The hash is reference-based and does not match Equals.
+        /// The hash is computed from width and height, matching Equals.
         /// </summary>
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return unchecked((width * 397) ^ height);
         }
     }
 }
