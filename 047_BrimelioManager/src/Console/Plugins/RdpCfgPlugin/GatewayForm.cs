@@ -391,11 +391,14 @@ namespace Brimelio.Manager.Console.Plugins.RdpCfgPlugin
                     _settings.GateCredSource = 4;
                     break;
             }
-            // PromptCredOnce is only ever set to 1 here. Unchecking the box leaves the earlier
-            // value in place.
+            // PromptCredOnce follows the check box: 1 when checked, 0 when unchecked.
             if (useGatewayCredsCheckBox.Checked)
             {
                 _settings.PromptCredOnce = 1;
+            }
+            else
+            {
+                _settings.PromptCredOnce = 0;
             }
         }
         private void defineSettingsRadioButton_CheckedChanged(object sender, EventArgs e)
