@@ -1286,7 +1286,7 @@ namespace Brimelio.Manager.Console.Plugins.RdpCfgPlugin
             // Finds the slider position whose entry equals the stored width and height. This
             // relies on DisplayResolution comparing equal by value, because a new instance is
             // searched for.
-            this.resolutionTrackBar.Value = this._resolutions.IndexOf(new DisplayResolution(this._settings.DesktopWidth, this._settings.DesktopHeight));
+            this.resolutionTrackBar.Value = Math.Max(this.resolutionTrackBar.Minimum, this._resolutions.IndexOf(new DisplayResolution(this._settings.DesktopWidth, this._settings.DesktopHeight)));
             // Scroll does not fire when Value is set from code, so the label and _fullScreen are
             // refreshed by calling the handler directly.
             this.resolutionTrackBar_Scroll(null, null);
