@@ -91,7 +91,7 @@ namespace Brimelio.Manager.Plugins.RdpCfgPlugin.Console
                 // here.
                 if (Settings == null)
                 {
-                    Settings = new RdpSettings();
+                    bindingSource.DataSource = Settings = new RdpSettings();
                 }
 
                 try
@@ -148,6 +148,7 @@ namespace Brimelio.Manager.Plugins.RdpCfgPlugin.Console
                 {
                     // Only an index below the last position is restored, so the slider stays at
                     // Maximum otherwise.
+                    prevResolutionIndex = Settings.ResolutionIndex;
                     if (prevResolutionIndex < resolutionTrackBar.Maximum)
                     {
                         resolutionTrackBar.Value = prevResolutionIndex;
