@@ -217,7 +217,16 @@ namespace Brimelio.Manager.Plugins.RdpCfgPlugin
         }
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            unchecked
+            {
+                int hash = 17;
+                hash = hash * 31 + this.ScreenMode.GetHashCode();
+                hash = hash * 31 + this.X;
+                hash = hash * 31 + this.Y;
+                hash = hash * 31 + this.Width;
+                hash = hash * 31 + this.Height;
+                return hash;
+            }
         }
         public object Clone()
         {
