@@ -272,7 +272,7 @@ namespace Brimelio.Manager.Plugins.RdpCfgPlugin
             int keyId = -1;
             if (remoting != null)
             {
-                if ((keyId = remoting.Reg_OpenRoot(uid, false)) > 0)
+                if ((keyId = remoting.Reg_OpenRoot(uid, true)) > 0)
                 {
                     return new RdpSettings(remoting, keyId);
                 }
