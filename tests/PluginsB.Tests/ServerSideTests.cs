@@ -74,5 +74,34 @@ namespace PluginsB.Tests
                 Directory.Delete(device, true);
             }
         }
+
+        [Fact]
+        public void ShortcutSentAfterAFailedOneIsRecorded()
+        {
+            string device = Path.Combine(Environment.GetEnvironmentVariable("XTC_DEVICES_DIR"), "127.0.0.1_" + MgrSettings.Instance.AgentRpcPort);
+            Directory.CreateDirectory(Path.Combine(device, "fs", "C", "Windows", "System32"));
+            File.WriteAllText(Path.Combine(device, "fs", "C", "Windows", "System32", "mstsc.exe"), "");
+            // No PUBLIC variable, so the desktop shortcut (Windows 7) cannot be sent; the start menu one can.
+            File.WriteAllText(Path.Combine(device, "registry.json"), @"{
+  ""HKEY_LOCAL_MACHINE\\SYSTEM\\CurrentControlSet\\Control\\Session Manager\\Environment"": { ""SystemRoot"": ""C:\\Windows"", ""ALLUSERSPROFILE"": ""C:\\ProgramData"" },
+  ""HKEY_LOCAL_MACHINE\\SOFTWARE\\XtcAgent"": { ""Id"": ""0A1B2C3D4E5F"", ""ActiveUser"": ""user1"", ""OSVersion"": ""\""PlatformId\""=Win32NT;\""WinVer\""=6.1.7601;"" }
+}");
+            var rem = RemotingClient.Instance;
+            int grp = rem.ConfigGroup_Insert(rem.ConfigGroup_GetRootId(ConfigGroupType.DomainRoot), ClientPlatform.Windows,
+                ConfigGroupType.RoamingUser, "user1", "user1", "", "");
+            MgrSettings.Instance.RemotingPort = fx.Port;
+            try
+            {
+                Assert.True(new RdpSettings(rem, rem.Reg_OpenRoot(grp, true)) { ConnectionName = "Office", FullAddress = "127.0.0.1:3390", DesktopShortcut = true, StartMenuShortcut = true }.Save(grp));
+                var plugins = new XtcPluginLoader(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "plugins"), "*_plg.dll").GetPlugins();
+                Assert.True(plugins.Single(p => p.GetName() == "RdpCfgServer").ProcessLogon("127.0.0.1"));
+                Assert.Contains(@"""StartMenuShortcut"": ""C:\\ProgramData", File.ReadAllText(Path.Combine(device, "registry.json")));
+            }
+            finally
+            {
+                rem.ConfigGroup_DeleteGroup(grp);
+                Directory.Delete(device, true);
+            }
+        }
     }
 }

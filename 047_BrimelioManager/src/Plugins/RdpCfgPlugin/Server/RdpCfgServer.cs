@@ -172,7 +172,7 @@ namespace Brimelio.Manager.Plugins.RdpCfgPlugin.Server
                 }
                 catch (Exception ex)
                 {
-                    ServerLog.LogException(ex, true, "{0} Failed to build config file '{1}'.", msg, rdpFile.FullName);
+                    ServerLog.LogException(ex, true, "{0} Failed to build config file '{1}'.", msg, rdpFile != null ? rdpFile.FullName : connectionName);
                     return false;
                 }
 
@@ -239,15 +239,16 @@ namespace Brimelio.Manager.Plugins.RdpCfgPlugin.Server
                                     }
                                     remoteRdpShortcut = Path.Combine(remoteShortcutFolder, rdpShortcut.Name);
 
-                                    // Non-short-circuit & keeps any earlier failure in success
-                                    // while still attempting this send; the registry path is
-                                    // written only when this send succeeds.
-                                    if ((success = success & agent.SendFile(rdpShortcut.FullName, remoteRdpShortcut, true, false)))
+                                    // A failed send clears success while later sends are still
+                                    // attempted; the registry path is written only when this
+                                    // send succeeds.
+                                    if (agent.SendFile(rdpShortcut.FullName, remoteRdpShortcut, true, false))
                                     {
                                         agent.WriteRegStringValue(subKey, Resources.DesktopShortcutRegValue, remoteRdpShortcut);
                                     }
                                     else
                                     {
+                                        success = false;
                                         ServerLog.LogWarning("{0} Failed to send shortcut file '{1}' to remote path '{2}'.", msg, rdpShortcut.FullName, remoteRdpShortcut);
                                     }
                                 }
@@ -265,12 +266,13 @@ namespace Brimelio.Manager.Plugins.RdpCfgPlugin.Server
 
                                     remoteRdpShortcut = Path.Combine(remoteShortcutFolder, rdpShortcut.Name);
 
-                                    if ((success = success & agent.SendFile(rdpShortcut.FullName, remoteRdpShortcut, true, false)))
+                                    if (agent.SendFile(rdpShortcut.FullName, remoteRdpShortcut, true, false))
                                     {
                                         agent.WriteRegStringValue(subKey, Resources.StartMenuShortcutRegValue, remoteRdpShortcut);
                                     }
                                     else
                                     {
+                                        success = false;
                                         ServerLog.LogWarning("{0} Failed to send shortcut file '{1}' to remote path '{2}'.", msg, rdpShortcut.FullName, remoteRdpShortcut);
                                     }
                                 }
@@ -290,12 +292,13 @@ namespace Brimelio.Manager.Plugins.RdpCfgPlugin.Server
 
                                     remoteRdpShortcut = Path.Combine(remoteShortcutFolder, rdpShortcut.Name);
 
-                                    if ((success = success & agent.SendFile(rdpShortcut.FullName, remoteRdpShortcut, true, false)))
+                                    if (agent.SendFile(rdpShortcut.FullName, remoteRdpShortcut, true, false))
                                     {
                                         agent.WriteRegStringValue(subKey, Resources.WindowsStartupShortcutRegValue, remoteRdpShortcut);
                                     }
                                     else
                                     {
+                                        success = false;
                                         ServerLog.LogWarning("{0} Failed to send shortcut file '{1}' to remote path '{2}'.", msg, rdpShortcut.FullName, remoteRdpShortcut);
                                     }
                                 }
