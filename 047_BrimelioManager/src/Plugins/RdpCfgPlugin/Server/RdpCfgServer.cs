@@ -218,7 +218,7 @@ namespace Brimelio.Manager.Plugins.RdpCfgPlugin.Server
                     {
                         foreach (string valueName in Remoting.Reg_EnumerateValues(shortcutKeyId))
                         {
-                            if (Remoting.Reg_GetValue(shortcutKeyId, valueName).Boolean)
+                            if (Remoting.Reg_GetValue(shortcutKeyId, valueName)?.Boolean == true)
                             {
                                 // Reset per value so a folder chosen for one shortcut type never
                                 // carries into the next.

@@ -305,8 +305,8 @@ namespace Brimelio.Manager.XtcServer.Plugins.RdpCfgPlugin
                             if (!GenerateRdpShortcut(out rdpLink, kvp.Value, rdpFileRemote) || String.IsNullOrEmpty(rdpLink)) continue;
                             foreach (string name in alNames)
                             {
-                                // Reg_GetValue can return null, but DWord is read without a check.
-                                useShortcutVal = _remoting.Reg_GetValue(keyId, name);
+                                // Reg_GetValue can return null; such entries are skipped.
+                                if ((useShortcutVal = _remoting.Reg_GetValue(keyId, name)) == null) continue;
                                 string[] pathArr = name.Split(new char[] { '\\' });
                                 if (pathArr.Length >= 2)
                                 {
