@@ -135,7 +135,10 @@ namespace WelneLor {
                             }
                             ptr = rec.pNext;
                         }
-                    } else {
+                        DnsRecordListFree( resp, 0 );
+                        resp = IntPtr.Zero;
+                    }
+                    {
                         // A null domain (no suffix found) throws here and is caught below, so the
                         // method returns null.
                         string[] split = domain.Split( new[] { '.' }, StringSplitOptions.RemoveEmptyEntries );
@@ -150,7 +153,7 @@ namespace WelneLor {
             } catch( Exception ex ) {
                 Log.LogException( ex, true );
             } finally {
-                // Freed once, after the loop; a failed query that wrote into resp leaves the list
+                // A list still held in resp is freed here, after the loop; a failed query that wrote into resp leaves the list
                 // for this block to release.
                 if( resp != IntPtr.Zero ) {
                     DnsRecordListFree( resp, 0 );
