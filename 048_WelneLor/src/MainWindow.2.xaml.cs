@@ -114,8 +114,8 @@ namespace WelneLor
         }
 
         /// <summary>
-        /// Divides by one million per step while the rounded value is at least 1000. The index into
-        /// HertzSuffixes is the number of divisions made.
+        /// Divides by one thousand per step while the rounded value is at least 1000. Each step
+        /// moves one SI prefix, so the deca and hecto entries of HertzSuffixes are skipped.
         /// </summary>
         public string GetHertzRating(long value, int decimalPlaces = 1)
         {
@@ -125,11 +125,11 @@ namespace WelneLor
             decimal dValue = (decimal)value;
             while (Math.Round(dValue, decimalPlaces) >= 1000)
             {
-                dValue /= 1000000;
+                dValue /= 1000;
                 i++;
             }
 
-            return string.Format("{0:n" + decimalPlaces + "} {1}", dValue, HertzSuffixes[i]);
+            return string.Format("{0:n" + decimalPlaces + "} {1}", dValue, HertzSuffixes[i > 0 ? i + 2 : 0]);
         }
         /// <summary>
         /// True only when the path's root matches a fixed drive present on this machine, compared
@@ -514,7 +514,8 @@ namespace WelneLor
                     bool fsHasFullControl = false;
                     // Uses the raw text box value, not the normalised name stored above, for the
                     // account given full control.
-                    await Task.Run(() => { fsHasFullControl = Brimelio.Manager.Toolkit.FileSystem.HasFullControl(imgStoreLocalPath, imageStoreUsername.Text, true); });
+                    string fsUser = imageStoreUsername.Text;
+                    await Task.Run(() => { fsHasFullControl = Brimelio.Manager.Toolkit.FileSystem.HasFullControl(imgStoreLocalPath, fsUser, true); });
                     if (fsHasFullControl == false)
                     {
                         throw new ApplicationException("Failed to set the necessary privileges the specified user '" + telveVia.ImageStoreUsername + "' for the directory \"" + imgStoreLocalPath + "\".");
