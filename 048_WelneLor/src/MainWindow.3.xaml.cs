@@ -307,12 +307,12 @@ namespace WelneLor
                     if (this.telveVia.McHasChanged || isInstall)
                     {
                         loadingText.Text = "Saving Manager Console...";
+                        // Entries that appear more than once in the combo are dropped entirely
+                        // rather than collapsed, so ["a","a","b"] becomes ["b"]. The current
+                        // host is then appended if missing, giving ["b", host].
+                        var items = mcManagerHostCombo.Items.Cast<string>().GroupBy(x => x).Where(x => x.Count() == 1).Select(x => x.Key).ToList();
                         await Task.Run(() =>
                         {
-                            // Entries that appear more than once in the combo are dropped entirely
-                            // rather than collapsed, so ["a","a","b"] becomes ["b"]. The current
-                            // host is then appended if missing, giving ["b", host].
-                            var items = mcManagerHostCombo.Items.Cast<string>().GroupBy(x => x).Where(x => x.Count() == 1).Select(x => x.Key).ToList();
                             if (!items.Contains(telveVia.McMgrHost))
                             {
                                 items.Add(telveVia.McMgrHost);
@@ -582,12 +582,12 @@ namespace WelneLor
                         }
                     }
                     
+                    // Both histories keep only entries that appear exactly once in their
+                    // combo, then append the current host if it is not already there.
+                    var list = wcManagerHostCombo.Items.Cast<string>().GroupBy(x => x).Where(x => x.Count() == 1).Select(x => x.Key).ToList();
+                    var list2 = wcCcHostCombo.Items.Cast<string>().GroupBy(x => x).Where(x => x.Count() == 1).Select(x => x.Key).ToList();
                     await Task.Run(() =>
                     {
-                        // Both histories keep only entries that appear exactly once in their
-                        // combo, then append the current host if it is not already there.
-                        var list = wcManagerHostCombo.Items.Cast<string>().GroupBy(x => x).Where(x => x.Count() == 1).Select(x => x.Key).ToList();
-                        var list2 = wcCcHostCombo.Items.Cast<string>().GroupBy(x => x).Where(x => x.Count() == 1).Select(x => x.Key).ToList();
 
                         if (!list.Contains(telveVia.WcMgrHost))
                         {
@@ -612,18 +612,20 @@ namespace WelneLor
                     
                     if (!isApplyingSettings)
                     {
-                        ShowYesNoDialog("Confirm Website Restart", "The Web Console site must be restarted before the new settings can take effect. Do you want to save your settings and restart the website?\n\nNote - This will logoff all current users from the websites.", "Yes", "No");
+                        bool restartSite = ShowYesNoDialog("Confirm Website Restart", "The Web Console site must be restarted before the new settings can take effect. Do you want to save your settings and restart the website?\n\nNote - This will logoff all current users from the websites.", "Yes", "No");
 						
-                        await Task.Run(() =>
+                        if (restartSite)
                         {
-                            // The IIS site binding is changed only in interactive saves. During
-                            // apply the site port is left as it is.
-                            telveVia.WcSetSitePort();
-                        });
-                        
-                        // WcHasChanged stays set while applying settings, so a later interactive
-                        // save still rebinds the site.
-                        telveVia.WcHasChanged = false;
+                            await Task.Run(() =>
+                            {
+                                // The IIS site binding is changed only in interactive saves. During
+                                // apply the site port is left as it is.
+                                telveVia.WcSetSitePort();
+                            });
+                            // WcHasChanged stays set while applying settings or when the restart
+                            // is declined, so a later interactive save still rebinds the site.
+                            telveVia.WcHasChanged = false;
+                        }
                     }
                 }
                 saveOK = true;
