@@ -331,7 +331,7 @@ namespace WelneLor {
 								// after the dot is stripped, and it is checked after "Windows 8",
 								// which it also contains, so 8.1 resolves to "Windows 8". Both of
 								// those cases share one feature list.
-								var found = new List<string>(new[] { "Windows 7", "Windows 8", "Windows 81", "Windows 10", "Server 2008 R2", "Server 2012 R2", "Server 2016", "Server 2008", "Server 2012" }).Find(s => full_name.Contains(s));
+								var found = new List<string>(new[] { "Windows 7", "Windows 8", "Windows 81", "Windows 10", "Server 2008 R2", "Server 2012 R2", "Server 2016", "Server 2019", "Server 2022", "Server 2008", "Server 2012" }).Find(s => full_name.Contains(s));
 								if (found != null)
 								{
 									switch (found)
@@ -392,9 +392,8 @@ namespace WelneLor {
 											features_to_use.Add("RSA/SHA512");
 										break;
 										case "Server 2016":
-										// "Server 2019" and "Server 2022" are not in the search
-										// list above, so found never holds them and these labels
-										// are never reached through it.
+										// "Server 2019" and "Server 2022" are in the search
+										// list above and share the Server 2016 feature list.
 										case "Server 2019":
 										case "Server 2022":
 										case "Server 2012 R2":
