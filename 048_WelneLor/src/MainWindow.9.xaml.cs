@@ -118,8 +118,8 @@ namespace WelneLor
                             // register the record, so the whole SRV step is skipped.
                             if (telveVia.MsMgrSettings.SelectedNetAdapter.DnsServers != null && telveVia.MsMgrSettings.SelectedNetAdapter.DnsServers.Count > 0)
                             {
-                                // The record is only created or replaced when this call returns
-                                // true; when it returns false nothing is added.
+                                // An existing record is only replaced when this call returns
+                                // true; when it returns false, creating one is offered.
                                 if (NetAdapterExtension.DnsSrvRecordExists(telveVia.MsMgrSettings.SelectedNetAdapter, "_tzmgr_discovery._udp", ref ownSvrRecord))
                                 {
                                     // A record that points elsewhere is replaced only with
@@ -141,14 +141,14 @@ namespace WelneLor
                                             }));
                                         }
                                     }
-                                    else if (ShowYesNoDialog("telveNia Manager DNS Service Record", "A Microsoft DNS Service record can be added to point to this telveNia Manager server facilitating discovery by allowing new clients to automatically locate and register with this manager server.\r\n\r\nDo you wish to allow telveNia Manager to create this service record?", "Yes", "No"))
+                                }
+                                else if (ShowYesNoDialog("telveNia Manager DNS Service Record", "A Microsoft DNS Service record can be added to point to this telveNia Manager server facilitating discovery by allowing new clients to automatically locate and register with this manager server.\r\n\r\nDo you wish to allow telveNia Manager to create this service record?", "Yes", "No"))
+                                {
+                                    loadingText.Text = "Updating Manager Server...";
+                                    await Task.Run((() =>
                                     {
-                                        loadingText.Text = "Updating Manager Server...";
-                                        await Task.Run((() =>
-                                        {
-                                            NetAdapterExtension.AddDnsSrvRecord(telveVia.MsMgrSettings.SelectedNetAdapter, "_tzmgr_discovery._udp", 0, 100, 52500);
-                                        }));
-                                    }
+                                        NetAdapterExtension.AddDnsSrvRecord(telveVia.MsMgrSettings.SelectedNetAdapter, "_tzmgr_discovery._udp", 0, 100, 52500);
+                                    }));
                                 }
                             }
                         }
@@ -249,13 +249,14 @@ namespace WelneLor
                     // Save Settings
                     loadingText.Text = "Saving Manager Console...";
                     // The history is built and saved off the UI thread; the combo's Items are read
-                    // from inside this background task.
+                    // on the UI thread before this background task starts.
+                    string[] mcItems = mcManagerHostCombo.Items.Cast<string>().ToArray();
                     await Task.Run((() =>
                     {
                         // Keeps only entries that occur exactly once in the combo items, so a host
                         // listed twice is dropped entirely, not reduced to one copy. Example:
                         // items a, b, a give just b, then the current host is appended if absent.
-                        List<string> update_history = mcManagerHostCombo.Items.Cast<string>().GroupBy(x => x).Where(x => x.Count() == 1).Select(x => x.Key).ToList();
+                        List<string> update_history = mcItems.GroupBy(x => x).Where(x => x.Count() == 1).Select(x => x.Key).ToList();
 
                         if (!update_history.Contains(telveVia.McMgrHost))
                         {
@@ -288,9 +289,10 @@ namespace WelneLor
                     if (ShowYesNoDialog("Confirm Website Restart", "The Web Console site must be restarted before the new settings can take effect. Do you want to save your settings and restart the website?\r\n\r\nNote - This will logoff all current users from the websites.", "Yes", "No"))
                     {
                         loadingText.Text = "Saving Web Console...";
+                        string[] wcItems = wcManagerHostCombo.Items.Cast<string>().ToArray();
                         await Task.Run((() =>
                         {
-                            List<string> update_history = wcManagerHostCombo.Items.Cast<string>().GroupBy(x => x).Where(x => x.Count() == 1).Select(x => x.Key).ToList();
+                            List<string> update_history = wcItems.GroupBy(x => x).Where(x => x.Count() == 1).Select(x => x.Key).ToList();
 
                             if (!update_history.Contains(telveVia.WcMgrHost))
                             {
@@ -327,10 +329,12 @@ namespace WelneLor
                     if (ShowYesNoDialog("Confirm Secure Connector Restart", "The telveNia Secure Connector must be restarted before the new settings can take effect. Do you want to restart the telveNia Secure Connector?\n\nNote - This will affect all current users connected to the Secure Connector.", "Yes", "No"))
                     {
                         loadingText.Text = "Saving Secure Connector...";
+                        string[] ccWcItems = ccWcAddressCombo.Items.Cast<string>().ToArray();
+                        string[] ccMgrItems = ccManagerHostCombo.Items.Cast<string>().ToArray();
                         await Task.Run((() =>
                         {
                             // Wc
-                            List<string> wc_update_history = ccWcAddressCombo.Items.Cast<string>().GroupBy(x => x).Where(x => x.Count() == 1).Select(x => x.Key).ToList();
+                            List<string> wc_update_history = ccWcItems.GroupBy(x => x).Where(x => x.Count() == 1).Select(x => x.Key).ToList();
 
                             if (!wc_update_history.Contains(telveVia.CcWcAddress))
                             {
@@ -341,7 +345,7 @@ namespace WelneLor
 
 
                             // Ms
-                            List<string> update_history = ccManagerHostCombo.Items.Cast<string>().GroupBy(x => x).Where(x => x.Count() == 1).Select(x => x.Key).ToList();
+                            List<string> update_history = ccMgrItems.GroupBy(x => x).Where(x => x.Count() == 1).Select(x => x.Key).ToList();
 
                             if (!update_history.Contains(telveVia.CcMgrHost))
                             {
@@ -384,10 +388,12 @@ namespace WelneLor
                         if (ShowYesNoDialog("Confirm Secure Connector Restart", "The telveNia Secure Connector must be restarted before the new settings can take effect. Do you want to restart the telveNia Secure Connector?\n\nNote - This will affect all current users connected to the Secure Connector.", "Yes", "No"))
                         {
                             loadingText.Text = "Saving Secure Connector...";
+                            string[] ccWcItems = ccWcAddressCombo.Items.Cast<string>().ToArray();
+                            string[] ccMgrItems = ccManagerHostCombo.Items.Cast<string>().ToArray();
                             await Task.Run((() =>
                             {
                                 // Wc
-                                List<string> wc_update_history = ccWcAddressCombo.Items.Cast<string>().GroupBy(x => x).Where(x => x.Count() == 1).Select(x => x.Key).ToList();
+                                List<string> wc_update_history = ccWcItems.GroupBy(x => x).Where(x => x.Count() == 1).Select(x => x.Key).ToList();
 
                                 if (!wc_update_history.Contains(telveVia.CcWcAddress))
                                 {
@@ -398,7 +404,7 @@ namespace WelneLor
 
 
                                 // Ms
-                                List<string> update_history = ccManagerHostCombo.Items.Cast<string>().GroupBy(x => x).Where(x => x.Count() == 1).Select(x => x.Key).ToList();
+                                List<string> update_history = ccMgrItems.GroupBy(x => x).Where(x => x.Count() == 1).Select(x => x.Key).ToList();
 
                                 if (!update_history.Contains(telveVia.CcMgrHost))
                                 {
@@ -457,9 +463,10 @@ namespace WelneLor
                             if (ShowYesNoDialog("Confirm Website Restart", "The Web Console site must be restarted before the new settings can take effect. Do you want to save your settings and restart the website?\n\nNote - This will logoff all current users from the websites.", "Yes", "No"))
                             {
                                 loadingText.Text = "Saving Web Console...";
+                                string[] wcItems = wcManagerHostCombo.Items.Cast<string>().ToArray();
                                 await Task.Run((() =>
                                 {
-                                    List<string> update_history = wcManagerHostCombo.Items.Cast<string>().GroupBy(x => x).Where(x => x.Count() == 1).Select(x => x.Key).ToList();
+                                    List<string> update_history = wcItems.GroupBy(x => x).Where(x => x.Count() == 1).Select(x => x.Key).ToList();
 
                                     if (!update_history.Contains(telveVia.WcMgrHost))
                                     {
