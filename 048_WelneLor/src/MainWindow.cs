@@ -348,6 +348,8 @@ namespace WelneLor
                                         "Server 2008 R2",
                                         "Server 2012 R2",
                                         "Server 2016",
+                                        "Server 2019",
+                                        "Server 2022",
                                         "Server 2008",
                                         "Server 2012"
                                  }.Find(s => name.Contains(s));
@@ -418,8 +420,8 @@ namespace WelneLor
                                         throw new InvalidOperationException();
                                     case "Server 2012 R2":
                                     case "Server 2016":
-                                    // Because these two names are absent from the match list, Find
-                                    // never returns them and these case labels are never reached.
+                                    // These two names are in the match list, so Find can return
+                                    // them and these case labels are reached.
                                     case "Server 2019":
                                     case "Server 2022":
                                         toAdd.Add("IIS-WebServerRole");
@@ -619,9 +621,8 @@ namespace WelneLor
 
         private void DnsDeleteRadio_Check()
         {
-            // This handler adds the same SRV record as the add handler and does not delete
-            // anything.
-            telveVia.MsMgrSettings.SelectedNetAdapter.AddDnsSrvRecord("_tzmgr_discovery._udp", 0, 100, 52500);
+            // This handler removes the SRV records that the add handler creates.
+            telveVia.MsMgrSettings.SelectedNetAdapter.DeleteExistingSrvRecords("_tzmgr_discovery._udp");
         }
 
         private void ServiceRestartButton_Click()
