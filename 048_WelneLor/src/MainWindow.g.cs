@@ -387,7 +387,7 @@ namespace WelneLor {
         public void CheckArgTabOverride() {
             string[] args = System.Environment.GetCommandLineArgs();
             foreach (string arg in args) {
-                if (System.Text.RegularExpressions.Regex.IsMatch(arg, "(?:-{1,2}|/)(in|install)")) {
+                if (System.Text.RegularExpressions.Regex.IsMatch(arg, "^(?:-{1,2}|/)(in|install)$")) {
                     this.isInstall = true;
                 }
                 if (System.Text.RegularExpressions.Regex.IsMatch(arg, "(?:-{1,2}|/)(uf|updatefw)")) {
