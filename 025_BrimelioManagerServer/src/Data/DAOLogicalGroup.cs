@@ -120,9 +120,10 @@ UPDATE logical_group SET `pid` = @pid, `type` = @type, `useFilter` = @useFilter,
                     oldGroup.Name = "Copy of " + oldGroup.Name;
                 }
                 
-                // The filter fields are not among Insert's columns, so they take table defaults in
-                // the copy.
+                // The filter fields are not among Insert's columns, so Update writes them to the copy.
                 int groupIdCopy = Insert(oldGroup);
+                oldGroup.Id = groupIdCopy;
+                Update(oldGroup);
 
                 // Copy registered thin and thick clients
                 foreach (var client in DAOLogicalThinClientBase.GetLogicalClientList(groupId))
@@ -137,8 +138,8 @@ UPDATE logical_group SET `pid` = @pid, `type` = @type, `useFilter` = @useFilter,
                 foreach (int childGroupId in DAOLogicalGroup.GetIdList(groupId)) {
                     Duplicate(childGroupId, groupIdCopy, false);
                 }
+                return groupIdCopy;
             }
-            // Returns -1 on every path; the new id is not returned.
             return -1;
         }
 

@@ -139,12 +139,14 @@ UPDATE logical_group SET `pid` = @pid, `type` = @type, `useFilter` = @useFilter,
 				if (root)
 					source.Name = $"Copy of {source.Name}";
 				int debug = Insert(source);
+				source.Id = debug;
+				Update(source);
 
 				// recreate all listed nodes
 				var list = DAOLogicalThinClient.GetLogicalClientList(groupId);
 				foreach (LogicalClient c in list)
 				{
-					c.GroupId = dstParentId;
+					c.GroupId = debug;
 					DAOLogicalThinClient.Insert(c);
 				}
 
@@ -154,6 +156,7 @@ UPDATE logical_group SET `pid` = @pid, `type` = @type, `useFilter` = @useFilter,
 					// Child copies go under the id that Insert returned for the new copy.
 					Duplicate(child, debug, false);
 				}
+				return debug;
 			}
 
 			return -1;
