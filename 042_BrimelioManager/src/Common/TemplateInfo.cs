@@ -88,13 +88,13 @@ namespace Brimelio.Manager.Common
         public override string ToString() => $"{Name} ({AppliedDateTime})";
 
         /// <summary>
-        /// Equality uses Name and modified time, while the hash uses Name and AppliedTime.
+        /// Equality and the hash both use Name and modified time.
         /// </summary>
         public bool Equals(TemplateInfo other)
             => other != null && Name.Equals(other.Name) && ModifiedDateTime.Equals(other.ModifiedDateTime);
         public override bool Equals(object obj)
             => ReferenceEquals(this, obj) || (obj is TemplateInfo && Equals(obj as TemplateInfo));
         public override int GetHashCode()
-            => (Name == null ? 0 : Name.GetHashCode()) ^ AppliedTime.GetHashCode();
+            => (Name == null ? 0 : Name.GetHashCode()) ^ ModifiedDateTime.GetHashCode();
     }
 }
