@@ -548,7 +548,7 @@ namespace Brimelio.Manager.Common
 
             // Input is in KB, and values below 1 give an empty string. The loop divides by 1024
             // while the result stays at least 1. For example, 500 gives "500 KB", 2048 gives "2
-            // MB", and 3,145,728 gives "3.00 GB". Only GB keeps decimals.
+            // MB", and 3,145,728 gives "3.00 GB". Only GB and TB keep decimals.
             if (capacity < 1)
                 return "";
 
@@ -563,6 +563,8 @@ namespace Brimelio.Manager.Common
                     return capacityHumanUnit.ToString("F00") + " MB";
                 case 2:
                     return capacityHumanUnit.ToString("F02") + " GB";
+                case 3:
+                    return capacityHumanUnit.ToString("F02") + " TB";
                 default:
                     return capacityHumanUnit.ToString("F00") + " KB";
             }

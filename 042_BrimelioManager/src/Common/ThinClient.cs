@@ -558,7 +558,7 @@ namespace Brimelio.Manager.Common
                         return ts;
                     else if (!string.IsNullOrWhiteSpace(Info[TIMESTAMP_VALUENAME]))
                     {
-                        long ft = DateTime.MinValue.ToFileTime();
+                        long ft = 0;
                         if (long.TryParse(Info[TIMESTAMP_VALUENAME], out ft))
                         {
                             return DateTime.FromFileTime(ftTimestamp = ft);
@@ -840,6 +840,7 @@ namespace Brimelio.Manager.Common
                 case 0: return result.ToString("F00") + " KB";
                 case 1: return result.ToString("F00") + " MB";
                 case 2: return result.ToString("F02") + " GB";
+                case 3: return result.ToString("F02") + " TB";
             }
 
             return result.ToString("F00") + " KB";
@@ -1440,11 +1441,11 @@ namespace Brimelio.Manager.Common
         }
 
         /// <summary>
-        /// The hash is built from Id alone, without GroupId.
+        /// The hash is built from Id alone, ignoring case as Equals does, without GroupId.
         /// </summary>
         public override int GetHashCode()
         {
-            return Id.GetHashCode();
+            return StringComparer.OrdinalIgnoreCase.GetHashCode(Id);
         }
 
         #endregion
