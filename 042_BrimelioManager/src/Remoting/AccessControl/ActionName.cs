@@ -1019,9 +1019,9 @@ namespace Brimelio.Manager.Remoting.AccessControl
 		[Privilege(Privilege.RetrieveClientConfiguration)]
 		Pharos_DeleteSupportBundle,
 		/// <summary>
-		/// Setting a secret lists GeneralAuthorization together with EditClientConfiguration.
+		/// Setting a secret lists EditClientConfiguration.
 		/// </summary>
-		[Privilege(Privilege.GeneralAuthorization, Privilege.EditClientConfiguration)]
+		[Privilege(Privilege.EditClientConfiguration)]
 		Pharos_SetSecret,
 		/// <summary>
 		/// BIOS queries accept either the package-management or the flashing privilege.
