@@ -655,6 +655,19 @@ namespace Brimelio.Manager.Server.TC
             );
         }
 
+        /// <summary>
+        /// Removes the job updates that were sent from the pending list. ThinClientOperation.Equals
+        /// compares Ids only, so a newer status merged meanwhile is put back.
+        /// </summary>
+        private static void RemoveSentOpUpdates(KeyValuePair<int, Common.ThinClientOperation>[] sentOps)
+        {
+            foreach (var sent in sentOps)
+            {
+                if (_opUpdates.TryRemove(sent.Key, out var current) && !ReferenceEquals(current, sent.Value))
+                    _opUpdates.TryAdd(sent.Key, current);
+            }
+        }
+
         public async Task NotifyConsoleJobsUpdate(List<Common.ThinClientOperation> opList)
         {
             Rpc.NotificationMailBox.Instance.UpdateJobsUpdateOperationList(opList);
@@ -739,12 +752,7 @@ namespace Brimelio.Manager.Server.TC
                                 }
                                 // Updates sent to remoting consoles are removed from the pending list.
                                 // The callback pass below rebuilds its batch from opList.
-                                foreach (var sent in sentOps)
-                                {
-                                    // Equals compares Ids only, so a newer status merged meanwhile is put back.
-                                    if (_opUpdates.TryRemove(sent.Key, out var current) && !ReferenceEquals(current, sent.Value))
-                                        _opUpdates.TryAdd(sent.Key, current);
-                                }
+                                RemoveSentOpUpdates(sentOps);
                             }
 
                             // notify all consoles connected through back-end callback objects
@@ -790,12 +798,7 @@ namespace Brimelio.Manager.Server.TC
                                         }
                                     }
                                 }
-                                foreach (var sent in sentOps)
-                                {
-                                    // Equals compares Ids only, so a newer status merged meanwhile is put back.
-                                    if (_opUpdates.TryRemove(sent.Key, out var current) && !ReferenceEquals(current, sent.Value))
-                                        _opUpdates.TryAdd(sent.Key, current);
-                                }
+                                RemoveSentOpUpdates(sentOps);
                             }
                         }
                         finally
