@@ -478,6 +478,36 @@ namespace PluginsB.Tests
         }
 
         /// <summary>
+        /// A group whose client has this serial, with the terminal applet (term.exe) a script of
+        /// this machine; record is where the scripts write the arguments they get.
+        /// </summary>
+        static int TerminalGroup(string serial, string script, out string record)
+        {
+            int g = Group(serial);
+            var rem = RemotingClient.Instance;
+            string fltk = Path.Combine(Brimelio.Manager.NxcApi.NxcConsolePlugin.FLTK_UTILS_PATH, Brimelio.Manager.NxcApi.NxcConsolePlugin.DEF_FLTK);
+            string tool = Path.Combine(fltk, "term.exe");
+            record = Path.Combine(fltk, "args.txt");
+            rem.Reg_SetValue(rem.Reg_CreateKey(rem.Reg_OpenRoot(g, true), "properties"), Microsoft.Win32.RegistryValueKind.String, "Serial", serial);
+            Directory.CreateDirectory(fltk);
+            File.WriteAllText(tool, script);
+            System.Diagnostics.Process.Start("chmod", "+x " + tool).WaitForExit();
+            return g;
+        }
+
+        /// <summary>
+        /// Restores the working folder, which the plug-in moves to the configuration it exported,
+        /// and removes the group, the applet and the exported sessions.
+        /// </summary>
+        static void DropTerminalGroup(int g, string serial, string cwd)
+        {
+            Environment.CurrentDirectory = cwd;
+            RemotingClient.Instance.ConfigGroup_DeleteGroup(g);
+            Directory.Delete(Brimelio.Manager.NxcApi.NxcConsolePlugin.UTILS_PATH, true);
+            Directory.Delete(Brimelio.Manager.NxcApi.NxcConsolePlugin.GetConfigPath(serial), true);
+        }
+
+        /// <summary>
         /// New of a terminal plug-in (here Telnet) runs the terminal applet (term.exe, a script
         /// here) with the client type, in the group's exported sessions; the session it adds is
         /// imported and listed as the group's own.
@@ -485,15 +515,8 @@ namespace PluginsB.Tests
         [Fact]
         public void TerminalNewRunsTheAppletAndListsItsSession()
         {
-            int g = Group("B-TelnetNew");
-            var rem = RemotingClient.Instance;
-            string serial = "B-TelnetNew", fltk = Path.Combine(Brimelio.Manager.NxcApi.NxcConsolePlugin.FLTK_UTILS_PATH, Brimelio.Manager.NxcApi.NxcConsolePlugin.DEF_FLTK);
-            string tool = Path.Combine(fltk, "term.exe"), record = Path.Combine(fltk, "args.txt");
-            rem.Reg_SetValue(rem.Reg_CreateKey(rem.Reg_OpenRoot(g, true), "properties"), Microsoft.Win32.RegistryValueKind.String, "Serial", serial);
-            Directory.CreateDirectory(fltk);
-            File.WriteAllText(tool, "#!/bin/sh\nprintf '[HKEY_LOCAL_MACHINE\\\\Software\\\\Microsoft\\\\WBT\\\\Clients\\\\Registration\\\\Telnet\\\\Connections\\\\Host2]\\nDescription=1Host2\\n' >> \"$REGISTRYPATH\"\necho \"$*\" > \"$(dirname \"$0\")/args.txt\"\n");
-            System.Diagnostics.Process.Start("chmod", "+x " + tool).WaitForExit();
-            string cwd = Environment.CurrentDirectory;
+            string serial = "B-TelnetNew", cwd = Environment.CurrentDirectory;
+            int g = TerminalGroup(serial, "#!/bin/sh\nprintf '[HKEY_LOCAL_MACHINE\\\\Software\\\\Microsoft\\\\WBT\\\\Clients\\\\Registration\\\\Telnet\\\\Connections\\\\Host2]\\nDescription=1Host2\\n' >> \"$REGISTRYPATH\"\necho \"$*\" > \"$(dirname \"$0\")/args.txt\"\n", out string record);
             CfgForm form = null;
             try
             {
@@ -507,12 +530,8 @@ namespace PluginsB.Tests
             }
             finally
             {
-                // The plug-in moves the working folder to the configuration it exported.
-                Environment.CurrentDirectory = cwd;
                 Ui.Run(() => form?.Dispose());
-                rem.ConfigGroup_DeleteGroup(g);
-                Directory.Delete(Brimelio.Manager.NxcApi.NxcConsolePlugin.UTILS_PATH, true);
-                Directory.Delete(Brimelio.Manager.NxcApi.NxcConsolePlugin.GetConfigPath(serial), true);
+                DropTerminalGroup(g, serial, cwd);
             }
         }
 
@@ -520,20 +539,13 @@ namespace PluginsB.Tests
         [Fact]
         public void TerminalEditPassesANameWithASpaceAsOneArgument()
         {
-            int g = Group("B-TelnetEdit");
-            var rem = RemotingClient.Instance;
-            string serial = "B-TelnetEdit", fltk = Path.Combine(Brimelio.Manager.NxcApi.NxcConsolePlugin.FLTK_UTILS_PATH, Brimelio.Manager.NxcApi.NxcConsolePlugin.DEF_FLTK);
-            string tool = Path.Combine(fltk, "term.exe"), record = Path.Combine(fltk, "args.txt");
-            rem.Reg_SetValue(rem.Reg_CreateKey(rem.Reg_OpenRoot(g, true), "properties"), Microsoft.Win32.RegistryValueKind.String, "Serial", serial);
-            Directory.CreateDirectory(fltk);
-            File.WriteAllText(tool, "#!/bin/sh\nprintf '%s\\n' \"$@\" > \"$(dirname \"$0\")/args.tmp\"; mv \"$(dirname \"$0\")/args.tmp\" \"$(dirname \"$0\")/args.txt\"\n");
-            System.Diagnostics.Process.Start("chmod", "+x " + tool).WaitForExit();
-            string cwd = Environment.CurrentDirectory;
+            string serial = "B-TelnetEdit", cwd = Environment.CurrentDirectory;
+            int g = TerminalGroup(serial, "#!/bin/sh\nprintf '%s\\n' \"$@\" > \"$(dirname \"$0\")/args.tmp\"; mv \"$(dirname \"$0\")/args.tmp\" \"$(dirname \"$0\")/args.txt\"\n", out string record);
             CfgForm form = null;
             try
             {
                 File.WriteAllText(Path.Combine(Brimelio.Manager.NxcApi.NxcConsolePlugin.GetConfigPath(serial), "sessions.conf"), "[HKEY_LOCAL_MACHINE\\Software\\Microsoft\\WBT\\Clients\\Registration\\Telnet\\Connections\\Host 1]\r\nDescription=1Host 1\r\n");
-                Brimelio.Manager.NxcApi.NxcLinuxConsolePlugin.ImportSessions(rem, serial, g);
+                Brimelio.Manager.NxcApi.NxcLinuxConsolePlugin.ImportSessions(RemotingClient.Instance, serial, g);
                 Ui.Run(() => form = Open(g, "NxcTelnet"));
                 Ui.Run(() => Edit(form, Items(form, "NxcTelnet").Single()));
                 for (var until = DateTime.UtcNow.AddSeconds(30); !File.Exists(record) && DateTime.UtcNow < until;) System.Threading.Thread.Sleep(200);
@@ -541,11 +553,8 @@ namespace PluginsB.Tests
             }
             finally
             {
-                Environment.CurrentDirectory = cwd;
                 Ui.Run(() => form?.Dispose());
-                rem.ConfigGroup_DeleteGroup(g);
-                Directory.Delete(Brimelio.Manager.NxcApi.NxcConsolePlugin.UTILS_PATH, true);
-                Directory.Delete(Brimelio.Manager.NxcApi.NxcConsolePlugin.GetConfigPath(serial), true);
+                DropTerminalGroup(g, serial, cwd);
             }
         }
 
