@@ -48,6 +48,10 @@ namespace WelneLor
 
         private void OnTccStatusEvent(object sender, System.EventArgs e)
         {
+            if (main == null)
+            {
+                return;
+            }
             tccServiceStatus.Text = main.tccServiceStatus.Text;
         }
 
@@ -106,7 +110,9 @@ namespace WelneLor
         /// </summary>
         private void Window_Closed(object sender, EventArgs e)
         {
-            if (DialogResult == true)
+            tccStatusTimer.Stop();
+            tccStatusTimer.Tick -= OnTccStatusEvent;
+            if (DialogResult == true && main != null)
             {
                 if (main.telveVia.TcTempPassword != telveVia_.TcTempPassword || main.telveVia.TcPassword != ThisTcPassword)
                 {
@@ -245,7 +251,7 @@ namespace WelneLor
                 }
                 MessageBox.Show(errMsg, "Complete Trust Center Install", MessageBoxButton.OK, MessageBoxImage.Hand);
             }
-            else
+            else if (main != null)
             {
                 // The values are written to the main window's settings, not to the copy, because
                 // the save and restart below read them from there.
