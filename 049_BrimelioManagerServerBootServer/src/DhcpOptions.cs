@@ -184,16 +184,16 @@ namespace Brimelio.Manager.Server.BootServer
             }
         }
         /// <summary>
-        /// BitConverter uses machine byte order, so on little-endian hosts the value goes out low
-        /// byte first.
+        /// The value is converted to network byte order, so it goes out high byte first on any
+        /// host.
         /// </summary>
         public void AddOption(Type tag, ushort data)
         {
-            AddOption(tag, BitConverter.GetBytes(data));
+            AddOption(tag, BitConverter.GetBytes(IPAddress.HostToNetworkOrder((short)data)));
         }
         public void AddOption(Type tag, uint data)
         {
-            AddOption(tag, BitConverter.GetBytes(data));
+            AddOption(tag, BitConverter.GetBytes(IPAddress.HostToNetworkOrder((int)data)));
         }
         /// <summary>
         /// Empty or null data adds nothing. Length is written as one byte, so data over 255 bytes
@@ -222,7 +222,7 @@ namespace Brimelio.Manager.Server.BootServer
                     server_id = DHCP.BytesToIPAddress(data);
                     break;
                 case Type.MESSAGE_LENGTH:
-                    message_length = BitConverter.ToUInt16(data, 0);
+                    message_length = (ushort)IPAddress.NetworkToHostOrder(BitConverter.ToInt16(data, 0));
                     break;
                 case Type.CLASS_IDENTIFIER:
                     class_id = Encoding.ASCII.GetString(data);
@@ -231,10 +231,9 @@ namespace Brimelio.Manager.Server.BootServer
                 case Type.CLIENT_UUID:
                     client_uuid = data;
                     break;
-                // Reads machine byte order, whereas Parse reads this field with the byte-order
-                // flag set.
+                // Reads network byte order, as Parse does with the byte-order flag set.
                 case Type.CLIENT_SYSTEM_ARCHITECTURE:
-                    client_arch = BitConverter.ToUInt16(data, 0);
+                    client_arch = (ushort)IPAddress.NetworkToHostOrder(BitConverter.ToInt16(data, 0));
                     break;
                 case Type.CLIENT_NETWORK_INTERFACE_IDENTIFIER:
                     client_net_type = data;
@@ -525,8 +524,8 @@ namespace Brimelio.Manager.Server.BootServer
                             options.server_id = DHCP.BytesToIPAddress(bytes.ToArray(i + 2, option_length));
                             break;
                         case Type.MESSAGE_LENGTH:
-                            // Read with the byte-order flag set, unlike the AddOption paths, which
-                            // use machine order.
+                            // Read with the byte-order flag set, matching the network order used
+                            // by the AddOption paths.
                             options.message_length = BitConverter.ToUInt16(bytes.ToArray(i + 2, option_length, true), 0);
                             break;
                         case Type.CLASS_IDENTIFIER:
