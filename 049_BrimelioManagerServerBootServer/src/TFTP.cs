@@ -273,8 +273,9 @@ namespace Brimelio.Manager.Server.BootServer
                 }
                 else
                 {
-                    // With no message bytes, the standard text for the code is used.
-                    errorMessage = ERROR_MESSAGES[(int) undefined];
+                    // With no message bytes, the standard text for the code is used, or the
+                    // "not defined" text for a code that has none.
+                    errorMessage = ((int) undefined < ERROR_MESSAGES.Length) ? ERROR_MESSAGES[(int) undefined] : ERROR_MESSAGES[0];
                 }
             }
             return undefined;
