@@ -41,7 +41,7 @@ namespace Brimelio.Manager.Server.BootServer
                 {
                     // The pre-increment consumes the value, so the loop then moves on to the next
                     // name.
-                    if (int.TryParse(optionStrings[++i], out value))
+                    if ((i + 1 < optionStrings.Length) && int.TryParse(optionStrings[++i], out value))
                     {
                         options.UseBlockSize = true;
                         options.BlockSize = value;
@@ -49,7 +49,7 @@ namespace Brimelio.Manager.Server.BootServer
                 }
                 else if (optionStrings[i].Equals("timeout", StringComparison.OrdinalIgnoreCase))
                 {
-                    if (int.TryParse(optionStrings[++i], out value))
+                    if ((i + 1 < optionStrings.Length) && int.TryParse(optionStrings[++i], out value))
                     {
                         options.UseTimeout = true;
                         options.Timeout = value;
@@ -59,7 +59,7 @@ namespace Brimelio.Manager.Server.BootServer
                 {
                     // tsize is parsed as an int, so a size above int.MaxValue fails to parse and
                     // is ignored.
-                    if (int.TryParse(optionStrings[++i], out value))
+                    if ((i + 1 < optionStrings.Length) && int.TryParse(optionStrings[++i], out value))
                     {
                         options.UseTSize = true;
                         options.TSize = value;
