@@ -1077,8 +1077,8 @@ namespace Brimelio.Manager.Server.BootServer
                     return (false);
                 }
                 // The transfer size is always offered. Files over 512 bytes also ask for 1468-byte
-                // blocks, which fits the default MTU of 1500 minus 32. totalBlocks was worked out
-                // from the block size before this change.
+                // blocks, which fits the default MTU of 1500 minus 32. totalBlocks is worked out
+                // again from the block size once the OACK arrives.
                 request.UseOptionTSize = true;
                 if (request.LocalFileLength > 512)
                 {
@@ -1113,6 +1113,7 @@ namespace Brimelio.Manager.Server.BootServer
                     {
                         request.Options = options;
                         request.RemoteEndPoint = remoteEP;
+                        totalBlocks = (int)((request.LocalFileLength / request.BlockSize) + ((request.LocalFileLength % request.BlockSize == 0) ? 0 : 1));
                         // Transfer has started, so reset needed variables
                         block = ReadFileBlock(request.FileStream, request.BlockSize, ++request.CurrentBlock);
                         outData = TFTP.BuildDataPacket(request.CurrentBlock, block);
@@ -1310,6 +1311,7 @@ namespace Brimelio.Manager.Server.BootServer
                     {
                         request.Options = options;
                         request.RemoteEndPoint = remoteEP;
+                        totalBlocks = request.UseOptionTSize ? (int)((request.TSize / request.BlockSize) + ((request.TSize % request.BlockSize == 0) ? 0 : 1)) : 0;
                         // We'll see the first block of data with the oack.
                         outData = TFTP.BuildAckPacket(request.CurrentBlock);
                         break;

@@ -3,6 +3,7 @@ using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
+using System.Threading.Tasks;
 using Brimelio.Manager.Server.BootServer;
 using Xunit;
 
@@ -93,6 +94,59 @@ namespace BootServer.Tests
                 client.Send(request, request.Length, tftp);
                 Assert.Equal(TFTP.ErrorCode.AccessViolation, TFTP.ReadErrorCode(client.Receive(ref from)));
                 Assert.False(File.Exists(Path.Combine(Root, "new.bin")));
+            }
+        }
+
+        [Fact]
+        public void ClientDownloadsFileAndReportsSuccess()
+        {
+            // 3000 bytes come down in 1468-byte blocks: two full blocks and a short last block.
+            byte[] content = Encoding.ASCII.GetBytes(new string('d', 3000));
+            File.WriteAllBytes(Path.Combine(Root, "down.img"), content);
+            string local = Path.Combine(Dir, "down.copy");
+
+            TftpRequest request = new TftpRequest(new IPEndPoint(IPAddress.Loopback, TFTP.DEFAULT_PORT), TFTP.OpCode.ReadRequest, local, TFTP.TransferMode.Octet);
+            request.RemoteFileName = "down.img";
+            using (TftpSession session = new TftpSession())
+            {
+                Assert.True(session.ClientReadFile(request, null));
+            }
+            Assert.Equal(content, File.ReadAllBytes(local));
+        }
+
+        [Fact]
+        public void ClientUploadsFileInLargeBlocksAndReportsSuccess()
+        {
+            // 2000 bytes go up in 1468-byte blocks: one full block and a short last block.
+            byte[] content = Encoding.ASCII.GetBytes(new string('u', 2000));
+            string local = Path.Combine(Dir, "up.img");
+            File.WriteAllBytes(local, content);
+
+            // A plain TFTP peer that takes the upload and accepts the offered options.
+            using (UdpClient peer = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0)))
+            using (TftpSession session = new TftpSession())
+            {
+                peer.Client.ReceiveTimeout = 5000;
+                TftpRequest request = new TftpRequest((IPEndPoint) peer.Client.LocalEndPoint, TFTP.OpCode.WriteRequest, local, TFTP.TransferMode.Octet);
+                request.RemoteFileName = "up.img";
+                Task<bool> upload = Task.Run(() => session.ClientWriteFile(request, null));
+
+                IPEndPoint client = null;
+                Assert.Equal(TFTP.OpCode.WriteRequest, TFTP.ReadOpCode(peer.Receive(ref client)));
+                byte[] oack = TFTP.BuildOptionAckPacket(1468, -1, content.Length);
+                peer.Send(oack, oack.Length, client);
+
+                MemoryStream received = new MemoryStream();
+                for (int expected = 1; ; expected++)
+                {
+                    byte[] packet = peer.Receive(ref client);
+                    Assert.Equal(expected, TFTP.ReadBlockId(packet));
+                    received.Write(packet, 4, packet.Length - 4);
+                    peer.Send(TFTP.BuildAckPacket(expected), 4, client);
+                    if (packet.Length - 4 < 1468) break;
+                }
+                Assert.Equal(content, received.ToArray());
+                Assert.True(upload.Result);
             }
         }
     }
