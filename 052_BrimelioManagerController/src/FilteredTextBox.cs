@@ -39,6 +39,7 @@ namespace Brimelio.Controls
         protected List<Keys>  _invalidKeys = new List<Keys>();
         protected int         _numericMaxValue = int.MaxValue;
         protected bool        _validKeyStroke = true;
+        private bool          _suppressPaste = false;
 
         #endregion // Protected Data Members
 
@@ -219,7 +220,12 @@ namespace Brimelio.Controls
             // The filtered text is written back to the clipboard before the base handler runs, so
             // the base paste inserts the filtered text rather than the original.
             if (WM_PASTE == m.Msg)
+            {
+                _suppressPaste = false;
                 OnPaste(new ClipboardEventArgs(Clipboard.GetText()));
+                if (_suppressPaste)
+                    return;
+            }
 
             base.WndProc(ref m);
         }
@@ -312,12 +318,12 @@ namespace Brimelio.Controls
                         builder.Append(clipboardText[i]);
                 }
 
-                // An empty result clears the clipboard so the paste inserts nothing instead of the
-                // unfiltered text.
+                // An empty result skips the paste so nothing is inserted and the clipboard is
+                // left untouched.
                 if (builder.Length > 0)
                     Clipboard.SetText(builder.ToString());
                 else
-                    Clipboard.Clear();
+                    _suppressPaste = true;
             }
             else // Custom
             {
@@ -329,7 +335,7 @@ namespace Brimelio.Controls
                 if (clipboardText.Length > 0)
                     Clipboard.SetText(clipboardText);
                 else
-                    Clipboard.Clear();
+                    _suppressPaste = true;
             }
             
 

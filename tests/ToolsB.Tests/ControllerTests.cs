@@ -221,6 +221,24 @@ namespace ToolsB.Tests
         }
 
         [Fact]
+        public void PasteOfOnlyFilteredCharactersKeepsTheClipboard()
+        {
+            Ui.Run(() =>
+            {
+                using (var form = new Form())
+                {
+                    var box = new FilteredTextBox { Filtering = FilteredTextBox.FilterStyle.Numeric, Text = "12" };
+                    form.Controls.Add(box);
+                    form.Show();
+                    Clipboard.SetText("abc");
+                    Ui.Call(box, "WndProc", Message.Create(box.Handle, 0x0302 /* WM_PASTE */, IntPtr.Zero, IntPtr.Zero));
+                    Assert.Equal("abc", Clipboard.GetText());
+                    Assert.Equal("12", box.Text);
+                }
+            });
+        }
+
+        [Fact]
         public void FirewallUpdateKeepsTheManagerRulesForTheCurrentPorts()
         {
             MgrSettings.Instance.RemotingPort = 11160;
