@@ -97,8 +97,7 @@ namespace Brimelio.Manager.Controller
             foreach (NetFwTypeLib.INetFwRule rule in fwHelper.FWRules)
             {
                 // Each rule adds 5 before and 5 after its update, so with 9 or more rules the
-                // running total passes 100, which the progress bar rejects and which ends the work
-                // as an error.
+                // running total passes 100; the progress handler caps the bar at its maximum.
                 bgWorker.ReportProgress(updatePercent += 5, string.Format("Updating '{0}' rule...", rule.Name));
                 
                 Thread.Sleep(75);
@@ -129,7 +128,7 @@ namespace Brimelio.Manager.Controller
         // Applies progress updates on the main (UI) thread.
         private void fwUpdateWorker_ProgressChanged(object sender, ProgressChangedEventArgs e)
         {
-            progressBar1.Value = e.ProgressPercentage;
+            progressBar1.Value = Math.Min(e.ProgressPercentage, progressBar1.Maximum);
             statusLabel.Text = e.UserState.ToString();
         }
 
