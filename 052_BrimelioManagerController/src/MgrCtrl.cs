@@ -290,10 +290,8 @@ namespace Brimelio.Manager.Controller
                                     // Wait for the service to stop
                                     try
                                     {
-                                        // A timeout here returns from the worker without setting
-                                        // bResult to false, so StopService still reports success.
-                                        // The optional database stop and the forced termination
-                                        // below are also skipped.
+                                        // A timeout here is logged, and execution continues to the
+                                        // optional database stop and the forced termination below.
                                         mgrService.WaitForStatus(ServiceControllerStatus.Stopped, TimeSpan.FromMinutes(2));
 
                                         Log.LogMessage("{0} service stopped successfully.", Resources.MGR_SERVICE_NAME);
@@ -303,7 +301,6 @@ namespace Brimelio.Manager.Controller
                                     {
                                         Log.LogWarning("Timeout occurred while waiting for {0} service to stop.", Resources.MGR_SERVICE_NAME);
                                         bgWorker.ReportProgress(0, new ProgressState("Timeout occurred while waiting for {0} to stop.", Resources.MGR_SERVICE_DESCRIPTION));
-                                        return;
                                     }
 
                                     // Stop the SQL Server instance, if stopSqlService is true
@@ -446,9 +443,9 @@ namespace Brimelio.Manager.Controller
 
                                 Log.LogMessage("Waiting for {0} service to start...", Resources.WS_RELAY_SERVICE_NAME);
                                 bgWorker.ReportProgress(0, new ProgressState("Waiting for {0} to start...", Resources.WS_RELAY_SERVICE_DISPLAY_NAME));
-                                // Unlike the main-service start, this wait has no timeout and no
-                                // cancellation check, so it can block the dialog indefinitely.
-                                service.WaitForStatus(ServiceControllerStatus.Running);
+                                // Unlike the main-service start, this wait has no cancellation
+                                // check; a timeout throws and is caught below as a failure.
+                                service.WaitForStatus(ServiceControllerStatus.Running, TimeSpan.FromMinutes(2));
                                 
                                 Log.LogMessage("{0} service started successfully.", Resources.WS_RELAY_SERVICE_NAME);
                                 bgWorker.ReportProgress(0, new ProgressState("{0} started successfully.", Resources.WS_RELAY_SERVICE_DISPLAY_NAME));
@@ -528,9 +525,8 @@ namespace Brimelio.Manager.Controller
                                     // Wait for the service to stop
                                     try
                                     {
-                                        // As with the main service, a timeout returns without
-                                        // setting bResult to false, and forced termination is
-                                        // skipped.
+                                        // As with the main service, a timeout is logged and
+                                        // execution continues to the forced termination below.
                                         service.WaitForStatus(ServiceControllerStatus.Stopped, TimeSpan.FromMinutes(2));
 
                                         Log.LogMessage("{0} service stopped successfully.", Resources.WS_RELAY_SERVICE_NAME);
@@ -540,7 +536,6 @@ namespace Brimelio.Manager.Controller
                                     {
                                         Log.LogWarning("Timeout occurred while waiting for {0} service to stop.", Resources.WS_RELAY_SERVICE_NAME);
                                         bgWorker.ReportProgress(0, new ProgressState("Timeout occurred while waiting for {0} to stop.", Resources.WS_RELAY_SERVICE_DISPLAY_NAME));
-                                        return;
                                     }
 
                                     // Terminate process if exceeds timeout
