@@ -478,6 +478,31 @@ namespace PluginsB.Tests
         }
 
         /// <summary>
+        /// The desktop page (055) keeps a stored wallpaper that its list does not show (no such
+        /// file in the share) when OK is pressed, and stores the page's other changes with it.
+        /// </summary>
+        [Fact]
+        public void DesktopPageKeepsAWallpaperItDoesNotList()
+        {
+            int g = Group("B-Desktop");
+            CfgForm form = null;
+            try
+            {
+                Assert.True(new Brimelio.Manager.Plugins.Linux_v9_Plugin.DesktopConfig.ObderenDesktopSettings { WallpaperPath = "/config/files/gone.jpg" }.Save(g));
+                string wallpaper = Brimelio.Manager.Plugins.Linux_v9_Plugin.DesktopConfig.ObderenDesktopSettings.Load(g).WallpaperPath;
+                Ui.Run(() => { form = Open(g, "Linux_v9"); Edit(form, Items(form, "ObderenDesktop_v9").Single()); },
+                    f => { Set(f, "autoHideCheckBox", "True"); Ui.Ok(f); });
+                var stored = Brimelio.Manager.Plugins.Linux_v9_Plugin.DesktopConfig.ObderenDesktopSettings.Load(g);
+                Assert.Equal(new object[] { wallpaper, true }, new object[] { stored.WallpaperPath, stored.AutoHideTaskbar });
+            }
+            finally
+            {
+                Ui.Run(() => form?.Dispose());
+                RemotingClient.Instance.ConfigGroup_DeleteGroup(g);
+            }
+        }
+
+        /// <summary>
         /// A group whose client has this serial, with the terminal applet (term.exe) a script of
         /// this machine; record is where the scripts write the arguments they get.
         /// </summary>

@@ -88,7 +88,8 @@ namespace Brimelio.Manager.Plugins.Linux_v9_Plugin.DesktopConfig
         {
             // The wallpaper combo box is not data-bound, so its choice reaches the settings only
             // here, when OK is pressed.
-            settings.WallpaperPath = (string)wallpaperComboBox.SelectedValue;
+            if (wallpaperComboBox.SelectedValue != null)
+                settings.WallpaperPath = (string)wallpaperComboBox.SelectedValue;
             return true;
         }
 
@@ -115,7 +116,8 @@ namespace Brimelio.Manager.Plugins.Linux_v9_Plugin.DesktopConfig
                                     // terminal-side path under /config/files/. The 256x192
                                     // thumbnail matches the preview box size. Names that differ
                                     // only by case are added once.
-                                    items.Add(new WallpaperListItem(fi.Name, "/config/files/" + fi.Name, Image.FromFile(fi.FullName).GetThumbnailImage(256, 192, null, IntPtr.Zero)));
+                                    using (Image full = Image.FromFile(fi.FullName))
+                                        items.Add(new WallpaperListItem(fi.Name, "/config/files/" + fi.Name, full.GetThumbnailImage(256, 192, null, IntPtr.Zero)));
                                 }
                             }
                             catch (Exception ex)
