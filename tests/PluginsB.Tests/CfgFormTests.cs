@@ -502,6 +502,23 @@ namespace PluginsB.Tests
             }
         }
 
+        /// <summary>A network configuration (055) saved without certificates stores the encoded "none" for both.</summary>
+        [Fact]
+        public void NetworkSaveStoresNoneForMissingCertificates()
+        {
+            int g = Group("B-NetNone");
+            try
+            {
+                Assert.True(new Brimelio.Manager.Plugins.Linux_v9_Plugin.NetworkConfig.NetworkConfig(g).Save());
+                var lan = Brimelio.Manager.Plugins.Linux_v9_Plugin.NetworkConfig.NetworkConfig.LoadFromDatabase(g).LanConnection;
+                Assert.Equal(new[] { "none", "none" }, new[] { ObderenStringBlur.Decode(lan.CACert), ObderenStringBlur.Decode(lan.CLCert) });
+            }
+            finally
+            {
+                RemotingClient.Instance.ConfigGroup_DeleteGroup(g);
+            }
+        }
+
         /// <summary>
         /// A group whose client has this serial, with the terminal applet (term.exe) a script of
         /// this machine; record is where the scripts write the arguments they get.

@@ -583,10 +583,10 @@ namespace Brimelio.Manager.Plugins.Linux_v9_Plugin.NetworkConfig {
 			// An empty certificate is stored as the encoded "none", so the device always receives
 			// a value. This changes CACert and CLCert as a side effect of saving.
 			if (String.IsNullOrEmpty(this.CACert)) {
-				this.PlainCACert = NONE;
+				this.CACert = ObderenStringBlur.Encode(NONE);
 			}
 			if (String.IsNullOrEmpty(this.CLCert)) {
-				this.PlainCLCert = NONE;
+				this.CLCert = ObderenStringBlur.Encode(NONE);
 			}
 
 			try {
