@@ -76,3 +76,24 @@ namespace PluginsB.Tests
         }
     }
 }
+
+namespace PluginsB.Tests
+{
+    using Brimelio.Manager.Plugins.Linux_v9_Plugin.NetworkConfig;
+
+    public class NetworkConfigCloneTests
+    {
+        [Fact]
+        public void EditsOfACloneLeaveTheOriginal()
+        {
+            var original = new NetworkConfig();
+            var copy = (NetworkConfig)original.Clone();
+            copy.LanConnection.DNS1 = "127.0.0.53";
+            copy.Connections.Add(new WirelessConnection());
+
+            Assert.Same(copy.Connections[0], copy.LanConnection);
+            Assert.Equal("", original.LanConnection.DNS1);
+            Assert.Single(original.Connections);
+        }
+    }
+}

@@ -138,11 +138,13 @@ namespace Brimelio.Manager.Plugins.Linux_v9_Plugin.NetworkConfig
         /// <see cref="System.ICloneable.Clone"/>
         public virtual object Clone()
         {
-            // MemberwiseClone shares lanConnection and the certs list with the original. Only the
-            // connection list is replaced, and the property setter raises Connections on the clone
-            // only when the cloned list differs from the original.
+            // MemberwiseClone shares the certs list with the original. The connection list is
+            // replaced, and lanConnection is pointed at the matching entry of the cloned list.
             var tmp = MemberwiseClone() as NetworkConfig;
-            tmp.Connections = Connections.Clone();
+            tmp.connections = Connections.Clone();
+            int lanIndex = connections.FindIndex((c) => ReferenceEquals(c, lanConnection));
+            if (lanIndex >= 0)
+                tmp.lanConnection = tmp.connections[lanIndex] as WiredConnection ?? tmp.lanConnection;
             return tmp;
         }
         #endregion // ICloneable Members
