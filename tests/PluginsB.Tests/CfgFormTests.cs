@@ -445,6 +445,35 @@ namespace PluginsB.Tests
         }
 
         /// <summary>
+        /// The template information page (055) of a template whose id is blank shows no id, also
+        /// after the page has shown another template's.
+        /// </summary>
+        [Fact]
+        public void TemplateInfoShowsNoIdOfAnotherTemplate()
+        {
+            var rem = RemotingClient.Instance;
+            int[] t = new[] { "B-TmplA", "B-TmplB" }.Select(n => rem.ConfigGroup_Insert(rem.ConfigGroup_GetRootId(ConfigGroupType.Hierarchical), ClientPlatform.Linux, ConfigGroupType.Template, n, n, "", "")).ToArray();
+            foreach (int id in t)
+                rem.Reg_SetValue(rem.Reg_OpenKey(rem.Reg_OpenRoot(id, true), @"sessions.conf\HKEY_LOCAL_MACHINE\Software\telveNia\template", true), Microsoft.Win32.RegistryValueKind.String, "template_name", "B-Tmpl");
+            CfgForm form = null;
+            string shown = null;
+            try
+            {
+                Assert.True(rem.ClientCfg_UpdateConfigUuid(t[0]));
+                foreach (int id in t)
+                    Ui.Run(() => { form?.Dispose(); form = Open(id, "Linux_v9"); Edit(form, Items(form, "ObderenTemplateInfo_v9").Single()); },
+                        f => { shown = Ui.Get<string>(f, "TemplateUuid"); Ui.Ok(f); });
+                Assert.Equal("", shown);
+            }
+            finally
+            {
+                Ui.Run(() => form?.Dispose());
+                foreach (int id in t)
+                    rem.ConfigGroup_DeleteGroup(id);
+            }
+        }
+
+        /// <summary>
         /// The network page (055): New adds a wireless connection (its SSID, then its settings
         /// dialog) and stores the configuration; Edit lists it; Delete removes the configuration.
         /// </summary>

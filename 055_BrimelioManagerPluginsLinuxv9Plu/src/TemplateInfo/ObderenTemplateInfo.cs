@@ -48,13 +48,17 @@ namespace Brimelio.Manager.Plugins.Linux_v9_Plugin.TemplateInfo
         /// <summary>
         /// Fills the template fields from the device. It returns false when the root or key handle
         /// is not positive, or when template_name is missing or blank. The other three values are
-        /// optional. Fields are not reset first, so a value read by an earlier call stays when a
-        /// later call finds that value blank.
+        /// optional. Fields are reset first, so a value that is blank on the device stays empty.
         /// </summary>
         private bool GetInfo(int uid)
         {
             int hSession = -1;
             int hKey = -1;
+
+            templateName = "";
+            templateUuid = "";
+            templateManagerVersion = "";
+            dateApplied = null;
 
             if ((hSession = rem.Reg_OpenRoot(uid, false)) > 0 && (hKey = rem.Reg_OpenKey(hSession, NXC_TEMPLATE_KEY, false)) > 0)
             {
