@@ -122,9 +122,9 @@ namespace Brimelio.Manager.Plugins.Linux_v9_Plugin.TimeConfig
 
         // ObderenTimeZone.Parse(string)
         public static ObderenTimeZone Parse(string text) {
-            // The text is trimmed, which strips any trailing CRLF, while the pattern requires one.
-            // A single trimmed entry therefore does not match here and null is returned.
-            Match m = rxTimezoneEntry.Match(text.Trim());
+            // The text is trimmed, which strips any trailing CRLF, so one is appended because the
+            // pattern requires it.
+            Match m = rxTimezoneEntry.Match(text.Trim() + "\r\n");
             if (m.Success) {
                 return new ObderenTimeZone {
                     Country = m.Groups["Country"].Value,
