@@ -582,6 +582,8 @@ namespace Brimelio.Manager.Data.Backup
 				}
 			}
 
+			backupDir.Create();
+
 			var keyPathsRootRegistry = new List<string>();
 
 			// The 64-bit view collects both the native path and the X64 path, and the 32-bit view
@@ -640,7 +642,19 @@ namespace Brimelio.Manager.Data.Backup
 					return false;
 				}
 
-				DoMySqlDataCopy(backupDir.FullName, compress, overwrite);
+				outFile = compress ? Path.Combine(backupDir.FullName, "data.7z") : null;
+				try
+				{
+					DoMySqlDataCopy(outFile ?? backupDir.FullName, compress, overwrite);
+				}
+				catch
+				{
+					if (requiresStopStart)
+					{
+						EnsureServiceRunning(Resources.MGR_SERVICE_NAME, TimeSpan.FromMinutes(2));
+					}
+					throw;
+				}
 
 				if (requiresStopStart && !EnsureServiceRunning(Resources.MGR_SERVICE_NAME, TimeSpan.FromMinutes(2)))
 				{

@@ -172,5 +172,26 @@ namespace Tools.Tests
             Assert.False(File.Exists(marker));
             Assert.Single(Directory.GetFiles(folder, "MgrDatabase_*.sql"));
         }
+
+        [Fact]
+        public void ZipWithoutMysqldumpArchivesTheDataCopy()
+        {
+            var dump = Path.Combine(fx.Root, "inst", "mysql", "bin", "mysqldump.exe");
+            File.Move(dump, dump + ".off");
+            try
+            {
+                Backup("-s -z \"" + Out("copy") + "\"");
+            }
+            finally
+            {
+                File.Move(dump + ".off", dump);
+            }
+            using (var p = Process.Start(new ProcessStartInfo("7z", "l \"" + Path.Combine(Out("copy"), "tenzigmgr.zip") + "\"") { UseShellExecute = false, RedirectStandardOutput = true }))
+            {
+                string listing = p.StandardOutput.ReadToEnd();
+                p.WaitForExit();
+                Assert.Contains("data.7z", listing);
+            }
+        }
     }
 }
