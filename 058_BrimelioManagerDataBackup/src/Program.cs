@@ -320,8 +320,8 @@ namespace Brimelio.Manager.Data.Backup
                     else
                     {
                         // With overwrite false, this throws if a file in the target already
-                        // exists. The outer catch then logs the error while the service is still
-                        // stopped.
+                        // exists. The outer catch then logs the error and starts the service
+                        // again if it was running.
                         FileSystem.CopyDirectory(dbPath, backupPath, overwrite);
                     }
 
@@ -359,6 +359,23 @@ namespace Brimelio.Manager.Data.Backup
             catch (Exception e)
             {
                 Log.EventLog(EventLogEntryType.Error, $"Error occurred while backing up telveNia Manager data from '{dbPath}' to '{backupPath}'. ({e})");
+                if (serviceOriginallyRunning)
+                {
+                    try
+                    {
+                        using (var serviceController = new ServiceController(Resources.MGR_SERVICE_NAME))
+                        {
+                            if (serviceController.Status == ServiceControllerStatus.Stopped)
+                            {
+                                serviceController.Start();
+                            }
+                        }
+                    }
+                    catch (Exception restartError)
+                    {
+                        Log.EventLog(EventLogEntryType.Error, $"Failed to start telveNia Manager service. ({restartError})");
+                    }
+                }
             }
             return false;
         }
