@@ -170,12 +170,12 @@ namespace Brimelio.Manager.Data.Backup
 
         private static string FormatExportHexValue( string valueName, RegistryValueKind valueKind, byte[] valueBytes )
         {
-            // A value with an empty name produces an empty string here.
+            // A value with an empty name is written as the unnamed default value, starting with @.
             var sb = new StringBuilder();
-            if( !valueName.IsEmpty() )
+            if( valueName != null )
             {
                 var sbFirstLine = new StringBuilder();
-                sbFirstLine.AppendFormat( "\"{0}\"=hex", valueName );
+                sbFirstLine.Append( valueName.Length == 0 ? "@=hex" : string.Format( "\"{0}\"=hex", valueName ) );
                 if( valueKind == RegistryValueKind.Binary )
                 {
                     sbFirstLine.Append( ":" );
@@ -236,7 +236,7 @@ namespace Brimelio.Manager.Data.Backup
                     // survives re-import. For example, a"b becomes a\"b.
                     var name = valueName.Replace( "\\", @"\\" ).Replace( "\"", "\\\"" );
                     var valueKind = regKey.GetValueKind( valueName );
-                    var value = regKey.GetValue( valueName );
+                    var value = regKey.GetValue( valueName, null, RegistryValueOptions.DoNotExpandEnvironmentNames );
 
                     switch( valueKind )
                     {
@@ -336,10 +336,14 @@ namespace Brimelio.Manager.Data.Backup
                         if( excludedKeyNames == null || !excludedKeyNames.Any( e => e.Equals( subKeyName, StringComparison.OrdinalIgnoreCase )
                            || IsSubPathOf( e, Path.Combine( regKey.ToString(), subKeyName ) ) ) )
                         {
-                            using( var subRegKey = regKey.OpenSubKey( subKeyName ) )
+                            try
                             {
-                                ExportRegKey( subRegKey, writer );
+                                using( var subRegKey = regKey.OpenSubKey( subKeyName ) )
+                                {
+                                    ExportRegKey( subRegKey, writer, excludedKeyNames );
+                                }
                             }
+                            catch { }
                         }
                     }
                 }

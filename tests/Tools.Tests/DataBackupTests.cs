@@ -193,5 +193,30 @@ namespace Tools.Tests
                 Assert.Contains("data.7z", listing);
             }
         }
+
+        [Fact]
+        public void RegistryExportKeepsDefaultAndUnexpandedValuesAndDeepExclusions()
+        {
+            string path = @"Software\BrimelioBackupTest" + Guid.NewGuid().ToString("N"), file = Out("export.reg");
+            try
+            {
+                using (var key = Registry.CurrentUser.CreateSubKey(path))
+                {
+                    key.SetValue("", new byte[] { 1, 2 }, RegistryValueKind.Binary);
+                    key.SetValue("Dir", @"%HOME%\x", RegistryValueKind.ExpandString);
+                    key.CreateSubKey(@"sub\skip").Close();
+                }
+                Assert.True(Brimelio.Manager.Data.Backup.RegistryHelper.ExportRegistryKey(Registry.CurrentUser.Name + "\\" + path, file, "skip"));
+                string reg = File.ReadAllText(file);
+                Assert.Contains("@=hex:01,02", reg);
+                Assert.Contains("\"Dir\"=hex(2):" + string.Join(",", System.Text.Encoding.Unicode.GetBytes(@"%HOME%\x").Select(b => b.ToString("x2"))) + ",00,00", reg);
+                Assert.Contains(@"\sub]", reg);
+                Assert.DoesNotContain("skip", reg);
+            }
+            finally
+            {
+                Registry.CurrentUser.DeleteSubKeyTree(path, false);
+            }
+        }
     }
 }
