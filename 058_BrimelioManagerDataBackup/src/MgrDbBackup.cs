@@ -576,10 +576,6 @@ namespace Brimelio.Manager.Data.Backup
 						return false;
 					}
 				}
-				else
-				{
-					backupDir.Create();
-				}
 			}
 
 			backupDir.Create();
