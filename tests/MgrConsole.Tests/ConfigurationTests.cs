@@ -12,7 +12,7 @@ using static MgrConsole.Tests.ConsoleFixture;
 
 namespace MgrConsole.Tests
 {
-    /// <summary>Configuration (jobs 5 and 6): the configuration tab's group and CfgForm with the plug-ins of plugins/*_plg.dll; a client's configuration retrieved, sent and deleted; tasks (job 8).</summary>
+    /// <summary>Configuration: the configuration tab's group and CfgForm with the plug-ins of plugins/*_plg.dll; a client's configuration retrieved, sent and deleted; tasks.</summary>
     [Collection("console")]
     public class ConfigurationTests
     {

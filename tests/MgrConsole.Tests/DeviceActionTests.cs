@@ -13,7 +13,7 @@ using static MgrConsole.Tests.ConsoleFixture;
 
 namespace MgrConsole.Tests
 {
-    /// <summary>Device actions (job 3): log off, the write-protection prompt before a rename, rename (WinComputerNameForm), power on.</summary>
+    /// <summary>Device actions: log off, the write-protection prompt before a rename, rename (WinComputerNameForm), power on.</summary>
     [Collection("console")]
     public class DeviceActionTests
     {

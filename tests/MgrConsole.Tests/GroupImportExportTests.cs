@@ -8,7 +8,7 @@ using Xunit;
 
 namespace MgrConsole.Tests
 {
-    /// <summary>Group import/export (job 9): the import pane, which needs no server until Import runs.</summary>
+    /// <summary>Group import/export: the import pane, which needs no server until Import runs.</summary>
     [Collection("console")]
     public class GroupImportExportTests
     {

@@ -16,7 +16,7 @@ using static MgrConsole.Tests.ConsoleFixture;
 
 namespace MgrConsole.Tests
 {
-    /// <summary>Job 5 on a Linux thin client (the Linux device stand-in, LinuxLoopbackDevice): its configuration retrieved and sent, a template generated from it and applied to it; the device jobs and the firmware job on it; the configuration, template and rename jobs on a WinCE one.</summary>
+    /// <summary>Configuration of a Linux thin client (the Linux device stand-in, LinuxLoopbackDevice): its configuration retrieved and sent, a template generated from it and applied to it; the device jobs and the firmware job on it; the configuration, template and rename jobs on a WinCE one.</summary>
     [Collection("console")]
     public class LinuxClientTests
     {

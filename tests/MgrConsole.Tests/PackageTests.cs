@@ -14,7 +14,7 @@ using static MgrConsole.Tests.ConsoleFixture;
 
 namespace MgrConsole.Tests
 {
-    /// <summary>Software and firmware (job 4): the package dialogs list what the server holds in its image store; Windows updates are added, edited and run on a Windows device as the account they name.</summary>
+    /// <summary>Software and firmware: the package dialogs list what the server holds in its image store; Windows updates are added, edited and run on a Windows device as the account they name.</summary>
     [Collection("console")]
     public class PackageTests
     {

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace MgrConsole.Tests
 {
-    /// <summary>Device actions (job 3): the reboot and shutdown option dialogs.</summary>
+    /// <summary>Device actions: the reboot and shutdown option dialogs.</summary>
     [Collection("console")]
     public class RebootOptionsTests
     {

@@ -12,7 +12,7 @@ using static MgrConsole.Tests.ConsoleFixture;
 
 namespace MgrConsole.Tests
 {
-    /// <summary>The recovery tab (job 7): a MAC added to the list, PXE off and on, Wake-on-LAN to the device's address and its properties.</summary>
+    /// <summary>The recovery tab: a MAC added to the list, PXE off and on, Wake-on-LAN to the device's address and its properties.</summary>
     [Collection("console")]
     public class RecoveryTests
     {

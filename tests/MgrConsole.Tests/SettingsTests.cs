@@ -8,7 +8,7 @@ using static MgrConsole.Tests.ConsoleFixture;
 
 namespace MgrConsole.Tests
 {
-    /// <summary>Settings (job 9): an IP range added in the settings dialog is stored, and its scan finds the device there; the about box.</summary>
+    /// <summary>Settings: an IP range added in the settings dialog is stored, and its scan finds the device there; the about box.</summary>
     [Collection("console")]
     public class SettingsTests
     {

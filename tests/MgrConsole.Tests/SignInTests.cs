@@ -7,7 +7,7 @@ using Xunit;
 
 namespace MgrConsole.Tests
 {
-    /// <summary>Sign-in (job 1): the console signed in through its connection dialog (ConsoleFixture); a bad password is refused.</summary>
+    /// <summary>Sign-in: the console signed in through its connection dialog (ConsoleFixture); a bad password is refused.</summary>
     [Collection("console")]
     public class SignInTests
     {

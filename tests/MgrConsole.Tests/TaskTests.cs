@@ -12,7 +12,7 @@ using static MgrConsole.Tests.ConsoleFixture;
 
 namespace MgrConsole.Tests
 {
-    /// <summary>Tasks (job 8): the add-task wizard stores a task for the selected device; the task list's edit form changes it.</summary>
+    /// <summary>Tasks: the add-task wizard stores a task for the selected device; the task list's edit form changes it.</summary>
     [Collection("console")]
     public class TaskTests
     {

@@ -12,7 +12,7 @@ using static MgrConsole.Tests.ConsoleFixture;
 
 namespace MgrConsole.Tests
 {
-    /// <summary>Configuration templates (job 5): the templates dialog copies a template from its configuration group and deletes it; a group's auto-template picks from the server's list (applying one to a client: LinuxClientTests).</summary>
+    /// <summary>Configuration templates: the templates dialog copies a template from its configuration group and deletes it; a group's auto-template picks from the server's list (applying one to a client: LinuxClientTests).</summary>
     [Collection("console")]
     public class TemplateTests
     {

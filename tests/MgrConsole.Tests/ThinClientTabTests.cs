@@ -16,7 +16,7 @@ using static MgrConsole.Tests.ConsoleFixture;
 
 namespace MgrConsole.Tests
 {
-    /// <summary>The thin-client tab: the group tree and device list (job 2), device actions and the jobs pane: listing, cancelling, clearing (job 3).</summary>
+    /// <summary>The thin-client tab: the group tree and device list, device actions and the jobs pane: listing, cancelling, clearing.</summary>
     [Collection("console")]
     public class ThinClientTabTests
     {

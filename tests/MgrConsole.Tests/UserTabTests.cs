@@ -9,7 +9,7 @@ using static MgrConsole.Tests.ConsoleFixture;
 
 namespace MgrConsole.Tests
 {
-    /// <summary>The configuration and user tab (job 6): a group added under the domain root shows in the tree and list; a domain user added there too (DomainUsrForm), once.</summary>
+    /// <summary>The configuration and user tab: a group added under the domain root shows in the tree and list; a domain user added there too (DomainUsrForm), once.</summary>
     [Collection("console")]
     public class UserTabTests
     {

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace MgrWebConsole.Tests
 {
-    /// <summary>Job 4: groups: create, edit, move, copy, delete; group tree and summary tree.</summary>
+    /// <summary>Groups: create, edit, move, copy, delete; group tree and summary tree.</summary>
     [Collection("site")]
     public class GroupTests
     {

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace MgrWebConsole.Tests
 {
-    /// <summary>Job 2: the client inventory pages: paged and filtered lists, summary, refresh, comments, delete.</summary>
+    /// <summary>The client inventory pages: paged and filtered lists, summary, refresh, comments, delete.</summary>
     [Collection("site")]
     public class InventoryTests
     {

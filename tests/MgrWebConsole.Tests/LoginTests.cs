@@ -6,7 +6,7 @@ using Xunit;
 
 namespace MgrWebConsole.Tests
 {
-    /// <summary>Job 1: sign-in against the running server, logout, keep-alive, session timeout, lockout.</summary>
+    /// <summary>Sign-in against the running server, logout, keep-alive, session timeout, lockout.</summary>
     [Collection("site")]
     public class LoginTests
     {

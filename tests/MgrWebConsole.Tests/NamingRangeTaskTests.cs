@@ -6,7 +6,7 @@ using Xunit;
 
 namespace MgrWebConsole.Tests
 {
-    /// <summary>Job 7: auto-naming entries, IP ranges with a scan, scheduled tasks and the job log.</summary>
+    /// <summary>Auto-naming entries, IP ranges with a scan, scheduled tasks and the job log.</summary>
     [Collection("site")]
     public class NamingRangeTaskTests
     {

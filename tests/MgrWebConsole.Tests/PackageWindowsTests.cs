@@ -7,7 +7,7 @@ using Xunit;
 
 namespace MgrWebConsole.Tests
 {
-    /// <summary>Job 6: firmware, BIOS and agent packages; a Windows client's auto-login, processes and update packages.</summary>
+    /// <summary>Firmware, BIOS and agent packages; a Windows client's auto-login, processes and update packages.</summary>
     [Collection("site")]
     public class PackageWindowsTests
     {

@@ -8,7 +8,7 @@ using Xunit;
 
 namespace MgrWebConsole.Tests
 {
-    /// <summary>Job 8: the PXE recovery list and its actions; image store files.</summary>
+    /// <summary>The PXE recovery list and its actions; image store files.</summary>
     [Collection("site")]
     public class RecoveryImageStoreTests
     {

@@ -7,7 +7,7 @@ using Xunit.Abstractions;
 
 namespace MgrWebConsole.Tests
 {
-    /// <summary>Job 3: remote operations from the site are queued to the thin client and end there.</summary>
+    /// <summary>Remote operations from the site are queued to the thin client and end there.</summary>
     [Collection("site")]
     public class RemoteOpsTests
     {

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace MgrWebConsole.Tests
 {
-    /// <summary>Job 5: XML configuration templates and the HtmlGui applet values (get_values / set_values through XMLRegKeyWrapper).</summary>
+    /// <summary>XML configuration templates and the HtmlGui applet values (get_values / set_values through XMLRegKeyWrapper).</summary>
     [Collection("site")]
     public class TemplateConfigTests
     {

@@ -10,7 +10,7 @@ using Xunit;
 
 namespace MgrWebConsole.Tests
 {
-    /// <summary>Job 9: VNC sessions of a page; the job list and an upload's progress pushed over SignalR to a connected page.</summary>
+    /// <summary>VNC sessions of a page; the job list and an upload's progress pushed over SignalR to a connected page.</summary>
     [Collection("site")]
     public class VncSignalRTests
     {
