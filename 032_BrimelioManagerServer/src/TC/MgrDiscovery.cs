@@ -1358,11 +1358,11 @@ namespace Brimelio.Manager.Server.TC
             }
             finally
             {
-                Task remellTask = null;
+                Task removedTask = null;
                 // Each worker removes its own entry by task id, so the shared set drains to empty
                 // as a sweep finishes. Task.CurrentId has a value because the sweep methods start
                 // this body as a task.
-                if (_queuedOrRunningTasks != null) _queuedOrRunningTasks.TryRemove(Task.CurrentId.Value, out remellTask);
+                if (_queuedOrRunningTasks != null) _queuedOrRunningTasks.TryRemove(Task.CurrentId.Value, out removedTask);
             }
         }
 
@@ -1430,8 +1430,8 @@ namespace Brimelio.Manager.Server.TC
             }
             finally
             {
-                Task remellTask = null;
-                if (_queuedOrRunningTasks != null) _queuedOrRunningTasks.TryRemove(Task.CurrentId.Value, out remellTask);
+                Task removedTask = null;
+                if (_queuedOrRunningTasks != null) _queuedOrRunningTasks.TryRemove(Task.CurrentId.Value, out removedTask);
             }
         }
 
@@ -1535,8 +1535,8 @@ namespace Brimelio.Manager.Server.TC
             }
             finally
             {
-                Task remellTask = null;
-                if (_queuedOrRunningTasks != null) _queuedOrRunningTasks.TryRemove(Task.CurrentId.Value, out remellTask);
+                Task removedTask = null;
+                if (_queuedOrRunningTasks != null) _queuedOrRunningTasks.TryRemove(Task.CurrentId.Value, out removedTask);
             }
         }
 
@@ -1911,8 +1911,8 @@ namespace Brimelio.Manager.Server.TC
             }
             finally
             {
-                Task remellTask = null;
-                if (_queuedOrRunningTasks != null) _queuedOrRunningTasks.TryRemove(Task.CurrentId.Value, out remellTask);
+                Task removedTask = null;
+                if (_queuedOrRunningTasks != null) _queuedOrRunningTasks.TryRemove(Task.CurrentId.Value, out removedTask);
             }
         }
 
