@@ -20,7 +20,7 @@ namespace Brimelio.Manager.Common
         public const string LX_FILE_EXT      = ".tar";
         public const string TAR_GZ_EXT       = ".tar.gz";
         public const string FWUPDATE_INI     = "FWUpdate.ini";
-        public const string SUPPORTED_CE_MODEL = "WTC-1000"; // SNOW-248097: which CE models currently supported
+        public const string SUPPORTED_CE_MODEL = "WTC-1000"; // which CE models currently supported
         public const string CE_FILE_EXT      = ".cmcefp";
         public const string WTC_FILE_EXT     = ".zip";
         public const string TZUPG_EXT        = ".tzupg";
@@ -256,7 +256,7 @@ namespace Brimelio.Manager.Common
                 Match m = regex.Match(ModelString);
                 if (m.Success)
                 {
-                    XmlConfigPlatform thisXcp = ThinClient.GetXmlConfigPlatform(modelString);     // SNOW-150349: thin client
+                    XmlConfigPlatform thisXcp = ThinClient.GetXmlConfigPlatform(modelString);     // thin client
                     if(!m.Groups["nos_fw"].Value.IsEmpty())
                     {
                         switch (m.Groups["nos_type"].Value?.ToUpper())
@@ -281,8 +281,8 @@ namespace Brimelio.Manager.Common
 
                     // If either side is unrecognized the result is false, so two None values never
                     // count as a match.
-                    if (fwXcp != XmlConfigPlatform.None                         // SNOW-150556: firmware is recognized
-                        && thisXcp != XmlConfigPlatform.None)                    // SNOW-153429: this model is recognized
+                    if (fwXcp != XmlConfigPlatform.None                         // firmware is recognized
+                        && thisXcp != XmlConfigPlatform.None)                    // this model is recognized
                         return fwXcp.Equals(thisXcp);
                 }
             }
@@ -443,7 +443,7 @@ namespace Brimelio.Manager.Common
                 FirmwareGeneration gen = FirmwareInfo.GetGeneration(fileName);
                 if(gen == FirmwareGeneration.CMCE)
                     return (SevenZip.FileExists(fileName, FWUPDATE_INI)               // Device: CE; confirm contains file FWUpdate.ini
-                           && SUPPORTED_CE_MODEL.EqualsIgnoreCase(model)           // WTC-1000; SNOW-248097: only media controllers
+                           && SUPPORTED_CE_MODEL.EqualsIgnoreCase(model)           // WTC-1000; only media controllers
                            && MIN_CE_VERSION <= version);
                 else if(gen == FirmwareGeneration.WTC)
                     return SevenZip.FileExists(fileName, model);    

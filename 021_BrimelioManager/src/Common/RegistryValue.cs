@@ -57,7 +57,7 @@ namespace Brimelio.Manager.Common
                     type == RegistryValueKind.MultiString ||
                     type == RegistryValueKind.QWord)
                 {
-                    if (!value.IsEmpty() && CsvHexRegEx.IsMatch(value))  // SNOW-80417: try to interpret bytes from csv string
+                    if (!value.IsEmpty() && CsvHexRegEx.IsMatch(value))  // try to interpret bytes from csv string
                     {
                         bytes = value.CsvToBytes();
                         // The text is cleared, so String and ExpandString then read empty.
@@ -87,7 +87,7 @@ namespace Brimelio.Manager.Common
             {
                 if (bytes != null && bytes.Any())
                     return bytes.ToArray();
-                if (!value.IsEmpty() && CsvHexRegEx.IsMatch(value))       // SNOW-80417: try to interpret bytes from csv string
+                if (!value.IsEmpty() && CsvHexRegEx.IsMatch(value))       // try to interpret bytes from csv string
                     return value.CsvToBytes();
                 return new byte[] { };
             }

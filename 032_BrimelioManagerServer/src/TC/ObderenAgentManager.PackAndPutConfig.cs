@@ -540,7 +540,7 @@ namespace Brimelio.Manager.Server.TC
                         // accepted as well. An unsupported method, an empty reply or any exception
                         // yields false.
                         return responseBody.Equals(string.Format("{0}: {1}", MethodName.set_fwhosting, ConfigBool.ToLowerString(enable)))
-                            || responseBody.Equals("set_fwhosing: " + ConfigBool.ToLowerString(enable)); // JITSU-1229
+                            || responseBody.Equals("set_fwhosing: " + ConfigBool.ToLowerString(enable));
                     }
                 }
             }
