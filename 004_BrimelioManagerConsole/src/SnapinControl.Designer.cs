@@ -108,9 +108,9 @@ namespace Brimelio.Manager.Console
 						this.tcObjectListView.RemoveObject(tc);
 						if (confirmDeleteDlg.DeleteConfig)
 						{
-							int num2 = this.rem.ConfigGroup_FindThinClientGroupId(tc.Id);
-							int num3 = this.rem.XMLConfig_GetConfigObjectId(tc.Id);
-							if (num2 > 0 || num3 > 0)
+							int configGroupId = this.rem.ConfigGroup_FindThinClientGroupId(tc.Id);
+							int configObjectId = this.rem.XMLConfig_GetConfigObjectId(tc.Id);
+							if (configGroupId > 0 || configObjectId > 0)
 							{
 								if (this.IsRefreshTaskActive())
 								{
@@ -121,12 +121,12 @@ namespace Brimelio.Manager.Console
 									this.CancelManualRefresh();
 								}
 								progDialog.UpdateMessage("Deleting client configuration for '" + ((!tc.Name.IsEmpty()) ? tc.Name : tc.MAC) + "'...", new object[0]);
-								if (num2 > 0)
+								if (configGroupId > 0)
 								{
-									this.rem.ConfigGroup_DeleteGroup(num2);
+									this.rem.ConfigGroup_DeleteGroup(configGroupId);
 									this.UpdateCfgView();
 								}
-								if (num3 > 0)
+								if (configObjectId > 0)
 								{
 									this.rem.XMLConfig_DeleteConfig(tc.Id);
 								}
@@ -179,16 +179,16 @@ namespace Brimelio.Manager.Console
 							}
 							if (confirmDeleteDlg.DeleteConfig)
 							{
-								int num4 = this.rem.ConfigGroup_FindThinClientGroupId(thinClient.Id);
-								int num5 = this.rem.XMLConfig_GetConfigObjectId(thinClient.Id);
-								if (num4 > 0 || num5 > 0)
+								int configGroupId = this.rem.ConfigGroup_FindThinClientGroupId(thinClient.Id);
+								int configObjectId = this.rem.XMLConfig_GetConfigObjectId(thinClient.Id);
+								if (configGroupId > 0 || configObjectId > 0)
 								{
 									progDialog.PerformStep("Deleting client configuration for '" + thinClient.Name + "'...", new object[0]);
-									if (num4 > 0)
+									if (configGroupId > 0)
 									{
-										this.rem.ConfigGroup_DeleteGroup(num4);
+										this.rem.ConfigGroup_DeleteGroup(configGroupId);
 									}
-									if (num5 > 0)
+									if (configObjectId > 0)
 									{
 										this.rem.XMLConfig_DeleteConfig(thinClient.Id);
 									}
