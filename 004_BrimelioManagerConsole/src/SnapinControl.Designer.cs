@@ -94,8 +94,8 @@ namespace Brimelio.Manager.Console
 
 		private void DeleteThinClients(global::System.Collections.Generic.IEnumerable<global::Brimelio.Manager.Common.ThinClient> clients)
 		{
-			int num = clients.Count<global::Brimelio.Manager.Common.ThinClient>();
-			if (num == 1)
+			int clientCount = clients.Count<global::Brimelio.Manager.Common.ThinClient>();
+			if (clientCount == 1)
 			{
 				global::Brimelio.Manager.Common.ThinClient tc = clients.First<global::Brimelio.Manager.Common.ThinClient>();
 				global::Brimelio.Manager.Console.ConfirmDeleteDlg confirmDeleteDlg = new global::Brimelio.Manager.Console.ConfirmDeleteDlg(tc.Name);
@@ -138,9 +138,9 @@ namespace Brimelio.Manager.Console
 					return;
 				}
 			}
-			else if (num > 1)
+			else if (clientCount > 1)
 			{
-				global::Brimelio.Manager.Console.ConfirmDeleteDlg confirmDeleteDlg = new global::Brimelio.Manager.Console.ConfirmDeleteDlg(num);
+				global::Brimelio.Manager.Console.ConfirmDeleteDlg confirmDeleteDlg = new global::Brimelio.Manager.Console.ConfirmDeleteDlg(clientCount);
 				if (this.ShowDialog(confirmDeleteDlg) == global::System.Windows.Forms.DialogResult.OK)
 				{
 					if (this.IsRefreshTaskActive())
@@ -154,7 +154,7 @@ namespace Brimelio.Manager.Console
 					global::Brimelio.Controls.ProgressDialogBox progDialog = new global::Brimelio.Controls.ProgressDialogBox("Deleting thin client entries...", new object[0])
 					{
 						Value = 0,
-						Maximum = num * (confirmDeleteDlg.DeleteConfig ? 2 : 1),
+						Maximum = clientCount * (confirmDeleteDlg.DeleteConfig ? 2 : 1),
 						Step = 1,
 						AllowCancel = true
 					};
@@ -229,8 +229,8 @@ namespace Brimelio.Manager.Console
 
 		private void RemoveTcFromGroup(global::System.Collections.Generic.IEnumerable<global::Brimelio.Manager.Common.ThinClient> clients)
 		{
-			int num = clients.Count<global::Brimelio.Manager.Common.ThinClient>();
-			if (num == 1)
+			int clientCount = clients.Count<global::Brimelio.Manager.Common.ThinClient>();
+			if (clientCount == 1)
 			{
 				global::Brimelio.Manager.Common.ThinClient thinClient = clients.First<global::Brimelio.Manager.Common.ThinClient>();
 				if (global::System.Windows.Forms.DialogResult.OK == global::Brimelio.Controls.MessageDialog.ShowRemoveItemFromGroup(thinClient.Name, thinClient.GroupName))
@@ -241,16 +241,16 @@ namespace Brimelio.Manager.Console
 					return;
 				}
 			}
-			else if (num > 1)
+			else if (clientCount > 1)
 			{
 				global::System.Windows.Forms.DialogResult dialogResult = global::System.Windows.Forms.DialogResult.None;
 				if (this.currentGroupId == -1)
 				{
-					dialogResult = global::Brimelio.Controls.MmcMessageBox.Show(string.Format("Are you sure you want to remove these {0} items from there respective groups?", num), "Confirm Remove", global::System.Windows.Forms.MessageBoxButtons.OKCancel);
+					dialogResult = global::Brimelio.Controls.MmcMessageBox.Show(string.Format("Are you sure you want to remove these {0} items from there respective groups?", clientCount), "Confirm Remove", global::System.Windows.Forms.MessageBoxButtons.OKCancel);
 				}
 				else if (this.currentGroupId != 0)
 				{
-					dialogResult = global::Brimelio.Controls.MessageDialog.ShowRemoveItemsFromGroup(num, this.rem.ThinClientGroup_Get(this.currentGroupId).Name);
+					dialogResult = global::Brimelio.Controls.MessageDialog.ShowRemoveItemsFromGroup(clientCount, this.rem.ThinClientGroup_Get(this.currentGroupId).Name);
 				}
 				if (global::System.Windows.Forms.DialogResult.OK == dialogResult)
 				{
