@@ -112,11 +112,11 @@ namespace Brimelio.Manager.Server.AccessControl
 
 		IIdentity GetClientIdentity(EvaluationContext evaluationContext)
 		{
-			object obj;
-			if (!evaluationContext.Properties.TryGetValue("Identities", out obj))
+			object identities;
+			if (!evaluationContext.Properties.TryGetValue("Identities", out identities))
 				throw new Exception("No Identity found");
 
-			IList<IIdentity> identityList = obj as IList<IIdentity>;
+			IList<IIdentity> identityList = identities as IList<IIdentity>;
 			// A missing or empty identity list throws rather than returning null.
 			if (identityList == null || identityList.Count <= 0)
 				throw new Exception("No Identity found");

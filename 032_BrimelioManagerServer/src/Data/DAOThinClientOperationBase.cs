@@ -294,11 +294,11 @@ AND (`opstatus` = {0} OR `err` = {1})", (int)status, (int)status));
                 // become AND `optype` IN (3,7).
                 if (types != null && types.Length > 0)
                 {
-                    var ls2 = types.Where(t => t > ThinClientOperationType.NONE)
+                    var typeIds = types.Where(t => t > ThinClientOperationType.NONE)
                         .Select(t => ((int)t))
                         .StringJoin(",");
                     sql.Append(@"
-AND `optype` IN (" + ls2 + ")");
+AND `optype` IN (" + typeIds + ")");
                 }
 
                 sql.Append(@"

@@ -183,21 +183,21 @@ namespace Brimelio.Manager.Server.Data
 		public static int Insert(WinUpdate update)
 		{
 			// Stays -1 when there is no connection, and no file steps are written in that case.
-			int num = -1;
+			int updateId = -1;
 			if (DBConnection.Instance.Connected)
 			{
-				num = DBConnection.Instance.ExecuteInsert("\r\nINSERT IGNORE INTO win_client_update (\r\n    `copyToTemp`, `waitForExit`, `rebootAfter`, `execLevel`, `flushReboot`, `disableEWF`, `commitEWF`, `enableEWFAfter`,\r\n    `name`, `updateFile`, `cmdLine`, `domain`, `username`, `password`)\r\nVALUES (\r\n    @copyToTemp, @waitForExit, @rebootAfter, @execLevel, @flushReboot, @disableEWF, @commitEWF, @enableEWFAfter,\r\n    @name, @updateFile, @cmdLine, @domain, @username, @password)", new MySqlParameter("@copyToTemp", update.CopyToTemp), new MySqlParameter("@waitForExit", update.WaitForExit), new MySqlParameter("@rebootAfter", update.RebootAfter), new MySqlParameter("@execLevel", update.ExecutionLevel), new MySqlParameter("@flushReboot", update.FlushReboot), new MySqlParameter("@disableEWF", update.DisableEWF), new MySqlParameter("@commitEWF", update.CommitEWF), new MySqlParameter("@enableEWFAfter", update.EnableEWFAfter), new MySqlParameter("@name", update.Name), new MySqlParameter("@updateFile", update.UpdateFile), new MySqlParameter("@cmdLine", update.CommandLine), new MySqlParameter("@domain", update.DomainName), new MySqlParameter("@username", update.Username), new MySqlParameter("@password", update.Password));
+				updateId = DBConnection.Instance.ExecuteInsert("\r\nINSERT IGNORE INTO win_client_update (\r\n    `copyToTemp`, `waitForExit`, `rebootAfter`, `execLevel`, `flushReboot`, `disableEWF`, `commitEWF`, `enableEWFAfter`,\r\n    `name`, `updateFile`, `cmdLine`, `domain`, `username`, `password`)\r\nVALUES (\r\n    @copyToTemp, @waitForExit, @rebootAfter, @execLevel, @flushReboot, @disableEWF, @commitEWF, @enableEWFAfter,\r\n    @name, @updateFile, @cmdLine, @domain, @username, @password)", new MySqlParameter("@copyToTemp", update.CopyToTemp), new MySqlParameter("@waitForExit", update.WaitForExit), new MySqlParameter("@rebootAfter", update.RebootAfter), new MySqlParameter("@execLevel", update.ExecutionLevel), new MySqlParameter("@flushReboot", update.FlushReboot), new MySqlParameter("@disableEWF", update.DisableEWF), new MySqlParameter("@commitEWF", update.CommitEWF), new MySqlParameter("@enableEWFAfter", update.EnableEWFAfter), new MySqlParameter("@name", update.Name), new MySqlParameter("@updateFile", update.UpdateFile), new MySqlParameter("@cmdLine", update.CommandLine), new MySqlParameter("@domain", update.DomainName), new MySqlParameter("@username", update.Username), new MySqlParameter("@password", update.Password));
 				if (_fileOpTableExists)
 				{
 					foreach (WinUpdateFileOperation fileOperation in update.FileOperations)
 					{
 						// The new id returned above becomes updateId, which is why the parent row
 						// is inserted first.
-						DBConnection.Instance.ExecuteInsert("\r\nINSERT IGNORE INTO win_update_file_op (`updateId`, `op`, `sourcePath`, `targetPath`)\r\nVALUES (@updateId, @op, @sourcePath, @targetPath)", new MySqlParameter("@updateId", num), new MySqlParameter("@op", fileOperation.Operation), new MySqlParameter("@sourcePath", fileOperation.SourcePath), new MySqlParameter("@targetPath", fileOperation.TargetPath));
+						DBConnection.Instance.ExecuteInsert("\r\nINSERT IGNORE INTO win_update_file_op (`updateId`, `op`, `sourcePath`, `targetPath`)\r\nVALUES (@updateId, @op, @sourcePath, @targetPath)", new MySqlParameter("@updateId", updateId), new MySqlParameter("@op", fileOperation.Operation), new MySqlParameter("@sourcePath", fileOperation.SourcePath), new MySqlParameter("@targetPath", fileOperation.TargetPath));
 					}
 				}
 			}
-			return num;
+			return updateId;
 		}
 
 		public static void Update(WinUpdate update)

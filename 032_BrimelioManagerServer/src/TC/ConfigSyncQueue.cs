@@ -266,24 +266,24 @@ namespace Brimelio.Manager.Server.TC
 
         private bool RetrieveInitialConfig(ThinClient tc)
         {
-            bool flag = false;
+            bool retrieved = false;
             if (tc.Platform == ClientPlatform.Windows)
-                flag = XtcAgentManager.PullConfig(tc.Id);
+                retrieved = XtcAgentManager.PullConfig(tc.Id);
             else if (tc.Platform == ClientPlatform.Linux)
             {
                 ServerLog.LogMessage("({0}, {1}, {2}) Retrieving configuration...", tc.Name, tc.Id, tc.LastIP);
-                flag = tc.AgentType == AgentType.TZOLER ? ObderenAgentManager.GetConfig(tc.Id) : CMAgentManager.GetLinuxConfig(tc.Id);
+                retrieved = tc.AgentType == AgentType.TZOLER ? ObderenAgentManager.GetConfig(tc.Id) : CMAgentManager.GetLinuxConfig(tc.Id);
             }
             else if (tc.Platform == ClientPlatform.WinCE)
-                flag = tc.AgentType == AgentType.WTCAGENT ? WtcAgentManager.GetConfig(tc.Id) : CMAgentManager.GetWinCEConfig(tc.Id);
-            if (flag)
+                retrieved = tc.AgentType == AgentType.WTCAGENT ? WtcAgentManager.GetConfig(tc.Id) : CMAgentManager.GetWinCEConfig(tc.Id);
+            if (retrieved)
             {
                 ServerLog.LogMessage("({0}, {1}, {2}) Successfully retrieved configuration.", tc.Name, tc.Id, tc.LastIP);
                 DAOThinClient.UpdateHasConfig(tc.Id, true);
             }
             else
                 ServerLog.LogError("({0}, {1}, {2}) Failed to retrieve configuration.", tc.Name, tc.Id, tc.LastIP);
-            return flag;
+            return retrieved;
         }
 
         private bool ProcessAutoConfig(ThinClient tc)
@@ -362,20 +362,20 @@ namespace Brimelio.Manager.Server.TC
                         }
                     }
                 }
-                foreach (List<ThinClientGroup> source1 in MgrThinClient.Instance.GetAutoConfigGroupMembershipHierarchy(tc))
+                foreach (List<ThinClientGroup> membershipChain in MgrThinClient.Instance.GetAutoConfigGroupMembershipHierarchy(tc))
                 {
                     // With overlay configs off, only the last group of each membership chain is
                     // applied.
-                    List<ThinClientGroup> source2 = !MgrSettings.Instance.AutoConfigOverlayConfigs ? new List<ThinClientGroup>()
+                    List<ThinClientGroup> groupsToApply = !MgrSettings.Instance.AutoConfigOverlayConfigs ? new List<ThinClientGroup>()
                     {
-                        source1.Last<ThinClientGroup>()
-                    } : source1;
+                        membershipChain.Last<ThinClientGroup>()
+                    } : membershipChain;
                     // For Linux clients, a chain whose groups all already list this client as
                     // configured is skipped, subject to the template-name test.
-                    if (source2.All<ThinClientGroup>((Func<ThinClientGroup, bool>)(grp => grp.ConfiguredClientIds.Contains(tc.Id))) && tc.Platform == ClientPlatform.Linux && !(tc.TemplateName.IsEmpty() && tc.template_name != null))
+                    if (groupsToApply.All<ThinClientGroup>((Func<ThinClientGroup, bool>)(grp => grp.ConfiguredClientIds.Contains(tc.Id))) && tc.Platform == ClientPlatform.Linux && !(tc.TemplateName.IsEmpty() && tc.template_name != null))
                         continue;
-                    ThinClientGroup source3 = source2.Last<ThinClientGroup>();
-                    Brimelio.Manager.Logging.ServerLog.LogDebug("({0}, {1}, {2}) Auto-Configuring with {3} group '{4}' settings...", (object)tc.Name, (object)tc.LastIP, (object)tc.Id, (object)source3.GroupType, (object)source3.Name);
+                    ThinClientGroup lastGroup = groupsToApply.Last<ThinClientGroup>();
+                    Brimelio.Manager.Logging.ServerLog.LogDebug("({0}, {1}, {2}) Auto-Configuring with {3} group '{4}' settings...", (object)tc.Name, (object)tc.LastIP, (object)tc.Id, (object)lastGroup.GroupType, (object)lastGroup.Name);
                     int configId = Brimelio.Manager.Server.ClientConfig.MgrGroupConfig.FindTcConfigId(tc.Id);
                     // A configId of zero or less means no stored config. One pull is tried, then
                     // the lookup is repeated; failing either returns false.
@@ -393,16 +393,16 @@ namespace Brimelio.Manager.Server.TC
                     // Windows clients get their config entry moved into the target group's first
                     // config group, then pushed. This needs at least one config group, since [0]
                     // on an empty list throws. A failed push falls through to the next chain.
-                    if (source3.Platform == ClientPlatform.Windows)
+                    if (lastGroup.Platform == ClientPlatform.Windows)
                     {
                         int operationId = Brimelio.Manager.Server.Data.DAOThinClientOperation.Insert(tc.Id, tc.Name, ThinClientOperationType.GetUIData, new string[0]);
                         Brimelio.Manager.Server.Data.DAOThinClientOperation.UpdateStatus(operationId, ThinClientOperationStatus.IN_PROGRESS);
-                        Brimelio.Manager.Logging.ServerLog.LogDebug("Moving config entry for '{0}' ({1}) into Auto-Config group '{2}' ({3})...", (object)tc.Name, (object)configId, (object)source3.ConfigGroups[0].Name, (object)source3.ConfigGroups[0].Id);
-                        Brimelio.Manager.Server.ClientConfig.MgrGroupConfig.MoveGroup(configId, source3.ConfigGroups[0].Id);
-                        bool flag = RemoteCalls.PushCfg(new MgrRPCOperation(tc.Id, operationId, ThinClientOperationType.GetUIData, new string[0]), tc, false);
-                        if (flag)
+                        Brimelio.Manager.Logging.ServerLog.LogDebug("Moving config entry for '{0}' ({1}) into Auto-Config group '{2}' ({3})...", (object)tc.Name, (object)configId, (object)lastGroup.ConfigGroups[0].Name, (object)lastGroup.ConfigGroups[0].Id);
+                        Brimelio.Manager.Server.ClientConfig.MgrGroupConfig.MoveGroup(configId, lastGroup.ConfigGroups[0].Id);
+                        bool pushed = RemoteCalls.PushCfg(new MgrRPCOperation(tc.Id, operationId, ThinClientOperationType.GetUIData, new string[0]), tc, false);
+                        if (pushed)
                         {
-                            MgrThinClient.Instance.AddConfiguredClient(source3, tc);
+                            MgrThinClient.Instance.AddConfiguredClient(lastGroup, tc);
                             Brimelio.Manager.Logging.ServerLog.LogMessage("({0}, {1}, {2}) Successfully auto-configured Windows client.", tc.Name, tc.LastIP, tc.Id);
                             Brimelio.Manager.Server.Data.DAOThinClientOperation.UpdateStatus(operationId, ThinClientOperationStatus.SUCCEEDED);
                             if (shouldAutoRename)
@@ -415,22 +415,22 @@ namespace Brimelio.Manager.Server.TC
                             Brimelio.Manager.Server.Data.DAOThinClientOperation.UpdateStatus(operationId, ThinClientOperationStatus.FAILED);
                         }
                     }
-                    else if (source3.Platform == ClientPlatform.Linux || source3.Platform == ClientPlatform.Wyse || (source3.Platform == ClientPlatform.Unlisted || source3.Platform == ClientPlatform.WinCE))
+                    else if (lastGroup.Platform == ClientPlatform.Linux || lastGroup.Platform == ClientPlatform.Wyse || (lastGroup.Platform == ClientPlatform.Unlisted || lastGroup.Platform == ClientPlatform.WinCE))
                     {
                         // A chain of one group with one config group gets a single grouped apply
                         // that also carries the rename. Longer chains go through the loop below
                         // instead.
-                        if (source2.Count == 1 && source3.ConfigGroups.Count == 1)
+                        if (groupsToApply.Count == 1 && lastGroup.ConfigGroups.Count == 1)
                         {
                             int operationId = Brimelio.Manager.Server.Data.DAOThinClientOperation.Insert(tc.Id, tc.Name, ThinClientOperationType.ApplyTemplate, new string[0]);
                             Brimelio.Manager.Server.Data.DAOThinClientOperation.UpdateStatus(operationId, ThinClientOperationStatus.IN_PROGRESS);
-                            Brimelio.Manager.Common.ConfigGroup configGroup = source3.ConfigGroups.Last<Brimelio.Manager.Common.ConfigGroup>();
-                            bool flag = RemoteCalls.GroupApplyCfgTemplate(operationId, tc.Id, configGroup.Name, true, source3.Id, shouldAutoRename, newName);
-                            if (flag)
-                                MgrThinClient.Instance.AddConfiguredClient(source3, tc);
-                            return flag;
+                            Brimelio.Manager.Common.ConfigGroup configGroup = lastGroup.ConfigGroups.Last<Brimelio.Manager.Common.ConfigGroup>();
+                            bool applied = RemoteCalls.GroupApplyCfgTemplate(operationId, tc.Id, configGroup.Name, true, lastGroup.Id, shouldAutoRename, newName);
+                            if (applied)
+                                MgrThinClient.Instance.AddConfiguredClient(lastGroup, tc);
+                            return applied;
                         }
-                        if (source2.Count >= 1)
+                        if (groupsToApply.Count >= 1)
                         {
                             // Templates go out in chain order. The very first is a plain apply,
                             // middle ones are overlays, and the last is a group overlay carrying
@@ -438,35 +438,35 @@ namespace Brimelio.Manager.Server.TC
                             // Example: groups A (configs A1, A2) and B (config B1) give apply A1,
                             // overlay A2 (marks A configured), then group overlay B1 (marks B
                             // configured, returns true).
-                            for (int index1 = 0; index1 < source2.Count; ++index1)
+                            for (int groupIndex = 0; groupIndex < groupsToApply.Count; ++groupIndex)
                             {
-                                ThinClientGroup tcGroup = source2[index1];
-                                for (int index2 = 0; index2 < tcGroup.ConfigGroups.Count; ++index2)
+                                ThinClientGroup tcGroup = groupsToApply[groupIndex];
+                                for (int configIndex = 0; configIndex < tcGroup.ConfigGroups.Count; ++configIndex)
                                 {
                                     int operationId = Brimelio.Manager.Server.Data.DAOThinClientOperation.Insert(tc.Id, tc.Name, ThinClientOperationType.ApplyTemplate, new string[0]);
                                     Brimelio.Manager.Server.Data.DAOThinClientOperation.UpdateStatus(operationId, ThinClientOperationStatus.IN_PROGRESS);
-                                    if (index1 == 0 && index2 == 0)
+                                    if (groupIndex == 0 && configIndex == 0)
                                     {
-                                        if (RemoteCalls.ApplyCfgTemplate(operationId, tc.Id, tcGroup.ConfigGroups[index2].Name, false))
+                                        if (RemoteCalls.ApplyCfgTemplate(operationId, tc.Id, tcGroup.ConfigGroups[configIndex].Name, false))
                                         {
-                                            if (index2 == tcGroup.ConfigGroups.Count - 1)
+                                            if (configIndex == tcGroup.ConfigGroups.Count - 1)
                                                 MgrThinClient.Instance.AddConfiguredClient(tcGroup, tc);
                                         }
                                         else
                                             return false;
                                     }
-                                    else if (index1 == source2.Count - 1 && index2 == tcGroup.ConfigGroups.Count - 1)
+                                    else if (groupIndex == groupsToApply.Count - 1 && configIndex == tcGroup.ConfigGroups.Count - 1)
                                     {
-                                        if (RemoteCalls.GroupApplyOverlayCfgTemplate(operationId, tc.Id, tcGroup.ConfigGroups[index2].Name, true, tcGroup.Id, shouldAutoRename, newName))
+                                        if (RemoteCalls.GroupApplyOverlayCfgTemplate(operationId, tc.Id, tcGroup.ConfigGroups[configIndex].Name, true, tcGroup.Id, shouldAutoRename, newName))
                                         {
                                             MgrThinClient.Instance.AddConfiguredClient(tcGroup, tc);
                                             return true;
                                         }
                                         return false;
                                     }
-                                    else if (RemoteCalls.ApplyOverlayCfgTemplate(operationId, tc.Id, tcGroup.ConfigGroups[index2].Name, false))
+                                    else if (RemoteCalls.ApplyOverlayCfgTemplate(operationId, tc.Id, tcGroup.ConfigGroups[configIndex].Name, false))
                                     {
-                                        if (index2 == tcGroup.ConfigGroups.Count - 1)
+                                        if (configIndex == tcGroup.ConfigGroups.Count - 1)
                                             MgrThinClient.Instance.AddConfiguredClient(tcGroup, tc);
                                     }
                                     else
@@ -600,7 +600,7 @@ namespace Brimelio.Manager.Server.TC
 
         private bool ProcessAutoNaming(ThinClient tc)
         {
-            string str = string.Empty;
+            string newName = string.Empty;
             IAutoNamingSettings ans = null;
             Mutex mutex = null;
             try
@@ -645,9 +645,9 @@ namespace Brimelio.Manager.Server.TC
                             // Same retry-until-unused rule as in ProcessAutoConfig. Here the
                             // stored name is written before SetComputerName, but the group index
                             // is only saved if the push succeeds.
-                            do { str = gans.GetEffectiveName(tc); } while (DAOThinClient.NameExists(str));
-                            DAOThinClient.UpdateName(tc.Id, str);
-                            bool succeeded = RemoteCalls.SetComputerName(null, tc, str, true);
+                            do { newName = gans.GetEffectiveName(tc); } while (DAOThinClient.NameExists(newName));
+                            DAOThinClient.UpdateName(tc.Id, newName);
+                            bool succeeded = RemoteCalls.SetComputerName(null, tc, newName, true);
                             ServerLog.LogDebug(Level.L5_Info, "({0}, {1}, {2}) Done, Group Auto-Naming: {3}", tc.Name, tc.Id, tc.LastIP, gans);
 
                             if (mutex != null)
@@ -666,10 +666,10 @@ namespace Brimelio.Manager.Server.TC
                         }
                         else
                         {
-                            str = gans.GetEffectiveName(tc);
-                            if (!DAOThinClient.NameExists(str))
-                                return RemoteCalls.SetComputerName(null, tc, str, true);
-                            ServerLog.LogError("({0}, {1}, {2}) Client can not be renamed to '{3}' because the name is already in use.", tc.Name, tc.Id, tc.LastIP, str);
+                            newName = gans.GetEffectiveName(tc);
+                            if (!DAOThinClient.NameExists(newName))
+                                return RemoteCalls.SetComputerName(null, tc, newName, true);
+                            ServerLog.LogError("({0}, {1}, {2}) Client can not be renamed to '{3}' because the name is already in use.", tc.Name, tc.Id, tc.LastIP, newName);
                         }
 
                     }

@@ -741,9 +741,9 @@ namespace Brimelio.Manager.CfgCloning
                         {
                             wi.NetImpersonate();
                         }
-                        catch (Exception ex1)
+                        catch (Exception ex)
                         {
-                            ServerLog.LogException(ex1);
+                            ServerLog.LogException(ex);
                             return false;
                         }
                     }
@@ -911,9 +911,9 @@ namespace Brimelio.Manager.CfgCloning
                         {
                             wi.NetImpersonate();
                         }
-                        catch (Exception ex11)
+                        catch (Exception ex)
                         {
-                            ServerLog.LogException(ex11);
+                            ServerLog.LogException(ex);
                             return false;
                         }
                     }
