@@ -60,11 +60,11 @@ namespace Costura
 
         private static void CopyTo(Stream source, Stream destination)
         {
-            byte[] numArray = new byte[81920];
-            int num;
-            while ((num = source.Read(numArray, 0, (int)numArray.Length)) != 0)
+            byte[] buffer = new byte[81920];
+            int read;
+            while ((read = source.Read(buffer, 0, (int)buffer.Length)) != 0)
             {
-                destination.Write(numArray, 0, num);
+                destination.Write(buffer, 0, read);
             }
         }
 
@@ -85,26 +85,26 @@ namespace Costura
 
         private static Assembly ReadFromEmbeddedResources(Dictionary<string, string> assemblyNames, Dictionary<string, string> symbolNames, AssemblyName requestedAssemblyName)
         {
-            string lowerInvariant = requestedAssemblyName.Name.ToLowerInvariant();
+            string resourceName = requestedAssemblyName.Name.ToLowerInvariant();
             if (requestedAssemblyName.CultureInfo != null && !string.IsNullOrEmpty(requestedAssemblyName.CultureInfo.Name))
             {
                 // Satellite assemblies are looked up as "culture.name", e.g. "de.foo".
-                lowerInvariant = string.Format("{0}.{1}", requestedAssemblyName.CultureInfo.Name, lowerInvariant);
+                resourceName = string.Format("{0}.{1}", requestedAssemblyName.CultureInfo.Name, resourceName);
             }
-            using (Stream stream = AssemblyLoader.LoadStream(assemblyNames, lowerInvariant))
+            using (Stream stream = AssemblyLoader.LoadStream(assemblyNames, resourceName))
             {
                 if (stream == null)
                 {
                     return null;
                 }
                 byte[] buffer = AssemblyLoader.ReadStream(stream);
-                using (Stream stream1 = AssemblyLoader.LoadStream(symbolNames, lowerInvariant))
+                using (Stream symbolStream = AssemblyLoader.LoadStream(symbolNames, resourceName))
                 {
-                    if (stream1 != null)
+                    if (symbolStream != null)
                     {
-                        byte[] numArray = AssemblyLoader.ReadStream(stream1);
+                        byte[] symbols = AssemblyLoader.ReadStream(symbolStream);
                         // Symbols are loaded only when a matching embedded pdb resource exists.
-                        return Assembly.Load(buffer, numArray);
+                        return Assembly.Load(buffer, symbols);
                     }
                 }
                 return Assembly.Load(buffer);
@@ -134,12 +134,12 @@ namespace Costura
 
         private static Stream LoadStream(Dictionary<string, string> resourceNames, string name)
         {
-            string str;
-            if (!resourceNames.TryGetValue(name, out str))
+            string fullname;
+            if (!resourceNames.TryGetValue(name, out fullname))
             {
                 return null;
             }
-            return AssemblyLoader.LoadStream(str);
+            return AssemblyLoader.LoadStream(fullname);
         }
 
         public static Assembly ResolveAssembly(object sender, ResolveEventArgs e)
@@ -190,9 +190,9 @@ namespace Costura
         {
             // Assumes a seekable stream whose length fits in an int and a single Read call that
             // fills the whole buffer.
-            byte[] numArray = new byte[(int)stream.Length];
-            stream.Read(numArray, 0, (int)numArray.Length);
-            return numArray;
+            byte[] buffer = new byte[(int)stream.Length];
+            stream.Read(buffer, 0, (int)buffer.Length);
+            return buffer;
         }
     }
 }
