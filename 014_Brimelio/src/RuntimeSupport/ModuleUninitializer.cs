@@ -17,7 +17,7 @@ namespace RuntimeSupport
         [SecuritySafeCritical]
         internal void AddHandler(EventHandler handler)
             {
-            bool flag = false;
+            bool lockTaken = false;
 
             // The constrained region and PrepareDelegate compile the handler ahead of time, so
             // running it during unload does not need the JIT.
@@ -25,9 +25,9 @@ namespace RuntimeSupport
             try
                 {
                 RuntimeHelpers.PrepareConstrainedRegions();
-                // The ref flag shows whether the lock was really taken, so finally releases it
+                // The ref lockTaken shows whether the lock was really taken, so finally releases it
                 // only when it is held.
-                Monitor.Enter(@lock, ref flag);
+                Monitor.Enter(@lock, ref lockTaken);
 
                 RuntimeHelpers.PrepareDelegate(handler);
                 Push(handler);
@@ -35,7 +35,7 @@ namespace RuntimeSupport
 
             finally
                 {
-                if (flag)
+                if (lockTaken)
                     {
                     Monitor.Exit(@lock);
                     }
@@ -69,12 +69,12 @@ namespace RuntimeSupport
         [SecurityCritical]
         void singleton_DomainUnload(object source, EventArgs arguments)
             {
-            bool flag = false;
+            bool lockTaken = false;
             RuntimeHelpers.PrepareConstrainedRegions();
             try
                 {
                 RuntimeHelpers.PrepareConstrainedRegions();
-                Monitor.Enter(@lock, ref flag);
+                Monitor.Enter(@lock, ref lockTaken);
 
                 // The handlers run while the lock is held, so a handler that calls AddHandler on
                 // another thread would block until the unload loop ends.
@@ -84,7 +84,7 @@ namespace RuntimeSupport
 
             finally
                 {
-                if (flag)
+                if (lockTaken)
                     {
                     Monitor.Exit(@lock);
                     }
