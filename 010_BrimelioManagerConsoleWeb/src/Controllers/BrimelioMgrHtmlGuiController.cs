@@ -354,11 +354,11 @@ namespace Brimelio.Manager.Console.Web.Controllers
                 try
                 {
                     // Get Error html from the MGR for the Exception Handler to use.
-                    var mgrHost000 = Session["MgrHostAddr"] as string; // host address
-                    var swatCode000 = Session["TCConfigSwatCode"] as string; // model number
-                    var guiName000 = Session["TcConfigSelectedGuiName"] as string; // gui name
+                    var mgrHost = Session["MgrHostAddr"] as string; // host address
+                    var swatCode = Session["TCConfigSwatCode"] as string; // model number
+                    var guiName = Session["TcConfigSelectedGuiName"] as string; // gui name
 
-                    var appletIndexPath = guiName000 + "/index.html"; //Index page path
+                    var appletIndexPath = guiName + "/index.html"; //Index page path
 
                     var errorPageHtml = "";
 
@@ -374,7 +374,7 @@ namespace Brimelio.Manager.Console.Web.Controllers
                     ViewBag.GuiName = Session["TcConfigSelectedGuiName"] as string;
                     ViewBag.CloseWindow = false;
 
-                    var guiCache = new GuiCache(Server.MapPath("~/"), mgrHost000, 8443, swatCode000, swatCode000);
+                    var guiCache = new GuiCache(Server.MapPath("~/"), mgrHost, 8443, swatCode, swatCode);
 
                     Log.LogWarning("Gui version being used to index guicache: {0}", Session["TcConfigSelectedVersion"]);
                     var appletData = guiCache.Read(Session["TcConfigSelectedVersion"] as string, appletIndexPath);
