@@ -235,7 +235,7 @@ namespace Brimelio.Manager.Plugins.ObderenRdpPlugin {
                     regKey = null;
                 }
                 RegistryKey subKey = null;
-                string s = "";
+                string serverName = "";
                 // The parameterless constructor leaves settings null. Defaults are made here so
                 // the loads below always have an object.
                 if (settings == null) { settings = new ObderenRdpSettings(); }
@@ -246,8 +246,8 @@ namespace Brimelio.Manager.Plugins.ObderenRdpPlugin {
 					// Blank or whitespace-only values are skipped, so gaps in the saved slots
 					// never show up as empty entries.
 					if (subKey.ValueCount > 0) {
-						foreach(string s2 in subKey.GetValueNames()) {
-							if (!string.IsNullOrWhiteSpace(s = (string)subKey.GetValue(s2))) { serverComboBox.Items.Add(s); }
+						foreach(string valueName in subKey.GetValueNames()) {
+							if (!string.IsNullOrWhiteSpace(serverName = (string)subKey.GetValue(valueName))) { serverComboBox.Items.Add(serverName); }
 						}
 					}
 					useCredsCheckBox.Checked = settings.UseCredentials;
