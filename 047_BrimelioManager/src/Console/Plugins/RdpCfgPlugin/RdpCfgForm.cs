@@ -1238,7 +1238,7 @@ namespace Brimelio.Manager.Console.Plugins.RdpCfgPlugin
         private void PopulateFields()
         {
             RegistryKey key = null;
-            string str = "";
+            string serverName = "";
             string[] valueNames = null;
             if (this._settings == null)
             {
@@ -1254,11 +1254,11 @@ namespace Brimelio.Manager.Console.Plugins.RdpCfgPlugin
                 if (key.ValueCount > 0)
                 {
                     valueNames = key.GetValueNames();
-                    foreach (string str2 in valueNames)
+                    foreach (string valueName in valueNames)
                     {
-                        if (!string.IsNullOrEmpty(str = (string) key.GetValue(str2)))
+                        if (!string.IsNullOrEmpty(serverName = (string) key.GetValue(valueName)))
                         {
-                            this.computerComboBox.Items.Add(str);
+                            this.computerComboBox.Items.Add(serverName);
                         }
                     }
                 }
