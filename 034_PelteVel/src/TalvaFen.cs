@@ -129,8 +129,8 @@ public partial class TalvaFen : IDisposable
 		if (!result)
 		{
 			// The native error code is kept in LastError and also raised as a Win32Exception.
-			int num3 = (_lError = Module1.GetRemoteLastError(_pRemote));
-			throw new Win32Exception(num3);
+			int errorCode = (_lError = Module1.GetRemoteLastError(_pRemote));
+			throw new Win32Exception(errorCode);
 		}
 		return result;
 	}
@@ -146,8 +146,8 @@ public partial class TalvaFen : IDisposable
 		_bAuthorized = Module1.IsRemoteAuthorized(_pRemote);
 		if (!result)
 		{
-			int num3 = (_lError = Module1.GetRemoteLastError(_pRemote));
-			throw new Win32Exception(num3);
+			int errorCode = (_lError = Module1.GetRemoteLastError(_pRemote));
+			throw new Win32Exception(errorCode);
 		}
 		return result;
 	}
