@@ -365,9 +365,9 @@ namespace Brimelio.Manager.Server.BootServer
                 // logged.
                 BootServerLog.LogException(exception.InnerException, false);
             }
-            catch (Exception exception2)
+            catch (Exception exception)
             {
-                BootServerLog.LogException(exception2, false);
+                BootServerLog.LogException(exception, false);
             }
             return DEFAULT_BLOCK_SIZE;
         }
