@@ -198,9 +198,9 @@ namespace Brimelio.Manager.Controller
                                 Log.LogMessage("{0} service started successfully.", Resources.MGR_SERVICE_NAME);
                                 bgWorker.ReportProgress(0, new ProgressState("{0} started successfully.", Resources.MGR_SERVICE_DESCRIPTION));
                             }
-                            catch (Exception ex1)
+                            catch (Exception ex)
                             {
-                                Log.LogException(ex1, true, "Error occurred while starting {0} service.", Resources.MGR_SERVICE_NAME);
+                                Log.LogException(ex, true, "Error occurred while starting {0} service.", Resources.MGR_SERVICE_NAME);
 
                                 bgWorker.ReportProgress(0, new ProgressState("Failed to start {0}.", Resources.MGR_SERVICE_DESCRIPTION));
                                 bResult = false;
@@ -213,9 +213,9 @@ namespace Brimelio.Manager.Controller
                     }
                 }
             }
-            catch (Exception ex2)
+            catch (Exception ex)
             {
-                Log.LogException(ex2, true, "Error occurred while starting {0} service.", Resources.MGR_SERVICE_NAME);
+                Log.LogException(ex, true, "Error occurred while starting {0} service.", Resources.MGR_SERVICE_NAME);
 
                 return false;
             }
@@ -329,9 +329,9 @@ namespace Brimelio.Manager.Controller
                                                 }
                                             }
                                         }
-                                        catch (Exception ex2)
+                                        catch (Exception ex)
                                         {
-                                            Log.LogException(ex2, "Error occurred while stopping {0} service.", Resources.SQL_SERVICE_NAME);
+                                            Log.LogException(ex, "Error occurred while stopping {0} service.", Resources.SQL_SERVICE_NAME);
                                             bgWorker.ReportProgress(0, new ProgressState("Error occurred while stopping {0}.", Resources.SQL_SERVICE_NAME));
                                         }
                                     }
@@ -361,9 +361,9 @@ namespace Brimelio.Manager.Controller
                                                     // the process that was just killed.
                                                     Thread.Sleep(500);
                                                 }
-                                                catch (Exception ex3)
+                                                catch (Exception ex)
                                                 {
-                                                    Log.LogException(ex3, true, "Error occurred while teminating {0}.", Resources.MGR_SERVICE_PROC_NAME);
+                                                    Log.LogException(ex, true, "Error occurred while teminating {0}.", Resources.MGR_SERVICE_PROC_NAME);
                                                 }
                                             }
                                         }
@@ -374,9 +374,9 @@ namespace Brimelio.Manager.Controller
                                 // here, including when no wait or termination happened.
                                 bgWorker.ReportProgress(0, new ProgressState("{0} stopped successfully.", Resources.MGR_SERVICE_DESCRIPTION));
                             }
-                            catch (Exception ex4)
+                            catch (Exception ex)
                             {
-                                Log.LogException(ex4, true, "Error occurred while stopping {0}.", Resources.MGR_SERVICE_NAME);
+                                Log.LogException(ex, true, "Error occurred while stopping {0}.", Resources.MGR_SERVICE_NAME);
 
                                 bgWorker.ReportProgress(0, new ProgressState("Failed to stop {0}.", Resources.MGR_SERVICE_DESCRIPTION));
                                 bResult = false;
@@ -387,9 +387,9 @@ namespace Brimelio.Manager.Controller
                     }
                 }
             }
-            catch (Exception ex5)
+            catch (Exception ex)
             {
-                Log.LogException(ex5, true, "Error occurred while stopping {0}.", Resources.MGR_SERVICE_NAME);
+                Log.LogException(ex, true, "Error occurred while stopping {0}.", Resources.MGR_SERVICE_NAME);
 
                 return false;
             }
@@ -450,9 +450,9 @@ namespace Brimelio.Manager.Controller
                                 Log.LogMessage("{0} service started successfully.", Resources.WS_RELAY_SERVICE_NAME);
                                 bgWorker.ReportProgress(0, new ProgressState("{0} started successfully.", Resources.WS_RELAY_SERVICE_DISPLAY_NAME));
                             }
-                            catch (Exception ex1)
+                            catch (Exception ex)
                             {
-                                Log.LogException(ex1, true, "Error occurred while starting {0} service.", Resources.WS_RELAY_SERVICE_NAME);
+                                Log.LogException(ex, true, "Error occurred while starting {0} service.", Resources.WS_RELAY_SERVICE_NAME);
 
                                 bgWorker.ReportProgress(0, new ProgressState("Failed to start {0}.", Resources.WS_RELAY_SERVICE_DISPLAY_NAME));
                                 bResult = false;
@@ -463,9 +463,9 @@ namespace Brimelio.Manager.Controller
                     }
                 }
             }
-            catch (Exception ex2)
+            catch (Exception ex)
             {
-                Log.LogException(ex2, true, "Error occurred while starting {0} service.", Resources.WS_RELAY_SERVICE_NAME);
+                Log.LogException(ex, true, "Error occurred while starting {0} service.", Resources.WS_RELAY_SERVICE_NAME);
 
                 return false;
             }
@@ -553,9 +553,9 @@ namespace Brimelio.Manager.Controller
                                                     Log.LogWarning("{0} (PID: {1}) terminated successfully.", Resources.WS_RELAY_SERVICE_PROC_NAME, proc.Id);
                                                     Thread.Sleep(500);
                                                 }
-                                                catch (Exception ex3)
+                                                catch (Exception ex)
                                                 {
-                                                    Log.LogException(ex3, true, "Error occurred while teminating {0}.", Resources.WS_RELAY_SERVICE_PROC_NAME);
+                                                    Log.LogException(ex, true, "Error occurred while teminating {0}.", Resources.WS_RELAY_SERVICE_PROC_NAME);
                                                 }
                                             }
                                         }
@@ -564,9 +564,9 @@ namespace Brimelio.Manager.Controller
 
                                 bgWorker.ReportProgress(0, new ProgressState("{0} stopped successfully.", Resources.WS_RELAY_SERVICE_DISPLAY_NAME));
                             }
-                            catch (Exception ex4)
+                            catch (Exception ex)
                             {
-                                Log.LogException(ex4, true, "Error occurred while stopping {0}.", Resources.WS_RELAY_SERVICE_NAME);
+                                Log.LogException(ex, true, "Error occurred while stopping {0}.", Resources.WS_RELAY_SERVICE_NAME);
 
                                 bgWorker.ReportProgress(0, new ProgressState("Failed to stop {0}.", Resources.WS_RELAY_SERVICE_DISPLAY_NAME));
                                 bResult = false;
@@ -577,9 +577,9 @@ namespace Brimelio.Manager.Controller
                     }
                 }
             }
-            catch (Exception ex5)
+            catch (Exception ex)
             {
-                Log.LogException(ex5, true, "Error occurred while stopping {0}.", Resources.WS_RELAY_SERVICE_NAME);
+                Log.LogException(ex, true, "Error occurred while stopping {0}.", Resources.WS_RELAY_SERVICE_NAME);
 
                 return false;
             }
