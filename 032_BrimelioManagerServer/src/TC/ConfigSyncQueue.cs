@@ -331,7 +331,7 @@ namespace Brimelio.Manager.Server.TC
                                 mutex.WaitOne();
                             }
 
-                            Brimelio.Manager.Logging.ServerLog.LogDebug(Level.L5_Info, "({0}, {1}, {2}) Group Auto-Naming: {3}", tc.Name, tc.Id, tc.LastIP, (object)gans);
+                            Brimelio.Manager.Logging.ServerLog.LogDebug(Level.L5_Info, "({0}, {1}, {2}) Group Auto-Naming: {3}", tc.Name, tc.Id, tc.LastIP, gans);
                             // The loop ends only when GetEffectiveName returns a name not already
                             // stored. The stored name and the group's next index are written
                             // before any template is sent.
@@ -342,7 +342,7 @@ namespace Brimelio.Manager.Server.TC
                             while (Brimelio.Manager.Server.Data.DAOThinClient.NameExists(newName));
                             Brimelio.Manager.Server.Data.DAOThinClient.UpdateName(tc.Id, newName);
                             Brimelio.Manager.Server.Data.DAOGroupAutoNaming.UpdateIndex(gans.GroupId, gans.NextIndex);
-                            Brimelio.Manager.Logging.ServerLog.LogDebug(Level.L5_Info, "({0}, {1}, {2}) Done, Group Auto-Naming: {3}", tc.Name, tc.Id, tc.LastIP, (object)gans);
+                            Brimelio.Manager.Logging.ServerLog.LogDebug(Level.L5_Info, "({0}, {1}, {2}) Done, Group Auto-Naming: {3}", tc.Name, tc.Id, tc.LastIP, gans);
                             if (mutex != null)
                             {
                                 mutex.ReleaseMutex();
@@ -372,10 +372,10 @@ namespace Brimelio.Manager.Server.TC
                     } : membershipChain;
                     // For Linux clients, a chain whose groups all already list this client as
                     // configured is skipped, subject to the template-name test.
-                    if (groupsToApply.All<ThinClientGroup>((Func<ThinClientGroup, bool>)(grp => grp.ConfiguredClientIds.Contains(tc.Id))) && tc.Platform == ClientPlatform.Linux && !(tc.TemplateName.IsEmpty() && tc.template_name != null))
+                    if (groupsToApply.All<ThinClientGroup>(grp => grp.ConfiguredClientIds.Contains(tc.Id)) && tc.Platform == ClientPlatform.Linux && !(tc.TemplateName.IsEmpty() && tc.template_name != null))
                         continue;
                     ThinClientGroup lastGroup = groupsToApply.Last<ThinClientGroup>();
-                    Brimelio.Manager.Logging.ServerLog.LogDebug("({0}, {1}, {2}) Auto-Configuring with {3} group '{4}' settings...", (object)tc.Name, (object)tc.LastIP, (object)tc.Id, (object)lastGroup.GroupType, (object)lastGroup.Name);
+                    Brimelio.Manager.Logging.ServerLog.LogDebug("({0}, {1}, {2}) Auto-Configuring with {3} group '{4}' settings...", tc.Name, tc.LastIP, tc.Id, lastGroup.GroupType, lastGroup.Name);
                     int configId = Brimelio.Manager.Server.ClientConfig.MgrGroupConfig.FindTcConfigId(tc.Id);
                     // A configId of zero or less means no stored config. One pull is tried, then
                     // the lookup is repeated; failing either returns false.
@@ -397,7 +397,7 @@ namespace Brimelio.Manager.Server.TC
                     {
                         int operationId = Brimelio.Manager.Server.Data.DAOThinClientOperation.Insert(tc.Id, tc.Name, ThinClientOperationType.GetUIData, new string[0]);
                         Brimelio.Manager.Server.Data.DAOThinClientOperation.UpdateStatus(operationId, ThinClientOperationStatus.IN_PROGRESS);
-                        Brimelio.Manager.Logging.ServerLog.LogDebug("Moving config entry for '{0}' ({1}) into Auto-Config group '{2}' ({3})...", (object)tc.Name, (object)configId, (object)lastGroup.ConfigGroups[0].Name, (object)lastGroup.ConfigGroups[0].Id);
+                        Brimelio.Manager.Logging.ServerLog.LogDebug("Moving config entry for '{0}' ({1}) into Auto-Config group '{2}' ({3})...", tc.Name, configId, lastGroup.ConfigGroups[0].Name, lastGroup.ConfigGroups[0].Id);
                         Brimelio.Manager.Server.ClientConfig.MgrGroupConfig.MoveGroup(configId, lastGroup.ConfigGroups[0].Id);
                         bool pushed = RemoteCalls.PushCfg(new MgrRPCOperation(tc.Id, operationId, ThinClientOperationType.GetUIData, new string[0]), tc, false);
                         if (pushed)

@@ -120,8 +120,8 @@ namespace Brimelio.Manager.CfgCloning
                                 tmpl.Model = srcTmpl.Model;
                                 tmpl.FirmwareVersion = srcTmpl.FirmwareVersion;
                                 tmpl.XmlConfigVersion = srcTmpl.XmlConfigVersion;
-                                tmpl.UserCreatedSid = userSidString.IsEmpty() ? (string)null : userSidString;
-                                tmpl.UserCreated = username.IsEmpty() ? (string)null : username;
+                                tmpl.UserCreatedSid = userSidString.IsEmpty() ? null : userSidString;
+                                tmpl.UserCreated = username.IsEmpty() ? null : username;
 
                                 DAOXmlConfigObject.Update(tmpl);
 
@@ -145,8 +145,8 @@ namespace Brimelio.Manager.CfgCloning
                                     Model = srcTmpl.Model,
                                     FirmwareVersion = srcTmpl.FirmwareVersion,
                                     XmlConfigVersion = srcTmpl.XmlConfigVersion,
-                                    UserCreatedSid = userSidString.IsEmpty() ? (string)null : userSidString,
-                                    UserCreated = username.IsEmpty() ? (string)null : username
+                                    UserCreatedSid = userSidString.IsEmpty() ? null : userSidString,
+                                    UserCreated = username.IsEmpty() ? null : username
                                 };
 
                                 // Insert returns the new Id; zero or less means the insert failed,
