@@ -178,8 +178,7 @@ namespace Brimelio.Manager.Server.TaskScheduling
         /// </summary>
         public static List<ScheduledTask> GetTaskList()
         {
-            List<ScheduledTask> taskList = DAOTask.GetTaskList();
-            return taskList;
+            return DAOTask.GetTaskList();
         }
 
         public static int InsertTask(ScheduledTask task)
