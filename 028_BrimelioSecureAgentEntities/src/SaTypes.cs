@@ -249,8 +249,7 @@ namespace Brimelio.SecureAgent.Entities
 					return uint.TryParse(Value, out uintResult) ? uintResult : null;
 
 				case RegValueKind.MultiString:
-					string[] stringArray = Value.Split(new string[] { "/r/n" }, StringSplitOptions.None);
-					return stringArray;
+					return Value.Split(new string[] { "/r/n" }, StringSplitOptions.None);
 
 				case RegValueKind.QWord:
 					long longResult;
