@@ -70,8 +70,7 @@ namespace Brimelio.Manager.Remoting.AccessControl
         //*******************************************************************
         public object Clone()
         {
-            PrivilegeItem item = new PrivilegeItem(this.Privilege, this.Enabled);
-            return item;
+            return new PrivilegeItem(this.Privilege, this.Enabled);
         }
 
         //*******************************************************************

@@ -360,8 +360,7 @@ namespace Brimelio.Manager.Remoting.AccessControl
         {
             // Copies the principal reference, GroupId and entries. Category, IsNew, the stored SID
             // and subscribers are not copied.
-            PrivilegeSet obj = new PrivilegeSet(RolePrincipal, GroupId, this.Cast<KeyValuePair<Privilege, bool>>());
-            return obj;
+            return new PrivilegeSet(RolePrincipal, GroupId, this.Cast<KeyValuePair<Privilege, bool>>());
         }
         #endregion
 
