@@ -62,7 +62,7 @@ namespace Costura
         {
             byte[] buffer = new byte[81920];
             int read;
-            while ((read = source.Read(buffer, 0, (int)buffer.Length)) != 0)
+            while ((read = source.Read(buffer, 0, buffer.Length)) != 0)
             {
                 destination.Write(buffer, 0, read);
             }
@@ -124,7 +124,7 @@ namespace Costura
                         // after the resource and deflate streams are disposed.
                         MemoryStream memoryStream = new MemoryStream();
                         AssemblyLoader.CopyTo(deflateStream, memoryStream);
-                        memoryStream.Position = (long)0;
+                        memoryStream.Position = 0;
                         return memoryStream;
                     }
                 }
@@ -191,7 +191,7 @@ namespace Costura
             // Assumes a seekable stream whose length fits in an int and a single Read call that
             // fills the whole buffer.
             byte[] buffer = new byte[(int)stream.Length];
-            stream.Read(buffer, 0, (int)buffer.Length);
+            stream.Read(buffer, 0, buffer.Length);
             return buffer;
         }
     }
