@@ -257,16 +257,16 @@ namespace Brimelio.Manager.Server.TC
         public static bool SendConfigInfo(string host, params TemplateInfo[] templates)
         {
             JObject info = new();
-            JArray array = new();
+            JArray templateArray = new();
 
             if (templates is { Length: > 0 })
             {
                 foreach (TemplateInfo template in templates)
                 {
-                    array.Add(template.ToJson());
+                    templateArray.Add(template.ToJson());
                 }
 
-                info["templates"] = array;
+                info["templates"] = templateArray;
 
                 return _SendConfigInfo(host, info);
             }
@@ -340,9 +340,9 @@ namespace Brimelio.Manager.Server.TC
                         {
                             impl.NetImpersonate();
                         }
-                        catch (Exception exc2)
+                        catch (Exception ex)
                         {
-                            ServerLog.LogException(exc2);
+                            ServerLog.LogException(ex);
                             return false;
                         }
                     }
@@ -451,9 +451,9 @@ namespace Brimelio.Manager.Server.TC
                         {
                             impl.NetImpersonate();
                         }
-                        catch (Exception exc2)
+                        catch (Exception ex)
                         {
-                            ServerLog.LogException(exc2);
+                            ServerLog.LogException(ex);
                             return false;
                         }
                     }

@@ -72,9 +72,9 @@ namespace Brimelio.Manager.Server.TC
 						{
 							if (!reader.EndOfStream)
 							{
-								string methods_00 = reader.ReadToEnd();
+								string reply = reader.ReadToEnd();
 
-								foreach (string methodDef in methods_00.Split('\n'))
+								foreach (string methodDef in reply.Split('\n'))
 								{
 									Match match = rxMethodEntry.Match(methodDef.TrimEnd());
 
@@ -92,9 +92,9 @@ namespace Brimelio.Manager.Server.TC
 								// decoded.
 								if (0 == methodNameSet.Count)
 								{
-									string methods_01 = ObderenStringBlur.Decode(methods_00);
+									string decodedReply = ObderenStringBlur.Decode(reply);
 
-									foreach (string methodDef in methods_01.Split('\n'))
+									foreach (string methodDef in decodedReply.Split('\n'))
 									{
 										Match match = rxMethodEntry.Match(methodDef.TrimEnd());
 
@@ -148,9 +148,9 @@ namespace Brimelio.Manager.Server.TC
 						{
 							if (!reader.EndOfStream)
 							{
-								string methods_00 = reader.ReadToEnd();
+								string reply = reader.ReadToEnd();
 
-								foreach (string methodDef in methods_00.Split('\n'))
+								foreach (string methodDef in reply.Split('\n'))
 								{
 									Match match = rxMethodEntry.Match(methodDef.TrimEnd());
 
@@ -162,9 +162,9 @@ namespace Brimelio.Manager.Server.TC
 
 								// This runs whether or not the plain text held other valid
 								// entries, so a match in either form counts.
-								string methods_01 = ObderenStringBlur.Decode(methods_00);
+								string decodedReply = ObderenStringBlur.Decode(reply);
 
-								foreach (string methodDef in methods_01.Split('\n'))
+								foreach (string methodDef in decodedReply.Split('\n'))
 								{
 									Match match = rxMethodEntry.Match(methodDef.TrimEnd());
 
