@@ -223,7 +223,7 @@ namespace Brimelio.Manager.Server.TC
             {
                 // The label follows the Windows 10 test, while the agent call below follows the
                 // WE8 test, so the two can differ for the same client.
-                string op3 = ( tc.WindowsVersion.IsWin10OrLater ) ? "UWF" : "EWF";
+                string writeFilterName = ( tc.WindowsVersion.IsWin10OrLater ) ? "UWF" : "EWF";
 
                 // Placeholders are {0} verb, {1} name, {2} reboot suffix and {3} label. Example:
                 // "Disabling UWF write protection on 'A' and rebooting...".
@@ -233,7 +233,7 @@ namespace Brimelio.Manager.Server.TC
                                                     enable ? "Enabling" : "Disabling",
                                                     tc.Name,
                                                     reboot ? " and rebooting" : string.Empty,
-                                                    op3);
+                                                    writeFilterName);
                                                     
                 // flushReboot and commitOnDisable reach only the EWF path. The UWF calls take just
                 // enable and reboot.
@@ -259,7 +259,7 @@ namespace Brimelio.Manager.Server.TC
                                                         enable ? "enabled" : "disabled",
                                                         reboot ? "and rebooted" : "on",
                                                         tc.Name,
-                                                        op3);
+                                                        writeFilterName);
                 }
                 else
                 {
@@ -268,7 +268,7 @@ namespace Brimelio.Manager.Server.TC
                                                         enable ? "enable" : "disable",
                                                         reboot ? "and reboot" : "on",
                                                         tc.Name,
-                                                        op3);
+                                                        writeFilterName);
                 }
             }
             else
