@@ -311,7 +311,7 @@ namespace WelneLor
         /// </summary>
         async Task<bool> TestImageStoreSettings()
         {
-            bool e = false;
+            bool recreateShare = false;
             string localPath = "";
             string user = "";
             string imgStoreLocalPath = "";
@@ -414,16 +414,16 @@ namespace WelneLor
                 // missing, or for recreation when the path differs from the saved share path.
                 if (NetPath.IsUncPath(imageStoreSharePath.Text.Trim()) == false)
                 {
-                    e = false;
+                    recreateShare = false;
 
                     if (!NetShare.Exists("ImageStore"))
-                        e = ShowYesNoDialog("Image Store Creation", "The Image Store share does not exist, would you like to create this share now?", "Yes", "No");
+                        recreateShare = ShowYesNoDialog("Image Store Creation", "The Image Store share does not exist, would you like to create this share now?", "Yes", "No");
                     else if (imageStoreSharePath.Text.Trim() != telveVia.MgrShareSettings.SharePath)
-                        e = ShowYesNoDialog("Image Store Creation", "The specified local path has changed, would you like to recreate this share now?", "Yes", "No");
+                        recreateShare = ShowYesNoDialog("Image Store Creation", "The specified local path has changed, would you like to recreate this share now?", "Yes", "No");
 
                     // Accepting creation or recreation counts as a pass and skips the reachability
                     // and access tests below.
-                    if (e == true)
+                    if (recreateShare == true)
                     {
                         await RecreateImageStoreSettings();
                         testOK = true;

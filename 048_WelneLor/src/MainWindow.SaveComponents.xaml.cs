@@ -584,23 +584,23 @@ namespace WelneLor
                     
                     // Both histories keep only entries that appear exactly once in their
                     // combo, then append the current host if it is not already there.
-                    var list = wcManagerHostCombo.Items.Cast<string>().GroupBy(x => x).Where(x => x.Count() == 1).Select(x => x.Key).ToList();
-                    var list2 = wcCcHostCombo.Items.Cast<string>().GroupBy(x => x).Where(x => x.Count() == 1).Select(x => x.Key).ToList();
+                    var managerHostHistory = wcManagerHostCombo.Items.Cast<string>().GroupBy(x => x).Where(x => x.Count() == 1).Select(x => x.Key).ToList();
+                    var ccHostHistory = wcCcHostCombo.Items.Cast<string>().GroupBy(x => x).Where(x => x.Count() == 1).Select(x => x.Key).ToList();
                     await Task.Run(() =>
                     {
 
-                        if (!list.Contains(telveVia.WcMgrHost))
+                        if (!managerHostHistory.Contains(telveVia.WcMgrHost))
                         {
-                            list.Add(telveVia.WcMgrHost);
+                            managerHostHistory.Add(telveVia.WcMgrHost);
                         }
                         
-                        if (!list2.Contains(telveVia.WcCcHost))
+                        if (!ccHostHistory.Contains(telveVia.WcCcHost))
                         {
-                            list2.Add(telveVia.WcCcHost);
+                            ccHostHistory.Add(telveVia.WcCcHost);
                         }
                         
-                        telveVia.WcMgrHistory = list.ToArray();
-                        telveVia.WcCcHistory = list2.ToArray();
+                        telveVia.WcMgrHistory = managerHostHistory.ToArray();
+                        telveVia.WcCcHistory = ccHostHistory.ToArray();
 
                         // The histories are assigned before WcSaveSettings so that they are
                         // written together with the other settings.
