@@ -1012,10 +1012,10 @@ namespace WelneLor
                                 {
                                     // Used space is size minus free, while the "Free" row shows
                                     // tfree, which can differ from free.
-                                    SystemInfo_AddItem("Image Store Used: ", GetDriveSizeType((long)(size - free)));
-                                    SystemInfo_AddItem("Image Store Capacity: ", GetDriveSizeType((long)size));
+                                    SystemInfo_AddItem("Image Store Used: ", GetDriveSizeType(size - free));
+                                    SystemInfo_AddItem("Image Store Capacity: ", GetDriveSizeType(size));
                                     SystemInfo_AddItem("Image Store Free: ", GetDriveSizeType((long)tfree));
-                                    SystemInfo_AddItem("Image Store Status: ", GetDriveSizeType((long)(size - free)) + " used of " + GetDriveSizeType((long)size) + " (" + GetDriveSizeType((long)tfree) + " free)");
+                                    SystemInfo_AddItem("Image Store Status: ", GetDriveSizeType(size - free) + " used of " + GetDriveSizeType(size) + " (" + GetDriveSizeType((long)tfree) + " free)");
                                     SystemInfo_AddItem("Tranfer Sessions: ", telveVia.ClientsInTransferCount.ToString());
                                 });
                                 // The stored path and username are shown only after a successful

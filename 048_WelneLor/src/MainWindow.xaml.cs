@@ -259,7 +259,7 @@ namespace WelneLor
             // code work on one object. If telveVia is later given a different instance without
             // resetting DataContext, the bindings stay on the old one. previousTelveVia is not
             // set here.
-            this.DataContext = (object)(this.telveVia = new TelveVia());
+            this.DataContext = this.telveVia = new TelveVia();
         }
     }
 }
