@@ -831,8 +831,7 @@ namespace Brimelio.Manager.Sysprep
 			var qPath = QualifyPath(childName);
 			try
 			{
-				var el = parentElement.SelectSingleNode(qPath, nsmgr);
-				return (XmlElement)el;
+				return (XmlElement)parentElement.SelectSingleNode(qPath, nsmgr);
 			}
 			catch( System.Xml.XPath.XPathException xmlExc )
 			{
@@ -851,8 +850,7 @@ namespace Brimelio.Manager.Sysprep
 			var qPath = QualifyPath(childName);
 			try
 			{
-				var el = parentElement.SelectSingleNode(qPath + "[@" + attribName + "='" + attribMatchValue + "']", nsmgr);
-				return (XmlElement)el;
+				return (XmlElement)parentElement.SelectSingleNode(qPath + "[@" + attribName + "='" + attribMatchValue + "']", nsmgr);
 			}
 			catch (System.Xml.XPath.XPathException xmlExc)
 			{
@@ -870,8 +868,7 @@ namespace Brimelio.Manager.Sysprep
 			var elements = new List<XmlElement>();
 			try
 			{
-				var list = parentElement.SelectNodes( qPath, nsmgr );
-				return list.Cast<XmlNode>()
+				return parentElement.SelectNodes( qPath, nsmgr ).Cast<XmlNode>()
 					.Where( n => n.NodeType == XmlNodeType.Element ).Select( n => n as XmlElement );
 			}
 			catch (System.Xml.XPath.XPathException xmlExc)
