@@ -978,8 +978,7 @@ namespace Brimelio.Manager.Common
                     // The option holds Base64 of the UTF-8 bytes, so line breaks and non-ASCII
                     // text survive as a plain string value. A stored value that is not valid
                     // Base64 makes Convert.FromBase64String throw FormatException.
-                    var result = Convert.FromBase64String(value);
-                    return System.Text.Encoding.UTF8.GetString(result);
+                    return System.Text.Encoding.UTF8.GetString(Convert.FromBase64String(value));
                 }
                 return string.Empty;
             }
