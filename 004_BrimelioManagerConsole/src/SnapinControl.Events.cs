@@ -300,8 +300,8 @@ namespace Brimelio.Manager.Console
         {
             // The history may be null. In that case the form receives a null array instead of an
             // empty one.
-            var list = rem.Recovery_GetMacHistory();
-            using (AddMACForm form = new AddMACForm(list?.ToArray()))
+            var macHistory = rem.Recovery_GetMacHistory();
+            using (AddMACForm form = new AddMACForm(macHistory?.ToArray()))
             {
                 if (DialogResult.OK == ShowDialog(form))
                 {

@@ -271,23 +271,23 @@ namespace Brimelio.Manager.Console
 			{
 				return;
 			}
-			bool flag = true;
+			bool onlyRefresh = true;
 			try
 			{
 				this.SetManualRefreshIconVisible(true);
 				if (param != null)
 				{
-					flag = (bool)param;
+					onlyRefresh = (bool)param;
 				}
-				global::System.Collections.Generic.List<string> list = (from tc in this.tcObjectListView.SelectedObjects.Cast<global::Brimelio.Manager.Common.ThinClient>()
+				global::System.Collections.Generic.List<string> clientIds = (from tc in this.tcObjectListView.SelectedObjects.Cast<global::Brimelio.Manager.Common.ThinClient>()
 				select tc.Id).Distinct<string>().ToList<string>();
-				if (flag)
+				if (onlyRefresh)
 				{
-					this.rem.ThinClient_RefreshClients(list);
+					this.rem.ThinClient_RefreshClients(clientIds);
 				}
 				else
 				{
-					this.rem.ThinClient_ReregisterClients(list);
+					this.rem.ThinClient_ReregisterClients(clientIds);
 				}
 				this.RequestTcPopulate(false);
 			}
@@ -333,7 +333,7 @@ namespace Brimelio.Manager.Console
 
 		private void UpdateTcToolStrip()
 		{
-			global::System.Collections.Generic.IEnumerable<global::Brimelio.Manager.Common.ThinClient> enumerable = null;
+			global::System.Collections.Generic.IEnumerable<global::Brimelio.Manager.Common.ThinClient> clients = null;
 			this.reregisterToolStripButton.Enabled = this.IsAuthorizedControl(this.reregisterToolStripButton.Name);
 			this.tcDeleteToolStripButton.Enabled = false;
 			this.tcRemoveToolStripButton.Enabled = false;
@@ -367,56 +367,56 @@ namespace Brimelio.Manager.Console
 					global::System.Windows.Forms.TreeNode selectedNode = this.tcTreeView.SelectedNode;
 					if (((selectedNode != null) ? (selectedNode.Tag as global::Brimelio.Manager.Common.ThinClientGroup) : null) != null)
 					{
-						enumerable = this.tcObjectListView.Objects.Cast<global::Brimelio.Manager.Common.ThinClient>();
+						clients = this.tcObjectListView.Objects.Cast<global::Brimelio.Manager.Common.ThinClient>();
 						this.tcDeleteToolStripButton.Enabled = this.IsAuthorizedControl(this.tcDeleteToolStripButton.Name);
-						this.tcRemoveToolStripButton.Enabled = (this.IsAuthorizedControl(this.tcRemoveToolStripButton.Name) && enumerable.Any<global::Brimelio.Manager.Common.ThinClient>());
+						this.tcRemoveToolStripButton.Enabled = (this.IsAuthorizedControl(this.tcRemoveToolStripButton.Name) && clients.Any<global::Brimelio.Manager.Common.ThinClient>());
 					}
 				}
 				this.tcAddTaskToolStripButton.Enabled = (this.IsAuthorizedControl(this.tcAddTaskToolStripButton.Name) && null != this.tcTreeView.SelectedNode);
 			}
 			else if (this.tcObjectListView.SelectedObjects.Count > 0)
 			{
-				enumerable = this.tcObjectListView.SelectedObjects.Cast<global::Brimelio.Manager.Common.ThinClient>();
+				clients = this.tcObjectListView.SelectedObjects.Cast<global::Brimelio.Manager.Common.ThinClient>();
 				this.tcDeleteToolStripButton.Enabled = this.IsAuthorizedControl(this.tcDeleteToolStripButton.Name);
 				this.tcRemoveToolStripButton.Enabled = (this.IsAuthorizedControl(this.tcRemoveToolStripButton.Name) && this.currentGroupId != 0);
 			}
-			if (enumerable != null && enumerable.Any<global::Brimelio.Manager.Common.ThinClient>())
+			if (clients != null && clients.Any<global::Brimelio.Manager.Common.ThinClient>())
 			{
-				this.tcEwfEnableToolStripButton.Enabled = (this.IsAuthorizedControl(this.tcEwfEnableToolStripButton.Name) && enumerable.Any((global::Brimelio.Manager.Common.ThinClient tc) => tc.Platform == global::Brimelio.Manager.Common.ClientPlatform.Windows && tc.Authorized && tc.Alive && tc.EWFState == global::Brimelio.Manager.Common.EWFState.Disabled));
-				this.tcEwfDisableToolStripButton.Enabled = (this.IsAuthorizedControl(this.tcEwfDisableToolStripButton.Name) && enumerable.Any((global::Brimelio.Manager.Common.ThinClient tc) => tc.Platform == global::Brimelio.Manager.Common.ClientPlatform.Windows && tc.Authorized && tc.Alive && tc.EWFState == global::Brimelio.Manager.Common.EWFState.Enabled));
-				this.tcEwfCommitToolStripButton.Enabled = (this.IsAuthorizedControl(this.tcEwfCommitToolStripButton.Name) && enumerable.Any((global::Brimelio.Manager.Common.ThinClient tc) => tc.Platform == global::Brimelio.Manager.Common.ClientPlatform.Windows && tc.Authorized && tc.Alive && tc.EWFState == global::Brimelio.Manager.Common.EWFState.Enabled && !tc.WindowsVersion.IsWin10OrLater));
-				this.tcXtaInstallLatestToolStripButton.Enabled = (this.IsAuthorizedControl(this.tcXtaInstallLatestToolStripButton.Name) && enumerable.Any((global::Brimelio.Manager.Common.ThinClient tc) => tc.Platform == global::Brimelio.Manager.Common.ClientPlatform.Windows && tc.Authorized && tc.Alive));
-				this.tcWinUpdateExecuteToolStripButton.Enabled = (this.IsAuthorizedControl(this.tcWinUpdateExecuteToolStripButton.Name) && enumerable.Any((global::Brimelio.Manager.Common.ThinClient tc) => tc.Platform == global::Brimelio.Manager.Common.ClientPlatform.Windows && tc.Authorized && tc.Alive));
-				this.tcFirmwareUpdateToolStripButton.Enabled = (this.IsAuthorizedControl(this.tcFirmwareUpdateToolStripButton.Name) && enumerable.Any((global::Brimelio.Manager.Common.ThinClient tc) => (tc.Platform == global::Brimelio.Manager.Common.ClientPlatform.ThinOS || tc.Platform == global::Brimelio.Manager.Common.ClientPlatform.WE) && tc.Authorized && tc.Alive));
-				global::System.Windows.Forms.ToolStripButton toolStripButton = this.tcRetrieveCfgToolStripButton;
-				bool enabled;
-				if (this.IsAuthorizedControl(this.tcRetrieveCfgToolStripButton.Name) && enumerable.All((global::Brimelio.Manager.Common.ThinClient tc) => tc.Platform != global::Brimelio.Manager.Common.ClientPlatform.Windows))
+				this.tcEwfEnableToolStripButton.Enabled = (this.IsAuthorizedControl(this.tcEwfEnableToolStripButton.Name) && clients.Any((global::Brimelio.Manager.Common.ThinClient tc) => tc.Platform == global::Brimelio.Manager.Common.ClientPlatform.Windows && tc.Authorized && tc.Alive && tc.EWFState == global::Brimelio.Manager.Common.EWFState.Disabled));
+				this.tcEwfDisableToolStripButton.Enabled = (this.IsAuthorizedControl(this.tcEwfDisableToolStripButton.Name) && clients.Any((global::Brimelio.Manager.Common.ThinClient tc) => tc.Platform == global::Brimelio.Manager.Common.ClientPlatform.Windows && tc.Authorized && tc.Alive && tc.EWFState == global::Brimelio.Manager.Common.EWFState.Enabled));
+				this.tcEwfCommitToolStripButton.Enabled = (this.IsAuthorizedControl(this.tcEwfCommitToolStripButton.Name) && clients.Any((global::Brimelio.Manager.Common.ThinClient tc) => tc.Platform == global::Brimelio.Manager.Common.ClientPlatform.Windows && tc.Authorized && tc.Alive && tc.EWFState == global::Brimelio.Manager.Common.EWFState.Enabled && !tc.WindowsVersion.IsWin10OrLater));
+				this.tcXtaInstallLatestToolStripButton.Enabled = (this.IsAuthorizedControl(this.tcXtaInstallLatestToolStripButton.Name) && clients.Any((global::Brimelio.Manager.Common.ThinClient tc) => tc.Platform == global::Brimelio.Manager.Common.ClientPlatform.Windows && tc.Authorized && tc.Alive));
+				this.tcWinUpdateExecuteToolStripButton.Enabled = (this.IsAuthorizedControl(this.tcWinUpdateExecuteToolStripButton.Name) && clients.Any((global::Brimelio.Manager.Common.ThinClient tc) => tc.Platform == global::Brimelio.Manager.Common.ClientPlatform.Windows && tc.Authorized && tc.Alive));
+				this.tcFirmwareUpdateToolStripButton.Enabled = (this.IsAuthorizedControl(this.tcFirmwareUpdateToolStripButton.Name) && clients.Any((global::Brimelio.Manager.Common.ThinClient tc) => (tc.Platform == global::Brimelio.Manager.Common.ClientPlatform.ThinOS || tc.Platform == global::Brimelio.Manager.Common.ClientPlatform.WE) && tc.Authorized && tc.Alive));
+				global::System.Windows.Forms.ToolStripButton retrieveCfgButton = this.tcRetrieveCfgToolStripButton;
+				bool retrieveCfgEnabled;
+				if (this.IsAuthorizedControl(this.tcRetrieveCfgToolStripButton.Name) && clients.All((global::Brimelio.Manager.Common.ThinClient tc) => tc.Platform != global::Brimelio.Manager.Common.ClientPlatform.Windows))
 				{
-					enabled = enumerable.Any((global::Brimelio.Manager.Common.ThinClient tc) => tc.Authorized && tc.Alive);
+					retrieveCfgEnabled = clients.Any((global::Brimelio.Manager.Common.ThinClient tc) => tc.Authorized && tc.Alive);
 				}
 				else
 				{
-					enabled = false;
+					retrieveCfgEnabled = false;
 				}
-				toolStripButton.Enabled = enabled;
-				global::System.Windows.Forms.ToolStripButton toolStripButton2 = this.tcSendCfgToolStripButton;
-				bool enabled2;
-				if (this.IsAuthorizedControl(this.tcSendCfgToolStripButton.Name) && enumerable.All((global::Brimelio.Manager.Common.ThinClient tc) => tc.Platform != global::Brimelio.Manager.Common.ClientPlatform.Windows))
+				retrieveCfgButton.Enabled = retrieveCfgEnabled;
+				global::System.Windows.Forms.ToolStripButton sendCfgButton = this.tcSendCfgToolStripButton;
+				bool sendCfgEnabled;
+				if (this.IsAuthorizedControl(this.tcSendCfgToolStripButton.Name) && clients.All((global::Brimelio.Manager.Common.ThinClient tc) => tc.Platform != global::Brimelio.Manager.Common.ClientPlatform.Windows))
 				{
-					enabled2 = enumerable.Any((global::Brimelio.Manager.Common.ThinClient tc) => tc.Authorized && tc.Alive);
+					sendCfgEnabled = clients.Any((global::Brimelio.Manager.Common.ThinClient tc) => tc.Authorized && tc.Alive);
 				}
 				else
 				{
-					enabled2 = false;
+					sendCfgEnabled = false;
 				}
-				toolStripButton2.Enabled = enabled2;
-				this.tcPowerOnToolStripButton.Enabled = (this.IsAuthorizedControl(this.tcPowerOnToolStripButton.Name) && enumerable.Any((global::Brimelio.Manager.Common.ThinClient tc) => !tc.Alive));
-				this.tcLogOffToolStripButton.Enabled = (this.IsAuthorizedControl(this.tcLogOffToolStripButton.Name) && enumerable.Any((global::Brimelio.Manager.Common.ThinClient tc) => tc.Platform == global::Brimelio.Manager.Common.ClientPlatform.Windows && tc.Authorized && tc.Alive));
-				this.tcRebootToolStripButton.Enabled = (this.IsAuthorizedControl(this.tcRebootToolStripButton.Name) && enumerable.Any((global::Brimelio.Manager.Common.ThinClient tc) => tc.Authorized && tc.Alive));
-				this.tcShutdownToolStripButton.Enabled = (this.IsAuthorizedControl(this.tcShutdownToolStripButton.Name) && enumerable.Any((global::Brimelio.Manager.Common.ThinClient tc) => tc.Authorized && tc.Alive));
+				sendCfgButton.Enabled = sendCfgEnabled;
+				this.tcPowerOnToolStripButton.Enabled = (this.IsAuthorizedControl(this.tcPowerOnToolStripButton.Name) && clients.Any((global::Brimelio.Manager.Common.ThinClient tc) => !tc.Alive));
+				this.tcLogOffToolStripButton.Enabled = (this.IsAuthorizedControl(this.tcLogOffToolStripButton.Name) && clients.Any((global::Brimelio.Manager.Common.ThinClient tc) => tc.Platform == global::Brimelio.Manager.Common.ClientPlatform.Windows && tc.Authorized && tc.Alive));
+				this.tcRebootToolStripButton.Enabled = (this.IsAuthorizedControl(this.tcRebootToolStripButton.Name) && clients.Any((global::Brimelio.Manager.Common.ThinClient tc) => tc.Authorized && tc.Alive));
+				this.tcShutdownToolStripButton.Enabled = (this.IsAuthorizedControl(this.tcShutdownToolStripButton.Name) && clients.Any((global::Brimelio.Manager.Common.ThinClient tc) => tc.Authorized && tc.Alive));
 				this.tcAddTaskToolStripButton.Enabled = this.IsAuthorizedControl(this.tcAddTaskToolStripButton.Name);
-				this.tcRecoveryToolStripButton.Enabled = (this.IsAuthorizedControl(this.tcRecoveryToolStripButton.Name) && enumerable.Any((global::Brimelio.Manager.Common.ThinClient tc) => tc.Authorized));
-				this.tcDeployImageToolStripButton.Enabled = (this.IsAuthorizedControl(this.tcDeployImageToolStripButton.Name) && enumerable.Any((global::Brimelio.Manager.Common.ThinClient tc) => tc.Platform == global::Brimelio.Manager.Common.ClientPlatform.Windows && tc.Authorized && tc.Alive));
+				this.tcRecoveryToolStripButton.Enabled = (this.IsAuthorizedControl(this.tcRecoveryToolStripButton.Name) && clients.Any((global::Brimelio.Manager.Common.ThinClient tc) => tc.Authorized));
+				this.tcDeployImageToolStripButton.Enabled = (this.IsAuthorizedControl(this.tcDeployImageToolStripButton.Name) && clients.Any((global::Brimelio.Manager.Common.ThinClient tc) => tc.Platform == global::Brimelio.Manager.Common.ClientPlatform.Windows && tc.Authorized && tc.Alive));
 			}
 		}
 

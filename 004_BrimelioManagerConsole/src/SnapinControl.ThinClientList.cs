@@ -143,10 +143,10 @@ namespace Brimelio.Manager.Console
 		/// least 1. For example, 1536 gives 1.5 at degree 1 and shows "2 MB", and 3145728 gives
 		/// "3.00 GB". Values below 1 show as empty.
 		/// </summary>
-		private string CapacityToStringConverter(object obj)
+		private string CapacityToStringConverter(object value)
 		{
 			int degree = 0;
-			double capacity = (Double)obj, mag;
+			double capacity = (Double)value, mag;
 
 			if (capacity < 1.0)
 				return String.Empty;

@@ -44,11 +44,11 @@ namespace Brimelio.Manager.Console
                 // next rather than stopping the loop.
                 if (tcObjectListView.SelectedObjects.Count > 0)
                 {
-                    foreach (Common.ThinClient obj in tcObjectListView.SelectedObjects)
+                    foreach (Common.ThinClient selectedTc in tcObjectListView.SelectedObjects)
                     {
                         // The client is fetched again by Id so the form edits current data, not
                         // the list row; a null result skips that client.
-                        var tc = rem.ThinClient_Get(obj.Id);
+                        var tc = rem.ThinClient_Get(selectedTc.Id);
                         if (tc is object)
                         {
                             using (var frm = new InfoForm(tc))

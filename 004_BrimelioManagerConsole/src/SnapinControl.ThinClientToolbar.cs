@@ -331,7 +331,7 @@ namespace Brimelio.Manager.Console
         private void tcPowerOnToolStripButton_Click(object sender, EventArgs e)
         {
             IEnumerable<ThinClient> tcs = null;
-            int num = 0;
+            int clientCount = 0;
 
             if (tcTreeView.Focused)
             {
@@ -349,7 +349,7 @@ namespace Brimelio.Manager.Console
                 return;
             }
 
-            if ((num = tcs.Count()) == 1)
+            if ((clientCount = tcs.Count()) == 1)
             {
                 if (DialogResult.OK == MessageDialog.ShowGenericConfirm("power on", tcs.First().Name, "Power On (WOL)"))
                 {
@@ -358,7 +358,7 @@ namespace Brimelio.Manager.Console
             }
             else
             {
-                if (DialogResult.OK == MessageDialog.ShowGenericConfirm("power on", num, "Power On (WOL)"))
+                if (DialogResult.OK == MessageDialog.ShowGenericConfirm("power on", clientCount, "Power On (WOL)"))
                 {
                     BeginRemoteOperation(tcs, ThinClientOperationType.WAKE_ON_LAN);
                 }
@@ -368,7 +368,7 @@ namespace Brimelio.Manager.Console
         private void tcLogOffToolStripButton_Click(object sender, EventArgs e)
         {
             IEnumerable<ThinClient> tcs = null;
-            int num = 0;
+            int clientCount = 0;
 
             if (tcTreeView.Focused)
             {
@@ -384,7 +384,7 @@ namespace Brimelio.Manager.Console
                 return;
             }
 
-            if ((num = tcs.Count()) == 1)
+            if ((clientCount = tcs.Count()) == 1)
             {
                 if (DialogResult.OK == MessageDialog.ShowGenericConfirm("log off the current user from", tcs.First().Name, "User Logoff"))
                 {
@@ -394,7 +394,7 @@ namespace Brimelio.Manager.Console
             }
             else
             {
-                if (DialogResult.OK == MessageDialog.ShowGenericConfirm("log off the current user from", num, "User Logoff"))
+                if (DialogResult.OK == MessageDialog.ShowGenericConfirm("log off the current user from", clientCount, "User Logoff"))
                 {
                     BeginRemoteOperation(tcs, ThinClientOperationType.LOGOFF_ACTIVE_USER, bool.FalseString);
                 }
@@ -513,7 +513,7 @@ namespace Brimelio.Manager.Console
         private void tcRecoveryToolStripButton_Click(object sender, EventArgs e)
         {
             IEnumerable<ThinClient> tcs = null;
-            int num = 0;
+            int clientCount = 0;
             DialogResult result = DialogResult.None;
             RecoveryClient rc = null;
             List<RecoveryClient> rcs = new List<RecoveryClient>();
@@ -542,13 +542,13 @@ namespace Brimelio.Manager.Console
                 return;
             }
 
-            if ((num = tcs.Count()) == 1)
+            if ((clientCount = tcs.Count()) == 1)
             {
                 result = MessageDialog.ShowGenericConfirm("start recovery mode PXE booting for", tcs.First().Name, "Image Recovery Mode");
             }
             else
             {
-                result = MessageDialog.ShowGenericConfirm("start recovery mode PXE booting for", num, "Image Recovery Mode");
+                result = MessageDialog.ShowGenericConfirm("start recovery mode PXE booting for", clientCount, "Image Recovery Mode");
             }
 
             if (DialogResult.OK == result)

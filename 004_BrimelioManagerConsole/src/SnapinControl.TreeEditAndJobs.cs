@@ -333,8 +333,8 @@ namespace Brimelio.Manager.Console
 					{
 						// The toolbar progress bar stays visible only while some configuration
 						// retrieve job is still in progress on the server.
-						List<int> l = rem.RPC_GetIdListWhere(ThinClientOperationType.PULL_CFG, ThinClientOperationStatus.IN_PROGRESS);
-						jobsToolStripProgressBar.Visible = l.Count > 0;
+						List<int> pullCfgIds = rem.RPC_GetIdListWhere(ThinClientOperationType.PULL_CFG, ThinClientOperationStatus.IN_PROGRESS);
+						jobsToolStripProgressBar.Visible = pullCfgIds.Count > 0;
 					}
 					catch (System.Exception) { }
 				}
@@ -447,8 +447,8 @@ namespace Brimelio.Manager.Console
 				{
 					try
 					{
-						List<int> l = rem.RPC_GetIdListWhere(ThinClientOperationType.PULL_CFG, ThinClientOperationStatus.IN_PROGRESS);
-						jobsToolStripProgressBar.Visible = l.Count > 0;
+						List<int> pullCfgIds = rem.RPC_GetIdListWhere(ThinClientOperationType.PULL_CFG, ThinClientOperationStatus.IN_PROGRESS);
+						jobsToolStripProgressBar.Visible = pullCfgIds.Count > 0;
 					}
 					catch (System.Exception) { }
 				}
@@ -560,8 +560,8 @@ namespace Brimelio.Manager.Console
 				{
 					try
 					{
-						List<int> l = rem.RPC_GetIdListWhere(ThinClientOperationType.PULL_CFG, ThinClientOperationStatus.IN_PROGRESS);
-						jobsToolStripProgressBar.Visible = l.Count > 0;
+						List<int> pullCfgIds = rem.RPC_GetIdListWhere(ThinClientOperationType.PULL_CFG, ThinClientOperationStatus.IN_PROGRESS);
+						jobsToolStripProgressBar.Visible = pullCfgIds.Count > 0;
 					}
 					catch (System.Exception) { }
 				}
