@@ -192,7 +192,7 @@ namespace Brimelio.Manager.Console
 
       try
       {
-        tcViewRefreshTimer.Interval = (int)ConsoleSettings.Instance.RefreshInterval;
+        tcViewRefreshTimer.Interval = ConsoleSettings.Instance.RefreshInterval;
 
         Dock = DockStyle.Fill;
         Visible = false;
@@ -388,7 +388,7 @@ namespace Brimelio.Manager.Console
 
       try
       {
-        tcViewRefreshTimer.Interval = (int)ConsoleSettings.Instance.RefreshInterval;
+        tcViewRefreshTimer.Interval = ConsoleSettings.Instance.RefreshInterval;
 
         currentGroupId = Properties.Settings.Default.SelectedTcGroup;
 
