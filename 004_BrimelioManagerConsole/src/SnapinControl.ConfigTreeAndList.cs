@@ -190,8 +190,7 @@ namespace Brimelio.Manager.Console
 
         private bool CfgGroupNodeExists(int id)
         {
-            TreeNode[] tna = cfgTreeView.Nodes.Find(id.ToString(), true);
-            return tna.Length > 0;
+            return cfgTreeView.Nodes.Find(id.ToString(), true).Length > 0;
         }
 
         /// <summary>

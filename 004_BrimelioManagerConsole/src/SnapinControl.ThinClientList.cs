@@ -42,8 +42,7 @@ namespace Brimelio.Manager.Console
 				}
 				else if (tcWhere.Count > 1)
 				{
-					EWFDisableForm warningForm = new EWFDisableForm(tcWhere, allowIgnore);
-					return ShowDialog(warningForm);
+					return ShowDialog(new EWFDisableForm(tcWhere, allowIgnore));
 				}
 			}
 

@@ -733,8 +733,7 @@ namespace Brimelio.Manager.Console
 
 		public static DialogResult EditConfiguration(IWin32Window owner, int grpid)
 		{
-			var configEditDialog = new ClientConfiguration.CfgForm(grpid, false, false);
-			return configEditDialog.ShowDialog(owner);
+			return new ClientConfiguration.CfgForm(grpid, false, false).ShowDialog(owner);
 		}
 
 		public DialogResult EditConfiguration(int grpid, bool modal = false)
@@ -755,8 +754,7 @@ namespace Brimelio.Manager.Console
 
 		public static DialogResult EditXmlConfiguration(IWin32Window owner, int xmlConfigObjectId, int grpid = -1)
 		{
-			var configEditDialog = new ClientConfiguration.CfgForm(xmlConfigObjectId, grpid, false, false);
-			return configEditDialog.ShowDialog(owner);
+			return new ClientConfiguration.CfgForm(xmlConfigObjectId, grpid, false, false).ShowDialog(owner);
 		}
 
 		public DialogResult EditXmlConfiguration(int xmlConfigObjectId, int grpid, bool modal = false)
