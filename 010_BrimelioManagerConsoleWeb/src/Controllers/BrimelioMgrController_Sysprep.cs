@@ -17,11 +17,11 @@ namespace Brimelio.Manager.Console.Web.Controllers
             // caught and returned as web = "ERROR" with the exception message.
             try
             {
-                // Json.Decode yields a dynamic object, so every obj member read below is bound at
-                // run time and a misspelled field name surfaces only as a runtime exception or
-                // null.
-                var obj = System.Web.Helpers.Json.Decode(windowsSysprepSetting);
-                if (obj == null)
+                // Json.Decode yields a dynamic object, so every decodedSetting member read below is
+                // bound at run time and a misspelled field name surfaces only as a runtime exception
+                // or null.
+                var decodedSetting = System.Web.Helpers.Json.Decode(windowsSysprepSetting);
+                if (decodedSetting == null)
                 {
                     throw new Exception("Failed to parse the Sysprep settings object.");
                 }
@@ -41,7 +41,7 @@ namespace Brimelio.Manager.Console.Web.Controllers
                     {
                         // The processor architecture follows the client's WOW64 flag: Amd64 when
                         // it is set, X86 otherwise.
-                        sysprepSettings = new Brimelio.Manager.Sysprep.SysprepSettings(obj.Name, tc.WindowsVersion.Version, tc.WindowsVersion.IsWow64 ? System.Reflection.ProcessorArchitecture.Amd64 : System.Reflection.ProcessorArchitecture.X86);
+                        sysprepSettings = new Brimelio.Manager.Sysprep.SysprepSettings(decodedSetting.Name, tc.WindowsVersion.Version, tc.WindowsVersion.IsWow64 ? System.Reflection.ProcessorArchitecture.Amd64 : System.Reflection.ProcessorArchitecture.X86);
                         verified = true;
                     }
                     // A client whose Windows version is neither WES7-or-later nor Win10-or-later
@@ -53,19 +53,19 @@ namespace Brimelio.Manager.Console.Web.Controllers
 
                         List<Brimelio.Manager.Sysprep.LocalAccount> localAccountList = new List<Brimelio.Manager.Sysprep.LocalAccount>();
 
-                        sysprepSettings.Name = obj.Name;
-                        sysprepSettings.AutoLogonEnabled = Convert.ToBoolean(Convert.ToBoolean(obj.AutoLogon_Enabled));
-                        sysprepSettings.AutoLogonDomain = obj.AutoLogon_Domain;
-                        sysprepSettings.AutoLogonUsername = obj.AutoLogon_Username;
-                        sysprepSettings.AutoLogonPassword = obj.AutoLogon_Password;
+                        sysprepSettings.Name = decodedSetting.Name;
+                        sysprepSettings.AutoLogonEnabled = Convert.ToBoolean(Convert.ToBoolean(decodedSetting.AutoLogon_Enabled));
+                        sysprepSettings.AutoLogonDomain = decodedSetting.AutoLogon_Domain;
+                        sysprepSettings.AutoLogonUsername = decodedSetting.AutoLogon_Username;
+                        sysprepSettings.AutoLogonPassword = decodedSetting.AutoLogon_Password;
 
-                        sysprepSettings.SystemLocale = obj.Culture_SystemLocale;
-                        sysprepSettings.UILanguage = obj.Culture_UILanguage;
-                        sysprepSettings.UserLocale = obj.Culture_UserLocale;
+                        sysprepSettings.SystemLocale = decodedSetting.Culture_SystemLocale;
+                        sysprepSettings.UILanguage = decodedSetting.Culture_UILanguage;
+                        sysprepSettings.UserLocale = decodedSetting.Culture_UserLocale;
                         // Entries with a blank or whitespace-only name are dropped, so an empty
                         // list from the console gives an empty InputLocales list rather than an
                         // error.
-                        foreach (var locale in obj.Culture_InputLocale)
+                        foreach (var locale in decodedSetting.Culture_InputLocale)
                         {
                             if (!String.IsNullOrWhiteSpace(locale.Name))
                             {
@@ -74,23 +74,23 @@ namespace Brimelio.Manager.Console.Web.Controllers
                         }
 
                         sysprepSettings.InputLocales = allInputLocales;
-                        sysprepSettings.GoToDesktopOnSignIn = Convert.ToBoolean(Convert.ToBoolean(obj.Desktop_GoToDesktopOnSignin));
-                        sysprepSettings.ShowWindowsStoreAppsOnTaskbar = Convert.ToBoolean(Convert.ToBoolean(obj.Desktop_ShowAppsOnTaskbar));
-                        sysprepSettings.ColorDepth = Convert.ToInt32(Convert.ToInt32(obj.Display_ColorDepth));
-                        sysprepSettings.Resolution = new Brimelio.Manager.Sysprep.DisplayResolution(Convert.ToInt32(obj.Display_HorzResolution), Convert.ToInt32(obj.Display_VertResolution));
+                        sysprepSettings.GoToDesktopOnSignIn = Convert.ToBoolean(Convert.ToBoolean(decodedSetting.Desktop_GoToDesktopOnSignin));
+                        sysprepSettings.ShowWindowsStoreAppsOnTaskbar = Convert.ToBoolean(Convert.ToBoolean(decodedSetting.Desktop_ShowAppsOnTaskbar));
+                        sysprepSettings.ColorDepth = Convert.ToInt32(Convert.ToInt32(decodedSetting.Display_ColorDepth));
+                        sysprepSettings.Resolution = new Brimelio.Manager.Sysprep.DisplayResolution(Convert.ToInt32(decodedSetting.Display_HorzResolution), Convert.ToInt32(decodedSetting.Display_VertResolution));
 
                         // The submitted time zone is stored whether or not automatic daylight time is on.
                         // Setting SystemTimeZone resets AutoDaylightSavingsTime, so the zone goes first.
-                        sysprepSettings.SystemTimeZone = obj.Timezone_TimeZone;
-                        sysprepSettings.AutoDaylightSavingsTime = Convert.ToBoolean(obj.Timezone_AutoDaylightTime);
+                        sysprepSettings.SystemTimeZone = decodedSetting.Timezone_TimeZone;
+                        sysprepSettings.AutoDaylightSavingsTime = Convert.ToBoolean(decodedSetting.Timezone_AutoDaylightTime);
 
-                        sysprepSettings.EnableLocalAdmin = Convert.ToBoolean(Convert.ToBoolean(obj.UserAccount_EnableLocalAdmin));
-                        sysprepSettings.CopyProfile = Convert.ToBoolean(Convert.ToBoolean(obj.UserAccount_CopyUserProfile));
-                        sysprepSettings.AdminPassword = obj.UserAccount_AdminPassword;
+                        sysprepSettings.EnableLocalAdmin = Convert.ToBoolean(Convert.ToBoolean(decodedSetting.UserAccount_EnableLocalAdmin));
+                        sysprepSettings.CopyProfile = Convert.ToBoolean(Convert.ToBoolean(decodedSetting.UserAccount_CopyUserProfile));
+                        sysprepSettings.AdminPassword = decodedSetting.UserAccount_AdminPassword;
 
                         // Accounts without a name are skipped; the other fields are passed through
                         // as received, even when empty.
-                        foreach (var localAccount in obj.UserAccount_LocalAccounts)
+                        foreach (var localAccount in decodedSetting.UserAccount_LocalAccounts)
                         {
                             if (!String.IsNullOrWhiteSpace(localAccount.Name))
                             {
@@ -100,21 +100,21 @@ namespace Brimelio.Manager.Console.Web.Controllers
 
                         sysprepSettings.LocalAccounts = localAccountList;
 
-                        sysprepSettings.EnableStartMenu = Convert.ToBoolean(Convert.ToBoolean(obj.WinFeature_EnableStartMenu));
-                        sysprepSettings.ShowPowerButtonOnStartScreen = Convert.ToBoolean(Convert.ToBoolean(obj.WinFeature_ShowPowerButton));
-                        sysprepSettings.ShowInternetExplorer = Convert.ToBoolean(Convert.ToBoolean(obj.WinFeature_ShowInetExplorer));
-                        sysprepSettings.ShowWindowsMediaPlayer = Convert.ToBoolean(Convert.ToBoolean(obj.WinFeature_ShowMediaPlayer));
+                        sysprepSettings.EnableStartMenu = Convert.ToBoolean(Convert.ToBoolean(decodedSetting.WinFeature_EnableStartMenu));
+                        sysprepSettings.ShowPowerButtonOnStartScreen = Convert.ToBoolean(Convert.ToBoolean(decodedSetting.WinFeature_ShowPowerButton));
+                        sysprepSettings.ShowInternetExplorer = Convert.ToBoolean(Convert.ToBoolean(decodedSetting.WinFeature_ShowInetExplorer));
+                        sysprepSettings.ShowWindowsMediaPlayer = Convert.ToBoolean(Convert.ToBoolean(decodedSetting.WinFeature_ShowMediaPlayer));
 
-                        sysprepSettings.EnableFirewall = Convert.ToBoolean(Convert.ToBoolean(obj.Firewall_EnableFirewall));
-                        sysprepSettings.DisableFirewallNotifications = Convert.ToBoolean(Convert.ToBoolean(obj.Firewall_DisableNotifications));
+                        sysprepSettings.EnableFirewall = Convert.ToBoolean(Convert.ToBoolean(decodedSetting.Firewall_EnableFirewall));
+                        sysprepSettings.DisableFirewallNotifications = Convert.ToBoolean(Convert.ToBoolean(decodedSetting.Firewall_DisableNotifications));
 
                         // Save runs before ToString so the string sent to the server reflects the
                         // settings as saved locally.
                         sysprepSettings.Save();
 
-                        // Settings are stored under obj.Name; result carries the server's success
-                        // flag back to the console.
-                        result = remotingPcClient.Sysprep_SaveSettings(obj.Name, sysprepSettings.ToString());
+                        // Settings are stored under decodedSetting.Name; result carries the server's
+                        // success flag back to the console.
+                        result = remotingPcClient.Sysprep_SaveSettings(decodedSetting.Name, sysprepSettings.ToString());
                     }
                     // web and error are "OK" whenever no exception was thrown; the caller must
                     // check result to know whether anything was stored.
