@@ -200,7 +200,7 @@ namespace Brimelio.Manager.Console
                 // The plural "s" comes from the raw selection count, not from tcs, so it can
                 // differ from the number of clients that actually qualify. Casting the result to 1
                 // means DialogResult.OK.
-                if (1 != (int)MmcMessageBox.Show("This operation can take several minutes to complete,\r\nand when done, the client" + (tcObjectListView.SelectedObjects.Count > 1 ? "s" : "") + " will reboot.\r\n\r\nAre you sure you wish to continue?", "Confirm Firmware update", MessageBoxButtons.OKCancel, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1))
+                if (DialogResult.OK != MmcMessageBox.Show("This operation can take several minutes to complete,\r\nand when done, the client" + (tcObjectListView.SelectedObjects.Count > 1 ? "s" : "") + " will reboot.\r\n\r\nAre you sure you wish to continue?", "Confirm Firmware update", MessageBoxButtons.OKCancel, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1))
                 {
                     return;
                 }
