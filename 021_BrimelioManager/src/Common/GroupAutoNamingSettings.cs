@@ -392,20 +392,20 @@ namespace Brimelio.Manager.Common
                     {
                         // Windows computer names are limited to 15 characters; other platforms
                         // here allow 64.
-                        if (nameLength > 15)
+                        if (nameLength > AutoNamingSettings.WINDOWS_MAX_NAME_LENGTH)
                         {
                             throw new ArgumentOutOfRangeException(nameof(patternString), "Only a maximum of 15 characters are supported for Windows computer names.");
                         }
 
-                        return nameLength <= 15;
+                        return nameLength <= AutoNamingSettings.WINDOWS_MAX_NAME_LENGTH;
                     }
 
-                    if (nameLength > 64)
+                    if (nameLength > AutoNamingSettings.LINUX_MAX_NAME_LENGTH)
                     {
                         throw new ArgumentOutOfRangeException(nameof(patternString), "Only a maximum of 64 characters are supported for Linux computer names.");
                     }
 
-                    return nameLength <= 64;
+                    return nameLength <= AutoNamingSettings.LINUX_MAX_NAME_LENGTH;
                 }
             }
 
@@ -491,10 +491,10 @@ namespace Brimelio.Manager.Common
 
                 if (tc.Platform == ClientPlatform.Windows)
                 {
-                    if (NameLength > 15)
+                    if (NameLength > AutoNamingSettings.WINDOWS_MAX_NAME_LENGTH)
                         throw new ArgumentOutOfRangeException(nameof(namingPattern), $"The length of specified name '{namingPattern}' is too long for Windows devices. ($15 max)");
                 }
-                else if (NameLength > 64)
+                else if (NameLength > AutoNamingSettings.LINUX_MAX_NAME_LENGTH)
                 {
                     throw new ArgumentOutOfRangeException(nameof(namingPattern), $"The length of specified name '{namingPattern}' is too long. ($64 max)");
                 }
@@ -532,10 +532,10 @@ namespace Brimelio.Manager.Common
 
                 if (tc.Platform == ClientPlatform.Windows)
                 {
-                    if (NameLength > 15)
+                    if (NameLength > AutoNamingSettings.WINDOWS_MAX_NAME_LENGTH)
                         throw new ArgumentOutOfRangeException(nameof(namingPattern), $"The length of specified name '{namingPattern}' is too long for Windows devices. ($15 max)");
                 }
-                else if (NameLength > 64)
+                else if (NameLength > AutoNamingSettings.LINUX_MAX_NAME_LENGTH)
                 {
                     throw new ArgumentOutOfRangeException(nameof(namingPattern), $"The length of specified name '{namingPattern}' is too long. ($64 max)");
                 }
@@ -617,13 +617,13 @@ namespace Brimelio.Manager.Common
 
                     if (tc.Platform == ClientPlatform.Windows)
                     {
-                        if (NewName.Length > 15)
+                        if (NewName.Length > AutoNamingSettings.WINDOWS_MAX_NAME_LENGTH)
                         {
                             // Example: "ABCDEF-{0}" with a 12-character MAC is 19 long, so the
                             // excess is 4 and MAC.Substring(4) leaves 8 characters, for 15 in
                             // total. An excess as long as the MAC part, or an index name, is
                             // simply truncated.
-                            int excessLength = NewName.Length - 15;
+                            int excessLength = NewName.Length - AutoNamingSettings.WINDOWS_MAX_NAME_LENGTH;
                             int macLength = digitCount > 0 ? digitCount : tc.MAC.Length;
                             if (UsingMac && excessLength > 0 && excessLength < macLength)
                             {
@@ -633,17 +633,17 @@ namespace Brimelio.Manager.Common
                             }
                             else
                             {
-                                NewName = NewName.Substring(0, 15);
+                                NewName = NewName.Substring(0, AutoNamingSettings.WINDOWS_MAX_NAME_LENGTH);
                             }
                         }
                     }
                     else
                     {
-                        if (NewName.Length > 64)
+                        if (NewName.Length > AutoNamingSettings.LINUX_MAX_NAME_LENGTH)
                         {
                             // Same shortening rule as the Windows branch, against a 64-character
                             // limit.
-                            int excessLength = NewName.Length - 64;
+                            int excessLength = NewName.Length - AutoNamingSettings.LINUX_MAX_NAME_LENGTH;
                             int macLength = digitCount > 0 ? digitCount : tc.MAC.Length;
                             if (UsingMac && excessLength > 0 && excessLength < macLength)
                             {
@@ -653,7 +653,7 @@ namespace Brimelio.Manager.Common
                             }
                             else
                             {
-                                NewName = NewName.Substring(0, 64);
+                                NewName = NewName.Substring(0, AutoNamingSettings.LINUX_MAX_NAME_LENGTH);
                             }
                         }
                     }

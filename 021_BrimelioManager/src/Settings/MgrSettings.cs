@@ -1578,7 +1578,7 @@ namespace Brimelio.Manager.Settings
                     {
                         if (srvKey != null)
                         {
-                            BroadcastDiscoveryPort = (int)srvKey.GetValue(REG_BROADCAST_DISCOVERY_PORT_VALUE, 52500);
+                            BroadcastDiscoveryPort = (int)srvKey.GetValue(REG_BROADCAST_DISCOVERY_PORT_VALUE, DEF_BROADCAST_DISCOVERY_PORT);
                             DiscoveryInterval = (int)srvKey.GetValue(REG_DISCOVERY_INTERVAL_VALUE, DEF_DISCOVERY_INTERVAL);
                             DiscoveryTimeout = (int)srvKey.GetValue(REG_DISCOVERY_TIMEOUT_VALUE, DEF_DISCOVERY_TIMEOUT);
                             ICMPDiscovery = ((Int32)srvKey.GetValue(REG_DISCOVERY_USE_ICMP_VALUE, DEF_DISCOVERY_USE_ICMP ? 1 : 0)).AsBool();

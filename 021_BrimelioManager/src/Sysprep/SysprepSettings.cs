@@ -55,7 +55,7 @@ namespace Brimelio.Manager.Sysprep
 		protected static readonly string DEFAULT_USER_GROUP = LocalAccount.LOCAL_GROUPS[2];
 		public static readonly int[] ColorDepths                        = new[] { 8, 16, 24, 32 };
 		protected static readonly int  DEFAULT_COLOR_DEPTH   = ColorDepths[3];
-		protected static readonly Size DEFAULT_RESOLUTION    = new Size( 1024, 768 );
+		protected static readonly Size DEFAULT_RESOLUTION    = new Size( DEFAULT_HORIZ_RESOLUTION, DEFAULT_VERT_RESOLUTION );
 
 		/// <summary>
 		/// ParseXml and Save index this as 0 generalize, 1 specialize and 2 oobeSystem, so the

@@ -414,7 +414,7 @@ namespace Brimelio.Manager.Toolkit
 							IntPtr.Zero);
 
 						//already exists, overwrite it
-						if (result == 183)
+						if (result == ErrorManager.ERROR_ALREADY_EXISTS)
 						{
 							// Replacing an entry takes a delete followed by a new set. If the
 							// delete fails, its code is thrown and no second set is tried.
