@@ -5,6 +5,7 @@ using System.IO;
 using System.Linq;
 using System.ServiceModel;
 using Microsoft.Win32;
+using Brimelio.Manager.Client;
 using Brimelio.Manager.Common;
 using Brimelio.Manager.Common.Security;
 using Brimelio.Manager.Console;
@@ -87,7 +88,7 @@ namespace Brimelio.Manager.Server.Remoting
 
         public Version GetRemotingVersion() { return this.GetType().Assembly.GetName().Version; }
 
-        public int Remoting_GetVersion() => 105;
+        public int Remoting_GetVersion() => RemotingClient.REMOTING_INTERFACE_VERSION;
 
         public string Remoting_GetServiceProperty(string name) { return MgrProperties.Get(name); }
 

@@ -629,7 +629,7 @@ namespace Brimelio.Manager.Server.TC
 									// and needs reply code 226 to continue. Any other reply, or
 									// none, aborts the whole upgrade.
 									if((response = client.SendCommand(FtpCommand.SITE, sec.Param.Value)) != null &&
-									(int)response.Code == 226)
+									response.Code == StatusCode.ClosingData)
 									{
 										continue;
 									}

@@ -2277,7 +2277,7 @@ namespace Brimelio.Manager.Server.TC
                     if (!IPAddress.TryParse(address, out ipAddr))
                         return;
 
-                    using (XtcRemoting frcRemoting = new XtcRemoting(address, 52510, 0))
+                    using (XtcRemoting frcRemoting = new XtcRemoting(address, XtcRemoting.DEFAULT_AGENT_PORT, 0))
                     {
                         for (int i = 0; i < DEFAULT_OFFLINE_TIMEOUT; ++i)
                         {

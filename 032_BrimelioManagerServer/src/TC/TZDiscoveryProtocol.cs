@@ -129,7 +129,7 @@ namespace Brimelio.Manager.Server.TC
 				_header = new Toolkit.ByteBuffer(_data.GetRange(0, HEADER_LENGTH));
 				_version = _data[4];
 				_type = (AgentType)_data[5];
-				_opCode = Encoding.ASCII.GetString(_data.ToArray(6, 2));
+				_opCode = Encoding.ASCII.GetString(_data.ToArray(6, OP_LENGTH));
 				return true;
 			}
 			catch { return false; }
