@@ -81,7 +81,7 @@ namespace Brimelio.Manager.Server.BootServer
 
                     // Values below 576 fall back to the adapter's own IPv4 MTU. For example, 0 on
                     // an adapter with a 1500 MTU gives 1500.
-                    if (settings.TFTPMtu < 576)
+                    if (settings.TFTPMtu < MgrSettings.MINIMUM_MTU)
                         mtu = netAdapter.NetworkInterface.GetIPProperties().GetIPv4Properties().Mtu;
                     else
                         mtu = settings.TFTPMtu;

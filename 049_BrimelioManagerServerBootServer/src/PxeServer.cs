@@ -23,7 +23,7 @@ namespace Brimelio.Manager.Server.BootServer
 
 		private const int THREAD_TIMEOUT = 30000;
 
-		private static readonly IPEndPoint DEFAULT_BROADCAST_ENDPOINT = new IPEndPoint(IPAddress.Broadcast, 68);
+		private static readonly IPEndPoint DEFAULT_BROADCAST_ENDPOINT = new IPEndPoint(IPAddress.Broadcast, DHCP.BOOTPC_PORT);
 
 		#endregion
 
@@ -46,14 +46,14 @@ namespace Brimelio.Manager.Server.BootServer
 		private bool _bInit = false;
 
 		private ushort _serverType = DEFAULT_PXE_SERVER_TYPE;
-		private int _serverPort = 67;
+		private int _serverPort = DHCP.BOOTPS_PORT;
 		private IPAddress _hostIpAddress = IPAddress.Any;
 		private IPAddress _hostNetMask = IPAddress.Any;
 
 		private String _bootfile = "";
 		private String _efiBootfile = "";
 
-		private IPEndPoint _broadcastEP = new IPEndPoint(IPAddress.Broadcast, 68);
+		private IPEndPoint _broadcastEP = new IPEndPoint(IPAddress.Broadcast, DHCP.BOOTPC_PORT);
 
 		MacFilter _filter = new MacFilter();
 
@@ -238,7 +238,7 @@ namespace Brimelio.Manager.Server.BootServer
 			try
 			{
 				BootServerLog.LogMessage("Building DHCPOFFER...");
-				response = BuildOffer(discover, 0x63538263).GetBytes();
+				response = BuildOffer(discover, DHCP.DHCP_MAGIC).GetBytes();
 
 				// calculate broadcast
 				if((IPAddress.Any != _hostIpAddress) && (IPAddress.Any != _hostNetMask))
@@ -279,14 +279,14 @@ namespace Brimelio.Manager.Server.BootServer
 		{
 			// Directed offers always go to port 67 on the relay address. The passed socket is not
 			// used; _serverSocket sends, and nothing is sent if it is null.
-			IPEndPoint remoteEP = new IPEndPoint(remoteAddress, 67);
+			IPEndPoint remoteEP = new IPEndPoint(remoteAddress, DHCP.BOOTPS_PORT);
 			byte[] response = null;
 
 			try
 			{
 				BootServerLog.LogMessage("Building Directed BOOTP_REPLY...");
 
-				response = BuildOffer(discover, 0x105A6947).GetBytes();
+				response = BuildOffer(discover, DHCP.RELAY_MAGIC).GetBytes();
 
 				if(null != _serverSocket)
 				{
@@ -305,7 +305,7 @@ namespace Brimelio.Manager.Server.BootServer
 			DhcpPacket ack = new DhcpPacket();
 
 			ack.Header = request.Header;
-			ack.SetHeader(DHCP.OpType.BOOTREPLY, IPAddress.Any, request.Header.ciaddr, _hostIpAddress, 0x63538263);
+			ack.SetHeader(DHCP.OpType.BOOTREPLY, IPAddress.Any, request.Header.ciaddr, _hostIpAddress, DHCP.DHCP_MAGIC);
 
 			// Set the boot file based on the bios arch type.
 			if (request.Options.client_arch == 2 || (request.Options.client_arch >= 6 && request.Options.client_arch <= 9)) {
@@ -339,7 +339,7 @@ namespace Brimelio.Manager.Server.BootServer
 
 				if(null != clientAddress && clientAddress != IPAddress.Any)
 				{
-					clientEP = new IPEndPoint(clientAddress, 68);
+					clientEP = new IPEndPoint(clientAddress, DHCP.BOOTPC_PORT);
 					if(null != _serverSocket)
 					{
 						_serverSocket.Send(response, response.Length, clientEP);
@@ -366,7 +366,7 @@ namespace Brimelio.Manager.Server.BootServer
 				BootServerLog.LogMessage("Building DHCPACK...");
 
 				ack.Header = request.Header;
-				ack.SetHeader(DHCP.OpType.BOOTREPLY, IPAddress.Any, request.Header.ciaddr, _hostIpAddress, 0x10554254);
+				ack.SetHeader(DHCP.OpType.BOOTREPLY, IPAddress.Any, request.Header.ciaddr, _hostIpAddress, DHCP.UBOOT_MAGIC);
 				ack.Header.ShowHeader();
 
 				response = ack.GetBytes();
@@ -421,7 +421,7 @@ namespace Brimelio.Manager.Server.BootServer
 					{
 						for(int i = 0; i < endpoints.Length; i++)
 						{
-							if((endpoints[i].Port == 67) && (endpoints[i].Address.Equals(_hostIpAddress)))
+							if((endpoints[i].Port == DHCP.BOOTPS_PORT) && (endpoints[i].Address.Equals(_hostIpAddress)))
 							{
 								bNewSocket = false;
 								break;
@@ -525,7 +525,7 @@ namespace Brimelio.Manager.Server.BootServer
 
 					if(DHCP.OpType.BOOTREQUEST == request.Header.op && _filter.IsAllowed(request.Header.chaddr))
 					{
-						if((0x63538263 == request.Header.magic))
+						if((DHCP.DHCP_MAGIC == request.Header.magic))
 						{
 							if(!request.Options.class_id.IsEmpty() && (request.Options.class_id.StartsWith(PxeServer.PXE_CLASS, StringComparison.OrdinalIgnoreCase)))
 							{
@@ -546,7 +546,7 @@ namespace Brimelio.Manager.Server.BootServer
 								}
 							}
 						}
-						else if(0x105A6947 == request.Header.magic)
+						else if(DHCP.RELAY_MAGIC == request.Header.magic)
 						{
 							BootServerLog.LogMessage("Received BOOTP request from {0} relayed through {1}.", request.Header.chaddr, ep);
 
@@ -612,7 +612,7 @@ namespace Brimelio.Manager.Server.BootServer
 
 					if((DHCP.OpType.BOOTREQUEST == request.Header.op) && (_filter.IsAllowed(request.Header.chaddr)))
 					{
-						if(request.Header.magic == 0x63538263) // pxe
+						if(request.Header.magic == DHCP.DHCP_MAGIC) // pxe
 						{
 							if(!request.Options.class_id.IsEmpty() && (request.Options.class_id.StartsWith(PxeServer.PXE_CLASS, StringComparison.OrdinalIgnoreCase)))
 							{
@@ -637,12 +637,12 @@ namespace Brimelio.Manager.Server.BootServer
 								}
 							}
 						}
-						else if(request.Header.magic == 0x10554254) // uboot
+						else if(request.Header.magic == DHCP.UBOOT_MAGIC) // uboot
 						{
 							BootServerLog.LogMessage("UBOOT request: DHCP_DISCOVER, Client MAC: {0}, Source: {1}", request.Header.chaddr.ToString(), remoteEP);
 							SendUbootAck(request, client, remoteEP.Address);
 						}
-						else if(request.Header.magic == 0x105A6947) // relay
+						else if(request.Header.magic == DHCP.RELAY_MAGIC) // relay
 						{
 							BootServerLog.LogMessage("Received BOOTP request from {0} relayed through {1}.", request.Header.chaddr, remoteEP);
 
@@ -749,7 +749,7 @@ namespace Brimelio.Manager.Server.BootServer
 
 					if(DHCP.OpType.BOOTREQUEST == request.Header.op && _filter.IsAllowed(request.Header.chaddr))
 					{
-						if(0x63538263 == request.Header.magic)
+						if(DHCP.DHCP_MAGIC == request.Header.magic)
 						{
 							if(!request.Options.class_id.IsEmpty() && (request.Options.class_id.StartsWith(PxeServer.PXE_CLASS, StringComparison.OrdinalIgnoreCase)))
 							{
@@ -770,7 +770,7 @@ namespace Brimelio.Manager.Server.BootServer
 								}
 							}
 						}
-						else if(0x105A6947 == request.Header.magic)
+						else if(DHCP.RELAY_MAGIC == request.Header.magic)
 						{
 							BootServerLog.LogMessage("Received BOOTP request from {0} relayed through {1}.", request.Header.chaddr, ep);
 

@@ -14,7 +14,7 @@ namespace Brimelio.Manager.Server.BootServer
         /// <summary>
         /// Defaults to 512, the block size used when no blksize option is given.
         /// </summary>
-        private int _blockSize = 0x200;
+        private int _blockSize = TFTP.DEFAULT_BLOCK_SIZE;
         private bool _useTimeout;
         private int _timeout;
         private bool _useTSize;

@@ -88,7 +88,7 @@ namespace Brimelio.Manager.Server.BootServer
             get {
                 try { return (_server.MTU) ; }
                 catch { }
-                return 1500;
+                return TFTP.ETHERNET_MTU;
             }
         }
         public static bool DontFragment
@@ -574,7 +574,7 @@ namespace Brimelio.Manager.Server.BootServer
 
                     BootServerLog.LogDebug("Local File: " + request.LocalFileFullName);
                     // Make sure the block size stays lower than the MTU.
-                    if ((int)(MaxBlockSize = MTU - 32) < request.BlockSize)
+                    if ((int)(MaxBlockSize = MTU - TFTP.DATA_PACKET_OVERHEAD) < request.BlockSize)
                     {
                         BootServerLog.LogWarning("Send To: {0}, File: '{1}' - Requested BlockSize ({2}) is too large for current MTU ({3}), adjusting BlockSize to {4}.",
                             request.RemoteEndPoint, request.LocalFileName, request.BlockSize, MTU, MaxBlockSize);
@@ -1080,10 +1080,10 @@ namespace Brimelio.Manager.Server.BootServer
                 // blocks, which fits the default MTU of 1500 minus 32. totalBlocks is worked out
                 // again from the block size once the OACK arrives.
                 request.UseOptionTSize = true;
-                if (request.LocalFileLength > 512)
+                if (request.LocalFileLength > TFTP.DEFAULT_BLOCK_SIZE)
                 {
                     request.UseOptionBlockSize = true;
-                    request.BlockSize = 1468;
+                    request.BlockSize = TFTP.MAX_BLOCK_SIZE;
                 }
                 BootServerLog.LogMessage("Write To: {0}, File: '{1}', Mode: {2}{3}{4}{5}, Blocks: {6}",
                     request.RemoteEndPoint,
@@ -1278,7 +1278,7 @@ namespace Brimelio.Manager.Server.BootServer
                 // Always request the transfer size and block size options
                 request.UseOptionTSize = true;
                 request.UseOptionBlockSize = true;
-                request.BlockSize = 1468;
+                request.BlockSize = TFTP.MAX_BLOCK_SIZE;
 
                 totalBlocks = request.UseOptionTSize ? (int)((request.TSize / request.BlockSize) + ((request.TSize % request.BlockSize == 0) ? 0 : 1)) : 0;
                 BootServerLog.LogMessage("Read From: {0}, File: '{1}', Mode: {2}{3}{4}{5}{6}",
