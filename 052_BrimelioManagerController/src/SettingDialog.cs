@@ -74,10 +74,10 @@ namespace Brimelio.Manager.Controller
                 {
                     // The accepted MTU range is 576 to 65535 inclusive. For example, 1500 passes
                     // and 500 is rejected.
-                    if(mtu < 576 || mtu > ushort.MaxValue)
+                    if(mtu < MgrSettings.MINIMUM_MTU || mtu > ushort.MaxValue)
                     {
                         MessageBox.Show($"The specified TFTP MTU value is invalid.\r\n" +
-                            $"Please specify a value between {576} and {ushort.MaxValue}." +
+                            $"Please specify a value between {MgrSettings.MINIMUM_MTU} and {ushort.MaxValue}." +
                             $" Or leave this field blank to use the system default.",
                             "Invalid TFTP MTU Value Specified", 
                             MessageBoxButtons.OK, MessageBoxIcon.Warning);
@@ -260,7 +260,7 @@ namespace Brimelio.Manager.Controller
                 tftpTimeoutNumericUpDown.Value = settings.TFTPTimeoutSeconds;
                 // A stored MTU below 576, such as 0, is shown as a blank box, meaning the system
                 // default.
-                if (settings.TFTPMtu < 576)
+                if (settings.TFTPMtu < MgrSettings.MINIMUM_MTU)
                 {
                     tftpMtuTextBox.Text = "";
                 }
