@@ -143,9 +143,9 @@ namespace Brimelio.Manager.Console
                     return false;
                 }
             }
-            else if (NewName.Length > 15)
+            else if (NewName.Length > AutoNamingSettings.WINDOWS_MAX_NAME_LENGTH)
             {
-                MessageBox.Show(string.Format("Only a maximum length of {0} characters is supported for Windows computer names.", 15), "Invalid Computer Name", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                MessageBox.Show(string.Format("Only a maximum length of {0} characters is supported for Windows computer names.", AutoNamingSettings.WINDOWS_MAX_NAME_LENGTH), "Invalid Computer Name", MessageBoxButtons.OK, MessageBoxIcon.Warning);
                 nameTextBox.SelectAll();
                 nameTextBox.Focus();
                 return false;
