@@ -5,6 +5,7 @@ using System;
 using System.Net;
 using System.Threading;
 using Brimelio.Manager.PelteVel;
+using Brimelio.Manager.Settings;
 
 namespace XtcDevice
 {
@@ -29,7 +30,7 @@ namespace XtcDevice
                 agent.SetRegValue(XtcRemoting.AGENT_KEY, "OSVersion", args[6]);
                 Console.WriteLine("device {0} in {1}", args[1], XtcRemoting.GetDeviceDir(agent.IPEndPoint));
             }
-            using (new XtcDiscoveryResponder(args.Length > 7 ? int.Parse(args[7]) : 52500, IPAddress.Parse(args[0])))
+            using (new XtcDiscoveryResponder(args.Length > 7 ? int.Parse(args[7]) : MgrSettings.DEF_BROADCAST_DISCOVERY_PORT, IPAddress.Parse(args[0])))
                 Thread.Sleep(Timeout.Infinite);
             return 0;
         }
