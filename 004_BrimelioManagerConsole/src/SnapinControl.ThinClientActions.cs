@@ -388,7 +388,6 @@ namespace Brimelio.Manager.Console
 				this.tcXtaInstallLatestToolStripButton.Enabled = (this.IsAuthorizedControl(this.tcXtaInstallLatestToolStripButton.Name) && clients.Any((global::Brimelio.Manager.Common.ThinClient tc) => tc.Platform == global::Brimelio.Manager.Common.ClientPlatform.Windows && tc.Authorized && tc.Alive));
 				this.tcWinUpdateExecuteToolStripButton.Enabled = (this.IsAuthorizedControl(this.tcWinUpdateExecuteToolStripButton.Name) && clients.Any((global::Brimelio.Manager.Common.ThinClient tc) => tc.Platform == global::Brimelio.Manager.Common.ClientPlatform.Windows && tc.Authorized && tc.Alive));
 				this.tcFirmwareUpdateToolStripButton.Enabled = (this.IsAuthorizedControl(this.tcFirmwareUpdateToolStripButton.Name) && clients.Any((global::Brimelio.Manager.Common.ThinClient tc) => (tc.Platform == global::Brimelio.Manager.Common.ClientPlatform.ThinOS || tc.Platform == global::Brimelio.Manager.Common.ClientPlatform.WE) && tc.Authorized && tc.Alive));
-				global::System.Windows.Forms.ToolStripButton retrieveCfgButton = this.tcRetrieveCfgToolStripButton;
 				bool retrieveCfgEnabled;
 				if (this.IsAuthorizedControl(this.tcRetrieveCfgToolStripButton.Name) && clients.All((global::Brimelio.Manager.Common.ThinClient tc) => tc.Platform != global::Brimelio.Manager.Common.ClientPlatform.Windows))
 				{
@@ -398,8 +397,7 @@ namespace Brimelio.Manager.Console
 				{
 					retrieveCfgEnabled = false;
 				}
-				retrieveCfgButton.Enabled = retrieveCfgEnabled;
-				global::System.Windows.Forms.ToolStripButton sendCfgButton = this.tcSendCfgToolStripButton;
+				this.tcRetrieveCfgToolStripButton.Enabled = retrieveCfgEnabled;
 				bool sendCfgEnabled;
 				if (this.IsAuthorizedControl(this.tcSendCfgToolStripButton.Name) && clients.All((global::Brimelio.Manager.Common.ThinClient tc) => tc.Platform != global::Brimelio.Manager.Common.ClientPlatform.Windows))
 				{
@@ -409,7 +407,7 @@ namespace Brimelio.Manager.Console
 				{
 					sendCfgEnabled = false;
 				}
-				sendCfgButton.Enabled = sendCfgEnabled;
+				this.tcSendCfgToolStripButton.Enabled = sendCfgEnabled;
 				this.tcPowerOnToolStripButton.Enabled = (this.IsAuthorizedControl(this.tcPowerOnToolStripButton.Name) && clients.Any((global::Brimelio.Manager.Common.ThinClient tc) => !tc.Alive));
 				this.tcLogOffToolStripButton.Enabled = (this.IsAuthorizedControl(this.tcLogOffToolStripButton.Name) && clients.Any((global::Brimelio.Manager.Common.ThinClient tc) => tc.Platform == global::Brimelio.Manager.Common.ClientPlatform.Windows && tc.Authorized && tc.Alive));
 				this.tcRebootToolStripButton.Enabled = (this.IsAuthorizedControl(this.tcRebootToolStripButton.Name) && clients.Any((global::Brimelio.Manager.Common.ThinClient tc) => tc.Authorized && tc.Alive));
