@@ -54,7 +54,7 @@ namespace Brimelio.Manager.Console.Web.Controllers
                         List<Brimelio.Manager.Sysprep.LocalAccount> localAccountList = new List<Brimelio.Manager.Sysprep.LocalAccount>();
 
                         sysprepSettings.Name = decodedSetting.Name;
-                        sysprepSettings.AutoLogonEnabled = Convert.ToBoolean(Convert.ToBoolean(decodedSetting.AutoLogon_Enabled));
+                        sysprepSettings.AutoLogonEnabled = Convert.ToBoolean(decodedSetting.AutoLogon_Enabled);
                         sysprepSettings.AutoLogonDomain = decodedSetting.AutoLogon_Domain;
                         sysprepSettings.AutoLogonUsername = decodedSetting.AutoLogon_Username;
                         sysprepSettings.AutoLogonPassword = decodedSetting.AutoLogon_Password;
@@ -74,9 +74,9 @@ namespace Brimelio.Manager.Console.Web.Controllers
                         }
 
                         sysprepSettings.InputLocales = allInputLocales;
-                        sysprepSettings.GoToDesktopOnSignIn = Convert.ToBoolean(Convert.ToBoolean(decodedSetting.Desktop_GoToDesktopOnSignin));
-                        sysprepSettings.ShowWindowsStoreAppsOnTaskbar = Convert.ToBoolean(Convert.ToBoolean(decodedSetting.Desktop_ShowAppsOnTaskbar));
-                        sysprepSettings.ColorDepth = Convert.ToInt32(Convert.ToInt32(decodedSetting.Display_ColorDepth));
+                        sysprepSettings.GoToDesktopOnSignIn = Convert.ToBoolean(decodedSetting.Desktop_GoToDesktopOnSignin);
+                        sysprepSettings.ShowWindowsStoreAppsOnTaskbar = Convert.ToBoolean(decodedSetting.Desktop_ShowAppsOnTaskbar);
+                        sysprepSettings.ColorDepth = Convert.ToInt32(decodedSetting.Display_ColorDepth);
                         sysprepSettings.Resolution = new Brimelio.Manager.Sysprep.DisplayResolution(Convert.ToInt32(decodedSetting.Display_HorzResolution), Convert.ToInt32(decodedSetting.Display_VertResolution));
 
                         // The submitted time zone is stored whether or not automatic daylight time is on.
@@ -84,8 +84,8 @@ namespace Brimelio.Manager.Console.Web.Controllers
                         sysprepSettings.SystemTimeZone = decodedSetting.Timezone_TimeZone;
                         sysprepSettings.AutoDaylightSavingsTime = Convert.ToBoolean(decodedSetting.Timezone_AutoDaylightTime);
 
-                        sysprepSettings.EnableLocalAdmin = Convert.ToBoolean(Convert.ToBoolean(decodedSetting.UserAccount_EnableLocalAdmin));
-                        sysprepSettings.CopyProfile = Convert.ToBoolean(Convert.ToBoolean(decodedSetting.UserAccount_CopyUserProfile));
+                        sysprepSettings.EnableLocalAdmin = Convert.ToBoolean(decodedSetting.UserAccount_EnableLocalAdmin);
+                        sysprepSettings.CopyProfile = Convert.ToBoolean(decodedSetting.UserAccount_CopyUserProfile);
                         sysprepSettings.AdminPassword = decodedSetting.UserAccount_AdminPassword;
 
                         // Accounts without a name are skipped; the other fields are passed through
@@ -100,13 +100,13 @@ namespace Brimelio.Manager.Console.Web.Controllers
 
                         sysprepSettings.LocalAccounts = localAccountList;
 
-                        sysprepSettings.EnableStartMenu = Convert.ToBoolean(Convert.ToBoolean(decodedSetting.WinFeature_EnableStartMenu));
-                        sysprepSettings.ShowPowerButtonOnStartScreen = Convert.ToBoolean(Convert.ToBoolean(decodedSetting.WinFeature_ShowPowerButton));
-                        sysprepSettings.ShowInternetExplorer = Convert.ToBoolean(Convert.ToBoolean(decodedSetting.WinFeature_ShowInetExplorer));
-                        sysprepSettings.ShowWindowsMediaPlayer = Convert.ToBoolean(Convert.ToBoolean(decodedSetting.WinFeature_ShowMediaPlayer));
+                        sysprepSettings.EnableStartMenu = Convert.ToBoolean(decodedSetting.WinFeature_EnableStartMenu);
+                        sysprepSettings.ShowPowerButtonOnStartScreen = Convert.ToBoolean(decodedSetting.WinFeature_ShowPowerButton);
+                        sysprepSettings.ShowInternetExplorer = Convert.ToBoolean(decodedSetting.WinFeature_ShowInetExplorer);
+                        sysprepSettings.ShowWindowsMediaPlayer = Convert.ToBoolean(decodedSetting.WinFeature_ShowMediaPlayer);
 
-                        sysprepSettings.EnableFirewall = Convert.ToBoolean(Convert.ToBoolean(decodedSetting.Firewall_EnableFirewall));
-                        sysprepSettings.DisableFirewallNotifications = Convert.ToBoolean(Convert.ToBoolean(decodedSetting.Firewall_DisableNotifications));
+                        sysprepSettings.EnableFirewall = Convert.ToBoolean(decodedSetting.Firewall_EnableFirewall);
+                        sysprepSettings.DisableFirewallNotifications = Convert.ToBoolean(decodedSetting.Firewall_DisableNotifications);
 
                         // Save runs before ToString so the string sent to the server reflects the
                         // settings as saved locally.
