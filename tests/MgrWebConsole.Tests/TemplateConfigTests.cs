@@ -49,5 +49,16 @@ namespace MgrWebConsole.Tests
                 Assert.Contains("Europe/Berlin", (string)(await s.Json("BrimelioMgr/TCConfig_GetKeys", ("uid", uid)))["XmlDictionary"]["user/system/datetime/config.xml"]);
             }
         }
+
+        [Fact]
+        public void VpnProfileIdentifierIsReadAsTextAndItsFlagAsBoolean()
+        {
+            // A stored VPN client applet, read as the HtmlGui get_values reads it.
+            var key = new XMLRegKeyWrapper.XMLRegKey("<config><attr><name>VPN Client</name><configName>cisco</configName></attr>" +
+                "<value><name>Profile</name><selectedValue>corp</selectedValue></value><value><name>UseProfile</name><selectedValue>True</selectedValue></value></config>");
+            var values = JObject.Parse(key.GetAllValuesJsonNameValue());
+            Assert.Equal("corp", (string)values["Profile"]);
+            Assert.Equal("true", (string)values["UseProfile"]);
+        }
     }
 }

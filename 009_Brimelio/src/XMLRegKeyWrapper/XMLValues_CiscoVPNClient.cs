@@ -21,12 +21,8 @@ namespace XMLRegKeyWrapper
         /// the other classes, so they are handled under a different encryption flag.
         /// </summary>
         public XMLValueAttribute GroupPwd = new XMLValueAttribute { Name = "GroupPwd", Description = "Group login password for the Cisco VPN client", EncryptionType = new XMLEncryptionType { IsBlured = true }};
-        /// <summary>
-        /// Profile is typed "bool" even though its description calls it an identifier, while
-        /// UseProfile has no Type; each Type follows its own declaration, not its description.
-        /// </summary>
-        public XMLValueAttribute Profile = new XMLValueAttribute { Name = "Profile", Description = "User profile identifier for the Cisco VPN client", Type = "bool" };
-        public XMLValueAttribute UseProfile = new XMLValueAttribute { Name = "UseProfile", Description = "User profile for the Cisco VPN client" };
+        public XMLValueAttribute Profile = new XMLValueAttribute { Name = "Profile", Description = "User profile identifier for the Cisco VPN client" };
+        public XMLValueAttribute UseProfile = new XMLValueAttribute { Name = "UseProfile", Description = "User profile for the Cisco VPN client", Type = "bool" };
         public XMLValueAttribute SaveUserPassword = new XMLValueAttribute { Name = "SaveUserPassword", Description = "Save user profile for the Cisco VPN client", Type = "bool" };
         public XMLValueAttribute Username = new XMLValueAttribute { Name = "Username", Description = "Username for the Cisco VPN client" };
         public XMLValueAttribute UserPassword = new XMLValueAttribute { Name = "UserPassword", Description = "UserPassword for the Cisco VPN client", EncryptionType = new XMLEncryptionType { IsBlured = true }};
