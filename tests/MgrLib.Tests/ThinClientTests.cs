@@ -14,5 +14,15 @@ namespace MgrLib.Tests
             Assert.True(alpha.Match("Name == 'alpha'"));
             Assert.False(beta.Match("Name == 'alpha'"));
         }
+
+        [Fact]
+        public void NameCriteriaStartingWithNotIsAnInclude()
+        {
+            // As a group's host-name filter holds its wildcards; only "not " with a space excludes.
+            StringCriteria notebooks = new StringCriteria("notebook*");
+            Assert.True(notebooks.Include);
+            Assert.Equal("notebook*", notebooks.BasePattern);
+            Assert.True(new StringCriteria("not LAB*").Excluded);
+        }
     }
 }

@@ -10,10 +10,11 @@ namespace Brimelio.Manager.Common
 	{
 		/// <summary>
 		/// This is the form "pattern true|false", with whitespace before an optional separator. The
-		/// trailing value overrides a "!" or "not" prefix, so "!LAB* true" is an include.
+		/// trailing value overrides a "!" or "not " prefix, so "!LAB* true" is an include. "not"
+		/// is a prefix only when whitespace follows it, so "notebook*" is a plain pattern.
 		/// </summary>
-		public static readonly Regex _rxPatternWithBool = new Regex(@"(?<excluded>! ?|not ?)?(?<pattern>.+)\s+[,;]?(?<bool>true|false)$", RegexOptions.Compiled | RegexOptions.IgnoreCase);
-		public static readonly Regex _rxPattern = new Regex(@"(?<excluded>! ?|not ?)?(?<pattern>.+)$", RegexOptions.Compiled | RegexOptions.IgnoreCase);
+		public static readonly Regex _rxPatternWithBool = new Regex(@"(?<excluded>! ?|not\s+)?(?<pattern>.+)\s+[,;]?(?<bool>true|false)$", RegexOptions.Compiled | RegexOptions.IgnoreCase);
+		public static readonly Regex _rxPattern = new Regex(@"(?<excluded>! ?|not\s+)?(?<pattern>.+)$", RegexOptions.Compiled | RegexOptions.IgnoreCase);
 
 		public Match RxMatch { get; protected set; }
 		public virtual bool IsValid => ( (RxMatch != null) && RxMatch.Success );
