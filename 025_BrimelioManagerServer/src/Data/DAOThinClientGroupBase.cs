@@ -414,19 +414,18 @@ ORDER BY `level`, `pname`, `name`",
       List<int> retList = new List<int>();
       if (DBConnection.Instance.Connected)
       {
-        // @pid is passed but not referenced, so this returns every filtered group in the table
-        // regardless of pid.
         using (MySqlDataReader dataReader = DBConnection.Instance.ExecuteReader(
           @"
 SELECT `id`, `name`
 FROM thinclient_group
-WHERE (`usePlatformFilter` = 1 AND `platform` > 0)
+WHERE `pid` = @pid
+AND ((`usePlatformFilter` = 1 AND `platform` > 0)
 OR (`useModelFilter` = 1 AND `modelFilter` IS NOT NULL AND `modelFilter` != '')
 OR (`useVersionFilter` = 1 AND `versionFilter` IS NOT NULL AND `versionFilter` != '')
 OR (`useMacFilter` = 1 AND `macFilter` IS NOT NULL AND `macFilter` != '')
 OR (`useNameFilter` = 1 AND `nameFilter` IS NOT NULL AND `nameFilter` != '')
 OR (`useIpFilter` = 1 AND `ipAddressFilter` IS NOT NULL AND `ipAddressFilter` != '')
-OR (`useRegCodeFilter` = 1 AND `regCodeFilter` IS NOT NULL AND `regCodeFilter` != '')
+OR (`useRegCodeFilter` = 1 AND `regCodeFilter` IS NOT NULL AND `regCodeFilter` != ''))
 ORDER BY `name`",
           new MySqlParameter("@pid", pid)))
         {
