@@ -92,7 +92,6 @@ namespace Brimelio.Manager.Console.Web.Controllers
                 Session["SessionId"] = Session.SessionID;
                 Session["UsernameLastAttempt"] = userName;
                 Session["TCConfigSwatCode"] = remClient.GetSwat();
-                Session["Authenticated"] = "true";
 
                 var authList = remClient.GetAuthorizedUiElements(0);
                 var unAuthList = remClient.GetUnauthorizedUiElements(0);
@@ -105,6 +104,7 @@ namespace Brimelio.Manager.Console.Web.Controllers
                 {
                     throw new SecurityAccessDeniedException("No permissions set");
                 }
+                Session["Authenticated"] = "true";
 
                 foreach (UiElementName uiName in authList)
                 {
