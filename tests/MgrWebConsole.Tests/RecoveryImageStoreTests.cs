@@ -78,5 +78,15 @@ namespace MgrWebConsole.Tests
                 if (Directory.Exists(folder)) Directory.Delete(folder, true);
             }
         }
+
+        [Fact]
+        public async Task LogBundleDownloadRefusesAFileOutsideTheImageStore()
+        {
+            string outside = Path.GetTempFileName();
+            File.WriteAllText(outside, "not a bundle");
+            using (var s = site.SignIn())
+                Assert.Equal("File not found", (string)(await s.Json("BrimelioMgr/DownloadLogBundle", ("filePath", outside), ("fileName", "tc-logs")))["Message"]);
+            File.Delete(outside);
+        }
     }
 }

@@ -645,6 +645,11 @@ namespace Brimelio.Manager.Console.Web.Controllers
                 if (String.IsNullOrWhiteSpace(filePath))
                     return Json(new { Result = "ERROR", Message = "File name not valid" });
 
+                // Only a bundle in the image store is sent; any other path is reported as missing.
+                using (RemotingPcClient rmt = GetRemotingClient(Session))
+                    if (!IsPathInFolder(filePath, Manager.Toolkit.NetPath.GetLocalPath(rmt.Share_GetUncPath())))
+                        return Json(new { Result = "ERROR", Message = "File not found" });
+
                 if (!System.IO.File.Exists(filePath))
                     return Json(new { Result = "ERROR", Message = "File not found" });
 
