@@ -37,10 +37,10 @@ namespace Brimelio.Manager.Console.Web.Controllers
                     Session["SummaryTcList"] = thinClientList;
                     Session["SummaryTreeGroup"] = grpId;
                     // Check-in counts are bucketed by Timestamp rounded with RoundTime(30) and
-                    // formatted to the minute. Clients whose rounded times format to the same text
-                    // share one label, for example three clients that all round to "03-14-2024
-                    // 10:30" give one entry with count 3. mxState merges MiND_True and MiND_Cell
-                    // into one family. An empty group yields empty arrays and TotalCount 0.
+                    // formatted to the minute on a 24-hour clock. Clients whose rounded times format
+                    // to the same text share one label, for example three clients that all round to
+                    // "03-14-2024 22:30" give one entry with count 3. mxState merges MiND_True and
+                    // MiND_Cell into one family. An empty group yields empty arrays and TotalCount 0.
                     var statusObj = new
                     {
                         Result = "OK",
@@ -48,7 +48,7 @@ namespace Brimelio.Manager.Console.Web.Controllers
                         {
                             All = new
                             {
-                                Count = thinClientList.GroupBy(n => n.Timestamp.RoundTime(30).ToString("MM-dd-yyyy hh:mm")).Select(tc => new { label = tc.Key, count = tc.Where(n => n.Timestamp.RoundTime(30).ToString("MM-dd-yyyy hh:mm") == tc.Key).Count() }),
+                                Count = thinClientList.GroupBy(n => n.Timestamp.RoundTime(30).ToString("MM-dd-yyyy HH:mm")).Select(tc => new { label = tc.Key, count = tc.Where(n => n.Timestamp.RoundTime(30).ToString("MM-dd-yyyy HH:mm") == tc.Key).Count() }),
                                 Model = thinClientList.GroupBy(n => n.Model).Select(tc => new { label = tc.Key, count = tc.Where(n => n.Model == tc.Key).Count() }),
                                 Platform = thinClientList.GroupBy(n => n.Platform).Select(tc => new { label = tc.Key.GetDisplayName(), count = tc.Where(n => n.Platform == tc.Key).Count() }),
                                 Status = thinClientList.GroupBy(n => n.Status).Select(tc => new { label = tc.Key.GetDisplayName(), count = tc.Where(n => n.Status == tc.Key).Count() }),
@@ -58,7 +58,7 @@ namespace Brimelio.Manager.Console.Web.Controllers
 
                             xprt = new
                             {
-                                Count = thinClientList.Where(s => s.Platform == ClientPlatform.Windows).GroupBy(n => n.Timestamp.RoundTime(30).ToString("MM-dd-yyyy hh:mm")).Select(tc => new { label = tc.Key, count = tc.Where(n => n.Timestamp.RoundTime(30).ToString("MM-dd-yyyy hh:mm") == tc.Key).Count() }),
+                                Count = thinClientList.Where(s => s.Platform == ClientPlatform.Windows).GroupBy(n => n.Timestamp.RoundTime(30).ToString("MM-dd-yyyy HH:mm")).Select(tc => new { label = tc.Key, count = tc.Where(n => n.Timestamp.RoundTime(30).ToString("MM-dd-yyyy HH:mm") == tc.Key).Count() }),
                                 Model = thinClientList.Where(s => s.Platform == ClientPlatform.Windows).GroupBy(n => n.Model).Select(tc => new { label = tc.Key, count = tc.Where(n => n.Model == tc.Key).Count() }),
                                 Status = thinClientList.Where(s => s.Platform == ClientPlatform.Windows).GroupBy(n => n.Status).Select(tc => new { label = tc.Key.GetDisplayName(), count = tc.Where(n => n.Status == tc.Key).Count() }),
                                 TotalCount = thinClientList.Where(s => s.Platform == ClientPlatform.Windows).Count(),
@@ -68,7 +68,7 @@ namespace Brimelio.Manager.Console.Web.Controllers
 
                             mxState = new
                             {
-                                Count = thinClientList.Where(s => s.Platform == ClientPlatform.Linux_163 || s.Platform == ClientPlatform.Linux_164).GroupBy(n => n.Timestamp.RoundTime(30).ToString("MM-dd-yyyy hh:mm")).Select(tc => new { label = tc.Key, count = tc.Where(n => n.Timestamp.RoundTime(30).ToString("MM-dd-yyyy hh:mm") == tc.Key).Count() }),
+                                Count = thinClientList.Where(s => s.Platform == ClientPlatform.Linux_163 || s.Platform == ClientPlatform.Linux_164).GroupBy(n => n.Timestamp.RoundTime(30).ToString("MM-dd-yyyy HH:mm")).Select(tc => new { label = tc.Key, count = tc.Where(n => n.Timestamp.RoundTime(30).ToString("MM-dd-yyyy HH:mm") == tc.Key).Count() }),
                                 Model = thinClientList.Where(s => s.Platform == ClientPlatform.Linux_163 || s.Platform == ClientPlatform.Linux_164).GroupBy(n => n.Model).Select(tc => new { label = tc.Key, count = tc.Where(n => n.Model == tc.Key).Count() }),
                                 Status = thinClientList.Where(s => s.Platform == ClientPlatform.Linux_163 || s.Platform == ClientPlatform.Linux_164).GroupBy(n => n.Status).Select(tc => new { label = tc.Key.GetDisplayName(), count = tc.Where(n => n.Status == tc.Key).Count() }),
                                 TotalCount = thinClientList.Where(s => s.Platform == ClientPlatform.Linux_163 || s.Platform == ClientPlatform.Linux_164).Count(),
