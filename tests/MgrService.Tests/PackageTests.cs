@@ -88,6 +88,15 @@ namespace MgrService.Tests
         }
 
         [Fact]
+        public void FileVersionsOfAShareFolderAreListed()
+        {
+            string folder = Directory.CreateDirectory(Path.Combine(Store, "Versions")).FullName;
+            File.Copy(typeof(object).Assembly.Location, Path.Combine(folder, "tool.exe"), true);
+            var infos = client.Share_GetFileVersionInfos(folder, "*", SearchOption.TopDirectoryOnly);
+            Assert.EndsWith("tool.exe", Assert.Single(infos).FileName);
+        }
+
+        [Fact]
         public void AutoNamingKeepsAColonDelimitedMac()
         {
             Assert.True(client.AutoNaming_AddSettings(new AutoNamingSettings { Mac = "0A:1B:2C:3D:4E:62", NewName = "lab-pc-2" }));

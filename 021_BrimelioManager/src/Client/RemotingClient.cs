@@ -1461,7 +1461,7 @@ namespace Brimelio.Manager.Client
             return null;
         }
 
-        public FileVersionInfo[] Share_GetFileVersionInfos(string directoryFullPath, string searchPattern, SearchOption searchOption)
+        public SerializableFileVersionInfo[] Share_GetFileVersionInfos(string directoryFullPath, string searchPattern, SearchOption searchOption)
         {
             if (Running)
             {

@@ -265,7 +265,7 @@ namespace Brimelio.Manager.Client
             return null;
         }
 
-        public FileVersionInfo[] Share_GetFileVersionInfos(string directoryFullPath, string searchPattern, SearchOption searchOption)
+        public SerializableFileVersionInfo[] Share_GetFileVersionInfos(string directoryFullPath, string searchPattern, SearchOption searchOption)
         {
             if (Running)
                 try { return Channel.Share_GetFileVersionInfos(directoryFullPath, searchPattern, searchOption); }

@@ -182,7 +182,7 @@ namespace Brimelio.Manager.Remoting {
 		RemoteFileSystemInfo[] Share_SearchFileSystemInfos(string directoryFullPath, string searchPattern, System.IO.SearchOption searchOption);
 
 		[OperationContract(IsOneWay = false)]
-		FileVersionInfo[] Share_GetFileVersionInfos(string directoryFullPath, string searchPattern, System.IO.SearchOption searchOption);
+		SerializableFileVersionInfo[] Share_GetFileVersionInfos(string directoryFullPath, string searchPattern, System.IO.SearchOption searchOption);
 
 		[OperationContract(IsOneWay = false)]
 		bool Share_DirectoryExists(string fullPath);

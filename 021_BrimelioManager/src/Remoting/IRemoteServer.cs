@@ -125,7 +125,7 @@ namespace Brimelio.Manager.Remoting
 			RemoteFileSystemInfo[] Share_SearchFileSystemInfos(string directoryFullPath, string searchPattern, SearchOption searchOption);
 
 			[OperationContract]
-			FileVersionInfo[] Share_GetFileVersionInfos(string directoryFullPath, string searchPattern, SearchOption searchOption);
+			SerializableFileVersionInfo[] Share_GetFileVersionInfos(string directoryFullPath, string searchPattern, SearchOption searchOption);
 
 			[OperationContract]
 			bool Share_DirectoryExists(string fullPath);

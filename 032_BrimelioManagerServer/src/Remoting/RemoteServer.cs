@@ -227,7 +227,7 @@ namespace Brimelio.Manager.Server.Remoting
 
         }
 
-        public FileVersionInfo[] Share_GetFileVersionInfos(string directoryFullPath, string searchPattern, SearchOption searchOption)
+        public SerializableFileVersionInfo[] Share_GetFileVersionInfos(string directoryFullPath, string searchPattern, SearchOption searchOption)
         {
             try
             {
@@ -240,8 +240,8 @@ namespace Brimelio.Manager.Server.Remoting
                     FileInfo[] infos = di.GetFiles(searchPattern, searchOption);
                     if (infos != null && infos.Length > 0)
                     {
-                        return infos.Select<FileInfo, FileVersionInfo>(f =>
-                        { return FileVersionInfo.GetVersionInfo(f.FullName); }).ToArray();
+                        return infos.Select<FileInfo, SerializableFileVersionInfo>(f =>
+                        { return SerializableFileVersionInfo.GetVersionInfo(f.FullName); }).ToArray();
                     }
                 }
             }
