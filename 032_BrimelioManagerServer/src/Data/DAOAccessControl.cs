@@ -3116,7 +3116,7 @@ INSERT IGNORE INTO access_privileges (`sid`) VALUES(@sid)",
                 var groupParam = new MySqlParameter("@groupId", groupId);
 
                 var parameters = new List<MySqlParameter>() {
-                            sidParam
+                            sidParam, groupParam
                         };
 
                 if (PrivilegeGroupExists(sid, 0))
