@@ -520,6 +520,12 @@ namespace Brimelio.Manager.Server
                 sourcePath = NetPath.GetLocalPath(sourcePath);
             }
 
+            // A source on this machine must lie inside the share folder.
+            if (wnc == null && !IsInsideFolder(ShareSettings.Instance.SharePath, sourcePath))
+            {
+                throw new UnauthorizedAccessException(string.Format("Unable to access the specified UNC path \"{0}\".", biosUncPath));
+            }
+
             string biosPackageName = Path.GetFileName(sourcePath);
 
             try

@@ -88,6 +88,15 @@ namespace MgrService.Tests
         }
 
         [Fact]
+        public void ABiosInstallFromAUncPathOnThisMachineOutsideTheShareLeavesTheFile()
+        {
+            string file = Path.Combine(Path.GetDirectoryName(Store), "notes.txt");
+            File.WriteAllText(file, "not a BIOS file");
+            Assert.False(client.Bios_InstallFromUnc(@"\\localhost" + file.Replace('/', '\\'), "", ""));
+            Assert.True(File.Exists(file));
+        }
+
+        [Fact]
         public void FileVersionsOfAShareFolderAreListed()
         {
             string folder = Directory.CreateDirectory(Path.Combine(Store, "Versions")).FullName;
