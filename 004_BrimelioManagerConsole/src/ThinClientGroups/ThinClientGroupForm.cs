@@ -725,9 +725,8 @@ namespace Brimelio.Manager.Console.ThinClientGroups
             if (group.Platform == ClientPlatform.Unknown)
                 autoNameClientsCheckBox.Checked = false;
 
-			// Domain settings apply only to Windows. Unlike at load, this line does not check the
-			// group privilege.
-			domainSettingsButton.Enabled = (group.Platform == ClientPlatform.Windows);
+			// Domain settings apply only to Windows and, as at load, need the group privilege.
+			domainSettingsButton.Enabled = (HasEditGroupPrivilege && group.Platform == ClientPlatform.Windows);
         }
 
 		private void modelFilterCheckBox_CheckedChanged(object sender, EventArgs e)
