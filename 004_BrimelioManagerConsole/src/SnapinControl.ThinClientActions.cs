@@ -420,7 +420,7 @@ namespace Brimelio.Manager.Console
 
 		private void tcDeleteToolStripButton_Click(object sender, global::System.EventArgs e)
 		{
-			if (!this.IsAuthorizedControl(this.tcGroupDeleteToolStripMenuItem.Name))
+			if (!this.IsAuthorizedControl(this.tcGroupDeleteToolStripMenuItem.Name) && !this.IsAuthorizedControl(this.tcDeleteToolStripMenuItem.Name))
 			{
 				return;
 			}
