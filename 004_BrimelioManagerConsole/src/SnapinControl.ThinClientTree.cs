@@ -605,10 +605,9 @@ namespace Brimelio.Manager.Console
                         thisNode.SelectedImageIndex = nImgIdx;
                     }
 
-                    // Stale children are removed while the node's collection is being enumerated.
-                    // The method does not guard against changes to the collection during that
-                    // enumeration.
-                    foreach (TreeNode child in thisNode.Nodes)
+                    // Stale children are removed while a copy of the node's collection is
+                    // enumerated, so removing one does not skip the next.
+                    foreach (TreeNode child in thisNode.Nodes.Cast<TreeNode>().ToList())
                     {
                         if (!group.SubGroupIds.Contains(child.GetId()))
                         {

@@ -66,6 +66,24 @@ namespace MgrConsole.Tests
         }
 
         [Fact]
+        public void GroupTree_GroupRefreshDropsNeighbouringSubgroupsDeletedElsewhere()
+        {
+            c.Click(c.Node("tcTreeView", t => (t as ThinClientGroup)?.Id == 0));
+            int rack = c.Client.ThinClientGroup_Insert(0, ThinClientGroupType.Logical, "Rack", "");
+            int[] subs = "ABCDE".Select(n => c.Client.ThinClientGroup_Insert(rack, ThinClientGroupType.Logical, "Rack " + n, "")).ToArray();
+            c.Press("refreshToolStripButton");
+            Group("Rack E");
+            // Four neighbouring subgroups deleted as by another console, then the group refreshed from its menu.
+            foreach (int id in subs.Take(4)) c.Client.ThinClientGroup_Delete(id);
+            c.Click(Group("Rack"), MouseButtons.Right);
+            c.Wait(c.Begin(() => c.Press("tcGroupRefreshToolStripMenuItem")));
+            TzTreeView tree = c.Field<TzTreeView>("tcTreeView");
+            Assert.Empty(c.Ui(() => subs.Take(4).Where(id => tree.FindNode(id) != null).ToList()));
+            c.Client.ThinClientGroup_Delete(subs[4]);
+            c.Client.ThinClientGroup_Delete(rack);
+        }
+
+        [Fact]
         public void EditConfiguration_LinuxGroupWithOnlyXmlConfiguration()
         {
             string uid = c.Client.XMLConfig_CreateTemplate(new XmlConfigObject { Name = "lx-kiosk", Description = "xml", Platform = XmlConfigPlatform.NOS_C },
