@@ -833,7 +833,7 @@ namespace Brimelio.Manager.Console.UserExplorer
 				{
 					if (parentNode != null && parentNode.Nodes != null && parentNode.Nodes.Count > 0)
 					{
-						foreach (TreeNode node in parentNode.Nodes)
+						foreach (TreeNode node in new ArrayList (parentNode.Nodes))
 						{
 							if (Int32.TryParse (node.Name, out id))
 							{
