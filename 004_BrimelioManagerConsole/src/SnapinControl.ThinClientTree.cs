@@ -722,7 +722,7 @@ namespace Brimelio.Manager.Console
                     thisNode.SelectedImageIndex = nImgIdx;
                 }
 
-                foreach (TreeNode child in thisNode.Nodes)
+                foreach (TreeNode child in thisNode.Nodes.Cast<TreeNode>().ToList())
                 {
                     if (!group.SubGroupIds.Contains(child.GetId()))
                     {
