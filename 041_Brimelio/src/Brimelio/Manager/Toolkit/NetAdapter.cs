@@ -208,9 +208,9 @@ namespace Brimelio.Manager.Toolkit
         }
 
         /// <summary>
-        /// Deletes every SRV record for ownerName whose DomainName differs from this host, keeping
-        /// any record for this machine. Returns true even when nothing was queried or deleted, and
-        /// false only on an exception.
+        /// Deletes every SRV record for ownerName whose target (SRVDomainName) differs from this
+        /// host, keeping any record for this machine. Returns true even when nothing was queried or
+        /// deleted, and false only on an exception.
         /// </summary>
         public bool DeleteExistingSrvRecords(string ownerName)
         {
@@ -236,7 +236,7 @@ namespace Brimelio.Manager.Toolkit
                     {
                         foreach (ManagementObject record in records)
                         {
-                            var recordDomainName = record["DomainName"].ToString().Trim(new char[] { ' ', '.' });
+                            var recordDomainName = record["SRVDomainName"].ToString().Trim(new char[] { ' ', '.' });
                             if (!ourDns.Equals(recordDomainName, StringComparison.OrdinalIgnoreCase))
                             {
                                 record.Delete();
