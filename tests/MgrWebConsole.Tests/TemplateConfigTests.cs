@@ -15,6 +15,16 @@ namespace MgrWebConsole.Tests
         public TemplateConfigTests(SiteFixture site) { this.site = site; }
 
         [Fact]
+        public async Task TemplatesAreAnsweredToAGetRequest()
+        {
+            using (var s = site.SignIn())
+            {
+                var answer = JToken.Parse(await (await s.Get("BrimelioMgr/GetTemplates")).Content.ReadAsStringAsync());
+                Assert.Equal("OK", (string)answer["Result"]);
+            }
+        }
+
+        [Fact]
         public async Task TemplateAppletValuesReadAndWrittenThroughHtmlGui()
         {
             using (var s = site.SignIn())

@@ -90,7 +90,7 @@ namespace Brimelio.Manager.Console.Web.Controllers
             catch (System.Exception ex)
             {
                 Log.LogException(ex, Log.DebugLogging);
-                return Json(new { Result = "ERROR", Message = ex.Message });
+                return Json(new { Result = "ERROR", Message = ex.Message }, JsonRequestBehavior.AllowGet);
             }
         }
 
@@ -117,14 +117,14 @@ namespace Brimelio.Manager.Console.Web.Controllers
                         },
                         JsonRequestBehavior.AllowGet
                     };
-                    return Json(statusObj);
+                    return Json(statusObj, JsonRequestBehavior.AllowGet);
                 }
 
             }
             catch (System.Exception ex)
             {
                 Log.LogException(ex, Log.DebugLogging);
-                return Json(new { Result = "ERROR", Message = ex.Message });
+                return Json(new { Result = "ERROR", Message = ex.Message }, JsonRequestBehavior.AllowGet);
             }
         }
 
