@@ -1,8 +1,11 @@
 using System;
+using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Security.Cryptography.X509Certificates;
+using Brimelio.Manager.Lib;
 using Brimelio.Manager.WebSetup;
 using Microsoft.Win32;
 using Tools.Tests;
@@ -92,6 +95,25 @@ namespace ToolsB.Tests
         {
             Assert.True(MgrWebConfigForm.IsServerCertificate(new X509Certificate2(Ui.MakeCertificate(dir, "webconsole", "serverAuth"))));
             Assert.False(MgrWebConfigForm.IsServerCertificate(new X509Certificate2(Ui.MakeCertificate(dir, "someuser", "clientAuth"))));
+        }
+
+        [Fact]
+        public void CertificateChainIsOrderedLeafToRoot()
+        {
+            // A root, an intermediate it issued and a leaf that one issued (openssl's req: -CA signs with a CA, v3_req makes no CA).
+            X509Certificate2 Cert(string name, string args)
+            {
+                using (var p = Process.Start(new ProcessStartInfo("openssl", $"req -x509 -newkey rsa:2048 -nodes -subj /CN={name} -keyout {dir}/{name}.key -out {dir}/{name}.pem {args}") { UseShellExecute = false, RedirectStandardError = true }))
+                {
+                    p.StandardError.ReadToEnd();
+                    p.WaitForExit();
+                }
+                return new X509Certificate2(Path.Combine(dir, name + ".pem"));
+            }
+            var root = Cert("Abc", "");
+            var mid = Cert("Mid", $"-CA {dir}/Abc.pem -CAkey {dir}/Abc.key");
+            var leaf = Cert("Zed", $"-CA {dir}/Mid.pem -CAkey {dir}/Mid.key -extensions v3_req");
+            Assert.Equal(new[] { "CN=Zed", "CN=Mid", "CN=Abc" }, new[] { root, leaf, mid }.OrderBy(c => c, new X509Cert2ChainComparer()).Select(c => c.Subject));
         }
 
         [Fact]

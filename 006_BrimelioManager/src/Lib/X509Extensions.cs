@@ -96,17 +96,22 @@ namespace Brimelio.Manager.Lib
             if (y == null)
                 return 1;
 
-            // A certificate sorts before the one that issued it, giving leaf-to-root order;
-            // unrelated certificates, and self-signed ones of the same subject, fall back to
+            // Leaf-to-root order by ChainLevel: leaves before the CA certificates that issue
+            // them, those before their self-signed roots; certificates of one level fall back to
             // Subject order.
-            if (x.Issuer.Equals(y.Subject) && !x.Issuer.Equals(x.Subject))
-                return -1;
-
-            if (y.Issuer.Equals(x.Subject) && !y.Issuer.Equals(y.Subject))
-                return 1;
+            if (ChainLevel(x) != ChainLevel(y))
+                return ChainLevel(x).CompareTo(ChainLevel(y));
 
             return x.Subject.CompareTo(y.Subject);
         }
+
+        /// <summary>
+        /// 0 for an end-entity certificate, 1 for a CA certificate issued by another, 2 for a
+        /// self-signed one. A level of its own for each certificate keeps the order transitive,
+        /// which pairwise issuer checks did not (a leaf and its root are no direct pair).
+        /// </summary>
+        internal static int ChainLevel(X509Certificate2 cert) => cert.Issuer.Equals(cert.Subject) ? 2
+            : cert.Extensions.OfType<X509BasicConstraintsExtension>().Any(b => b.CertificateAuthority) ? 1 : 0;
     }
 
     public class X509Cert2TreeSorter : IComparer<X509Certificate2>
@@ -122,11 +127,8 @@ namespace Brimelio.Manager.Lib
 
             // Reverse of X509Cert2ChainComparer: an issuer sorts before the certificates it
             // signed, giving root-first order.
-            if (x.Issuer.Equals(y.Subject))
-                return 1;
-            
-            if(y.Issuer.Equals(x.Subject))
-                return -1;
+            if (X509Cert2ChainComparer.ChainLevel(x) != X509Cert2ChainComparer.ChainLevel(y))
+                return X509Cert2ChainComparer.ChainLevel(y).CompareTo(X509Cert2ChainComparer.ChainLevel(x));
 
             return x.Subject.CompareTo(y.Subject);
         }
