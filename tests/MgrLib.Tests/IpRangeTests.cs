@@ -13,5 +13,14 @@ namespace MgrLib.Tests
             Assert.Equal("127.0.0.2", range.Start);
             Assert.Equal("127.0.0.3", range.End);
         }
+
+        [Fact]
+        public void ContainsFollowsAChangedStart()
+        {
+            IpRange range = new IpRange("127.0.0.2", "127.0.0.3", "255.0.0.0");
+            Assert.False(range.Contains("127.0.0.1"));
+            range.Start = "127.0.0.1";
+            Assert.True(range.Contains("127.0.0.1"));
+        }
     }
 }

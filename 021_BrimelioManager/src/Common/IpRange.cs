@@ -31,6 +31,8 @@ namespace Brimelio.Manager.Common
 			get => (startIp == null) ? ((endIp == null) ? "" : endIp.ToString()) : startIp.ToString();
 			set
 			{
+				// Either bound may change (a swap moves both), so the cached bytes of both are dropped.
+				startIpBytes = endIpBytes = null;
 				if (!StringExtensions.IsEmpty(value) && IPAddress.TryParse(value, out IPAddress temp))
 				{
 					// A start above the current end swaps the two, so Start never exceeds End.
@@ -56,8 +58,8 @@ namespace Brimelio.Manager.Common
 		{
 			get
 			{
-				// The bytes are computed on first read while a start is set, and dropped once the
-				// start is cleared.
+				// The bytes are computed on first read while a start is set, and dropped whenever
+				// Start or End is set.
 				if (startIpBytes == null && startIp != null)
 				{
 					startIpBytes = startIp.GetAddressBytes();
@@ -79,6 +81,7 @@ namespace Brimelio.Manager.Common
 					: endIp.ToString();
 			set
 			{
+				startIpBytes = endIpBytes = null;
 				if (!StringExtensions.IsEmpty(value) && IPAddress.TryParse(value, out IPAddress temp))
 				{
 					// With no start yet, the parsed address goes into Start and End stays empty.
