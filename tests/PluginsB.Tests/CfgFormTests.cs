@@ -197,6 +197,28 @@ namespace PluginsB.Tests
             }
         }
 
+        /// <summary>New display settings start from the group's session values, also where display settings are stored.</summary>
+        [Fact]
+        public void NxcDisplayNewShowsTheSessionTheme()
+        {
+            var rem = RemotingClient.Instance;
+            int g = Group("D1-NxcDisplay"), root = rem.Reg_OpenRoot(g, true);
+            CfgForm form = null;
+            string read = null;
+            try
+            {
+                rem.Reg_SetValue(rem.Reg_CreateKey(root, @"properties\display"), Microsoft.Win32.RegistryValueKind.String, "theme", "LookXP-BOS");
+                rem.Reg_SetValue(rem.Reg_CreateKey(root, @"sessions.conf\HKEY_LOCAL_MACHINE\Software\Compumaster\WM"), Microsoft.Win32.RegistryValueKind.String, "THEME", "LookXP-WXPBlue");
+                Ui.Run(() => { form = Open(g, "NxcDisplay"); Ui.Press(form, "addToolStripButton"); }, Pick("NxcDisplay"), f => { read = Read(f, "cbTheme"); Ui.Cancel(f); });
+                Assert.Equal("XP Style Blue", read);
+            }
+            finally
+            {
+                Ui.Run(() => form?.Dispose());
+                rem.ConfigGroup_DeleteGroup(g);
+            }
+        }
+
         /// <summary>A connection copied into a Linux template gives the template a new uuid, so its clients take the change.</summary>
         [Theory]
         [InlineData("ObderenRdp", "ObderenRdpConfig", @"rdesktop\Connections")]

@@ -55,8 +55,7 @@ namespace Brimelio.Manager.Console.Plugins.NxcDisplayPlugin
 		public void New(IMgrConsole console, int uid)
 		{
 			DisplayForm df = new DisplayForm();
-			// LoadFromSessions runs first, but Load below calls _display.Load(uid) again, so
-			// whatever it filled in can be overwritten before the form sees it.
+			// The form starts from the group's session values; Load below only copies them into it.
 			_display.LoadFromSessions(uid);
 			Load(df, uid);
 			df.ShowDialog();
@@ -82,9 +81,7 @@ namespace Brimelio.Manager.Console.Plugins.NxcDisplayPlugin
 
 		private void Load(DisplayForm form, int uid)
 		{
-			// Reloads the group's stored settings into the shared instance, so values left from an
-			// earlier call never reach the form.
-			_display.Load(uid);
+			// Copies the shared instance as New or Edit has just loaded it for this group.
 			form.Wallpaper = _display.WallPaper;
 			form.WpPosition = _display.WpPosition;
 			form.BgColor = _display.BgColor;
