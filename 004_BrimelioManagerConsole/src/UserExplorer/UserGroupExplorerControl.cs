@@ -1256,7 +1256,7 @@ namespace Brimelio.Manager.Console.UserExplorer
 
 					if (existing == -1 || existing == _currentGrp.Id)
 					{
-						_currentGrp.Label = luserdlg.UserName;
+						_currentGrp.Name = luserdlg.UserName;
 						_currentGrp.Description = luserdlg.Comment;
 						_rem.UserGroup_UpdateInfo (_currentGrp.Id, _currentGrp.Type, _currentGrp.Label, _currentGrp.Name, _currentGrp.Domain, _currentGrp.Description);
 						bValid = true;
