@@ -296,10 +296,6 @@ namespace Brimelio.Manager.Console
 			}
 			finally
 			{
-				if (!this.tcObjectListView.Disposing && !this.tcObjectListView.IsDisposed)
-				{
-					this.tcObjectListView.EndUpdate();
-				}
 				this.SetManualRefreshIconVisible(false);
 			}
 		}
