@@ -158,8 +158,8 @@ namespace Brimelio.Manager.Server.TC
                 DAOThinClientOperation.UpdateStatus(op.OperationId, ThinClientOperationStatus.CANCELLED, "Cancelled");
                 ct.ThrowIfCancellationRequested();
             }
-            // The XLC upgrade goes through Firmware.UpgradeFirmware. On failure only the firmware
-            // name is prefixed to whatever message that call left.
+            // The XLC upgrade goes through Firmware.UpgradeFirmware, and neither branch below runs
+            // for it. On failure only the firmware name is prefixed to whatever message that call left.
             if (tc.Platform == ClientPlatform.XLC)
             {
                 if (doFactory)
@@ -180,7 +180,7 @@ namespace Brimelio.Manager.Server.TC
                     DAOThinClientOperation.PrependMessage(op.OperationId, "({0})", fwName);
                 }
             }
-            if (usePeer)
+            else if (usePeer)
             {
                 try
                 {
