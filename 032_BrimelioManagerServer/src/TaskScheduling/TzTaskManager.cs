@@ -58,6 +58,8 @@ namespace Brimelio.Manager.Server.TaskScheduling
         private ThreadTaskScheduler _threadScheduler = new ThreadTaskScheduler(POOL_SIZE);
         private ConcurrentDictionary<int, Task> _pendingTasks = null;
         private CancellationTokenSource _cancelSource = null;
+        private int _runningTicks = 0;
+        private readonly object _tickLock = new object();
 
         /// <summary>
         /// private constructor to ensure singleton
@@ -1070,15 +1072,20 @@ namespace Brimelio.Manager.Server.TaskScheduling
             DateTime current = DateTime.Now;
 
             // Created only when null, so a tick that fires while an earlier one is still waiting
-            // shares that tick's token source and pending dictionary.
-            if (_cancelSource == null)
+            // shares that tick's token source and pending dictionary. The tick is counted as
+            // running, so the earlier tick's cleanup leaves them to the last tick that ends.
+            lock (_tickLock)
             {
-                _cancelSource = new CancellationTokenSource();
-            }
+                _runningTicks++;
+                if (_cancelSource == null)
+                {
+                    _cancelSource = new CancellationTokenSource();
+                }
 
-            if (_pendingTasks == null)
-            {
-                _pendingTasks = new ConcurrentDictionary<int, Task>();
+                if (_pendingTasks == null)
+                {
+                    _pendingTasks = new ConcurrentDictionary<int, Task>();
+                }
             }
 
             // The outer Task is started with the current token. If the source is canceled before
@@ -1190,18 +1197,25 @@ namespace Brimelio.Manager.Server.TaskScheduling
                 }
                 finally
                 {
-                    // Cleanup runs after the wait, so the next tick creates a fresh token source
-                    // and dictionary. Stop does the same cleanup, hence the null checks.
-                    if (_cancelSource != null)
+                    // Cleanup runs after the wait, and only when no later tick is still running,
+                    // so the next tick creates a fresh token source and dictionary. Stop does the
+                    // same cleanup, hence the null checks.
+                    lock (_tickLock)
                     {
-                        _cancelSource.Dispose();
-                        _cancelSource = null;
-                    }
+                        if (--_runningTicks == 0)
+                        {
+                            if (_cancelSource != null)
+                            {
+                                _cancelSource.Dispose();
+                                _cancelSource = null;
+                            }
 
-                    if (_pendingTasks != null)
-                    {
-                        _pendingTasks.Clear();
-                        _pendingTasks = null;
+                            if (_pendingTasks != null)
+                            {
+                                _pendingTasks.Clear();
+                                _pendingTasks = null;
+                            }
+                        }
                     }
                 }
             }
