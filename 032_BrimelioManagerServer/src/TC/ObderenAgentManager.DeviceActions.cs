@@ -122,13 +122,22 @@ namespace Brimelio.Manager.Server.TC
                                             break;
                                         case 3: // INFO
                                             ServerLog.LogMessage("({0}) {1}", ipString, status);
+                                            // A device proceeding with the shutdown or reboot
+                                            // is waited for offline, as a SUCCESS line is.
+                                            if (status.Contains("Proceeding with", StringComparison.OrdinalIgnoreCase))
+                                            {
+                                                result = true;
+                                                DAOThinClientOperation.UpdateMessage(opId, status.Replace("INFO: ", String.Empty));
+                                                MgrDiscovery.WaitForOffline(ipString, MgrSettings.Instance.DiscoveryTimeout / 1000);
+                                                DAOThinClientOperation.UpdateMessage(opId, "Successfully {0} device.", reboot ? "rebooted" : "shutdown");
+                                                break;
+                                            }
                                             // Postponed, deferred-to-idle or deferred-to-reboot
                                             // outcomes mark the operation Cancelled but still
                                             // return true, because the request was accepted.
                                             if (status.Contains("execute on reboot", StringComparison.OrdinalIgnoreCase) ||
                                                 status.Contains("User has postponed", StringComparison.OrdinalIgnoreCase) ||
-                                                status.Contains("after user idle", StringComparison.OrdinalIgnoreCase) ||
-                                                status.Contains("Proceeding with", StringComparison.OrdinalIgnoreCase))
+                                                status.Contains("after user idle", StringComparison.OrdinalIgnoreCase))
                                             {
                                                 ServerLog.LogMessage("({0}) {1}", ipString, status);
                                                 DAOThinClientOperation.UpdateStatus(opId, ThinClientOperationStatus.CANCELLED, status.Replace("INFO: ", String.Empty));
