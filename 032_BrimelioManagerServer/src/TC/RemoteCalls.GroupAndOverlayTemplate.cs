@@ -279,6 +279,7 @@ namespace Brimelio.Manager.Server.TC
                                                      thinClient.Name, thinClient.LastIP, thinClient.Id);
                                 DAOThinClientOperation.UpdateMessage(opId,
                                     "Successfully retrieved initial configuration from \'{0}\'.", thinClient.Name);
+                                cfgTcId = MgrGroupConfig.FindTcConfigId(tcId);
                             }
                             else
                             {
