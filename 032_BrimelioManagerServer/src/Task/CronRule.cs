@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using Brimelio.Manager.Common;
 
 namespace Brimelio.Manager.Server.Task
@@ -46,14 +47,15 @@ namespace Brimelio.Manager.Server.Task
 			int iYear;
 			DateTime dtNow = DateTime.Now;
 			
+			// A list or range starts at its first value.
 			//Day of Month
-			iDOM = (_dom.Equals("*") ? DateTime.Today.Day : Int32.Parse(_dom));
+			iDOM = (_dom.Equals("*") ? DateTime.Today.Day : CronParser.Parse(_dom, 1, 31).Cast<int>().Min());
 			//Month
-			iMonth = (_month.Equals("*") ? DateTime.Today.Month : Int32.Parse(_month));
+			iMonth = (_month.Equals("*") ? DateTime.Today.Month : CronParser.Parse(_month, 1, 12).Cast<int>().Min());
 			//Year
-			iYear = (_year.Equals("*") ? DateTime.Today.Year : Int32.Parse(_year));
+			iYear = (_year.Equals("*") ? DateTime.Today.Year : CronParser.Parse(_year, 1970, 2037).Cast<int>().Min());
 			//StartDateTime
-			if (_dom.Equals("*")) iDOM = Math.Min(iDOM, DateTime.DaysInMonth(iYear, iMonth));
+			iDOM = Math.Min(iDOM, DateTime.DaysInMonth(iYear, iMonth));
 			DateTime dtStart = new DateTime(iYear, iMonth, iDOM, _hour, _min, 0);
 
 			// Compares only against the start date and time; no end of range is checked.
