@@ -90,3 +90,21 @@ namespace PluginsA.Tests
         }
     }
 }
+
+namespace PluginsA.Tests
+{
+    using Brimelio.Manager.Plugins.Linux_v10_Plugin.DisplayConfig;
+
+    public class DisplayStatusTests
+    {
+        [Fact]
+        public void GenerateConfigTwiceGivesTheSameOutputs()
+        {
+            var status = new DisplayStatus(1, 0) { OutputsCount = 2 };
+
+            Assert.Equal(2, status.GenerateConfig().Outputs.Count);
+            Assert.Equal(2, status.GenerateConfig().Outputs.Count);
+            Assert.Empty(status.Outputs);
+        }
+    }
+}

@@ -327,9 +327,10 @@ namespace Brimelio.Manager.Plugins.Linux_v10_Plugin.DisplayConfig
 
             try
             {
-                // The clone shares this object's Outputs list, so the outputs added below also
-                // land in the status's own Outputs.
+                // The clone would share this object's Outputs list, so it gets a list of its own
+                // and the outputs added below leave the status's Outputs as they were.
                 settings = this.Clone() as DisplaySettings;
+                settings.Outputs = new List<OutputConfig>();
 
                 for( int o = 0; o < settings.OutputsCount; o++ )
                 {
