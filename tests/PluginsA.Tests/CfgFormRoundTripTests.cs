@@ -56,6 +56,7 @@ namespace PluginsA.Tests
         [InlineData("BlueZone_plg.dll", "BzIDisplayCfg", "hostAddressComboBox=127.0.0.1;connNameTextBox=Display A", "luNameTextBox=LU2")]
         [InlineData("BlueZone_plg.dll", "BzIPrinterCfg", "hostAddressComboBox=127.0.0.1;backupHostComboBox=127.0.0.2;connNameTextBox=Printer A", "luNameTextBox=LU3")]
         [InlineData("NxcTime_plg.dll", "NxcTime", "cbNTP=True;tbServer=127.0.0.1", "tbServer=127.0.0.2")]
+        [InlineData("NxcTime_plg.dll", "NxcTime", "cbNTP=True;tbServer=127.0.0.1", "cbTZ=GMT +05:30: Bombay, New Delhi")]
         [InlineData("NxcDesktop_plg.dll", "NxcDesktop", "cbTheme=10ZiG 9;cbShowClock=True;cbAutoHide=True", "cbAutoHide=False")]
         [InlineData("Linux_v10_plg.dll", "ObderenVncShadowing_v10", "onBootRadioButton=True;showAcceptCheckBox=True", "showAcceptCheckBox=False")]
         [InlineData("Linux_v10_plg.dll", "ObderenSecurity_v10", "Protected=True;NewPassword=pw-a", "Protected=False")]

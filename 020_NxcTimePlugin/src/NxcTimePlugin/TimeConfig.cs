@@ -46,9 +46,9 @@ namespace NxcTimePlugin
 
         public string TimeZone
         {
-            // Needs a selected zone: with none the key is null and the dictionary throws
-            // ArgumentNullException.
-            get { return _tzMap[(string)cbTZ.SelectedItem]; }
+            // With no zone selected (none is stored yet, so no label matched) the zone name is
+            // empty, as stored.
+            get { return cbTZ.SelectedItem == null ? "" : _tzMap[(string)cbTZ.SelectedItem]; }
             set
             {
                     // No break: when several labels share the zone name, the last one in list
@@ -152,7 +152,7 @@ namespace NxcTimePlugin
 	        AddTZ("GMT +04:30: Kabul",		"Asia/Kabul", "AF");
 	        AddTZ("GMT +05:00: Ekaterinburg",  "Asia/Yekaterinburg", "RU");
 	        AddTZ("GMT +05:00: Islamabad, Karachi, Tashkent",  "Asia/Karachi", "PK");
-	        AddTZ("GMT +05:30: Bombay, New Delhi",  "", "");
+	        AddTZ("GMT +05:30: Bombay, New Delhi",  "Asia/Kolkata", "IN");
 	        AddTZ("GMT +06:00: Colombo",  "Asia/Colombo", "LK");
 	        AddTZ("GMT +06:00: Almaty, Dhaka",  "Asia/Almaty", "KZ");
 	        AddTZ("GMT +07:00: Bangkok, Hanoi, Jakarta",  "Asia/Bangkok", "TH");
@@ -170,8 +170,8 @@ namespace NxcTimePlugin
 	        AddTZ("GMT +10:00: Guam, Port Moresby",  "Pacific/Guam", "GU");
 	        AddTZ("GMT +10:00: Hobart",		"Australia/Hobart", "AU");
 	        AddTZ("GMT +10:00: Vladivostok",  "Asia/Vladivostok", "RU");
-	        AddTZ("GMT +11:00: Solomon Is., New Caledonia",  "", "");
-	        AddTZ("GMT +12:00: Ackland, Wellington",  "", "");
+	        AddTZ("GMT +11:00: Solomon Is., New Caledonia",  "Pacific/Guadalcanal", "SB");
+	        AddTZ("GMT +12:00: Ackland, Wellington",  "Pacific/Auckland", "NZ");
 	        AddTZ("GMT +12:00: Fiji, Kamchatka, Marshall Is.",  "Pacific/Fiji", "FJ");
         }
     }
