@@ -528,6 +528,32 @@ namespace PluginsB.Tests
             }
         }
 
+        /// <summary>The network page (055): OK that stores an added connection renews the Linux template's id.</summary>
+        [Fact]
+        public void NetworkPageOkRenewsTheTemplateId()
+        {
+            var rem = RemotingClient.Instance;
+            int t = rem.ConfigGroup_Insert(rem.ConfigGroup_GetRootId(ConfigGroupType.Hierarchical), ClientPlatform.Linux, ConfigGroupType.Template, "B-NetTmpl", "B-NetTmpl", "", "");
+            Func<string> uuid = () => { int k = rem.Reg_OpenKey(rem.Reg_OpenRoot(t, false), @"sessions.conf\HKEY_LOCAL_MACHINE\Software\telveNia\template", false); return k > 0 ? rem.Reg_GetValue(k, "template_uuid").String : null; };
+            CfgForm form = null;
+            try
+            {
+                string before = uuid();
+                Ui.Run(() => form = Open(t, "Linux_v9"));
+                Ui.Run(() => Ui.Press(form, "addToolStripButton"), Pick("ObderenNetwork_v9"),
+                    f => { Ui.Press(f, "addButton"); Ui.Ok(f); },
+                    f => { Ui.Get<ComboBox>(f, "ssidComboBox").Text = "B-WLAN"; Ui.Press(f, "okButton"); },
+                    Ui.Ok);
+                Assert.NotEqual(before, uuid() ?? before);
+            }
+            finally
+            {
+                Ui.Run(() => form?.Dispose());
+                rem.ConfigGroup_DeleteGroup(t);
+                DropArchive("B-NetTmpl");
+            }
+        }
+
         /// <summary>
         /// The desktop page (055) keeps a stored wallpaper that its list does not show (no such
         /// file in the share) when OK is pressed, and stores the page's other changes with it.

@@ -37,7 +37,7 @@ namespace Brimelio.Manager.Plugins.Linux_v9_Plugin.NetworkConfig
 		public bool ValuesChanged
 		{
 			// True when the working copy is missing or no longer equals the snapshot taken by the
-			// Settings setter or after a successful save.
+			// Settings setter.
 			get
 			{
 				if (originalSettings != null)
@@ -253,12 +253,10 @@ namespace Brimelio.Manager.Plugins.Linux_v9_Plugin.NetworkConfig
 			{
 				Cursor = Cursors.WaitCursor;
 
-				// The snapshot resets and the dialog closes only when Save returns true; otherwise
-				// it stays open with the edits intact.
+				// The dialog closes only when Save returns true; otherwise it stays open with the
+				// edits intact. The snapshot is kept, so the caller still sees what was changed.
 				if (settings.Save())
 				{
-					// Reset original settings
-					originalSettings = (NetworkConfig)settings.Clone();
 					DialogResult = DialogResult.OK;
 					Close();
 				}
