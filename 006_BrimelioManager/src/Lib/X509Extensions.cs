@@ -99,8 +99,9 @@ namespace Brimelio.Manager.Lib
             // Leaf-to-root order by ChainLevel: leaves before the CA certificates that issue
             // them, those before their self-signed roots; certificates of one level fall back to
             // Subject order.
-            if (ChainLevel(x) != ChainLevel(y))
-                return ChainLevel(x).CompareTo(ChainLevel(y));
+            int byLevel = ChainLevel(x).CompareTo(ChainLevel(y));
+            if (byLevel != 0)
+                return byLevel;
 
             return x.Subject.CompareTo(y.Subject);
         }
@@ -127,8 +128,9 @@ namespace Brimelio.Manager.Lib
 
             // Reverse of X509Cert2ChainComparer: an issuer sorts before the certificates it
             // signed, giving root-first order.
-            if (X509Cert2ChainComparer.ChainLevel(x) != X509Cert2ChainComparer.ChainLevel(y))
-                return X509Cert2ChainComparer.ChainLevel(y).CompareTo(X509Cert2ChainComparer.ChainLevel(x));
+            int byLevel = X509Cert2ChainComparer.ChainLevel(y).CompareTo(X509Cert2ChainComparer.ChainLevel(x));
+            if (byLevel != 0)
+                return byLevel;
 
             return x.Subject.CompareTo(y.Subject);
         }
