@@ -116,9 +116,30 @@ namespace Brimelio.Manager.Toolkit.Service
             var pid = LocalPid(serviceName);
             if (pid <= 0)
                 return;
-            // SIGTERM makes mono-service call the service's OnStop.
+            // SIGTERM makes mono-service call the service's OnStop. It catches SIGTERM only once the
+            // service's OnStart has returned, and one sent before ends it without OnStop: as the
+            // service control manager holds a stop until the start is done, this waits (up to 10 s)
+            // until the process catches SIGTERM.
+            for (int i = 0; i < 100 && !CatchesSigterm(pid); i++)
+                System.Threading.Thread.Sleep(100);
             using (var process = Process.Start(new ProcessStartInfo("kill", "-TERM " + pid) { UseShellExecute = false }))
                 process.WaitForExit();
+        }
+
+        /// <summary>Whether the process has a handler for SIGTERM (bit 15 of SigCgt in its status); true once it is gone.</summary>
+        private static bool CatchesSigterm(int pid)
+        {
+            try
+            {
+                foreach (var line in File.ReadAllLines("/proc/" + pid + "/status"))
+                    if (line.StartsWith("SigCgt:"))
+                        return (Convert.ToUInt64(line.Substring(7).Trim(), 16) & (1UL << 14)) != 0;
+                return true;
+            }
+            catch (IOException)
+            {
+                return true;
+            }
         }
     }
 }
