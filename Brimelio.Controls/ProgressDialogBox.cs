@@ -164,8 +164,13 @@ namespace Brimelio.Controls
             else if (e.Error != null)
                 MessageBox.Show(this, e.Error.Message, Title, MessageBoxButtons.OK, MessageBoxIcon.Error);
 
+            // A modal box ends through its result: Mono drops the WM_CLOSE of Close() while a modal
+            // dialog of another thread has disabled the box, which then stays up, and so do the
+            // forms it disabled.
             if (!IsDisposed && Visible)
-                Close();
+            {
+                if (Modal) DialogResult = DialogResult.OK; else Close();
+            }
         }
 
         private void OnCancel()

@@ -187,7 +187,7 @@ namespace MgrConsole.Tests
             Assert.True(top.Visible, item.Name + ": its tool strip or menu is not shown");
             foreach (ToolStripItem i in path)
             {
-                Assert.True(i.Enabled && i.Available, $"{i.Name} cannot be clicked (enabled {i.Enabled}, shown {i.Available})");
+                Assert.True(i.Enabled && i.Available, $"{i.Name} cannot be clicked (enabled {i.Enabled}, shown {i.Available}); open: {OpenForms()}");
                 if (i != item) ((ToolStripDropDownItem)i).ShowDropDown();
             }
             (top as ToolStripDropDown)?.Close(ToolStripDropDownCloseReason.ItemClicked);
