@@ -126,7 +126,7 @@ namespace Brimelio.Manager.Toolkit.Service
                 process.WaitForExit();
         }
 
-        /// <summary>Whether the process has a handler for SIGTERM (bit 15 of SigCgt in its status); true once it is gone.</summary>
+        /// <summary>Whether the process has a handler for SIGTERM (signal 15, bit 14 of SigCgt in its status); true once it is gone.</summary>
         private static bool CatchesSigterm(int pid)
         {
             try
