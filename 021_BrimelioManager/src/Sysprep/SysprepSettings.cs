@@ -1493,7 +1493,7 @@ namespace Brimelio.Manager.Sysprep
 							// GetTimeZoneInfo gives null when neither a standard name nor an Id
 							// matches, leaving timeZone null. The field is set directly, so the
 							// daylight saving flag read above is not recomputed.
-							this.timeZone = GetTimeZoneInfo( GetStringValue( comp, "TimeZone", timeZone.Id ) );
+							this.timeZone = GetTimeZoneInfo( GetStringValue( comp, "TimeZone", timeZone?.Id ) );
 						}
 
 						if ( OsVersion.IsWin10() )
@@ -1627,7 +1627,7 @@ namespace Brimelio.Manager.Sysprep
 						}
 						if ( ElementExists( comp, "TimeZone" ))
 						{
-							this.timeZone = GetTimeZoneInfo(GetStringValue(comp, "TimeZone", timeZone.Id));
+							this.timeZone = GetTimeZoneInfo(GetStringValue(comp, "TimeZone", timeZone?.Id));
 						}
 						hideEULAPage = GetBooleanValue( comp, "OOBE/HideEULAPage", hideEULAPage );
 						hideWirelessSetupInOOBE = GetBooleanValue( comp, "OOBE/HideWirelessSetupInOOBE", hideWirelessSetupInOOBE );
