@@ -17,6 +17,18 @@ namespace MgrRoleAdminTool.Tests
         }
 
         [Fact]
+        public void SearchByDateAndTimeFindsEntriesOfThatMinute()
+        {
+            // Stored timestamps carry seconds; the search text gives the minute only.
+            var entry = Entry("\\Operators", "S-1-5-21-7-1001", AclAuditAction.UPDATE);
+            entry.TimeStamp = new DateTime(2026, 3, 1, 10, 15, 42);
+            Assert.True(entry.ContainsText(new DateTime(2026, 3, 1, 10, 15, 0).ToString("g")));
+            Assert.False(entry.ContainsText(new DateTime(2026, 3, 1, 10, 16, 0).ToString("g")));
+            // A text that also reads as a date still finds the entry by its other fields.
+            Assert.True(entry.ContainsText("1-5"));
+        }
+
+        [Fact]
         public void SelectedEntry_ShowsNamedFieldsFirst_FlagsAsBooleans_SkipsGroupZero()
         {
             Ui.Run(() =>

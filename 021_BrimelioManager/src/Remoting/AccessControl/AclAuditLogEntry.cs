@@ -106,7 +106,12 @@ namespace Brimelio.Manager.Remoting.AccessControl
             {
                 if (DateTime.TryParse(searchText, out DateTime dtm))
                 {
-                    return dtm.TimeOfDay > TimeSpan.Zero ? TimeStamp.Equals(dtm) : TimeStamp.Date.Equals(dtm.Date);
+                    // A time matches to the finest part the text gives: minute, second or millisecond.
+                    long unit = dtm.Millisecond > 0 ? TimeSpan.TicksPerMillisecond : dtm.Second > 0 ? TimeSpan.TicksPerSecond : TimeSpan.TicksPerMinute;
+                    if (dtm.TimeOfDay > TimeSpan.Zero ? TimeStamp.Ticks - TimeStamp.Ticks % unit == dtm.Ticks : TimeStamp.Date.Equals(dtm.Date))
+                    {
+                        return true;
+                    }
                 }
 
                 if (ObjectType.ToString().Contains(searchText, StringComparison.OrdinalIgnoreCase))
