@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Security.Cryptography.X509Certificates;
 
 namespace Brimelio.Manager.Toolkit
@@ -20,15 +21,24 @@ namespace Brimelio.Manager.Toolkit
             if( x == null ) { return -1; }
             if( y == null ) { return 1; }
 
-            // A certificate sorts ahead of the one that issued it. Only direct issuer and subject
-            // pairs are related; any other pair falls back to subject order.
-            if( x.Issuer.Equals( y.Subject ) ) { return -1; }
-            if( y.Issuer.Equals( x.Subject ) ) { return 1; }
+            // Leaf-to-root order by ChainLevel: leaves before the CA certificates that issue them,
+            // those before their self-signed roots; certificates of one level fall back to subject
+            // order.
+            int byLevel = ChainLevel( x ).CompareTo( ChainLevel( y ) );
+            if( byLevel != 0 ) { return byLevel; }
 
-            // Subject order uses culture-sensitive CompareTo, while the issuer match above uses
-            // ordinal Equals.
+            // Subject order uses culture-sensitive CompareTo, while ChainLevel's self-signed test
+            // uses ordinal Equals.
             return x.Subject.CompareTo( y.Subject );
         }
+
+        /// <summary>
+        /// 0 for an end-entity certificate, 1 for a CA certificate issued by another, 2 for a
+        /// self-signed one. A level of its own for each certificate keeps the order transitive,
+        /// which pairwise issuer checks did not (a leaf and its root are no direct pair).
+        /// </summary>
+        internal static int ChainLevel( X509Certificate2 cert ) => cert.Issuer.Equals( cert.Subject ) ? 2
+            : cert.Extensions.OfType<X509BasicConstraintsExtension>().Any( b => b.CertificateAuthority ) ? 1 : 0;
     }
 
     /// <summary>
@@ -46,9 +56,9 @@ namespace Brimelio.Manager.Toolkit
             if( y == null ) { return 1; }
 
             // This is the reverse of the chain comparer: an issuer sorts ahead of the certificates
-            // it issued.
-            if( x.Issuer.Equals( y.Subject ) ) { return 1; }
-            if( y.Issuer.Equals( x.Subject ) ) { return -1; }
+            // it issued, giving root-first order.
+            int byLevel = X509Cert2ChainComparer.ChainLevel( y ).CompareTo( X509Cert2ChainComparer.ChainLevel( x ) );
+            if( byLevel != 0 ) { return byLevel; }
 
             return x.Subject.CompareTo( y.Subject );
         }
