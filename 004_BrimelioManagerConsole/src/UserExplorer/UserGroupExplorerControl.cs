@@ -1355,9 +1355,10 @@ namespace Brimelio.Manager.Console.UserExplorer
 					else
 						type = GroupType.GROUP_TYPE_USER_DOMAIN;
 
-					// This check also runs when nothing changed, so saving an unchanged user finds
-					// itself and reports a duplicate.
-					if (!_rem.UserGroup_DomainUserExists (type, udomdlg.Domain, udomdlg.UserName))
+					// The check is skipped while type, domain and name are unchanged, or it would
+					// find the edited user itself and report a duplicate.
+					if ((type == _currentGrp.Type && udomdlg.Domain == _currentGrp.Domain && udomdlg.UserName == _currentGrp.Name)
+						|| !_rem.UserGroup_DomainUserExists (type, udomdlg.Domain, udomdlg.UserName))
 					{
 						_currentGrp.Name = udomdlg.UserName;
 						_currentGrp.Domain = udomdlg.Domain;
