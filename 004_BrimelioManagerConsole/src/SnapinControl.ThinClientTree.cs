@@ -102,9 +102,8 @@ namespace Brimelio.Manager.Console
 
                 if (tcClip != null)
                 {
-                    // Pasting a group onto itself is refused. Only the group's own id is compared
-                    // here; a deeper descendant of the source is not detected at this point.
-                    if (tcGrpId == tcClip.Id)
+                    // Pasting a group onto itself or onto any of its descendants is refused.
+                    if (tcGrpId == tcClip.Id || rem.ThinClientGroup_IsChild(tcGrpId, tcClip.Id))
                     {
                         MessageBox.Show(this, "The destination group is a subgroup of the source group.", "Cannot Move Group");
                         return;

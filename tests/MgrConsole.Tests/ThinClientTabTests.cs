@@ -66,6 +66,24 @@ namespace MgrConsole.Tests
         }
 
         [Fact]
+        public void GroupTree_CutGroupPastedOntoItsSubgroupIsRefused()
+        {
+            c.Click(c.Node("tcTreeView", t => (t as ThinClientGroup)?.Id == 0));
+            int hall = c.Client.ThinClientGroup_Insert(0, ThinClientGroupType.Logical, "Hall", "");
+            int wing = c.Client.ThinClientGroup_Insert(c.Client.ThinClientGroup_Insert(hall, ThinClientGroupType.Logical, "Hall A", ""), ThinClientGroupType.Logical, "Hall A1", "");
+            c.Press("refreshToolStripButton");
+            c.Click(Group("Hall"), MouseButtons.Right);
+            c.Press("tcGroupCutToolStripMenuItem");
+            c.Click(Group("Hall A1"), MouseButtons.Right);
+            IAsyncResult paste = c.Begin(() => c.Press("tcGroupPasteToolStripMenuItem"));
+            Assert.Contains("subgroup of the source group", c.Answer(DialogResult.OK));
+            c.Wait(paste);
+            TzTreeView tree = c.Field<TzTreeView>("tcTreeView");
+            Assert.True(c.Ui(() => tree.FindNode(wing)?.TreeView == tree && tree.FindNode(hall).Parent.Tag is ThinClientGroup g && g.Id == 0));
+            c.Client.ThinClientGroup_Delete(hall);
+        }
+
+        [Fact]
         public void GroupTree_GroupRefreshDropsNeighbouringSubgroupsDeletedElsewhere()
         {
             c.Click(c.Node("tcTreeView", t => (t as ThinClientGroup)?.Id == 0));
