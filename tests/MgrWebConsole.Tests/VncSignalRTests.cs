@@ -52,6 +52,17 @@ namespace MgrWebConsole.Tests
         }
 
         [Fact]
+        public async Task VncAuthCookieIsAnsweredToAGetRequest()
+        {
+            using (var s = site.SignIn())
+            {
+                var answer = JToken.Parse(await (await s.Get("BrimelioMgr/AuthVNCSession?tcId=02AB34CD6601")).Content.ReadAsStringAsync());
+                Assert.Equal("OK", (string)answer["Status"]);
+                Assert.False(string.IsNullOrEmpty((string)answer["AuthCookie"]));
+            }
+        }
+
+        [Fact]
         public async Task RebootQueuedFromTheWebPushesTheJobListToAConnectedPage()
         {
             using (var s = site.SignIn())

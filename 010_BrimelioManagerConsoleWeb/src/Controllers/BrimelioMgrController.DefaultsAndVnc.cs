@@ -167,14 +167,14 @@ namespace Brimelio.Manager.Console.Web.Controllers
                 {
                     var authCookie = rmt.NoVnc_GetAuthCookie(tcId);
 
-                    return Json(new { Status = "OK", AuthCookie = authCookie, JsonRequestBehavior.AllowGet });
+                    return Json(new { Status = "OK", AuthCookie = authCookie }, JsonRequestBehavior.AllowGet);
                 }
             }
             catch (Exception ex)
             {
                 Log.LogException(ex, Log.DebugLogging);
 
-                return Json(new { Status = "ERROR", Message = ex.Message, JsonRequestBehavior.AllowGet });
+                return Json(new { Status = "ERROR", Message = ex.Message }, JsonRequestBehavior.AllowGet);
             }
         }
 
