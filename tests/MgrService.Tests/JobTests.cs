@@ -51,6 +51,20 @@ namespace MgrService.Tests
         }
 
         [Fact]
+        public void AnEmptyPrivilegeGroupIsSavedForItsOwnDeviceGroup()
+        {
+            int grp = client.ThinClientGroup_Insert(client.ThinClientGroup_GetRootGroupId(), ThinClientGroupType.Logical, "Privileged", "");
+            Assert.True(LocalAccountHelper.CreateLocalUser("grprole1", "Grp-pass-1"));
+            string sid = LocalAccountHelper.GetLocalUser("grprole1").Sid.Value;
+            var role = new AccessRole(sid, "", "grprole1", "group role", false);
+            Assert.True(client.AccessControl_InsertOrUpdatePrivileges(new PrivilegeGroup(role) { GroupId = grp }));
+            Assert.NotNull(client.AccessControl_GetPrivilegeGroup(sid, grp));
+            Assert.Null(client.AccessControl_GetPrivilegeGroup(sid));
+            Assert.True(client.AccessControl_DeleteRole(role));
+            client.ThinClientGroup_Delete(grp);
+        }
+
+        [Fact]
         public void BiosFlashNeedsTheFlashPrivilegeNotThePackageOne()
         {
             // Each user's role holds sign-in and one BIOS privilege.

@@ -3091,13 +3091,11 @@ ON DUPLICATE KEY UPDATE " + s.Select(priv => $"`{priv.Privilege.GetName()}` = @{
                         }
                         else
                         {
-                            // Only `sid` is inserted, so the row takes the groupId column default
-                            // of 0.
                             DBConnection.Instance.ExecuteInsert($@"
 SET {USER_VARNAME} := '{wi.Name.Replace("\\", "\\\\").Replace("'", "''")}';
 
-INSERT IGNORE INTO access_privileges (`sid`) VALUES(@sid)",
-                                sidParam);
+INSERT IGNORE INTO access_privileges (`sid`, `groupId`) VALUES(@sid, @groupId)",
+                                sidParam, groupParam);
                         }
                     }
                 }
@@ -3119,7 +3117,7 @@ INSERT IGNORE INTO access_privileges (`sid`) VALUES(@sid)",
                             sidParam, groupParam
                         };
 
-                if (PrivilegeGroupExists(sid, 0))
+                if (PrivilegeGroupExists(sid, groupId))
                 {
                     DBConnection.Instance.ExecuteCommand($@"
 SET {USER_VARNAME} := '{wi.Name.Replace("\\", "\\\\").Replace("'", "''")}';
@@ -3135,8 +3133,8 @@ DELETE FROM access_privileges WHERE `sid` = @sid AND `groupId` = @groupId", para
 SET {USER_VARNAME} := '{wi.Name.Replace("\\", "\\\\").Replace("'", "''")}';
 
 INSERT IGNORE INTO access_privileges
-    (`sid`, " + privileges.Select(priv => $"`{priv.Privilege.GetName()}`").StringJoin(", ") + @")
-VALUES(@sid, " + privileges.Select(priv => $"@{priv.Privilege.GetName()}").StringJoin(", ") + @")
+    (`sid`, `groupId`, " + privileges.Select(priv => $"`{priv.Privilege.GetName()}`").StringJoin(", ") + @")
+VALUES(@sid, @groupId, " + privileges.Select(priv => $"@{priv.Privilege.GetName()}").StringJoin(", ") + @")
 ON DUPLICATE KEY UPDATE " + privileges.Select(priv => $"`{priv.Privilege.GetName()}` = @{priv.Privilege.GetName()}").StringJoin(", "),
                         parameters.ToArray());
                 }
@@ -3145,8 +3143,8 @@ ON DUPLICATE KEY UPDATE " + privileges.Select(priv => $"`{priv.Privilege.GetName
                     DBConnection.Instance.ExecuteInsert($@"
 SET {USER_VARNAME} := '{wi.Name.Replace("\\", "\\\\").Replace("'", "''")}';
 
-INSERT IGNORE INTO access_privileges (`sid`) VALUES(@sid)",
-                        sidParam);
+INSERT IGNORE INTO access_privileges (`sid`, `groupId`) VALUES(@sid, @groupId)",
+                        sidParam, groupParam);
                 }
             }
         }
