@@ -229,5 +229,25 @@ namespace MgrService.Tests
             client.ThinClient_Delete("0A1B2C3D4E71");
             client.ThinClient_Delete("0A1B2C3D4E72");
         }
+
+        [Fact]
+        public void SearchInAGroupListsOnlyThatGroupsClients()
+        {
+            int root = client.ThinClientGroup_GetRootGroupId();
+            int a = client.ThinClientGroup_Insert(root, ThinClientGroupType.Logical, "Search A", "");
+            int b = client.ThinClientGroup_Insert(root, ThinClientGroupType.Logical, "Search B", "");
+            foreach (var (id, grp) in new[] { ("0A1B2C3D4E90", a), ("0A1B2C3D4E91", b) })
+            {
+                client.ThinClient_UpdateEntry(new ThinClient(id) { Name = "grpfind-" + id, Platform = ClientPlatform.Linux });
+                client.ThinClient_AddLogicalClient(id, grp);
+            }
+            var page = client.ThinClient_GetGroupClientListPaginated(a, 1, 10, null, null, "name", "asc", "grpfind-");
+            Assert.Equal("0A1B2C3D4E90", page.items.Single().Id);
+            Assert.Equal(1, page.totalCount);
+            client.ThinClient_Delete("0A1B2C3D4E90");
+            client.ThinClient_Delete("0A1B2C3D4E91");
+            client.ThinClientGroup_Delete(a);
+            client.ThinClientGroup_Delete(b);
+        }
     }
 }

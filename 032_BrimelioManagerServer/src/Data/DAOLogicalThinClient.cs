@@ -2820,6 +2820,7 @@ LIMIT {pageSize} OFFSET {offset}");
         /// <summary>
         /// Gets thin client entities with page-based paging and search string.
         /// </summary>
+        /// <param name="groupId">The group ID to search in; 0 searches every group.</param>
         /// <param name="searchString">The search string to filter by name.</param>
         /// <param name="page">Page number.</param>
         /// <param name="pageSize">Page size.</param>
@@ -2828,6 +2829,7 @@ LIMIT {pageSize} OFFSET {offset}");
         /// <param name="hideGroupedRootEntries">Hide root entries of clients that also belong to another group.</param>
         /// <returns>The thin client entity list and total count.</returns>
         public static (List<ThinClient> clients, int total) GetThinClientListPaginatedWithSearch(
+            int groupId,
             string searchString,
             int page,
             int pageSize,
@@ -2855,6 +2857,7 @@ LEFT JOIN locks AS lk ON lc.`id` = lk.`name`
 LEFT JOIN {DAOThinClientGroup.TABLE_NAME} AS grp ON lc.`grpid` = grp.`id`
 WHERE (lc.`id` IN (SELECT `id` FROM {TABLE_NAME} GROUP BY `id` HAVING COUNT(`id`) = 1)
     OR (lc.`id` IN (SELECT `id` FROM {TABLE_NAME} GROUP BY `id` HAVING COUNT(`id`) > 1) AND lc.`grpid` != 0))
+AND (@grpid = 0 OR lc.`grpid` = @grpid)
 ");
 
                 if (!string.IsNullOrEmpty(whereClause))
@@ -2874,7 +2877,7 @@ AND tc.`platform` = {(int)platformToFilter}");
 AND tc.`agent` = {(int)agentType}");
                 }
 
-                using (MySqlDataReader countRdr = DBConnection.Instance.ExecuteReader(countSql.ToString()))
+                using (MySqlDataReader countRdr = DBConnection.Instance.ExecuteReader(countSql.ToString(), new MySqlParameter("@grpid", groupId)))
                 {
                     if (countRdr != null && countRdr.Read())
                     {
@@ -2896,6 +2899,7 @@ LEFT JOIN locks AS lk ON lc.`id` = lk.`name`
 LEFT JOIN {DAOThinClientGroup.TABLE_NAME} AS grp ON lc.`grpid` = grp.`id`
 WHERE (lc.`id` IN (SELECT `id` FROM {TABLE_NAME} GROUP BY `id` HAVING COUNT(`id`) = 1)
     OR (lc.`id` IN (SELECT `id` FROM {TABLE_NAME} GROUP BY `id` HAVING COUNT(`id`) > 1) AND lc.`grpid` != 0))
+AND (@grpid = 0 OR lc.`grpid` = @grpid)
 ");
 
                     if (!string.IsNullOrEmpty(whereClause))
@@ -2924,7 +2928,7 @@ AND tc.`agent` = {(int)agentType}");
                     rowSql.Append($@"
 LIMIT {pageSize} OFFSET {offset}");
 
-                    using (MySqlDataReader rdr = DBConnection.Instance.ExecuteReader(rowSql.ToString()))
+                    using (MySqlDataReader rdr = DBConnection.Instance.ExecuteReader(rowSql.ToString(), new MySqlParameter("@grpid", groupId)))
                     {
                         while (rdr != null && rdr.Read())
                         {

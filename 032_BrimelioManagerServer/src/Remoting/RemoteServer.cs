@@ -657,7 +657,7 @@ namespace Brimelio.Manager.Server.Remoting
                 AgentType? agentFilterEnum = agentFilter.HasValue ? (AgentType?)agentFilter.Value : null;
 
                 var result = MgrThinClient.Instance.GetClientListPaginatedWithSearch(
-                    searchString, page, pageSize, platformFilterEnum, agentFilterEnum, sortBy, sortDirection);
+                    grpid, searchString, page, pageSize, platformFilterEnum, agentFilterEnum, sortBy, sortDirection);
 
                 int totalPages = (int)Math.Ceiling((double)result.Item2 / pageSize);
                 bool hasMore = page < totalPages;

@@ -999,6 +999,7 @@ namespace Brimelio.Manager.Server.TC
         }
 
         public (List<Common.ThinClient> Clients, int TotalCount) GetClientListPaginatedWithSearch(
+            int groupId,
             string searchString,
             int page,
             int pageSize,
@@ -1009,6 +1010,7 @@ namespace Brimelio.Manager.Server.TC
         )
         {
             var result = DAO.DAOLogicalThinClient.GetThinClientListPaginatedWithSearch(
+                groupId,
                 searchString,
                 page,
                 pageSize,
