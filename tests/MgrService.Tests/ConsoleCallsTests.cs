@@ -4,6 +4,7 @@ using System.Threading;
 using Brimelio.Manager.Common;
 using Brimelio.Manager.Console.Remoting;
 using Brimelio.Manager.Plugins.RdpCfgPlugin;
+using MySqlConnector;
 using Xunit;
 
 namespace MgrService.Tests
@@ -95,6 +96,29 @@ namespace MgrService.Tests
             string uid = client.XMLConfig_CreateTemplate(new XmlConfigObject { Name = "bound", Platform = XmlConfigPlatform.NOS_C, UidBindingList = new List<string> { "tmpl-a", "tmpl-b" } });
             Assert.Equal(new[] { "tmpl-a", "tmpl-b" }, client.XMLConfig_GetConfigObject(uid).UidBindingList);
             client.XMLConfig_DeleteConfig(uid);
+            client.Close();
+        }
+
+        [Fact]
+        public void AClientConfigObjectSavedAsReadKeepsTheClientIdItIsStoredUnder()
+        {
+            var client = server.SignIn();
+            Assert.True(client.Start(false));
+            string id = "0A1B2C3D4E92";
+            client.ThinClient_UpdateEntry(new ThinClient(id) { Name = "tc-cfg", Platform = ClientPlatform.Linux });
+            // A client's configuration object named by the client's id, as older databases keep them.
+            using (var c = new MySqlConnection(ServerFixture.DB + ";DATABASE=BrimelioMgr;Pooling=false;AutoEnlist=false"))
+            {
+                c.Open();
+                new MySqlCommand($"INSERT INTO xmlconfigobject (uid, platform, type, name) VALUES (UUID(), 1, 1, '{id}')", c).ExecuteNonQuery();
+            }
+            var obj = client.XMLConfig_GetConfigObject(id);
+            Assert.Equal("tc-cfg", obj.Name);
+            obj.Description = "front desk";
+            Assert.True(client.XMLConfig_UpdateConfigObject(obj));
+            Assert.Equal(obj.Id, client.XMLConfig_GetConfigObjectId(id));
+            client.XMLConfig_DeleteConfig(id);
+            client.ThinClient_Delete(id);
             client.Close();
         }
     }

@@ -619,8 +619,9 @@ UPDATE xmlconfigobject SET `pid` = @pid, `platform` = @platform");
                 var sb = new StringBuilder(@"
 UPDATE xmlconfigobject SET `pid` = @pid, `platform` = @platform, `type` = @type");
 
+                // A stored client id stays when the name is that client's name, as Get reads it.
                 if (obj.Name != null)
-                    sb.Append(",\r\n    `name` = @name");
+                    sb.Append(",\r\n    `name` = IF(`name` IN (SELECT `id` FROM client WHERE `name` = @name), `name`, @name)");
                 if (obj.Description != null)
                     sb.Append(",\r\n    `desc` = @desc");
                 if (obj.Model != null)
