@@ -1,9 +1,11 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
+using System.Text.RegularExpressions;
 using System.Threading;
 using Brimelio.Manager.Client;
 using Brimelio.Manager.Common;
@@ -98,6 +100,50 @@ namespace MgrService.Tests
                     client.Close();
                     boot.Stop();
                 }
+            }
+        }
+
+        [Fact]
+        public void ARecoveryClientKeepsATerabyteDisk()
+        {
+            // A recovery client at 127.0.0.71 (its cgi on port 80) asks to register.
+            var address = IPAddress.Parse("127.0.0.71");
+            var http = new TcpListener(address, 80);
+            http.Start();
+            var answers = new Dictionary<string, string> { ["getmac"] = "001A2B3C4D71", ["hdcap"] = "1024GB", ["hdmodel"] = "disk-71", ["isbusy"] = "false" };
+            new Thread(() =>
+            {
+                try
+                {
+                    while (true)
+                        using (var c = http.AcceptTcpClient())
+                        {
+                            var reader = new StreamReader(c.GetStream());
+                            string name = Regex.Match(reader.ReadLine() ?? "", @"/cgi-bin/(\w+)\.cgi").Groups[1].Value;
+                            while (!string.IsNullOrEmpty(reader.ReadLine())) { }
+                            answers.TryGetValue(name, out string body);
+                            byte[] reply = Encoding.ASCII.GetBytes("HTTP/1.0 200 OK\r\n\r\n" + body);
+                            c.GetStream().Write(reply, 0, reply.Length);
+                        }
+                }
+                catch (Exception) { }
+            }) { IsBackground = true }.Start();
+            var client = server.SignIn();
+            try
+            {
+                Assert.True(client.Start(false));
+                using (var udp = new UdpClient(new IPEndPoint(address, 0)))
+                    udp.Send(Encoding.ASCII.GetBytes("XTCR\u0001RRR"), 8, new IPEndPoint(IPAddress.Loopback, LoopbackDevice.DiscoveryPort(server)));
+                RecoveryClient rcv = null;
+                for (int i = 0; i < 60 && rcv?.HDDDescription != "disk-71"; i++, Thread.Sleep(500))
+                    rcv = client.Recovery_GetClientList().FirstOrDefault(r => r.MAC == "001A2B3C4D71");
+                Assert.Equal(1024L * 1024 * 2048, rcv.HDDCapacity);
+                client.Recovery_Remove("001A2B3C4D71");
+            }
+            finally
+            {
+                client.Close();
+                http.Stop();
             }
         }
 

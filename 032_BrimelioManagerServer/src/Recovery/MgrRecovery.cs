@@ -376,7 +376,7 @@ namespace Brimelio.Manager.Server.Recovery
         /// <summary>
         /// Returns -1 when there is no usable reply. A reply with no unit is returned as parsed.
         /// </summary>
-        public int GetHDCapacity(string host)
+        public long GetHDCapacity(string host)
         {
             try
             {
@@ -390,19 +390,19 @@ namespace Brimelio.Manager.Server.Recovery
                     {
                         response = response.Replace("MB", "");
 
-                        return (int)(decimal.Parse(response) * 2048);
+                        return (long)(decimal.Parse(response) * 2048);
                     }
                     else if (response.EndsWith("GB"))
                     {
                         response = response.Replace("GB", "");
 
                         // Converts to MB and truncates before the final scaling. E.g. "1.5GB"
-                        // gives (int)(1.5 * 1024) = 1536, then 1536 * 2048 = 3,145,728.
-                        return (int)(decimal.Parse(response) * 1024) * 2048;
+                        // gives (long)(1.5 * 1024) = 1536, then 1536 * 2048 = 3,145,728.
+                        return (long)(decimal.Parse(response) * 1024) * 2048;
                     }
                     else
                     {
-                        return (int)decimal.Parse(response);
+                        return (long)decimal.Parse(response);
                     }
                 }
             }
