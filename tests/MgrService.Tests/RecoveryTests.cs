@@ -104,12 +104,14 @@ namespace MgrService.Tests
         }
 
         [Fact]
-        public void ARecoveryClientKeepsATerabyteDisk()
+        public void ARecoveryClientKeepsATerabyteDiskAndIsDownOnceShutDown()
         {
-            // A recovery client at 127.0.0.71 (its cgi on port 80) asks to register.
+            // A recovery client at 127.0.0.71 (its cgi on port 80, port 443 open) asks to register.
             var address = IPAddress.Parse("127.0.0.71");
             var http = new TcpListener(address, 80);
+            var https = new TcpListener(address, 443);
             http.Start();
+            https.Start();
             var answers = new Dictionary<string, string> { ["getmac"] = "001A2B3C4D71", ["hdcap"] = "1024GB", ["hdmodel"] = "disk-71", ["isbusy"] = "false" };
             new Thread(() =>
             {
@@ -138,12 +140,16 @@ namespace MgrService.Tests
                 for (int i = 0; i < 60 && rcv?.HDDDescription != "disk-71"; i++, Thread.Sleep(500))
                     rcv = client.Recovery_GetClientList().FirstOrDefault(r => r.MAC == "001A2B3C4D71");
                 Assert.Equal(1024L * 1024 * 2048, rcv.HDDCapacity);
+
+                client.Recovery_Shutdown("001A2B3C4D71", true);
+                Assert.False(client.Recovery_Get("001A2B3C4D71").Alive);
                 client.Recovery_Remove("001A2B3C4D71");
             }
             finally
             {
                 client.Close();
                 http.Stop();
+                https.Stop();
             }
         }
 

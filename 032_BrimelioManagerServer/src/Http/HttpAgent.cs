@@ -339,7 +339,7 @@ namespace Brimelio.Manager.Server.Http
         }
       });
 
-      return false;
+      return true;
     }
 
     public static Boolean ExecBgCgi(bool useHttps, String host, Int32 timeout, Boolean errorOnTimeout, String path, params String[] query)
