@@ -984,7 +984,11 @@ namespace Brimelio.Manager.Server.Data
                                 // an exception reaches the generic handler, is logged, and returns
                                 // -1 without retry.
                                 if (cmd.ExecuteNonQuery() > 0)
+                                {
+                                    if (cmd.LastInsertedId > 0)
+                                        MySqlConnectorHelper.LastInsertedId = cmd.LastInsertedId;
                                     return (int)cmd.LastInsertedId;
+                                }
                             }
                         }
                     }
@@ -1298,8 +1302,9 @@ namespace Brimelio.Manager.Server.Data
 
         public int GetLastInsertId()
         {
-            // Convert.ToInt32(null) is 0, so an empty result reads as id 0.
-            return Convert.ToInt32(MySqlConnectorHelper.ExecuteScalar(this.ScalarConnectionString, "SELECT last_insert_id()"));
+            // Each statement runs on a pooled session of its own, where LAST_INSERT_ID() would not
+            // see an earlier insert; the id kept from the last insert on this thread is read instead.
+            return (int)MySqlConnectorHelper.LastInsertedId;
         }
 
         /// <summary>

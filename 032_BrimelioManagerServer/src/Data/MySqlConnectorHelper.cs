@@ -1,3 +1,4 @@
+using System;
 using System.Data;
 using System.Threading.Tasks;
 using MySqlConnector;
@@ -20,10 +21,22 @@ namespace Brimelio.Manager.Server.Data
             }
         }
 
+        /// <summary>
+        /// The id that the last statement on this thread to generate one (an AUTO_INCREMENT insert)
+        /// generated, through ExecuteNonQuery or DBConnection.ExecuteInsert; 0 before any.
+        /// </summary>
+        [ThreadStatic]
+        public static long LastInsertedId;
+
         public static int ExecuteNonQuery(MySqlConnection connection, string commandText, params MySqlParameter[] parameters)
         {
             using (var command = CreateCommand(connection, commandText, parameters))
-                return command.ExecuteNonQuery();
+            {
+                int rows = command.ExecuteNonQuery();
+                if (command.LastInsertedId > 0)
+                    LastInsertedId = command.LastInsertedId;
+                return rows;
+            }
         }
 
         public static async Task<int> ExecuteNonQueryAsync(string connectionString, string commandText, params MySqlParameter[] parameters)
