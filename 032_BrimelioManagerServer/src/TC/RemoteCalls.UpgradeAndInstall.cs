@@ -277,8 +277,9 @@ namespace Brimelio.Manager.Server.TC
                         try { _fwUpdateSemaphore.Release(); } catch { }
 
                         // Up to three attempts. A peer that reports "not found" or "timeout"
-                        // triggers another peer search. If the last attempt still has no peer, the
-                        // upgrade falls back to the repository.
+                        // triggers another peer search, except on the last attempt, where it fails
+                        // the upgrade. If the last attempt still has no peer, the upgrade falls
+                        // back to the repository.
                         const int MAX_RETRY = 3;
                         for (int i = 0; i < MAX_RETRY; ++i)
                         {
@@ -322,9 +323,9 @@ namespace Brimelio.Manager.Server.TC
                                 {
                                     // Retry is chosen by a case-insensitive substring of the
                                     // exception message, so changing those messages changes retry
-                                    // behaviour. Any other FirmwareUpdateException gives false
-                                    // without a retry.
-                                    if (ex.Message.IndexOf("not found", StringComparison.OrdinalIgnoreCase) != -1 || ex.Message.IndexOf("timeout", StringComparison.OrdinalIgnoreCase) != -1)
+                                    // behaviour. Any other FirmwareUpdateException, or one on the
+                                    // last attempt, gives false without a retry.
+                                    if (i < MAX_RETRY - 1 && (ex.Message.IndexOf("not found", StringComparison.OrdinalIgnoreCase) != -1 || ex.Message.IndexOf("timeout", StringComparison.OrdinalIgnoreCase) != -1))
                                     {
                                         MgrThinClient.Instance.UnlockFwHostId(fwHostTc.Id);
                                         Firmware.RemoveFwClientReference(fw.Name, fwHostIpRange.RangeString, op.TcId);
@@ -428,7 +429,7 @@ namespace Brimelio.Manager.Server.TC
                                     }
                                     catch (FirmwareUpdateException ex)
                                     {
-                                        if (ex.Message.IndexOf("not found", StringComparison.OrdinalIgnoreCase) != -1 || ex.Message.IndexOf("timeout", StringComparison.OrdinalIgnoreCase) != -1)
+                                        if (i < MAX_RETRY - 1 && (ex.Message.IndexOf("not found", StringComparison.OrdinalIgnoreCase) != -1 || ex.Message.IndexOf("timeout", StringComparison.OrdinalIgnoreCase) != -1))
                                         {
                                             MgrThinClient.Instance.UnlockFwHostId(fwHostTc.Id);
                                             Firmware.RemoveFwClientReference(fw.Name, fwHostIpRange.RangeString, op.TcId);
