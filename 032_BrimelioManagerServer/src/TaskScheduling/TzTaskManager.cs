@@ -291,7 +291,7 @@ namespace Brimelio.Manager.Server.TaskScheduling
                 // there is only appended, and only for failures and unsupported clients.
                 if (task.Action == TaskAction.Wake)
                 {
-                    DAOTask.UpdateStatus(task.Id, TzTaskStatus.InProgress);
+                    if (!task.IsGroup || DAOTask.GetCurrentStatus(task.Id) != TzTaskStatus.Failed) DAOTask.UpdateStatus(task.Id, TzTaskStatus.InProgress);
                     if (!task.IsGroup)
                     {
                         DAOTask.UpdateMessage(task.Id, "Sending WOL broadcast for '{0}'...", client.Name);
@@ -323,7 +323,7 @@ namespace Brimelio.Manager.Server.TaskScheduling
                 {
                     if (client.Platform == ClientPlatform.Windows)
                     {
-                        DAOTask.UpdateStatus(task.Id, TzTaskStatus.InProgress);
+                        if (!task.IsGroup || DAOTask.GetCurrentStatus(task.Id) != TzTaskStatus.Failed) DAOTask.UpdateStatus(task.Id, TzTaskStatus.InProgress);
                         if (!task.IsGroup)
                         {
                             DAOTask.UpdateMessage(task.Id, "Logging off active user on '{0}'...", client.Name);
@@ -369,7 +369,7 @@ namespace Brimelio.Manager.Server.TaskScheduling
                 {
                     if (client.AgentType == AgentType.XTC || client.AgentType == AgentType.RDA || client.AgentType == AgentType.Console || client.AgentType == AgentType.Mini || client.AgentType == AgentType.TCP_Transport || client.AgentType == AgentType.ThinWorkbench)
                     {
-                        DAOTask.UpdateStatus(task.Id, TzTaskStatus.InProgress);
+                        if (!task.IsGroup || DAOTask.GetCurrentStatus(task.Id) != TzTaskStatus.Failed) DAOTask.UpdateStatus(task.Id, TzTaskStatus.InProgress);
                         if (!task.IsGroup)
                         {
                             DAOTask.UpdateMessage(task.Id, "Rebooting '{0}'...", client.Name);
@@ -425,7 +425,7 @@ namespace Brimelio.Manager.Server.TaskScheduling
                 {
                     if (client.AgentType == AgentType.XTC || client.AgentType == AgentType.RDA || client.AgentType == AgentType.Console || client.AgentType == AgentType.Mini || client.AgentType == AgentType.TCP_Transport || client.AgentType == AgentType.ThinWorkbench)
                     {
-                        DAOTask.UpdateStatus(task.Id, TzTaskStatus.InProgress);
+                        if (!task.IsGroup || DAOTask.GetCurrentStatus(task.Id) != TzTaskStatus.Failed) DAOTask.UpdateStatus(task.Id, TzTaskStatus.InProgress);
                         if (!task.IsGroup)
                         {
                             DAOTask.UpdateMessage(task.Id, "Shutting down '{0}'...", client.Name);
@@ -481,7 +481,7 @@ namespace Brimelio.Manager.Server.TaskScheduling
                     if (client.Platform == ClientPlatform.Windows)
                     {
                         string version = XtcAgentUpdate.Instance.LatestVersion;
-                        DAOTask.UpdateStatus(task.Id, TzTaskStatus.InProgress);
+                        if (!task.IsGroup || DAOTask.GetCurrentStatus(task.Id) != TzTaskStatus.Failed) DAOTask.UpdateStatus(task.Id, TzTaskStatus.InProgress);
                         if (!task.IsGroup)
                         {
                             DAOTask.UpdateMessage(task.Id, "Updating XTC Agent to version {0} on '{1}'...", version, client.Name);
@@ -574,7 +574,7 @@ namespace Brimelio.Manager.Server.TaskScheduling
                                 return;
                             }
 
-                            DAOTask.UpdateStatus(task.Id, TzTaskStatus.InProgress);
+                            if (!task.IsGroup || DAOTask.GetCurrentStatus(task.Id) != TzTaskStatus.Failed) DAOTask.UpdateStatus(task.Id, TzTaskStatus.InProgress);
                             if (!task.IsGroup)
                             {
                                 DAOTask.UpdateMessage(task.Id, "Updating firmware on '{0}' with '{1}'...", client.Name, task.Firmware);
@@ -650,7 +650,7 @@ namespace Brimelio.Manager.Server.TaskScheduling
                         // records Failure.
                         if (success = MgrRecovery.Instance.CanRecover)
                         {
-                            DAOTask.UpdateStatus(task.Id, TzTaskStatus.InProgress);
+                            if (!task.IsGroup || DAOTask.GetCurrentStatus(task.Id) != TzTaskStatus.Failed) DAOTask.UpdateStatus(task.Id, TzTaskStatus.InProgress);
                             if (!task.IsGroup)
                             {
                                 // Slashes are trimmed from the image name for display only. Backup
@@ -762,7 +762,7 @@ namespace Brimelio.Manager.Server.TaskScheduling
                 {
                     if (client.Platform == ClientPlatform.Windows)
                     {
-                        DAOTask.UpdateStatus(task.Id, TzTaskStatus.InProgress);
+                        if (!task.IsGroup || DAOTask.GetCurrentStatus(task.Id) != TzTaskStatus.Failed) DAOTask.UpdateStatus(task.Id, TzTaskStatus.InProgress);
                         if (!task.IsGroup)
                         {
                             DAOTask.UpdateMessage(task.Id, "Executing update '{0}' on '{1}'...", task.UpdateName, client.Name);
@@ -808,7 +808,7 @@ namespace Brimelio.Manager.Server.TaskScheduling
                 {
                     if (client.Platform == ClientPlatform.Linux_X86 || client.Platform == ClientPlatform.Linux_ARM)
                     {
-                        DAOTask.UpdateStatus(task.Id, TzTaskStatus.InProgress);
+                        if (!task.IsGroup || DAOTask.GetCurrentStatus(task.Id) != TzTaskStatus.Failed) DAOTask.UpdateStatus(task.Id, TzTaskStatus.InProgress);
                         if (!task.IsGroup)
                         {
                             DAOTask.UpdateMessage(task.Id, "Applying template '{0}' to '{1}'...", task.UpdateName, client.Name);
@@ -858,7 +858,7 @@ namespace Brimelio.Manager.Server.TaskScheduling
                 {
                     if (client.AgentType == AgentType.Console || client.AgentType == AgentType.TCP_Transport || client.AgentType == AgentType.ThinWorkbench || client.AgentType == AgentType.Mini)
                     {
-                        DAOTask.UpdateStatus(task.Id, TzTaskStatus.InProgress);
+                        if (!task.IsGroup || DAOTask.GetCurrentStatus(task.Id) != TzTaskStatus.Failed) DAOTask.UpdateStatus(task.Id, TzTaskStatus.InProgress);
                         if (!task.IsGroup)
                         {
                             DAOTask.UpdateMessage(task.Id, "Resetting configuration on '{0}'...", client.Name);
@@ -951,7 +951,7 @@ namespace Brimelio.Manager.Server.TaskScheduling
                         }
                         else
                         {
-                            DAOTask.UpdateStatus(task.Id, TzTaskStatus.InProgress);
+                            if (!task.IsGroup || DAOTask.GetCurrentStatus(task.Id) != TzTaskStatus.Failed) DAOTask.UpdateStatus(task.Id, TzTaskStatus.InProgress);
                             if (!task.IsGroup)
                             {
                                 DAOTask.UpdateMessage(task.Id, "Flashing BIOS on '" + client.Name + "' with '" + info.Name + "' (" + info.ModelString + " " + info.VersionString + ")...");
@@ -1012,7 +1012,8 @@ namespace Brimelio.Manager.Server.TaskScheduling
 
                 // Individual tasks always get this client's final result. For a group task the
                 // status sticks at Failure: once any client has written Failure, later clients
-                // leave the status unchanged and only add their operation message below.
+                // neither mark it InProgress above nor change it here, and only add their
+                // operation message below.
                 if (!task.IsGroup || (task.IsGroup && DAOTask.GetCurrentStatus(task.Id) != TzTaskStatus.Failed))
                 {
                     DAOTask.UpdateStatus(task.Id, success ? TzTaskStatus.Succeeded : TzTaskStatus.Failed);
