@@ -667,8 +667,13 @@ namespace Brimelio.Manager.Server.TC
                 finally
                 {
                     // Runs on every exit from the try, including early returns and lock retries,
-                    // and sets the final status from rc.
-                    DAOThinClientOperation.UpdateStatus(opId, rc ? ThinClientOperationStatus.SUCCEEDED : ThinClientOperationStatus.FAILED);
+                    // and sets the final status from rc. As in GroupApplyCfgTemplate, it is
+                    // skipped when the operation is Cancelled, so a cancellation recorded
+                    // elsewhere is not overwritten.
+                    if (!(DAOThinClientOperationBase.GetStatus(opId) == ThinClientOperationStatus.CANCELLED))
+                    {
+                        DAOThinClientOperation.UpdateStatus(opId, rc ? ThinClientOperationStatus.SUCCEEDED : ThinClientOperationStatus.FAILED);
+                    }
                 }
             }
             return rc;
