@@ -490,6 +490,40 @@ namespace Brimelio.Manager.Server.TC
                         return false;
                     }
 
+                    // As in GroupApplyCfgTemplate, the name is checked before ApplyTo, so a
+                    // rejected name leaves the stored configuration unchanged, whether or not the
+                    // configuration is then sent.
+                    if (changeHostname)
+                    {
+                        if (newHostname.IsEmpty())
+                        {
+                            ServerLog.LogError("New computer name is empty.");
+                            DAOThinClientOperation.UpdateStatus(opId, ThinClientOperationStatus.FAILED,
+                                    "New computer name is empty.");
+                            return false;
+                        }
+                        else if (!AutoNamingSettings.ValidComputerNameRegex.IsMatch(newHostname))
+                        {
+                            ServerLog.LogError("New computer name (\"" + newHostname + "\") has invalid format.");
+                            DAOThinClientOperation.UpdateStatus(opId, ThinClientOperationStatus.FAILED,
+                                    "New computer name (\"" + newHostname + "\") has invalid format.");
+                            return false;
+                        }
+                        else if (newHostname.Contains("."))
+                        {
+                            ServerLog.LogWarning("New computer name (\"" + newHostname + "\") contains invalid character '.'");
+                            DAOThinClientOperation.UpdateStatus(opId, ThinClientOperationStatus.Warning,
+                                    "WARNING: New computer name (\"" + newHostname + "\") contains invalid character '.'");
+                        }
+                        else if (newHostname.Length > 64)
+                        {
+                            ServerLog.LogError("New computer name (\"" + newHostname + "\") is longer than " + 64 + " characters.");
+                            DAOThinClientOperation.UpdateStatus(opId, ThinClientOperationStatus.FAILED,
+                                    "New computer name (\"" + newHostname + "\") is longer than " + 64 + " characters.");
+                            return false;
+                        }
+                    }
+
                     // The extra true argument is the only difference from the ApplyTo call in
                     // GroupApplyCfgTemplate.
                     if (rc = LinuxCfgTemplate.ApplyTo(templateName, cfgTcId, true))
