@@ -1,14 +1,17 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Net;
+using System.Net.Sockets;
 using System.Text.RegularExpressions;
 using System.Threading;
 using Brimelio.Manager.Client;
 using Brimelio.Manager.Common;
 using Brimelio.Manager.PelteVel;
 using CmDevice;
+using Newtonsoft.Json.Linq;
 using Xunit;
 
 namespace MgrService.Tests
@@ -92,6 +95,40 @@ namespace MgrService.Tests
                 Assert.Equal("1.2.3", tc.VersionString);
                 Assert.Equal(1024000, tc.RAMCap); // from the device's meminfo, read over FTP
                 client.ThinClient_Delete(device.Id);
+            }
+        }
+
+        [Fact]
+        public void ATcpProbeOfAnAddressThatDoesNotAnswerEndsAtTheDiscoveryTimeout()
+        {
+            // A server of its own that probes over TCP and waits 2 s for an answer.
+            string dir = Path.Combine(server.WorkDir, "tcp-discovery");
+            var second = new ServerProcess(dir, ServerFixture.FreePort(), ServerFixture.FreePort());
+            string settingsFile = Path.Combine(dir, "MgrSettings.json");
+            var settings = JObject.Parse(File.ReadAllText(settingsFile));
+            settings["TCPDiscovery"] = true;
+            settings["DiscoveryTimeout"] = 2000;
+            File.WriteAllText(settingsFile, settings.ToString());
+            // A listener whose queue is full and never accepted: a further connect gets no answer at all.
+            var silent = new TcpListener(IPAddress.Parse("127.0.0.73"), (int)settings["NxcTCPPort"]);
+            silent.Start(0);
+            var queued = Enumerable.Range(0, 3).Select(i => new TcpClient()).ToList();
+            queued.ForEach(c => c.ConnectAsync(IPAddress.Parse("127.0.0.73"), (int)settings["NxcTCPPort"]));
+            second.Start();
+            try
+            {
+                var other = RemotingClient.Create(null, "127.0.0.1", second.Port, ServerFixture.AdminUser, ServerFixture.AdminPassword, false);
+                Assert.True(other.Start(false));
+                var watch = Stopwatch.StartNew();
+                Assert.True(other.IPRange_Scan(new IpRange("127.0.0.73", "127.0.0.73", "255.0.0.0")));
+                Assert.True(watch.Elapsed < TimeSpan.FromSeconds(20), "the scan took " + watch.Elapsed);
+                other.Close();
+            }
+            finally
+            {
+                second.Stop();
+                queued.ForEach(c => c.Close());
+                silent.Stop();
             }
         }
     }

@@ -571,10 +571,11 @@ namespace Brimelio.Manager.Server.TC
                             MgrDiscovery.RegisterNxc(ip, product);                           
                         }
                     }
+                    // Called only once the connect attempt has finished, so it does not wait.
+                    // Connect failures surface here as SocketException. An attempt still pending
+                    // at the timeout is abandoned by the Close in the finally block.
+                    tcpClient.EndConnect(connResult);
                 }
-                // Every path that gets here calls EndConnect, and it waits for the connect attempt
-                // to finish. Connect failures surface here as SocketException.
-                tcpClient.EndConnect(connResult);
             }         
             catch (IOException ex)
             {
