@@ -1933,10 +1933,11 @@ namespace Brimelio.Manager.Server.TC
                     return;
 
                 // The task set is shared by the automatic, manual and refresh sweeps, and each
-                // worker removes its own entry when it ends. Any entry still present means an
-                // earlier sweep is queued or running, so this pass is skipped rather than clearing
-                // entries that another sweep is still waiting on.
-                if (_queuedOrRunningTasks != null && _queuedOrRunningTasks.Count > 0)
+                // worker removes its own entry when it ends. A task cancelled before it started
+                // never runs its worker and keeps its entry, but is completed. Any entry not yet
+                // completed means an earlier sweep is queued or running, so this pass is skipped
+                // rather than clearing entries that another sweep is still waiting on.
+                if (_queuedOrRunningTasks != null && _queuedOrRunningTasks.Values.Any(t => !t.IsCompleted))
                 {
                     ServerLog.LogDebug("Tasks previously queued or running: " + _queuedOrRunningTasks.Count);
                     return;
