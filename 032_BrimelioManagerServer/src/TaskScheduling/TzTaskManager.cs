@@ -226,6 +226,18 @@ namespace Brimelio.Manager.Server.TaskScheduling
             return iddst;
         }
 
+        /// <summary>
+        /// Marks the task In progress as a client's work starts. A group task that a client has
+        /// already failed stays Failed, so a client started later does not hide that failure.
+        /// </summary>
+        private static void MarkInProgress(ScheduledTask task)
+        {
+            if (!task.IsGroup || DAOTask.GetCurrentStatus(task.Id) != TzTaskStatus.Failed)
+            {
+                DAOTask.UpdateStatus(task.Id, TzTaskStatus.InProgress);
+            }
+        }
+
         private void DoClientTask(ScheduledTask task, CancellationToken token, string clientId = null)
         {
             MgrRPCOperation op = null;
@@ -291,7 +303,7 @@ namespace Brimelio.Manager.Server.TaskScheduling
                 // there is only appended, and only for failures and unsupported clients.
                 if (task.Action == TaskAction.Wake)
                 {
-                    if (!task.IsGroup || DAOTask.GetCurrentStatus(task.Id) != TzTaskStatus.Failed) DAOTask.UpdateStatus(task.Id, TzTaskStatus.InProgress);
+                    MarkInProgress(task);
                     if (!task.IsGroup)
                     {
                         DAOTask.UpdateMessage(task.Id, "Sending WOL broadcast for '{0}'...", client.Name);
@@ -323,7 +335,7 @@ namespace Brimelio.Manager.Server.TaskScheduling
                 {
                     if (client.Platform == ClientPlatform.Windows)
                     {
-                        if (!task.IsGroup || DAOTask.GetCurrentStatus(task.Id) != TzTaskStatus.Failed) DAOTask.UpdateStatus(task.Id, TzTaskStatus.InProgress);
+                        MarkInProgress(task);
                         if (!task.IsGroup)
                         {
                             DAOTask.UpdateMessage(task.Id, "Logging off active user on '{0}'...", client.Name);
@@ -369,7 +381,7 @@ namespace Brimelio.Manager.Server.TaskScheduling
                 {
                     if (client.AgentType == AgentType.XTC || client.AgentType == AgentType.RDA || client.AgentType == AgentType.Console || client.AgentType == AgentType.Mini || client.AgentType == AgentType.TCP_Transport || client.AgentType == AgentType.ThinWorkbench)
                     {
-                        if (!task.IsGroup || DAOTask.GetCurrentStatus(task.Id) != TzTaskStatus.Failed) DAOTask.UpdateStatus(task.Id, TzTaskStatus.InProgress);
+                        MarkInProgress(task);
                         if (!task.IsGroup)
                         {
                             DAOTask.UpdateMessage(task.Id, "Rebooting '{0}'...", client.Name);
@@ -425,7 +437,7 @@ namespace Brimelio.Manager.Server.TaskScheduling
                 {
                     if (client.AgentType == AgentType.XTC || client.AgentType == AgentType.RDA || client.AgentType == AgentType.Console || client.AgentType == AgentType.Mini || client.AgentType == AgentType.TCP_Transport || client.AgentType == AgentType.ThinWorkbench)
                     {
-                        if (!task.IsGroup || DAOTask.GetCurrentStatus(task.Id) != TzTaskStatus.Failed) DAOTask.UpdateStatus(task.Id, TzTaskStatus.InProgress);
+                        MarkInProgress(task);
                         if (!task.IsGroup)
                         {
                             DAOTask.UpdateMessage(task.Id, "Shutting down '{0}'...", client.Name);
@@ -481,7 +493,7 @@ namespace Brimelio.Manager.Server.TaskScheduling
                     if (client.Platform == ClientPlatform.Windows)
                     {
                         string version = XtcAgentUpdate.Instance.LatestVersion;
-                        if (!task.IsGroup || DAOTask.GetCurrentStatus(task.Id) != TzTaskStatus.Failed) DAOTask.UpdateStatus(task.Id, TzTaskStatus.InProgress);
+                        MarkInProgress(task);
                         if (!task.IsGroup)
                         {
                             DAOTask.UpdateMessage(task.Id, "Updating XTC Agent to version {0} on '{1}'...", version, client.Name);
@@ -574,7 +586,7 @@ namespace Brimelio.Manager.Server.TaskScheduling
                                 return;
                             }
 
-                            if (!task.IsGroup || DAOTask.GetCurrentStatus(task.Id) != TzTaskStatus.Failed) DAOTask.UpdateStatus(task.Id, TzTaskStatus.InProgress);
+                            MarkInProgress(task);
                             if (!task.IsGroup)
                             {
                                 DAOTask.UpdateMessage(task.Id, "Updating firmware on '{0}' with '{1}'...", client.Name, task.Firmware);
@@ -650,7 +662,7 @@ namespace Brimelio.Manager.Server.TaskScheduling
                         // records Failure.
                         if (success = MgrRecovery.Instance.CanRecover)
                         {
-                            if (!task.IsGroup || DAOTask.GetCurrentStatus(task.Id) != TzTaskStatus.Failed) DAOTask.UpdateStatus(task.Id, TzTaskStatus.InProgress);
+                            MarkInProgress(task);
                             if (!task.IsGroup)
                             {
                                 // Slashes are trimmed from the image name for display only. Backup
@@ -762,7 +774,7 @@ namespace Brimelio.Manager.Server.TaskScheduling
                 {
                     if (client.Platform == ClientPlatform.Windows)
                     {
-                        if (!task.IsGroup || DAOTask.GetCurrentStatus(task.Id) != TzTaskStatus.Failed) DAOTask.UpdateStatus(task.Id, TzTaskStatus.InProgress);
+                        MarkInProgress(task);
                         if (!task.IsGroup)
                         {
                             DAOTask.UpdateMessage(task.Id, "Executing update '{0}' on '{1}'...", task.UpdateName, client.Name);
@@ -808,7 +820,7 @@ namespace Brimelio.Manager.Server.TaskScheduling
                 {
                     if (client.Platform == ClientPlatform.Linux_X86 || client.Platform == ClientPlatform.Linux_ARM)
                     {
-                        if (!task.IsGroup || DAOTask.GetCurrentStatus(task.Id) != TzTaskStatus.Failed) DAOTask.UpdateStatus(task.Id, TzTaskStatus.InProgress);
+                        MarkInProgress(task);
                         if (!task.IsGroup)
                         {
                             DAOTask.UpdateMessage(task.Id, "Applying template '{0}' to '{1}'...", task.UpdateName, client.Name);
@@ -858,7 +870,7 @@ namespace Brimelio.Manager.Server.TaskScheduling
                 {
                     if (client.AgentType == AgentType.Console || client.AgentType == AgentType.TCP_Transport || client.AgentType == AgentType.ThinWorkbench || client.AgentType == AgentType.Mini)
                     {
-                        if (!task.IsGroup || DAOTask.GetCurrentStatus(task.Id) != TzTaskStatus.Failed) DAOTask.UpdateStatus(task.Id, TzTaskStatus.InProgress);
+                        MarkInProgress(task);
                         if (!task.IsGroup)
                         {
                             DAOTask.UpdateMessage(task.Id, "Resetting configuration on '{0}'...", client.Name);
@@ -951,7 +963,7 @@ namespace Brimelio.Manager.Server.TaskScheduling
                         }
                         else
                         {
-                            if (!task.IsGroup || DAOTask.GetCurrentStatus(task.Id) != TzTaskStatus.Failed) DAOTask.UpdateStatus(task.Id, TzTaskStatus.InProgress);
+                            MarkInProgress(task);
                             if (!task.IsGroup)
                             {
                                 DAOTask.UpdateMessage(task.Id, "Flashing BIOS on '" + client.Name + "' with '" + info.Name + "' (" + info.ModelString + " " + info.VersionString + ")...");
