@@ -1,4 +1,5 @@
 using System.IO;
+using Brimelio.Manager.Remoting.AccessControl;
 using MySqlConnector;
 using Xunit;
 
@@ -32,6 +33,25 @@ namespace MgrService.Tests
             Assert.False(ServerProcess.Listening(second.PerCallPort));
             Assert.False(ServerProcess.Listening(second.RpcPort));
             Assert.False(ServerProcess.Listening(second.HttpPort));
+        }
+
+        [Fact]
+        public void TheAccessModeSetByAnAdministratorOutlastsARestart()
+        {
+            // The other case here stops this collection's server: start it afresh.
+            server.Server.Stop();
+            server.Server.Start();
+            var client = server.SignIn();
+            Assert.True(client.Start(false));
+            Assert.True(client.AccessControl_SaveSettings(new AccessControlSettings { ExplicitAccessOnly = true }));
+            client.Close();
+
+            server.Server.Stop();
+            server.Server.Start();
+            client = server.SignIn();
+            Assert.True(client.Start(false));
+            Assert.True(client.AccessControl_GetSettings().ExplicitAccessOnly);
+            client.Close();
         }
     }
 

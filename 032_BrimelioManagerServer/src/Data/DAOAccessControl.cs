@@ -943,14 +943,11 @@ END");
             try
             {
                 // Settings are written right after their table exists. This writes every property
-                // of a fresh AccessControlSettings and replaces any stored values with them.
+                // of the stored settings back, a default where nothing is stored yet.
                 CreateSettingsTable();
 
                 // Write default Access Control "Settings" information to the `access_settings` table...
-                InsertOrUpdateSettings(new AccessControlSettings
-                {
-                    ExplicitAccessOnly = false
-                });
+                InsertOrUpdateSettings(GetSettings());
 
                 CreateRolesTable();
 
