@@ -293,17 +293,14 @@ namespace Brimelio.Manager.Console
 
                             rem.ThinClientGroup_Update(configGroup);
                             {
-                                // This runs on the dialog's worker thread and removes a tree node
-                                // directly.
-                                node.Parent.Nodes.Remove(node);
-                                if (bPrev)
+                                // This runs on the dialog's worker thread, so the tree node is
+                                // removed on the UI thread. The parent stays the restore target,
+                                // and the SelectTcGroup call below shows it in place of the
+                                // deleted group.
+                                this.Invoke(new MethodInvoker(delegate
                                 {
-                                    // Clearing the field after a successful removal means the
-                                    // SelectTcGroup call below receives null and returns without
-                                    // doing anything. The parent stays the restore target only
-                                    // when the update did not succeed.
-                                    tcTreeView.PreviouslySelectedNode = null;
-                                }
+                                    node.Parent.Nodes.Remove(node);
+                                }));
                             }
                         }
                     };

@@ -84,6 +84,23 @@ namespace MgrConsole.Tests
         }
 
         [Fact]
+        public void GroupTree_DeletingTheSelectedGroupShowsItsParent()
+        {
+            int dock = c.Client.ThinClientGroup_Insert(0, ThinClientGroupType.Logical, "Dock", "");
+            c.Click(c.Node("tcTreeView", t => (t as ThinClientGroup)?.Id == 0));
+            c.Press("refreshToolStripButton");
+            c.Click(Group("Dock"));
+            c.Click(Group("Dock"), MouseButtons.Right);
+            IAsyncResult delete = c.Begin(() => c.Press("tcGroupDeleteToolStripMenuItem"));
+            Assert.Contains("'Dock'", c.Answer(DialogResult.OK));
+            c.Wait(delete);
+            TzTreeView tree = c.Field<TzTreeView>("tcTreeView");
+            Assert.Null(c.Ui(() => tree.FindNode(dock)));
+            Assert.Equal(0, c.Ui(() => c.Field<int>("currentGroupId")));
+            Assert.True(c.Ui(() => tree.SelectedNode?.Tag is ThinClientGroup g && g.Id == 0));
+        }
+
+        [Fact]
         public void GroupTree_GroupRefreshDropsNeighbouringSubgroupsDeletedElsewhere()
         {
             c.Click(c.Node("tcTreeView", t => (t as ThinClientGroup)?.Id == 0));
