@@ -128,16 +128,15 @@ namespace Brimelio.Manager.Console
                             DisableAutoRefreshTask();
                             if (IsManuallyRefreshing()) CancelManualRefresh();
 
-                            // The tree node is moved before the server call. If
-                            // ThinClientGroup_ChangeParent throws, the empty catch swallows the
-                            // error and the tree shows the move even though the server never
-                            // recorded it.
+                            // The tree node is moved after the server call. If
+                            // ThinClientGroup_ChangeParent throws, the catch shows the error and
+                            // the tree keeps the group where the server has it.
+                            rem.ThinClientGroup_ChangeParent(tcClip.Id, tcGrpId);
                             var tcNodeSrc = tcTreeView.FindNode(tcClip.Id);
                             // This clears the gray text that Cut applied to the node.
                             tcNodeSrc.ForeColor = SystemColors.WindowText;
                             tcNodeSrc.Parent.Nodes.Remove(tcNodeSrc);
                             tcNode.Nodes.Add(tcNodeSrc);
-                            rem.ThinClientGroup_ChangeParent(tcClip.Id, tcGrpId);
                             UpdateTcGroupNode(tcGrpId);
                         }
                     }
@@ -152,8 +151,9 @@ namespace Brimelio.Manager.Console
                     }
                 }
             }
-            catch
+            catch (Exception ex)
             {
+                MessageBox.Show(this, ex.Message, "Error Pasting Thin Client Group", MessageBoxButtons.OK, MessageBoxIcon.Error);
             }
             finally
             {
