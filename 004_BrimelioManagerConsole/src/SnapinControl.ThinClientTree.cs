@@ -175,9 +175,9 @@ namespace Brimelio.Manager.Console
                 if ((ShowDialog(tzGrpForm) == System.Windows.Forms.DialogResult.OK) && tzGrpForm.Valid)
                 {
                     var progDialog = new ProgressDialogBox(null, "Creating new group '{0}'...", tzGrpForm.Group.Name);
-                    // This handler runs inside the progress dialog's worker, and it touches the
-                    // tree from there. PopulateGroupNode marshals itself to the UI thread through
-                    // BeginInvoke, so the new node may appear after Complete is called.
+                    // This handler runs inside the progress dialog's worker. PopulateGroupNode
+                    // marshals itself to the UI thread through BeginInvoke, so the new node may
+                    // appear after Complete is called.
                     progDialog.DoWork += (workSender, workArgs) =>
                     {
                         DisableAutoRefreshTask();
@@ -197,17 +197,17 @@ namespace Brimelio.Manager.Console
 
                         PopulateGroupNode(newGrpId);
                         progDialog.Complete();
-
-                        if (tcTreeView.RightClickedNode != null)
-                        {
-                            tcTreeView.RightClickedNode.Expand();
-                        }
-
-                        // Auto refresh is re-enabled only at the end of this worker. If the insert
-                        // throws, auto refresh stays disabled.
-                        EnableAutoRefreshTask();
                     };
                     progDialog.ShowDialog();
+
+                    if (tcTreeView.RightClickedNode != null)
+                    {
+                        tcTreeView.RightClickedNode.Expand();
+                    }
+
+                    // The worker disables auto refresh, and this line re-enables it after the
+                    // modal dialog closes, also when the insert throws.
+                    EnableAutoRefreshTask();
                 }
             }
 
