@@ -491,11 +491,16 @@ namespace Brimelio.Manager.Console
                     {
                         rem.ThinClientGroup_Update(tzGrpForm.Group);
                         // The node is refreshed from the server first, so the label shows the new
-                        // name and the recomputed client count. For example, "Lab (12)".
-                        group = UpdateTcGroupNode(group.Id).Tag as ThinClientGroup;
-                        TreeNode tcNode = tcTreeView.FindNode(group.Id);
-                        tcNode.Text = string.Format("{0} ({1})", group.Name, group.ClientCount);
-                        tcNode.Tag = group;
+                        // name and the recomputed client count. For example, "Lab (12)". This
+                        // runs on the dialog's worker thread, so the node is changed on the UI
+                        // thread.
+                        this.Invoke(new MethodInvoker(delegate
+                        {
+                            group = UpdateTcGroupNode(group.Id).Tag as ThinClientGroup;
+                            TreeNode tcNode = tcTreeView.FindNode(group.Id);
+                            tcNode.Text = string.Format("{0} ({1})", group.Name, group.ClientCount);
+                            tcNode.Tag = group;
+                        }));
 
                         DoRefresh();
                     };
