@@ -854,7 +854,7 @@ namespace Brimelio.Manager.Console
                 // in progress.
                 lock (dropList)
                 {
-                    tcTreeView.SelectNode(currentGroupId);
+                    this.Invoke(new MethodInvoker(() => tcTreeView.SelectNode(currentGroupId)));
 
                     foreach (var tzTc in dropList)
                     {
@@ -866,7 +866,7 @@ namespace Brimelio.Manager.Console
                     }
                 }
 
-                UpdateTcGroupNode(targetGroupId);
+                this.Invoke(new MethodInvoker(() => UpdateTcGroupNode(targetGroupId)));
                 RequestRefresh();
             };
             progDialog.ShowDialog();
@@ -886,7 +886,7 @@ namespace Brimelio.Manager.Console
 
                 lock (dropList)
                 {
-                    tcTreeView.SelectNode(currentGroupId);
+                    this.Invoke(new MethodInvoker(() => tcTreeView.SelectNode(currentGroupId)));
 
                     foreach (var tzTc in dropList)
                     {
@@ -894,9 +894,12 @@ namespace Brimelio.Manager.Console
                             tzTc.Name, tzTc.Id, tzTc.LastIP, targetGroupId);
                         rem.ThinClient_Move(tzTc.Id, tzTc.GroupId, targetGroupId);
                         // The client's old group and the target group both lose or gain a member.
-                        // Both nodes are updated after each client moves.
-                        UpdateTcGroupNode(targetGroupId);
-                        UpdateTcGroupNode(tzTc.GroupId);
+                        // Both nodes are updated after each client moves, on the UI thread.
+                        this.Invoke(new MethodInvoker(() =>
+                        {
+                            UpdateTcGroupNode(targetGroupId);
+                            UpdateTcGroupNode(tzTc.GroupId);
+                        }));
                     }
                 }
 
