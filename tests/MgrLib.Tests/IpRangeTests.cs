@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.Threading;
 using Brimelio.Manager.Common;
 using Xunit;
 
@@ -21,6 +23,17 @@ namespace MgrLib.Tests
             Assert.False(range.Contains("127.0.0.1"));
             range.Start = "127.0.0.1";
             Assert.True(range.Contains("127.0.0.1"));
+        }
+
+        [Fact]
+        public void IpListEndsAtTheHighestAddress()
+        {
+            List<string> list = null;
+            Thread thread = new Thread(() => list = IpRange.GetIpList("255.255.255.254", "255.255.255.255"));
+            thread.Start();
+            if (!thread.Join(5000))
+                thread.Abort();
+            Assert.Equal(new[] { "255.255.255.254", "255.255.255.255" }, list);
         }
     }
 }

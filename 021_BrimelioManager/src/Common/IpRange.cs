@@ -409,9 +409,10 @@ namespace Brimelio.Manager.Common
 					ip2 = temp;
 				}
 
-				for (uint i = ip1; i <= ip2; i++)
+				// A ulong counter, as a uint one wraps to zero after 255.255.255.255.
+				for (ulong i = ip1; i <= ip2; i++)
 				{
-					ipList.Add(NetUtils.UintToIPv4String(i));
+					ipList.Add(NetUtils.UintToIPv4String((uint) i));
 				}
 			}
 
@@ -438,9 +439,9 @@ namespace Brimelio.Manager.Common
 						ip2 = temp;
 					}
 
-					for (uint i = ip1; i <= ip2; i++)
+					for (ulong i = ip1; i <= ip2; i++)
 					{
-						ipList.Add(NetUtils.UintToIPv4(i));
+						ipList.Add(NetUtils.UintToIPv4((uint) i));
 					}
 				}
 			}
