@@ -23,11 +23,10 @@ namespace Brimelio.Manager.Toolkit
         internal readonly Dictionary<S, K> _subDictionary = new Dictionary<S, K>();
         internal readonly Dictionary<K, S> _primaryToSubKeyMap = new Dictionary<K, S>();
         /// <summary>
-        /// The default ReaderWriterLockSlim does not allow recursion. Remove and Clear raise their
-        /// change events while holding the write lock, so a handler that reads this dictionary from
-        /// inside those events gets a LockRecursionException.
+        /// Remove and Clear raise their change events while holding the write lock, so the lock
+        /// allows recursion: a handler may read this dictionary from inside those events.
         /// </summary>
-        private ReaderWriterLockSlim _readWriteLock = new ReaderWriterLockSlim();
+        private ReaderWriterLockSlim _readWriteLock = new ReaderWriterLockSlim(LockRecursionPolicy.SupportsRecursion);
         private const string CountString = "Count";
         private const string IndexerName = "Item[]";
         private const string KeysName = "Keys";
