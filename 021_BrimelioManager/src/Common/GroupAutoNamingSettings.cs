@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.Linq;
 using System.Text;
 using System.Text.RegularExpressions;
 using Brimelio.Manager.Logging;
@@ -37,6 +38,11 @@ namespace Brimelio.Manager.Common
         /// bracket, e.g. "-TC&lt;index&gt;".
         /// </summary>
         public static readonly Regex StartsOrEndsInvalidCharsRegex = new Regex(@"(?:^[^a-zA-Z0-9<>]+.*)|(?:.*[^a-zA-Z0-9<>]+$)");
+        /// <summary>
+        /// One field of ToCsvString's text: quoted, with its quotes doubled, or else plain up to the
+        /// next comma, so text without quoted fields splits as at every comma.
+        /// </summary>
+        private static readonly Regex CsvFieldRegex = new Regex(@"(?<=^|,)(?:""((?:[^""]|"""")*)""(?=,|$)|[^,]*)");
 
         /// <summary>Gets or sets the ID of the associated group.</summary>
         [Browsable(false)]
@@ -766,19 +772,21 @@ namespace Brimelio.Manager.Common
         public string ToCsvString()
         {
             StringBuilder builder = new StringBuilder();
-            // Fields are written as-is with no quoting. Domain fields appear only when JoinDomain
-            // is true, and the password only after a username, in encrypted hex form.
-            builder.Append($"{GroupId},{GroupName},{NamingPattern}");
+            // A field holding a comma, or starting with a quote, is quoted with its quotes doubled,
+            // as TryParse reads it; other fields are written as-is. Domain fields appear only when
+            // JoinDomain is true, and the password only after a username, in encrypted hex form.
+            string Field(string value) => value != null && (value.Contains(",") || value.StartsWith("\"")) ? "\"" + value.Replace("\"", "\"\"") + "\"" : value;
+            builder.Append($"{GroupId},{Field(GroupName)},{NamingPattern}");
             if (JoinDomain)
             {
-                builder.Append($",{ConfigBool.ToLowerString(JoinDomain)},{DomainName}");
+                builder.Append($",{ConfigBool.ToLowerString(JoinDomain)},{Field(DomainName)}");
 
                 if (!DomainOu.IsEmpty())
-                    builder.Append($",{DomainOu}");
+                    builder.Append($",{Field(DomainOu)}");
 
                 if (!Username.IsEmpty())
                 {
-                    builder.Append($",{Username}");
+                    builder.Append($",{Field(Username)}");
 
                     if (!Password.IsEmpty())
                         builder.Append($",{EncryptedPass}");
@@ -806,15 +814,15 @@ namespace Brimelio.Manager.Common
         /// <returns>Returns true if the string was parsed as a GroupAutoNamingSettings object.</returns>
         public static bool TryParse(string valueString, out GroupAutoNamingSettings settings)
         {
-            // Needs at least three comma-separated fields, the first an integer group ID. Later
-            // fields are optional, and an unparsable JoinDomain stays false. Any exception is
-            // logged, and the result is false with null settings.
+            // Needs at least three comma-separated fields, the first an integer group ID; a quoted
+            // field may hold commas. Later fields are optional, and an unparsable JoinDomain stays
+            // false. Any exception is logged, and the result is false with null settings.
             settings = null;
             try
             {
                 if (!valueString.IsEmpty() && valueString.Contains(","))
                 {
-                    string[] split = valueString.Split(',');
+                    string[] split = CsvFieldRegex.Matches(valueString).Cast<Match>().Select(m => m.Groups[1].Success ? m.Groups[1].Value.Replace("\"\"", "\"") : m.Value).ToArray();
                     if (split.Length > 2)
                     {
                         int gid = -1;
