@@ -35,5 +35,11 @@ namespace MgrLib.Tests
                 thread.Abort();
             Assert.Equal(new[] { "255.255.255.254", "255.255.255.255" }, list);
         }
+
+        [Fact]
+        public void SingleAddressRangeContainsItsAddress()
+        {
+            Assert.True(new IpRange("127.0.0.2", "", "255.0.0.0").Contains("127.0.0.2"));
+        }
     }
 }

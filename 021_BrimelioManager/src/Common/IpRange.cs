@@ -107,11 +107,12 @@ namespace Brimelio.Manager.Common
 		{
 			get
 			{
-				if (endIpBytes == null && endIp != null)
+				// A range with no end holds its start address alone.
+				if (endIpBytes == null && (endIp ?? startIp) != null)
 				{
-					endIpBytes = endIp.GetAddressBytes();
+					endIpBytes = (endIp ?? startIp).GetAddressBytes();
 				}
-				else if (endIp == null)
+				else if ((endIp ?? startIp) == null)
 				{
 					endIpBytes = null;
 				}
@@ -452,7 +453,7 @@ namespace Brimelio.Manager.Common
 
 		public List<string> GetIpList()
 		{
-			return GetIpList(Start, End);
+			return GetIpList(Start, endIp == null ? Start : End);
 		}
 
 		/// <summary>
