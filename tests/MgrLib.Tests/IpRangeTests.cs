@@ -41,5 +41,12 @@ namespace MgrLib.Tests
         {
             Assert.True(new IpRange("127.0.0.2", "", "255.0.0.0").Contains("127.0.0.2"));
         }
+
+        [Fact]
+        public void SingleAddressRangeReadsBackFromCsv()
+        {
+            IpRange range = new IpRange("127.0.0.2", "", "255.0.0.0");
+            Assert.Equal("127.0.0.2-127.0.0.2-255.0.0.0", IpRange.ParseCsvString(range.ToCsvString()).RangeString);
+        }
     }
 }

@@ -320,6 +320,11 @@ namespace Brimelio.Manager.Common
 							{
 								range.End = temp.ToString();
 							}
+							else if (StringExtensions.IsEmpty(parts[i]))
+							{
+								// ToCsvString leaves the end empty for a range of one address.
+								range.End = range.Start;
+							}
 							else
 							{
 								return null;
