@@ -48,5 +48,12 @@ namespace MgrLib.Tests
             IpRange range = new IpRange("127.0.0.2", "", "255.0.0.0");
             Assert.Equal("127.0.0.2-127.0.0.2-255.0.0.0", IpRange.ParseCsvString(range.ToCsvString()).RangeString);
         }
+
+        [Fact]
+        public void EnabledRangeWithoutMaskReadsBackEnabled()
+        {
+            IpRange range = new IpRange("127.0.0.2", "127.0.0.3", "");
+            Assert.True(IpRange.Parse(range.ToString()).Enabled);
+        }
     }
 }

@@ -266,13 +266,14 @@ namespace Brimelio.Manager.Common
 								return null;
 							}
 						}
-						else if (i == 2)
+						else if (i == 2 && (parts.Length > 3 || IPAddress.TryParse(parts[i].Trim(), out temp)))
 						{
 							range.SubnetMask = IPAddress.TryParse(parts[i].Trim(), out temp) ? temp.ToString() : "";
 						}
-						else if (i == 3)
+						else if (i == 2 || i == 3)
 						{
-							range.Enabled = parts[3].Trim().Equals("enabled", StringComparison.OrdinalIgnoreCase);
+							// The flag is the third field when ToString wrote no mask.
+							range.Enabled = parts[i].Trim().Equals("enabled", StringComparison.OrdinalIgnoreCase);
 						}
 					}
 				}
