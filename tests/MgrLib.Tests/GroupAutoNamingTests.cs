@@ -23,5 +23,14 @@ namespace MgrLib.Tests
             Assert.Equal("OU=Thin,DC=corp,DC=local", read.DomainOu);
             Assert.Equal("joiner", read.Username);
         }
+
+        [Fact]
+        public void DomainOuAndUserWithoutPasswordReadBackFromCsv()
+        {
+            GroupAutoNamingSettings settings = new GroupAutoNamingSettings(1, "LAB-<index>", true, "corp.local", "OU=Thin", "joiner");
+            Assert.True(GroupAutoNamingSettings.TryParse(settings.ToCsvString(), out GroupAutoNamingSettings read));
+            Assert.Equal("OU=Thin", read.DomainOu);
+            Assert.Equal("joiner", read.Username);
+        }
     }
 }

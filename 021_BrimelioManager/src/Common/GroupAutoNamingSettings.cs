@@ -781,10 +781,11 @@ namespace Brimelio.Manager.Common
             {
                 builder.Append($",{ConfigBool.ToLowerString(JoinDomain)},{Field(DomainName)}");
 
+                // With an OU the user and password fields are always written, empty or not, as
+                // TryParse finds the OU only among eight fields.
                 if (!DomainOu.IsEmpty())
-                    builder.Append($",{Field(DomainOu)}");
-
-                if (!Username.IsEmpty())
+                    builder.Append($",{Field(DomainOu)},{Field(Username)},{(Username.IsEmpty() || Password.IsEmpty() ? "" : EncryptedPass)}");
+                else if (!Username.IsEmpty())
                 {
                     builder.Append($",{Field(Username)}");
 
