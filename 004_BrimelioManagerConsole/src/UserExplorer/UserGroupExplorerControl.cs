@@ -92,7 +92,8 @@ namespace Brimelio.Manager.Console.UserExplorer
 		private void InitControl()
 		{
 			// Any failure here (no rights on HKLM, a value of another kind) is swallowed. The list
-			// then keeps the designer's plain ascending sort and no column sorter is installed.
+			// then gets a column sorter with the defaults, which a column click changes but cannot
+			// store.
 			try
 			{
 				_rKey = Registry.LocalMachine.CreateSubKey (CONSOLE_REG_SUBKEY_PATH);   
@@ -103,7 +104,11 @@ namespace Brimelio.Manager.Console.UserExplorer
 															 (SortOrder)_rKey.GetValue(GRP_SORT_ORDER_VALUE, 1));
 				this.listView.ListViewItemSorter = _lvGRPSorter;
 			}
-			catch {}
+			catch
+			{
+				_lvGRPSorter = new GroupListViewColumnSorter(0, SortOrder.Ascending);
+				this.listView.ListViewItemSorter = _lvGRPSorter;
+			}
 			
 
 			_rem = RemotingClient.GetInstance();
