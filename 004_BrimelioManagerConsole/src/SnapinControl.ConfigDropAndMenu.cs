@@ -664,9 +664,10 @@ namespace Brimelio.Manager.Console
                         type = ConfigGroupType.DomainUser;
                     }
 
-                    // Any existing entry with the same domain and name is refused, including this
-                    // entry itself. Saving unchanged values therefore reports a duplicate.
-                    if (!this.rem.ConfigGroup_DomainUserExists(type, usrForm.Domain, usrForm.UserName))
+                    // The check is skipped while type, domain and name are unchanged, or it would
+                    // find the edited entry itself and report a duplicate.
+                    if ((type == currentCfgGroup.Type && usrForm.Domain == currentCfgGroup.Domain && usrForm.UserName == currentCfgGroup.Name)
+                        || !this.rem.ConfigGroup_DomainUserExists(type, usrForm.Domain, usrForm.UserName))
                     {
                         // The cached object is changed before the server update. If the update
                         // throws, the cache keeps the new values.

@@ -9,7 +9,7 @@ using static MgrConsole.Tests.ConsoleFixture;
 
 namespace MgrConsole.Tests
 {
-    /// <summary>The configuration and user tab: a group added under the domain root shows in the tree and list; a domain user added there too (DomainUsrForm), once.</summary>
+    /// <summary>The configuration and user tab: a group added under the domain root shows in the tree and list; a domain user added there too (DomainUsrForm), once; a domain user edited.</summary>
     [Collection("console")]
     public class UserTabTests
     {
@@ -56,6 +56,37 @@ namespace MgrConsole.Tests
             ConfigGroup user = c.Client.ConfigGroup_GetList(root).Single(g => g.Name == "labuser");
             Assert.True(c.Client.ConfigGroup_DomainUserExists(ConfigGroupType.DomainUser, Environment.UserDomainName, "labuser"));
             c.Client.ConfigGroup_DeleteGroup(grp.Id);
+            c.Client.ConfigGroup_DeleteGroup(user.Id);
+        }
+
+        private ConfigGroup Row(string name)
+        {
+            ObjectListView list = c.Field<ObjectListView>("cfgObjectListView");
+            ConfigGroup g = null;
+            Until(() => (g = c.Ui(() => list.Objects.Cast<ConfigGroup>().FirstOrDefault(o => o.Name == name))) != null, name + " in the list");
+            return g;
+        }
+
+        [Fact]
+        public void DomainUserSavedWithOnlyItsCommentChanged()
+        {
+            int root = c.Client.ConfigGroup_GetRootId(ConfigGroupType.DomainRoot);
+            c.Click(Node(root));
+            c.Click(Node(root), MouseButtons.Right);
+            c.Modal<DomainUsrForm>(() => c.Press("cfgAddUserToolStripMenuItem"), f =>
+            {
+                Field<ComboBox>(f, "cbDomain").Text = Environment.UserDomainName;
+                Field<ComboBox>(f, "cbName").Text = "edituser";
+                Press(f, "bOK");
+            });
+            ConfigGroup user = Row("edituser");
+            c.Click(c.Field<ObjectListView>("cfgObjectListView"), user, MouseButtons.Right);
+            c.Modal<DomainUsrForm>(() => c.Press("cfgEditUserToolStripMenuItem"), f =>
+            {
+                Field<TextBox>(f, "tbComment").Text = "lab account";
+                Press(f, "bOK");
+            });
+            Assert.Equal("lab account", c.Client.ConfigGroup_Get(user.Id).Description);
             c.Client.ConfigGroup_DeleteGroup(user.Id);
         }
     }
