@@ -600,6 +600,7 @@ namespace Brimelio.Manager.Console
                     if (existingId == -1 || existingId == currentCfgGroup.Id)
                     {
                         currentCfgGroup.Label = usrForm.UserName;
+                        currentCfgGroup.Name = usrForm.UserName;
                         currentCfgGroup.Description = usrForm.Comment;
 
                         rem.ConfigGroup_UpdateInfo(currentCfgGroup.Id, ClientPlatform.Windows, currentCfgGroup.Type, currentCfgGroup.Label, currentCfgGroup.Name, currentCfgGroup.Domain, currentCfgGroup.Description);

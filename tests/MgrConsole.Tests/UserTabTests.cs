@@ -9,7 +9,7 @@ using static MgrConsole.Tests.ConsoleFixture;
 
 namespace MgrConsole.Tests
 {
-    /// <summary>The configuration and user tab: a group added under the domain root shows in the tree and list; a domain user added there too (DomainUsrForm), once; a domain user edited.</summary>
+    /// <summary>The configuration and user tab: a group added under the domain root shows in the tree and list; a domain user added there too (DomainUsrForm), once; domain and local users edited.</summary>
     [Collection("console")]
     public class UserTabTests
     {
@@ -88,6 +88,23 @@ namespace MgrConsole.Tests
             });
             Assert.Equal("lab account", c.Client.ConfigGroup_Get(user.Id).Description);
             c.Client.ConfigGroup_DeleteGroup(user.Id);
+        }
+
+        [Fact]
+        public void LocalUserSavedUnderTheNewUserName()
+        {
+            int root = c.Client.ConfigGroup_GetRootId(ConfigGroupType.DomainRoot);
+            int local = c.Client.ConfigGroup_Insert(root, ClientPlatform.Windows, ConfigGroupType.LocalUser, "olduser", "olduser", Environment.MachineName, "");
+            c.Click(Node(root));
+            c.Press("refreshToolStripButton");
+            c.Click(c.Field<ObjectListView>("cfgObjectListView"), Row("olduser"), MouseButtons.Right);
+            c.Modal<LocalUsrForm>(() => c.Press("cfgEditLocalUserToolStripMenuItem"), f =>
+            {
+                Field<ComboBox>(f, "nameComboBox").Text = "newuser";
+                Ok(f);
+            });
+            Assert.Equal("newuser", c.Client.ConfigGroup_Get(local).Name);
+            c.Client.ConfigGroup_DeleteGroup(local);
         }
     }
 }
