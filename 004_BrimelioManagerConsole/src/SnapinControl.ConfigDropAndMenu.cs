@@ -950,10 +950,13 @@ namespace Brimelio.Manager.Console
                             }
                         }
                         
-                        // The view is reselected and refreshed from inside the worker, not after
-                        // the dialog closes as in the move paths.
-                        this.SelectCfgGroupNode(cfgTreeView.SelectedNode);
-                        this.UpdateCfgView();
+                        // The view is reselected and refreshed from inside the worker, on the UI
+                        // thread, not after the dialog closes as in the move paths.
+                        this.Invoke(new MethodInvoker(() =>
+                        {
+                            this.SelectCfgGroupNode(cfgTreeView.SelectedNode);
+                            this.UpdateCfgView();
+                        }));
                     };
 
                     pdf.ShowDialog();
