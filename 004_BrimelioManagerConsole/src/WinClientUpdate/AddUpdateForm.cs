@@ -137,6 +137,13 @@ namespace Brimelio.Manager.Console.WinClientUpdate
                 // Copy the update file if it specified.
                 if (!this.settings.UpdateFile.IsEmpty() && Path.IsPathRooted(this.settings.UpdateFile))
                 {
+                    // Without the share, repPath is a relative local folder.
+                    if (!this.shareExists)
+                    {
+                        MessageBox.Show(this, "Unable to perform this action, please verify that the share \"ImageStore\" is available on your server.", "Image repository", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                        return false;
+                    }
+
                     // Create the directory if it doesn't exist.
                     if (!Directory.Exists(repPath))
                     {
@@ -190,6 +197,12 @@ namespace Brimelio.Manager.Console.WinClientUpdate
                     var fo = this.settings.FileOperations[i];
                     if ((fo.Operation == FileOperation.Copy) && (!string.IsNullOrWhiteSpace(fo.SourcePath)) && Path.IsPathRooted(fo.SourcePath))
                     {
+                        if (!this.shareExists)
+                        {
+                            MessageBox.Show(this, "Unable to perform this action, please verify that the share \"ImageStore\" is available on your server.", "Image repository", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                            return false;
+                        }
+
                         // Get the file names and size
                         srcFile = new FileInfo(this.settings.FileOperations[i].SourcePath);
                         destFile = new FileInfo(Path.Combine(repPath, srcFile.Name));
@@ -246,8 +259,8 @@ namespace Brimelio.Manager.Console.WinClientUpdate
             // Get the network share path
             try
             {
-                // Any remoting failure counts as no share, leaving uncPath empty for the copy
-                // step.
+                // Any remoting failure counts as no share, and the copy step then refuses files
+                // to copy.
                 this.shareExists = this.rem.Share_Exists();
                 this.uncPath = this.rem.Share_GetUncPath();
             }

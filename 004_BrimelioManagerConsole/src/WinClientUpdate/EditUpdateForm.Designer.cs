@@ -153,6 +153,12 @@ namespace Brimelio.Manager.Console.WinClientUpdate
                     // Check whether update file path is an absolute path
                     if (System.IO.Path.IsPathRooted(this.settings.UpdateFile))
                     {
+                        // Without the share, destPath is a relative local folder.
+                        if (!this.shareExists)
+                        {
+                            MessageBox.Show(this, "Unable to perform this action, please verify that the share \"ImageStore\" is available on your server.", "Image repository", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                            return false;
+                        }
                         // Yes, check whether destination directory needs to be created?
                         if (!System.IO.Directory.Exists(destPath))
                         {
@@ -200,6 +206,11 @@ namespace Brimelio.Manager.Console.WinClientUpdate
                         if (!String.IsNullOrWhiteSpace(this.settings.FileOperations[i].SourcePath) &&
                             System.IO.Path.IsPathRooted(this.settings.FileOperations[i].SourcePath))
                         {
+                            if (!this.shareExists)
+                            {
+                                MessageBox.Show(this, "Unable to perform this action, please verify that the share \"ImageStore\" is available on your server.", "Image repository", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                                return false;
+                            }
                             // Yes, get source file name
                             System.IO.FileInfo sourceFile = new System.IO.FileInfo(this.settings.FileOperations[i].SourcePath);
                             // Does destination file already exist?
