@@ -236,6 +236,41 @@ namespace PluginsA.Tests
         }
 
         /// <summary>
+        /// A device whose Info.txt names a tool version with no folder in the console's Nxc folder:
+        /// NxcWebConnect's New runs the setup tool from the default folder.
+        /// </summary>
+        [Fact]
+        public void WebConnectNewRunsTheDefaultToolForAnUnknownToolVersion()
+        {
+            int a = NewGroup("PlgA NxcWebConnect version");
+            int root = client.Reg_OpenRoot(a, true);
+            client.Reg_SetValue(client.Reg_CreateKey(root, "properties"), Microsoft.Win32.RegistryValueKind.String, "Serial", "WV" + a);
+            client.Reg_SetValue(client.Reg_CreateKey(root, @"Info.txt\WIN32.ZIP"), Microsoft.Win32.RegistryValueKind.String, "ID", "<ID>0123456789abcdef0123456789abcdef");
+            string dir = System.IO.Path.Combine(Brimelio.Manager.NxcApi.NxcConsolePlugin.FLTK_UTILS_PATH, Brimelio.Manager.NxcApi.NxcConsolePlugin.DEF_FLTK);
+            string tool = System.IO.Path.Combine(dir, "webConnectClient.exe"), record = System.IO.Path.Combine(dir, "args.txt");
+            System.IO.Directory.CreateDirectory(dir);
+            System.IO.File.WriteAllText(tool, "#!/bin/sh\necho \"$*\" > \"$(dirname \"$0\")/args.txt\"\n");
+            System.Diagnostics.Process.Start("chmod", "+x " + tool).WaitForExit();
+            string cwd = Environment.CurrentDirectory;
+            try
+            {
+                using (var console = new ConsoleDriver(a, "NxcWebConnect_plg.dll"))
+                {
+                    Assert.True(console.Click("addToolStripButton", ConsoleDriver.Pick("NxcWebConnect")));
+                    for (var until = DateTime.UtcNow.AddSeconds(30); !System.IO.File.Exists(record) && DateTime.UtcNow < until;) { System.Windows.Forms.Application.DoEvents(); System.Threading.Thread.Sleep(50); }
+                    for (var until = DateTime.UtcNow.AddSeconds(1); DateTime.UtcNow < until;) { System.Windows.Forms.Application.DoEvents(); System.Threading.Thread.Sleep(50); }
+                    Assert.Equal("-w", System.IO.File.Exists(record) ? System.IO.File.ReadAllText(record).Trim() : null);
+                }
+            }
+            finally
+            {
+                Environment.CurrentDirectory = cwd;
+                System.IO.Directory.Delete(Brimelio.Manager.NxcApi.NxcConsolePlugin.UTILS_PATH, true);
+                System.IO.Directory.Delete(Brimelio.Manager.NxcApi.NxcConsolePlugin.GetConfigPath("WV" + a), true);
+            }
+        }
+
+        /// <summary>
         /// XmlConfigEditor is the one entry of a client configuration object (CfgForm on the
         /// object); its Edit opens the object's registry keys, and Save stores a changed value.
         /// </summary>

@@ -255,9 +255,6 @@ namespace Brimelio.Manager.NxcApi
 			String fltkPath = Path.Combine(NxcLinuxConsolePlugin.FLTK_UTILS_PATH, fltkSig);
 			String ppdPath = Path.Combine(NxcLinuxConsolePlugin.FLTK_UTILS_PATH, ppdSig);
 			String configPath = NxcLinuxConsolePlugin.GetConfigPath(serial);
-			// fltkExe is built before the existence check below, so only LANGPATH falls back to
-			// DEF_FLTK.
-			String fltkExe = Path.Combine(fltkPath, exe);
 
 			// This changes the whole console process's current directory and environment, not just
 			// the child's. The values stay set afterwards and are visible to other threads.
@@ -267,6 +264,9 @@ namespace Brimelio.Manager.NxcApi
 			{
 				fltkPath = Path.Combine(NxcLinuxConsolePlugin.FLTK_UTILS_PATH, NxcLinuxConsolePlugin.DEF_FLTK);
 			}
+			// Built after the existence check, so the program runs from DEF_FLTK too when the
+			// signature's folder is missing.
+			String fltkExe = Path.Combine(fltkPath, exe);
 
 			Environment.SetEnvironmentVariable("UTILSPATH", NxcLinuxConsolePlugin.UTILS_PATH);
 			Environment.SetEnvironmentVariable("LANG", NxcLinuxConsolePlugin.DEF_LANG);
