@@ -139,7 +139,6 @@ namespace PluginsA.Tests
                 for (var until = DateTime.UtcNow.AddSeconds(1); DateTime.UtcNow < until;) { System.Windows.Forms.Application.DoEvents(); System.Threading.Thread.Sleep(50); }
                 return System.IO.File.ReadAllText(record).Trim().Split('|');
             }
-            string cwd = Environment.CurrentDirectory;
             try
             {
                 using (var console = new ConsoleDriver(a, "NxcWebConnect_plg.dll"))
@@ -173,8 +172,6 @@ namespace PluginsA.Tests
             }
             finally
             {
-                // the plug-in moves the console's working folder to the configuration it exported
-                Environment.CurrentDirectory = cwd;
                 System.IO.Directory.Delete(Brimelio.Manager.NxcApi.NxcConsolePlugin.UTILS_PATH, true);
                 System.IO.Directory.Delete(Brimelio.Manager.NxcApi.NxcConsolePlugin.GetConfigPath("WC" + a), true);
             }
@@ -203,7 +200,6 @@ namespace PluginsA.Tests
             System.IO.Directory.CreateDirectory(dir);
             System.IO.File.WriteAllText(tool, "#!/bin/sh\necho font=big > tmp/config/term.cfg\nsed -i 's/^Font=1fixed/Font=1big/' \"$REGISTRYPATH\"\n");
             System.Diagnostics.Process.Start("chmod", "+x " + tool).WaitForExit();
-            string cwd = Environment.CurrentDirectory;
             try
             {
                 using (var console = new ConsoleDriver(a, "NxcTermProp_plg.dll"))
@@ -228,7 +224,6 @@ namespace PluginsA.Tests
             }
             finally
             {
-                Environment.CurrentDirectory = cwd;
                 System.IO.Directory.Delete(Brimelio.Manager.NxcApi.NxcConsolePlugin.UTILS_PATH, true);
                 System.IO.Directory.Delete(work, true);
                 System.IO.Directory.Delete(Brimelio.Manager.NxcApi.NxcConsolePlugin.GetConfigPath(serial), true);
@@ -251,7 +246,6 @@ namespace PluginsA.Tests
             System.IO.Directory.CreateDirectory(dir);
             System.IO.File.WriteAllText(tool, "#!/bin/sh\necho \"$*\" > \"$(dirname \"$0\")/args.txt\"\n");
             System.Diagnostics.Process.Start("chmod", "+x " + tool).WaitForExit();
-            string cwd = Environment.CurrentDirectory;
             try
             {
                 using (var console = new ConsoleDriver(a, "NxcWebConnect_plg.dll"))
@@ -264,9 +258,44 @@ namespace PluginsA.Tests
             }
             finally
             {
-                Environment.CurrentDirectory = cwd;
                 System.IO.Directory.Delete(Brimelio.Manager.NxcApi.NxcConsolePlugin.UTILS_PATH, true);
                 System.IO.Directory.Delete(Brimelio.Manager.NxcApi.NxcConsolePlugin.GetConfigPath("WV" + a), true);
+            }
+        }
+
+        /// <summary>
+        /// NxcWebConnect's setup tool runs in the exported configuration with its sessions file in
+        /// REGISTRYPATH, which are the tool's own: the console's working folder and environment,
+        /// which tools of other clients started at the same time share, stay as they were.
+        /// </summary>
+        [Fact]
+        public void WebConnectToolGetsItsFolderAndSessionsWithoutChangingTheConsoles()
+        {
+            int a = NewGroup("PlgA NxcWebConnect folder");
+            client.Reg_SetValue(client.Reg_CreateKey(client.Reg_OpenRoot(a, true), "properties"), Microsoft.Win32.RegistryValueKind.String, "Serial", "WF" + a);
+            string dir = System.IO.Path.Combine(Brimelio.Manager.NxcApi.NxcConsolePlugin.FLTK_UTILS_PATH, Brimelio.Manager.NxcApi.NxcConsolePlugin.DEF_FLTK);
+            string tool = System.IO.Path.Combine(dir, "webConnectClient.exe"), record = System.IO.Path.Combine(dir, "args.txt");
+            System.IO.Directory.CreateDirectory(dir);
+            System.IO.File.WriteAllText(tool, "#!/bin/sh\necho \"$(pwd)|$REGISTRYPATH\" > \"$(dirname \"$0\")/args.txt\"\n");
+            System.Diagnostics.Process.Start("chmod", "+x " + tool).WaitForExit();
+            string cwd = Environment.CurrentDirectory;
+            try
+            {
+                using (var console = new ConsoleDriver(a, "NxcWebConnect_plg.dll"))
+                {
+                    Assert.True(console.Click("addToolStripButton", ConsoleDriver.Pick("NxcWebConnect")));
+                    for (var until = DateTime.UtcNow.AddSeconds(30); !System.IO.File.Exists(record) && DateTime.UtcNow < until;) { System.Windows.Forms.Application.DoEvents(); System.Threading.Thread.Sleep(50); }
+                    for (var until = DateTime.UtcNow.AddSeconds(1); DateTime.UtcNow < until;) { System.Windows.Forms.Application.DoEvents(); System.Threading.Thread.Sleep(50); }
+                    string[] got = System.IO.File.ReadAllText(record).Trim().Split('|');
+                    Assert.EndsWith("WF" + a, got[0]);
+                    Assert.Equal(System.IO.Path.Combine(got[0], "sessions.conf"), got[1]);
+                    Assert.Equal((cwd, (string)null), (Environment.CurrentDirectory, Environment.GetEnvironmentVariable("REGISTRYPATH")));
+                }
+            }
+            finally
+            {
+                System.IO.Directory.Delete(Brimelio.Manager.NxcApi.NxcConsolePlugin.UTILS_PATH, true);
+                System.IO.Directory.Delete(Brimelio.Manager.NxcApi.NxcConsolePlugin.GetConfigPath("WF" + a), true);
             }
         }
 

@@ -615,12 +615,10 @@ namespace PluginsB.Tests
         }
 
         /// <summary>
-        /// Restores the working folder, which the plug-in moves to the configuration it exported,
-        /// and removes the group, the applet and the exported sessions.
+        /// Removes the group, the applet and the exported sessions.
         /// </summary>
-        static void DropTerminalGroup(int g, string serial, string cwd)
+        static void DropTerminalGroup(int g, string serial)
         {
-            Environment.CurrentDirectory = cwd;
             RemotingClient.Instance.ConfigGroup_DeleteGroup(g);
             Directory.Delete(Brimelio.Manager.NxcApi.NxcConsolePlugin.UTILS_PATH, true);
             Directory.Delete(Brimelio.Manager.NxcApi.NxcConsolePlugin.GetConfigPath(serial), true);
@@ -634,7 +632,7 @@ namespace PluginsB.Tests
         [Fact]
         public void TerminalNewRunsTheAppletAndListsItsSession()
         {
-            string serial = "B-TelnetNew", cwd = Environment.CurrentDirectory;
+            string serial = "B-TelnetNew";
             int g = TerminalGroup(serial, "#!/bin/sh\nprintf '[HKEY_LOCAL_MACHINE\\\\Software\\\\Microsoft\\\\WBT\\\\Clients\\\\Registration\\\\Telnet\\\\Connections\\\\Host2]\\nDescription=1Host2\\n' >> \"$REGISTRYPATH\"\necho \"$*\" > \"$(dirname \"$0\")/args.txt\"\n", out string record);
             CfgForm form = null;
             try
@@ -650,7 +648,7 @@ namespace PluginsB.Tests
             finally
             {
                 Ui.Run(() => form?.Dispose());
-                DropTerminalGroup(g, serial, cwd);
+                DropTerminalGroup(g, serial);
             }
         }
 
@@ -658,7 +656,7 @@ namespace PluginsB.Tests
         [Fact]
         public void TerminalEditPassesANameWithASpaceAsOneArgument()
         {
-            string serial = "B-TelnetEdit", cwd = Environment.CurrentDirectory;
+            string serial = "B-TelnetEdit";
             int g = TerminalGroup(serial, "#!/bin/sh\nprintf '%s\\n' \"$@\" > \"$(dirname \"$0\")/args.tmp\"; mv \"$(dirname \"$0\")/args.tmp\" \"$(dirname \"$0\")/args.txt\"\n", out string record);
             CfgForm form = null;
             try
@@ -673,7 +671,7 @@ namespace PluginsB.Tests
             finally
             {
                 Ui.Run(() => form?.Dispose());
-                DropTerminalGroup(g, serial, cwd);
+                DropTerminalGroup(g, serial);
             }
         }
 

@@ -13,7 +13,6 @@ using Brimelio.Manager.Console;
 using Brimelio.Manager.Logging;
 using Brimelio.Manager.Settings;
 using Brimelio.Manager.Toolkit;
-using Brimelio.Manager.Toolkit.ProcessExtensions;
 
 
 namespace Brimelio.Manager.NxcApi
@@ -256,10 +255,6 @@ namespace Brimelio.Manager.NxcApi
 			String ppdPath = Path.Combine(NxcLinuxConsolePlugin.FLTK_UTILS_PATH, ppdSig);
 			String configPath = NxcLinuxConsolePlugin.GetConfigPath(serial);
 
-			// This changes the whole console process's current directory and environment, not just
-			// the child's. The values stay set afterwards and are visible to other threads.
-			Environment.CurrentDirectory = configPath;
-
 			if (!Directory.Exists(fltkPath))
 			{
 				fltkPath = Path.Combine(NxcLinuxConsolePlugin.FLTK_UTILS_PATH, NxcLinuxConsolePlugin.DEF_FLTK);
@@ -268,14 +263,27 @@ namespace Brimelio.Manager.NxcApi
 			// signature's folder is missing.
 			String fltkExe = Path.Combine(fltkPath, exe);
 
-			Environment.SetEnvironmentVariable("UTILSPATH", NxcLinuxConsolePlugin.UTILS_PATH);
-			Environment.SetEnvironmentVariable("LANG", NxcLinuxConsolePlugin.DEF_LANG);
-			Environment.SetEnvironmentVariable("LANGPATH", fltkPath);
-			Environment.SetEnvironmentVariable("PPDPATH", ppdPath);
-			// Points at the sessions.conf that ExportSessions wrote into the same config folder.
-			Environment.SetEnvironmentVariable("REGISTRYPATH", Path.Combine(configPath, "sessions.conf"));
+			// The working folder and the variables are the child's own, so the console's stay as
+			// they are and programs started at once for different clients do not get each other's.
+			ProcessStartInfo info = new ProcessStartInfo(fltkExe, args ?? String.Empty)
+			{
+				UseShellExecute = false,
+				WorkingDirectory = configPath
+			};
 
-			return ProcessHelper.CreateProcess(fltkExe, args, true, false);
+			info.EnvironmentVariables["UTILSPATH"] = NxcLinuxConsolePlugin.UTILS_PATH;
+			info.EnvironmentVariables["LANG"] = NxcLinuxConsolePlugin.DEF_LANG;
+			info.EnvironmentVariables["LANGPATH"] = fltkPath;
+			info.EnvironmentVariables["PPDPATH"] = ppdPath;
+			// Points at the sessions.conf that ExportSessions wrote into the same config folder.
+			info.EnvironmentVariables["REGISTRYPATH"] = Path.Combine(configPath, "sessions.conf");
+
+			Process proc = Process.Start(info);
+			if (proc != null)
+			{
+				proc.WaitForExit();
+			}
+			return proc;
 		}
 
 		/// <summary>
