@@ -605,6 +605,14 @@ namespace Brimelio.Manager.Plugins.SolrizaPlugin
 					rem.Reg_SetValue(hKeyId, RegistryValueKind.DWord, Resources.EnableCaseSensitivity, Common.ConfigBool.ToIntString(EnableCaseSensitivity));
 					rem.Reg_SetValue(hKeyId, RegistryValueKind.DWord, Resources.DoSSO, Common.ConfigBool.ToIntString(DefaultDoSSO));
 					rem.Reg_SetValue(hKeyId, RegistryValueKind.DWord, Resources.UseWindCred, Common.ConfigBool.ToIntString(DefaultUseWinCred));
+					// Hosts removed from the list (their IDs are renumbered 1..Count) lose their keys.
+					foreach (string id in rem.Reg_EnumerateSubKeys(hKeyId))
+					{
+						if (!hostConfigList.Exists(h => h.ID.ToString() == id))
+						{
+							rem.Reg_DeleteKey(rem.Reg_OpenKey(hKeyId, id, false));
+						}
+					}
 					for (int i = 0; i < hostConfigList.Count; ++i)
 					{
 						if (!SaveHostConfig(hKeyId, hostConfigList[i]))
