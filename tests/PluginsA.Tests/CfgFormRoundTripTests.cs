@@ -232,51 +232,22 @@ namespace PluginsA.Tests
 
         /// <summary>
         /// A device whose Info.txt names a tool version with no folder in the console's Nxc folder:
-        /// NxcWebConnect's New runs the setup tool from the default folder.
+        /// NxcWebConnect's New runs the setup tool from the default folder, in the exported
+        /// configuration with its sessions file in REGISTRYPATH, which are the tool's own: the
+        /// console's working folder and environment, which tools of other clients started at the
+        /// same time share, stay as they were.
         /// </summary>
         [Fact]
-        public void WebConnectNewRunsTheDefaultToolForAnUnknownToolVersion()
+        public void WebConnectNewRunsTheDefaultToolInTheClientsOwnFolderForAnUnknownToolVersion()
         {
             int a = NewGroup("PlgA NxcWebConnect version");
             int root = client.Reg_OpenRoot(a, true);
-            client.Reg_SetValue(client.Reg_CreateKey(root, "properties"), Microsoft.Win32.RegistryValueKind.String, "Serial", "WV" + a);
+            client.Reg_SetValue(client.Reg_CreateKey(root, "properties"), Microsoft.Win32.RegistryValueKind.String, "Serial", "WF" + a);
             client.Reg_SetValue(client.Reg_CreateKey(root, @"Info.txt\WIN32.ZIP"), Microsoft.Win32.RegistryValueKind.String, "ID", "<ID>0123456789abcdef0123456789abcdef");
             string dir = System.IO.Path.Combine(Brimelio.Manager.NxcApi.NxcConsolePlugin.FLTK_UTILS_PATH, Brimelio.Manager.NxcApi.NxcConsolePlugin.DEF_FLTK);
             string tool = System.IO.Path.Combine(dir, "webConnectClient.exe"), record = System.IO.Path.Combine(dir, "args.txt");
             System.IO.Directory.CreateDirectory(dir);
-            System.IO.File.WriteAllText(tool, "#!/bin/sh\necho \"$*\" > \"$(dirname \"$0\")/args.txt\"\n");
-            System.Diagnostics.Process.Start("chmod", "+x " + tool).WaitForExit();
-            try
-            {
-                using (var console = new ConsoleDriver(a, "NxcWebConnect_plg.dll"))
-                {
-                    Assert.True(console.Click("addToolStripButton", ConsoleDriver.Pick("NxcWebConnect")));
-                    for (var until = DateTime.UtcNow.AddSeconds(30); !System.IO.File.Exists(record) && DateTime.UtcNow < until;) { System.Windows.Forms.Application.DoEvents(); System.Threading.Thread.Sleep(50); }
-                    for (var until = DateTime.UtcNow.AddSeconds(1); DateTime.UtcNow < until;) { System.Windows.Forms.Application.DoEvents(); System.Threading.Thread.Sleep(50); }
-                    Assert.Equal("-w", System.IO.File.Exists(record) ? System.IO.File.ReadAllText(record).Trim() : null);
-                }
-            }
-            finally
-            {
-                System.IO.Directory.Delete(Brimelio.Manager.NxcApi.NxcConsolePlugin.UTILS_PATH, true);
-                System.IO.Directory.Delete(Brimelio.Manager.NxcApi.NxcConsolePlugin.GetConfigPath("WV" + a), true);
-            }
-        }
-
-        /// <summary>
-        /// NxcWebConnect's setup tool runs in the exported configuration with its sessions file in
-        /// REGISTRYPATH, which are the tool's own: the console's working folder and environment,
-        /// which tools of other clients started at the same time share, stay as they were.
-        /// </summary>
-        [Fact]
-        public void WebConnectToolGetsItsFolderAndSessionsWithoutChangingTheConsoles()
-        {
-            int a = NewGroup("PlgA NxcWebConnect folder");
-            client.Reg_SetValue(client.Reg_CreateKey(client.Reg_OpenRoot(a, true), "properties"), Microsoft.Win32.RegistryValueKind.String, "Serial", "WF" + a);
-            string dir = System.IO.Path.Combine(Brimelio.Manager.NxcApi.NxcConsolePlugin.FLTK_UTILS_PATH, Brimelio.Manager.NxcApi.NxcConsolePlugin.DEF_FLTK);
-            string tool = System.IO.Path.Combine(dir, "webConnectClient.exe"), record = System.IO.Path.Combine(dir, "args.txt");
-            System.IO.Directory.CreateDirectory(dir);
-            System.IO.File.WriteAllText(tool, "#!/bin/sh\necho \"$(pwd)|$REGISTRYPATH\" > \"$(dirname \"$0\")/args.txt\"\n");
+            System.IO.File.WriteAllText(tool, "#!/bin/sh\necho \"$*|$(pwd)|$REGISTRYPATH\" > \"$(dirname \"$0\")/args.txt\"\n");
             System.Diagnostics.Process.Start("chmod", "+x " + tool).WaitForExit();
             string cwd = Environment.CurrentDirectory;
             try
@@ -286,9 +257,10 @@ namespace PluginsA.Tests
                     Assert.True(console.Click("addToolStripButton", ConsoleDriver.Pick("NxcWebConnect")));
                     for (var until = DateTime.UtcNow.AddSeconds(30); !System.IO.File.Exists(record) && DateTime.UtcNow < until;) { System.Windows.Forms.Application.DoEvents(); System.Threading.Thread.Sleep(50); }
                     for (var until = DateTime.UtcNow.AddSeconds(1); DateTime.UtcNow < until;) { System.Windows.Forms.Application.DoEvents(); System.Threading.Thread.Sleep(50); }
-                    string[] got = System.IO.File.ReadAllText(record).Trim().Split('|');
-                    Assert.EndsWith("WF" + a, got[0]);
-                    Assert.Equal(System.IO.Path.Combine(got[0], "sessions.conf"), got[1]);
+                    string[] got = System.IO.File.Exists(record) ? System.IO.File.ReadAllText(record).Trim().Split('|') : new string[3];
+                    Assert.Equal("-w", got[0]);
+                    Assert.EndsWith("WF" + a, got[1]);
+                    Assert.Equal(System.IO.Path.Combine(got[1], "sessions.conf"), got[2]);
                     Assert.Equal((cwd, (string)null), (Environment.CurrentDirectory, Environment.GetEnvironmentVariable("REGISTRYPATH")));
                 }
             }
