@@ -13,6 +13,7 @@ using Brimelio.Manager.Console;
 using Brimelio.Manager.Logging;
 using Brimelio.Manager.Settings;
 using Brimelio.Manager.Toolkit;
+using Brimelio.Manager.Toolkit.ProcessExtensions;
 
 
 namespace Brimelio.Manager.NxcApi
@@ -265,25 +266,17 @@ namespace Brimelio.Manager.NxcApi
 
 			// The working folder and the variables are the child's own, so the console's stay as
 			// they are and programs started at once for different clients do not get each other's.
-			ProcessStartInfo info = new ProcessStartInfo(fltkExe, args ?? String.Empty)
+			var environment = new Dictionary<string, string>
 			{
-				UseShellExecute = false,
-				WorkingDirectory = configPath
+				["UTILSPATH"] = NxcLinuxConsolePlugin.UTILS_PATH,
+				["LANG"] = NxcLinuxConsolePlugin.DEF_LANG,
+				["LANGPATH"] = fltkPath,
+				["PPDPATH"] = ppdPath,
+				// Points at the sessions.conf that ExportSessions wrote into the same config folder.
+				["REGISTRYPATH"] = Path.Combine(configPath, "sessions.conf")
 			};
 
-			info.EnvironmentVariables["UTILSPATH"] = NxcLinuxConsolePlugin.UTILS_PATH;
-			info.EnvironmentVariables["LANG"] = NxcLinuxConsolePlugin.DEF_LANG;
-			info.EnvironmentVariables["LANGPATH"] = fltkPath;
-			info.EnvironmentVariables["PPDPATH"] = ppdPath;
-			// Points at the sessions.conf that ExportSessions wrote into the same config folder.
-			info.EnvironmentVariables["REGISTRYPATH"] = Path.Combine(configPath, "sessions.conf");
-
-			Process proc = Process.Start(info);
-			if (proc != null)
-			{
-				proc.WaitForExit();
-			}
-			return proc;
+			return ProcessHelper.CreateProcess(fltkExe, args, true, false, configPath, environment);
 		}
 
 		/// <summary>
