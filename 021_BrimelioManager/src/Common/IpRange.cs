@@ -108,11 +108,12 @@ namespace Brimelio.Manager.Common
 			get
 			{
 				// A range with no end holds its start address alone.
-				if (endIpBytes == null && (endIp ?? startIp) != null)
+				IPAddress end = endIp ?? startIp;
+				if (endIpBytes == null && end != null)
 				{
-					endIpBytes = (endIp ?? startIp).GetAddressBytes();
+					endIpBytes = end.GetAddressBytes();
 				}
-				else if ((endIp ?? startIp) == null)
+				else if (end == null)
 				{
 					endIpBytes = null;
 				}
